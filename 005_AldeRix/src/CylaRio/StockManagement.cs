@@ -1,0 +1,9 @@
+namespace CylaRio
+{
+    /// <summary>
+    /// Internal class with no members.
+    /// </summary>
+    class StockManagement
+    {
+    }
+}

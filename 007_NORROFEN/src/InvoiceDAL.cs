@@ -1,0 +1,14 @@
+using Microsoft.ApplicationBlocks.Data;
+using MySql.Data.MySqlClient;
+
+namespace NORROFEN
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class InvoiceDAL
+    {
+
+
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Data;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using Microsoft.ApplicationBlocks.Data;
+
+namespace NORROFEN
+{
+    public class TimeZoneConverter
+    {
+        public static DateTime GetLocalTime()
+        {
+            return DateTime.Now;
+        }
+
+        /// <summary>
+        /// Uses the server clock's local zone to turn the current time into UTC.
+        /// </summary>
+        public static DateTime GetLocalTimeByUTC()
+        {
+            return DateTime.Now.ToUniversalTime();
+        }
+
+        /// <summary>
+        /// FindSystemTimeZoneById throws if the name is not a zone id registered on the server.
+        /// </summary>
+        public static DateTimeOffset GetCurrentTimeByTimeZone(string timezonename)
+        {
+            TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
+            DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(new DateTimeOffset(DateTime.Now), destinationTimeZone);
+            return destinationTime;
+        }
+
+
+        public static DateTimeOffset SwitchOffset(DateTimeOffset dto, string timezonename)
+        {
+            TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
+            DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(dto, destinationTimeZone);
+            return destinationTime;
+        }
+
+        /// <summary>
+        /// Uses the zone's base offset and ignores daylight saving. For a zone with base offset
+        /// +01:00, a summer time is still stamped +01:00, not the daylight value.
+        /// </summary>
+        public static DateTimeOffset ToDateTimeOffset(DateTime dt, string timezonename)
+        {
+            TimeZoneInfo currentTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
+            TimeSpan offset = currentTimeZone.BaseUtcOffset;
+
+            // Setting Kind to Unspecified makes the DateTimeOffset constructor accept any offset;
+            // a Local or Utc kind with a different offset would throw.
+            dt = DateTime.SpecifyKind(dt, DateTimeKind.Unspecified);
+            return new DateTimeOffset(dt, offset);
+        }
+
+        public static string GetTenantTimeZone(int tenantid)
+        {
+            string _query = "";
+
+            string tenanttimezone = "";
+            // A missing zone falls back to India Standard Time, but a tenant that does not exist
+            // returns an empty string.
+            _query = "select ifnull(tent_Timezone,'India Standard Time') as tent_Timezone from tenant where tent_tenantId =" + tenantid;
+            System.Data.DataTable _dtTenantTimezone = new System.Data.DataTable();
+            _dtTenantTimezone = SqlHelper.ExecuteDataset(DataProvider.GetConnection(), System.Data.CommandType.Text, _query).Tables[0];
+            if (_dtTenantTimezone.Rows.Count > 0)
+            {
+                tenanttimezone = Convert.ToString( _dtTenantTimezone.Rows[0]["tent_Timezone"]);
+            }
+
+            return tenanttimezone;
+        }
+
+        public static DateTimeOffset ConvertTimeByTimeZone(string timezonename, DateTime ObjPriDate)
+        {
+            // An empty or blank name returns server local time, not ObjPriDate. A null name throws
+            // on Trim.
+            if (timezonename.Trim() == "")
+            {
+                return new DateTimeOffset(GetLocalTime());
+            }
+            else
+            {
+                TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
+                // ObjPriDate is read by its Kind: Unspecified or Local is taken as server local
+                // time before being converted.
+                DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(new DateTimeOffset(ObjPriDate), destinationTimeZone);
+                return destinationTime;
+            }
+        }
+
+    }
+}

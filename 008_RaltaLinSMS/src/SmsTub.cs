@@ -1,0 +1,176 @@
+using System;
+using System.Web;
+namespace RaltaLin.SMS
+{
+    public class SmsTub : RaltaLin.SMS.ISynoLin
+    {
+        #region  Constructor-Private Variables
+        private string _providerIpAddress = "";
+        private string _userName = "";
+        private string _password = "";
+        private string _senderId = "";
+        private string _mobileNo = "";
+        private string _message = "";
+        private string _CDMAHeader = "";
+        private string _appendurl = "";
+        private string _url = "";
+        private string _result = ""; //response String from the provider
+        private bool _isbulksms = false;
+        private bool _isSent = false;
+        public SmsTub() { }
+        #endregion
+        #region IBSMessaging Members
+
+        public string cdmaheader
+        {
+            get
+            {
+                return _CDMAHeader;
+            }
+            set
+            {
+                _CDMAHeader = value;
+            }
+        }
+
+        public string message
+        {
+            get
+            {
+                return _message;
+            }
+            set
+            {
+                _message = value;
+            }
+        }
+
+        public string mobileno
+        {
+            get
+            {
+                return _mobileNo;
+            }
+            set
+            {
+                _mobileNo = value;
+            }
+        }
+
+        public string password
+        {
+            get
+            {
+                return _password;
+            }
+            set
+            {
+                _password = value;
+            }
+        }
+
+        public string providerIPAddress
+        {
+            get
+            {
+                return _providerIpAddress;
+            }
+            set
+            {
+                _providerIpAddress = value;
+            }
+        }
+
+        public string username
+        {
+            get
+            {
+                return _userName;
+            }
+            set
+            {
+                _userName = value;
+            }
+        }
+        public string appendurl
+        {
+            get
+            {
+                return _appendurl;
+            }
+            set
+            {
+                _appendurl = value;
+            }
+        }
+        public bool isBulkSMS
+        {
+            get
+            {
+                return _isbulksms;
+            }
+            set
+            {
+                _isbulksms = value;
+            }
+        }
+        public string smsresult
+        {
+            get
+            {
+                return _result;
+            }
+
+        }
+
+        public bool isSent
+        {
+            get
+            {
+                return _isSent;
+            }
+        }
+
+        public string senderId
+        {
+            get
+            {
+                return _senderId;
+            }
+            set
+            {
+                _senderId = value;
+            }
+        }
+
+        public void sendSMS()
+        {
+            if (this._isbulksms)
+            {
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + this._userName + "&password=" + this._password + "&to=" + this._mobileNo + "&sender=" + this._senderId + "&CDMAHeader=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
+            }
+            else
+            {
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + this._userName + "&password=" + this._password + "&to=" + this._mobileNo + "&sender=" + this._senderId + "&CDMAHeader=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
+
+            }
+
+            _result = Common.send_HTMLRequest(_url);
+            _isSent = true;
+        }
+
+        public string ParameterOrder
+        {
+            get
+            {
+                throw new System.NotImplementedException();
+            }
+            set
+            {
+                throw new System.NotImplementedException();
+            }
+        }
+
+        #endregion
+    }
+}

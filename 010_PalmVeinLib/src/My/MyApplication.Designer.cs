@@ -1,0 +1,15 @@
+#pragma warning disable 1591
+
+namespace PalmVein_Lib.My
+{
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
+    internal class MyApplication : Microsoft.VisualBasic.ApplicationServices.ApplicationBase {
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public MyApplication()
+        {
+        }
+    }
+}
+
+#pragma warning restore 1591
