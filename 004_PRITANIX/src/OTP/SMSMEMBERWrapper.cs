@@ -114,7 +114,7 @@ namespace PRITANIX.OTP
                             Maxlimitsms = Convert.ToInt32(smsproviderdata.Rows[0]["bulkcount"]) > 1 ? Convert.ToInt32(smsproviderdata.Rows[0]["bulkcount"]) : 1;
                         }
                     }
-                    RaltaLin.SMS.IGripSMS obj = null;
+                    RaltaLin.SMS.ISynoLin obj = null;
                     if (MemberData.Rows.Count > 0)
                     {
                         //---------------------------------------------------
@@ -130,7 +130,7 @@ namespace PRITANIX.OTP
                             // raltalin.sms. If no type matches, obj stays null.
                             if (t.FullName.ToLower().CompareTo("raltalin.sms." + Convert.ToString(smsproviderdata.Rows[0]["ClassName"]).Trim().ToLower()) == 0)
                             {
-                                obj = (RaltaLin.SMS.IGripSMS)Activator.CreateInstance(t);
+                                obj = (RaltaLin.SMS.ISynoLin)Activator.CreateInstance(t);
                                 break;
                             }
                         }

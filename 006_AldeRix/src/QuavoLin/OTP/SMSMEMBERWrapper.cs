@@ -121,7 +121,7 @@ namespace QuavoLin.OTP
                         }
                     }
 
-                    RaltaLin.SMS.IGripSMS ds = null;
+                    RaltaLin.SMS.ISynoLin ds = null;
 
                     if (MemberData.Rows.Count > 0)
                     {
@@ -139,7 +139,7 @@ namespace QuavoLin.OTP
                                 // If no type matches, ds stays null and the first property set
                                 // below throws into the outer catch, losing rows not yet
                                 // bulk-logged.
-                                ds = (RaltaLin.SMS.IGripSMS)Activator.CreateInstance(t);
+                                ds = (RaltaLin.SMS.ISynoLin)Activator.CreateInstance(t);
                                 break;
                             }
 
