@@ -68,7 +68,7 @@ namespace PvsApiIfCtrl.Process
 				IntPtr.Zero);								//call from Application, so variable =  NULL
 
 			// Error level 1 maps to 1 and all other levels to -3, matching the enroll path.
-			if (rcApi != PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rcApi != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				//Error
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_Capture);
 				if (1u == errorInfo.ErrorLevel) {
@@ -84,7 +84,7 @@ namespace PvsApiIfCtrl.Process
 			// The captured record lives behind a framework handle and has to be fetched before it
 			// is copied into captureData.
 			uint rc = BioAPI_GetBIRFromHandle (handle, newTemplate, ref birTemp);
-			if (rc != PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rc != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				//not data acquisition
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_GetBIRFromHandle);
 				// The capture handle is freed on this failure path too, because the capture itself

@@ -73,7 +73,7 @@ namespace PvsApiIfCtrl.Process
 
 			// Any non-OK code is translated through GetErrorInfo; error level 1 maps to result 1
 			// and every other level to -3, so callers can tell the two classes apart.
-			if (rcApi != PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rcApi != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				//Error
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_Enroll);
 				if (1u == errorInfo.ErrorLevel) {
@@ -89,7 +89,7 @@ namespace PvsApiIfCtrl.Process
 			// The handle returned by BioAPI_Enroll refers to framework-owned data; the record must
 			// be fetched before it can be copied into the managed stream.
 			uint rc = BioAPI_GetBIRFromHandle (handle, newTemplate, ref birTemp);
-			if (rc != PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rc != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				//not data acquisition
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_GetBIRFromHandle);
 				// The BIR handle was allocated by the successful enroll, so it is released even

@@ -45,7 +45,7 @@ namespace PvsApiIfCtrl.Process
 			
 			// Invoke PvAPI_PresetIdentifyPopulation
 			uint rcApi = PvAPI_PresetIdentifyPopulation (handle, ref Population);
-			if (rcApi != PvsApiIfBioAPIConst.BioAPI_OK)
+			if (rcApi != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK)
 			{
 				// Error
 				FreePopulation (ref Population);

@@ -39,7 +39,7 @@ namespace PvsApiIfCtrl.Process
 			
 			// Error level 1 returns 1; a level other than 1 with detail 33816577 returns 4; every
 			// other failure returns -3.
-			if (rcApi != PvsApiIfBioAPIConst.BioAPI_OK)
+			if (rcApi != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK)
 			{
 				//Error
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.PvAPI_Sense);

@@ -106,7 +106,7 @@ namespace PvsApiIfCtrl.Process
 			// The result is stored rather than returned at once so the memory release below runs
 			// on both success and error paths.
 			int result;
-			if (rcApi == PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rcApi == PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				if(matchResult != 0 ) {
 					result = 2;
 				}

@@ -88,7 +88,7 @@ namespace PvsApiIfCtrl.Process
 			// A non-zero matchResult gives 2 and zero gives 3; an error level of 1 gives 1 and
 			// other errors give -3.
 			int result;
-			if (rcApi == PvsApiIfBioAPIConst.BioAPI_OK) {
+			if (rcApi == PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				if(matchResult != 0 ) {
 					result = 2;
 				}
