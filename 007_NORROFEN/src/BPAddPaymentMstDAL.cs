@@ -1,7 +1,6 @@
 using System.Data;
 using MySql.Data.MySqlClient;
 using Microsoft.ApplicationBlocks.Data;
-using BusinessEntity.Masters;
 
 namespace NORROFEN
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using Microsoft.ApplicationBlocks.Data;
-using DataAccessLayer;
 using MySql.Data.MySqlClient;
-using Utility;
 
 namespace NORROFEN
 

@@ -1,5 +1,4 @@
 using System.Data;
-using BusinessEntity;
 using Microsoft.ApplicationBlocks.Data;
 
 using MySql.Data.MySqlClient;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Microsoft.ApplicationBlocks.Data;
 using MySql.Data.MySqlClient;
-using BusinessEntity.Masters;
 using NORROFEN;
 using CylaRio;
 
