@@ -578,7 +578,7 @@ namespace PalmVein_Lib
         {
             PalmObj.EventCall("TestHand");
             Thread.Sleep(2000);
-            int ret = default, tmpRet;
+            int ret = default, tmpRet, score = 0;
             int num = 1;
             while (true)
             {
@@ -588,7 +588,7 @@ namespace PalmVein_Lib
                     break;
                 }
 
-                tmpRet = wrapperLib.Verify(0, ref stream);
+                tmpRet = wrapperLib.Verify(0, ref stream, ref score);
                 if (PalmClass.cancelFlg)
                 {
                     ret = 1;
@@ -769,11 +769,11 @@ namespace PalmVein_Lib
 
         private int IdentifyProc1N(ref string id)
         {
-            ArrayList tgtTemplatePoss;
+            ArrayList tgtTemplatePoss, tgtScores = new ArrayList();
             uint tgtCnt = 1u;
             tgtTemplatePoss = new ArrayList();
 
-            int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss);
+            int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
                 return 1;
 
@@ -795,10 +795,10 @@ namespace PalmVein_Lib
 
         private int IdentifyProc11(ref string id)
         {
-            ArrayList tgtTemplatePoss;
+            ArrayList tgtTemplatePoss, tgtScores = new ArrayList();
             uint tgtCnt = 1u;
             tgtTemplatePoss = new ArrayList();
-            int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss);
+            int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
                 return 1;
 
@@ -820,7 +820,7 @@ namespace PalmVein_Lib
 
         private int IdentifyProc1G(ref string id)
         {
-            ArrayList tgtTemplatePoss;
+            ArrayList tgtTemplatePoss, tgtScores = new ArrayList();
             uint tgtCnt = 1u;
             tgtTemplatePoss = new ArrayList();
             int ret;
@@ -829,7 +829,7 @@ namespace PalmVein_Lib
             ArrayList TmpIDs = (ArrayList)IDsList.Clone();
             int groupIndex = Conversions.ToInteger(GrpIndex_OR_EmpID);
             ArrayList GroupTempletes = (ArrayList)TmpTemplete[groupIndex];
-            ret = wrapperLib.Identify(GblSecurity, ref GroupTempletes, tgtCnt, ref tgtTemplatePoss);
+            ret = wrapperLib.Identify(GblSecurity, ref GroupTempletes, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
                 return 1;
             if (0 == ret)
