@@ -358,5 +358,15 @@ namespace NORROFEN
 
         private const string S_PROC_BILLING_RECEIPTCOUNT = "gym_billingReceipt_get_forReceiptCancelPopup";
 
+        private const string S_PROC_GETBILLINGDETAILSFORSMS = "proc_getBillingDetailsForSms";
+
+        public static DataTable getBillingDetailsForSms(MySqlParameter[] param)
+        {
+            using (MySqlConnection con = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(con, S_PROC_GETBILLINGDETAILSFORSMS, param).Tables[0];
+            }
+        }
+
     }
 }

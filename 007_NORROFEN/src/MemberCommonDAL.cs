@@ -553,5 +553,23 @@ namespace NORROFEN
                 return SqlHelper.ExecuteDataset(con, MemberCommonDAL.S_PROC_GETDISCOUNTCOUPONDETAILS, param).Tables[0];
             }
         }
+
+        const string S_gettotalpaymentforonemember = "gettotalpaymentforonemember";
+
+        public static DataTable GetTotalpaymentforOneMemberFor_dal(string tenantid, string memberCommonId)
+        {
+            using (MySqlConnection con = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(con, MemberCommonDAL.S_gettotalpaymentforonemember, tenantid, memberCommonId).Tables[0];
+            }
+        }
+
+        /// <summary>
+        /// The same procedure as PaymentSQL.update_Member_Common_balance, inside the caller's transaction.
+        /// </summary>
+        public static int Update_gym_membercommon_balance(MySqlTransaction tran, MySqlParameter[] param)
+        {
+            return PaymentSQL.update_Member_Common_balance(tran, param);
+        }
     }
 }

@@ -72,6 +72,31 @@ namespace NORROFEN
             return tenanttimezone;
         }
 
+        public static string GetCompanyTimeZone(int companyid)
+        {
+            string companytimezone = "";
+            System.Data.DataTable _dtCompany = SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "Company_GetSingle", new MySqlParameter("@comp_companyID", companyid)).Tables[0];
+            if (_dtCompany.Rows.Count > 0)
+            {
+                companytimezone = Convert.ToString(_dtCompany.Rows[0]["comp_Timezone"]);
+            }
+            return companytimezone;
+        }
+
+        /// <summary>
+        /// Reads a date/time text as the given zone's local time and returns it in UTC as
+        /// "yyyy-MM-dd HH:mm:ss"; an empty text stays empty.
+        /// </summary>
+        public static string ConvertToUtcDateTime(string localdatetime, string timezonename)
+        {
+            if (string.IsNullOrEmpty(localdatetime))
+            {
+                return "";
+            }
+            DateTime dt = DateTime.SpecifyKind(Convert.ToDateTime(localdatetime), DateTimeKind.Unspecified);
+            return TimeZoneInfo.ConvertTimeToUtc(dt, TimeZoneInfo.FindSystemTimeZoneById(timezonename)).ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
         public static DateTimeOffset ConvertTimeByTimeZone(string timezonename, DateTime ObjPriDate)
         {
             // An empty or blank name returns server local time, not ObjPriDate. A null name throws
