@@ -13,6 +13,7 @@ using AccessControl_V2_Service.Common;
 using AccessControl_V2_Service.DataAccessLayer;
 using AccessControl_V2_Service.Entities;
 using MySql.Data.MySqlClient;
+using Microsoft.ApplicationBlocks.Data;
 using System.Data;
 
 namespace AccessControl_V2_Service

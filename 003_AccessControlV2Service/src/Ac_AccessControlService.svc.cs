@@ -9,6 +9,7 @@ using System.Data;
 using AccessControl_V2_Service.Entities;
 using AccessControl_V2_Service.DataAccessLayer;
 using MySql.Data.MySqlClient;
+using Microsoft.ApplicationBlocks.Data;
 using AccessControl_V2_Service.Common;
 
 namespace AccessControl_V2_Service

@@ -3,10 +3,9 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Net.Mail;
-using AccessControl_V2_Service.BusinessEntity;
-using GripSMS;
 using Newtonsoft.Json.Linq;
 using MySql.Data.MySqlClient;
+using Microsoft.ApplicationBlocks.Data;
 
 namespace AccessControl_V2_Service.DataAccessLayer
 {
@@ -79,6 +78,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
         private const string S_AC_UPDATEFUTUREINACTIVEMEMBERSHIP = "Ac_UpdateFutureinactiveMembership";
         private const string S_Ac_V2_CENTRALIZED_LATESTACCESSVERIFICATIONCUSTOMER_GETCOUNT = "AC_V2_centralized_TotalCount_AVCustomer_GetAll_Sync";
         private const string S_Ac_V2_CENTRALIZED_LATESTMEMBERENROLLMENT_GETCOUNT = "Ac_V2_centralized_TotalCount_MemberEnrollment_GetAll_Sync";
+        private const string S_AC_V2_GETMEMBERSEARCHRESULT = "Ac_V2_GetMemberSearchResult";
         #endregion
 
         #region Data Readers
@@ -485,6 +485,14 @@ namespace AccessControl_V2_Service.DataAccessLayer
             return SqlHelper.ExecuteReader(conn, S_AC_V2_SYNC_GETLASTSYNCINFO, param);
         }
 
+        // Search the tenant's members
+        public static MySqlDataReader Ac_GetMemberSearchResult(MySqlParameter[] param)
+        {
+            MySqlConnection conn = GetConnection_Read();
+
+            return SqlHelper.ExecuteReader(conn, S_AC_V2_GETMEMBERSEARCHRESULT, param);
+        }
+
         // Get related machines
         public static MySqlDataReader Ac_AuthMachineTenantConfig_UsersRelatedMachines()
         {
@@ -827,7 +835,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                 dtSchedule.Rows.Add(dr);
             }
 
-            MySqlParameter[] param = { new MySqlParameter("@Type Parameter needs to be added", JsonConvert.SerializeObject(dtSchedule)) };
+            MySqlParameter[] param = { new MySqlParameter("@Ac_V2_Schedule_TVP", JsonConvert.SerializeObject(dtSchedule)) };
 
             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_AC_V2_SCHEDULE_MERGE, param));
         }
@@ -851,7 +859,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                 dtScheduleXref_Members.Rows.Add(dr);
             }
 
-            MySqlParameter[] param = { new MySqlParameter("@Type Parameter needs to be added", JsonConvert.SerializeObject(dtScheduleXref_Members)) };
+            MySqlParameter[] param = { new MySqlParameter("@Ac_V2_SchedulXref_Members_TVP", JsonConvert.SerializeObject(dtScheduleXref_Members)) };
 
             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_AC_V2_SCHEDULXREF_MEMBERS_MERGE, param));
         }
