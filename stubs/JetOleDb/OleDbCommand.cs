@@ -1,0 +1,136 @@
+// Stand-in for System.Data.OleDb.OleDbCommand over Jet: the Access SQL text is rewritten for SQLite
+// (JetSql) and run on the connection's SQLite database; the parameters are bound by position.
+using System.Collections.Generic;
+using System.Data.Common;
+using Microsoft.Data.Sqlite;
+
+namespace System.Data.OleDb
+{
+    public sealed class OleDbCommand : DbCommand
+    {
+        private OleDbConnection connection;
+        private OleDbTransaction transaction;
+        private readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
+        private SqliteCommand running;
+
+        public OleDbCommand()
+        {
+        }
+
+        public OleDbCommand(string commandText)
+        {
+            CommandText = commandText;
+        }
+
+        public OleDbCommand(string commandText, OleDbConnection connection)
+        {
+            CommandText = commandText;
+            this.connection = connection;
+        }
+
+        public OleDbCommand(string commandText, OleDbConnection connection, OleDbTransaction transaction)
+        {
+            CommandText = commandText;
+            this.connection = connection;
+            this.transaction = transaction;
+        }
+
+        public override string CommandText { get; set; }
+        public override int CommandTimeout { get; set; } = 30;
+        public override CommandType CommandType { get; set; } = CommandType.Text;
+        public override bool DesignTimeVisible { get; set; }
+        public override UpdateRowSource UpdatedRowSource { get; set; }
+
+        public new OleDbConnection Connection { get { return connection; } set { connection = value; } }
+        protected override DbConnection DbConnection { get { return connection; } set { connection = (OleDbConnection)value; } }
+
+        public new OleDbTransaction Transaction { get { return transaction; } set { transaction = value; } }
+        protected override DbTransaction DbTransaction { get { return transaction; } set { transaction = (OleDbTransaction)value; } }
+
+        public new OleDbParameterCollection Parameters { get { return parameters; } }
+        protected override DbParameterCollection DbParameterCollection { get { return parameters; } }
+
+        protected override DbParameter CreateDbParameter() { return new OleDbParameter(); }
+
+        public override void Cancel()
+        {
+            SqliteCommand command = running;
+            if (command != null) command.Cancel();
+        }
+
+        public override void Prepare()
+        {
+        }
+
+        /// <summary>The SQLite command for this command's text and parameters.</summary>
+        private SqliteCommand Build()
+        {
+            if (connection == null || connection.Inner == null) throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
+            string text = CommandText ?? "";
+            if (CommandType == CommandType.TableDirect) text = "SELECT * FROM [" + text + "]";
+            List<string> markers = new List<string>();
+            string sql = JetSql.Translate(text, markers);
+            SqliteCommand command = connection.Inner.CreateCommand();
+            command.CommandText = sql;
+            command.CommandTimeout = CommandTimeout;
+            OleDbTransaction tx = transaction ?? connection.CurrentTransaction;
+            if (tx != null && tx.Inner != null) command.Transaction = tx.Inner;
+            // Jet binds by position. A named parameter written more than once in the text is one
+            // parameter (given once) unless the command gives a value for each place it is written.
+            List<string> distinct = new List<string>();
+            foreach (string marker in markers) if (marker != null && distinct.FindIndex(d => string.Equals(d, marker, StringComparison.OrdinalIgnoreCase)) < 0) distinct.Add(marker);
+            bool byName = parameters.Count != markers.Count && !markers.Contains(null);
+            int needed = byName ? distinct.Count : markers.Count;
+            if (parameters.Count < needed) throw new InvalidOperationException("No value given for one or more required parameters.");
+            for (int i = 0; i < markers.Count; i++)
+            {
+                int index = byName ? distinct.FindIndex(d => string.Equals(d, markers[i], StringComparison.OrdinalIgnoreCase)) : i;
+                command.Parameters.Add(new SqliteParameter("?" + (i + 1).ToString(), JetSql.ToStored(parameters[index].Value)));
+            }
+            return command;
+        }
+
+        public new OleDbDataReader ExecuteReader()
+        {
+            return ExecuteReader(CommandBehavior.Default);
+        }
+
+        public new OleDbDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            SqliteCommand command = Build();
+            running = command;
+            return new OleDbDataReader(command, command.ExecuteReader(behavior & ~CommandBehavior.CloseConnection), (behavior & CommandBehavior.CloseConnection) != 0 ? connection : null);
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            return ExecuteReader(behavior);
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            // The database password (ALTER DATABASE PASSWORD) is Jet's own; the stand-in keeps none.
+            if ((CommandText ?? "").TrimStart().StartsWith("ALTER DATABASE PASSWORD", StringComparison.OrdinalIgnoreCase)) return 0;
+            using (SqliteCommand command = Build())
+            {
+                running = command;
+                try { return command.ExecuteNonQuery(); }
+                finally { running = null; }
+            }
+        }
+
+        public override object ExecuteScalar()
+        {
+            using (OleDbDataReader reader = ExecuteReader())
+            {
+                return reader.Read() ? reader.GetValue(0) : null;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            running = null;
+            base.Dispose(disposing);
+        }
+    }
+}
