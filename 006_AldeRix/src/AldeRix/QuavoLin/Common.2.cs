@@ -7,7 +7,7 @@ using Ionic.Zlib;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using AldeRix.VelneVik;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.CylaRio;
 using System.Linq;
 

@@ -36,7 +36,11 @@ namespace AldeRix.QuavoLin
         EXPIRED,
         SUSPENDED,
         CANCELLED,
-        ERRONEOUS
+        ERRONEOUS,
+        AdvanceFreeze,
+        EndOfSession,
+        Active = ACTIVE,
+        InFreeze = FREEZED
     }
 
     public enum ScheduleStatus
@@ -48,6 +52,12 @@ namespace AldeRix.QuavoLin
         CONFIRMED = 5,
         WAITLIST = 6,
         HOLD = 7
+    }
+
+    public enum EnumAppointmentStatus
+    {
+        ATTENDED = ScheduleStatus.ATTENDED,
+        Cancelled = ScheduleStatus.CANCELLED
     }
 
     public enum eApprovalType

@@ -10,15 +10,8 @@ using AldeRix.QuavoLin.Helper;
 
 namespace AldeRix.QuavoLin
 {
-    public class ScheduleBLL : AldeRix.CylaRio.Schedule
+    public partial class ScheduleBLL : AldeRix.CylaRio.Schedule
     {
-
-        #region rev_13_15sep2016
-
-        public string StatusId;
-        public int? LoggedInUser;
-
-        #endregion
 
         #region 2016-10-11 Bug ID 60332
         /// <summary>

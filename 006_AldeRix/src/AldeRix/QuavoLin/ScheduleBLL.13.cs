@@ -9,7 +9,6 @@ using AldeRix.QuavoLin.Helper;
 using System.Data;
 using System.Text;
 using System.Net.Mail;
-using QuavoLin;
 using PRITANIX;
 
 namespace AldeRix.QuavoLin

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.CylaRio;
 using AldeRix.VelneVik;
 using System.Collections;
@@ -10,9 +10,8 @@ using System.Net.Mail;
 using System.Data.Odbc;
 using System.Web.UI;
 using AldeRix.QuavoLin.Api;
-using AldeRix.NORROFEN;
+using NORROFEN;
 using Newtonsoft.Json;
-using AldeRix.QuavoLin.DRS_API;
 using MySql.Data.MySqlClient;
 
 namespace AldeRix.QuavoLin
@@ -242,7 +241,7 @@ namespace AldeRix.QuavoLin
                 bool isclsonbutton = false;
                 bool isMemberShipsetupAllowinAppt = false;
                 string chkarea = "no";
-                DataTable gymParameters = Helper.get_gymParameter("ChkBseMemshpWhleCreateAptmnt", false, TenantId);
+                DataTable gymParameters = global::NORROFEN.Helper.get_gymParameter("ChkBseMemshpWhleCreateAptmnt", false, TenantId);
                 if (gymParameters != null && gymParameters.Rows.Count > 0)
                 {
                     chkarea = Convert.ToString(gymParameters.Rows[0]["PRM_Value"]);

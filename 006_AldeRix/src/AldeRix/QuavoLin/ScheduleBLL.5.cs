@@ -1,6 +1,5 @@
 using AldeRix.CylaRio;
 using AldeRix.VelneVik;
-using AldeRix.VelneVik.Migration;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -472,7 +471,7 @@ namespace AldeRix.QuavoLin
             DataTable dt= new DataTable();
             // Reads the per-tenant setting that turns on the product-wise session-owner check. No
             // row, or any value other than "yes" (case-insensitive), skips validation.
-            dt = Helper.get_gymParameter("checksessionownerproductwiseforappointmentwith", false, Convert.ToString(TenantId));
+            dt = global::NORROFEN.Helper.get_gymParameter("checksessionownerproductwiseforappointmentwith", false, Convert.ToString(TenantId));
             if (dt.Rows.Count > 0)
             {
                 if(Convert.ToString(dt.Rows[0]["PRM_Value"]).ToLower()=="yes")

@@ -1,6 +1,5 @@
 using System;
 using AldeRix.CylaRio;
-using NorroFen;
 using System.Data;
 using AldeRix.VelneVik;
 using Microsoft.ApplicationBlocks.Data;
@@ -80,7 +79,7 @@ namespace AldeRix.QuavoLin
             // This is a per-tenant setting. Only the first returned row is read, and the check
             // runs only when that row's value is "yes" in any letter case. A missing setting or
             // any other value skips the check.
-            Ruleresult = Helper.get_gymParameter("checksessionownerproductwiseforappointmentwith", false, Convert.ToString(TenantId));
+            Ruleresult = global::NORROFEN.Helper.get_gymParameter("checksessionownerproductwiseforappointmentwith", false, Convert.ToString(TenantId));
             if (Ruleresult.Rows.Count > 0)
             {
                 if (Convert.ToString(Ruleresult.Rows[0]["PRM_Value"]).ToLower() == "yes")

@@ -11,14 +11,8 @@ namespace AldeRix.QuavoLin
     /// Business logic for schedules. It reads its inputs from the inherited Schedule properties and
     /// passes them to ScheduleDAL as named MySQL parameters.
     /// </summary>
-    public class ScheduleBLL : Schedule
+    public partial class ScheduleBLL : Schedule
     {
-        /// <summary>
-        /// Optional. When set, Schedule_GetByXREF_ScheduleId reads inside this transaction instead
-        /// of its own connection.
-        /// </summary>
-        public MySqlTransaction tran;
-        public String StatusId;
 
         /// <summary>
         /// Writes the current Repeat_Summary for the schedule identified by vGuid.

@@ -11,7 +11,6 @@ using AldeRix.QuavoLin.Helper;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using AldeRix.PritaNix.Model;
 
 namespace AldeRix.QuavoLin
 {

@@ -18,7 +18,7 @@ namespace AldeRix.QuavoLin
     /// Business-layer user class. The new fields hide base members of the same name so they can be
     /// nullable; null means "no filter" when parameters are built.
     /// </summary>
-    public class Users : CylaRio.Users
+    public partial class Users : CylaRio.Users
     {
 
         string AccessStatus = "Access Granted";

@@ -430,7 +430,7 @@ namespace AldeRix.QuavoLin.Api
                 // The current XREF_ScheduleId is passed, which presumably keeps the session from
                 // conflicting with itself. The out flags report a room clash and a host clash
                 // separately, and NotAvailableDate holds the clashing day.
-                ScheduleBLL.CheckRoom_TrainerAvailability(tmpSelectedDates, Convert.ToInt32(sch_class_update.TenantId), Convert.ToInt32(sch_class_update.HostUserId), Convert.ToInt32(sch_class_update.RoomId), JSONConversion.assignString(openHr), JSONConversion.assignString(closeHr), JSONConversion.assignLong(objSchedule_class_update.XREF_ScheduleId), out IsRoomNotAvailable, out IsHostNotAvailable, out NotAvailableDate);
+                ScheduleBLL.CheckRoom_TrainerAvailability(tmpSelectedDates, Convert.ToInt32(sch_class_update.TenantId), Convert.ToInt32(sch_class_update.HostUserId), Convert.ToInt32(sch_class_update.RoomId), JSONConversion.assignString(openHr), JSONConversion.assignString(closeHr), JSONConversion.assignLong(objSchedule_class_update.XREF_ScheduleId), ref IsRoomNotAvailable, ref IsHostNotAvailable, ref NotAvailableDate);
 
                 // A room clash blocks the request only when the class does not allow room
                 // overlapping. The flag is stored as text, and both "false" and "0" count as
@@ -618,7 +618,7 @@ namespace AldeRix.QuavoLin.Api
                                                                     sch_class_update.HostUserId.Value,
                                                                     Convert.ToString(string.Join(",", JSONConversion.assignString(OldSelectedMemberIDs).Split(','))),
                                                                     string.Join(",", JSONConversion.assignString(SelectedMemberStatuses).Split(',')),
-                                                                    out dt_SendSMS);
+                                                                    ref dt_SendSMS);
                     if (!ForClassSMS)
                     {
                         if (dt_SendSMS.Rows.Count > 0)
@@ -756,7 +756,7 @@ namespace AldeRix.QuavoLin.Api
                             // The member's session pass is checked inside the open transaction. On
                             // failure, everything written so far, including the schedule update,
                             // is rolled back.
-                            if (!sch_class_update.IsSessionAvailable(objXrefMembers[ictr].MemberId, out objhashtable_MemberSchedule, out s_Message))
+                            if (!sch_class_update.IsSessionAvailable(objXrefMembers[ictr].MemberId, ref objhashtable_MemberSchedule, ref s_Message))
                             {
                                 Tran.Rollback();
                                 sr = new AldeRix.CylaRio.Api.Response();
@@ -914,7 +914,7 @@ namespace AldeRix.QuavoLin.Api
                 s.StartDate = StartDateTime;
                 s.EndDate = EndDateTime;
 
-                bool confirms = s.IsSessionAvailable(iMemberId, out objhashtable_MemberSchedule, out s_Message);
+                bool confirms = s.IsSessionAvailable(iMemberId, ref objhashtable_MemberSchedule, ref s_Message);
 
                 r.success = confirms;
                 r.message = s_Message;
@@ -966,7 +966,7 @@ namespace AldeRix.QuavoLin.Api
                 string s_message = "";
                 // The capacity check runs before the transaction. A false result means the move
                 // from the old status to the new one would exceed the class limits.
-                cancelFlag = ScheduleBLL.ClassCapacity_Validate(OldAppointmentStatus, NewAppointmentStatus, lSchedule_XREF_ScheduleId, out s_message);
+                cancelFlag = ScheduleBLL.ClassCapacity_Validate(OldAppointmentStatus, NewAppointmentStatus, lSchedule_XREF_ScheduleId, ref s_message);
                 //If Class Size Exceeds Class Attendees
                 if (!cancelFlag)
                 {
@@ -1011,7 +1011,7 @@ namespace AldeRix.QuavoLin.Api
                                                         NewAppointmentStatus,
                                                         CancellationReason,
                                                         false,
-                                                        out s_Message);
+                                                        ref s_Message);
 
                     if (results > 0)
                     {
@@ -1040,7 +1040,7 @@ namespace AldeRix.QuavoLin.Api
                             // data.
                             sch.tran.Commit();
                             //sendmobiletext
-                            Common.SendAppointmentSMS("CLASS STATUS UPDATE", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
+                            AldeRix.QuavoLin.Common.SendAppointmentSMS("CLASS STATUS UPDATE", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                             r = new AldeRix.CylaRio.Api.Response();
                             r.success = true;
                             r.message = "true.";
@@ -1077,20 +1077,20 @@ namespace AldeRix.QuavoLin.Api
                                                         NewAppointmentStatus,
                                                         CancellationReason,
                                                         false,
-                                                        out s_Message, false);
+                                                        ref s_Message, false);
 
                     if (results > 0)
                     {
                         if (NewAppointmentStatus == 3)
                         {
-                            Common.SendAppointmentSMS_ForUsers("Appointment Cancelled for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
+                            AldeRix.QuavoLin.Common.SendAppointmentSMS_ForUsers("Appointment Cancelled for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                         }
                         else if (NewAppointmentStatus == 1)
                         {
-                            Common.SendAppointmentSMS_ForUsers("Appointment Creation for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
+                            AldeRix.QuavoLin.Common.SendAppointmentSMS_ForUsers("Appointment Creation for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                         }
                         //This is for sending mobile text message.
-                        Common.SendAppointmentSMS("Appointment Status Update", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
+                        AldeRix.QuavoLin.Common.SendAppointmentSMS("Appointment Status Update", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
 
                         //For trainer commission updation.
                         sch.TenantId = iAppointmentResultId;
@@ -1215,7 +1215,7 @@ namespace AldeRix.QuavoLin.Api
                                 sch.EndDate = (System.DateTimeOffset)dt.Rows[0]["EndDate"];
                                 // The pass check uses this row's tenant, purpose and times, which
                                 // are set on sch just before the call.
-                                if (!sch.IsSessionAvailable(objXrefMembers[ictr].MemberId, out objhashtable_MemberSchedule, out s_Message))
+                                if (!sch.IsSessionAvailable(objXrefMembers[ictr].MemberId, ref objhashtable_MemberSchedule, ref s_Message))
                                 {
                                     Tran.Rollback();
                                     r = new AldeRix.CylaRio.Api.Response();

@@ -17,7 +17,7 @@ namespace AldeRix.QuavoLin.Helper
             // so calling this never throws back into the caller.
             try
             {
-                XmlFileErrorLog xml = new XmlFileErrorLog(AldeRix.VelneVik.Helper.GetAppConfigValue_bykey("errorlog"));
+                XmlFileErrorLog xml = new XmlFileErrorLog(global::NORROFEN.Helper.GetAppConfigValue_bykey("errorlog"));
 
                 xml.ApplicationName = "AppName";
                 xml.Log(new Error(ex));
