@@ -188,11 +188,11 @@ namespace PvsApiIfCtrl.Process
 					try
 					{
 						//Biometrics Data
-						IntPtr birArray = new IntPtr(members.ToInt32() + Marshal.SizeOf( typeof(IntPtr) ) * i);
+						IntPtr birArray = new IntPtr(members.ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * i);
                         						
 						IntPtr mbBir = Marshal.AllocCoTaskMem( Marshal.SizeOf( typeof(PvsApiIfBioAPIBir) ) );
 						Marshal.StructureToPtr( bir, mbBir, false );
-						Marshal.WriteInt32( birArray, mbBir.ToInt32() );
+						Marshal.WriteIntPtr( birArray, mbBir );
 					}
 					catch ( OutOfMemoryException e )
 					{
@@ -239,9 +239,9 @@ namespace PvsApiIfCtrl.Process
 			{
 				for ( int i =0 ; i < birArray.NumberOfMembers ; i++ )
 				{
-					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt32() + Marshal.SizeOf( typeof(IntPtr) ) * i);
+					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * i);
 					// Null slots are ones never filled because building stopped early.
-					IntPtr members = new IntPtr(Marshal.ReadInt32( birPtr ));
+					IntPtr members = Marshal.ReadIntPtr( birPtr );
 					if(IntPtr.Zero != members)
 					{
 						//Destroy
@@ -279,7 +279,7 @@ namespace PvsApiIfCtrl.Process
 
 			for ( int i =0 ; i < numberOfResults ; i++ )
 			{
-				IntPtr candidatePtr = new IntPtr(pCandidateList.ToInt32() + 
+				IntPtr candidatePtr = new IntPtr(pCandidateList.ToInt64() + 
 					Marshal.SizeOf( typeof(PvsApiIfBioAPICandidate) ) * i);
 				PvsApiIfBioAPICandidate candidate = (PvsApiIfBioAPICandidate)Marshal.PtrToStructure( 
 					candidatePtr
@@ -287,8 +287,8 @@ namespace PvsApiIfCtrl.Process
 
 				for ( int j =0 ; j < birArray.NumberOfMembers ; j++ )
 				{
-					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt32() + Marshal.SizeOf( typeof(IntPtr) ) * j);
-					IntPtr members = new IntPtr(Marshal.ReadInt32( birPtr ));
+					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * j);
+					IntPtr members = Marshal.ReadIntPtr( birPtr );
 					// The native side reports the matched member's address, which is turned back
 					// into its list index. Candidates that match no member are dropped.
 					if(candidate.BIRInArray == members)
