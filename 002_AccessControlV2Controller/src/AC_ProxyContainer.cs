@@ -245,7 +245,7 @@ namespace AccessControl_V2_Controller
         /// Reads only the first row of the returned table, giving "ip - host". An empty table
         /// throws inside the try, so the method then returns an empty string.
         /// </summary>
-        public string get_IP_Host()
+        public string IP_Host { get
         {
             InstanceContext instanceContext = new InstanceContext(this);
 
@@ -276,7 +276,7 @@ namespace AccessControl_V2_Controller
                 proxy.Abort();
             }
             return ip;
-        }
+        } }
 
         /// <summary>
         /// The enrollment array is fetched but not returned or stored. Passing null as the

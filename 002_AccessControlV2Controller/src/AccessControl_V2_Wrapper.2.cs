@@ -7,7 +7,6 @@ using System.Data;
 using AccessControl_V2_Controller.AccessControlService;
 using System.Windows.Forms;
 using System.Globalization;
-using AuthCredService;
 using System.Data.SqlClient;
 
 namespace AccessControl_V2_Controller

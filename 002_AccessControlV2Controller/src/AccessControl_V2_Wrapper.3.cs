@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using AccessControl_V2_Controller.Common;
 using AccessControl_V2_Controller.AccessControlService;
-using AccessControl_V2_Controller.PreSyncService;
 
 namespace AccessControl_V2_Controller
 {

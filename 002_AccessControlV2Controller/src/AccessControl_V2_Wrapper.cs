@@ -10,7 +10,7 @@ namespace AccessControl_V2_Controller
 {
 	public partial class AccessControl_V2_Wrapper
 	{
-		public System.Data.OleDb.OleDbConnection GetOleDbConnection()
+		public System.Data.OleDb.OleDbConnection getOleDbConnection()
 		{
 			return Common.Common.getOleDbConnection();
 		}

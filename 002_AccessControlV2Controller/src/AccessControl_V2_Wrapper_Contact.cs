@@ -6,7 +6,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using AccessControl_V2_Controller.Common;
 using AccessControl_V2_Controller.AccessControlService;
-using AccessControl_V2_Controller.Log;
 using System.Data.OleDb;
 using System.Data;
 #endregion

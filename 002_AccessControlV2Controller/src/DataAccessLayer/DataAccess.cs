@@ -11,7 +11,7 @@ namespace AccessControl_V2_Controller.DataAccessLayer
         public static string getCurrentSyncIP()
         {
             string syncIPAddress = "";
-            using (OleDbConnection connection = DataProvider.GetConnection())
+            using (OleDbConnection connection = Common.Common.getOleDbConnection())
             {
                 try
                 {
@@ -50,7 +50,7 @@ namespace AccessControl_V2_Controller.DataAccessLayer
 
         public static void updatesyncStatus()
         {
-            using (OleDbConnection conn = DataProvider.GetConnection())
+            using (OleDbConnection conn = Common.Common.getOleDbConnection())
             {
                 try
                 { 
@@ -79,7 +79,7 @@ namespace AccessControl_V2_Controller.DataAccessLayer
         {
             Tuple<string,string>  memberid=null;
 
-            using (OleDbConnection connection = DataProvider.GetConnection())
+            using (OleDbConnection connection = Common.Common.getOleDbConnection())
             {
                 try
                 {
@@ -129,7 +129,7 @@ namespace AccessControl_V2_Controller.DataAccessLayer
 
         public static bool usertpcheckfromdeviceanddatabase(long Memberid, string recordtype, string usertimestamp)
         {
-            using (OleDbConnection connection = DataProvider.GetConnection())
+            using (OleDbConnection connection = Common.Common.getOleDbConnection())
             {
                 try
                 {
