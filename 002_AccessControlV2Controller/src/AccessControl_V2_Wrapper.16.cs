@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 using AccessControl_V2_Controller.Common;
@@ -64,6 +65,28 @@ namespace AccessControl_V2_Controller
                 conn.Open();
                 new OleDbCommand("DELETE FROM ac_deviceexistingdata", conn).ExecuteNonQuery();
             }
+        }
+
+        /// <summary>
+        /// The staff lookup of the attendance screens: a verification (1:1) mode finds the staff
+        /// member by enrollment key, an identification mode lists all active staff.
+        /// </summary>
+        public bool Verify_DataExist_ForStaff_Attendance(string key, Common.Common.VerificatinoMode mode, ref ArrayList oStaff, ref ArrayList oPalmVein)
+        {
+            bool oneToOne = mode == Common.Common.VerificatinoMode.VERIFY || mode == Common.Common.VerificatinoMode.OneToOne
+                || mode == Common.Common.VerificatinoMode.ONETOONE || mode == Common.Common.VerificatinoMode.VERIFICATION || mode == Common.Common.VerificatinoMode.OnetoOne;
+            return Verify_StaffDataExist(key, oneToOne ? Common.Common.VerificatinoMode.OnetoOne : Common.Common.VerificatinoMode.OnetoN, ref oStaff, ref oPalmVein);
+        }
+
+        /// <summary>The staff member's latest five shift punches with their shift timing, newest first.</summary>
+        public bool GetLastFiveRecords(string userId, ref DataTable records)
+        {
+            OleDbParameter[] para = { new OleDbParameter("@UserId", userId) };
+            records = Common.Common.oleDbExecuteDataSet("SELECT TOP 5 ust.UserShiftTimeStamp, sm.StartTime, sm.EndTime, ust.timeInOut, ust.CenterName, " +
+                "IIF(ust.LateReason <> '', 'Late', IIF(ust.EarlyReason <> '', 'Early', 'On Time')) AS Status " +
+                "FROM Ac_UserShiftTimeStamp ust LEFT JOIN ShiftMaster sm ON ust.SubShiftID = sm.SubShiftID " +
+                "WHERE ust.UserId = ? ORDER BY ust.UserShiftTimeStamp DESC", para);
+            return records.Rows.Count > 0;
         }
     }
 }
