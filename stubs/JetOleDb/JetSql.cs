@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace System.Data.OleDb
@@ -136,12 +137,71 @@ namespace System.Data.OleDb
             return sb.ToString();
         }
 
+        /// <summary>
+        /// The columns that parameter markers are written into, as Jet converts a value to the type
+        /// of the column it is stored in: marker number to column, for INSERT INTO t (c, ...)
+        /// VALUES (?n, ...) and for UPDATE t SET c = (an expression holding ?n).
+        /// </summary>
+        internal static Dictionary<int, string> Targets(string sql, out string table)
+        {
+            Dictionary<int, string> targets = new Dictionary<int, string>();
+            table = null;
+            Match insert = Regex.Match(sql, @"^\s*INSERT\s+INTO\s+\[?(\w+)\]?\s*\(([^)]*)\)\s*VALUES\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (insert.Success)
+            {
+                table = insert.Groups[1].Value;
+                string[] columns = insert.Groups[2].Value.Split(',');
+                List<string> values = SplitTopLevel(insert.Groups[3].Value);
+                for (int i = 0; i < columns.Length && i < values.Count; i++)
+                {
+                    Match marker = Regex.Match(values[i], @"^\s*\?(\d+)\s*$");
+                    if (marker.Success) targets[int.Parse(marker.Groups[1].Value)] = columns[i].Trim().Trim('[', ']');
+                }
+                return targets;
+            }
+            Match update = Regex.Match(sql, @"^\s*UPDATE\s+\[?(\w+)\]?\s+SET\s+(.*?)(?:\bWHERE\b.*)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (update.Success)
+            {
+                table = update.Groups[1].Value;
+                foreach (string assignment in SplitTopLevel(update.Groups[2].Value))
+                {
+                    int eq = assignment.IndexOf('=');
+                    if (eq < 0) continue;
+                    string column = assignment.Substring(0, eq).Trim().Trim('[', ']');
+                    foreach (Match marker in Regex.Matches(assignment.Substring(eq + 1), @"\?(\d+)")) targets[int.Parse(marker.Groups[1].Value)] = column;
+                }
+            }
+            return targets;
+        }
+
+        private static List<string> SplitTopLevel(string list)
+        {
+            List<string> parts = new List<string>();
+            int depth = 0, start = 0;
+            bool quoted = false;
+            for (int i = 0; i < list.Length; i++)
+            {
+                char c = list[i];
+                if (c == '\'') quoted = !quoted;
+                else if (quoted) continue;
+                else if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (c == ',' && depth == 0) { parts.Add(list.Substring(start, i - start)); start = i + 1; }
+            }
+            parts.Add(list.Substring(start));
+            return parts;
+        }
+
+        internal static bool TryParseDate(string text, out DateTime d)
+        {
+            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out d)
+                || DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out d);
+        }
+
         internal static DateTime ParseDate(string text)
         {
             DateTime d;
-            text = text.Trim();
-            if (DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out d)) return d;
-            if (DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out d)) return d;
+            if (TryParseDate(text, out d)) return d;
             throw new FormatException("Syntax error in date '" + text + "'.");
         }
 

@@ -82,10 +82,20 @@ namespace System.Data.OleDb
             bool byName = parameters.Count != markers.Count && !markers.Contains(null);
             int needed = byName ? distinct.Count : markers.Count;
             if (parameters.Count < needed) throw new InvalidOperationException("No value given for one or more required parameters.");
+            string table;
+            Dictionary<int, string> targets = JetSql.Targets(sql, out table);
             for (int i = 0; i < markers.Count; i++)
             {
                 int index = byName ? distinct.FindIndex(d => string.Equals(d, markers[i], StringComparison.OrdinalIgnoreCase)) : i;
-                command.Parameters.Add(new SqliteParameter("?" + (i + 1).ToString(), JetSql.ToStored(parameters[index].Value)));
+                object value = parameters[index].Value;
+                string column;
+                // Text written into a Date/Time column is stored as a date, as Jet converts it.
+                if (value is string && ((string)value).Trim() != "" && targets.TryGetValue(i + 1, out column) && connection.ColumnType(table, column) == typeof(DateTime))
+                {
+                    DateTime date;
+                    if (JetSql.TryParseDate((string)value, out date)) value = date;
+                }
+                command.Parameters.Add(new SqliteParameter("?" + (i + 1).ToString(), JetSql.ToStored(value)));
             }
             return command;
         }

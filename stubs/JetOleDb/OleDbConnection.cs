@@ -72,6 +72,18 @@ namespace System.Data.OleDb
             }
         }
 
+        /// <summary>The type Jet gives for a column of a table (from its declared type), or null.</summary>
+        internal Type ColumnType(string table, string column)
+        {
+            using (SqliteCommand info = Inner.CreateCommand())
+            {
+                info.CommandText = "SELECT type FROM pragma_table_info($table) WHERE name = $column COLLATE NOCASE";
+                info.Parameters.AddWithValue("$table", table);
+                info.Parameters.AddWithValue("$column", column);
+                return JetSql.TypeOfDeclared(info.ExecuteScalar() as string);
+            }
+        }
+
         public override void Close()
         {
             if (Inner != null)

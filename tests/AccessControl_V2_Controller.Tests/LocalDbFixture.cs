@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Threading;
+using AccessControl_V2_Controller.AccessControlService;
+using AccessControl_V2_Controller.Common;
+
+namespace AccessControl_V2_Controller.Tests
+{
+    /// <summary>
+    /// The kiosk's local database as 001 App.CheckifDbExist leaves it: the DB folder exists and the
+    /// database opens (the Jet stand-in creates it from DbTemplate\AccessControl_V2.sql). Each test
+    /// works on its own member/user ids, so runs and other tests do not meet.
+    /// </summary>
+    public static class LocalDb
+    {
+        private static int lastId = (int)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond % 100000000) * 10;
+
+        static LocalDb()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Common.Common.getOleDbConnection().DataSource));
+        }
+
+        public static int NewId()
+        {
+            return Interlocked.Increment(ref lastId);
+        }
+
+        public static DataTable Query(string sql)
+        {
+            return Common.Common.oleDbExecuteDataSet(sql, null);
+        }
+
+        /// <summary>A membership as the server sends it in a sync, written by the kiosk's own writer.</summary>
+        public static Ac_AccessVerification Membership(int memberid, DateTime from, DateTime to, string status = "1", string sessionType = "Days", int useable = 30, int used = 0, string slotFrom = "00:00", string slotTo = "23:59")
+        {
+            Ac_AccessVerification av = new Ac_AccessVerification
+            {
+                AccessVerficationCustomerId = NewId(), Tenantid = 1, CompanyId = 1, MemberID = memberid, MemberName = "Member " + memberid,
+                ProductId = 11, ProductName = "Gym Monthly", ProductType = 7, ProductTypeName = "Gym", MemberProductInfoId = NewId(),
+                ValidFrom = from, ValidTo = to, Status = status, SessionType = sessionType, UseableDays = useable, UsedDays = used,
+                TimingFrom1 = slotFrom, TimingsTo1 = slotTo, TimingFrom2 = "", TimingsTo2 = "", TimingFrom3 = "", TimingsTo3 = "", TimingFrom4 = "", TimingsTo4 = "", TimingFrom5 = "", TimingsTo5 = "",
+                BasePrty1 = 0, BasePrty2 = 0, BasePrty3 = 0, CreatedDate = from, Updateddate = from, SessionOwnerName = "", Min_Freezing_day = 7, Max_Freezing_day = 30,
+            };
+            new AccessControl_V2_Wrapper().Ac_AccessVerification_WritetoClient(new List<Ac_AccessVerification> { av });
+            return av;
+        }
+    }
+}
