@@ -66,7 +66,7 @@ static state_cb gui_state;
 static void *gui_state_ctx;
 static volatile int capturing, cancel_requested;
 static void *preset_array; /* BioAPI_BIR_ARRAY_POPULATION* of the preset population */
-static uint32_t profile[32];
+static uint32_t guide_mode = 1; /* profile 0x11: 0 no guidance, 1 guidance */
 static uint8_t *bir_handles[MAX_BIR_HANDLES]; /* header + template, by BIR handle - 1 */
 
 static uint32_t fail(uint32_t level, uint32_t code, uint32_t detail)
@@ -93,7 +93,7 @@ static int check_handle(uint32_t handle)
 
 static void guide(uint32_t message)
 {
-    if (gui_state) gui_state(gui_state_ctx, GUI_MESSAGE_PROVIDED, 0, message, 0, NULL);
+    if (gui_state && guide_mode) gui_state(gui_state_ctx, GUI_MESSAGE_PROVIDED, 0, message, 0, NULL);
 }
 
 /* Reads the palm in front of the sensor into a template; 0 when no palm is there. */
@@ -252,12 +252,12 @@ uint32_t PvAPI_PreSetProfile(uint32_t flag, const void *data, uint32_t size, voi
     return 0;
 }
 
+/* Of the profile items only the guidance mode (0x11) changes what a file sensor does. */
 uint32_t PvAPI_SetProfile(uint32_t handle, uint32_t flag, uint32_t param1, uint32_t param2, uint32_t reserve)
 {
     (void)param2; (void)reserve;
     if (!check_handle(handle)) return last_error.ErrorDetail;
-    if (flag >= sizeof profile / sizeof profile[0]) return fail(LEVEL_ERROR, CODE_USER, DETAIL_PARAMETER);
-    profile[flag] = param1;
+    if (flag == 0x11) guide_mode = param1;
     return 0;
 }
 
