@@ -4,7 +4,7 @@
 -- BIT = Yes/No, DOUBLE = Double, TEXT = Text/Memo (compared without case, as Jet does),
 -- LONGBINARY = OLE Object; INTEGER PRIMARY KEY AUTOINCREMENT = AutoNumber.
 
-CREATE TABLE [ac_accessverificationcustomer] (
+CREATE TABLE IF NOT EXISTS [ac_accessverificationcustomer] (
   [AccessVerificationCustomerId] INTEGER,
   [BasePrty1] INTEGER,
   [BasePrty2] INTEGER,
@@ -48,7 +48,7 @@ CREATE TABLE [ac_accessverificationcustomer] (
   [ValidTo] DATETIME
 );
 
-CREATE TABLE [Ac_AuthMachineTenantConfig] (
+CREATE TABLE IF NOT EXISTS [Ac_AuthMachineTenantConfig] (
   [Appointment_Attendance] TEXT COLLATE NOCASE,
   [AuthGroupId] INTEGER,
   [AuthGroupName] TEXT COLLATE NOCASE,
@@ -97,26 +97,26 @@ CREATE TABLE [Ac_AuthMachineTenantConfig] (
   [VerificationMode] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [ac_deviceexistingdata] (
+CREATE TABLE IF NOT EXISTS [ac_deviceexistingdata] (
   [devicedata] TEXT COLLATE NOCASE,
   [MachineId] INTEGER,
   [RecordType] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [ac_devices] (
+CREATE TABLE IF NOT EXISTS [ac_devices] (
   [ipaddress] TEXT COLLATE NOCASE,
   [lastsyncdate] DATETIME,
   [MachineId] INTEGER
 );
 
-CREATE TABLE [ac_devicesyncdata] (
+CREATE TABLE IF NOT EXISTS [ac_devicesyncdata] (
   [MachineId] INTEGER,
   [MemberId] INTEGER,
   [RecordType] TEXT COLLATE NOCASE,
   [SyncDate] DATETIME
 );
 
-CREATE TABLE [Ac_ErrorLog] (
+CREATE TABLE IF NOT EXISTS [Ac_ErrorLog] (
   [Erlo_CreatedDate] DATETIME,
   [Erlo_ErrorMessage] TEXT COLLATE NOCASE,
   [Erlo_EventId] INTEGER,
@@ -128,13 +128,13 @@ CREATE TABLE [Ac_ErrorLog] (
   [Erlo_TenantId] INTEGER
 );
 
-CREATE TABLE [ac_machinetp] (
+CREATE TABLE IF NOT EXISTS [ac_machinetp] (
   [id] INTEGER,
   [MachineId] INTEGER,
   [TP] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [ac_memberaccessstatus] (
+CREATE TABLE IF NOT EXISTS [ac_memberaccessstatus] (
   [CLEARTEMPLATE] TEXT COLLATE NOCASE,
   [DeniedStatus] TEXT COLLATE NOCASE,
   [MemberId] INTEGER,
@@ -162,7 +162,7 @@ CREATE TABLE [ac_memberaccessstatus] (
   [ValidTo] DATETIME
 );
 
-CREATE TABLE [Ac_MemberEnrollment] (
+CREATE TABLE IF NOT EXISTS [Ac_MemberEnrollment] (
   [AnniversaryDate] DATETIME,
   [AuthGroupId] INTEGER,
   [Balance_Due] DOUBLE,
@@ -207,7 +207,7 @@ CREATE TABLE [Ac_MemberEnrollment] (
   [UserId] INTEGER
 );
 
-CREATE TABLE [Ac_MemberTimeStamp] (
+CREATE TABLE IF NOT EXISTS [Ac_MemberTimeStamp] (
   [AccessStatus] BIT,
   [AccessStatusReason] TEXT COLLATE NOCASE,
   [AccessVerificationId] INTEGER,
@@ -236,7 +236,7 @@ CREATE TABLE [Ac_MemberTimeStamp] (
   [VerifiedTime] DATETIME
 );
 
-CREATE TABLE [AC_ReciprocityTenantGroup] (
+CREATE TABLE IF NOT EXISTS [AC_ReciprocityTenantGroup] (
   [CityId] INTEGER,
   [CompanyId] INTEGER,
   [CountryId] INTEGER,
@@ -251,14 +251,14 @@ CREATE TABLE [AC_ReciprocityTenantGroup] (
   [UpdatedDate] DATETIME
 );
 
-CREATE TABLE [ac_syncdevice] (
+CREATE TABLE IF NOT EXISTS [ac_syncdevice] (
   [EventId] INTEGER,
   [MachineId] INTEGER,
   [SyncDate] DATETIME,
   [TableName] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [ac_syncmembertimestamp] (
+CREATE TABLE IF NOT EXISTS [ac_syncmembertimestamp] (
   [AccessStatus] BIT,
   [AccessStatusReason] TEXT COLLATE NOCASE,
   [CreatedDate] DATETIME,
@@ -277,14 +277,14 @@ CREATE TABLE [ac_syncmembertimestamp] (
   [TimeStampTenantid] INTEGER
 );
 
-CREATE TABLE [ac_syncstatus] (
+CREATE TABLE IF NOT EXISTS [ac_syncstatus] (
   [EndDateTime] DATETIME,
   [StartDateTime] DATETIME,
   [SyncInitBy] TEXT COLLATE NOCASE,
   [SyncInProgress] INTEGER
 );
 
-CREATE TABLE [AC_Users] (
+CREATE TABLE IF NOT EXISTS [AC_Users] (
   [AccessTemplateRights] TEXT COLLATE NOCASE,
   [AuthGroupId] INTEGER,
   [BirthDate] DATETIME,
@@ -336,7 +336,7 @@ CREATE TABLE [AC_Users] (
   [UserName] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [Ac_UserShift] (
+CREATE TABLE IF NOT EXISTS [Ac_UserShift] (
   [CenterId] INTEGER,
   [Comments] TEXT COLLATE NOCASE,
   [EventId] INTEGER,
@@ -350,7 +350,7 @@ CREATE TABLE [Ac_UserShift] (
   [userShiftID] INTEGER PRIMARY KEY AUTOINCREMENT
 );
 
-CREATE TABLE [Ac_UserShiftTimeStamp] (
+CREATE TABLE IF NOT EXISTS [Ac_UserShiftTimeStamp] (
   [CenterId] INTEGER,
   [CenterName] TEXT COLLATE NOCASE,
   [EarlyComments] TEXT COLLATE NOCASE,
@@ -377,7 +377,7 @@ CREATE TABLE [Ac_UserShiftTimeStamp] (
   [VerifiedTime] DATETIME
 );
 
-CREATE TABLE [Ac_UserTimeStamp] (
+CREATE TABLE IF NOT EXISTS [Ac_UserTimeStamp] (
   [AccessStatus] BIT,
   [AccessStatusReason] TEXT COLLATE NOCASE,
   [AuthMachineType] INTEGER,
@@ -400,7 +400,7 @@ CREATE TABLE [Ac_UserTimeStamp] (
   [VerifiedTime] DATETIME
 );
 
-CREATE TABLE [CityMaster] (
+CREATE TABLE IF NOT EXISTS [CityMaster] (
   [Cima_City_StdCode] TEXT COLLATE NOCASE,
   [Cima_CityCode] INTEGER,
   [Cima_CityName] TEXT COLLATE NOCASE,
@@ -411,7 +411,7 @@ CREATE TABLE [CityMaster] (
   [Sync_Type] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [CountryMaster] (
+CREATE TABLE IF NOT EXISTS [CountryMaster] (
   [Coma_CreatedDate] DATETIME,
   [Coma_Id] INTEGER,
   [Coma_Name] TEXT COLLATE NOCASE,
@@ -422,7 +422,7 @@ CREATE TABLE [CountryMaster] (
   [Sync_Type] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [MemberProduct_Freeze] (
+CREATE TABLE IF NOT EXISTS [MemberProduct_Freeze] (
   [CampaginId] INTEGER,
   [Comment] TEXT COLLATE NOCASE,
   [Comments] TEXT COLLATE NOCASE,
@@ -443,7 +443,7 @@ CREATE TABLE [MemberProduct_Freeze] (
   [UpdatedDate] DATETIME
 );
 
-CREATE TABLE [Schedule] (
+CREATE TABLE IF NOT EXISTS [Schedule] (
   [CancellationReason] TEXT COLLATE NOCASE,
   [ClassStatus] TEXT COLLATE NOCASE,
   [ClientXref_ScheduleId] INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -482,7 +482,7 @@ CREATE TABLE [Schedule] (
   [Xref_ScheduleId] INTEGER
 );
 
-CREATE TABLE [Schedule_Purpose] (
+CREATE TABLE IF NOT EXISTS [Schedule_Purpose] (
   [CreatedBy] INTEGER,
   [CreatedDate] DATETIME,
   [DarkColor] TEXT COLLATE NOCASE,
@@ -497,7 +497,7 @@ CREATE TABLE [Schedule_Purpose] (
   [UpdatedDate] DATETIME
 );
 
-CREATE TABLE [Schedule_Room] (
+CREATE TABLE IF NOT EXISTS [Schedule_Room] (
   [CreatedBy] INTEGER,
   [CreatedDate] DATETIME,
   [id] INTEGER,
@@ -509,7 +509,7 @@ CREATE TABLE [Schedule_Room] (
   [UpdatedDate] DATETIME
 );
 
-CREATE TABLE [Schedule_Users] (
+CREATE TABLE IF NOT EXISTS [Schedule_Users] (
   [Can_Take_Appointment] BIT,
   [Sync_Type] TEXT COLLATE NOCASE,
   [User_Department] TEXT COLLATE NOCASE,
@@ -521,7 +521,7 @@ CREATE TABLE [Schedule_Users] (
   [UserId] INTEGER
 );
 
-CREATE TABLE [ScheduleXref_Members] (
+CREATE TABLE IF NOT EXISTS [ScheduleXref_Members] (
   [ClassStatus] TEXT COLLATE NOCASE,
   [ClientXref_ScheduleId] INTEGER,
   [EndDate] DATETIME,
@@ -558,7 +558,7 @@ CREATE TABLE [ScheduleXref_Members] (
   [Xref_ScheduleId] INTEGER
 );
 
-CREATE TABLE [ScheduleXref_Users] (
+CREATE TABLE IF NOT EXISTS [ScheduleXref_Users] (
   [ClassStatus] TEXT COLLATE NOCASE,
   [ClientXref_ScheduleId] INTEGER,
   [EndDate] DATETIME,
@@ -589,7 +589,7 @@ CREATE TABLE [ScheduleXref_Users] (
   [Xref_ScheduleId] INTEGER
 );
 
-CREATE TABLE [ShiftMaster] (
+CREATE TABLE IF NOT EXISTS [ShiftMaster] (
   [BufferTime] INTEGER,
   [EndTime] DATETIME,
   [IsOpenShift] INTEGER,
@@ -604,7 +604,7 @@ CREATE TABLE [ShiftMaster] (
   [TenantId] TEXT COLLATE NOCASE
 );
 
-CREATE TABLE [StateMaster] (
+CREATE TABLE IF NOT EXISTS [StateMaster] (
   [Stma_CountryCode] INTEGER,
   [Stma_CreatedDate] DATETIME,
   [Stma_StateCode] INTEGER,

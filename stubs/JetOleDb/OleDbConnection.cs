@@ -1,6 +1,6 @@
 // Stand-in for System.Data.OleDb.OleDbConnection over the Jet 4.0 provider (an Access .mdb file): the file
-// named by "Data Source" is kept as a SQLite database. A missing or empty file gets the tables of the
-// program's DbTemplate\<file name>.sql (the template database) when that script is there.
+// named by "Data Source" is kept as a SQLite database. A missing file, or one without tables, gets the
+// tables of the program's DbTemplate\<file name>.sql (the template database) when that script is there.
 using System.Data.Common;
 using System.IO;
 using Microsoft.Data.Sqlite;
@@ -54,10 +54,15 @@ namespace System.Data.OleDb
             if (State == ConnectionState.Open) throw new InvalidOperationException("The connection was not closed. The connection's current state is open.");
             string file = DataSource;
             if (file == "") throw new ArgumentException("Data Source is missing from the connection string.");
-            bool blank = !File.Exists(file) || new FileInfo(file).Length == 0;
             Inner = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file }.ToString());
             Inner.Open();
             JetSql.AddFunctions(Inner);
+            bool blank;
+            using (SqliteCommand tables = Inner.CreateCommand())
+            {
+                tables.CommandText = "SELECT count(*) FROM sqlite_master";
+                blank = Convert.ToInt64(tables.ExecuteScalar()) == 0;
+            }
             if (blank)
             {
                 string template = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DbTemplate"), Path.GetFileNameWithoutExtension(file) + ".sql");
