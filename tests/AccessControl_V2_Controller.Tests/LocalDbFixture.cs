@@ -46,5 +46,31 @@ namespace AccessControl_V2_Controller.Tests
             new AccessControl_V2_Wrapper().Ac_AccessVerification_WritetoClient(new List<Ac_AccessVerification> { av });
             return av;
         }
+
+        /// <summary>A member enrolment as a sync sends it, written by the kiosk's own writer.</summary>
+        public static Ac_MemberEnrollment Member(int memberid, byte[] template, string status = "Active")
+        {
+            Ac_MemberEnrollment m = new Ac_MemberEnrollment
+            {
+                MemberEnrollmentID = memberid, Tenantid = ApplicationVariables.TenantId, MemberId = memberid, MemberName = "Member " + memberid, MemberImagePath = "",
+                MemberEnrollmentKey = "M" + memberid, MemberEnrollmentKey_new = memberid.ToString(), MemberType = "Member", Meco_Status = status, Template = template,
+                RegistrationToTenantid = ApplicationVariables.TenantId, Sync_Type = "Sync", ClientRepName = "", PersonalizedMessage = "Welcome",
+            };
+            new AccessControl_V2_Wrapper().Ac_MemberEnrollment_WritetoClient(new List<Ac_MemberEnrollment> { m });
+            return m;
+        }
+
+        /// <summary>A staff user as a sync sends it, written by the kiosk's own writer.</summary>
+        public static AC_Users Staff(int userid, byte[] template, bool active = true)
+        {
+            AC_Users u = new AC_Users
+            {
+                UserId = userid, TenantId = ApplicationVariables.TenantId, CompanyId = 1, UserName = "Staff " + userid, FirstName = "Staff", LastName = userid.ToString(), Logon = "s" + userid,
+                EmployeeEnrollmentKey = "E" + userid, EmployeeEnrollmentKey_new = userid, Status = active, Template = template, EmployeeImagePath = "", Department = "Floor", Designation = "Trainer",
+                shiftId = "1", shiftName = "Morning", subShiftID = "1", subShiftName = "Early", Sync_Type = "Sync",
+            };
+            new AccessControl_V2_Wrapper().Ac_Users_WritetoClient(new List<AC_Users> { u });
+            return u;
+        }
     }
 }
