@@ -133,7 +133,7 @@ namespace AldeRix.QuavoLin
                 delaypayparam[2] = new MySqlParameter("@tenantId", TenantId);
 
                 DisallowManualStatusUpdate = Common.User_hasAccess_toTemplateAttr("DisallowManualStatusUpdate", Convert.ToInt32(LoggedInUser), Convert.ToInt32(TenantId), Convert.ToInt32(CompanyId));
-                isdisallowed = Schedule_IsManualStatusUpdateDisallowed(tran, XREF_ScheduleId);
+                isdisallowed = Schedule_IsManualStatusUpdateDisallowed(tran, Convert.ToInt64(PurposeId));
                 using (MySqlDataReader deldr = ScheduleDAL.Schedule_Purpose_GetByXref_ScheduleId(parameters))
                 {
                     if (deldr.HasRows)

@@ -255,7 +255,7 @@ namespace AldeRix.QuavoLin
                                                    new MySqlParameter("@tenantId", this.TenantId)
                                                };
                     hasRefunded = Common.User_hasAccess_toTemplateAttr("DisallowManualStatusUpdate", Convert.ToInt32(this.LoggedInUser), Convert.ToInt32(this.TenantId), Convert.ToInt32(this.CompanyId));
-                    isclsonbutton = Schedule_IsManualStatusUpdateDisallowed(tran, XREF_ScheduleId);
+                    isclsonbutton = Schedule_IsManualStatusUpdateDisallowed(tran, PurposeId);
                     MySqlParameter[] parameters = {
                                                   new MySqlParameter("@PurposeId", PurposeId)
                                               };

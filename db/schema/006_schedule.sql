@@ -1,0 +1,244 @@
+-- 006 QuavoLin schedule part: schedules (one row per occurrence, Xref_ScheduleId), their host and
+-- member cross-references, purposes, rooms, the users' access-template rights, the members and the
+-- session allocation of their products.
+
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_TenantName VARCHAR(200) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_Location VARCHAR(200) NULL;
+
+CREATE TABLE IF NOT EXISTS Schedule (
+  Xref_ScheduleId BIGINT AUTO_INCREMENT PRIMARY KEY,
+  ScheduleId BIGINT NULL,
+  HostUserId INT NULL,
+  PurposeId INT NULL,
+  PurposeName VARCHAR(200) NULL,
+  StartDate DATETIME NULL,
+  EndDate DATETIME NULL,
+  IsSchedule TINYINT(1) NULL,
+  CreatedDate DATETIME NULL,
+  UpdatedDate DATETIME NULL,
+  CreatedBy INT NULL,
+  UpdatedBy INT NULL,
+  IsAllDay TINYINT(1) NULL,
+  Comments VARCHAR(2000) NULL,
+  CompanyId INT NULL,
+  IsMember TINYINT(1) NULL,
+  TenantId INT NULL,
+  TenantName VARCHAR(200) NULL,
+  ParentId BIGINT NULL,
+  guid VARCHAR(100) NULL,
+  Title VARCHAR(500) NULL,
+  CancellationReason VARCHAR(1000) NULL,
+  RoomId INT NULL,
+  RoomName VARCHAR(200) NULL,
+  TrackMode VARCHAR(50) NULL,
+  MachineId VARCHAR(50) NULL,
+  MachineTime DATETIME NULL,
+  ServerTime DATETIME NULL,
+  TimeType VARCHAR(50) NULL,
+  MachineTimeVerifiedby INT NULL,
+  VerifiedTime DATETIME NULL,
+  VerifiedComments VARCHAR(1000) NULL,
+  ClassSubtype VARCHAR(100) NULL,
+  ClassSubId INT NULL,
+  Description VARCHAR(2000) NULL,
+  vGuid VARCHAR(100) NULL,
+  MAXCapacity SMALLINT NULL,
+  MAXWaitList SMALLINT NULL,
+  RecordType VARCHAR(50) NULL,
+  IsRecurring TINYINT(1) NOT NULL DEFAULT 0,
+  SessionNature VARCHAR(100) NULL,
+  ClassStatus VARCHAR(50) NULL,
+  CommisionCalculationMode VARCHAR(50) NULL,
+  CommisionProcessed VARCHAR(10) NULL,
+  Repeat_Summary VARCHAR(1000) NULL,
+  IntimationDate DATETIME NULL,
+  KEY ix_schedule_host (HostUserId, StartDate),
+  KEY ix_schedule_vguid (vGuid)
+);
+
+CREATE TABLE IF NOT EXISTS ScheduleXref_Users (
+  ScheduleXref_UserId BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Xref_ScheduleId BIGINT NOT NULL,
+  ScheduleId BIGINT NULL,
+  UserId INT NOT NULL,
+  StartDate DATETIME NULL,
+  EndDate DATETIME NULL,
+  PurposeId INT NULL,
+  PurposeName VARCHAR(200) NULL,
+  TenantId INT NULL,
+  TenantName VARCHAR(200) NULL,
+  IsSchedule TINYINT(1) NULL,
+  StatusId SMALLINT NULL,
+  UpdatedBy INT NULL,
+  UpdatedDate DATETIME NULL,
+  Reason VARCHAR(1000) NULL,
+  MachineTime DATETIME NULL,
+  ServerTime DATETIME NULL,
+  TimeType VARCHAR(50) NULL,
+  MachineTimeVerifiedby INT NULL,
+  VerifiedTime DATETIME NULL,
+  VerifiedComments VARCHAR(1000) NULL,
+  ClassSubtype VARCHAR(100) NULL,
+  ClassSubId INT NULL,
+  Description VARCHAR(2000) NULL,
+  vGuid VARCHAR(100) NULL,
+  MAXCapacity SMALLINT NULL,
+  MAXWaitList SMALLINT NULL,
+  RecordType VARCHAR(50) NULL,
+  IsRecurring TINYINT(1) NOT NULL DEFAULT 0,
+  SessionNature VARCHAR(100) NULL,
+  Device INT NULL,
+  Mobile INT NULL,
+  Web INT NULL,
+  `Before` INT NULL,
+  ClassStatus VARCHAR(50) NULL,
+  CommisionProcessed VARCHAR(10) NULL,
+  KEY ix_sxu_xref (Xref_ScheduleId)
+);
+
+CREATE TABLE IF NOT EXISTS ScheduleXref_Members (
+  ScheduleXref_MemberId BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Xref_ScheduleId BIGINT NOT NULL,
+  ScheduleId BIGINT NULL,
+  MemberId INT NOT NULL,
+  StartDate DATETIME NULL,
+  EndDate DATETIME NULL,
+  PurposeId INT NULL,
+  PurposeName VARCHAR(200) NULL,
+  TenantId INT NULL,
+  TenantName VARCHAR(200) NULL,
+  StatusId SMALLINT NULL,
+  UpdatedBy INT NULL,
+  UpdatedDate DATETIME NULL,
+  Reason VARCHAR(1000) NULL,
+  MemberProductInfoId INT NULL,
+  UnChargeablenoShow SMALLINT NULL,
+  Used TINYINT(1) NULL,
+  TotalUsed SMALLINT NULL,
+  TotalBooked SMALLINT NULL,
+  TotalNoShow SMALLINT NULL,
+  IsLatest TINYINT(1) NULL,
+  Commission TINYINT(1) NULL,
+  Charged TINYINT(1) NOT NULL DEFAULT 0,
+  TrackMode VARCHAR(50) NULL,
+  MachineId VARCHAR(50) NULL,
+  AttendanceType VARCHAR(50) NULL,
+  MachineTime DATETIME NULL,
+  ServerTime DATETIME NULL,
+  TimeType VARCHAR(50) NULL,
+  MachineTimeVerifiedby INT NULL,
+  VerifiedTime DATETIME NULL,
+  VerifiedComments VARCHAR(1000) NULL,
+  ClassSubtype VARCHAR(100) NULL,
+  ClassSubId INT NULL,
+  Description VARCHAR(2000) NULL,
+  vGuid VARCHAR(100) NULL,
+  MAXCapacity SMALLINT NULL,
+  MAXWaitList SMALLINT NULL,
+  RecordType VARCHAR(50) NULL,
+  IsRecurring TINYINT(1) NOT NULL DEFAULT 0,
+  SessionNature VARCHAR(100) NULL,
+  ClassStatus VARCHAR(50) NULL,
+  iscancelledinrestrictperiods TINYINT(1) NOT NULL DEFAULT 0,
+  KEY ix_sxm_xref (Xref_ScheduleId),
+  KEY ix_sxm_member (MemberId)
+);
+
+-- PurposeType 'paid' takes a session of a member product (ServiceSeanceAllocation), 'unpaid' none.
+CREATE TABLE IF NOT EXISTS Schedule_Purpose (
+  PurposeId INT AUTO_INCREMENT PRIMARY KEY,
+  PurposeName VARCHAR(200) NOT NULL,
+  CompanyId INT NULL,
+  TenantId INT NULL,
+  PurposeType VARCHAR(20) NOT NULL DEFAULT 'unpaid',
+  SessionType VARCHAR(50) NULL,
+  PurposeStatus TINYINT(1) NOT NULL DEFAULT 1,
+  DarkColor VARCHAR(20) NULL,
+  LightColor VARCHAR(20) NULL,
+  Commission TINYINT(1) NOT NULL DEFAULT 0,
+  Commission_calc_mode VARCHAR(50) NULL,
+  AllowDelayPaymentCreation TINYINT(1) NOT NULL DEFAULT 0,
+  DisallowManualStatusUpdate TINYINT(1) NOT NULL DEFAULT 0,
+  MemberBaseProductRequired TINYINT(1) NOT NULL DEFAULT 0,
+  AllowRoomOverlapping TINYINT(1) NOT NULL DEFAULT 1,
+  AllowTrainerOverlapping TINYINT(1) NOT NULL DEFAULT 1,
+  IsClassRoomCompulsory TINYINT(1) NOT NULL DEFAULT 0,
+  BookingWithDevice INT NULL,
+  BookingWithMobile INT NULL,
+  BookingWithWeb INT NULL,
+  BookingMinuteBefore INT NULL,
+  CancelOnOrBefore_Value BIGINT NULL,
+  MaxCapacity SMALLINT NULL,
+  MaxWaitList SMALLINT NULL
+);
+
+CREATE TABLE IF NOT EXISTS Schedule_Room (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  RoomName VARCHAR(200) NOT NULL,
+  TenantId INT NULL
+);
+
+-- Back-office users and the rights of their access template on each tenant.
+CREATE TABLE IF NOT EXISTS Users (
+  UserId INT PRIMARY KEY,
+  UserName VARCHAR(200) NULL,
+  User_Logon VARCHAR(100) NULL,
+  CompanyId INT NULL,
+  Department VARCHAR(100) NULL,
+  user_emailid VARCHAR(200) NULL,
+  user_MobileNo VARCHAR(50) NULL
+);
+
+CREATE TABLE IF NOT EXISTS UserAccessTemplate (
+  UserId INT NOT NULL,
+  TenantId INT NOT NULL,
+  User_appointmentsrights VARCHAR(50) NULL,
+  CreateEditBackDatedAppointments TINYINT(1) NULL,
+  ChangeStatusOfNoShow TINYINT(1) NULL,
+  CantakeAppointment TINYINT(1) NULL,
+  DisallowManualStatusUpdate TINYINT(1) NULL,
+  canusercancel_class TINYINT(1) NULL,
+  canusercreateedit_class TINYINT(1) NULL,
+  canusereditmaxbook_and_wait TINYINT(1) NULL,
+  canuserupdateclass_status TINYINT(1) NULL,
+  can_cancel_appointment_restrict_period TINYINT(1) NULL,
+  PRIMARY KEY (UserId, TenantId)
+);
+
+CREATE TABLE IF NOT EXISTS gym_memberCommon (
+  meco_Commonid INT PRIMARY KEY,
+  meco_tenantId INT NULL,
+  meco_FirstName VARCHAR(100) NULL,
+  meco_LastName VARCHAR(100) NULL,
+  meco_MobileNo VARCHAR(50) NULL,
+  meco_Status VARCHAR(50) NULL
+);
+
+-- Sessions a member product gives for a purpose, and how many are booked, used and missed.
+CREATE TABLE IF NOT EXISTS ServiceSeanceAllocation (
+  MemberProductInfoId INT PRIMARY KEY,
+  MemberId INT NOT NULL,
+  TenantId INT NULL,
+  PurposeId INT NOT NULL,
+  ProductType INT NOT NULL DEFAULT 1,
+  ProductTypeName VARCHAR(100) NULL,
+  ProductStatus TINYINT NOT NULL DEFAULT 1,
+  TotalNoofSession SMALLINT NOT NULL DEFAULT 0,
+  UnChargeablenoShow SMALLINT NOT NULL DEFAULT 0,
+  TotalUsed SMALLINT NOT NULL DEFAULT 0,
+  TotalBooked SMALLINT NOT NULL DEFAULT 0,
+  TotalNoShow SMALLINT NOT NULL DEFAULT 0,
+  ActivationDate DATETIME NULL,
+  ExpiryDate DATETIME NULL,
+  FreezeStartDate DATETIME NULL,
+  FreezeEndDate DATETIME NULL,
+  KEY ix_ssa_member (MemberId, PurposeId)
+);
+
+-- A member's registered phone for push notifications (Amazon SNS endpoint).
+CREATE TABLE IF NOT EXISTS Member_NotificationEndpoint (
+  MemberId INT PRIMARY KEY,
+  platformendpointarn VARCHAR(500) NOT NULL
+);
+
+ALTER TABLE UserAccessTemplate ADD COLUMN IF NOT EXISTS can_user_give_advancepayment_fromdigitalwallet TINYINT(1) NULL;

@@ -1,0 +1,176 @@
+using System;
+using AldeRix.CylaRio;
+using AldeRix.QuavoLin;
+using AldeRix.VelneVik;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+namespace QuavoLin.Tests
+{
+    /// <summary>
+    /// ScheduleBLL's jobs on MariaDB, called as the back office and the service call them. Each test
+    /// works on a tenant of its own (unique ids), which it removes afterwards.
+    /// </summary>
+    public class ScheduleBLLTests : IDisposable
+    {
+        readonly int tenant, trainer, member, purpose;
+        static readonly Random rnd = new Random();
+
+        public ScheduleBLLTests()
+        {
+            lock (rnd) tenant = 600000 + rnd.Next(300000);
+            trainer = tenant;
+            member = tenant;
+            Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
+            Sql("INSERT INTO Users (UserId, UserName, CompanyId) VALUES (@t, 'Trainer', 1)");
+            Sql("INSERT INTO UserAccessTemplate (UserId, TenantId, User_appointmentsrights, CreateEditBackDatedAppointments, ChangeStatusOfNoShow, CantakeAppointment, canusercreateedit_class, canusereditmaxbook_and_wait) VALUES (@t, @t, 'edit anybody', 0, 1, 1, 1, 1)");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@t, @t, 'Ann', 'Member')");
+            Sql("INSERT INTO Schedule_Purpose (PurposeName, TenantId, CompanyId, PurposeType, AllowRoomOverlapping, AllowTrainerOverlapping, MaxCapacity, MaxWaitList) VALUES ('Yoga', @t, 1, 'unpaid', 1, 1, 10, 2)");
+            purpose = Convert.ToInt32(Scalar("SELECT MAX(PurposeId) FROM Schedule_Purpose WHERE TenantId = @t"));
+        }
+
+        public void Dispose()
+        {
+            Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
+            Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
+            Sql("DELETE FROM Schedule WHERE TenantId = @t");
+            Sql("DELETE FROM Schedule_Purpose WHERE TenantId = @t");
+            Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
+            Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
+            Sql("DELETE FROM Users WHERE UserId = @t");
+            Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
+        }
+
+        object Scalar(string sql)
+        {
+            using (MySqlConnection c = DataProvider.GetConnection())
+            {
+                c.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, c);
+                cmd.Parameters.AddWithValue("@t", tenant);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        void Sql(string sql) { Scalar(sql); }
+
+        ScheduleBLL Bll()
+        {
+            ScheduleBLL b = new ScheduleBLL();
+            b.TenantId = tenant; b.TenantName = "Test club"; b.CompanyId = 1;
+            b.LoggedInUser = trainer; b.LoggedInUserName = "trainer"; b.isapirequest = true; b.UserLanguage = "en-US";
+            b.TrackMode = "web";
+            return b;
+        }
+
+        /// <summary>Creates a schedule with its host (and member, when given) as the back office does.</summary>
+        long Create(string recordType, DateTime start, int minutes, int? memberId, short capacity = 0)
+        {
+            ScheduleBLL b = Bll();
+            b.ScheduleId = -1; b.HostUserId = trainer; b.PurposeId = purpose; b.PurposeName = "Yoga";
+            b.StartDate = start; b.EndDate = start.AddMinutes(minutes);
+            b.IsSchedule = true; b.IsAllDay = false; b.IsMember = memberId.HasValue; b.CreatedBy = trainer; b.CreatedDate = DateTime.Now;
+            b.RecordType = recordType; b.MAXCapacity = capacity; b.MAXWaitList = 0; b.ClassStatus = "";
+            b.vGuid = Guid.NewGuid().ToString(); b.CommisionCalculationMode = "fixed";
+            using (b.tran = DataProvider.GetTransaction())
+            {
+            long xref = b.Schedule_Insert();
+            b.ScheduleUsers = new[] { new ScheduleXRef_Users { Xref_ScheduleId = xref, ScheduleId = b.ScheduleId, UserId = trainer, StatusId = 1,
+                PurposeId = purpose, PurposeName = "Yoga", TenantId = tenant, TenantName = "Test club", StartDate = b.StartDate, EndDate = b.EndDate,
+                UpdatedBy = trainer, UpdatedDate = DateTime.Now, vGuid = b.vGuid, MAXCapacity = capacity, MAXWaitList = 0, RecordType = recordType, ClassStatus = "" } };
+            b.ScheduleXRef_Users_Insert();
+            if (memberId.HasValue)
+            {
+                b.ScheduleMembers = new[] { new ScheduleXRef_Members { Xref_ScheduleId = xref, ScheduleId = b.ScheduleId, MemberId = memberId.Value,
+                    StatusId = (byte)ScheduleStatus.NO_ACTION, PurposeId = purpose, PurposeName = "Yoga", TenantId = tenant, TenantName = "Test club",
+                    StartDate = b.StartDate, EndDate = b.EndDate, UpdatedBy = trainer, UpdatedDate = DateTime.Now, TotalBooked = 1, IsLatest = true,
+                    TrackMode = "web", vGuid = b.vGuid, MAXCapacity = capacity, MAXWaitList = 0, RecordType = recordType } };
+                b.ScheduleXRef_Members_Insert();
+            }
+            b.tran.Commit();
+            return xref;
+            }
+        }
+
+        Schedule Read(long xref)
+        {
+            ScheduleBLL b = Bll();
+            b.XREF_ScheduleId = xref;
+            return b.Schedule_GetByXREF_ScheduleId();
+        }
+
+        long SetStatus(long xref, byte oldStatus, byte newStatus, ref string msg)
+        {
+            ScheduleBLL b = Bll();
+            b.PurposeId = purpose;
+            b.tran = DataProvider.GetTransaction();
+            return b.Schedule_MemberAppointmentStatus_Update(member, xref, oldStatus, newStatus, "", false, ref msg);
+        }
+
+        [Fact]
+        public void CreateAppointment_StoresScheduleHostAndMember()
+        {
+            DateTime start = DateTime.Today.AddDays(1).AddHours(10);
+            long xref = Create("Appointment", start, 60, member);
+
+            Schedule s = Read(xref);
+            Assert.Equal(xref, s.XREF_ScheduleId);
+            Assert.Equal(trainer, s.ScheduleUsers[0].UserId);
+            Assert.Equal(start, s.StartDate.Value.DateTime);
+            Assert.Single(s.ScheduleMembers);
+            Assert.Equal(member, s.ScheduleMembers[0].MemberId);
+            Assert.Equal((byte)ScheduleStatus.NO_ACTION, s.ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void CreateClass_AndJoinMember_BooksMemberIntoClass()
+        {
+            long xref = Create("Class", DateTime.Today.AddDays(2).AddHours(9), 45, null, 10);
+
+            string msg = "";
+            long result = Bll().member_join_class(xref, member, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg);
+
+            Assert.True(result > 0, msg);
+            Schedule s = Read(xref);
+            Assert.Equal(member, s.ScheduleMembers[0].MemberId);
+        }
+
+        [Fact]
+        public void IsOverLapping_RefusesSecondBookingOfTheHostInTheSameTime()
+        {
+            DateTime start = DateTime.Today.AddDays(3).AddHours(14);
+            Create("Appointment", start, 60, member);
+
+            ScheduleBLL b = Bll();
+            b.ScheduleId = -1; b.HostUserId = trainer; b.IsSchedule = true;
+            b.StartDate = start.AddMinutes(30); b.EndDate = start.AddMinutes(90);
+            Assert.True(b.IsOverLapping());
+            b.StartDate = start.AddMinutes(60); b.EndDate = start.AddMinutes(120);
+            Assert.False(b.IsOverLapping());
+        }
+
+        [Fact]
+        public void StatusUpdate_MarksTodaysAppointmentAttended()
+        {
+            long xref = Create("Appointment", DateTime.UtcNow.AddMinutes(-30), 60, member);
+
+            string msg = "";
+            long rows = SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.ATTENDED, ref msg);
+
+            Assert.True(rows > 0, msg);
+            Assert.Equal((byte)ScheduleStatus.ATTENDED, Read(xref).ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void StatusUpdate_CancelsFutureAppointment()
+        {
+            long xref = Create("Appointment", DateTime.UtcNow.AddDays(1), 60, member);
+
+            string msg = "";
+            long rows = SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.CANCELLED, ref msg);
+
+            Assert.True(rows > 0, msg);
+            Assert.Equal((byte)ScheduleStatus.CANCELLED, Read(xref).ScheduleMembers[0].StatusId);
+        }
+    }
+}
