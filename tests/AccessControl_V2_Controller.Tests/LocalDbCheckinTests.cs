@@ -97,5 +97,32 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal("Freeze", r.Offers[0].Status);
             Assert.Equal(0, LocalDb.Query("SELECT MemberTimeStampId FROM Ac_MemberTimeStamp WHERE MemberId = " + member).Rows.Count);
         }
+
+        [Theory]
+        [InlineData("Granted", true, "Membership expires on")]
+        [InlineData("accessrule", false, "Not Allowed In This Time-Slot")]
+        public void DeviceLogVerdictIsCheckedAgainstTheMembersAccessStatus(string deviceVerdict, bool allowed, string reason)
+        {
+            ApplicationVariables.ServerDateTime = At;
+            int member = LocalDb.NewId();
+            Ac_AccessVerification av = LocalDb.Membership(member, At.AddDays(-10), At.AddDays(20));
+            new AccessControl_V2_Wrapper().Ac_MemberAccess_WritetoClient(new List<Ac_LiveMemberData> { new Ac_LiveMemberData
+            {
+                Memberid = member, Membername = av.MemberName, ValidFrom = av.ValidFrom, ValidTo = av.ValidTo, ProductTypeid = 7, ProductTypeName = "Gym", ProductId = 11,
+                MemberProductinfoid = av.MemberProductInfoId, StatusId = 1, STATUS = "Active", SessionType = "Days", UseableDays = 30, UsedDays = 0,
+                TimingFrom1 = "00:00", TimingsTo1 = "23:59", TimingFrom2 = "", TimingsTo2 = "", TimingFrom3 = "", TimingsTo3 = "", TimingFrom4 = "", TimingsTo4 = "", TimingFrom5 = "", TimingsTo5 = "",
+            } });
+            List<Ac_AccessVerification> offers = new List<Ac_AccessVerification>();
+            List<Ac_MemberTimeStamp> stamps = new List<Ac_MemberTimeStamp>();
+            bool timestampStatus = false;
+            int stampId = 0;
+            string productTypeName = "", machineInfo = "", message = "";
+
+            bool result = new AccessControl_V2_Wrapper().Ac_MemberProductinfoNew_Checkin(3, 1, 1, 1, member, At.ToString("dd-MMM-yyyy HH:mm"), new[] { "7" }, 7, deviceVerdict,
+                ref offers, ref stamps, ref timestampStatus, ref stampId, ref productTypeName, "K" + member, ref machineInfo, ref message);
+
+            Assert.Equal(allowed, result);
+            Assert.StartsWith(reason, stamps[0].AccessStatusReason);
+        }
     }
 }

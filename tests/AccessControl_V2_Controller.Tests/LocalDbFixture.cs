@@ -15,7 +15,7 @@ namespace AccessControl_V2_Controller.Tests
     /// </summary>
     public static class LocalDb
     {
-        private static int lastId = (int)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond % 100000000) * 10;
+        private static int lastId = (int)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond % 1000000000);
 
         static LocalDb()
         {

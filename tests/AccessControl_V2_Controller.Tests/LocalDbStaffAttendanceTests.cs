@@ -14,7 +14,7 @@ namespace AccessControl_V2_Controller.Tests
         {
             return new Ac_UserShiftTimeStamp
             {
-                userShiftID = 1, subShiftID = "1", subShiftName = "Early", UserShiftTimeStamp = at, timeInOut = inOut, LateReason = "", LateComments = "", EarlyReason = "", EarlyComments = "",
+                userShiftID = user, subShiftID = "1", subShiftName = "Early", UserShiftTimeStamp = at, timeInOut = inOut, LateReason = "", LateComments = "", EarlyReason = "", EarlyComments = "",
                 CenterId = 1, CenterName = "Main", MachineId = 3, Sync_Type = "Push", ShiftId = "", UserShiftDate = at.Date, UserId = user.ToString(), VerifiedComments = "",
             };
         }
