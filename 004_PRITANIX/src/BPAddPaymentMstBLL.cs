@@ -25,7 +25,7 @@ namespace PRITANIX
             {
                 mainparenttenant = Convert.ToInt32(tenantId);
             }
-            String strPeiodinfos = Common.getDateRange_forbillclosing(strdate);
+            String strPeiodinfos = ClsMemberBilling.getDateRange_forbillclosing(strdate);
             string[] periodinfo = strPeiodinfos.Split(new string[] { "~~" }, StringSplitOptions.None);
             MySqlParameter[] paramcol = new MySqlParameter[3];
             paramcol[0] = new MySqlParameter("@brcp_tenantid", mainparenttenant);

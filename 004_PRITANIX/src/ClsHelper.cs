@@ -98,7 +98,7 @@ namespace PRITANIX
             ref string _isPrintRecieptEnabled, ref string _isEmailRecieptEnabled)
         {
             DataTable dt = new DataTable();
-            dt = UserAccessTemplateSQL.getTenantUserSettings(_userid, _companyid, _tenantid);
+            dt = NORROFEN.Helper.getTenantUserSettings(_userid, _companyid, _tenantid);
             if (dt.Rows.Count > 0)
             {
                 _isPrintRecieptEnabled = (Convert.ToBoolean(dt.Rows[0]["Canthisuserprintreciept"]) == true ? "1" : "0");

@@ -12,14 +12,11 @@ using System.Web.Script.Serialization;
 using System.IO.Compression;
 using System.Collections;
 
-using AldeRix.Webservices.ClassLibrary;
 
 using MySql.Data.MySqlClient;
 using Microsoft.ApplicationBlocks.Data;
 
 using Razorpay.Api;
-using GripSMS;
-using AldeRix.Razorpay;
 using System.Security.Cryptography;
 
 #endregion

@@ -3,29 +3,18 @@ using System.Data;
 using System.Configuration;
 using System.Web;
 using System.Web.Security;
-using Elmah;
-using FF.BusinessLayer;
-using FF.BusinessEntities;
 using System.Security.Cryptography;
 using System.IO;
 using System.Text;
 using MySql.Data.MySqlClient;
 using System.Linq;
 using Newtonsoft.Json;
-using FF.Interface;
 using System.Web.Script.Serialization;
 using Microsoft.ApplicationBlocks.Data;
 using System.Web.UI.WebControls;
-using FF.DBLayer;
-using GripSMS;
-using FF_DataLayer;
-using static FF.BusinessEntities.ClsCommonMaster;
-using FF.BusinessLayer.AttMan;
 using System.Web.UI.WebControls.WebParts;
-using static FF.BusinessEntities.ClsMemberConstraints;
 using System.Security.Principal;
 using System.Net.Mail;
-using static FF.BusinessEntities.ClsMemberSalesData;
 
 namespace PRITANIX
 {

@@ -15,8 +15,6 @@ using MySql.Data.MySqlClient;
 using NORROFEN;
 using Newtonsoft.Json;
 using AldeRix.CylaRio;
-using AldeRix.CommanData;
-using FFDataLayer;
 
 namespace PRITANIX
 {
@@ -336,7 +334,7 @@ namespace PRITANIX
                 param[1] = new MySqlParameter("@tenantid", tenantid);
                 param[2] = new MySqlParameter("@tran_type", trantype);
                 param[3] = new MySqlParameter("@amount", amount);
-                retval = MemberCommonDAL.Update_gym_membercommon_balance(tran, param);
+                retval = NORROFEN.MemberCommonDAL.Update_gym_membercommon_balance(tran, param);
             }
             catch (Exception ex)
             {
@@ -545,7 +543,7 @@ namespace PRITANIX
         {
             // Reserves a new billing group id and stores it in Groupid before the group row is
             // inserted. The later additional-payment inserts use this id.
-            Groupid = Common.SetBillingGroupID(tran, Tenantid);
+            Groupid = purchase.SetBillingGroupID(tran, Tenantid);
             int lngresult = 0;
             MySqlParameter[] param = new MySqlParameter[4];
             param[0] = new MySqlParameter("@grup_groupID", Groupid);

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using MySql.Data.MySqlClient;
 using Microsoft.ApplicationBlocks.Data;
 using System.Web;
-using static FFDataLayer.CommonDataAccess;
 
 namespace PRITANIX
 {
@@ -506,15 +505,15 @@ namespace PRITANIX
                 BillingBLL.InsertUpdateBillTransaction(
                                tran,
                                Ins_BillingId,
-                               Ins_ReceiftId: Ins_ReceiptId,
-                               Ins_SaleId: Ins_BillingId,
-                               Ins_SalePaymentId: "",
-                               Transactionamt: Billamt,
-                               Type: "savepurchaserevbill",
-                               TenantId: Tenantid,
-                               PaymentStatus: "",
-                               BillStatus: "billed",
-                               Bipy_Transactionid: "");
+                               Ins_ReceiptId,
+                               Ins_BillingId,
+                               "",
+                               Billamt,
+                               "savepurchaserevbill",
+                               Tenantid,
+                               "",
+                               "billed",
+                               "");
 
                 SavePayment();
                 SaveReceiptAdditionalPayment();
@@ -676,15 +675,15 @@ namespace PRITANIX
                 BillingBLL.InsertUpdateBillTransaction(
                                tran,
                                Ins_BillingId,
-                               Ins_ReceiftId: Ins_ReceiptId,
-                               Ins_SaleId: Ins_BillingId,
-                               Ins_SalePaymentId: "",
-                               Transactionamt: Billamt,
-                               Type: "savepurchaserevbill",
-                               TenantId: Tenantid,
-                               PaymentStatus: "",
-                               BillStatus: "billed",
-                               Bipy_Transactionid: "");
+                               Ins_ReceiptId,
+                               Ins_BillingId,
+                               "",
+                               Billamt,
+                               "savepurchaserevbill",
+                               Tenantid,
+                               "",
+                               "billed",
+                               "");
 
                 SavePayment();
                 SaveReceiptAdditionalPayment();

@@ -541,7 +541,7 @@ namespace PRITANIX
                         int chk = 0;
                         // When the group name already exists, the count plus one is added to it.
                         // For example, "Gold" with 2 matches becomes "Gold3".
-                        chk = Common.CheckDuplicateContractGroupName(Tenantid, EntGroupMembersForContract.GroupNameForContract);
+                        chk = purchase.CheckDuplicateContractGroupName(Tenantid, EntGroupMembersForContract.GroupNameForContract);
                         if (chk > 0)
                         {
                             EntGroupMembersForContract.GroupNameForContract = EntGroupMembersForContract.GroupNameForContract + (chk + 1);

@@ -5,7 +5,7 @@ using System.Data;
 using Microsoft.ApplicationBlocks.Data;
 using AldeRix;
 using AldeRix.CylaRio;
-using static Common;
+using static PRITANIX.Common;
 using Newtonsoft.Json;
 namespace PRITANIX
 {

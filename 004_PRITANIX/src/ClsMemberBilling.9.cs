@@ -3,7 +3,7 @@ using MySql.Data.MySqlClient;
 using System;
 using System.Data;
 using System.Web;
-using MicroSoft.ApplicationBlocks.Data;
+using Microsoft.ApplicationBlocks.Data;
 using AldeRix.CylaRio;
 using AldeRix.VelneVik;
 using System.Net.Mail;

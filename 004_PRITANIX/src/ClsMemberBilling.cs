@@ -12,7 +12,6 @@ using System.Reflection;
 using Razorpay.Api;
 using System.Configuration;
 using System.Web;
-using GripSMS;
 using System.Runtime.InteropServices;
 using System.Data.SqlClient;
 using System.Linq;
@@ -228,7 +227,7 @@ namespace PRITANIX
                 objparam.bpFormat_tenant = System.Convert.ToString(this.Tenantid);
                 objparam.bpFormat_headerinfo = headerInfo;
                 objparam.bpFormat_club = null;
-                dt = this.GetbillsandpaymentsNumberingFormat(objparam.BillsandPaymentsNumberingFormat());
+                dt = GetbillsandpaymentsNumberingFormat(objparam.BillsandPaymentsNumberingFormat());
                 // No numbering row for this tenant, header and date ends in the same error as a
                 // date past the year end, so both point to the missing setting for the purchase
                 // year.

@@ -1,5 +1,4 @@
 using NORROFEN;
-using FFDataLayer;
 using MySql.Data.MySqlClient;
 using System;
 using System.Configuration;

@@ -8,7 +8,6 @@ using System.Web;
 using AldeRix.VelneVik;
 using AldeRix.CylaRio.v2;
 using System.Xml.Serialization;
-using AldeRix.CylaRio.v3;
 using CylaRio;
 
 namespace PRITANIX

@@ -4,7 +4,7 @@ using AldeRix.CylaRio.v2;
 using System;
 using System.Data;
 using MySql.Data.MySqlClient;
-using MicroSoft.ApplicationBlocks.Data;
+using Microsoft.ApplicationBlocks.Data;
 using System.Security.Cryptography;
 
 namespace PRITANIX

@@ -2,6 +2,7 @@ using NORROFEN;
 using System;
 using System.Collections.Generic;
 using AldeRix.CylaRio.v2;
+using Contract = AldeRix.CylaRio.v2.Contract;
 using MySql.Data.MySqlClient;
 using System.Data;
 using System.Linq;
@@ -501,7 +502,7 @@ namespace PRITANIX
             DataSet ds;
             Sessiontype st;
             Freezecycle f_cycle;
-            Payment payment;
+            AldeRix.CylaRio.v2.Payment payment;
             List<int> list_center;
             try
             {
@@ -520,7 +521,7 @@ namespace PRITANIX
                     GenericVar.timezone = Convert.ToString(ds.Tables[0].Rows[0]["tent_timezone"]);
                     st = new Sessiontype();
                     f_cycle = new Freezecycle();
-                    payment = new Payment();
+                    payment = new AldeRix.CylaRio.v2.Payment();
                     list_center = new List<int>();
 
                     DataTable dt = new DataTable();

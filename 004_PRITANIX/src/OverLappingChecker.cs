@@ -1,6 +1,5 @@
 using AldeRix.CylaRio;
 using NORROFEN;
-using GripSMS;
 using Microsoft.ApplicationBlocks.Data;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using NORROFEN;
 using MySql.Data.MySqlClient;
-using AldeRix.DataEntityMapper;
 using Razorpay.Api;
 using AldeRix.CylaRio.v2;
 

@@ -57,13 +57,13 @@ namespace PRITANIX
             DataTable datatable_product = new DataTable();
 
             DataView dv = new DataView();
-            dv = UpgradeDAL.GetDetails_ofProduct_forUpgrade(
+            dv = UpgradeDAL.GetDetails_ofProduct_forUpgrade(new MySqlParameter[] {
                 new MySqlParameter("p_productid", productid),
                 new MySqlParameter("p_productamount", productamount),
                 new MySqlParameter("p_tenantid", tenantid),
                 new MySqlParameter("par_prod_type", prod_type),
                 new MySqlParameter("p_upgrade_date", upgrade_date)
-                ).DefaultView;
+                }).DefaultView;
             // Keeps only stand-alone products whose ContractType is not 1; the filter runs on the
             // returned rows, so the DAL result may hold rows this method never returns.
             dv.RowFilter = "prod_StandAlone_info=true and ContractType <> 1";

@@ -1,4 +1,3 @@
-using Elmah;
 using MySql.Data.MySqlClient;
 using Microsoft.ApplicationBlocks.Data;
 using Newtonsoft.Json;

@@ -8,18 +8,13 @@ using System.Threading;
 using AldeRix.CylaRio;
 using System.Configuration;
 using NORROFEN;
-using AldeRix.Payment;
-using FFDataLayer;
 using System.Reflection;
 using System.Web;
 using PRITANIX.Core;
 using Newtonsoft.Json;
 using MySql.Data.MySqlClient;
-using GripBlockchain;
 using System.Xml.Serialization;
 using System.Web.Script.Serialization;
-using PRITANIX.OneAccess;
-using GripVisitor;
 
 namespace PRITANIX
 {
@@ -129,7 +124,7 @@ namespace PRITANIX
             workflowcriteria.RequestType = "balancepayment";
             workflowcriteria.Status = "pending";
 
-            DateTimeOffset TimezoneTime = TimeZoneConverter.GetCurrentTimeByTimeZone(Common.GetTenantTimeZone(TenantID));
+            DateTimeOffset TimezoneTime = TimeZoneConverter.GetCurrentTimeByTimeZone(TimeZoneConverter.GetTenantTimeZone(TenantID));
             DateTime currenttime = TimezoneTime.DateTime;
 
             DataSet requestlogs = WorkflowBLL.Get_WorkflowRequestLog(workflowcriteria, currenttime);
@@ -762,7 +757,7 @@ namespace PRITANIX
         }
 
         #region Get Payment gateway details
-        public static AldeRix.CylaRio.PaylinkDetails_BankFileSettings Get_PG_details_contract(int Companyid, int tenantid)
+        public static CylaRio.PaylinkDetails_BankFileSettings Get_PG_details_contract(int Companyid, int tenantid)
         {
             using (MySqlDataReader reader = WebTransactionDAL.Get_PG_details_contract(Companyid, tenantid))
             {
@@ -774,7 +769,7 @@ namespace PRITANIX
 
                 reader.Read();
 
-                return new AldeRix.CylaRio.PaylinkDetails_BankFileSettings()
+                return new CylaRio.PaylinkDetails_BankFileSettings()
                 {
                      Tenant_id= Convert.ToInt32(reader["obfs_tenantid"])
                     ,Company_id= Convert.ToInt32(reader["obfs_companyid"])

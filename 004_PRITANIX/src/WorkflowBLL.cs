@@ -1,4 +1,3 @@
-using Elmah;
 using AldeRix.CylaRio;
 using NORROFEN;
 using Microsoft.ApplicationBlocks.Data;
@@ -130,7 +129,7 @@ namespace PRITANIX
             try
             {
                 var result = WorkflowDAL.CancelRefundRequest
-                    (new MySqlParameter("P_RequestID", requestId));
+                    (new MySqlParameter[] { new MySqlParameter("P_RequestID", requestId) });
 
                 if(result > 0)
                 {

@@ -27,6 +27,11 @@ namespace AldeRix.VelneVik
         private const string S_PROC_NEXTNUMBER_BILLSANDPAYMENT = "GetNextNumberForBillsandPayment";
         private const string S_PROC_NEXTNUMBER_RECEIPTMASTER = "GetNextNumberForReceiptMaster";
         private const string S_PROC_NEXTNUMBER_RECEIPTLINKMASTER = "GetNextNumberForReceiptLinkMaster";
+        private const string S_PROC_GETMEMBERDETAILS = "gym_membercommon_getdetails";
+        private const string S_PROC_INSERT_BILLINGRECEIPT = "gym_billingreceipt_insert";
+        private const string S_PROC_INSERT_PDCDETAILS = "gym_pdcdetails_insert";
+        private const string S_PROC_INSERT_PREPAIDDEPOSITTRANSACTION = "gym_prepaiddeposittransaction_insert";
+        private const string S_PROC_INSERT_ADDITIONALPAYMENT_SERVICEOWNER = "gym_billingadditionalpayment_insert";
 
         /// <summary>
         /// Inserts one bill and returns its id.
@@ -150,6 +155,40 @@ namespace AldeRix.VelneVik
         public static DataTable GetNextNumberForReceiptLinkMaster(MySqlTransaction tran, MySqlParameter[] param)
         {
             return SqlHelper.ExecuteDataset(tran, S_PROC_NEXTNUMBER_RECEIPTLINKMASTER, param).Tables[0];
+        }
+
+        /// <summary>
+        /// The member's row (meco_enquiryDate ...) read inside the caller's transaction.
+        /// </summary>
+        public static DataTable GetMemberDetails(MySqlParameter[] param, MySqlTransaction tran)
+        {
+            return SqlHelper.ExecuteDataset(tran, S_PROC_GETMEMBERDETAILS, param).Tables[0];
+        }
+
+        /// <summary>
+        /// Inserts one additional payment (with its service owner) of a bill; returns its id.
+        /// </summary>
+        public static int Insert_BillingAdditionalPaymentWithServiceOwner(MySqlTransaction tran, MySqlParameter[] param)
+        {
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_PROC_INSERT_ADDITIONALPAYMENT_SERVICEOWNER, param));
+        }
+
+        /// <summary>
+        /// Inserts one receipt of a bill; returns its id.
+        /// </summary>
+        public static int Insert_BillingReceipt(MySqlTransaction tran, MySqlParameter[] param)
+        {
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_PROC_INSERT_BILLINGRECEIPT, param));
+        }
+
+        public static int Insert_PDCDetails(MySqlTransaction tran, MySqlParameter[] param)
+        {
+            return SqlHelper.ExecuteNonQuery(tran, S_PROC_INSERT_PDCDETAILS, param);
+        }
+
+        public static int Insert_PrepaidDepositTransaction(MySqlTransaction tran, MySqlParameter[] param)
+        {
+            return SqlHelper.ExecuteNonQuery(tran, S_PROC_INSERT_PREPAIDDEPOSITTRANSACTION, param);
         }
     }
 }

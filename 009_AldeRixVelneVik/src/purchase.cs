@@ -18,6 +18,7 @@ namespace AldeRix.VelneVik
         private const string S_PROC_GETSTOCKBYKEYFOBID = "FunGetStockByKeyFobID";
         private const string S_PROC_CHECKBASEMEMBERSHIPAVAILABLE = "CheckBaseMemberShipAvailable";
         private const string S_PROC_CHECKBASEMEMBERSHIPAVAILABLECENTRALIZED = "CheckBaseMemberShipAvailableCentralized";
+        private const string S_PROC_GETMEMBERDETAILS_WITHHOSTUSERID = "GetMemberDetails_WithHostUserid";
 
         /// <summary>
         /// The memberships the tenant sells of the product type; the eligible campaigns go as one JSON array.
@@ -87,6 +88,15 @@ namespace AldeRix.VelneVik
                 new MySqlParameter("@ProductIDs", ProductIDs)
             };
             return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_CHECKBASEMEMBERSHIPAVAILABLECENTRALIZED, param).Tables[0];
+        }
+
+        /// <summary>
+        /// Per product info (comma-separated ids): member, product, dates, amount and the session
+        /// owner (host user) with his mobile number.
+        /// </summary>
+        public static DataTable GetMemberDetails_WithHostUserid(string MemberProductInfoIds)
+        {
+            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_GETMEMBERDETAILS_WITHHOSTUSERID, new MySqlParameter("@MemberProductInfoIds", MemberProductInfoIds)).Tables[0];
         }
     }
 }

@@ -10,6 +10,7 @@ using MySql.Data.MySqlClient;
 using System.Drawing;
 using NORROFEN.OTP;
 using CylaRio.OTP;
+using RecipientReturn = PRITANIX.WebService4.RecipientReturn;
 using System.Data.SqlClient;
 #endregion
 namespace PRITANIX.OTP
@@ -293,7 +294,7 @@ namespace PRITANIX.OTP
                 param[5] = new MySqlParameter("@SubTemplateId", SubTemplateId);
                 param[6] = new MySqlParameter("@LanguageID", LanguageID);
                 // CreatedDate is the current time in the tenant's time zone, not server time.
-                param[7] = new MySqlParameter("@CreatedDate", TimeZoneConverter.GetCurrentTimeByTimeZone(Common.GetTenantTimeZone(Convert.ToInt32(Tenantid))).DateTime);
+                param[7] = new MySqlParameter("@CreatedDate", NORROFEN.TimeZoneConverter.GetCurrentTimeByTimeZone(NORROFEN.TimeZoneConverter.GetTenantTimeZone(Convert.ToInt32(Tenantid))).DateTime);
                 param[8] = new MySqlParameter("@ResponseJobId", Responsejobid);
                 param[9] = new MySqlParameter("@TemplateText", Message);
                 param[10] = new MySqlParameter("@TemplateSubject", subject);
@@ -652,9 +653,9 @@ namespace PRITANIX.OTP
                 // For company-level sends the zone comes from session["companyId"], not from the
                 // Companyid property.
                 if (Tenantid == 0)
-                    param[7] = new MySqlParameter("@CreatedDate", TimeZoneConverter.GetCurrentTimeByTimeZone(TimeZoneConverter.GetCompanyTimeZone(Convert.ToInt32(session["companyId"]))).DateTime);
+                    param[7] = new MySqlParameter("@CreatedDate", NORROFEN.TimeZoneConverter.GetCurrentTimeByTimeZone(NORROFEN.TimeZoneConverter.GetCompanyTimeZone(Convert.ToInt32(session["companyId"]))).DateTime);
                 else
-                    param[7] = new MySqlParameter("@CreatedDate", TimeZoneConverter.GetCurrentTimeByTimeZone(TimeZoneConverter.GetTenantTimeZone(Convert.ToInt32(Tenantid))).DateTime);
+                    param[7] = new MySqlParameter("@CreatedDate", NORROFEN.TimeZoneConverter.GetCurrentTimeByTimeZone(NORROFEN.TimeZoneConverter.GetTenantTimeZone(Convert.ToInt32(Tenantid))).DateTime);
                 param[8] = new MySqlParameter("@ResponseJobId", Responsejobid);
                 param[9] = new MySqlParameter("@TemplateText", Message);
                 param[10] = new MySqlParameter("@TemplateSubject", subject);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using FFDataLayer;
 using NORROFEN;
 using MySql.Data.MySqlClient;
 

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
 using Microsoft.ApplicationBlocks.Data;
-using FFDataLayer.Logic;
 using MySql.Data.MySqlClient;
 using System.Data;
-using PRITANIX.Communication;
-using FFDataLayer.Models;
 
 namespace PRITANIX.RevenueRecgnition
 {
