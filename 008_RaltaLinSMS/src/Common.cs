@@ -16,6 +16,7 @@ namespace RaltaLin.SMS
                 Stream stream = _httpWebResponse.GetResponseStream();
                 StreamReader reader = new StreamReader(stream);
                 _result = reader.ReadToEnd();
+                _httpWebResponse.Close();
             }
             catch (Exception ex)
             {
