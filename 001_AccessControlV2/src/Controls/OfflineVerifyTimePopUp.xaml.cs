@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using AccessControl_V2_Controller;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2.Helpers;
-using AccessControl_V2_Controller.Helpers;
 
 namespace AccessControl_V2.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AccessControl_V2.Helpers;
-using AccessControl_V2.View.Guest_Checkin;
 using AccessControl_V2.View.Checkin;
 using AccessControl_V2.View;
 using AccessControl_V2.View.Staff_Attendance;

@@ -4,9 +4,6 @@ using AccessControl_V2_Controller;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2_Controller.Common;
 using AccessControl_V2.Controls;
-using AccessControl_V2_Controller.Common.AccessControlEntities;
-using AccessControl_V2_Controller.FingerPrint;
-using AccessControl_V2_Controller.Helper;
 
 namespace AccessControl_V2.View
 {

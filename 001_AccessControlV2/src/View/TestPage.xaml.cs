@@ -4,7 +4,6 @@ using AccessControl_V2.Controls;
 using AccessControl_V2.Entity;
 using AccessControl_V2.Helpers;
 using AccessControl_V2_Controller;
-using AccessControl_V2_Controller.Entity;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -39,7 +39,6 @@ using System.Runtime;
 using AccessControl_V2.View.AppointmentAttendance.MemberNStaff;
 using System.Runtime.Remoting.Contexts;
 using AccessControl_V2.View.AppointmentAttendance;
-using AccessControl_V2_Controller.Helpers;
 using Suprema;
 using MethodInvoker = System.Windows.Forms.MethodInvoker;
 

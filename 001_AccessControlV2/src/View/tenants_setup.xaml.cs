@@ -11,8 +11,6 @@ using AccessControl_V2_Controller;
 using AccessControl_V2_Controller.Common;
 using System.Windows.Threading;
 using AccessControl_V2_Controller.AccessControlService;
-using AccessControl_V2.CommonClass.View;
-using AccessControl_V2.View.staffregistration;
 namespace AccessControl_V2.View
 {
     /// <summary>

@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using System.IO;
 using System.IO.Ports;
 using AccessControl_V2.Helpers;
-using AccessControl_V2.BioMetric;
 using System.Configuration;
 using System.Collections;
 using System.Threading;
@@ -21,7 +20,6 @@ using AccessControl_V2_Controller.Common;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2.Controls;
 using System.Data.OleDb;
-using ZKFPEngXControl;
 using AccessControl_V2.View.AppointmentAttendance.MemberNStaff;
 using Suprema;
 using System.Windows.Interop;
@@ -713,6 +711,61 @@ namespace AccessControl_V2.View.Barcode
                 // "1024". This path has no framing.
                 Data_Received(System.Text.RegularExpressions.Regex.Replace(txtRegistration.Text, "[^0-9]", ""));
             }
+        }
+            private DispatcherTimer swipeTimer;
+        private int swipeLogsSeen;
+
+        /// <summary>
+        /// Connects the attendance terminal listed in ac_devices (port 4370) and follows its
+        /// attendance log: every punch made after the page opened is handed to
+        /// axCZKEM1_OnAttTransactionEx, as the terminal's real-time event would.
+        /// </summary>
+        private void SwipeMachineInitialization()
+        {
+            System.Data.DataTable devices = AccessControl_V2_Controller.Common.Common.oleDbExecuteDataSet("select * from ac_devices");
+            if (devices.Rows.Count == 0 || !axCZKEM1.Connect_Net(Convert.ToString(devices.Rows[0]["IPAddress"]), 4370))
+            {
+                txtmsg.SetResourceReference(TextBlock.TextProperty, "devicedisconnected");
+                return;
+            }
+            swipeLogsSeen = ReadSwipeLogs().Count;
+            swipeTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
+            swipeTimer.Tick += (s, args) =>
+            {
+                List<object[]> logs = ReadSwipeLogs();
+                for (int i = swipeLogsSeen; i < logs.Count; i++)
+                {
+                    object[] log = logs[i];
+                    axCZKEM1_OnAttTransactionEx((string)log[0], 0, (int)log[2], (int)log[1], (int)log[3], (int)log[4], (int)log[5], (int)log[6], (int)log[7], (int)log[8], (int)log[9]);
+                }
+                swipeLogsSeen = logs.Count;
+            };
+            swipeTimer.Start();
+        }
+
+        private List<object[]> ReadSwipeLogs()
+        {
+            List<object[]> logs = new List<object[]>();
+            string enrollNumber;
+            int verifyMode, inOutMode, year, month, day, hour, minute, second, workCode = 0;
+            if (axCZKEM1.ReadGeneralLogData(1))
+                while (axCZKEM1.SSR_GetGeneralLogData(1, out enrollNumber, out verifyMode, out inOutMode, out year, out month, out day, out hour, out minute, out second, ref workCode))
+                    logs.Add(new object[] { enrollNumber, verifyMode, inOutMode, year, month, day, hour, minute, second, workCode });
+            return logs;
+        }
+
+        private void Page_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (swipeTimer != null)
+            {
+                swipeTimer.Stop();
+                axCZKEM1.Disconnect();
+            }
+            if (comport.IsOpen)
+                comport.Close();
+            if (timer != null)
+                timer.Stop();
+            popupTimer.Stop();
         }
     }
 }

@@ -9,11 +9,8 @@ using System.Net.NetworkInformation;
 using System.Threading;
 
 using AccessControl_V2_Controller.Common;
-using AccessControl_V2_Controller.BioConnect;
 using AccessControl_V2.Helpers;
 
-using System.Windows.Controls.DataVisualization.Charting;
-using System.Windows.Controls.DataVisualization;
 using System.Windows.Threading;
 
 using System.Drawing.Imaging;

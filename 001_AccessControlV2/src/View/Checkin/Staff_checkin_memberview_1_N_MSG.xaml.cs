@@ -12,9 +12,9 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using AccessControl_V2.Model;
 using AccessControl_V2_Controller;
 using AccessControl_V2_Controller.Common;
+using Common = AccessControl_V2.Helpers.Common;
 using System.Windows.Media.Effects;
 
 namespace AccessControl_V2.View.Checkin

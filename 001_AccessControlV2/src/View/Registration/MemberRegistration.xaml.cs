@@ -16,7 +16,6 @@ using System.Windows.Threading;
 using AccessControl_V2_Controller;
 using AccessControl_V2.Helpers;
 using AccessControl_V2_Controller.Common;
-using AccessControl_V2_Controller.BusinessLogic;
 
 namespace AccessControl_V2.View.Registration
 {

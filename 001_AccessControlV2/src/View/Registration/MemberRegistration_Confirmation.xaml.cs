@@ -8,7 +8,6 @@ using AccessControl_V2.Entity;
 using AccessControl_V2.Controler;
 using AccessControl_V2.Helpers;
 using AccessControl_V2_Controller.Common;
-using AccessControl_V2_Controller.BusinessLogic;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 namespace AccessControl_V2.View.Registration

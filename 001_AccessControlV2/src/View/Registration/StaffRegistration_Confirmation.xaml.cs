@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using AccessControl_V2.Controler;
 using AccessControl_V2.Entity;
 using AccessControl_V2_Controller.Common;
+using Common = AccessControl_V2.Helpers.Common;
 using AccessControl_V2.Helpers;
 
 namespace AccessControl_V2.View.Registration

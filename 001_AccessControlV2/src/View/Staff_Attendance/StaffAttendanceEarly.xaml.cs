@@ -16,7 +16,6 @@ using System.Windows.Navigation;
 using System.Windows.Shapes;
 using ApplicationVariables = AccessControl_V2_Controller.Common.ApplicationVariables;
 using System.Collections;
-using AccessControl_V2_Controller.Entity;
 
 
 namespace AccessControl_V2.View.Staff_Attendance
