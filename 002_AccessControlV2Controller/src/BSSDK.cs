@@ -1688,7 +1688,7 @@ namespace AccessControl_V2_Controller
         {
             StringBuilder strqry = new StringBuilder();
             strqry.Append(@"SELECT devicedata AS memberid,'Member' AS recordtype FROM ac_deviceexistingdata de LEFT JOIN (");
-            strqry.Append(@"SELECT amas.memberid FROM   amas ");
+            strqry.Append(@"SELECT amas.memberid FROM ac_memberaccessstatus AS amas ");
             strqry.Append(@"INNER JOIN AC_MemberEnrollment me ON amas.Memberid = me.Memberid ");
             strqry.Append(@"WHERE me.authgroupid = " + authgroupid + " AND me.Template IS NOT NULL");
             strqry.Append(@") obj on de.devicedata = obj.memberid WHERE obj.memberid IS NULL AND de.machineid = " + machineid + " AND de.recordtype = 'Member'");
