@@ -96,6 +96,8 @@ namespace AccessControl_V2.Helpers
             ApplicationVariables.MultipleMembershipPopup = config.MultipleMembershipPopup;
             ApplicationVariables.FFModelName = config.ModelName;
             ApplicationVariables.AssemblyVersion = Assembly.GetEntryAssembly().GetName().Version.ToString();
+            // Seconds a check-in result stays on screen.
+            ApplicationVariables.WaitScreen = Convert.ToInt32(ConfigurationManager.AppSettings["WaitScreen"]);
         }
 
         /// <summary>End time of the last completed sync, as the sync status row holds it.</summary>

@@ -34,10 +34,10 @@ namespace RaltaLin.AldeRix.AccessControl_V2.Updator
                     {
                         lines = client.DownloadString(ConfigURL).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                         Version latest;
-                        Version current = Assembly.GetEntryAssembly().GetName().Version;
+                        Version current = Assembly.GetExecutingAssembly().GetName().Version;
                         if (lines.Length > 0 && Version.TryParse(lines[0].Trim(), out latest) && latest > current && AutoDownload && lines.Length > 1)
                         {
-                            string scriptFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "DBSCRIPT");
+                            string scriptFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "DBSCRIPT");
                             Directory.CreateDirectory(scriptFolder);
                             client.DownloadFile(new Uri(new Uri(ConfigURL), lines[1].Trim()), Path.Combine(scriptFolder, "Script.txt"));
                             isUpdated = true;
