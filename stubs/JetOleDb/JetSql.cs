@@ -125,6 +125,13 @@ namespace System.Data.OleDb
                     lastWord = upper;
                     i = j;
                 }
+                else if (c == '+' && (LastNonSpace(sb) == '\'' || NextNonSpace(sql, i + 1) == '\''))
+                {
+                    // Access joins text with +; next to a text literal it is SQLite's ||.
+                    sb.Append("||");
+                    i++;
+                    lastWord = null;
+                }
                 else
                 {
                     if (c == '.') lastWord = ".";
@@ -134,7 +141,40 @@ namespace System.Data.OleDb
                 }
             }
             foreach (string limit in limits.Values) sb.Append(limit);
-            return sb.ToString();
+            return NameColumnsAsWritten(sb.ToString());
+        }
+
+        /// <summary>
+        /// Jet names a result column that is a plain column reference as the query writes it (for
+        /// x.MemberName, "MemberName" in the query's letter case); SQLite would take the case of the
+        /// table or subquery it comes from. The first SELECT of the statement names the result, so its
+        /// plain column references get that name as an alias.
+        /// </summary>
+        private static string NameColumnsAsWritten(string sql)
+        {
+            Match select = Regex.Match(sql, @"^\s*SELECT\s+(DISTINCT\s+|ALL\s+)?", RegexOptions.IgnoreCase);
+            if (!select.Success) return sql;
+            int start = select.Length, depth = 0, end = sql.Length;
+            for (int i = start; i < sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'' || c == '"') { int j = sql.IndexOf(c, i + 1); i = j < 0 ? sql.Length : j; }
+                else if (c == '[') { int j = sql.IndexOf(']', i + 1); i = j < 0 ? sql.Length : j; }
+                else if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (depth == 0 && (i == 0 || !char.IsLetterOrDigit(sql[i - 1])) && string.Compare(sql, i, "FROM", 0, 4, StringComparison.OrdinalIgnoreCase) == 0
+                    && (i + 4 == sql.Length || !char.IsLetterOrDigit(sql[i + 4]) && sql[i + 4] != '_')) { end = i; break; }
+            }
+            List<string> items = SplitTopLevel(sql.Substring(start, end - start));
+            StringBuilder list = new StringBuilder();
+            for (int k = 0; k < items.Count; k++)
+            {
+                Match column = Regex.Match(items[k], @"^(\s*)((?:\[?\w+\]?\.)?\[?(\w+)\]?)(\s*)$");
+                if (k > 0) list.Append(',');
+                if (column.Success) list.Append(column.Groups[1].Value).Append(column.Groups[2].Value).Append(" AS [").Append(column.Groups[3].Value).Append(']').Append(column.Groups[4].Value);
+                else list.Append(items[k]);
+            }
+            return sql.Substring(0, start) + list + sql.Substring(end);
         }
 
         /// <summary>
@@ -192,6 +232,18 @@ namespace System.Data.OleDb
             return parts;
         }
 
+        private static char LastNonSpace(StringBuilder sb)
+        {
+            for (int k = sb.Length - 1; k >= 0; k--) if (!char.IsWhiteSpace(sb[k])) return sb[k];
+            return '\0';
+        }
+
+        private static char NextNonSpace(string sql, int from)
+        {
+            for (int k = from; k < sql.Length; k++) if (!char.IsWhiteSpace(sql[k])) return sql[k];
+            return '\0';
+        }
+
         internal static bool TryParseDate(string text, out DateTime d)
         {
             return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out d)
@@ -218,11 +270,15 @@ namespace System.Data.OleDb
             return value;
         }
 
-        /// <summary>The .NET type Jet gives for a column declared with this type.</summary>
+        /// <summary>The .NET type Jet gives for a column declared with this type. A computed column has
+        /// no declared type and SQLite names the storage class of its value instead (TEXT, REAL, BLOB
+        /// for a Null, INTEGER): null, the type then follows the value (FromStored); the local tables
+        /// declare text as VARCHAR and binaries as LONGBINARY, so the names stay apart.</summary>
         internal static Type TypeOfDeclared(string declared)
         {
             if (string.IsNullOrEmpty(declared)) return null;
             string t = declared.ToUpperInvariant();
+            if (t == "TEXT" || t == "REAL" || t == "BLOB") return null;
             if (t.Contains("DATE") || t.Contains("TIME")) return typeof(DateTime);
             if (t.Contains("BIT") || t.Contains("YESNO") || t.Contains("BOOL") || t.Contains("LOGICAL")) return typeof(bool);
             if (t.Contains("INT") || t.Contains("LONG") || t.Contains("COUNTER") || t.Contains("AUTOINCREMENT")) return typeof(int);

@@ -30,14 +30,13 @@ namespace System.Data.OleDb
         public override Type GetFieldType(int ordinal)
         {
             if (declared[ordinal] != null) return declared[ordinal];
+            // A computed column: the type of its value in the current (or first) row, as
+            // JetSql.FromStored gives it. With no value to look at (no rows, or Null), Jet's type of
+            // such a column is taken to be text.
+            try { if (!inner.IsDBNull(ordinal)) return GetValue(ordinal).GetType(); }
+            catch (InvalidOperationException) { }
             Type type = inner.GetFieldType(ordinal);
-            if (type == typeof(string))
-            {
-                // Computed text in the stored date form is a date (FromStored).
-                try { if (!inner.IsDBNull(ordinal)) return GetValue(ordinal).GetType(); }
-                catch (InvalidOperationException) { }
-            }
-            return type == typeof(long) ? typeof(int) : type;
+            return type == typeof(byte[]) ? typeof(string) : type == typeof(long) ? typeof(int) : type;
         }
 
         public override int GetValues(object[] values)
