@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.OleDb;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Access;
+using AccessControl_V2_Controller.AccessControlService;
+using AccessControl_V2_Controller.Common;
+using Xunit;
+using zkemkeeper;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AccessControl_V2_Controller.Tests
+{
+    /// <summary>
+    /// The terminals at the ports the code names (ZKTeco 4370, BioStar 2 51211), on this machine; the
+    /// tests' ac_devices rows point at 127.0.0.1. Device ids are new each run, as the local database
+    /// remembers what it synced to each device.
+    /// </summary>
+    public class Terminals : IDisposable
+    {
+        public readonly ZkTerminal Zk = new ZkTerminal("ZK" + DateTime.Now.Ticks);
+        public readonly BioStarTerminal BioStar = new BioStarTerminal((uint)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond % 1000000000));
+
+        public Terminals()
+        {
+            Zk.Start("127.0.0.1");
+            BioStar.Start("127.0.0.1");
+        }
+
+        public void Dispose()
+        {
+            Zk.Stop();
+            BioStar.Stop();
+        }
+    }
+
+    [CollectionDefinition("terminals")]
+    public class TerminalsCollection : ICollectionFixture<Terminals> { }
+
+    [Collection("terminals")]
+    public class DeviceSyncTests
+    {
+        private readonly Terminals terminals;
+
+        public DeviceSyncTests(Terminals terminals)
+        {
+            this.terminals = terminals;
+            ApplicationVariables.ServerDateTime = DateTime.Now;
+            ApplicationVariables.SupportiveProductType = new[] { "7" };
+            ApplicationVariables.TenantId = 1;
+            ApplicationVariables.MachineId = 1;
+            ApplicationVariables.ScreenOption = "No";
+        }
+
+        /// <summary>A sync record as the server sends it: text fields empty rather than missing.</summary>
+        private static T Filled<T>(T record)
+        {
+            foreach (PropertyInfo p in typeof(T).GetProperties().Where(p => p.PropertyType == typeof(string) && p.GetValue(record) == null))
+                p.SetValue(record, "");
+            return record;
+        }
+
+        private static void Execute(string sql, params object[] values)
+        {
+            using (OleDbConnection conn = Common.Common.getOleDbConnection())
+            {
+                conn.Open();
+                OleDbCommand cmd = new OleDbCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>A staff member as the server's user sync writes one into the local store.</summary>
+        private static AC_Users Staff(string card, byte[] template)
+        {
+            AC_Users user = new AC_Users
+            {
+                UserId = LocalDb.NewId(), Id = LocalDb.NewId(), TenantId = 1, UserName = "Staff " + card, FirstName = "Staff", LastName = card, Status = true,
+                cardnumber = card, Template = template, EmployeeEnrollmentKey = card, Createddate = DateTime.Today, Updateddate = DateTime.Today, Sync_Type = "Pull",
+            };
+            new AccessControl_V2_Wrapper().Ac_Users_WritetoClient(new List<AC_Users> { Filled(user) });
+            return user;
+        }
+
+        /// <summary>The kiosk's device list holds only this terminal while the job runs.</summary>
+        private static void WithDevice(int machineId, Action job)
+        {
+            Execute("INSERT INTO ac_devices (ipaddress, MachineId) VALUES (?, ?)", "127.0.0.1", machineId);
+            try { job(); }
+            finally { Execute("DELETE FROM ac_devices WHERE MachineId = ?", machineId); }
+        }
+
+        private static DataTable UserStamps(int userId)
+        {
+            return LocalDb.Query("SELECT * FROM Ac_UserTimeStamp WHERE UserId = " + userId);
+        }
+
+        [Fact]
+        public void EsslWriteSendsCardHoldersTimeZonesAndClockToTheTerminal()
+        {
+            AC_Users staff = Staff("C" + LocalDb.NewId(), null);
+            terminals.Zk.ClockOffset = TimeSpan.FromHours(-5);
+            ApplicationVariables.AuthGroupId = 3;
+            int machineId = LocalDb.NewId();
+
+            WithDevice(machineId, () => new ESSL().writedatatodevice());
+
+            ZkUser onDevice = terminals.Zk.Users["1" + staff.UserId];
+            Assert.Equal(staff.cardnumber, onDevice.CardNumber);
+            Assert.Equal(staff.UserName, onDevice.Name);
+            Assert.Equal("1", onDevice.TimeZones);
+            Assert.Contains(string.Concat(Enumerable.Repeat("00012359", 7)), terminals.Zk.TimeZones.Values);
+            Assert.True(Math.Abs(terminals.Zk.ClockOffset.TotalMinutes) < 1);
+            Assert.Empty(LocalDb.Query("SELECT * FROM ac_deviceexistingdata WHERE MachineId = " + machineId).Rows);
+        }
+
+        [Fact]
+        public void EsslTimestampsImportStaffPunchesAndClearTheTerminalLog()
+        {
+            AC_Users staff = Staff("C" + LocalDb.NewId(), null);
+            string enroll = "1" + staff.UserId;
+            terminals.Zk.Users[enroll] = new ZkUser { EnrollNumber = enroll, Name = staff.UserName, Enabled = true };
+            DateTime punch = DateTime.Today.AddHours(9).AddMinutes(15);
+            Assert.True(terminals.Zk.Verify(enroll, 1, 0, punch));
+            Assert.False(terminals.Zk.Verify("19999999", 1, 0, punch));
+            ApplicationVariables.AuthGroupId = 3;
+
+            WithDevice(LocalDb.NewId(), () => new ESSL().gettimestampfromdevice());
+
+            DataRow stamp = UserStamps(staff.UserId).Rows.Cast<DataRow>().Single();
+            Assert.Equal(punch, Convert.ToDateTime(stamp["TimeStamp"]));
+            Assert.Equal("Push", stamp["Sync_Type"]);
+            Assert.Empty(terminals.Zk.Logs);
+        }
+
+        /// <summary>A member enrolled with this template and an active membership in one time slot, as the sync writes them.</summary>
+        private static int Member(byte[] template, string from, string to)
+        {
+            int memberId = LocalDb.NewId();
+            AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
+            wrapper.Ac_MemberEnrollment_WritetoClient(new List<Ac_MemberEnrollment> { Filled(new Ac_MemberEnrollment
+            {
+                MemberId = memberId, Tenantid = 1, MemberName = "Member " + memberId, MemberType = "Member", Meco_Status = "Active", AuthGroupid = 18,
+                Template = template, MemberEnrollmentKey = memberId.ToString(), createddate = DateTime.Today, updateddate = DateTime.Today,
+            }) });
+            wrapper.Ac_MemberAccess_WritetoClient(new List<Ac_LiveMemberData> { Filled(new Ac_LiveMemberData
+            {
+                Memberid = memberId, Membername = "Member " + memberId, ValidFrom = DateTime.Today.AddDays(-10), ValidTo = DateTime.Today.AddDays(30),
+                TimingFrom1 = from, TimingsTo1 = to, STATUS = "", StatusId = 1, ProductTypeid = 7, ProductId = 11, MemberProductinfoid = LocalDb.NewId(), UseableDays = 30, SessionType = "Days",
+            }) });
+            return memberId;
+        }
+
+        [Fact]
+        public void BioStarTimestampsImportFingerScansOnce()
+        {
+            byte[] finger = Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId());
+            AC_Users staff = Staff("", null);
+            BS2UserRecord record = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
+            Encoding.UTF8.GetBytes("1" + staff.UserId).CopyTo(record.user.userID, 0);
+            record.setting.endTime = uint.MaxValue;
+            BS2Fingerprint print = Utilization.AllocateStructure<BS2Fingerprint>();
+            finger.CopyTo(print.data, 0);
+            record.fingers.Add(print);
+            terminals.BioStar.Users["1" + staff.UserId] = record;
+            DateTime scan = DateTime.Today.AddHours(7).AddMinutes(45);
+            Assert.Equal(BS2EventCodeEnum.ACCESS_DENIED_ACCESS_GROUP, terminals.BioStar.Scan(finger, scan));
+            ApplicationVariables.AuthGroupId = 18;
+
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).gettimestampfromdevice());
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).gettimestampfromdevice());
+
+            DataRow stamp = UserStamps(staff.UserId).Rows.Cast<DataRow>().Single();
+            Assert.Equal(scan, Convert.ToDateTime(stamp["TimeStamp"]));
+            DataRow synced = LocalDb.Query("SELECT * FROM ac_syncmembertimestamp WHERE RecordType = 'User' AND MemberId = " + staff.UserId).Rows.Cast<DataRow>().Single();
+            Assert.Equal(terminals.BioStar.DeviceId.ToString(), Convert.ToString(synced["LogDeviceId"]));
+            Assert.False(Convert.ToBoolean(synced["AccessStatus"]));
+        }
+
+        /// <summary>The SDK context AC_ProxyContainer allocates for the BioStar jobs.</summary>
+        private static BSSDK Connectable(BSSDK bssdk)
+        {
+            typeof(BSSDK).GetField("SDKContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bssdk, APInterface.BS2_AllocateContext());
+            return bssdk;
+        }
+    }
+}
