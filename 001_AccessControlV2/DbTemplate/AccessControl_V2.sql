@@ -204,7 +204,8 @@ CREATE TABLE IF NOT EXISTS [Ac_MemberEnrollment] (
   [TenantId] INTEGER,
   [UpdatedBy] INTEGER,
   [UpdatedDate] DATETIME,
-  [UserId] INTEGER
+  [UserId] INTEGER,
+  [Id] INTEGER PRIMARY KEY AUTOINCREMENT
 );
 
 CREATE TABLE IF NOT EXISTS [Ac_MemberTimeStamp] (
@@ -611,4 +612,11 @@ CREATE TABLE IF NOT EXISTS [StateMaster] (
   [Stma_StateName] VARCHAR COLLATE NOCASE,
   [Stma_UpdatedDate] DATETIME,
   [Sync_Type] VARCHAR COLLATE NOCASE
+);
+
+CREATE TABLE IF NOT EXISTS [Ac_DoorOpenComments] (
+  [Comments] VARCHAR COLLATE NOCASE,
+  [CreatedDate] DATETIME,
+  [TenantId] INTEGER,
+  [Commentsby] VARCHAR COLLATE NOCASE
 );

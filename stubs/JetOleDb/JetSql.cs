@@ -16,10 +16,13 @@ namespace System.Data.OleDb
 
         /// <summary>
         /// Rewrites Access SQL for SQLite. placeholders receives one entry per parameter marker in
-        /// order: the @name, or null for '?'. Each marker becomes '?'.
+        /// order: the @name, or null for '?'. The n-th marker becomes ?n. A word in unknown, a name
+        /// that is no column (Jet asks for it as a parameter), is a marker too (in an INSERT only
+        /// after VALUES).
         /// </summary>
-        internal static string Translate(string sql, List<string> placeholders)
+        internal static string Translate(string sql, List<string> placeholders, List<string> unknown)
         {
+            bool inValues = !Regex.IsMatch(sql, @"^\s*INSERT\b", RegexOptions.IgnoreCase);
             StringBuilder sb = new StringBuilder(sql.Length + 16);
             // LIMIT n owed to a SELECT TOP n, per bracket depth; written where that depth closes.
             Dictionary<int, string> limits = new Dictionary<int, string>();
@@ -107,6 +110,15 @@ namespace System.Data.OleDb
                         while (n < sql.Length && char.IsDigit(sql[n])) n++;
                         limits[depth] = " LIMIT " + sql.Substring(k, n - k);
                         i = n;
+                        continue;
+                    }
+                    if (upper == "VALUES") inValues = true;
+                    if (inValues && lastWord != "." && unknown.Exists(u => string.Equals(u, word, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        placeholders.Add(word);
+                        sb.Append('?').Append(placeholders.Count);
+                        lastWord = null;
+                        i = j;
                         continue;
                     }
                     if (upper == "DISTINCTROW") sb.Append("DISTINCT");

@@ -2,6 +2,7 @@
 // (JetSql) and run on the connection's SQLite database; the parameters are bound by position.
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace System.Data.OleDb
@@ -62,14 +63,39 @@ namespace System.Data.OleDb
         {
         }
 
+        /// <summary>
+        /// Runs the SQLite command for this command's text. A name in it that is no column Jet takes
+        /// for a parameter ("no such column: X"): the command is built again with X as one.
+        /// </summary>
+        private T Run<T>(Func<SqliteCommand, T> run)
+        {
+            List<string> unknown = new List<string>();
+            while (true)
+            {
+                SqliteCommand command = Build(unknown);
+                try
+                {
+                    running = command;
+                    return run(command);
+                }
+                catch (SqliteException e)
+                {
+                    Match name = Regex.Match(e.Message, @"no such column: (\w+)'?\.?$");
+                    command.Dispose();
+                    if (!name.Success || unknown.Contains(name.Groups[1].Value)) throw;
+                    unknown.Add(name.Groups[1].Value);
+                }
+            }
+        }
+
         /// <summary>The SQLite command for this command's text and parameters.</summary>
-        private SqliteCommand Build()
+        private SqliteCommand Build(List<string> unknown)
         {
             if (connection == null || connection.Inner == null) throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             string text = CommandText ?? "";
             if (CommandType == CommandType.TableDirect) text = "SELECT * FROM [" + text + "]";
             List<string> markers = new List<string>();
-            string sql = JetSql.Translate(text, markers);
+            string sql = JetSql.Translate(text, markers, unknown);
             SqliteCommand command = connection.Inner.CreateCommand();
             command.CommandText = sql;
             command.CommandTimeout = CommandTimeout;
@@ -107,9 +133,7 @@ namespace System.Data.OleDb
 
         public new OleDbDataReader ExecuteReader(CommandBehavior behavior)
         {
-            SqliteCommand command = Build();
-            running = command;
-            return new OleDbDataReader(command, command.ExecuteReader(behavior & ~CommandBehavior.CloseConnection), (behavior & CommandBehavior.CloseConnection) != 0 ? connection : null);
+            return Run(command => new OleDbDataReader(command, command.ExecuteReader(behavior & ~CommandBehavior.CloseConnection), (behavior & CommandBehavior.CloseConnection) != 0 ? connection : null));
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
@@ -121,12 +145,8 @@ namespace System.Data.OleDb
         {
             // The database password (ALTER DATABASE PASSWORD) is Jet's own; the stand-in keeps none.
             if ((CommandText ?? "").TrimStart().StartsWith("ALTER DATABASE PASSWORD", StringComparison.OrdinalIgnoreCase)) return 0;
-            using (SqliteCommand command = Build())
-            {
-                running = command;
-                try { return command.ExecuteNonQuery(); }
-                finally { running = null; }
-            }
+            try { return Run(command => { using (command) return command.ExecuteNonQuery(); }); }
+            finally { running = null; }
         }
 
         public override object ExecuteScalar()
