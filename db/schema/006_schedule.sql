@@ -242,3 +242,169 @@ CREATE TABLE IF NOT EXISTS Member_NotificationEndpoint (
 );
 
 ALTER TABLE UserAccessTemplate ADD COLUMN IF NOT EXISTS can_user_give_advancepayment_fromdigitalwallet TINYINT(1) NULL;
+
+-- Earlier versions of a schedule occurrence, kept by Schedule_Update.
+CREATE TABLE IF NOT EXISTS Schedule_History (
+  HistoryId BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Xref_ScheduleId BIGINT NOT NULL,
+  ScheduleId BIGINT NULL,
+  HostUserId INT NULL,
+  PurposeId INT NULL,
+  PurposeName VARCHAR(200) NULL,
+  StartDate DATETIME NULL,
+  EndDate DATETIME NULL,
+  IsSchedule TINYINT(1) NULL,
+  CreatedDate DATETIME NULL,
+  UpdatedDate DATETIME NULL,
+  CreatedBy INT NULL,
+  UpdatedBy INT NULL,
+  IsAllDay TINYINT(1) NULL,
+  Comments VARCHAR(2000) NULL,
+  CompanyId INT NULL,
+  IsMember TINYINT(1) NULL,
+  TenantId INT NULL,
+  TenantName VARCHAR(200) NULL,
+  ParentId BIGINT NULL,
+  guid VARCHAR(100) NULL,
+  CancellationReason VARCHAR(1000) NULL,
+  RoomId INT NULL,
+  RoomName VARCHAR(200) NULL,
+  ClassStatus VARCHAR(50) NULL,
+  Description VARCHAR(2000) NULL,
+  ClassSubtype VARCHAR(100) NULL,
+  MAXCapacity SMALLINT NULL,
+  MAXWaitList SMALLINT NULL,
+  SessionNature VARCHAR(100) NULL,
+  CommisionCalculationMode VARCHAR(50) NULL,
+  KEY ix_sh_xref (Xref_ScheduleId)
+);
+
+-- Time slots of a room or a trainer closed for booking.
+CREATE TABLE IF NOT EXISTS Schedule_BlockedSlot (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  StartDate DATETIME NOT NULL,
+  EndDate DATETIME NOT NULL,
+  RoomId INT NULL,
+  HostId INT NULL,
+  TenantId INT NOT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL
+);
+
+-- Commission earned by the trainer for a held class or appointment.
+CREATE TABLE IF NOT EXISTS Trainer_Commission (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Xref_ScheduleId BIGINT NOT NULL,
+  TenantId INT NULL,
+  UserId INT NULL,
+  CommissionDate DATETIME NULL,
+  Mode VARCHAR(50) NULL,
+  Attendees INT NOT NULL DEFAULT 0,
+  UNIQUE KEY ux_tc_xref_user (Xref_ScheduleId, UserId)
+);
+
+-- Web-booking settings of a purpose and the share of a class a tenant may fill through a protocol.
+ALTER TABLE Schedule_Purpose ADD COLUMN IF NOT EXISTS ShowOnWeb TINYINT(1) NOT NULL DEFAULT 1;
+CREATE TABLE IF NOT EXISTS Tenant_ClassPercentage (
+  tcp_purposeid INT NOT NULL,
+  tcp_tenantId INT NOT NULL,
+  protocolname VARCHAR(50) NOT NULL,
+  tcp_percentage DECIMAL(5,2) NOT NULL DEFAULT 100,
+  PRIMARY KEY (tcp_purposeid, tcp_tenantId, protocolname)
+);
+
+-- Mobile-app pieces: the member's device, facebook id, app feedback and API log.
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_fbuserid VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EmailAddress VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_RegId VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_TrackMode VARCHAR(50) NULL;
+CREATE TABLE IF NOT EXISTS Member_DeviceDetails (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  memberid INT NOT NULL,
+  tenantid INT NULL,
+  mobileno VARCHAR(50) NULL,
+  osversion VARCHAR(50) NULL,
+  devicemodelno VARCHAR(100) NULL,
+  device VARCHAR(50) NULL,
+  tockenkey VARCHAR(500) NULL,
+  CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Api_Feedback (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  FeedbackByID BIGINT NULL,
+  Tenantid INT NULL,
+  Companyid INT NULL,
+  isbranded TINYINT(1) NULL,
+  MobileNo VARCHAR(50) NULL,
+  FeedbackContent TEXT NULL,
+  FeedbackBy VARCHAR(200) NULL,
+  AppVersion VARCHAR(50) NULL,
+  OSVersion VARCHAR(50) NULL,
+  Device VARCHAR(50) NULL,
+  Devicemodelno VARCHAR(100) NULL,
+  DeviceRAWDetails TEXT NULL,
+  CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE IF NOT EXISTS Api_Log (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  memberid BIGINT NULL,
+  tenantid BIGINT NULL,
+  devicetimestamp DATETIME NULL,
+  devicetimezone VARCHAR(100) NULL,
+  trackmode VARCHAR(50) NULL,
+  dateval DATETIME NULL,
+  appversion VARCHAR(50) NULL,
+  OSVersion VARCHAR(50) NULL,
+  Device VARCHAR(50) NULL,
+  Devicemodelno VARCHAR(100) NULL,
+  DeviceRAWDetails TEXT NULL
+);
+CREATE TABLE IF NOT EXISTS Company (
+  comp_CompanyId INT PRIMARY KEY,
+  comp_Name VARCHAR(200) NULL,
+  comp_ShortName VARCHAR(50) NULL,
+  comp_Status TINYINT(1) NOT NULL DEFAULT 1,
+  comp_Emailid VARCHAR(200) NULL,
+  comp_website VARCHAR(200) NULL,
+  comp_Phone1 VARCHAR(50) NULL,
+  comp_Phone2 VARCHAR(50) NULL,
+  comp_Fax VARCHAR(50) NULL,
+  comp_Address1 VARCHAR(500) NULL,
+  comp_Address2 VARCHAR(500) NULL,
+  comp_CreatedBy INT NULL,
+  comp_Updatedby INT NULL,
+  comp_CreatedDate DATETIME NULL,
+  Comp_UpdatedDate DATETIME NULL,
+  comp_imglogo VARCHAR(500) NULL,
+  comp_subDomain VARCHAR(200) NULL,
+  comp_SecondCurrency VARCHAR(20) NULL,
+  comp_authkey VARCHAR(200) NULL,
+  comp_dbBackup VARCHAR(200) NULL,
+  comp_Timezone VARCHAR(100) NULL,
+  comp_TimezoneValue VARCHAR(50) NULL,
+  comp_WebsiteSecurityKey VARCHAR(200) NULL,
+  comp_WebsiteEnqFooter VARCHAR(2000) NULL,
+  Comp_EmailForward_Key VARCHAR(200) NULL,
+  TemplateType VARCHAR(50) NULL,
+  MobileApp_AboutUs TEXT NULL
+);
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_CompanyId INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_City VARCHAR(100) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_State VARCHAR(100) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_AdminUserId INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_SendSmsWithCountryCode VARCHAR(10) NULL;
+
+-- The schedule occurrence with what its readers show beside it.
+CREATE OR REPLACE VIEW Schedule_Detail AS
+SELECT s.*, IFNULL(t.tent_Timezone, 'UTC') AS timezone, p.DarkColor AS Color,
+  EXISTS (SELECT 1 FROM Schedule o WHERE o.HostUserId = s.HostUserId AND o.Xref_ScheduleId <> s.Xref_ScheduleId
+          AND o.StartDate < s.EndDate AND o.EndDate > s.StartDate AND IFNULL(o.ClassStatus, '') <> 'cancelled') AS IsOverlapping,
+  cu.UserName AS CreatedByName, uu.UserName AS UpdatedByName, hu.UserName AS HostUserName,
+  IFNULL(s.CommisionCalculationMode, p.Commission_calc_mode) AS Commission_calc_mode, p.PurposeType, p.DarkColor AS purposedarkcolor,
+  p.LightColor AS purposelightcolor
+FROM Schedule s
+LEFT JOIN tenant t ON t.tent_tenantId = s.TenantId
+LEFT JOIN Schedule_Purpose p ON p.PurposeId = s.PurposeId
+LEFT JOIN Users cu ON cu.UserId = s.CreatedBy
+LEFT JOIN Users uu ON uu.UserId = s.UpdatedBy
+LEFT JOIN Users hu ON hu.UserId = s.HostUserId;
