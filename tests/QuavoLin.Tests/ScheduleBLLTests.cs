@@ -24,7 +24,7 @@ namespace QuavoLin.Tests
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO Users (UserId, UserName, CompanyId) VALUES (@t, 'Trainer', 1)");
             Sql("INSERT INTO UserAccessTemplate (UserId, TenantId, User_appointmentsrights, CreateEditBackDatedAppointments, ChangeStatusOfNoShow, CantakeAppointment, canusercreateedit_class, canusereditmaxbook_and_wait) VALUES (@t, @t, 'edit anybody', 0, 1, 1, 1, 1)");
-            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@t, @t, 'Ann', 'Member')");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@t, @t, 'Ann', 'Member'), (@t + 1000000, @t, 'Bob', 'Member')");
             Sql("INSERT INTO Schedule_Purpose (PurposeName, TenantId, CompanyId, PurposeType, AllowRoomOverlapping, AllowTrainerOverlapping, MaxCapacity, MaxWaitList) VALUES ('Yoga', @t, 1, 'unpaid', 1, 1, 10, 2)");
             purpose = Convert.ToInt32(Scalar("SELECT MAX(PurposeId) FROM Schedule_Purpose WHERE TenantId = @t"));
         }
@@ -136,6 +136,18 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void JoinClass_RefusesMemberBeyondCapacityAndWaitlist()
+        {
+            long xref = Create("Class", DateTime.Today.AddDays(2).AddHours(11), 45, null, 1);
+            string msg = "";
+            Assert.True(Bll().member_join_class(xref, member, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg) > 0, msg);
+
+            Assert.Equal(0, Bll().member_join_class(xref, member + 1000000, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg));
+            Assert.StartsWith("Can't add attendee more than class capacity 1", msg);
+            Assert.Single(Read(xref).ScheduleMembers);
+        }
+
+        [Fact]
         public void IsOverLapping_RefusesSecondBookingOfTheHostInTheSameTime()
         {
             DateTime start = DateTime.Today.AddDays(3).AddHours(14);
@@ -159,6 +171,20 @@ namespace QuavoLin.Tests
 
             Assert.True(rows > 0, msg);
             Assert.Equal((byte)ScheduleStatus.ATTENDED, Read(xref).ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void StatusUpdate_RefusesAttendedForFutureAndChangesToCancelledBooking()
+        {
+            long xref = Create("Appointment", DateTime.UtcNow.AddDays(1), 60, member);
+
+            string msg = "";
+            Assert.Equal(0, SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.ATTENDED, ref msg));
+            Assert.Equal("Sorry! You cannot mark future appointment as Attended or No Show.", msg);
+
+            Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.CANCELLED, ref msg) > 0, msg);
+            Assert.Equal(0, SetStatus(xref, (byte)ScheduleStatus.CANCELLED, (byte)ScheduleStatus.NO_ACTION, ref msg));
+            Assert.Equal("Sorry!You cannot update a cancelled appointment. Please create a new Appointment.", msg);
         }
 
         [Fact]
