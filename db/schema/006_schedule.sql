@@ -206,13 +206,13 @@ CREATE TABLE IF NOT EXISTS UserAccessTemplate (
 );
 
 CREATE TABLE IF NOT EXISTS gym_memberCommon (
-  meco_Commonid INT PRIMARY KEY,
-  meco_tenantId INT NULL,
-  meco_FirstName VARCHAR(100) NULL,
-  meco_LastName VARCHAR(100) NULL,
-  meco_MobileNo VARCHAR(50) NULL,
-  meco_Status VARCHAR(50) NULL
+  meco_Commonid INT PRIMARY KEY
 );
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MobileNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Status VARCHAR(50) NULL;
 
 -- Sessions a member product gives for a purpose, and how many are booked, used and missed.
 CREATE TABLE IF NOT EXISTS ServiceSeanceAllocation (
