@@ -375,7 +375,7 @@ BEGIN
   UPDATE gym_memberCommon mc SET mc.meco_Status =
     IF(EXISTS (SELECT 1 FROM ServiceSeanceAllocation a WHERE a.MemberId = MemberId AND a.ProductStatus = 1
                AND (a.ExpiryDate IS NULL OR a.ExpiryDate >= CURDATE()))
-       OR EXISTS (SELECT 1 FROM ScheduleXref_Members m WHERE m.MemberId = MemberId AND m.StatusId IN (1, 5, 6)
+       OR EXISTS (SELECT 1 FROM ScheduleXref_Members m WHERE m.MemberId = MemberId AND m.StatusId NOT IN (3, 4)
                AND m.StartDate >= NOW()), 'Active', 'InActive')
   WHERE mc.meco_Commonid = MemberId;
 END$$
@@ -782,15 +782,15 @@ CREATE PROCEDURE Class_Status_Update_Cancelled(IN TenantId INT, IN Xref_Schedule
   IN UpdatedBy INT, IN UpdatedDate DATETIME)
 BEGIN
   SET @members = (SELECT GROUP_CONCAT(m.MemberId) FROM ScheduleXref_Members m
-                  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId IN (1, 5, 6, 7));
+                  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId NOT IN (3, 4));
   UPDATE Schedule s SET s.ClassStatus = ClassStatus, s.UpdatedBy = UpdatedBy, s.UpdatedDate = UpdatedDate
   WHERE s.Xref_ScheduleId = Xref_ScheduleId AND s.TenantId = TenantId;
   UPDATE ScheduleXref_Users x SET x.ClassStatus = ClassStatus WHERE x.Xref_ScheduleId = Xref_ScheduleId;
   UPDATE ServiceSeanceAllocation a JOIN ScheduleXref_Members m ON m.MemberProductInfoId = a.MemberProductInfoId
   SET a.TotalBooked = GREATEST(a.TotalBooked - 1, 0)
-  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId IN (1, 5);
+  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId NOT IN (3, 4, 6, 7);
   UPDATE ScheduleXref_Members m SET m.ClassStatus = ClassStatus, m.StatusId = 3, m.UpdatedBy = UpdatedBy, m.UpdatedDate = UpdatedDate
-  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId IN (1, 5, 6, 7);
+  WHERE m.Xref_ScheduleId = Xref_ScheduleId AND m.StatusId NOT IN (3, 4);
   SELECT IFNULL(@members, '');
 END$$
 DELIMITER ;
@@ -1079,14 +1079,15 @@ BEGIN
 END$$
 DELIMITER ;
 
--- Moves waitlisted members into places left free in the class, in booking order; the ones moved come back.
+-- Moves waitlisted members (6) into places left free in the class (joined members are 2, as member_join_class
+-- books them), in booking order; the ones moved come back.
 DROP PROCEDURE IF EXISTS Automated_WaitList_Upgrade;
 DELIMITER $$
 CREATE PROCEDURE Automated_WaitList_Upgrade(IN XREF_ScheduleId BIGINT)
 BEGIN
   DECLARE free INT;
   SET free = (SELECT IFNULL(s.MAXCapacity, 0) FROM Schedule s WHERE s.Xref_ScheduleId = XREF_ScheduleId)
-           - (SELECT COUNT(*) FROM ScheduleXref_Members m WHERE m.Xref_ScheduleId = XREF_ScheduleId AND m.StatusId IN (1, 2, 5));
+           - (SELECT COUNT(*) FROM ScheduleXref_Members m WHERE m.Xref_ScheduleId = XREF_ScheduleId AND m.StatusId NOT IN (3, 4, 6, 7));
   DROP TEMPORARY TABLE IF EXISTS tmp_waitlist_up;
   CREATE TEMPORARY TABLE tmp_waitlist_up AS
     SELECT m.ScheduleXref_MemberId, m.MemberId, m.PurposeName FROM ScheduleXref_Members m
@@ -1094,7 +1095,7 @@ BEGIN
   IF free > 0 THEN
     INSERT INTO tmp_waitlist_up SELECT m.ScheduleXref_MemberId, m.MemberId, m.PurposeName FROM ScheduleXref_Members m
       WHERE m.Xref_ScheduleId = XREF_ScheduleId AND m.StatusId = 6 ORDER BY m.ScheduleXref_MemberId LIMIT free;
-    UPDATE ScheduleXref_Members m JOIN tmp_waitlist_up w ON w.ScheduleXref_MemberId = m.ScheduleXref_MemberId SET m.StatusId = 5;
+    UPDATE ScheduleXref_Members m JOIN tmp_waitlist_up w ON w.ScheduleXref_MemberId = m.ScheduleXref_MemberId SET m.StatusId = 2;
   END IF;
   SELECT w.MemberId, w.PurposeName FROM tmp_waitlist_up w;
 END$$
@@ -1159,7 +1160,7 @@ BEGIN
   FROM Schedule_Detail d JOIN ScheduleXref_Members m ON m.Xref_ScheduleId = d.Xref_ScheduleId
   JOIN gym_memberCommon mc ON mc.meco_Commonid = m.MemberId
   WHERE FIND_IN_SET(mc.meco_fbuserid, fbuserid) AND d.TenantId = tenantid AND d.RecordType = 'Class'
-    AND d.StartDate >= startdate AND m.StatusId IN (1, 5)
+    AND d.StartDate >= startdate AND m.StatusId NOT IN (3, 4, 6, 7)
   ORDER BY d.StartDate LIMIT no;
 END$$
 DELIMITER ;

@@ -257,7 +257,7 @@ namespace AldeRix.QuavoLin
                     hasRefunded = Common.User_hasAccess_toTemplateAttr("DisallowManualStatusUpdate", Convert.ToInt32(this.LoggedInUser), Convert.ToInt32(this.TenantId), Convert.ToInt32(this.CompanyId));
                     isclsonbutton = Schedule_IsManualStatusUpdateDisallowed(tran, PurposeId);
                     MySqlParameter[] parameters = {
-                                                  new MySqlParameter("@PurposeId", PurposeId)
+                                                  new MySqlParameter("@XREF_ScheduleId", XREF_ScheduleId)
                                               };
                     using (MySqlDataReader oReader = ScheduleDAL.Schedule_Purpose_GetByXref_ScheduleId(parameters))
                     {
