@@ -54,7 +54,8 @@ namespace System.Data.OleDb
             if (State == ConnectionState.Open) throw new InvalidOperationException("The connection was not closed. The connection's current state is open.");
             string file = DataSource;
             if (file == "") throw new ArgumentException("Data Source is missing from the connection string.");
-            Inner = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file }.ToString());
+            // Closing releases the file, as with Jet (no pool keeps it open).
+            Inner = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString());
             Inner.Open();
             JetSql.AddFunctions(Inner);
             bool blank;
