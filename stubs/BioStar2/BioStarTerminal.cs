@@ -46,7 +46,7 @@ namespace Access
             new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
-        public void Stop() { listener.Stop(); }
+        public void Stop() { if (listener != null) listener.Stop(); }
 
         public static string Text(byte[] bytes) { return Encoding.UTF8.GetString(bytes).TrimEnd('\0'); }
 

@@ -55,7 +55,7 @@ namespace zkemkeeper
             new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
-        public void Stop() { listener.Stop(); }
+        public void Stop() { if (listener != null) listener.Stop(); }
 
         /// <summary>A user verifies at the terminal: the punch is logged when the user is enrolled and enabled.</summary>
         public bool Verify(string enrollNumber, int verifyMode, int inOutMode, DateTime time)

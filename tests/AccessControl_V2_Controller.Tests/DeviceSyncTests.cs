@@ -27,8 +27,21 @@ namespace AccessControl_V2_Controller.Tests
 
         public Terminals()
         {
-            Zk.Start("127.0.0.1");
-            BioStar.Start("127.0.0.1");
+            // The ports are fixed; another run of these tests on this machine may hold them a while.
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    Zk.Start("127.0.0.1");
+                    BioStar.Start("127.0.0.1");
+                    return;
+                }
+                catch (System.Net.Sockets.SocketException) when (attempt < 60)
+                {
+                    Dispose();
+                    System.Threading.Thread.Sleep(1000);
+                }
+            }
         }
 
         public void Dispose()

@@ -39,33 +39,49 @@ namespace AccessControl_V2_Controller.Common
             return new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbPath + "\\DB\\AccessControl_V2.mdb;Jet OLEDB:Database Password=YOUR_DB_PASSWORD");
         }
 
+        /// <summary>The rows the query gives, or null when it fails (callers test for null).</summary>
         public static DataTable oleDbExecuteDataSet(string sql, OleDbParameter[] parameters = null)
         {
             DataTable dt = new DataTable();
-            using (OleDbConnection conn = getOleDbConnection())
+            try
             {
-                conn.Open();
-                using (OleDbCommand cmd = new OleDbCommand(sql, conn))
+                using (OleDbConnection conn = getOleDbConnection())
                 {
-                    if (parameters != null) cmd.Parameters.AddRange(parameters);
-                    using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
+                    conn.Open();
+                    using (OleDbCommand cmd = new OleDbCommand(sql, conn))
                     {
-                        da.Fill(dt);
+                        if (parameters != null) cmd.Parameters.AddRange(parameters);
+                        using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
+                        {
+                            da.Fill(dt);
+                        }
+                        cmd.Parameters.Clear();
                     }
-                    cmd.Parameters.Clear();
                 }
+            }
+            catch (Exception)
+            {
+                return null;
             }
             return dt;
         }
 
-        /// <summary>The reader closes its connection when it is closed.</summary>
+        /// <summary>An open reader that closes its connection when it is closed, or null when the query fails.</summary>
         public static OleDbDataReader oleDbExecuteReader(string sql, OleDbParameter[] parameters)
         {
             OleDbConnection conn = getOleDbConnection();
-            conn.Open();
-            OleDbCommand cmd = new OleDbCommand(sql, conn);
-            if (parameters != null) cmd.Parameters.AddRange(parameters);
-            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                conn.Open();
+                OleDbCommand cmd = new OleDbCommand(sql, conn);
+                if (parameters != null) cmd.Parameters.AddRange(parameters);
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch (Exception)
+            {
+                conn.Dispose();
+                return null;
+            }
         }
 
         /// <summary>
