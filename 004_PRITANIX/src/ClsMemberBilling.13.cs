@@ -71,8 +71,7 @@ namespace PRITANIX
                 DataSet dsGlobalParam = new DataSet();
 
                 // All class names go in one comma-joined string, so a single round trip returns
-                // every setting. Table 0 holds the settings, and table 1 is read below to decide
-                // whether refunds are enabled.
+                // every setting in table 0.
                 dsGlobalParam = MemberCommonDAL.gymparam_getall(string.Join(",", prmClasses), Convert.ToString(Tenantid));
 
                 for (int i = 0; i < prmClasses.Length; i++)

@@ -10,29 +10,29 @@ namespace PRITANIX
         /// <summary>
         /// Checks a follow-up before it is saved: its type and dates must be given, the next
         /// follow-up may not come before it and an expected amount must be a number. Returns the
-        /// messages of the rules broken, or an empty string.
+        /// messages of the rules broken, separated by "@$$@", or an empty string.
         /// </summary>
         public static string ValidateFollowup(string followuptype, string followupstatus, string callresponse, string callcomments, string callconvertibility, string followupdate, string nextfollowupdate, string expecteddate, string expectedamt, string nextdate, string contacttype = "")
         {
-            string message = "";
+            System.Collections.Generic.List<string> message = new System.Collections.Generic.List<string>();
             DateTime date, next;
             decimal amount;
             if (string.IsNullOrEmpty(followuptype))
-                message += "Please select Followup Type. ";
+                message.Add("Please select Followup Type.");
             if (!DateTime.TryParse(followupdate, out date))
-                message += "Please enter valid Followup Date. ";
+                message.Add("Please enter valid Followup Date.");
             if (!string.IsNullOrEmpty(nextfollowupdate))
             {
                 if (!DateTime.TryParse(nextfollowupdate, out next))
-                    message += "Please enter valid Next Followup Date. ";
-                else if (message.Length == 0 && next < date)
-                    message += "Next Followup Date must not be before Followup Date. ";
+                    message.Add("Please enter valid Next Followup Date.");
+                else if (message.Count == 0 && next < date)
+                    message.Add("Next Followup Date must not be before Followup Date.");
             }
             if (!string.IsNullOrEmpty(expecteddate) && !DateTime.TryParse(expecteddate, out next))
-                message += "Please enter valid Expected Date. ";
+                message.Add("Please enter valid Expected Date.");
             if (!string.IsNullOrEmpty(expectedamt) && !decimal.TryParse(expectedamt, out amount))
-                message += "Please enter valid Expected Amount. ";
-            return message.Trim();
+                message.Add("Please enter valid Expected Amount.");
+            return string.Join("@$$@", message);
         }
 
         /// <summary>

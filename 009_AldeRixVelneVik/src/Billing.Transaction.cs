@@ -1,28 +1,23 @@
-using System;
-using Microsoft.ApplicationBlocks.Data;
 using MySql.Data.MySqlClient;
 
 namespace AldeRix.VelneVik
 {
     public partial class Billing
     {
-        private const string S_PROC_BILLTRANSACTION_INSERT = "BillTransaction_Insert";
-        private const string S_PROC_BILLTRANSACTION_INSERTUPDATE = "BillTransaction_InsertUpdate";
-
         /// <summary>
-        /// Adds one row to the bill's transaction history; returns its id.
+        /// Adds one row to the bill's transaction history (NORROFEN's insert procedure).
         /// </summary>
         public static int InsertBillTransaction(MySqlParameter[] param, MySqlTransaction tran)
         {
-            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_PROC_BILLTRANSACTION_INSERT, param));
+            return global::NORROFEN.BillingDAL.InsertUpdateBillTransaction(param, tran, "insert");
         }
 
         /// <summary>
-        /// Updates the bill's transaction row of the same kind, or adds it; returns its id.
+        /// Updates the bill's transaction row of the same kind (NORROFEN's update procedure).
         /// </summary>
         public static int InsertUpdateBillTransaction(MySqlParameter[] param, MySqlTransaction tran)
         {
-            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_PROC_BILLTRANSACTION_INSERTUPDATE, param));
+            return global::NORROFEN.BillingDAL.InsertUpdateBillTransaction(param, tran, "update");
         }
     }
 }

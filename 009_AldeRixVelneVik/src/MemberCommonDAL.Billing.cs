@@ -19,7 +19,6 @@ namespace AldeRix.VelneVik
         private const string S_PROC_SAVE_TAX_FOR_ADDITIONALPAYMENT = "Save_Tax_For_AdditionalPayment";
         private const string S_PROC_MEMBERSHIPTYPE_GETALL = "gym_membershiptype_getall";
         private const string S_PROC_GROUP_UNIQUEGROUPID = "Get_Group_UniqueGroupID";
-        private const string S_PROC_CLOSINGPERIOD_CHECKIFEXIST = "mstBillReceiptClosingPeriod_checkifexist";
         private const string S_PROC_CHECKDUPLICATE_FORPRODUCT = "CheckDuplicate_ForProduct";
         private const string S_PROC_INSERT_MEMBERPRODUCTINFO = "gym_memberproductinfo_insert";
         private const string S_PROC_OVERLAPPINGPRODUCT_UPDATE = "Overlappingproduct_update";
@@ -89,7 +88,7 @@ namespace AldeRix.VelneVik
 
         public static DataTable mstBillReceiptClosingPeriod_checkifexist(MySqlParameter[] param)
         {
-            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_CLOSINGPERIOD_CHECKIFEXIST, param).Tables[0];
+            return global::NORROFEN.BPAddPaymentMstDAL.mstBillReceiptClosingPeriod_checkifexist(param);
         }
 
         public static DataTable CheckDuplicate_ForProduct(MySqlParameter[] param)
