@@ -61,7 +61,12 @@ namespace System.Data.OleDb
         public override string GetDataTypeName(int ordinal) { return inner.GetDataTypeName(ordinal); }
         public override bool IsDBNull(int ordinal) { return inner.IsDBNull(ordinal); }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this); }
-        public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
+        public override DataTable GetSchemaTable()
+        {
+            DataTable schema = inner.GetSchemaTable();
+            foreach (DataRow row in schema.Rows) row["DataType"] = GetFieldType(Convert.ToInt32(row["ColumnOrdinal"]));
+            return schema;
+        }
 
         public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(GetValue(ordinal)); }
         public override byte GetByte(int ordinal) { return Convert.ToByte(GetValue(ordinal)); }
