@@ -408,3 +408,31 @@ LEFT JOIN Schedule_Purpose p ON p.PurposeId = s.PurposeId
 LEFT JOIN Users cu ON cu.UserId = s.CreatedBy
 LEFT JOIN Users uu ON uu.UserId = s.UpdatedBy
 LEFT JOIN Users hu ON hu.UserId = s.HostUserId;
+
+-- SMS to members and hosts about their appointments: the tenant's provider (a RaltaLin.SMS class of
+-- GripSMS and its account) and the tenant's templates, with the appointment statuses each one is for.
+CREATE TABLE IF NOT EXISTS sms_providersettings (
+  smsproviderid INT AUTO_INCREMENT PRIMARY KEY,
+  tenantid INT NOT NULL,
+  ClassName VARCHAR(100) NOT NULL,
+  username VARCHAR(200) NULL,
+  password VARCHAR(200) NULL,
+  providerIPAddress VARCHAR(200) NULL,
+  senderid VARCHAR(50) NULL,
+  cdmaheader VARCHAR(50) NULL,
+  AdditionalURL VARCHAR(500) NULL,
+  ParameterOrder VARCHAR(500) NULL,
+  bulkcount INT NULL,
+  IsActive TINYINT(1) NOT NULL DEFAULT 1,
+  KEY ix_smsprov_tenant (tenantid)
+);
+CREATE TABLE IF NOT EXISTS sms_template (
+  smtp_Id INT AUTO_INCREMENT PRIMARY KEY,
+  smtp_TenantId INT NOT NULL,
+  smtp_TemplateName VARCHAR(200) NOT NULL,
+  smtp_Template_text VARCHAR(2000) NOT NULL,
+  smtp_appointmentstatus_multi VARCHAR(100) NULL,
+  smtp_Status TINYINT(1) NOT NULL DEFAULT 1,
+  KEY ix_smtp_tenant (smtp_TenantId, smtp_TemplateName)
+);
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_MobileCountryCode VARCHAR(10) NULL;

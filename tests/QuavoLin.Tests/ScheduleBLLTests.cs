@@ -3,6 +3,7 @@ using AldeRix.CylaRio;
 using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
+using SmsGateway;
 using Xunit;
 
 namespace QuavoLin.Tests
@@ -31,6 +32,8 @@ namespace QuavoLin.Tests
 
         public void Dispose()
         {
+            Sql("DELETE FROM sms_providersettings WHERE tenantid = @t");
+            Sql("DELETE FROM sms_template WHERE smtp_TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
@@ -120,6 +123,25 @@ namespace QuavoLin.Tests
             Assert.Single(s.ScheduleMembers);
             Assert.Equal(member, s.ScheduleMembers[0].MemberId);
             Assert.Equal((byte)ScheduleStatus.NO_ACTION, s.ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void AppointmentSms_ReachesTheClubsGatewayWithTheTemplateFilledIn()
+        {
+            Sql("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'SmsCountry', 'gymuser', 'secret', '127.0.0.1:18016', 'GYM', '/SMSCwebservice_Bulk.aspx?')");
+            Sql("INSERT INTO sms_template (smtp_TenantId, smtp_TemplateName, smtp_Template_text, smtp_appointmentstatus_multi) VALUES (@t, 'Appointment Creation', 'Hi FIRSTNAME, PURPOSENAME with APPTWITH is booked (APPOINTMENTSTATUS)', '1')");
+            Sql("UPDATE gym_memberCommon SET meco_MobileNo = '9876543210' WHERE meco_Commonid = @t");
+            long xref = Create("Appointment", DateTime.Today.AddDays(1).AddHours(8), 30, member);
+
+            using (Gateway gateway = new Gateway(18016))
+            {
+                gateway.Start();
+                Common.SendAppointmentSMS("single_appointment_creation", xref, member, tenant, trainer, "test", "trainer");
+
+                GatewayRequest sms = Assert.Single(gateway.Requests);
+                Assert.Equal("9876543210", sms.Query["mobilenumber"]);
+                Assert.Equal("Hi Ann, Yoga with Trainer is booked (No Action)", sms.Query["message"]);
+            }
         }
 
         [Fact]

@@ -186,10 +186,9 @@ namespace AldeRix.QuavoLin
             {
                 if (dtblDetails.Rows.Count > 0)
                 {
-                    // These casts throw if the procedure returns a null or a non-DateTimeOffset
-                    // value.
-                    StartDate = (DateTimeOffset)dtblDetails.Rows[0]["StartDate"];
-                    EndDate = (DateTimeOffset)dtblDetails.Rows[0]["EndDate"];
+                    // These conversions throw if the procedure returns a null date.
+                    StartDate = Convert.ToDateTime(dtblDetails.Rows[0]["StartDate"]);
+                    EndDate = Convert.ToDateTime(dtblDetails.Rows[0]["EndDate"]);
                     DataTable dtblTempType = new DataTable();
                     // A status of 5 picks the membership-expiry template instead of the one mapped
                     // from smstype.
@@ -276,8 +275,8 @@ namespace AldeRix.QuavoLin
             {
                 if (dtblDetails.Rows.Count > 0)
                 {
-                    StartDate =  (DateTimeOffset)dtblDetails.Rows[0]["StartDate"];
-                    EndDate = (DateTimeOffset)dtblDetails.Rows[0]["EndDate"];
+                    StartDate =  Convert.ToDateTime(dtblDetails.Rows[0]["StartDate"]);
+                    EndDate = Convert.ToDateTime(dtblDetails.Rows[0]["EndDate"]);
                     DataTable dtblTempType = new DataTable();
                     if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == 5)
                     {

@@ -23,7 +23,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public static void SendSMS(string mobileno, string memberid, string tenantid, string message, string userid, string templateid, string pagename, string username)
         {
-            DataTable dtsms = SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "SMSProvider_getall_forTenant", new MySqlParameter("@tenantid", tenantid)).Tables[0];
+            DataTable dtsms = global::NORROFEN.OTP.SMSSettingDal.SMSProvider_getall_forTenant(new MySqlParameter[] { new MySqlParameter("@tenantid", tenantid) });
             if (dtsms.Rows.Count == 0)
                 return;
             Type provider = typeof(RaltaLin.SMS.ISynoLin).Assembly.GetType("RaltaLin.SMS." + Convert.ToString(dtsms.Rows[0]["ClassName"]).Trim(), true, true);
