@@ -1,25 +1,30 @@
+using Elmah;
 using System;
-using System.IO;
 
 namespace PRITANIX
 {
     /// <summary>
-    /// Appends exceptions to a dated log file in the folder read from the app setting "errorlog".
+    /// Writes exceptions to ELMAH XML error files in the folder read from the app setting
+    /// "errorlog".
     /// </summary>
     public static class FFErrorLog
     {
+        //Error log
         public static void LogError(Exception ex)
         {
             // Every failure while logging, including a missing or invalid setting, is swallowed,
             // so calling this never throws back into the caller.
             try
             {
-                string folder = NORROFEN.Helper.GetAppConfigValue_bykey("errorlog");
-                File.AppendAllText(Path.Combine(folder, "error-" + DateTime.Now.ToString("yyyyMMdd") + ".log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + ex + Environment.NewLine);
+                XmlFileErrorLog xml = new XmlFileErrorLog(global::NORROFEN.Helper.GetAppConfigValue_bykey("errorlog"));
+
+                xml.ApplicationName = "AppName";
+                xml.Log(new Error(ex));
             }
             catch
             {
             }
         }
     }
+
 }

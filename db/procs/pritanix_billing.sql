@@ -17,6 +17,15 @@ BEGIN
   SELECT LAST_INSERT_ID();
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_IsRevenueClosed_Bulk$$
+-- How many of the periods (JSON rows of p_Month, p_year, p_tenantId, p_memberprodinfoid) are closed.
+CREATE PROCEDURE Proc_IsRevenueClosed_Bulk(IN p_MonthYear LONGTEXT)
+BEGIN
+  SELECT COUNT(*) FROM JSON_TABLE(p_MonthYear, '$[*]' COLUMNS (
+      mon INT PATH '$.p_Month', yr INT PATH '$.p_year', tenant INT PATH '$.p_tenantId')) j
+  JOIN revenue_closedperiod c ON c.rcp_TenantId = j.tenant AND c.rcp_Month = j.mon AND c.rcp_Year = j.yr;
+END$$
+
 DROP PROCEDURE IF EXISTS gym_membershiptype_getall$$
 CREATE PROCEDURE gym_membershiptype_getall(IN MST_Id INT, IN MST_Tenant_Id INT, IN MST_Status TINYINT, IN MST_Name VARCHAR(100))
 BEGIN
