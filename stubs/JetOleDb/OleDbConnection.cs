@@ -66,14 +66,13 @@ namespace System.Data.OleDb
             }
             if (blank)
             {
+                // The template's tables; WAL (kept in the file) lets other connections write beside
+                // readers left open, as Jet does.
                 string template = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DbTemplate"), Path.GetFileNameWithoutExtension(file) + ".sql");
-                if (File.Exists(template))
+                using (SqliteCommand create = Inner.CreateCommand())
                 {
-                    using (SqliteCommand create = Inner.CreateCommand())
-                    {
-                        create.CommandText = File.ReadAllText(template);
-                        create.ExecuteNonQuery();
-                    }
+                    create.CommandText = "PRAGMA journal_mode=WAL;" + (File.Exists(template) ? File.ReadAllText(template) : "");
+                    create.ExecuteNonQuery();
                 }
             }
         }
