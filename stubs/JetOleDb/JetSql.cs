@@ -293,10 +293,10 @@ namespace System.Data.OleDb
             if (t == "TEXT" || t == "REAL" || t == "BLOB") return null;
             if (t.Contains("DATE") || t.Contains("TIME")) return typeof(DateTime);
             if (t.Contains("BIT") || t.Contains("YESNO") || t.Contains("BOOL") || t.Contains("LOGICAL")) return typeof(bool);
+            if (t.Contains("BINARY") || t.Contains("BLOB") || t.Contains("IMAGE") || t.Contains("OLEOBJECT")) return typeof(byte[]);
             if (t.Contains("INT") || t.Contains("LONG") || t.Contains("COUNTER") || t.Contains("AUTOINCREMENT")) return typeof(int);
             if (t.Contains("DOUBLE") || t.Contains("FLOAT") || t.Contains("REAL")) return typeof(double);
             if (t.Contains("CURRENCY") || t.Contains("MONEY") || t.Contains("DECIMAL") || t.Contains("NUMERIC")) return typeof(decimal);
-            if (t.Contains("BINARY") || t.Contains("BLOB") || t.Contains("IMAGE") || t.Contains("OLEOBJECT")) return typeof(byte[]);
             return typeof(string);
         }
 
