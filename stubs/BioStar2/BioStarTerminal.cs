@@ -51,14 +51,14 @@ namespace Access
         public static string Text(byte[] bytes) { return Encoding.UTF8.GetString(bytes).TrimEnd('\0'); }
 
         /// <summary>
-        /// A finger is scanned at local time 'at': the enrolled user whose template matches is looked up
-        /// and the outcome logged. Returns the logged code, or null when nobody matches.
+        /// A finger is scanned at local time 'at': the enrolled user whose stored template begins with the
+        /// scanned one is looked up and the outcome logged. Returns the logged code, or null when nobody matches.
         /// </summary>
         public BS2EventCodeEnum? Scan(byte[] template, DateTime at)
         {
             lock (sync)
             {
-                BS2UserRecord match = Users.Values.FirstOrDefault(u => u.fingers.Any(f => f.data.Take(template.Length).SequenceEqual(template) && f.data.Skip(template.Length).All(b => b == 0)));
+                BS2UserRecord match = Users.Values.FirstOrDefault(u => u.fingers.Any(f => f.data.Take(template.Length).SequenceEqual(template)));
                 if (match == null) return null;
                 uint stamp = (uint)Utilization.ConvertToUnixTimestamp(at);
                 BS2EventCodeEnum code;

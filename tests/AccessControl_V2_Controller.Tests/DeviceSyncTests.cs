@@ -91,20 +91,31 @@ namespace AccessControl_V2_Controller.Tests
         /// <summary>A staff member as the server's user sync writes one into the local store.</summary>
         private static AC_Users Staff(string card, byte[] template)
         {
+            int userId = LocalDb.NewId();
             AC_Users user = new AC_Users
             {
-                UserId = LocalDb.NewId(), Id = LocalDb.NewId(), TenantId = 1, UserName = "Staff " + card, FirstName = "Staff", LastName = card, Status = true,
+                UserId = userId, Id = userId, TenantId = 1, UserName = "Staff " + userId, FirstName = "Staff", LastName = card, Status = true,
                 cardnumber = card, Template = template, EmployeeEnrollmentKey = card, Createddate = DateTime.Today, Updateddate = DateTime.Today, Sync_Type = "Pull",
             };
             new AccessControl_V2_Wrapper().Ac_Users_WritetoClient(new List<AC_Users> { Filled(user) });
             return user;
         }
 
-        /// <summary>The kiosk's device list holds only this terminal while the job runs.</summary>
+        /// <summary>
+        /// The kiosk's device list holds only this terminal while the job runs. The job runs on its own
+        /// thread: a failure the code reports in a message box must fail the test, not wait for a click.
+        /// </summary>
         private static void WithDevice(int machineId, Action job)
         {
             Execute("INSERT INTO ac_devices (ipaddress, MachineId) VALUES (?, ?)", "127.0.0.1", machineId);
-            try { job(); }
+            try
+            {
+                Exception failure = null;
+                System.Threading.Thread worker = new System.Threading.Thread(() => { try { job(); } catch (Exception e) { failure = e; } }) { IsBackground = true };
+                worker.Start();
+                Assert.True(worker.Join(TimeSpan.FromMinutes(2)), "the device job did not finish");
+                if (failure != null) throw failure;
+            }
             finally { Execute("DELETE FROM ac_devices WHERE MachineId = ?", machineId); }
         }
 
@@ -149,6 +160,42 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal(punch, Convert.ToDateTime(stamp["TimeStamp"]));
             Assert.Equal("Push", stamp["Sync_Type"]);
             Assert.Empty(terminals.Zk.Logs);
+        }
+
+        [Fact]
+        public void BioStarWriteEnrolsFingersWithTheirTimeSlotsAndRemovesStaleEntries()
+        {
+            BioStarTerminal terminal = terminals.BioStar;
+            byte[] staffFinger = Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId());
+            byte[] memberFinger = Encoding.ASCII.GetBytes("finger of member " + LocalDb.NewId());
+            AC_Users staff = Staff("", Encoding.UTF8.GetBytes(Convert.ToBase64String(staffFinger)));
+            // The terminal already holds every other staff member and member of the local store.
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users WHERE UserId <> ?", terminal.DeviceId, DateTime.Now, staff.UserId);
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
+            int memberId = Member(Encoding.UTF8.GetBytes(Convert.ToBase64String(memberFinger)), "06:00", "22:30");
+            string[] stale = { "2" + LocalDb.NewId(), "1" + LocalDb.NewId() };
+            foreach (string id in stale)
+            {
+                BS2UserRecord entry = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
+                Encoding.UTF8.GetBytes(id).CopyTo(entry.user.userID, 0);
+                terminal.Users[id] = entry;
+            }
+            ApplicationVariables.AuthGroupId = 18;
+            BSSDK bssdk = Connectable(new BSSDK());
+            string result = null;
+
+            WithDevice(LocalDb.NewId(), () => result = bssdk.writedatatodevice());
+
+            Assert.Equal("SyncComplete", result);
+            Assert.Empty(stale.Intersect(terminal.Users.Keys));
+            BS2UserRecord enrolled = terminal.Users["1" + staff.UserId];
+            Assert.Equal(staff.UserName, BioStarTerminal.Text(enrolled.name));
+            Assert.Equal("00012359", BioStarTerminal.Text(terminal.AccessGroups[enrolled.accessGroupId[0]].name));
+            Assert.Equal("06002230", BioStarTerminal.Text(terminal.AccessGroups[terminal.Users["2" + memberId].accessGroupId[0]].name));
+            Assert.Equal(BS2EventCodeEnum.IDENTIFY_SUCCESS_FINGER, terminal.Scan(memberFinger, DateTime.Today.AddHours(12)));
+            Assert.Equal(BS2EventCodeEnum.ACCESS_DENIED_ACCESS_GROUP, terminal.Scan(memberFinger, DateTime.Today.AddHours(23)));
+            Assert.Equal(BS2EventCodeEnum.IDENTIFY_SUCCESS_FINGER, terminal.Scan(staffFinger, DateTime.Today.AddHours(23)));
+            Assert.Equal(2, LocalDb.Query("SELECT * FROM ac_devicesyncdata WHERE MachineId = " + terminal.DeviceId + " AND MemberId IN (" + staff.UserId + "," + memberId + ")").Rows.Count);
         }
 
         /// <summary>A member enrolled with this template and an active membership in one time slot, as the sync writes them.</summary>
