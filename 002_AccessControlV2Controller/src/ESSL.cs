@@ -819,7 +819,7 @@ namespace AccessControl_V2_Controller
             sb.Append(",a.TP,a.TP2,a.TP3,a.TP4,a.TP5");
             sb.Append(", a.MemberEnrollmentKey_New ");
             sb.Append("FROM ( ");
-            sb.Append("SELECT amas.memberid, amas.MemberName, amas.ValidFrom, amas.ValidTo, me.Template,me.MemberEnrollmentKey_New, amas.DeniedStatus,amas.statusid, 'Member' AS recordtype, ");
+            sb.Append("SELECT amas.memberid, amas.MemberName, amas.ValidFrom, amas.ValidTo, me.Template,me.MemberEnrollmentKey_New, amas.DeniedStatus,amas.statusid, 'Member' AS recordtype ");
             sb.Append(",IIF(ISNULL(timingfrom1),'00:00',timingfrom1)+':'+ IIF(ISNULL(timingsto1),'00:00',timingsto1) as TP ");
             sb.Append(",IIF(ISNULL(timingfrom2), '00:00', timingfrom2) + ':' + IIF(ISNULL(timingsto2), '00:00', timingsto2) as TP2 ");
             sb.Append(",IIF(ISNULL(timingfrom3), '00:00', timingfrom3) + ':' + IIF(ISNULL(timingsto3), '00:00', timingsto3) as TP3 ");
