@@ -1,0 +1,83 @@
+using System;
+using System.Data;
+using System.Text;
+using AccessControl_V2_Controller.AccessControlService;
+using Xunit;
+
+namespace AccessControlServiceTests
+{
+    /// <summary>
+    /// Issue 6: a kiosk's uploads land in MariaDB; a wrong machine key is refused.
+    /// </summary>
+    [Collection("service")]
+    public class UploadTests
+    {
+        private readonly ServiceFixture F;
+        public UploadTests(ServiceFixture fixture) { F = fixture; }
+
+        [Fact]
+        public void Uploads_of_users_error_log_palm_matches_config_and_sync_land_in_the_database()
+        {
+            Ac_AccessControlServiceClient client = F.Client();
+            int userId = F.TenantId * 10 + 1;
+            DateTime now = new DateTime(2026, 3, 2, 10, 15, 0);
+
+            client.AC_Users_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new AC_Users { Id = 1, CompanyId = 1, UserId = userId, TenantId = F.TenantId,
+                FirstName = "Ann Lee,", LastName = "Lee", UserName = "ann", Logon = "ann", Emailid = "ann@club", Status = true, AccessTemplateRights = "1", Role = 2,
+                Template = new byte[] { 1, 2, 255 }, Template2 = Encoding.UTF8.GetBytes("palm"), Createddate = now, EventId = 1 } });
+            client.Ac_ErrorLog_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new Ac_ErrorLog { Erlo_Id = 1, Erlo_ErrorMessage = "reader offline", Erlo_MachineId = F.MachineId, Erlo_CreatedDate = now, Erlo_SoftwareVersion = "2.0" } });
+            client.Ac_PalmMatchingDetails_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new Ac_PalmMatchingDetails { AutoId = 1, Memberid = 11, MemberName = "Bo", MatchingMemberid = 12, MatchingMemberName = "Cy", CreatedDate = now, RecordType = "Palm" } });
+            client.Ac_AuthMachineTenantConfig_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new Ac_AuthMachineTenantConfig { IPAddress = "127.0.0.1", SoftwareVersion = "2.0.1", VerificationMode = "Palm" });
+            client.Ac_Sync_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new Ac_Sync { Sync_For_Date = now, MachineId = F.MachineId, EventId = 42, TableName = "Ac_MemberEnrollment", MachineTime = now, ServerTime = now });
+            client.Abort();
+
+            DataRow user = ServiceFixture.Rows("SELECT FirstName, HEX(Template) AS T, Template2, Status FROM Ac_Users WHERE TenantId = @p0 AND UserId = @p1", F.TenantId, userId).Rows[0];
+            Assert.Equal("AnnLee", user["FirstName"]);
+            Assert.Equal("0102FF", user["T"]);
+            Assert.Equal("palm", user["Template2"]);
+            Assert.Equal("reader offline", ServiceFixture.Scalar("SELECT erlo_ErrorMessage FROM Ac_ErrorLog WHERE erlo_tenantId = @p0", F.TenantId));
+            Assert.Equal(12, Convert.ToInt32(ServiceFixture.Scalar("SELECT MatchingMemberid FROM Ac_PalmMatchingDetails WHERE Tenantid = @p0 AND Memberid = 11", F.TenantId)));
+            DataRow config = ServiceFixture.Rows("SELECT SoftwareVersion, Used FROM Ac_AuthMachineTenantConfig WHERE MachineId = @p0", F.MachineId).Rows[0];
+            Assert.Equal("2.0.1", config["SoftwareVersion"]);
+            Assert.True(Convert.ToBoolean(config["Used"]));
+            Assert.Equal(42L, Convert.ToInt64(ServiceFixture.Scalar("SELECT EventId FROM Ac_Sync WHERE TenantId = @p0 AND TableName = 'Ac_MemberEnrollment'", F.TenantId)));
+        }
+
+        [Fact]
+        public void Shift_punches_give_attendance_on_time_early_exit_and_incomplete()
+        {
+            ServiceFixture.Scalar("INSERT INTO ShiftMaster (ShiftId, ShiftName, SubShiftID, IsOpenShift, No_Of_Hours, BufferTime, TenantID) VALUES ('S1', 'Day', 'SS1', 0, 8, 15, @p0)", F.TenantId);
+            DateTime day = new DateTime(2026, 3, 2);
+            int onTime = F.TenantId * 10 + 2, early = F.TenantId * 10 + 3, noShift = F.TenantId * 10 + 4;
+            Func<int, int, string, string, int, Ac_UserShiftTimeStamp> punch = (id, user, shift, inOut, minutes) => new Ac_UserShiftTimeStamp { userShiftTimeStampAutoId = id, userShiftID = user,
+                ShiftId = shift, subShiftID = "SS1", UserShiftDate = day, UserShiftTimeStamp = day.AddHours(9).AddMinutes(minutes), timeInOut = inOut, UserId = user.ToString(),
+                CenterId = F.TenantId, MachineId = F.MachineId, LateReason = "", LateComments = "", EarlyReason = "", EarlyComments = "" };
+
+            Ac_AccessControlServiceClient client = F.Client();
+            Assert.Equal(1, client.Ac_UserShift_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new Ac_UserShift { userShiftId = onTime, shiftId = "S1", shiftName = "Day", userShiftDate = day, userID = onTime, centerid = F.TenantId, MachineId = F.MachineId } }));
+            client.Ac_UserShiftTimeStamp_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] {
+                punch(1, onTime, "S1", "IN", 0), punch(2, onTime, "S1", "OUT", 510),
+                punch(3, early, "S1", "IN", 0), punch(4, early, "S1", "OUT", 180),
+                punch(5, noShift, "S9", "IN", 0), punch(6, noShift, "S9", "OUT", 510) });
+            client.Abort();
+
+            Func<int, string> status = user => Convert.ToString(ServiceFixture.Scalar("SELECT AttendanceStatus FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId = @p0 AND AttendanceDate = '2026-03-02'", user));
+            Assert.Equal("OnTime", status(onTime));
+            Assert.Equal("Late / Early Exit", status(early));
+            Assert.Equal("Incomplete", status(noShift));
+            Assert.Equal(day.AddHours(17).AddMinutes(30), Convert.ToDateTime(ServiceFixture.Scalar("SELECT OutTime FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId = @p0", onTime)));
+            Assert.Equal(6, Convert.ToInt32(ServiceFixture.Scalar("SELECT COUNT(*) FROM Ac_UserShiftTimeStamp WHERE MachineId = @p0 AND CenterID = @p1", F.MachineId, F.TenantId)));
+        }
+
+        [Fact]
+        public void A_wrong_machine_key_is_refused()
+        {
+            int userId = F.TenantId * 10 + 9;
+            Ac_AccessControlServiceClient client = F.Client();
+            Assert.Equal(0, client.AC_Users_WritetoServer(F.TenantId, F.MachineId, "wrong-key", new[] { new AC_Users { UserId = userId, TenantId = F.TenantId, FirstName = "X", LastName = "Y", UserName = "x", Logon = "x" } }));
+            Assert.Null(client.Ac_Sync_ReadFromServer(F.TenantId, F.MachineId, "wrong-key", "Ac_Users"));
+            client.Abort();
+            Assert.Equal(0L, Convert.ToInt64(ServiceFixture.Scalar("SELECT COUNT(*) FROM Ac_Users WHERE UserId = @p0", userId)));
+        }
+    }
+}
