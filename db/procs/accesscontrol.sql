@@ -234,3 +234,342 @@ BEGIN
              ORDER BY x.Sync_Id DESC LIMIT 1) s ON 1 = 1;
 END$$
 DELIMITER ;
+
+-- The JSON merges receive a serialized DataTable: one object per row, keyed by column name.
+DROP PROCEDURE IF EXISTS AC_V2_MEMBERENROLLMENT_MERGE;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_MEMBERENROLLMENT_MERGE(IN Ac_MemberEnrollment_TVP LONGTEXT)
+BEGIN
+  REPLACE INTO Ac_MemberEnrollment (`Tenantid`, `MemberId`, `MemberName`, `MemberImagePath`, `MemberImage`, `AuthGroupid`, `Template`, `Template2`, `Template3`, `RegistrationToTenantid`, `MemberEnrollmentKey`, `MemberEnrollmentKey_new`, `cardnumber`, `RegistrationDateTime`, `AnniversaryDate`, `BirthDate`, `createdby`, `updatedby`, `createddate`, `updateddate`, `MachineId`, `MemberType`, `ClientRepName`, `ClientRepId`, `ReferredByName`, `ReferredById`, `OfficeTelNo`, `HomeNo`, `MobileNo`, `SecondMobileNo`, `SecondLandLineNo`, `Email`, `PersonalizedMessage`, `MedicalAlert`, `GeneralInfo`, `Gender`, `Meco_Status`, `Balance_Due`, EventId)
+  SELECT j.`Tenantid`, j.`MemberId`, j.`MemberName`, j.`MemberImagePath`, FROM_BASE64(j.`MemberImage`), j.`AuthGroupid`, FROM_BASE64(j.`Template`), FROM_BASE64(j.`Template2`), FROM_BASE64(j.`Template3`), j.`RegistrationToTenantid`, j.`MemberEnrollmentKey`, j.`MemberEnrollmentKey_new`, j.`cardnumber`, NULLIF(j.`RegistrationDateTime`, ''), NULLIF(j.`AnniversaryDate`, ''), NULLIF(j.`BirthDate`, ''), j.`createdby`, j.`updatedby`, NULLIF(j.`createddate`, ''), NULLIF(j.`updateddate`, ''), j.`MachineId`, j.`MemberType`, j.`ClientRepName`, j.`ClientRepId`, j.`ReferredByName`, j.`ReferredById`, j.`OfficeTelNo`, j.`HomeNo`, j.`MobileNo`, j.`SecondMobileNo`, j.`SecondLandLineNo`, j.`Email`, j.`PersonalizedMessage`, j.`MedicalAlert`, j.`GeneralInfo`, j.`Gender`, j.`Meco_Status`, j.`Balance_Due`, NEXTVAL(ac_eventid_seq)
+  FROM JSON_TABLE(Ac_MemberEnrollment_TVP, '$[*]' COLUMNS (`Tenantid` INT PATH '$.Tenantid', `MemberId` INT PATH '$.MemberId', `MemberName` TEXT PATH '$.MemberName', `MemberImagePath` TEXT PATH '$.MemberImagePath', `MemberImage` LONGTEXT PATH '$.MemberImage', `AuthGroupid` SMALLINT PATH '$.AuthGroupid', `Template` LONGTEXT PATH '$.Template', `Template2` LONGTEXT PATH '$.Template2', `Template3` LONGTEXT PATH '$.Template3', `RegistrationToTenantid` INT PATH '$.RegistrationToTenantid', `MemberEnrollmentKey` TEXT PATH '$.MemberEnrollmentKey', `MemberEnrollmentKey_new` TEXT PATH '$.MemberEnrollmentKey_new', `cardnumber` TEXT PATH '$.cardnumber', `RegistrationDateTime` TEXT PATH '$.RegistrationDateTime', `AnniversaryDate` TEXT PATH '$.AnniversaryDate', `BirthDate` TEXT PATH '$.BirthDate', `createdby` INT PATH '$.createdby', `updatedby` INT PATH '$.updatedby', `createddate` TEXT PATH '$.createddate', `updateddate` TEXT PATH '$.updateddate', `MachineId` INT PATH '$.MachineId', `MemberType` TEXT PATH '$.MemberType', `ClientRepName` TEXT PATH '$.ClientRepName', `ClientRepId` INT PATH '$.ClientRepId', `ReferredByName` TEXT PATH '$.ReferredByName', `ReferredById` INT PATH '$.ReferredById', `OfficeTelNo` TEXT PATH '$.OfficeTelNo', `HomeNo` TEXT PATH '$.HomeNo', `MobileNo` TEXT PATH '$.MobileNo', `SecondMobileNo` TEXT PATH '$.SecondMobileNo', `SecondLandLineNo` TEXT PATH '$.SecondLandLineNo', `Email` TEXT PATH '$.Email', `PersonalizedMessage` TEXT PATH '$.PersonalizedMessage', `MedicalAlert` TEXT PATH '$.MedicalAlert', `GeneralInfo` TEXT PATH '$.GeneralInfo', `Gender` TEXT PATH '$.Gender', `Meco_Status` TEXT PATH '$.Meco_Status', `Balance_Due` DOUBLE PATH '$.Balance_Due')) j
+  WHERE j.`MemberId` IS NOT NULL;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+DROP PROCEDURE IF EXISTS AC_V2_MEMBERTIMESTAMP_MERGE;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_MEMBERTIMESTAMP_MERGE(IN Ac_MemberTimeStamp_TVP LONGTEXT)
+BEGIN
+  REPLACE INTO Ac_MemberTimeStamp (`MemberTimeStampID`, `TimeStampTenantid`, `MemberTenantId`, `MemberID`, `AuthMachineType`, `ProductType`, `ProductTypeName`, `ProductID`, `AccessStatus`, `MemberProductInfoid`, `AccessVerficationId`, `AccessStatusReason`, `TimeStamp`, `In`, `Out`, `Createddate`, `MachineId`, `MachineTime`, `ServerTime`, `TimeType`, `MachineTimeVerifiedby`, `VerifiedTime`, `VerifiedComments`, EventId)
+  SELECT j.`MemberTimeStampID`, j.`TimeStampTenantid`, j.`MemberTenantId`, j.`MemberID`, j.`AuthMachineType`, j.`ProductType`, j.`ProductTypeName`, j.`ProductID`, IF(j.`AccessStatus` IN ('true', '1'), 1, 0), j.`MemberProductInfoid`, j.`AccessVerficationId`, j.`AccessStatusReason`, NULLIF(j.`TimeStamp`, ''), IF(j.`In` IN ('true', '1'), 1, 0), IF(j.`Out` IN ('true', '1'), 1, 0), NULLIF(j.`Createddate`, ''), j.`MachineId`, NULLIF(j.`MachineTime`, ''), NULLIF(j.`ServerTime`, ''), j.`TimeType`, j.`MachineTimeVerifiedby`, NULLIF(j.`VerifiedTime`, ''), j.`VerifiedComments`, NEXTVAL(ac_eventid_seq)
+  FROM JSON_TABLE(Ac_MemberTimeStamp_TVP, '$[*]' COLUMNS (`MemberTimeStampID` BIGINT PATH '$.MemberTimeStampID', `TimeStampTenantid` INT PATH '$.TimeStampTenantid', `MemberTenantId` INT PATH '$.MemberTenantId', `MemberID` INT PATH '$.MemberID', `AuthMachineType` INT PATH '$.AuthMachineType', `ProductType` INT PATH '$.ProductType', `ProductTypeName` TEXT PATH '$.ProductTypeName', `ProductID` INT PATH '$.ProductID', `AccessStatus` TEXT PATH '$.AccessStatus', `MemberProductInfoid` INT PATH '$.MemberProductInfoid', `AccessVerficationId` INT PATH '$.AccessVerficationId', `AccessStatusReason` TEXT PATH '$.AccessStatusReason', `TimeStamp` TEXT PATH '$.TimeStamp', `In` TEXT PATH '$.In', `Out` TEXT PATH '$.Out', `Createddate` TEXT PATH '$.Createddate', `MachineId` INT PATH '$.MachineId', `MachineTime` TEXT PATH '$.MachineTime', `ServerTime` TEXT PATH '$.ServerTime', `TimeType` TEXT PATH '$.TimeType', `MachineTimeVerifiedby` INT PATH '$.MachineTimeVerifiedby', `VerifiedTime` TEXT PATH '$.VerifiedTime', `VerifiedComments` TEXT PATH '$.VerifiedComments')) j
+  WHERE j.`MemberTimeStampID` IS NOT NULL;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+DROP PROCEDURE IF EXISTS AC_V2_USERTIMESTAMP_MERGE;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_USERTIMESTAMP_MERGE(IN Ac_UserTimeStamp_TVP LONGTEXT)
+BEGIN
+  REPLACE INTO Ac_UserTimeStamp (`AccessStatus`, `AccessStatusReason`, `AuthMachineType`, `CreatedBy`, `Createddate`, `In`, `MachineId`, `MachineTime`, `MachineTimeVerifiedby`, `Out`, `ServerTime`, `TZ_CreatedDate`, `TZ_TimeStamp`, `TimeStamp`, `TimeStampTenantid`, `TimeType`, `UserId`, `UserTenantId`, `UserTimeStampId`, `VerifiedComments`, `VerifiedTime`, EventId)
+  SELECT IF(j.`AccessStatus` IN ('true', '1'), 1, 0), j.`AccessStatusReason`, j.`AuthMachineType`, j.`CreatedBy`, NULLIF(j.`Createddate`, ''), IF(j.`In` IN ('true', '1'), 1, 0), j.`MachineId`, NULLIF(j.`MachineTime`, ''), j.`MachineTimeVerifiedby`, IF(j.`Out` IN ('true', '1'), 1, 0), NULLIF(j.`ServerTime`, ''), NULLIF(j.`TZ_CreatedDate`, ''), NULLIF(j.`TZ_TimeStamp`, ''), NULLIF(j.`TimeStamp`, ''), j.`TimeStampTenantid`, j.`TimeType`, j.`UserId`, j.`UserTenantId`, j.`UserTimeStampId`, j.`VerifiedComments`, NULLIF(j.`VerifiedTime`, ''), NEXTVAL(ac_eventid_seq)
+  FROM JSON_TABLE(Ac_UserTimeStamp_TVP, '$[*]' COLUMNS (`AccessStatus` TEXT PATH '$.AccessStatus', `AccessStatusReason` TEXT PATH '$.AccessStatusReason', `AuthMachineType` INT PATH '$.AuthMachineType', `CreatedBy` INT PATH '$.CreatedBy', `Createddate` TEXT PATH '$.Createddate', `In` TEXT PATH '$.In', `MachineId` INT PATH '$.MachineId', `MachineTime` TEXT PATH '$.MachineTime', `MachineTimeVerifiedby` BIGINT PATH '$.MachineTimeVerifiedby', `Out` TEXT PATH '$.Out', `ServerTime` TEXT PATH '$.ServerTime', `TZ_CreatedDate` TEXT PATH '$.TZ_CreatedDate', `TZ_TimeStamp` TEXT PATH '$.TZ_TimeStamp', `TimeStamp` TEXT PATH '$.TimeStamp', `TimeStampTenantid` INT PATH '$.TimeStampTenantid', `TimeType` TEXT PATH '$.TimeType', `UserId` INT PATH '$.UserId', `UserTenantId` INT PATH '$.UserTenantId', `UserTimeStampId` BIGINT PATH '$.UserTimeStampId', `VerifiedComments` TEXT PATH '$.VerifiedComments', `VerifiedTime` TEXT PATH '$.VerifiedTime')) j
+  WHERE j.`UserTimeStampId` IS NOT NULL;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+DROP PROCEDURE IF EXISTS MemberProduct_Freeze_Update_fromPVM;
+DELIMITER $$
+CREATE PROCEDURE MemberProduct_Freeze_Update_fromPVM(IN Ac_MemberProduct_Freeze_Type LONGTEXT)
+BEGIN
+  REPLACE INTO Ac_MemberProduct_Freeze (`Id`, `CustomerId`, `ProductId`, `FreezFromDate`, `FreezToDate`, `UpdatedBy`, `Updateddate`, `PackageId`, `CampaginId`, `tenantId`, `Status`, `Comments`, `GroupPaymentId`, `MemberProductInfoId`, `Comment`, EventId)
+  SELECT j.`Id`, j.`CustomerId`, j.`ProductId`, NULLIF(j.`FreezFromDate`, ''), NULLIF(j.`FreezToDate`, ''), j.`UpdatedBy`, NULLIF(j.`Updateddate`, ''), j.`PackageId`, j.`CampaginId`, j.`tenantId`, j.`Status`, j.`Comments`, j.`GroupPaymentId`, j.`MemberProductInfoId`, j.`Comment`, NEXTVAL(ac_eventid_seq)
+  FROM JSON_TABLE(Ac_MemberProduct_Freeze_Type, '$[*]' COLUMNS (`Id` INT PATH '$.Id', `CustomerId` INT PATH '$.CustomerId', `ProductId` INT PATH '$.ProductId', `FreezFromDate` TEXT PATH '$.FreezFromDate', `FreezToDate` TEXT PATH '$.FreezToDate', `UpdatedBy` INT PATH '$.UpdatedBy', `Updateddate` TEXT PATH '$.Updateddate', `PackageId` INT PATH '$.PackageId', `CampaginId` INT PATH '$.CampaginId', `tenantId` INT PATH '$.tenantId', `Status` TEXT PATH '$.Status', `Comments` TEXT PATH '$.Comments', `GroupPaymentId` TEXT PATH '$.GroupPaymentId', `MemberProductInfoId` INT PATH '$.MemberProductInfoId', `Comment` TEXT PATH '$.Comment')) j
+  WHERE j.`Id` IS NOT NULL;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+-- Sync cursor: the EventId up to which the machine took the table down (0 when never).
+DROP FUNCTION IF EXISTS fn_Ac_LastSyncEventId;
+DELIMITER $$
+CREATE FUNCTION fn_Ac_LastSyncEventId(p_TenantId INT, p_MachineId INT, p_TableName VARCHAR(100)) RETURNS BIGINT
+READS SQL DATA
+BEGIN
+  RETURN IFNULL((SELECT s.EventId FROM Ac_Sync s WHERE s.TenantId = p_TenantId AND s.MachineId = p_MachineId
+                 AND s.TableName = p_TableName ORDER BY s.Sync_Id DESC LIMIT 1), 0);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_AuthMachineTenantConfig_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_AuthMachineTenantConfig_GetAll_Sync(IN TenantId INT, IN MachineKey VARCHAR(100))
+BEGIN
+  SELECT c.* FROM Ac_AuthMachineTenantConfig c WHERE c.TenantId = TenantId AND c.MachineKey = MachineKey;
+END$$
+DELIMITER ;
+
+-- The active machines of the tenant and of the tenants in its reciprocity groups.
+DROP PROCEDURE IF EXISTS Ac_V2_AuthMachineTenantConfig_GetRelatedMachines;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_AuthMachineTenantConfig_GetRelatedMachines(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT c.* FROM Ac_AuthMachineTenantConfig c
+  WHERE c.Status = 1 AND (c.TenantId = TenantId OR c.TenantId IN (SELECT g2.TenantId FROM AC_ReciprocityTenantGroup g1
+      JOIN AC_ReciprocityTenantGroup g2 ON g2.ReciprocityId = g1.ReciprocityId WHERE g1.TenantId = TenantId AND g2.Status = 1));
+END$$
+DELIMITER ;
+
+-- The active machines whose tenant has staff users changed since the machine took them down.
+DROP PROCEDURE IF EXISTS Ac_V2_AuthMachineTenantConfig_GetRelatedMachines_ByUser;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_AuthMachineTenantConfig_GetRelatedMachines_ByUser()
+BEGIN
+  SELECT c.* FROM Ac_AuthMachineTenantConfig c
+  WHERE c.Status = 1 AND EXISTS (SELECT 1 FROM Ac_Users u WHERE u.TenantId = c.TenantId
+      AND u.EventId > fn_Ac_LastSyncEventId(c.TenantId, c.MachineId, 'AC_Users'));
+END$$
+DELIMITER ;
+
+-- Members: one member when a key is given, else those changed since the machine's last sync.
+DROP PROCEDURE IF EXISTS AC_V2_centralized_MemberEnrollment_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_MemberEnrollment_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT, IN p_MemberEnrollmentKey VARCHAR(100))
+BEGIN
+  SELECT e.* FROM Ac_MemberEnrollment e
+  WHERE e.Tenantid = p_TenantId AND IF(p_MemberEnrollmentKey IS NULL,
+      e.EventId > fn_Ac_LastSyncEventId(p_TenantId, p_MachineId, 'Ac_MemberEnrollment'), e.MemberEnrollmentKey = p_MemberEnrollmentKey)
+  ORDER BY e.EventId;
+END$$
+DELIMITER ;
+
+-- Batches of 500 members after EventID, in EventId order.
+DROP PROCEDURE IF EXISTS Ac_V2_centralized_batchwise_MemberEnrollment_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_centralized_batchwise_MemberEnrollment_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT,
+    IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
+BEGIN
+  SELECT e.* FROM Ac_MemberEnrollment e
+  WHERE e.Tenantid = p_TenantId AND e.EventId > p_EventID AND (p_MemberEnrollmentKey IS NULL OR e.MemberEnrollmentKey = p_MemberEnrollmentKey)
+  ORDER BY e.EventId LIMIT 500;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_centralized_TotalCount_MemberEnrollment_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_centralized_TotalCount_MemberEnrollment_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT,
+    IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
+BEGIN
+  SELECT COUNT(*) AS TotalCount FROM Ac_MemberEnrollment e
+  WHERE e.Tenantid = p_TenantId AND e.EventId > p_EventID AND (p_MemberEnrollmentKey IS NULL OR e.MemberEnrollmentKey = p_MemberEnrollmentKey);
+END$$
+DELIMITER ;
+
+-- Products of the tenant's members: one member's when a key is given, else those changed since the last sync.
+DROP PROCEDURE IF EXISTS AC_V2_centralized_AccessVerificationCustomer_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_AccessVerificationCustomer_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT, IN p_MemberEnrollmentKey VARCHAR(100))
+BEGIN
+  SELECT a.* FROM Ac_AccessVerificationCustomer a
+  WHERE a.Tenantid = p_TenantId AND IF(p_MemberEnrollmentKey IS NULL,
+      a.EventId > fn_Ac_LastSyncEventId(p_TenantId, p_MachineId, 'Ac_AccessVerificationCustomer'),
+      a.MemberID IN (SELECT e.MemberId FROM Ac_MemberEnrollment e WHERE e.Tenantid = p_TenantId AND e.MemberEnrollmentKey = p_MemberEnrollmentKey))
+  ORDER BY a.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_centralized_batchwise_AVCustomer_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_batchwise_AVCustomer_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT,
+    IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
+BEGIN
+  SELECT a.* FROM Ac_AccessVerificationCustomer a
+  WHERE a.Tenantid = p_TenantId AND a.EventId > p_EventID AND (p_MemberEnrollmentKey IS NULL
+      OR a.MemberID IN (SELECT e.MemberId FROM Ac_MemberEnrollment e WHERE e.Tenantid = p_TenantId AND e.MemberEnrollmentKey = p_MemberEnrollmentKey))
+  ORDER BY a.EventId LIMIT 500;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_centralized_TotalCount_AVCustomer_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_TotalCount_AVCustomer_GetAll_Sync(IN p_TenantId INT, IN p_MachineId INT,
+    IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
+BEGIN
+  SELECT COUNT(*) AS TotalCount FROM Ac_AccessVerificationCustomer a
+  WHERE a.Tenantid = p_TenantId AND a.EventId > p_EventID AND (p_MemberEnrollmentKey IS NULL
+      OR a.MemberID IN (SELECT e.MemberId FROM Ac_MemberEnrollment e WHERE e.Tenantid = p_TenantId AND e.MemberEnrollmentKey = p_MemberEnrollmentKey));
+END$$
+DELIMITER ;
+
+-- Each member's products with the member's template, after EventID, for the live check-in screen.
+DROP PROCEDURE IF EXISTS Ac_V2_GetLiveMember_GetAll_Sync_NEWSP;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_GetLiveMember_GetAll_Sync_NEWSP(IN p_TenantId INT, IN p_MachineId INT,
+    IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
+BEGIN
+  SELECT a.MemberID AS Memberid, a.MemberName AS Membername, a.ProductId, a.ProductType AS ProductTypeid, a.ProductTypeName,
+      a.MemberProductInfoId AS MemberProductinfoid, a.Status AS STATUS, IF(a.Status = 'Active', 1, 0) AS StatusId, a.SessionType,
+      e.Template, a.TimingFrom1, a.TimingFrom2, a.TimingFrom3, a.TimingFrom4, a.TimingFrom5, a.TimingsTo1, a.TimingsTo2, a.TimingsTo3,
+      a.TimingsTo4, a.TimingsTo5, a.UseableDays, a.UsedDays, a.ValidFrom, a.ValidTo, a.EventId AS EventID, a.ProductType AS GroupOrder
+  FROM Ac_AccessVerificationCustomer a
+  JOIN Ac_MemberEnrollment e ON e.Tenantid = a.Tenantid AND e.MemberId = a.MemberID
+  WHERE a.Tenantid = p_TenantId AND a.EventId > p_EventID AND (p_MemberEnrollmentKey IS NULL OR e.MemberEnrollmentKey = p_MemberEnrollmentKey)
+  ORDER BY a.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_MemberProduct_Freeze_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_MemberProduct_Freeze_GetAll_Sync(IN TenantId INT, IN MachineId INT, IN MemberEnrollmentKey VARCHAR(100))
+BEGIN
+  SELECT f.* FROM Ac_MemberProduct_Freeze f
+  WHERE f.tenantId = TenantId AND IF(MemberEnrollmentKey IS NULL, f.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'MemberProduct_Freeze'),
+      f.CustomerId IN (SELECT e.MemberId FROM Ac_MemberEnrollment e WHERE e.Tenantid = TenantId AND e.MemberEnrollmentKey = MemberEnrollmentKey))
+  ORDER BY f.EventId;
+END$$
+DELIMITER ;
+
+-- Time stamps the other machines of the tenant wrote since this machine's last sync.
+DROP PROCEDURE IF EXISTS Ac_V2_MemberTimeStamp_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_MemberTimeStamp_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT t.* FROM Ac_MemberTimeStamp t
+  WHERE t.TimeStampTenantid = TenantId AND t.MachineId <> MachineId AND t.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Ac_MemberTimeStamp')
+  ORDER BY t.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_UserTimeStamp_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_UserTimeStamp_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT t.* FROM Ac_UserTimeStamp t
+  WHERE t.TimeStampTenantid = TenantId AND t.MachineId <> MachineId AND t.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Ac_UserTimeStamp')
+  ORDER BY t.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_UserShift_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_UserShift_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT s.* FROM Ac_UserShift s
+  WHERE s.CenterID = TenantId AND s.MachineId <> MachineId AND s.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Ac_UserShift')
+  ORDER BY s.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_UserShiftTimeStamp_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_UserShiftTimeStamp_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT s.*, s.CenterID AS CenterId FROM Ac_UserShiftTimeStamp s
+  WHERE s.CenterID = TenantId AND s.MachineId <> MachineId AND s.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Ac_UserShiftTimeStamp')
+  ORDER BY s.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_centralized_USERS_GETALL_SYNC;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_USERS_GETALL_SYNC(IN TenantId INT, IN MachineId INT, IN MemberEnrollmentKey VARCHAR(100))
+BEGIN
+  SELECT u.*, u.EmailId AS Emailid, u.IPSetting AS IPsetting FROM Ac_Users u
+  WHERE u.TenantId = TenantId AND IF(MemberEnrollmentKey IS NULL, u.EventId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'AC_Users'),
+      u.EmployeeEnrollmentKey = MemberEnrollmentKey)
+  ORDER BY u.EventId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_CountryMaster_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_CountryMaster_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT c.* FROM CountryMaster c ORDER BY c.Coma_Id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_StateMaster_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_StateMaster_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT s.* FROM StateMaster s ORDER BY s.Stma_StateCode;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_CityMaster_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_CityMaster_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT c.* FROM CityMaster c ORDER BY c.Cima_CityCode;
+END$$
+DELIMITER ;
+
+-- The groups the tenant belongs to, with every club in them.
+DROP PROCEDURE IF EXISTS AC_V2_ReciprocityTenantGroup_GetByTenantId;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_ReciprocityTenantGroup_GetByTenantId(IN TenantId INT)
+BEGIN
+  SELECT g.* FROM AC_ReciprocityTenantGroup g
+  WHERE g.ReciprocityId IN (SELECT x.ReciprocityId FROM AC_ReciprocityTenantGroup x WHERE x.TenantId = TenantId);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_ShiftMaster_GetAll_Sync1;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_ShiftMaster_GetAll_Sync1(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT s.* FROM ShiftMaster s WHERE s.TenantID = TenantId AND s.Status = 1;
+END$$
+DELIMITER ;
+
+-- Products of the tenant's members updated on a kiosk (days used, status).
+DROP PROCEDURE IF EXISTS MemberProduct_Info_update_fromPVM;
+DELIMITER $$
+CREATE PROCEDURE MemberProduct_Info_update_fromPVM(IN Ac_MemberProductInfo_Type LONGTEXT)
+BEGIN
+  UPDATE Ac_AccessVerificationCustomer a
+  JOIN JSON_TABLE(Ac_MemberProductInfo_Type, '$[*]' COLUMNS (MemberProductInfoId INT PATH '$.MemberProductInfoId',
+      UsedDays INT PATH '$.UsedDays', ReciprocityUsedDays INT PATH '$.ReciprocityUsedDays', Status TEXT PATH '$.Status')) j
+    ON j.MemberProductInfoId = a.MemberProductInfoId
+  SET a.UsedDays = j.UsedDays, a.ReciprocityUsedDays = j.ReciprocityUsedDays, a.Status = j.Status,
+      a.Updateddate = NOW(), a.EventId = NEXTVAL(ac_eventid_seq);
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+-- A member who checks in during a freeze ends it that day; the product's end moves by the freeze days not taken.
+DROP PROCEDURE IF EXISTS Ac_UpdateProductFreezingMembership;
+DELIMITER $$
+CREATE PROCEDURE Ac_UpdateProductFreezingMembership(IN TenantId INT, IN MemberId INT, IN MemberProductInfoId INT, IN ServerDateTime DATETIME)
+BEGIN
+  DECLARE unused INT DEFAULT 0;
+  SELECT IFNULL(MAX(DATEDIFF(f.FreezToDate, ServerDateTime)), 0) INTO unused FROM Ac_MemberProduct_Freeze f
+  WHERE f.tenantId = TenantId AND f.CustomerId = MemberId AND f.MemberProductInfoId = MemberProductInfoId
+    AND ServerDateTime BETWEEN f.FreezFromDate AND f.FreezToDate;
+  UPDATE Ac_MemberProduct_Freeze f SET f.FreezToDate = ServerDateTime, f.Status = 'Closed', f.Updateddate = NOW(), f.EventId = NEXTVAL(ac_eventid_seq)
+  WHERE f.tenantId = TenantId AND f.CustomerId = MemberId AND f.MemberProductInfoId = MemberProductInfoId
+    AND ServerDateTime BETWEEN f.FreezFromDate AND f.FreezToDate;
+  UPDATE Ac_AccessVerificationCustomer a SET a.ValidTo = DATE_SUB(a.ValidTo, INTERVAL unused DAY), a.Status = 'Active', a.EventId = NEXTVAL(ac_eventid_seq)
+  WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId AND unused > 0;
+  SELECT a.ValidTo FROM Ac_AccessVerificationCustomer a
+  WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId;
+END$$
+DELIMITER ;
+
+-- A future product the member starts using on a kiosk becomes active from ValidFrom to ValidTo.
+DROP PROCEDURE IF EXISTS Ac_UpdateFutureinactiveMembership;
+DELIMITER $$
+CREATE PROCEDURE Ac_UpdateFutureinactiveMembership(IN TenantId INT, IN MemberId INT, IN MemberProductInfoId INT, IN ValidFrom DATETIME, IN ValidTo DATETIME)
+BEGIN
+  UPDATE Ac_AccessVerificationCustomer a SET a.ValidFrom = ValidFrom, a.ValidTo = ValidTo, a.Status = 'Active', a.EventId = NEXTVAL(ac_eventid_seq)
+  WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_GetMemberSearchResult;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_GetMemberSearchResult(IN TenantId INT, IN SearchBy VARCHAR(50), IN SearchValue VARCHAR(200))
+BEGIN
+  SELECT e.MemberId AS Memberid, e.MemberName AS Membername, e.MemberEnrollmentKey AS Meco_enrollmentkey, e.MobileNo AS Meco_mobileno,
+      e.SecondMobileNo AS Meco_secondmobileno, e.HomeNo AS Meco_homeno, e.OfficeTelNo AS Meco_officeTelNO, e.Email AS Meco_EmailAddress,
+      e.Gender AS Meco_Gender, DATE_FORMAT(e.BirthDate, '%Y-%m-%d') AS Birthdate, e.Tenantid AS Centerid, e.MemberImagePath, e.ClientRepName AS Clientrep
+  FROM Ac_MemberEnrollment e
+  WHERE e.Tenantid = TenantId AND CASE LOWER(SearchBy)
+      WHEN 'name' THEN e.MemberName LIKE CONCAT('%', SearchValue, '%')
+      WHEN 'mobile' THEN e.MobileNo LIKE CONCAT('%', SearchValue, '%')
+      ELSE e.MemberEnrollmentKey = SearchValue END;
+END$$
+DELIMITER ;

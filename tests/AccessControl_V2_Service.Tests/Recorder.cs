@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ServiceModel;
 using AccessControl_V2_Controller.AccessControlService;
 
 namespace AccessControlServiceTests
@@ -6,6 +7,7 @@ namespace AccessControlServiceTests
     /// <summary>
     /// A kiosk's callback end: records the pushes it receives.
     /// </summary>
+    [CallbackBehavior(UseSynchronizationContext = false)]
     public class Recorder : IAc_AccessControlServiceCallback
     {
         public readonly List<string> Received = new List<string>();
