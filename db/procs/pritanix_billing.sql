@@ -298,8 +298,13 @@ DROP PROCEDURE IF EXISTS FunUpdateMemberStatus$$
 -- Active while one of the member's products runs today, else Inactive.
 CREATE PROCEDURE FunUpdateMemberStatus(IN MemberId INT)
 BEGIN
+  -- 'Active' while the member has a membership or product in force or a booking to come (004 and 006 call it).
   UPDATE gym_memberCommon m SET m.meco_Status = IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid
-      AND p.Mepi_Status = 1 AND CURDATE() BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate)), 'Active', 'Inactive')
+      AND p.Mepi_Status = 1 AND CURDATE() BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate))
+    OR EXISTS (SELECT 1 FROM ServiceSeanceAllocation a WHERE a.MemberId = m.meco_Commonid AND a.ProductStatus = 1
+      AND (a.ExpiryDate IS NULL OR a.ExpiryDate >= CURDATE()))
+    OR EXISTS (SELECT 1 FROM ScheduleXref_Members x WHERE x.MemberId = m.meco_Commonid AND x.StatusId NOT IN (3, 4)
+      AND x.StartDate >= NOW()), 'Active', 'InActive')
   WHERE m.meco_Commonid = MemberId;
 END$$
 

@@ -367,19 +367,7 @@ BEGIN
 END$$
 DELIMITER ;
 
--- The member is 'Active' while he has a booking to come or a product in force, else 'InActive'.
-DROP PROCEDURE IF EXISTS FunUpdateMemberStatus;
-DELIMITER $$
-CREATE PROCEDURE FunUpdateMemberStatus(IN MemberId INT)
-BEGIN
-  UPDATE gym_memberCommon mc SET mc.meco_Status =
-    IF(EXISTS (SELECT 1 FROM ServiceSeanceAllocation a WHERE a.MemberId = MemberId AND a.ProductStatus = 1
-               AND (a.ExpiryDate IS NULL OR a.ExpiryDate >= CURDATE()))
-       OR EXISTS (SELECT 1 FROM ScheduleXref_Members m WHERE m.MemberId = MemberId AND m.StatusId NOT IN (3, 4)
-               AND m.StartDate >= NOW()), 'Active', 'InActive')
-  WHERE mc.meco_Commonid = MemberId;
-END$$
-DELIMITER ;
+-- FunUpdateMemberStatus (004 and 006 call it) is in pritanix_billing.sql.
 
 -- The settings of the user's access template on the tenant (companyid is not used to narrow them).
 DROP PROCEDURE IF EXISTS userAccessTemplate_getUserSettings;
