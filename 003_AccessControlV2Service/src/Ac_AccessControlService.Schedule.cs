@@ -40,18 +40,21 @@ namespace AccessControl_V2_Service
                 ScheduleBLL sch = ToScheduleBLL(s);
                 sch.tran = tran;
                 if (create) sch.Schedule_Insert(); else sch.Schedule_Update();
+                // The links carry the schedule's capacity; a kiosk booking that sends none has no limit (0).
                 sch.ScheduleUsers = u.UserId == 0 ? new ScheduleXRef_Users[0] : new[] { new ScheduleXRef_Users { Xref_ScheduleId = sch.XREF_ScheduleId, ScheduleId = sch.ScheduleId,
                     UserId = u.UserId, StartDate = Offset(u.StartDate), EndDate = Offset(u.EndDate), PurposeId = u.PurposeId, PurposeName = u.PurposeName, TenantId = u.TenantId,
                     TenantName = u.TenantName, IsSchedule = u.IsSchedule, StatusId = u.StatusId, UpdatedBy = u.UpdatedBy, UpdatedDate = Offset(u.UpdatedDate), Reason = u.Reason,
                     MachineTime = Offset(u.MachineTime), ServerTime = Offset(u.ServerTime), TimeType = u.TimeType, MachineTimeVerifiedBy = u.MachineTimeVerifiedby,
-                    VerifiedTime = u.VerifiedTime, VerifiedComments = u.VerifiedComments, RecordType = u.RecordType, ClassStatus = u.ClassStatus } };
+                    VerifiedTime = u.VerifiedTime, VerifiedComments = u.VerifiedComments, ClassSubtype = u.ClassSubtype, ClassSubId = u.ClassSubId, Description = u.Description, vGuid = u.vGuid,
+                    MAXCapacity = u.MAXCapacity ?? s.MAXCapacity ?? 0, MAXWaitList = u.MAXWaitList ?? s.MAXWaitList ?? 0, RecordType = u.RecordType, IsRecurring = u.IsRecurring, SessionNature = u.SessionNature, ClassStatus = u.ClassStatus } };
                 sch.ScheduleMembers = m.MemberId == 0 ? new ScheduleXRef_Members[0] : new[] { new ScheduleXRef_Members { Xref_ScheduleId = sch.XREF_ScheduleId, ScheduleId = sch.ScheduleId,
                     MemberId = m.MemberId, StartDate = Offset(m.StartDate), EndDate = Offset(m.EndDate), PurposeId = m.PurposeId, PurposeName = m.PurposeName, TenantId = m.TenantId,
                     TenantName = m.TenantName, StatusId = m.StatusId, UpdatedBy = m.UpdatedBy, UpdatedDate = Offset(m.UpdatedDate), Reason = m.Reason,
                     MemberProductInfoId = m.MemberProductInfoId, UnChargeablenoShow = m.UnChargeablenoShow, Used = m.Used, TotalUsed = m.TotalUsed, TotalBooked = m.TotalBooked,
                     TotalNoShow = m.TotalNoShow, IsLatest = m.IsLatest, ClientRepId = m.ClientRepId, TrackMode = m.TrackMode, MachineId = m.MachineId,
                     MachineTime = Offset(m.MachineTime), ServerTime = Offset(m.ServerTime), TimeType = m.TimeType, MachineTimeVerifiedBy = m.MachineTimeVerifiedby,
-                    VerifiedTime = m.VerifiedTime, VerifiedComments = m.VerifiedComments, RecordType = m.RecordType, ClassStatus = m.ClassStatus } };
+                    VerifiedTime = m.VerifiedTime, VerifiedComments = m.VerifiedComments, ClassSubtype = m.ClassSubtype, ClassSubId = m.ClassSubId, Description = m.Description, vGuid = m.vGuid,
+                    MAXCapacity = m.MAXCapacity ?? s.MAXCapacity ?? 0, MAXWaitList = m.MAXWaitList ?? s.MAXWaitList ?? 0, RecordType = m.RecordType, IsRecurring = m.IsRecurring, SessionNature = m.SessionNature, ClassStatus = m.ClassStatus } };
                 if (create)
                 {
                     sch.ScheduleXRef_Users_Insert();

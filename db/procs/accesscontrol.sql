@@ -573,3 +573,157 @@ BEGIN
       ELSE e.MemberEnrollmentKey = SearchValue END;
 END$$
 DELIMITER ;
+
+-- Schedules of the tenant booked after the machine's last schedule sync; the booking id is the cursor.
+DROP PROCEDURE IF EXISTS AC_V2_Schedule_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_Schedule_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT s.*, s.Xref_ScheduleId AS EventId FROM Schedule s
+  WHERE s.TenantId = TenantId AND s.Xref_ScheduleId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Schedule')
+  ORDER BY s.Xref_ScheduleId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_ScheduleXref_Members_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_ScheduleXref_Members_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT x.*, x.ScheduleXref_MemberId AS ID, x.Xref_ScheduleId AS EventId FROM ScheduleXref_Members x
+  WHERE x.TenantId = TenantId AND x.Xref_ScheduleId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Schedule')
+  ORDER BY x.Xref_ScheduleId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_ScheduleXref_Users_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_ScheduleXref_Users_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT x.*, x.ScheduleXref_UserId AS ID, x.Xref_ScheduleId AS EventId FROM ScheduleXref_Users x
+  WHERE x.TenantId = TenantId AND x.Xref_ScheduleId > fn_Ac_LastSyncEventId(TenantId, MachineId, 'Schedule')
+  ORDER BY x.Xref_ScheduleId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_Schedule_Purpose_GetAll_Sync1;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_Schedule_Purpose_GetAll_Sync1(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT p.PurposeId, p.PurposeName, p.PurposeName AS PurposeDescription, p.PurposeStatus, p.DarkColor, p.LightColor, p.SessionType,
+      p.PurposeId AS EventId
+  FROM Schedule_Purpose p WHERE p.TenantId = TenantId OR p.TenantId IS NULL;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS AC_V2_Schedule_Room_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_Schedule_Room_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT r.Id, r.TenantId, r.RoomName, CAST(r.Id AS CHAR) AS RoomValue, r.Id AS EventId FROM Schedule_Room r WHERE r.TenantId = TenantId;
+END$$
+DELIMITER ;
+
+-- The tenant's active staff, who can host schedules.
+DROP PROCEDURE IF EXISTS AC_V2_centralized_Schedule_Users_GetAll_Sync;
+DELIMITER $$
+CREATE PROCEDURE AC_V2_centralized_Schedule_Users_GetAll_Sync(IN TenantId INT, IN MachineId INT)
+BEGIN
+  SELECT u.UserId, CONCAT_WS(' ', u.FirstName, u.LastName) AS UserName, u.Department AS User_Department, u.Designation AS User_Designation,
+      u.EmployeeEnrollmentKey AS User_EmployeeEnrollmentKey, u.EmployeeEnrollmentKey_new AS User_EmployeeEnrollmentKey_new,
+      u.Status AS User_Status, 1 AS Can_Take_Appointment, u.EventId
+  FROM Ac_Users u WHERE u.TenantId = TenantId AND u.Status = 1;
+END$$
+DELIMITER ;
+
+-- Status changes of the hosts (ID = ScheduleXref_UserId) and members (ID = ScheduleXref_MemberId) made on a kiosk.
+DROP PROCEDURE IF EXISTS Ac_V2_ScheduleXref_Users_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_ScheduleXref_Users_Merge(IN Parameter LONGTEXT)
+BEGIN
+  UPDATE ScheduleXref_Users x
+  JOIN JSON_TABLE(Parameter, '$[*]' COLUMNS (ID BIGINT PATH '$.ID', StatusId INT PATH '$.StatusId', Reason TEXT PATH '$.Reason',
+      UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate VARCHAR(30) PATH '$.UpdatedDate', TrackMode VARCHAR(50) PATH '$.TrackMode')) j
+    ON j.ID = x.ScheduleXref_UserId
+  SET x.StatusId = j.StatusId, x.Reason = j.Reason, x.UpdatedBy = j.UpdatedBy, x.UpdatedDate = IFNULL(NULLIF(j.UpdatedDate, ''), NOW());
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_SchedulXref_Members_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_SchedulXref_Members_Merge(IN Ac_V2_SchedulXref_Members_TVP LONGTEXT)
+BEGIN
+  UPDATE ScheduleXref_Members x
+  JOIN JSON_TABLE(Ac_V2_SchedulXref_Members_TVP, '$[*]' COLUMNS (ID BIGINT PATH '$.ID', StatusId INT PATH '$.StatusId', Reason TEXT PATH '$.Reason',
+      UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate VARCHAR(30) PATH '$.UpdatedDate', Used VARCHAR(10) PATH '$.Used',
+      TrackMode VARCHAR(50) PATH '$.TrackMode', MachineId VARCHAR(50) PATH '$.MachineId')) j
+    ON j.ID = x.ScheduleXref_MemberId
+  SET x.StatusId = j.StatusId, x.Reason = j.Reason, x.UpdatedBy = j.UpdatedBy, x.UpdatedDate = IFNULL(NULLIF(j.UpdatedDate, ''), NOW()),
+      x.Used = IF(j.Used IN ('true', '1'), 1, 0), x.TrackMode = j.TrackMode, x.MachineId = j.MachineId;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+-- Schedules booked on a kiosk while offline; the kiosk's id (ClientXref_ScheduleId) is kept in guid so that
+-- the host and member links sent with them find their schedule.
+DROP PROCEDURE IF EXISTS Ac_V2_Schedule_Offline_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_Schedule_Offline_Merge(IN Ac_V2_Schedule_Offline_TVP LONGTEXT)
+BEGIN
+  INSERT INTO Schedule (HostUserId, PurposeId, PurposeName, StartDate, EndDate, IsSchedule, CreatedDate, CreatedBy, Comments, CompanyId,
+      IsMember, TenantId, TenantName, guid, Title, RoomId, RoomName, TrackMode, MachineId, RecordType, ClassStatus)
+  SELECT j.HostUserId, j.PurposeId, j.PurposeName, NULLIF(j.StartDate, ''), NULLIF(j.EndDate, ''), IF(j.IsSchedule IN ('true', '1'), 1, 0),
+      IFNULL(NULLIF(j.CreatedDate, ''), NOW()), j.CreatedBy, j.Comments, j.CompanyId, IF(j.IsMember IN ('true', '1'), 1, 0), j.TenantId,
+      j.TenantName, CONCAT('kiosk-', j.MachineId, '-', j.ClientXref_ScheduleId), j.Title, j.RoomId, j.RoomName, j.TrackMode, j.MachineId,
+      j.RecordType, j.ClassStatus
+  FROM JSON_TABLE(Ac_V2_Schedule_Offline_TVP, '$[*]' COLUMNS (ClientXref_ScheduleId BIGINT PATH '$.ClientXref_ScheduleId',
+      HostUserId INT PATH '$.HostUserId', PurposeId INT PATH '$.PurposeId', PurposeName VARCHAR(200) PATH '$.PurposeName',
+      StartDate VARCHAR(30) PATH '$.StartDate', EndDate VARCHAR(30) PATH '$.EndDate', IsSchedule VARCHAR(10) PATH '$.IsSchedule',
+      CreatedDate VARCHAR(30) PATH '$.CreatedDate', CreatedBy INT PATH '$.CreatedBy', Comments TEXT PATH '$.Comments',
+      CompanyId INT PATH '$.CompanyId', IsMember VARCHAR(10) PATH '$.IsMember', TenantId INT PATH '$.TenantId',
+      TenantName VARCHAR(200) PATH '$.TenantName', Title VARCHAR(500) PATH '$.Title', RoomId INT PATH '$.RoomId',
+      RoomName VARCHAR(200) PATH '$.RoomName', TrackMode VARCHAR(50) PATH '$.TrackMode', MachineId VARCHAR(50) PATH '$.MachineId',
+      RecordType VARCHAR(50) PATH '$.RecordType', ClassStatus VARCHAR(50) PATH '$.ClassStatus')) j
+  WHERE j.ClientXref_ScheduleId IS NOT NULL;
+  UPDATE Schedule s SET s.ScheduleId = s.Xref_ScheduleId WHERE s.ScheduleId IS NULL AND s.guid LIKE 'kiosk-%';
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_ScheduleXref_Users_Offline_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_ScheduleXref_Users_Offline_Merge(IN Ac_V2_SchedulexrefUser_Offline_TVP LONGTEXT)
+BEGIN
+  INSERT INTO ScheduleXref_Users (Xref_ScheduleId, ScheduleId, UserId, StartDate, EndDate, PurposeId, PurposeName, TenantId, TenantName,
+      IsSchedule, StatusId, UpdatedBy, UpdatedDate, Reason)
+  SELECT s.Xref_ScheduleId, s.ScheduleId, j.UserId, NULLIF(j.StartDate, ''), NULLIF(j.EndDate, ''), j.PurposeId, j.PurposeName, j.TenantId,
+      j.TenantName, IF(j.IsSchedule IN ('true', '1'), 1, 0), j.StatusId, j.UpdatedBy, IFNULL(NULLIF(j.UpdatedDate, ''), NOW()), j.Reason
+  FROM JSON_TABLE(Ac_V2_SchedulexrefUser_Offline_TVP, '$[*]' COLUMNS (ClientXref_ScheduleId BIGINT PATH '$.ClientXref_ScheduleId',
+      MachineId VARCHAR(50) PATH '$.MachineId', UserId INT PATH '$.UserId', StartDate VARCHAR(30) PATH '$.StartDate',
+      EndDate VARCHAR(30) PATH '$.EndDate', PurposeId INT PATH '$.PurposeId', PurposeName VARCHAR(200) PATH '$.PurposeName',
+      TenantId INT PATH '$.TenantId', TenantName VARCHAR(200) PATH '$.TenantName', IsSchedule VARCHAR(10) PATH '$.IsSchedule',
+      StatusId INT PATH '$.StatusId', UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate VARCHAR(30) PATH '$.UpdatedDate', Reason TEXT PATH '$.Reason')) j
+  JOIN Schedule s ON s.guid = CONCAT('kiosk-', j.MachineId, '-', j.ClientXref_ScheduleId);
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Ac_V2_SchedulXref_Members_Offline_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_SchedulXref_Members_Offline_Merge(IN Ac_V2_SchedulexrefMember_Offline_TVP LONGTEXT)
+BEGIN
+  INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, PurposeId, PurposeName, TenantId, TenantName,
+      StatusId, UpdatedBy, UpdatedDate, Reason, MemberProductInfoId, Used, IsLatest, TrackMode, MachineId)
+  SELECT s.Xref_ScheduleId, s.ScheduleId, j.MemberId, NULLIF(j.StartDate, ''), NULLIF(j.EndDate, ''), j.PurposeId, j.PurposeName, j.TenantId,
+      j.TenantName, j.StatusId, j.UpdatedBy, IFNULL(NULLIF(j.UpdatedDate, ''), NOW()), j.Reason, j.MemberProductInfoId,
+      IF(j.Used IN ('true', '1'), 1, 0), 1, j.TrackMode, j.MachineId
+  FROM JSON_TABLE(Ac_V2_SchedulexrefMember_Offline_TVP, '$[*]' COLUMNS (ClientXref_ScheduleId BIGINT PATH '$.ClientXref_ScheduleId',
+      MachineId VARCHAR(50) PATH '$.MachineId', MemberId INT PATH '$.MemberId', StartDate VARCHAR(30) PATH '$.StartDate',
+      EndDate VARCHAR(30) PATH '$.EndDate', PurposeId INT PATH '$.PurposeId', PurposeName VARCHAR(200) PATH '$.PurposeName',
+      TenantId INT PATH '$.TenantId', TenantName VARCHAR(200) PATH '$.TenantName', StatusId INT PATH '$.StatusId',
+      UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate VARCHAR(30) PATH '$.UpdatedDate', Reason TEXT PATH '$.Reason',
+      MemberProductInfoId INT PATH '$.MemberProductInfoId', Used VARCHAR(10) PATH '$.Used', TrackMode VARCHAR(50) PATH '$.TrackMode')) j
+  JOIN Schedule s ON s.guid = CONCAT('kiosk-', j.MachineId, '-', j.ClientXref_ScheduleId);
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;

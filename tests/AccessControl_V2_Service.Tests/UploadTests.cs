@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Text;
 using AccessControl_V2_Controller.AccessControlService;
 using Xunit;
@@ -67,6 +68,24 @@ namespace AccessControlServiceTests
             Assert.Equal("Incomplete", status(noShift));
             Assert.Equal(day.AddHours(17).AddMinutes(30), Convert.ToDateTime(ServiceFixture.Scalar("SELECT OutTime FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId = @p0", onTime)));
             Assert.Equal(6, Convert.ToInt32(ServiceFixture.Scalar("SELECT COUNT(*) FROM Ac_UserShiftTimeStamp WHERE MachineId = @p0 AND CenterID = @p1", F.MachineId, F.TenantId)));
+        }
+
+        [Fact]
+        public void A_schedule_booked_on_the_kiosk_is_stored_with_its_host_and_member()
+        {
+            DateTime start = new DateTime(2026, 3, 3, 18, 0, 0), end = start.AddHours(1);
+            int host = F.TenantId * 10 + 5, member = F.TenantId * 10 + 6;
+            Ac_AccessControlServiceClient client = F.Client();
+            AppmtSuccessMsgList[] result = client.Schedule_WritetoServer(F.TenantId, F.MachineId, F.MachineKey,
+                new[] { new Schedule { ClientXref_ScheduleId = 31, ScheduleId = -1, HostUserId = host, PurposeId = 1, PurposeName = "PT", StartDate = start, EndDate = end, IsSchedule = true, TenantId = F.TenantId, CreatedBy = host, CreatedDate = start } },
+                new[] { new ScheduleXref_Users { ClientXref_ScheduleId = 31, ScheduleId = -1, UserId = host, StartDate = start, EndDate = end, PurposeId = 1, TenantId = F.TenantId, IsSchedule = true } },
+                new[] { new ScheduleXref_Members { ClientXref_ScheduleId = 31, ScheduleId = -1, MemberId = member, StartDate = start, EndDate = end, PurposeId = 1, TenantId = F.TenantId, StatusId = 1 } });
+            client.Abort();
+
+            Assert.Equal("Success", result.Single().StatusMessage);
+            long xref = Convert.ToInt64(ServiceFixture.Scalar("SELECT Xref_ScheduleId FROM Schedule WHERE TenantId = @p0 AND HostUserId = @p1 AND StartDate = @p2", F.TenantId, host, start));
+            Assert.Equal(host, Convert.ToInt32(ServiceFixture.Scalar("SELECT UserId FROM ScheduleXref_Users WHERE Xref_ScheduleId = @p0", xref)));
+            Assert.Equal(member, Convert.ToInt32(ServiceFixture.Scalar("SELECT MemberId FROM ScheduleXref_Members WHERE Xref_ScheduleId = @p0", xref)));
         }
 
         [Fact]
