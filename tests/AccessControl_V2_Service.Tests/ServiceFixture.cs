@@ -10,7 +10,8 @@ namespace AccessControlServiceTests
 {
     /// <summary>
     /// Opens the service as its host program does and registers a tenant with an active kiosk under
-    /// ids unique to this run; kiosks call it through 002's proxy client over net.tcp.
+    /// ids unique to this run; kiosks call it through 002's proxy client over net.tcp. Its mails go to the
+    /// SMTP stand-in (stubs/Smtp).
     /// </summary>
     public class ServiceFixture : IDisposable
     {
@@ -18,6 +19,7 @@ namespace AccessControlServiceTests
         public readonly int TenantId = 700000 + (int)(DateTime.Now.Ticks % 100000);
         public readonly string MachineKey = Guid.NewGuid().ToString("N");
         public readonly int MachineId;
+        public readonly SmtpStandIn.SmtpRecorder Smtp = new SmtpStandIn.SmtpRecorder(Convert.ToInt32(ConfigurationManager.AppSettings["SmtpPort"]), System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ac-service-mails"));
 
         public ServiceFixture()
         {
@@ -57,6 +59,7 @@ namespace AccessControlServiceTests
         public void Dispose()
         {
             Host.Close();
+            Smtp.Stop();
         }
     }
 

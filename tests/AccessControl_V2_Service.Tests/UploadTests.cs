@@ -42,6 +42,9 @@ namespace AccessControlServiceTests
             Assert.Equal("2.0.1", config["SoftwareVersion"]);
             Assert.True(Convert.ToBoolean(config["Used"]));
             Assert.Equal(42L, Convert.ToInt64(ServiceFixture.Scalar("SELECT EventId FROM Ac_Sync WHERE TenantId = @p0 AND TableName = 'Ac_MemberEnrollment'", F.TenantId)));
+            Func<SmtpStandIn.RecordedMail> palmMail = () => F.Smtp.Mails.ToArray().FirstOrDefault(m => m.Data.Contains("Palm duplicate matches of tenant " + F.TenantId));
+            for (int i = 0; i < 100 && palmMail() == null; i++) System.Threading.Thread.Sleep(100);
+            Assert.Contains("Member 11 Bo matches member 12 Cy", palmMail().Data);
         }
 
         [Fact]
