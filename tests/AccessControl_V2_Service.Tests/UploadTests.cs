@@ -57,11 +57,13 @@ namespace AccessControlServiceTests
                 ShiftId = shift, subShiftID = "SS1", UserShiftDate = day, UserShiftTimeStamp = day.AddHours(9).AddMinutes(minutes), timeInOut = inOut, UserId = user.ToString(),
                 CenterId = F.TenantId, MachineId = F.MachineId, LateReason = "", LateComments = "", EarlyReason = "", EarlyComments = "" };
 
+            Ac_UserShiftTimeStamp earlyOut = punch(4, early, "S1", "OUT", 180);
+            earlyOut.EarlyReason = "Doctor";
             Ac_AccessControlServiceClient client = F.Client();
             Assert.Equal(1, client.Ac_UserShift_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new Ac_UserShift { userShiftId = onTime, shiftId = "S1", shiftName = "Day", userShiftDate = day, userID = onTime, centerid = F.TenantId, MachineId = F.MachineId } }));
             client.Ac_UserShiftTimeStamp_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] {
                 punch(1, onTime, "S1", "IN", 0), punch(2, onTime, "S1", "OUT", 510),
-                punch(3, early, "S1", "IN", 0), punch(4, early, "S1", "OUT", 180),
+                punch(3, early, "S1", "IN", 0), earlyOut,
                 punch(5, noShift, "S9", "IN", 0), punch(6, noShift, "S9", "OUT", 510) });
             client.Abort();
 
@@ -71,6 +73,9 @@ namespace AccessControlServiceTests
             Assert.Equal("Incomplete", status(noShift));
             Assert.Equal(day.AddHours(17).AddMinutes(30), Convert.ToDateTime(ServiceFixture.Scalar("SELECT OutTime FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId = @p0", onTime)));
             Assert.Equal(6, Convert.ToInt32(ServiceFixture.Scalar("SELECT COUNT(*) FROM Ac_UserShiftTimeStamp WHERE MachineId = @p0 AND CenterID = @p1", F.MachineId, F.TenantId)));
+            Func<SmtpStandIn.RecordedMail> reasonMail = () => F.Smtp.Mails.ToArray().FirstOrDefault(m => m.Data.Contains("Late / early reasons of tenant " + F.TenantId));
+            for (int i = 0; i < 100 && reasonMail() == null; i++) System.Threading.Thread.Sleep(100);
+            Assert.Contains("User " + early + ": late reason '' (), early reason 'Doctor'", reasonMail().Data);
         }
 
         [Fact]
