@@ -664,6 +664,24 @@ BEGIN
 END$$
 DELIMITER ;
 
+-- Schedules changed on a kiosk (XREF_ScheduleId of the booking).
+DROP PROCEDURE IF EXISTS Ac_V2_Schedule_Merge;
+DELIMITER $$
+CREATE PROCEDURE Ac_V2_Schedule_Merge(IN Ac_V2_Schedule_TVP LONGTEXT)
+BEGIN
+  UPDATE Schedule s
+  JOIN JSON_TABLE(Ac_V2_Schedule_TVP, '$[*]' COLUMNS (XREF_ScheduleId BIGINT PATH '$.XREF_ScheduleId', StartDate VARCHAR(30) PATH '$.StartDate',
+      EndDate VARCHAR(30) PATH '$.EndDate', Title VARCHAR(500) PATH '$.Title', Comments TEXT PATH '$.Comments', RoomId INT PATH '$.RoomId',
+      RoomName VARCHAR(200) PATH '$.RoomName', CancellationReason TEXT PATH '$.CancellationReason', ClassStatus VARCHAR(50) PATH '$.ClassStatus',
+      UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate VARCHAR(30) PATH '$.UpdatedDate')) j
+    ON j.XREF_ScheduleId = s.Xref_ScheduleId
+  SET s.StartDate = IFNULL(NULLIF(j.StartDate, ''), s.StartDate), s.EndDate = IFNULL(NULLIF(j.EndDate, ''), s.EndDate), s.Title = j.Title,
+      s.Comments = j.Comments, s.RoomId = j.RoomId, s.RoomName = j.RoomName, s.CancellationReason = j.CancellationReason,
+      s.ClassStatus = j.ClassStatus, s.UpdatedBy = j.UpdatedBy, s.UpdatedDate = IFNULL(NULLIF(j.UpdatedDate, ''), NOW());
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
 -- Schedules booked on a kiosk while offline; the kiosk's id (ClientXref_ScheduleId) is kept in guid so that
 -- the host and member links sent with them find their schedule.
 DROP PROCEDURE IF EXISTS Ac_V2_Schedule_Offline_Merge;
