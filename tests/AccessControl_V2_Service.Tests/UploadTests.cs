@@ -88,6 +88,8 @@ namespace AccessControlServiceTests
                 new[] { new Schedule { ClientXref_ScheduleId = 31, ScheduleId = -1, HostUserId = host, PurposeId = 1, PurposeName = "PT", StartDate = start, EndDate = end, IsSchedule = true, TenantId = F.TenantId, CreatedBy = host, CreatedDate = start } },
                 new[] { new ScheduleXref_Users { ClientXref_ScheduleId = 31, ScheduleId = -1, UserId = host, StartDate = start, EndDate = end, PurposeId = 1, TenantId = F.TenantId, IsSchedule = true } },
                 new[] { new ScheduleXref_Members { ClientXref_ScheduleId = 31, ScheduleId = -1, MemberId = member, StartDate = start, EndDate = end, PurposeId = 1, TenantId = F.TenantId, StatusId = 1 } });
+            Assert.Equal("True", client.IsOverLapping(0, host, start.AddMinutes(30), end.AddMinutes(30), true));
+            Assert.Equal("False", client.IsOverLapping(0, host, end, end.AddHours(1), true));
             client.Abort();
 
             Assert.Equal("Success", result.Single().StatusMessage);
