@@ -1,4 +1,3 @@
-using GripSMS;
 
 namespace QuavoLin
 {

@@ -5,17 +5,7 @@ using System.Web.UI.WebControls;
 using AldeRix.VelneVik;
 using System.Data;
 using AldeRix.QuavoLin.Helper;
-using ServiceStack.Common;
 
-using ServiceStack.ServiceClient.Web;
-using ServiceStack.ServiceHost;
-using ServiceStack.ServiceInterface.Auth;
-using ServiceStack.Text;
-using ServiceStack.Mvc;
-using ServiceStack.Redis;
-using ServiceStack.Redis.Support;
-using ServiceStack.Redis.Support.Locking;
-using AldeRix.AldeRixAPI;
 using AldeRix.CylaRio;
 
 

@@ -12,7 +12,7 @@ using System.Transactions;
 using AldeRix.CylaRio;
 using FFDataLayer;
 using AldeRix.VelneVik;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.QuavoLin;
 using System.Web.Util;
 

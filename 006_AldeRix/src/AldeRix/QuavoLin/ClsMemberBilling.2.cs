@@ -16,7 +16,6 @@ using System.Web.UI;
 using System.Data.SqlTypes;
 
 using System.Linq;
-using ServiceStack.Redis;
 
 namespace AldeRix.QuavoLin
 {

@@ -10,7 +10,6 @@ using Microsoft.ApplicationBlocks.Data;
 using MySql.Data.MySqlClient;
 using System.Web.Services;
 using System.Data.SqlClient;
-using GripSMS;
 using Ionic.Zlib;
 using Newtonsoft.Json;
 using System.Net.Mail;

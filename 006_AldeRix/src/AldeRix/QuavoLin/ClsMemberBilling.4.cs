@@ -10,7 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Microsoft.ApplicationBlocks.Data;
 using AldeRix.CylaRio;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 

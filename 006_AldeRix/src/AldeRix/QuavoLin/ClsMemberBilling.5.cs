@@ -1,12 +1,10 @@
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.CylaRio;
 using AldeRix.NORROFEN;
 using AldeRix.VelneVik;
-using GripSMS;
 using Microsoft.ApplicationBlocks.Data;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
-using ServiceStack.Redis;
 using System;
 using System.Collections.Generic;
 using System.Data;

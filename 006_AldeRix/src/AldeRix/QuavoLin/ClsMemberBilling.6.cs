@@ -7,7 +7,6 @@ using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using AldeRix.CylaRio;
 using System.Data.SqlClient;
-using GripSMS;
 using Newtonsoft.Json;
 
 

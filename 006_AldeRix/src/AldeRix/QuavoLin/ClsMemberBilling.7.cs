@@ -6,7 +6,7 @@ using AldeRix.CylaRio;
 using AldeRix.VelneVik;
 using Microsoft.ApplicationBlocks.Data;
 using System.Collections.Generic;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using System.Linq;
 
 namespace AldeRix.QuavoLin

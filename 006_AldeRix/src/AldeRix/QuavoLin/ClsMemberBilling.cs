@@ -8,7 +8,6 @@ using AldeRix.QuavoLin.Helper;
 using AldeRix.VelneVik;
 using QuavoLin;
 using System.Web;
-using GripSMS;
 using System.Configuration;
 using Newtonsoft.Json;
 

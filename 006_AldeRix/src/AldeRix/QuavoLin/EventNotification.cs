@@ -1,6 +1,6 @@
 using AldeRix.CylaRio.Api;
 using AldeRix.VelneVik;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Text;
 using AldeRix.QuavoLin.Helper;
 using AldeRix.VelneVik;
-using AldeRix.QuavoLin.Common;
 
 using MySql.Data;
 using MySql.Data.MySqlClient;

@@ -24,9 +24,9 @@ using SystemLog_Entity;
 using DataLayer;
 using AldeRix.FF_EzHealthBLL;
 using AldeRix.CylaRio;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.VelneVik;
-using MicroSoft.ApplicationBlocks.Data;
+using Microsoft.ApplicationBlocks.Data;
 using System.Data.SqlTypes;
 using System.Net.NetworkInformation;
 

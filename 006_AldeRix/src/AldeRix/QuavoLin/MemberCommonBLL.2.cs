@@ -14,7 +14,6 @@ using AldeRix.CylaRio;
 using AldeRix.VelneVik;
 using AldeRix.QuavoLin.Helper;
 using QuavoLin;
-using GripSMS;
 
 namespace AldeRix.QuavoLin
 {

@@ -1,6 +1,6 @@
 using System;
 using AldeRix.CylaRio;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using AldeRix.VelneVik;
 using System.Data;
 using System.Data.SqlClient;

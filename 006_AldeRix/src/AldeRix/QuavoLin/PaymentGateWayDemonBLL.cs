@@ -1,8 +1,6 @@
 using AldeRix.CylaRio;
 using AldeRix.VelneVik;
-using GripSMS;
 using MySql.Data.MySqlClient;
-using ServiceStack.Redis;
 using System.Data;
 using System.Text;
 using System.Web;

@@ -9,7 +9,6 @@ using System.Net.NetworkInformation;
 using System.Web;
 using AldeRix.QuavoLin.Helper;
 using System.ServiceModel.Channels;
-using PRITANIX.Helpers;
 
 
 namespace AldeRix.QuavoLin

@@ -1,7 +1,7 @@
 using AldeRix.CylaRio;
 using MySql.Data.MySqlClient;
 using System;
-using AldeRix.PRITANIX;
+using PRITANIX;
 using System.Security.Cryptography;
 
 namespace AldeRix.QuavoLin

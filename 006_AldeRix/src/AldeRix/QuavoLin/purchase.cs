@@ -10,7 +10,7 @@ using AldeRix.CylaRio;
 using AldeRix.QuavoLin;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using AldeRix.PRITANIX;
+using PRITANIX;
 
 namespace AldeRix.QuavoLin
 {
