@@ -167,7 +167,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public void SendMail()
         {
-            Common.SendMail(EmailID, MailContent, MailHeader, MailTenantID, _mailAttachment);
+            PRITANIX.Core.Common.SendMail(EmailID, MailContent, MailHeader, MailTenantID, _mailAttachment);
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public void SendMailWithoutSMTP()
         {
-            Common.SendMailWithAnyMailId(MailFromId, EmailID, MailContent, MailHeader, MailTenantID, _mailAttachment, BCC);
+            PRITANIX.Core.Common.SendMailWithAnyMailId(MailFromId, EmailID, MailContent, MailHeader, MailTenantID, _mailAttachment, BCC);
         }
     }
 }
