@@ -1,5 +1,6 @@
 using CylaRio.OTP;
-using FFDataLayer.OTP;
+using NORROFEN.OTP;
+using AldeRix.VelneVik;
 using System.Data;
 
 namespace QuavoLin.OTP
