@@ -14,7 +14,7 @@ namespace AldeRix.VelneVik
     /// Push notifications to the member's mobile app through Amazon SNS. The service address and
     /// keys come from the app settings AWSSNSServiceURL, AWSAccessKey and AWSSecretKey.
     /// </summary>
-    public class AWSDAL : DataProvider
+    public partial class AWSDAL : DataProvider
     {
         private const string S_PROC_NOTIFICATION_ENDPOINT_GET = "Notification_MemberEndpoint_Get";
 
