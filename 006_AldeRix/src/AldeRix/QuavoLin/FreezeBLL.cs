@@ -75,7 +75,7 @@ namespace AldeRix.QuavoLin
             try
             {
 
-                System.Data.DataTable dt = FFDataLayer.Helper.get_gymParameter("ChargebleFreeze", false, Convert.ToString(tenantid));
+                System.Data.DataTable dt = global::NORROFEN.Helper.get_gymParameter("ChargebleFreeze", false, Convert.ToString(tenantid));
                 if (dt.Rows.Count > 0)
                 {
                         // Only the first parameter row is read; extra rows are ignored, and a
