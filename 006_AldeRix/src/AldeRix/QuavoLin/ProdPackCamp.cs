@@ -6,6 +6,7 @@ using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web.Script.Serialization;
+using static CylaRio.ENT_API.ProdPackCamp;
 
 namespace AldeRix.QuavoLin
 {
