@@ -4,6 +4,7 @@ using System.Text;
 using System.Data;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
+using Crc32 = Force.Crc32.Crc32Algorithm;
 
 namespace AldeRix.QuavoLin
 {
