@@ -399,7 +399,7 @@ CREATE PROCEDURE Ac_V2_GetLiveMember_GetAll_Sync_NEWSP(IN p_TenantId INT, IN p_M
     IN p_MemberEnrollmentKey VARCHAR(100), IN p_EventID BIGINT)
 BEGIN
   SELECT a.MemberID AS Memberid, a.MemberName AS Membername, a.ProductId, a.ProductType AS ProductTypeid, a.ProductTypeName,
-      a.MemberProductInfoId AS MemberProductinfoid, a.Status AS STATUS, IF(a.Status = 'Active', 1, 0) AS StatusId, a.SessionType,
+      a.MemberProductInfoId AS MemberProductinfoid, a.Status AS STATUS, IF(a.Status = '1', 1, 0) AS StatusId, a.SessionType,
       e.Template, a.TimingFrom1, a.TimingFrom2, a.TimingFrom3, a.TimingFrom4, a.TimingFrom5, a.TimingsTo1, a.TimingsTo2, a.TimingsTo3,
       a.TimingsTo4, a.TimingsTo5, a.UseableDays, a.UsedDays, a.ValidFrom, a.ValidTo, a.EventId AS EventID, a.ProductType AS GroupOrder
   FROM Ac_AccessVerificationCustomer a
@@ -541,7 +541,7 @@ BEGIN
   UPDATE Ac_MemberProduct_Freeze f SET f.FreezToDate = ServerDateTime, f.Status = 'Closed', f.Updateddate = NOW(), f.EventId = NEXTVAL(ac_eventid_seq)
   WHERE f.tenantId = TenantId AND f.CustomerId = MemberId AND f.MemberProductInfoId = MemberProductInfoId
     AND ServerDateTime BETWEEN f.FreezFromDate AND f.FreezToDate;
-  UPDATE Ac_AccessVerificationCustomer a SET a.ValidTo = DATE_SUB(a.ValidTo, INTERVAL unused DAY), a.Status = 'Active', a.EventId = NEXTVAL(ac_eventid_seq)
+  UPDATE Ac_AccessVerificationCustomer a SET a.ValidTo = DATE_SUB(a.ValidTo, INTERVAL unused DAY), a.Status = '1', a.EventId = NEXTVAL(ac_eventid_seq)
   WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId AND unused > 0;
   SELECT a.ValidTo FROM Ac_AccessVerificationCustomer a
   WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId;
@@ -553,7 +553,7 @@ DROP PROCEDURE IF EXISTS Ac_UpdateFutureinactiveMembership;
 DELIMITER $$
 CREATE PROCEDURE Ac_UpdateFutureinactiveMembership(IN TenantId INT, IN MemberId INT, IN MemberProductInfoId INT, IN ValidFrom DATETIME, IN ValidTo DATETIME)
 BEGIN
-  UPDATE Ac_AccessVerificationCustomer a SET a.ValidFrom = ValidFrom, a.ValidTo = ValidTo, a.Status = 'Active', a.EventId = NEXTVAL(ac_eventid_seq)
+  UPDATE Ac_AccessVerificationCustomer a SET a.ValidFrom = ValidFrom, a.ValidTo = ValidTo, a.Status = '1', a.EventId = NEXTVAL(ac_eventid_seq)
   WHERE a.Tenantid = TenantId AND a.MemberID = MemberId AND a.MemberProductInfoId = MemberProductInfoId;
   SELECT ROW_COUNT();
 END$$
