@@ -7,6 +7,7 @@ public delegate void FunGetDataForTallySyncCompletedEventHandler(object sender, 
 public delegate void MakeHttpClientRequestCompletedEventHandler(object sender, MakeHttpClientRequestCompletedEventArgs e);
 
 namespace QuavoLin.WebService4 {
+    using PRITANIX.WebService4;
     using System.Web.Services;
     using System.Web.Services.Protocols;
     using System;
