@@ -101,7 +101,7 @@ namespace AldeRix.QuavoLin.Helper
         /// <param name="reader">data base value</param> 
         /// <param name="columns">string</param>
         /// <returns>string</returns>
-        public static string GetJson(IDataReader reader, string[] columns)
+        public static string GetJson(IDataReader reader, params string[] columns)
         {
             StringBuilder jsonString = new StringBuilder();
             bool _exists = false;
