@@ -17,7 +17,7 @@ using QuavoLin;
 
 namespace AldeRix.QuavoLin
 {
-    public class MemberCommonBLL : MemberCommon_Entity
+    public partial class MemberCommonBLL : MemberCommon_Entity
     {
         /// <summary>
         /// Builds the MySQL parameter set for saving a point-of-sale enquiry from the inherited
