@@ -96,6 +96,18 @@ namespace AccessControlServiceTests
             long xref = Convert.ToInt64(ServiceFixture.Scalar("SELECT Xref_ScheduleId FROM Schedule WHERE TenantId = @p0 AND HostUserId = @p1 AND StartDate = @p2", F.TenantId, host, start));
             Assert.Equal(host, Convert.ToInt32(ServiceFixture.Scalar("SELECT UserId FROM ScheduleXref_Users WHERE Xref_ScheduleId = @p0", xref)));
             Assert.Equal(member, Convert.ToInt32(ServiceFixture.Scalar("SELECT MemberId FROM ScheduleXref_Members WHERE Xref_ScheduleId = @p0", xref)));
+
+            // The kiosk then moves the appointment's end: a ScheduleId other than -1 updates it.
+            long sid = Convert.ToInt64(ServiceFixture.Scalar("SELECT ScheduleId FROM Schedule WHERE Xref_ScheduleId = @p0", xref));
+            DateTime moved = end.AddMinutes(30);
+            client = F.Client();
+            result = client.Schedule_WritetoServer(F.TenantId, F.MachineId, F.MachineKey,
+                new[] { new Schedule { ClientXref_ScheduleId = 31, XREF_ScheduleId = xref, ScheduleId = sid, HostUserId = host, PurposeId = 1, PurposeName = "PT", StartDate = start, EndDate = moved, IsSchedule = true, TenantId = F.TenantId, UpdatedBy = host, UpdatedDate = start } },
+                new[] { new ScheduleXref_Users { ClientXref_ScheduleId = 31, Xref_ScheduleId = xref, ScheduleId = sid, UserId = host, StartDate = start, EndDate = moved, PurposeId = 1, TenantId = F.TenantId, IsSchedule = true } },
+                new[] { new ScheduleXref_Members { ClientXref_ScheduleId = 31, Xref_ScheduleId = xref, ScheduleId = sid, MemberId = member, StartDate = start, EndDate = moved, PurposeId = 1, TenantId = F.TenantId, StatusId = 1 } });
+            client.Abort();
+            Assert.Equal("Success", result.Single().StatusMessage);
+            Assert.Equal(moved, Convert.ToDateTime(ServiceFixture.Scalar("SELECT EndDate FROM Schedule WHERE Xref_ScheduleId = @p0", xref)));
         }
 
         [Fact]
