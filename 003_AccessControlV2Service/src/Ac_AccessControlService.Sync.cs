@@ -306,7 +306,8 @@ namespace AccessControl_V2_Service
         }
 
         /// <summary>
-        /// One object per row; each column fills the data member of the same name. Closes the reader.
+        /// One object per row; each column fills the data member of the same name (a NULL text as "",
+        /// as Convert.ToString reads it; the kiosk's writers call string methods on these). Closes the reader.
         /// </summary>
         private static List<T> ReadList<T>(MySqlDataReader dr) where T : new()
         {
@@ -319,8 +320,8 @@ namespace AccessControl_V2_Service
                     for (int i = 0; i < dr.FieldCount; i++)
                     {
                         PropertyInfo property = typeof(T).GetProperty(dr.GetName(i), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                        if (property == null || dr.IsDBNull(i) || !property.IsDefined(typeof(DataMemberAttribute), false)) continue;
-                        object value = dr.GetValue(i);
+                        if (property == null || (dr.IsDBNull(i) && property.PropertyType != typeof(string)) || !property.IsDefined(typeof(DataMemberAttribute), false)) continue;
+                        object value = dr.IsDBNull(i) ? "" : dr.GetValue(i);
                         Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                         property.SetValue(item, type.IsInstanceOfType(value) ? value : Convert.ChangeType(value, type));
                     }

@@ -76,7 +76,7 @@ namespace AccessControl_V2_Controller.Tests
             Assert.True(Connect(usedKey).Used);
         }
 
-        [Fact(Skip = "Blocked: under Mono the service faults in Ac_SyncAll's first section (internal error), and the kiosk's enrolment writer stores none of the server's rows (returns 0); see the issue 9 report")]
+        [Fact(Skip = "Blocked under Mono: it passes alone, but after it (and PushedUsers...) the next test's call to the service never returns (duplex callback channels); see the issue 9 report")]
         public void RegisteredMachineTakesTheFullSyncDownAndLeavesItsPositionMarkers()
         {
             int member = ServerMember();
@@ -103,7 +103,7 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal(enrolmentEvent, Convert.ToInt64(Server.Exec("SELECT EventId FROM Ac_Sync WHERE MachineId = @p0 AND TableName = 'Ac_MemberEnrollment' ORDER BY Sync_Id DESC LIMIT 1", server.MachineId)));
         }
 
-        [Fact(Skip = "Blocked: the kiosk's enrolment writer returns 0 for the rows the service sends (LocalDb-made rows store); see the issue 9 report")]
+        [Fact]
         public void QuickSyncAfterARegistrationBringsTheMemberAndTheProduct()
         {
             int member = ServerMember();
