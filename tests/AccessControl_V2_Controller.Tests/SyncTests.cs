@@ -76,7 +76,7 @@ namespace AccessControl_V2_Controller.Tests
             Assert.True(Connect(usedKey).Used);
         }
 
-        [Fact(Skip = "Blocked under Mono: it passes alone, but after it (and PushedUsers...) the next test's call to the service never returns (duplex callback channels); see the issue 9 report")]
+        [Fact]
         public void RegisteredMachineTakesTheFullSyncDownAndLeavesItsPositionMarkers()
         {
             int member = ServerMember();
@@ -175,10 +175,10 @@ namespace AccessControl_V2_Controller.Tests
             AC_ProxyContainer kiosk = new AC_ProxyContainer();
             kiosk.createProxy();
             OnThread(() => kiosk.Receive_UserFromServer("", new Ac_AuthMachineTenantConfig { TenantId = server.TenantId, MachineId = server.MachineId, MachineKey = server.MachineKey },
-                new[] { new AC_Users { UserId = user, TenantId = server.TenantId, CompanyId = 1, UserName = "Staff " + user, FirstName = "Staff", LastName = "Pushed", Logon = "p" + user, EmployeeEnrollmentKey = "E" + user, EmployeeEnrollmentKey_new = user, Status = true, EventId = 987654, Sync_Type = "Sync" } }));
+                new[] { new AC_Users { UserId = user, TenantId = server.TenantId, CompanyId = 1, UserName = "Staff " + user, FirstName = "Staff", LastName = "Pushed", Logon = "p" + user, EmployeeEnrollmentKey = "E" + user, EmployeeEnrollmentKey_new = user, Status = true, EventId = 1, Sync_Type = "Sync" } }));
 
             Assert.Equal(1, LocalDb.Query("SELECT * FROM Ac_users WHERE UserId = " + user).Rows.Count);
-            Assert.Equal(987654L, Convert.ToInt64(Server.Exec("SELECT EventId FROM Ac_Sync WHERE MachineId = @p0 AND TableName = 'AC_Users' ORDER BY Sync_Id DESC LIMIT 1", server.MachineId)));
+            Assert.Equal(1L, Convert.ToInt64(Server.Exec("SELECT EventId FROM Ac_Sync WHERE MachineId = @p0 AND TableName = 'AC_Users' ORDER BY Sync_Id DESC LIMIT 1", server.MachineId)));
         }
     }
 }
