@@ -1217,8 +1217,7 @@ namespace AccessControl_V2_Controller
         }
 
         /// <summary>
-        /// Returns an empty string on failure and writes the error to the local error log. The
-        /// channel is closed rather than aborted there.
+        /// Returns an empty string on failure and writes the error to the local error log.
         /// </summary>
         public string IntimateAccessDeniedReasonToMember(List<InstantIntimationSent> _instantIntimationSent)
         {
@@ -1235,18 +1234,18 @@ namespace AccessControl_V2_Controller
             }
             catch (CommunicationException commException)
             {
-                proxy.Close();
+                proxy.Abort();
                 ClientWrapper.InsertErrorlog(commException.ToString(), ApplicationVariables.MachineId, ApplicationVariables.ServerDateTime, ApplicationVariables.TenantId, ApplicationVariables.AssemblyVersion, "IntimateAccessDeniedReasonToMember", 0, "Push");
 
             }
             catch (TimeoutException timeoutException)
             {
-                proxy.Close();
+                proxy.Abort();
                 ClientWrapper.InsertErrorlog(timeoutException.ToString(), ApplicationVariables.MachineId, ApplicationVariables.ServerDateTime, ApplicationVariables.TenantId, ApplicationVariables.AssemblyVersion, "IntimateAccessDeniedReasonToMember", 0, "Push");
             }
             catch (System.Exception generalException)
             {
-                proxy.Close();
+                proxy.Abort();
                 ClientWrapper.InsertErrorlog(generalException.ToString(), ApplicationVariables.MachineId, ApplicationVariables.ServerDateTime, ApplicationVariables.TenantId, ApplicationVariables.AssemblyVersion, "IntimateAccessDeniedReasonToMember", 0, "Push");
             }
             return returnvalue;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Threading;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2_Controller.Common;
@@ -166,6 +167,20 @@ namespace AccessControl_V2_Controller.Tests
             Assert.True(done);
             Assert.Equal(DateTime.Today, Convert.ToDateTime(Server.Exec("SELECT ValidFrom FROM Ac_AccessVerificationCustomer WHERE MemberProductInfoId = @p0", future)));
             Assert.Equal(DateTime.Today.AddDays(30), Convert.ToDateTime(Local("AC_AccessVerificationCustomer", future)["ValidTo"]).Date);
+        }
+
+        [Fact]
+        public void AccessDenialIsMailedToTheClubAndTheAnswerComesBack()
+        {
+            int member = LocalDb.NewId();
+            string answer = null;
+            AC_ProxyContainer.EventHandlerIntimateAccessDeniedReasonToMemberComplete handler = m => answer = m;
+            proxy.IntimateAccessDeniedReasonToMemberComplete += handler;
+            OnThread(() => proxy.IntimateAccessDeniedReasonToMemberInThread(new List<InstantIntimationSent> { new InstantIntimationSent { MemberID = member.ToString(), TenantID = server.TenantId.ToString(), DeniedReason = "Session limit exceeded", ProductType = "Gym", SyncDate = ApplicationVariables.ServerDateTime, MemberName = "Member " + member } }));
+            proxy.IntimateAccessDeniedReasonToMemberComplete -= handler;
+
+            Assert.Equal("", answer);
+            Assert.Contains(server.Smtp.Mails.ToArray(), m => m.Data.Contains("Access denied to member " + member) && m.Data.Contains("Session limit exceeded"));
         }
 
         [Fact]
