@@ -950,10 +950,6 @@ namespace AccessControl_V2_Controller
            MemberenrollmentComplete(Ac_MemberEnrollment_ReadFromServer( TenantId,  MachineId,  MachineKey,  EnrollmentKey));
         }
 
-        /// <summary>
-        /// OtherClubTenantId is accepted but not sent. The call is the same as the four-argument
-        /// overload.
-        /// </summary>
         public List<Ac_MemberEnrollment> Ac_MemberEnrollment_ReadFromServer(Int32 TenantId, Int32 OtherClubTenantId, Int32 MachineId, String MachineKey, String EnrollmentKey)
         {
             InstanceContext instanceContext = new InstanceContext(this);
@@ -966,7 +962,7 @@ namespace AccessControl_V2_Controller
             try
             {
                 proxy.Open();
-                enrol = proxy.Ac_MemberEnrollment_ReadFromServer(TenantId, MachineId, MachineKey, EnrollmentKey);
+                enrol = proxy.Ac_MemberEnrollment_ReadFromServer_withOtherClub(TenantId, OtherClubTenantId, MachineId, MachineKey, EnrollmentKey);
 
                 proxy.Close();
             }
@@ -1031,7 +1027,7 @@ namespace AccessControl_V2_Controller
             try
             {
                 proxy.Open();
-                enrol = proxy.Ac_AccessVerification_ReadFromServer(TenantId, MachineId, MachineKey, EnrollmentKey);
+                enrol = proxy.Ac_AccessVerification_ReadFromServer_withOtherClub(TenantId, OtherClubTenantId, MachineId, MachineKey, EnrollmentKey);
 
                 proxy.Close();
             }            

@@ -30,15 +30,16 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         /// <summary>A member with one product on the server, as the back office leaves them.</summary>
-        private int ServerMember(string status = "1", int validFromDays = -10)
+        private int ServerMember(string status = "1", int validFromDays = -10, int tenant = 0)
         {
             int member = LocalDb.NewId();
+            tenant = tenant == 0 ? server.TenantId : tenant;
             Server.Exec("INSERT INTO Ac_MemberEnrollment (Tenantid, MemberId, MemberName, MemberEnrollmentKey, MemberEnrollmentKey_new, AuthGroupid, Template, RegistrationToTenantid, MemberType, Meco_Status, PersonalizedMessage, EventId) " +
-                "VALUES (@p0, @p1, @p2, @p3, @p1, 1, @p4, @p0, 'Member', 'Active', 'Welcome', NEXTVAL(ac_eventid_seq))", server.TenantId, member, "Member " + member, "K" + member, new byte[] { 7, 7, (byte)member });
+                "VALUES (@p0, @p1, @p2, @p3, @p1, 1, @p4, @p0, 'Member', 'Active', 'Welcome', NEXTVAL(ac_eventid_seq))", tenant, member, "Member " + member, "K" + member, new byte[] { 7, 7, (byte)member });
             Server.Exec("INSERT INTO Ac_AccessVerificationCustomer (Tenantid, CompanyId, MemberID, MemberName, ProductId, ProductName, ValidFrom, ValidTo, ProductType, ProductTypeName, SessionType, Status, MemberProductInfoId, " +
                 "TimingFrom1, TimingsTo1, TimingFrom2, TimingsTo2, TimingFrom3, TimingsTo3, TimingFrom4, TimingsTo4, TimingFrom5, TimingsTo5, UseableDays, UsedDays, Min_Freezing_day, Max_Freezing_day, BasePrty1, BasePrty2, BasePrty3, SessionOwnerName, CreatedDate, Updateddate, EventId) " +
                 "VALUES (@p0, 1, @p1, @p2, 11, 'Gym Monthly', @p3, @p4, 7, 'Gym', 'Days', @p5, @p1, '00:00', '23:59', '', '', '', '', '', '', '', '', 30, 0, 7, 30, 0, 0, 0, '', @p3, @p3, NEXTVAL(ac_eventid_seq))",
-                server.TenantId, member, "Member " + member, DateTime.Today.AddDays(validFromDays), DateTime.Today.AddDays(validFromDays + 30), status);
+                tenant, member, "Member " + member, DateTime.Today.AddDays(validFromDays), DateTime.Today.AddDays(validFromDays + 30), status);
             return member;
         }
 
@@ -117,6 +118,17 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal("", message);
             Assert.NotNull(Local("AC_MemberEnrollment", member));
             Assert.Equal("1", Convert.ToString(Local("AC_AccessVerificationCustomer", member)["Status"]));
+        }
+
+        [Fact]
+        public void MultiCenterReadBringsTheMemberOfTheHomeClub()
+        {
+            int homeClub = server.TenantId + 100000;
+            int member = ServerMember(tenant: homeClub);
+            List<Ac_MemberEnrollment> enrolments = null;
+            OnThread(delegate () { enrolments = proxy.Ac_MemberEnrollment_ReadFromServer(server.TenantId, homeClub, server.MachineId, server.MachineKey, "K" + member); });
+
+            Assert.Equal(member, Assert.Single(enrolments).MemberId);
         }
 
         [Fact]
