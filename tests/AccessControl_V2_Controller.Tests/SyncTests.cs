@@ -150,7 +150,7 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal(member, Convert.ToInt32(LocalDb.Query("SELECT MemberProductInfoId FROM Ac_MemberTimeStamp WHERE MemberTimeStampId = " + stampId).Rows[0][0]));
         }
 
-        [Fact(Skip = "Blocked under Mono: a duplex net.tcp client's Close() always times out (Mono never signals its end), so these two return false before the local update")]
+        [Fact(Skip = "Blocked under Mono: every duplex net.tcp Close() throws TimeoutException (DuplexClientRuntimeChannel.OnClose waits for a handle nothing sets), and these two update the local copy only after Close()")]
         public void FrozenAndFutureMembershipsAreActivatedOnTheServerAndLocally()
         {
             // A freeze of 10 days from yesterday is ended today: 9 unused days come off ValidTo.
