@@ -11,7 +11,7 @@ namespace NORROFEN
     /// <summary>
     /// Inherits DataProvider only for access; all of its members are static.
     /// </summary>
-    public class FormsProj : DataProvider
+    public partial class FormsProj : DataProvider
     {
         private const string S_PROC_GETSURVEYNAME = "Proc_GetSurveyName";
         private const string S_PROC_CLIENTFORMFILTERDATA_GETALL = "proc_ClientFormFilterData_GetAll";//industry survey

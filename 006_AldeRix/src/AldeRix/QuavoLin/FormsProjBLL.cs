@@ -9,6 +9,7 @@ using System.Web;
 using AldeRix.CylaRio;
 using MySql.Data.MySqlClient;
 using AldeRix.VelneVik;
+using NORROFEN;
 
 namespace AldeRix.QuavoLin
 {
@@ -212,7 +213,7 @@ namespace AldeRix.QuavoLin
             }
             else if (Preview)
             {
-                Query = FormsProj.FormsQusetion_Preview_GetAll(FormsQuestions_CloneParam());
+                Query = FormsProj.FormsQuestionsPreview(FormsQuestions_CloneParam());
             }
             else
             {
