@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using AldeRix.CylaRio;
-using AldeRix.PRITANIX.ResourceManager;
 using System.Resources;
 using System.Web;
 using System.Data.SqlClient;
@@ -12,13 +11,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Globalization;
-using GripV4MySQLDLL;
-using GripV4MySQLDLL.Classes;
 
 using System.Web.Configuration;
 
 
-using AldeRix.PRITANIX.HomeService;
 
 
 namespace AldeRix.QuavoLin

@@ -17,12 +17,8 @@ using System.Resources;
 using MySql.Data.MySqlClient;
 using System.IO.Compression;
 using Ionic.Zlib;
-using ZlibWrapper;
 
 
-using SystemLog_Entity;
-using DataLayer;
-using AldeRix.FF_EzHealthBLL;
 using AldeRix.CylaRio;
 using PRITANIX;
 using AldeRix.VelneVik;
@@ -30,8 +26,6 @@ using Microsoft.ApplicationBlocks.Data;
 using System.Data.SqlTypes;
 using System.Net.NetworkInformation;
 
-using SMS_Obj = GripSMS.SMS;
-using SMS_DAL = AldeRix.VelneVik.SMS;
 using AldeRix.NORROFEN;
 
 namespace AldeRix.QuavoLin

@@ -792,7 +792,7 @@ namespace AldeRix.QuavoLin
                     }
                     break;
                 case "meco_idtype":
-                    DataTable dtnationality = Helper.get_gymParameter("nationalidtype", true, Convert.ToString(tenantid));
+                    DataTable dtnationality = global::NORROFEN.Helper.get_gymParameter("nationalidtype", true, Convert.ToString(tenantid));
                     String IsActive = "active";
                     DataTable dt2 = new DataTable();
                     if (dtnationality.Rows.Count > 0)

@@ -1,6 +1,5 @@
 using AldeRix.CylaRio;
 using AldeRix.VelneVik;
-using GripCommon;
 using MySql.Data.MySqlClient;
 using System;
 using System.Data;
