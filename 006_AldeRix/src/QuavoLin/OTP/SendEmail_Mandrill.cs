@@ -22,6 +22,7 @@ using MySql.Data.MySqlClient;
 
 namespace QuavoLin.OTP
 {
+    using WebService4 = PRITANIX.WebService4;
     public class SendEmail_Mandrill
     {
         public Dictionary<string, object> session { get; set; }
@@ -82,7 +83,7 @@ namespace QuavoLin.OTP
                     // The MIME type is built from the extension. For "report.pdf" this gives
                     // "application/pdf " with a trailing space. A file with no extension gives
                     // "application ".
-                    arrOfAttachment.Add(new WebService4.attachment() { content = Convert.ToBase64String(bytes), name = System.IO.Path.GetFileName(Attachment[j]), type = "application" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(Attachment[j])).Replace('.','/') + " " });
+                    arrOfAttachment.Add(new CylaRio.OTP.attachment() { content = Convert.ToBase64String(bytes), name = System.IO.Path.GetFileName(Attachment[j]), type = "application" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(Attachment[j])).Replace('.','/') + " " });
                 }
             }
             catch(Exception ee)
@@ -307,7 +308,7 @@ namespace QuavoLin.OTP
                             else
                             {
                                 byte[] bytes = File.ReadAllBytes(Attachment[j]);
-                                arrOfAttachment.Add(new WebService4.attachment() { content = Convert.ToBase64String(bytes), name = System.IO.Path.GetFileName(Attachment[j]), type = "application" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(Attachment[j])).Replace('.', '/') + " " });
+                                arrOfAttachment.Add(new CylaRio.OTP.attachment() { content = Convert.ToBase64String(bytes), name = System.IO.Path.GetFileName(Attachment[j]), type = "application" + System.IO.Path.GetExtension(System.IO.Path.GetFileName(Attachment[j])).Replace('.', '/') + " " });
                             }
                         }
                     }
