@@ -12,7 +12,9 @@ using System.Text;
 using System.Net.Mail;
 using Microsoft.ApplicationBlocks.Data;
 
-using VelneVik;
+using AldeRix.VelneVik;
+using VelneVik = AldeRix.VelneVik;
+using DenormalizedData_ThreadSQL = FFDataLayer.DenormalizedData_ThreadSQL;
 using DataProvider = AldeRix.VelneVik.DataProvider;
 
 namespace QuavoLin
@@ -720,7 +722,7 @@ namespace QuavoLin
                         {
                             string strSmsParameters = GetSmsMessageParameter(SMSText, Convert.ToInt32(LanguageId), subaccount, password, senderid, MobileNo, smsProviderUrl);
                             startdate = System.DateTime.Now;
-                            AlderixSmsApi Oasis = new AlderixSmsApi();
+                            AlderixSmsApiBLL Oasis = new AlderixSmsApiBLL();
                             response = Oasis.SendSMSManyToMany(smsProviderUrl, strSmsParameters);
                             enddate = System.DateTime.Now;
                             dic = GetSmsStatusId(response);

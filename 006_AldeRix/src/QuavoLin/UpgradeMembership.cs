@@ -11,6 +11,7 @@ using NORROFEN;
 using PRITANIX;
 using AldeRix.QuavoLin;
 using Newtonsoft.Json;
+using Common = AldeRix.QuavoLin.Common;
 using MySql.Data.MySqlClient;
 
 namespace QuavoLin
@@ -118,22 +119,22 @@ namespace QuavoLin
 
                     // SaveBill returns JSON. Its Insmembershipids are the ids of the newly created
                     // member products, in the order of ClsMembershipData.
-                    string result = purchase.SaveBill(_BillingModel, tran, true);
+                    string result = AldeRix.QuavoLin.purchase.SaveBill(_BillingModel, tran, true);
                     var _BillingresPonse = JsonConvert.DeserializeObject<BillingresPonse>(result);
 
                     // Links the old ids to the new ids. UpgradeDate.Value throws if no upgrade
                     // date was set.
-                    UpgradeBLL.SaveUpgrade(
+                    PRITANIX.UpgradeBLL.SaveUpgrade(
                         tran: tran,
-                        TenantID: TenantID,
-                        mepids_From: Mepiids.Select(Mepid => Mepid.ToString()).ToArray(),
-                        Mepids_To: _BillingresPonse.Insmembershipids,
-                        upgradedate: UpgradeDate.Value,
-                        createddate: DateTime.Now,
-                        userid: Userid,
-                        memberid: MemberID,
-                        isstandard: UpgradeType == Upgrade_Type.STANDARD,
-                        billatTenantid: Bill_AtTenantID);
+                        tenantid: TenantID,
+                        updg_MemberProductInfoFrom: Mepiids.Select(Mepid => Mepid.ToString()).ToArray(),
+                        updg_MemberProductInfoTo: _BillingresPonse.Insmembershipids,
+                        updg_UpgradeDate: UpgradeDate.Value,
+                        updg_CreatedDate: DateTime.Now,
+                        updg_CreatedBy: Userid,
+                        updg_memberId: MemberID,
+                        IsStandard: UpgradeType == Upgrade_Type.STANDARD,
+                        billatid: Bill_AtTenantID);
 
                     // Revenue runs before Commit, so an exception here leaves nothing saved.
                     ProcessRevenue(tran, _BillingresPonse);
@@ -170,13 +171,13 @@ namespace QuavoLin
                 bool isstandard = UpgradeType == Upgrade_Type.STANDARD;
 
                 UpgradeRevenue.ProcessRev(
-                    UpgradeDate:UpgradeDate.Value,
-                    mepid:mepid,
-                    newmepid:newmepid,
-                    activationdate:activationdate,
-                    IsStandard: isstandard,
-                    userid: Userid,
-                    Tran: tran);
+                    upgradeDate:UpgradeDate.Value,
+                    oldmepiId:mepid,
+                    newMepid:newmepid,
+                    oldMepiActDate:activationdate,
+                    isStandardUpgrade: isstandard,
+                    userId: Userid,
+                    tran: tran);
             }
             else if (_UpgradeScenarios == UpgradeScenarios.ProductToPackage)
             {
@@ -364,10 +365,10 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                     ? decimal.Zero
                     :  UpgradeBLL.GetTotalTax(
-                        amount: _UpgradeCost_Resonse.NetCost,
-                        taxdata: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
-                        MemberId: MemberID,
-                        centerId: Bill_ForTenantID);
+                        ActualAmount: _UpgradeCost_Resonse.NetCost,
+                        taxdetails: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
+                        memberid: MemberID,
+                        tenantid: Bill_ForTenantID);
             }
             else if (UpgradeType == Upgrade_Type.ADJUSTMENT)
             {
@@ -384,10 +385,10 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                     ? decimal.Zero
                     :  UpgradeBLL.GetTotalTax(
-                        amount: _UpgradeCost_Resonse.NetCost,
-                        taxdata: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
-                        MemberId: MemberID,
-                        centerId: Bill_ForTenantID);
+                        ActualAmount: _UpgradeCost_Resonse.NetCost,
+                        taxdetails: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
+                        memberid: MemberID,
+                        tenantid: Bill_ForTenantID);
             }
             else
             {
@@ -411,10 +412,10 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                                                 ? decimal.Zero
                                                 : UpgradeBLL.GetTotalTax(
-                                                    amount: _UpgradeCost_Resonse.NetCost,
-                                                    taxdata: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
-                                                    MemberId: MemberID,
-                                                    centerId: Bill_ForTenantID);
+                                                    ActualAmount: _UpgradeCost_Resonse.NetCost,
+                                                    taxdetails: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
+                                                    memberid: MemberID,
+                                                    tenantid: Bill_ForTenantID);
             }
 
             return _UpgradeCost_Resonse;
@@ -512,10 +513,10 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                     ? decimal.Zero
                     :  UpgradeBLL.GetTotalTax(
-                        amount: _UpgradeCost_Resonse.NetCost,
-                        taxdata: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
-                        MemberId: MemberID,
-                        centerId: Bill_ForTenantID);
+                        ActualAmount: _UpgradeCost_Resonse.NetCost,
+                        taxdetails: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
+                        memberid: MemberID,
+                        tenantid: Bill_ForTenantID);
             }
             else
             {
@@ -537,10 +538,10 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                                                 ? decimal.Zero
                                                 : UpgradeBLL.GetTotalTax(
-                                                    amount: _UpgradeCost_Resonse.NetCost,
-                                                    taxdata: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
-                                                    MemberId: MemberID,
-                                                    centerId: Bill_ForTenantID);
+                                                    ActualAmount: _UpgradeCost_Resonse.NetCost,
+                                                    taxdetails: _UpgradeToProductsAndCampaign.taxdata.ToArray(),
+                                                    memberid: MemberID,
+                                                    tenantid: Bill_ForTenantID);
             }
 
             return _UpgradeCost_Resonse;
@@ -560,7 +561,7 @@ namespace QuavoLin
 
                     connection: con,
 
-                    commandText: "Proc_CheckUpgradedRecords",
+                    spName: "Proc_CheckUpgradedRecords",
 
                     parameterValues: MepiArray).Tables[0];
                 if (_DataTable.Rows.Count > 0)
@@ -578,7 +579,7 @@ namespace QuavoLin
             DateTime _CurrentDate = CurrentDate;
             foreach (MemberProduct mepi in memberProductinfo)
             {
-                DataTable Freezedata = UpgradeBLL.CheckFutureDatedfreez(MemberID, mepi.Mepi_memberProductInfoId, UpgradeDate.Value);
+                DataTable Freezedata = PRITANIX.UpgradeBLL.CheckFutureDatedfreez(MemberID, mepi.Mepi_memberProductInfoId, UpgradeDate.Value);
 
                 if (Freezedata.Rows.Count > 0)
                 {
@@ -1209,13 +1210,13 @@ namespace QuavoLin
                         // The transaction here is never committed; it is used only to compute
                         // DefferedValue.
                         _UpgradeRevenue = new UpgradeRevenue(
-                            UpgradeDate: UpgradeDate,
-                            mepid: MemberShips[0].Mepi_memberProductInfoId,
-                            newmepid: 0,
-                            activationdate: MemberShips[0].Mepi_ActivationDate,
-                            IsStandard: false,
-                            userid: Userid,
-                            Tran: tran);
+                            upgradeDate: UpgradeDate,
+                            oldmepiId: MemberShips[0].Mepi_memberProductInfoId,
+                            newMepid: 0,
+                            oldMepiActDate: MemberShips[0].Mepi_ActivationDate,
+                            isStandardUpgrade: false,
+                            userId: Userid,
+                            tran: tran);
                         return _UpgradeRevenue.DefferedValue;
                     }
                     catch (Exception ex)

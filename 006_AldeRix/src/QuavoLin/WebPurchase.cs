@@ -1,5 +1,4 @@
 using AldeRix.VelneVik;
-using VelneVik;
 using MySql.Data.MySqlClient;
 using System;
 using System.Linq;
@@ -9,9 +8,7 @@ using System.Data;
 using AldeRix.QuavoLin;
 using AldeRix.QuavoLin.Helper;
 using AldeRix.VelneVik.Util;
-using AldeRix.BusinessEntities.Util;
 using Microsoft.ApplicationBlocks.Data;
-using AldeRix.BusinessEntities;
 
 namespace QuavoLin
 {

@@ -5,7 +5,7 @@ namespace CylaRio.ENT_API
     /// <summary>
     /// Container for the catalogue shapes: base items, products, packages and campaigns.
     /// </summary>
-    public class ProdPackCamp
+    public partial class ProdPackCamp
     {
         public ProdPackCamp()
         {
@@ -16,7 +16,7 @@ namespace CylaRio.ENT_API
         /// Fields shared by products, packages and campaigns. The money fields are nullable, so a
         /// missing value stays null instead of becoming 0.
         /// </summary>
-        public class BaseItem
+        public partial class BaseItem
         {
             public int id { get; set; }
             public string icon { get; set; }
@@ -27,7 +27,7 @@ namespace CylaRio.ENT_API
             public bool Isoffer { get; set; }
         }
 
-        public class Product: BaseItem
+        public partial class Product: BaseItem
         {
             public int ProductType { get; set; }
             public int ProdValidDays { get; set; }

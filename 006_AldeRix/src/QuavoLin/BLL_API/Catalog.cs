@@ -4,6 +4,8 @@ using System.Data;
 using AldeRix.QuavoLin;
 using AldeRix.CylaRio;
 using AldeRix.DAL_API;
+using static CylaRio.ENT_API.ProdPackCamp;
+using Helper = NORROFEN.Helper;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
