@@ -524,7 +524,7 @@ namespace QuavoLin.BLL_API
             {
 
                 DataTable dttemp = CampaignBLL.FunGetElligibleCampaigns(StrPriPurchaseDate, IntPriInvoiceID, IntPriMemberID, IntPriTenantID,
-                                                                          IntPriBilledFor: IntPriBilledFor);
+                                                                          IntPriCampaignID: null, IntPriBilledFor: IntPriBilledFor);
                 using (DataView dvtemp = new DataView(dttemp))
                 {
                     if (dvtemp.Count > 0)
