@@ -1397,7 +1397,7 @@ namespace QuavoLin
 
         public static DataTable verifyOTP(int tenantid,int otpid,string otphexcode)
         {
-            MySqlParameter[] param = { new MySqlParameter("@otpid", tenantid),
+            MySqlParameter[] param = { new MySqlParameter("@tenantid", tenantid),
                                       new MySqlParameter("@otpid", otpid),
                                       new MySqlParameter("@otphexcode",otphexcode)
                                      };
