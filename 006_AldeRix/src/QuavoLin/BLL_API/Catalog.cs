@@ -4,6 +4,8 @@ using System.Data;
 using AldeRix.QuavoLin;
 using AldeRix.CylaRio;
 using AldeRix.DAL_API;
+using static CylaRio.ENT_API.ProdPackCamp;
+using Helper = NORROFEN.Helper;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
@@ -522,7 +524,7 @@ namespace QuavoLin.BLL_API
             {
 
                 DataTable dttemp = CampaignBLL.FunGetElligibleCampaigns(StrPriPurchaseDate, IntPriInvoiceID, IntPriMemberID, IntPriTenantID,
-                                                                          IntPriBilledFor: IntPriBilledFor);
+                                                                          IntPriCampaignID: null, IntPriBilledFor: IntPriBilledFor);
                 using (DataView dvtemp = new DataView(dttemp))
                 {
                     if (dvtemp.Count > 0)
