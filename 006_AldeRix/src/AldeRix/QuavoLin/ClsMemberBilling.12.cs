@@ -1,6 +1,5 @@
 using AldeRix.CylaRio;
 using Ionic.Zlib;
-using Memcached.ClientLibrary;
 using Microsoft.ApplicationBlocks.Data;
 using Microsoft.VisualBasic;
 using MySql.Data.MySqlClient;

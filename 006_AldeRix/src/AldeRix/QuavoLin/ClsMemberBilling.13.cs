@@ -534,7 +534,7 @@ namespace AldeRix.QuavoLin
             bool isValid = false;
             DataTable dtminbill = new DataTable();
 
-            dtminbill = Helper.get_gymParameter("minbillamounttobepaid", false, Convert.ToString(Tenantid));
+            dtminbill = get_gymParameter("minbillamounttobepaid", false, Convert.ToString(Tenantid));
             if (dtminbill.Rows.Count > 0)
             {
                 // Returns true when the receipt paid is below the tenant's minbillamounttobepaid

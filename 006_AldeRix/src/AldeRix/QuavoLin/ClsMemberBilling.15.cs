@@ -9,11 +9,7 @@ using System.Data;
 using Microsoft.ApplicationBlocks.Data;
 using AldeRix.CylaRio;
 using AldeRix.QuavoLin;
-using AldeRix.AssignTrainer;
-using AldeRix.GripCommon;
 using System.Net.Mail;
-using AldeRix.CommonMailContent;
-using AldeRix.MAlert;
 using System.Diagnostics;
 using Newtonsoft.Json;
 

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Net.Security;
 using System.Web;
 using System.Web.UI.WebControls;
-using static AldeRix.QuavoLin.ClsLogClass;
 
 namespace AldeRix.QuavoLin
 {

@@ -6,9 +6,7 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Web;
 using AldeRix.CylaRio;
-using NotificationContracts;
 using Microsoft.ApplicationBlocks.Data;
-using Grip;
 using Newtonsoft.Json;
 
 namespace AldeRix.QuavoLin

@@ -263,7 +263,7 @@ namespace AldeRix.QuavoLin
                     fyr = Convert.ToDateTime(Purchasedate);
                     // strGeneratedNo is the purchase year and month plus the next sequence number,
                     // for example "2024-Feb-57", whichever layout is selected.
-                    strGeneratedNo = fyr.ToString("yyyy-MMM") + "-" + Convert.ToString(((ClsExtendedBill_Format)FormatsettingSelected).iNextGeneratedNumber);
+                    strGeneratedNo = fyr.ToString("yyyy-MMM") + "-" + Convert.ToString(((ClsExtendedBill_Format)FormatsettingSelected).counter);
                 }
                 else
                 {
@@ -297,7 +297,7 @@ namespace AldeRix.QuavoLin
                     FormatsettingSelected.ProcessNumber(cc.Bills_NewNumber());
                     strNewNumber = ((ClsNormalBill_Format)FormatsettingSelected).NewNumber;
                     fyr = Convert.ToDateTime(Purchasedate);
-                    strGeneratedNo = fyr.ToString("yyyy-MMM") + "-" + Convert.ToString(((ClsNormalBill_Format)FormatsettingSelected).iNextGeneratedNumber);
+                    strGeneratedNo = fyr.ToString("yyyy-MMM") + "-" + Convert.ToString(((ClsNormalBill_Format)FormatsettingSelected).counter);
                     // Only the normal layout sets NewNumberWithMonth; the extended branch leaves
                     // any earlier value in place.
                     NewNumberWithMonth = ((ClsNormalBill_Format)FormatsettingSelected).NewNumberWithMonth;

@@ -14,7 +14,7 @@ using PRITANIX;
 
 namespace AldeRix.QuavoLin
 {
-    public class purchase
+    public partial class purchase
     {
         #region Members
 
