@@ -505,7 +505,8 @@ namespace AldeRix.QuavoLin
 
         /// <summary>
         /// The single payment entry of a bill that is issued without payment: the receipt's amount
-        /// (ReceiptAmtPaid), no payment type, made by the current user now.
+        /// (ReceiptAmtPaid) in cash, so SavePayment records it as cleared, made by the current user
+        /// now.
         /// </summary>
         public ClsPaymentData SetBillingPayment()
         {
@@ -514,7 +515,7 @@ namespace AldeRix.QuavoLin
                 Bipy_tenantId = Convert.ToString(Tenantid),
                 Bipy_AmountPaid = string.IsNullOrEmpty(ReceiptAmtPaid) ? "0" : ReceiptAmtPaid,
                 Bipy_TotalAmountPaidInBill = string.IsNullOrEmpty(ReceiptAmtPaid) ? "0" : ReceiptAmtPaid,
-                Bipy_PaymentType = "Na",
+                Bipy_PaymentType = "Cash",
                 Bipy_BillComments = ReceiptComments,
                 Bipy_Createdby = Convert.ToString(Userid),
                 Bipy_CreatedDate = Convert.ToString(CurrentDateTime)
