@@ -1,5 +1,3 @@
-using AldeRix.BusinessEntity;
-using AldeRix.DataLayer;
 using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using Microsoft.VisualBasic;
@@ -11,6 +9,7 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
+using ClsMemberBilling = PRITANIX.ClsMemberBilling;
 
 namespace QuavoLin
 {
@@ -28,7 +27,7 @@ namespace QuavoLin
                 param[3] = new MySqlParameter("@AssignToUser", assigneeid);
                 param[3].Direction = ParameterDirection.Output;
 
-                assigneeid = AldeRix.VelneVik.Helper.FunGetAutoAssigneeID_Followup(param);
+                assigneeid = NORROFEN.Helper.FunGetAutoAssigneeID_Followup(param);
             }
             catch (Exception ex)
             {
@@ -57,7 +56,7 @@ namespace QuavoLin
                 param[5] = new MySqlParameter("@CreatedDate", DateTime.Now);
                 param[6] = new MySqlParameter("@Type", type);
 
-                value = AldeRix.VelneVik.Helper.FunSetAutoAssignee_ByType(tran, param);
+                value = NORROFEN.Helper.FunSetAutoAssignee_ByType(tran, param);
 
             }
             catch (Exception ex)
@@ -73,13 +72,13 @@ namespace QuavoLin
 
         public static DataTable get_gymParameter(string _class, bool blnBlank, string _tenantid)
         {
-            return AldeRix.VelneVik.Helper.get_gymParameter(_class, blnBlank, _tenantid);
+            return NORROFEN.Helper.get_gymParameter(_class, blnBlank, _tenantid);
         }
 
         public static void SetPrintRecieptSetting(string _userid, string _companyid, string _tenantid, ref string _isPrintRecieptEnabled, ref string _isEmailRecieptEnabled)
         {
             DataTable dtPrintRecieptSetting = new DataTable();
-            dtPrintRecieptSetting = UserAccessTemplateSQL.getTenantUserSettings(_userid, _companyid, _tenantid); ;
+            dtPrintRecieptSetting = NORROFEN.Helper.getTenantUserSettings(_userid, _companyid, _tenantid); ;
             if (dtPrintRecieptSetting.Rows.Count > 0)
             {
                 _isPrintRecieptEnabled = (Convert.ToBoolean(dtPrintRecieptSetting.Rows[0]["Canthisuserprintreciept"])) ? "1" : "0";
@@ -133,7 +132,7 @@ namespace QuavoLin
         {
             DataTable dtUserSetting = new DataTable();
             bool _access = false;
-            dtUserSetting = AldeRix.VelneVik.Helper.getTenantUserSettings(userID, companyId, tenantID);
+            dtUserSetting = NORROFEN.Helper.getTenantUserSettings(userID, companyId, tenantID);
             if (dtUserSetting.Rows.Count > 0)
             {
                 _access = Convert.ToBoolean(Convert.ToInt32(dtUserSetting.Rows[0]["can_user_give_advancepayment_fromdigitalwallet"]));
@@ -144,12 +143,12 @@ namespace QuavoLin
 
         public static DataTable get_paymentType(int id)
         {
-            return AldeRix.VelneVik.Helper.paymentType_Get(id);
+            return NORROFEN.Helper.paymentType_Get(id);
         }
 
         public static DataTable paymentType_Get_For_Freeze(int id)
         {
-            return AldeRix.VelneVik.Helper.paymentType_Get_For_Freeze(id);
+            return NORROFEN.Helper.paymentType_Get_For_Freeze(id);
         }
 
 
@@ -687,7 +686,7 @@ namespace QuavoLin
         }
     }
 
-    public class EBS_Payment : IPaymentGatewayType
+    public class EBS_Payment
     {
     }
 }
