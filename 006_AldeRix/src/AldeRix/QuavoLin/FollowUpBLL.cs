@@ -177,7 +177,7 @@ namespace AldeRix.QuavoLin
             reportQueue.ScheduleParameters_XML = Common.Generate_MySqlParameters_XML(reportQueue.ScheduleSpName, reportQueue.DsTableIndex, reportQueue.DisplayColumns, reportQueue.ReportName, procParameters, datetimeKeysList, dateRelativeDef);
             // The key is derived from the encrypted XML, so two requests with identical parameters
             // get the same UniqueParameterID.
-            string _uniqueParameterID = Common.Encrypt(reportQueue.ScheduleParameters_XML);
+            string _uniqueParameterID = CampaignBLL.Encrypt(reportQueue.ScheduleParameters_XML);
             MySqlParameter[] parameters = new MySqlParameter[] {
                 new MySqlParameter("@RequestDate",reportQueue.RequestDate),
                 new MySqlParameter("@RequestedBy",reportQueue.RequestedBy),
@@ -301,7 +301,7 @@ namespace AldeRix.QuavoLin
            MySqlConnection dataconn = DataProvider.GetConnection();
            try
            {
-               dr = Users.ClientRep(dataconn, this.FollowupFilterDataParam());
+               dr = AldeRix.VelneVik.Users.ClientRep(dataconn, this.FollowupFilterDataParam());
            }
            catch (Exception ex)
            {
@@ -320,7 +320,7 @@ namespace AldeRix.QuavoLin
            MySqlConnection dataconn = DataProvider.GetConnection();
            try
            {
-               dr = Users.CommentAddBy(dataconn, this.FollowupFilterDataParam());
+               dr = AldeRix.VelneVik.Users.CommentAddBy(dataconn, this.FollowupFilterDataParam());
            }
            catch (Exception ex)
            {

@@ -219,7 +219,7 @@ namespace AldeRix.QuavoLin
             DataSet ds = new DataSet();
             try
             {
-                MySqlParameter[] parms = Common.GetParameter(dt);
+                MySqlParameter[] parms = global::NORROFEN.Helper.GetParameter(dt);
                 ds = WorkflowDAL.GetPendingApprovals(parms);
             }
             catch
@@ -234,7 +234,7 @@ namespace AldeRix.QuavoLin
             DataTable ds = new DataTable();
             try
             {
-                MySqlParameter[] parms = Common.GetParameter(dt);
+                MySqlParameter[] parms = global::NORROFEN.Helper.GetParameter(dt);
                 ds = WorkflowDAL.GetPendingWFRequestCount(parms);
             }
             catch
@@ -448,7 +448,7 @@ namespace AldeRix.QuavoLin
                 parms[1] = new MySqlParameter("@ModuleName", StrPriModuleName);
                 parms[0].Value = IntPriCenterID;
                 parms[1].Value = StrPriModuleName;
-                return WorkflowDAL.FunGetWorkflowList(parms);
+                return global::NORROFEN.WorkflowDAL.FunGetWorkflowList(parms);
             }
             catch (Exception ex)
             {
@@ -729,7 +729,7 @@ namespace AldeRix.QuavoLin
                     new MySqlParameter("@CancelContract",   TblWorkflowRequest.CancelContract)
 
                 };
-                return WorkflowDAL.InsertWorkflowRequest(tran, parms);
+                return global::NORROFEN.WorkflowDAL.InsertWorkflowRequest(tran, parms);
             }
             catch (Exception ex)
             {
@@ -765,7 +765,7 @@ namespace AldeRix.QuavoLin
 					new MySqlParameter("@MobileNo",  oTblWorkflowRequestLog.MobileNo),
 					new MySqlParameter("@RequestCount",  oTblWorkflowRequestLog.RequestCount)
                 };
-                return WorkflowDAL.InsertWorkflowrequestLog(tran, parms);
+                return global::NORROFEN.WorkflowDAL.InsertWorkflowrequestLog(tran, parms);
             }
             catch (Exception ex)
             {
@@ -791,7 +791,7 @@ namespace AldeRix.QuavoLin
 					new MySqlParameter("@ShortLink",  oTblWorkflowRequestLog.ShortLink),
 					new MySqlParameter("@Id",  oTblWorkflowRequestLog.Id)
                 };
-                return WorkflowDAL.WorkflowrequestLog_UpdateLinks(tran, parms);
+                return global::NORROFEN.WorkflowDAL.WorkflowrequestLog_UpdateLinks(tran, parms);
             }
             catch (Exception ex)
             {
@@ -865,7 +865,7 @@ namespace AldeRix.QuavoLin
                 parms[4].Value = oTblWorkflowRequestLog.RequestType;
                 parms[5].Value = CurrentDate;
                 parms[6].Value = oTblWorkflowRequestLog.Status;
-                ds = WorkflowDAL.Get_WorkflowRequestLog(parms);
+                ds = global::NORROFEN.WorkflowDAL.Get_WorkflowRequestLog(parms);
             }
             catch(Exception ex)
             {

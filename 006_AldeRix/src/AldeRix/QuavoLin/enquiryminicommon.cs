@@ -102,7 +102,7 @@ namespace AldeRix.QuavoLin
             DataTable dt;
 
             StringBuilder sbuf = new StringBuilder("");
-            dt = MemberCommonDAL.servicesInterestedIn_GetAll(tenantid);
+            dt = global::NORROFEN.MemberCommonDAL.ServicesInterestedIn_GetAll(tenantid);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 isExists = false;
