@@ -34,14 +34,14 @@ namespace AldeRix.VelneVik
             return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_COUNTRY_GETALL).Tables[0];
         }
 
-        public static DataTable State_Getall(int countryId)
+        public static DataTable State_Getall(int CountryCode)
         {
-            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_STATE_GETALL, new MySqlParameter("@CountryId", countryId)).Tables[0];
+            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_STATE_GETALL, new MySqlParameter("@CountryCode", CountryCode)).Tables[0];
         }
 
-        public static DataTable City_GetAll(int stateId)
+        public static DataTable City_GetAll(int StateCode)
         {
-            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_CITY_GETALL, new MySqlParameter("@StateId", stateId)).Tables[0];
+            return SqlHelper.ExecuteDataset(GetConnection(), S_PROC_CITY_GETALL, new MySqlParameter("@StateCode", StateCode)).Tables[0];
         }
     }
 }
