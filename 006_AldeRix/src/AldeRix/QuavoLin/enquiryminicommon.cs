@@ -231,7 +231,7 @@ namespace AldeRix.QuavoLin
                 new MySqlParameter("@meco_commonid", memberid),
                 new MySqlParameter("@meco_tenantid", TenantID)
             };
-                dt = Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(FFDataLayer.DataProvider.GetConnection(), "Gym_MemberCommon_Get_Data", spparams).Tables[0];
+                dt = Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "Gym_MemberCommon_Get_Data", spparams).Tables[0];
 
                 // Channel presence is taken from the stored row, so an empty address or number
                 // skips that channel entirely.
@@ -321,7 +321,7 @@ namespace AldeRix.QuavoLin
                 new MySqlParameter("@meco_commonid", memberid),
                 new MySqlParameter("@meco_tenantid", TenantID)
             };
-                dt = Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(FFDataLayer.DataProvider.GetConnection(), "Gym_MemberCommon_Get_Data", spparams).Tables[0];
+                dt = Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "Gym_MemberCommon_Get_Data", spparams).Tables[0];
 
                 if (dt.Rows.Count > 0)
                 {
