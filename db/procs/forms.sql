@@ -1,0 +1,93 @@
+-- Procedures of 007's NORROFEN.FormsProj that 006's FormsProjBLL calls to lay out a survey form
+-- (blank to fill, a member's filled form to edit again, or its preview).
+-- Each returns the same eight result sets, the ones FormsProjBLL reads by position:
+--   0 the survey's questions with their options (one row per option), 1 its questions,
+--   2 its sections that hold questions, 3 the survey, 4 the question ids (comma-joined),
+--   5 the ids of its checktext questions, 6 the ids of its required questions,
+--   7 the member's answers of the filled form (QR_GUIID, QR_MBR_ID).
+
+-- Shared body of the three below (the code names only those).
+DROP PROCEDURE IF EXISTS Forms_SurveyResultSets;
+DELIMITER $$
+CREATE PROCEDURE Forms_SurveyResultSets(IN p_surveyid INT, IN p_tenantid INT, IN p_guid VARCHAR(100), IN p_memberid VARCHAR(50))
+BEGIN
+  SELECT s.SURVEY_ID, s.SURVEY_NM, c.SECTION_ID AS QUESTION_SECTION_ID, c.SECTION_TITLE, q.QUESTION_ID, q.QUESTION_VALUE,
+    q.QUESTION_TYPE, q.QUESTION_ISREQD, r.RESPONSE_ID, r.RESPONSE_VALUE
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_SECTION_ID = c.SECTION_ID
+  LEFT JOIN gym_RESPONSE r ON r.RESPONSE_QUESTION_ID = q.QUESTION_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid
+  ORDER BY c.SECTION_ORDER, c.SECTION_ID, q.QUESTION_ORDER, q.QUESTION_ID, r.RESPONSE_ORDER, r.RESPONSE_ID;
+
+  SELECT q.QUESTION_ID, q.QUESTION_SECTION_ID
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_SECTION_ID = c.SECTION_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid
+  ORDER BY c.SECTION_ORDER, c.SECTION_ID, q.QUESTION_ORDER, q.QUESTION_ID;
+
+  SELECT c.SECTION_ID AS QUESTION_SECTION_ID, c.SECTION_TITLE
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid
+    AND EXISTS (SELECT 1 FROM gym_QUESTION q WHERE q.QUESTION_SECTION_ID = c.SECTION_ID)
+  ORDER BY c.SECTION_ORDER, c.SECTION_ID;
+
+  SELECT s.SURVEY_ID, s.SURVEY_NM, s.SURVEY_DESC, s.FormType
+  FROM gym_SURVEY s WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid;
+
+  SELECT GROUP_CONCAT(q.QUESTION_ID ORDER BY c.SECTION_ORDER, c.SECTION_ID, q.QUESTION_ORDER, q.QUESTION_ID) AS QUESTION_IDS
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_SECTION_ID = c.SECTION_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid;
+
+  SELECT GROUP_CONCAT(q.QUESTION_ID ORDER BY c.SECTION_ORDER, c.SECTION_ID, q.QUESTION_ORDER, q.QUESTION_ID) AS CHECKTEXT_IDS
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_SECTION_ID = c.SECTION_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid AND q.QUESTION_TYPE = 'checktext';
+
+  SELECT GROUP_CONCAT(q.QUESTION_ID ORDER BY c.SECTION_ORDER, c.SECTION_ID, q.QUESTION_ORDER, q.QUESTION_ID) AS REQUIRED_IDS
+  FROM gym_SURVEY s
+  JOIN gym_SECTION c ON c.SECTION_SURVEY_ID = s.SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_SECTION_ID = c.SECTION_ID
+  WHERE s.SURVEY_ID = p_surveyid AND s.SURVEY_TENANTID = p_tenantid AND q.QUESTION_ISREQD = 1;
+
+  SELECT a.QR_QUESTION_ID, a.QR_RESPONSE_ID, a.QR_AnswerName, a.QR_Text
+  FROM gym_QUESTION_RESPONSE a
+  WHERE a.QR_SURVEY_ID = p_surveyid AND a.QR_GUIID = p_guid AND a.QR_MBR_ID = p_memberid
+  ORDER BY a.QR_ID;
+END$$
+DELIMITER ;
+
+-- A blank form to fill: the tenant's survey of that name.
+DROP PROCEDURE IF EXISTS FormsQusetion_GetAll;
+DELIMITER $$
+CREATE PROCEDURE FormsQusetion_GetAll(IN SURVEY_NM VARCHAR(200), IN SURVEY_TENANTID INT)
+BEGIN
+  DECLARE sid INT DEFAULT NULL;
+  SELECT MAX(s.SURVEY_ID) INTO sid FROM gym_SURVEY s WHERE s.SURVEY_NM = SURVEY_NM AND s.SURVEY_TENANTID = SURVEY_TENANTID;
+  CALL Forms_SurveyResultSets(sid, SURVEY_TENANTID, NULL, NULL);
+END$$
+DELIMITER ;
+
+-- A member's filled form (the survey id comes under the name SURVEY_NM), to edit its answers again.
+DROP PROCEDURE IF EXISTS FormsQusetion_Clone_GetAll;
+DELIMITER $$
+CREATE PROCEDURE FormsQusetion_Clone_GetAll(IN SURVEY_NM INT, IN SURVEY_TENANTID INT, IN QR_GUIID VARCHAR(100), IN QR_MBR_ID VARCHAR(50))
+BEGIN
+  CALL Forms_SurveyResultSets(SURVEY_NM, SURVEY_TENANTID, QR_GUIID, QR_MBR_ID);
+END$$
+DELIMITER ;
+
+-- A member's filled form, to preview its answers.
+DROP PROCEDURE IF EXISTS gym_SECTION_QUESTION_RESPONSE_Preview_get_multiple;
+DELIMITER $$
+CREATE PROCEDURE gym_SECTION_QUESTION_RESPONSE_Preview_get_multiple(IN SURVEY_NM INT, IN SURVEY_TENANTID INT,
+  IN QR_GUIID VARCHAR(100), IN QR_MBR_ID VARCHAR(50))
+BEGIN
+  CALL Forms_SurveyResultSets(SURVEY_NM, SURVEY_TENANTID, QR_GUIID, QR_MBR_ID);
+END$$
+DELIMITER ;
