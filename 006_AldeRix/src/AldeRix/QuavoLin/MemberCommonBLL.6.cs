@@ -35,9 +35,7 @@ namespace AldeRix.QuavoLin
             // form is stored as NULL rather than as an empty string.
             p[2] = new MySqlParameter("@meco_Lastname", !string.IsNullOrEmpty(meco_Lastname) ? meco_Lastname : (object)DBNull.Value);
             p[3] = new MySqlParameter("@meco_Firstname", !string.IsNullOrEmpty(meco_Firstname) ? meco_Firstname : (object)DBNull.Value);
-            // The parameter name carries a trailing space, as does the fax STD code one; matching
-            // against the statement's placeholders depends on how the connector treats that space.
-            p[4] = new MySqlParameter("@meco_MiddleName ", !string.IsNullOrEmpty(meco_MiddleName) ? meco_MiddleName : (object)DBNull.Value);
+            p[4] = new MySqlParameter("@meco_MiddleName", !string.IsNullOrEmpty(meco_MiddleName) ? meco_MiddleName : (object)DBNull.Value);
             // The enrollment-date slot is filled from the enquiry date, so updating an enquiry
             // writes its enquiry date into this parameter.
             p[5] = new MySqlParameter("@meco_EnrollmentDate", meco_EnquiryDate);
@@ -81,7 +79,7 @@ namespace AldeRix.QuavoLin
             p[37] = new MySqlParameter("@meco_UpdatedDate", TimeZoneConverter.GetCurrentTimeByTimeZone(TimeZone).DateTime.ToString("yyyy-MM-dd HH:mm:ss"));
             p[38] = new MySqlParameter("@meco_OfficeSTDCode", !string.IsNullOrEmpty(meco_OfficeSTDCode) ? meco_OfficeSTDCode : (object)DBNull.Value);
             p[39] = new MySqlParameter("@meco_HomeSTDCode", !string.IsNullOrEmpty(meco_HomeSTDCode) ? meco_HomeSTDCode : (object)DBNull.Value);
-            p[40] = new MySqlParameter("@meco_FaxSTDCode ", !string.IsNullOrEmpty(meco_FaxSTDCode) ? meco_FaxSTDCode : (object)DBNull.Value);
+            p[40] = new MySqlParameter("@meco_FaxSTDCode", !string.IsNullOrEmpty(meco_FaxSTDCode) ? meco_FaxSTDCode : (object)DBNull.Value);
             p[41] = new MySqlParameter("@meco_OfficeCountryCode", !string.IsNullOrEmpty(meco_OfficeCountryCode) ? meco_OfficeCountryCode : (object)DBNull.Value);
             p[42] = new MySqlParameter("@meco_HomeCountryCode", !string.IsNullOrEmpty(meco_HomeCountryCode) ? meco_HomeCountryCode : (object)DBNull.Value);
             p[43] = new MySqlParameter("@meco_FaxCountryCode", !string.IsNullOrEmpty(meco_FaxCountryCode) ? meco_FaxCountryCode : (object)DBNull.Value);

@@ -1,0 +1,112 @@
+-- Procedures of 006's MemberCommonBLL (member records of the back office), through 009's and 007's
+-- MemberCommonDAL. Parameters carry the names the code gives them; columns are read through table aliases.
+
+-- The member's record for the member page: every column of the member, the names and flags the page
+-- reads beside them, and the language and edit right of the user who opens it.
+DROP PROCEDURE IF EXISTS memberCommon_GetAll;
+DELIMITER $$
+CREATE PROCEDURE memberCommon_GetAll(IN p_memberCommonId INT, IN p_tenantid INT, IN p_userid VARCHAR(20))
+BEGIN
+  SELECT m.*,
+    m.meco_FirstName AS FirstName, m.meco_LastName AS Lastname, m.meco_Type AS Type,
+    TRIM(CONCAT(IFNULL(r.meco_FirstName, ''), ' ', IFNULL(r.meco_LastName, ''))) AS Referedby,
+    -- The member's type may change while nothing has been bought.
+    IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid), 0, 1) AS Changable,
+    -- A follow-up is asked for until the member has one.
+    IF(EXISTS (SELECT 1 FROM gym_followup f WHERE f.fol_MemberId = m.meco_Commonid), 0, 1) AS FollowupReq,
+    IFNULL((SELECT a.Canthisusereditclientprofilepage FROM UserAccessTemplate a
+            WHERE a.UserId = p_userid AND a.TenantId = p_tenantid), 0) AS CanEditRec,
+    (SELECT u.UserLanguage FROM Users u WHERE u.UserId = p_userid) AS UserLanguage
+  FROM gym_memberCommon m
+  LEFT JOIN gym_memberCommon r ON r.meco_Commonid = m.meco_ReferredBy
+  WHERE m.meco_Commonid = p_memberCommonId AND m.meco_tenantId = p_tenantid;
+END$$
+DELIMITER ;
+
+-- Saves the member's profile as the member page sends it; returns the member's id, or nothing when
+-- the member is not the tenant's.
+DROP PROCEDURE IF EXISTS UpdateMemberCommon;
+DELIMITER $$
+CREATE PROCEDURE UpdateMemberCommon(
+  IN meco_Commonid INT, IN meco_tenantid INT, IN meco_Lastname VARCHAR(100), IN meco_Firstname VARCHAR(100),
+  IN meco_MiddleName VARCHAR(100), IN meco_EnrollmentDate DATETIME, IN meco_DateOfBirth DATE, IN meco_Gender VARCHAR(20),
+  IN meco_Anniversary DATETIME, IN meco_SpouseName VARCHAR(100), IN meco_OfficeTelno VARCHAR(50), IN meco_HomeNo VARCHAR(50),
+  IN meco_MobileNo VARCHAR(50), IN meco_Fax VARCHAR(50), IN meco_Source VARCHAR(100), IN meco_addressline1 VARCHAR(500),
+  IN meco_addressline2 VARCHAR(500), IN meco_addressline3 VARCHAR(500), IN meco_Emailaddress VARCHAR(200),
+  IN meco_addrLocatoin VARCHAR(200), IN meco_addrCountry INT, IN meco_addrCity VARCHAR(100), IN meco_addrState INT,
+  IN meco_addrPinCode VARCHAR(20), IN meco_Type VARCHAR(50), IN meco_NameofOrg VARCHAR(200), IN meco_Designation VARCHAR(100),
+  IN meco_Salary VARCHAR(50), IN meco_Occuption VARCHAR(100), IN meco_FitnessGoal VARCHAR(200), IN meco_bloodgroup VARCHAR(20),
+  IN meco_Height VARCHAR(20), IN meco_weight VARCHAR(20), IN meco_PreferredWorkOuttime VARCHAR(100), IN meco_HostuserID VARCHAR(20),
+  IN meco_EnquiryType VARCHAR(100), IN meco_UpdatedBy VARCHAR(20), IN meco_UpdatedDate DATETIME, IN meco_OfficeSTDCode VARCHAR(10),
+  IN meco_HomeSTDCode VARCHAR(10), IN meco_FaxSTDCode VARCHAR(10), IN meco_OfficeCountryCode VARCHAR(10),
+  IN meco_HomeCountryCode VARCHAR(10), IN meco_FaxCountryCode VARCHAR(10), IN meco_MobileCountryCode VARCHAR(10),
+  IN meco_preferred_course VARCHAR(100), IN meco_preferred_language VARCHAR(100), IN meco_preferred_timingsFirst VARCHAR(100),
+  IN meco_preferred_timingsScnd VARCHAR(100), IN meco_workshop_intrestedIn VARCHAR(200), IN meco_InterestedInJobWithUs SMALLINT,
+  IN meco_hostelAccommodation SMALLINT, IN meco_productInterestedIn VARCHAR(200), IN meco_SecondMobileCountryCode VARCHAR(10),
+  IN meco_SecondMobileNo VARCHAR(50), IN meco_SecondLandLineCountryCode VARCHAR(10), IN meco_SecondLandLineSTDCode VARCHAR(10),
+  IN meco_SecondLandlineNo VARCHAR(50), IN meco_EmergencyContactNo VARCHAR(50), IN meco_EmergencyContactPerson VARCHAR(100),
+  IN meco_facebookId VARCHAR(100), IN meco_twitterId VARCHAR(100), IN meco_orkutId VARCHAR(100), IN meco_linkedinId VARCHAR(100),
+  IN meco_medicalAlert VARCHAR(500), IN meco_personalInterest VARCHAR(200), IN meco_nationalIn VARCHAR(100),
+  IN meco_Nationality VARCHAR(100), IN meco_ReferredBy INT, IN meco_accesscardissued SMALLINT, IN meco_accesscardissuedate DATETIME,
+  IN meco_ethnicity VARCHAR(100), IN meco_generalInfo VARCHAR(1000), IN meco_personalizeMessage VARCHAR(1000),
+  IN meco_marketingPreferences VARCHAR(200), IN meco_paybackno VARCHAR(50), IN meco_clientlanguage INT,
+  IN meco_maritalstatus VARCHAR(50), IN meco_clienttype VARCHAR(100), IN meco_IDType VARCHAR(100), IN meco_bldngName VARCHAR(200),
+  IN isCorporate TINYINT, IN meco_taxnumber VARCHAR(50))
+BEGIN
+  UPDATE gym_memberCommon m SET m.meco_LastName = meco_Lastname, m.meco_FirstName = meco_Firstname,
+    m.meco_MiddleName = meco_MiddleName, m.meco_EnrollmentDate = meco_EnrollmentDate, m.meco_DateOfBirth = meco_DateOfBirth,
+    m.meco_Gender = meco_Gender, m.meco_Anniversary = meco_Anniversary, m.meco_SpouseName = meco_SpouseName,
+    m.meco_OfficeTelno = meco_OfficeTelno, m.meco_HomeNo = meco_HomeNo, m.meco_MobileNo = meco_MobileNo, m.meco_Fax = meco_Fax,
+    m.meco_Source = meco_Source, m.meco_addressline1 = meco_addressline1, m.meco_addressline2 = meco_addressline2,
+    m.meco_addressline3 = meco_addressline3, m.meco_EmailAddress = meco_Emailaddress, m.meco_addrLocatoin = meco_addrLocatoin,
+    m.meco_addrCountry = meco_addrCountry, m.meco_addrCity = meco_addrCity, m.meco_addrState = meco_addrState,
+    m.meco_addrPinCode = meco_addrPinCode, m.meco_Type = meco_Type, m.meco_NameofOrg = meco_NameofOrg,
+    m.meco_Designation = meco_Designation, m.meco_Salary = meco_Salary, m.meco_Occuption = meco_Occuption,
+    m.meco_FitnessGoal = meco_FitnessGoal, m.meco_bloodgroup = meco_bloodgroup, m.meco_Height = meco_Height,
+    m.meco_weight = meco_weight, m.meco_PreferredWorkOuttime = meco_PreferredWorkOuttime, m.meco_HostuserID = meco_HostuserID,
+    m.meco_EnquiryType = meco_EnquiryType, m.meco_UpdatedBy = meco_UpdatedBy, m.meco_UpdatedDate = meco_UpdatedDate,
+    m.meco_OfficeSTDCode = meco_OfficeSTDCode, m.meco_HomeSTDCode = meco_HomeSTDCode, m.meco_FaxSTDCode = meco_FaxSTDCode,
+    m.meco_OfficeCountryCode = meco_OfficeCountryCode, m.meco_HomeCountryCode = meco_HomeCountryCode,
+    m.meco_FaxCountryCode = meco_FaxCountryCode, m.meco_MobileCountryCode = meco_MobileCountryCode,
+    m.meco_preferred_course = meco_preferred_course, m.meco_preferred_language = meco_preferred_language,
+    m.meco_preferred_timingsFirst = meco_preferred_timingsFirst, m.meco_preferred_timingsScnd = meco_preferred_timingsScnd,
+    m.meco_workshop_intrestedIn = meco_workshop_intrestedIn, m.meco_InterestedInJobWithUs = meco_InterestedInJobWithUs,
+    m.meco_hostelAccommodation = meco_hostelAccommodation, m.meco_productInterestedIn = meco_productInterestedIn,
+    m.meco_SecondMobileCountryCode = meco_SecondMobileCountryCode, m.meco_SecondMobileNo = meco_SecondMobileNo,
+    m.meco_SecondLandLineCountryCode = meco_SecondLandLineCountryCode, m.meco_SecondLandLineSTDCode = meco_SecondLandLineSTDCode,
+    m.meco_SecondLandlineNo = meco_SecondLandlineNo, m.meco_EmergencyContactNo = meco_EmergencyContactNo,
+    m.meco_EmergencyContactPerson = meco_EmergencyContactPerson, m.meco_facebookId = meco_facebookId,
+    m.meco_twitterId = meco_twitterId, m.meco_orkutId = meco_orkutId, m.meco_linkedinId = meco_linkedinId,
+    m.meco_medicalAlert = meco_medicalAlert, m.meco_personalInterest = meco_personalInterest, m.meco_nationalIn = meco_nationalIn,
+    m.meco_Nationality = meco_Nationality, m.meco_ReferredBy = meco_ReferredBy, m.meco_accesscardissued = meco_accesscardissued,
+    m.meco_accesscardissuedate = meco_accesscardissuedate, m.meco_ethnicity = meco_ethnicity, m.meco_generalInfo = meco_generalInfo,
+    m.meco_personalizeMessage = meco_personalizeMessage, m.meco_marketingPreferences = meco_marketingPreferences,
+    m.meco_paybackno = meco_paybackno, m.meco_clientlanguage = meco_clientlanguage, m.meco_maritalstatus = meco_maritalstatus,
+    m.meco_clienttype = meco_clienttype, m.meco_IDType = meco_IDType, m.meco_bldngName = meco_bldngName,
+    m.meco_isCorporate = isCorporate, m.meco_taxnumber = meco_taxnumber
+  WHERE m.meco_Commonid = meco_Commonid AND m.meco_tenantId = meco_tenantid;
+  SELECT m.meco_Commonid FROM gym_memberCommon m WHERE m.meco_Commonid = meco_Commonid AND m.meco_tenantId = meco_tenantid;
+END$$
+DELIMITER ;
+
+-- Another member of the tenant (not MemberId) who holds this mobile number.
+DROP PROCEDURE IF EXISTS CheckDuplicateMobileNoNew;
+DELIMITER $$
+CREATE PROCEDURE CheckDuplicateMobileNoNew(IN tenantid INT, IN MobileNo VARCHAR(50), IN MemberId VARCHAR(20))
+BEGIN
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, m.meco_MobileNo FROM gym_memberCommon m
+  WHERE m.meco_tenantId = tenantid AND m.meco_MobileNo = MobileNo AND m.meco_Commonid <> MemberId;
+END$$
+DELIMITER ;
+
+-- A photo uploaded for a member; returns its id.
+DROP PROCEDURE IF EXISTS Member_Images_Insert;
+DELIMITER $$
+CREATE PROCEDURE Member_Images_Insert(IN MemberId INT, IN ImageExtension VARCHAR(20), IN UploadedBy VARCHAR(20),
+  IN TenantId INT, IN CurrentDate DATETIME)
+BEGIN
+  INSERT INTO Member_Images (MemberId, ImageExtension, UploadedBy, TenantId, UploadedDate)
+  VALUES (MemberId, ImageExtension, UploadedBy, TenantId, CurrentDate);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;

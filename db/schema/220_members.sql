@@ -1,0 +1,109 @@
+-- Member records of the back office (006 MemberCommonBLL): the profile columns the member page reads
+-- and saves, the member's photos, and the user rights and language the page reads with them.
+CREATE TABLE IF NOT EXISTS gym_memberCommon (
+  meco_Commonid INT PRIMARY KEY
+);
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MiddleName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EnrollmentDate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_DateOfBirth DATE NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Gender VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Anniversary DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SpouseName VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_OfficeTelno VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_HomeNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MobileNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Fax VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Source VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addressline1 VARCHAR(500) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addressline2 VARCHAR(500) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addressline3 VARCHAR(500) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EmailAddress VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrLocatoin VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrCountry INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrCity VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrState INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrPinCode VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Type VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_NameofOrg VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Designation VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Salary VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Occuption VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FitnessGoal VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_bloodgroup VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Height VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_weight VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_PreferredWorkOuttime VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_HostuserID VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EnquiryType VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_UpdatedBy VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_UpdatedDate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_OfficeSTDCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_HomeSTDCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FaxSTDCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_OfficeCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_HomeCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FaxCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MobileCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_preferred_course VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_preferred_language VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_preferred_timingsFirst VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_preferred_timingsScnd VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_workshop_intrestedIn VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_InterestedInJobWithUs SMALLINT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_hostelAccommodation SMALLINT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_productInterestedIn VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SecondMobileCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SecondMobileNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SecondLandLineCountryCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SecondLandLineSTDCode VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_SecondLandlineNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EmergencyContactNo VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EmergencyContactPerson VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_facebookId VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_twitterId VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_orkutId VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_linkedinId VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_medicalAlert VARCHAR(500) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_personalInterest VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_nationalIn VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Nationality VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ReferredBy INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_accesscardissued SMALLINT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_accesscardissuedate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ethnicity VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_generalInfo VARCHAR(1000) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_personalizeMessage VARCHAR(1000) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_marketingPreferences VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_paybackno VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_clientlanguage INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_maritalstatus VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_clienttype VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_IDType VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_bldngName VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_isCorporate TINYINT(1) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_taxnumber VARCHAR(50) NULL;
+
+-- Photos uploaded for a member; the newest is the member's photo.
+CREATE TABLE IF NOT EXISTS Member_Images (
+  ImageId BIGINT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE Member_Images ADD COLUMN IF NOT EXISTS MemberId INT NOT NULL;
+ALTER TABLE Member_Images ADD COLUMN IF NOT EXISTS ImageExtension VARCHAR(20) NULL;
+ALTER TABLE Member_Images ADD COLUMN IF NOT EXISTS UploadedBy VARCHAR(20) NULL;
+ALTER TABLE Member_Images ADD COLUMN IF NOT EXISTS TenantId INT NULL;
+ALTER TABLE Member_Images ADD COLUMN IF NOT EXISTS UploadedDate DATETIME NULL;
+
+-- The user's language and his right to edit a client's profile, read with the member record.
+CREATE TABLE IF NOT EXISTS Users (
+  UserId INT PRIMARY KEY
+);
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS UserLanguage VARCHAR(20) NULL;
+CREATE TABLE IF NOT EXISTS UserAccessTemplate (
+  UserId INT NOT NULL,
+  TenantId INT NOT NULL,
+  PRIMARY KEY (UserId, TenantId)
+);
+ALTER TABLE UserAccessTemplate ADD COLUMN IF NOT EXISTS Canthisusereditclientprofilepage TINYINT(1) NULL;
