@@ -110,3 +110,14 @@ BEGIN
   SELECT LAST_INSERT_ID();
 END$$
 DELIMITER ;
+
+-- The member's details for the member page: his record and his age on the day the page is opened.
+DROP PROCEDURE IF EXISTS gym_membercommon_get;
+DELIMITER $$
+CREATE PROCEDURE gym_membercommon_get(IN p_memberCommonId INT, IN p_tenantid INT, IN p_CurrentDate DATETIME)
+BEGIN
+  SELECT m.*, TIMESTAMPDIFF(YEAR, m.meco_DateOfBirth, p_CurrentDate) AS meco_Age
+  FROM gym_memberCommon m
+  WHERE m.meco_Commonid = p_memberCommonId AND m.meco_tenantId = p_tenantid;
+END$$
+DELIMITER ;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
@@ -102,6 +103,19 @@ namespace QuavoLin.Tests
             DataRow r = Read(member);
             Assert.Equal("0", Convert.ToString(r["Changable"]));
             Assert.Equal("0", Convert.ToString(r["CanEditRec"]));
+        }
+
+        [Fact]
+        public void MemberDetails_GivesTheRecordAndTheAgeOnTheDay()
+        {
+            Sql("UPDATE gym_memberCommon SET meco_DateOfBirth = '1990-03-05' WHERE meco_Commonid = @t");
+
+            DataTable dt = MemberCommonBLL.Get_MemberCommonDetails(member, Convert.ToString(tenant), new DateTime(2026, 3, 4, 18, 0, 0));
+
+            DataRow r = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("Ann", r["meco_FirstName"]);
+            Assert.Equal(35, Convert.ToInt32(r["meco_Age"]));
+            Assert.Empty(MemberCommonBLL.Get_MemberCommonDetails(member, Convert.ToString(tenant + 1), DateTime.Now).Rows);
         }
 
         [Fact]
