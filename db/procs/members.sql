@@ -12,8 +12,7 @@ BEGIN
     TRIM(CONCAT(IFNULL(r.meco_FirstName, ''), ' ', IFNULL(r.meco_LastName, ''))) AS Referedby,
     -- The member's type may change while nothing has been bought.
     IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid), 0, 1) AS Changable,
-    -- A follow-up is asked for until the member has one.
-    IF(EXISTS (SELECT 1 FROM gym_followup f WHERE f.fol_MemberId = m.meco_Commonid), 0, 1) AS FollowupReq,
+    m.meco_FollowupReq AS FollowupReq,
     IFNULL((SELECT a.Canthisusereditclientprofilepage FROM UserAccessTemplate a
             WHERE a.UserId = p_userid AND a.TenantId = p_tenantid), 0) AS CanEditRec,
     (SELECT u.UserLanguage FROM Users u WHERE u.UserId = p_userid) AS UserLanguage
@@ -119,5 +118,105 @@ BEGIN
   SELECT m.*, TIMESTAMPDIFF(YEAR, m.meco_DateOfBirth, p_CurrentDate) AS meco_Age
   FROM gym_memberCommon m
   WHERE m.meco_Commonid = p_memberCommonId AND m.meco_tenantId = p_tenantid;
+END$$
+DELIMITER ;
+
+-- A new enquiry (a client's first record) as the enquiry form sends it, with its first follow-up when one
+-- is given; returns the new member's id.
+DROP PROCEDURE IF EXISTS InsertMemberCommon;
+DELIMITER $$
+CREATE PROCEDURE InsertMemberCommon(
+  IN meco_tenantid INT, IN meco_Lastname VARCHAR(100), IN meco_Firstname VARCHAR(100), IN meco_MiddleName VARCHAR(100),
+  IN meco_EnrollmentDate DATETIME, IN meco_DateOfBirth DATE, IN meco_Gender VARCHAR(20), IN meco_Anniversary DATETIME,
+  IN meco_SpouseName VARCHAR(100), IN meco_EnquiryDate DATETIME, IN meco_OfficeTelno VARCHAR(50), IN meco_HomeNo VARCHAR(50),
+  IN meco_MobileNo VARCHAR(50), IN meco_Fax VARCHAR(50), IN meco_Source VARCHAR(100), IN meco_Addressline1 VARCHAR(500),
+  IN meco_addressline2 VARCHAR(500), IN meco_addressline3 VARCHAR(500), IN meco_Emailaddress VARCHAR(200),
+  IN meco_addrLocatoin VARCHAR(200), IN meco_addrCountry INT, IN meco_addrCity VARCHAR(100), IN meco_addrState INT,
+  IN meco_addrPinCode VARCHAR(20), IN meco_Type VARCHAR(50), IN meco_NameofOrg VARCHAR(200), IN meco_Designation VARCHAR(100),
+  IN meco_Salary VARCHAR(50), IN meco_Occuption VARCHAR(100), IN meco_FitnessGoal VARCHAR(200), IN meco_bloodgroup VARCHAR(20),
+  IN meco_Height VARCHAR(20), IN meco_weight VARCHAR(20), IN meco_PreferredWorkOuttime VARCHAR(100), IN meco_Promised VARCHAR(200),
+  IN meco_HostuserID VARCHAR(20), IN meco_deleted VARCHAR(10), IN meco_Status VARCHAR(50), IN meco_MembershipType INT,
+  IN meco_EnquiryType VARCHAR(100), IN meco_CreatedBy VARCHAR(20), IN meco_CreatedDate DATETIME, IN meco_OfficeSTDCode VARCHAR(10),
+  IN meco_HomeSTDCode VARCHAR(10), IN meco_FaxSTDCode VARCHAR(10), IN meco_OfficeCountryCode VARCHAR(10),
+  IN meco_HomeCountryCode VARCHAR(10), IN meco_FaxCountryCode VARCHAR(10), IN meco_MobileCountryCode VARCHAR(10),
+  IN meco_Preferred_Course VARCHAR(100), IN meco_PreferredLanguages VARCHAR(100), IN meco_preferred_timingsFirst VARCHAR(100),
+  IN meco_preferred_timingsScnd VARCHAR(100), IN meco_workshop_intrestedIn VARCHAR(200), IN meco_InterestedInJobWithUs SMALLINT,
+  IN meco_hostelAccommodation SMALLINT, IN meco_productInterestedIn VARCHAR(200), IN meco_SecondMobileCountryCode VARCHAR(10),
+  IN meco_SecondMobileNo VARCHAR(50), IN meco_SecondLandLineCountryCode VARCHAR(10), IN meco_SecondLandLineSTDCode VARCHAR(10),
+  IN meco_SecondLandlineNo VARCHAR(50), IN meco_EmergencyContactNo VARCHAR(50), IN meco_EmergencyContactPerson VARCHAR(100),
+  IN meco_club INT, IN meco_facebookId VARCHAR(100), IN meco_twitterId VARCHAR(100), IN meco_orkutId VARCHAR(100),
+  IN meco_linkedinId VARCHAR(100), IN meco_medicalAlert VARCHAR(500), IN meco_personalinterest VARCHAR(200),
+  IN meco_NationalIn VARCHAR(100), IN meco_Nationality VARCHAR(100), IN meco_ReferredBy INT, IN meco_accesscardissued SMALLINT,
+  IN meco_accesscardissuedate DATETIME, IN meco_ethnicity VARCHAR(100), IN meco_generalInfo VARCHAR(1000),
+  IN meco_personalizeMessage VARCHAR(1000), IN meco_marketingPreferences VARCHAR(200), IN membertype VARCHAR(50),
+  IN exportedfrom VARCHAR(100), IN followuptype VARCHAR(100), IN followupstatus VARCHAR(50), IN callresponse VARCHAR(200),
+  IN callcomments VARCHAR(1000), IN callconvertibility VARCHAR(100), IN followupdate DATETIME, IN nextfollowupdate DATETIME,
+  IN recordstatus VARCHAR(50), IN expecteddate DATETIME, IN expectedamt INT, IN Clubid INT, IN FollowupReq TINYINT,
+  IN meco_PaybackNo VARCHAR(50), IN contactype VARCHAR(50), IN meco_clientlanguage INT, IN AssignTo VARCHAR(20),
+  IN meco_maritalstatus VARCHAR(50), IN meco_clienttype VARCHAR(100), IN meco_IDType VARCHAR(100), IN isCorporate TINYINT,
+  IN meco_taxnumber VARCHAR(50), IN meco_bldngName VARCHAR(200))
+BEGIN
+  INSERT INTO gym_memberCommon (meco_tenantId, meco_LastName, meco_FirstName, meco_MiddleName, meco_EnrollmentDate,
+    meco_DateOfBirth, meco_Gender, meco_Anniversary, meco_SpouseName, meco_enquiryDate, meco_OfficeTelno, meco_HomeNo,
+    meco_MobileNo, meco_Fax, meco_Source, meco_addressline1, meco_addressline2, meco_addressline3, meco_EmailAddress,
+    meco_addrLocatoin, meco_addrCountry, meco_addrCity, meco_addrState, meco_addrPinCode, meco_Type, meco_NameofOrg,
+    meco_Designation, meco_Salary, meco_Occuption, meco_FitnessGoal, meco_bloodgroup, meco_Height, meco_weight,
+    meco_PreferredWorkOuttime, meco_Promised, meco_HostuserID, meco_deleted, meco_Status, meco_MembershipType,
+    meco_EnquiryType, meco_CreatedBy, meco_CreatedDate, meco_OfficeSTDCode, meco_HomeSTDCode, meco_FaxSTDCode,
+    meco_OfficeCountryCode, meco_HomeCountryCode, meco_FaxCountryCode, meco_MobileCountryCode, meco_preferred_course,
+    meco_preferred_language, meco_preferred_timingsFirst, meco_preferred_timingsScnd, meco_workshop_intrestedIn,
+    meco_InterestedInJobWithUs, meco_hostelAccommodation, meco_productInterestedIn, meco_SecondMobileCountryCode,
+    meco_SecondMobileNo, meco_SecondLandLineCountryCode, meco_SecondLandLineSTDCode, meco_SecondLandlineNo,
+    meco_EmergencyContactNo, meco_EmergencyContactPerson, meco_club, meco_facebookId, meco_twitterId, meco_orkutId,
+    meco_linkedinId, meco_medicalAlert, meco_personalInterest, meco_nationalIn, meco_Nationality, meco_ReferredBy,
+    meco_accesscardissued, meco_accesscardissuedate, meco_ethnicity, meco_generalInfo, meco_personalizeMessage,
+    meco_marketingPreferences, meco_membertype, meco_exportedfrom, meco_Clubid, meco_FollowupReq, meco_paybackno,
+    meco_contactype, meco_clientlanguage, meco_maritalstatus, meco_clienttype, meco_IDType, meco_isCorporate, meco_taxnumber,
+    meco_bldngName)
+  VALUES (meco_tenantid, meco_Lastname, meco_Firstname, meco_MiddleName, meco_EnrollmentDate, meco_DateOfBirth, meco_Gender,
+    meco_Anniversary, meco_SpouseName, meco_EnquiryDate, meco_OfficeTelno, meco_HomeNo, meco_MobileNo, meco_Fax, meco_Source,
+    meco_Addressline1, meco_addressline2, meco_addressline3, meco_Emailaddress, meco_addrLocatoin, meco_addrCountry,
+    meco_addrCity, meco_addrState, meco_addrPinCode, meco_Type, meco_NameofOrg, meco_Designation, meco_Salary, meco_Occuption,
+    meco_FitnessGoal, meco_bloodgroup, meco_Height, meco_weight, meco_PreferredWorkOuttime, meco_Promised, meco_HostuserID,
+    meco_deleted, meco_Status, meco_MembershipType, meco_EnquiryType, meco_CreatedBy, meco_CreatedDate, meco_OfficeSTDCode,
+    meco_HomeSTDCode, meco_FaxSTDCode, meco_OfficeCountryCode, meco_HomeCountryCode, meco_FaxCountryCode,
+    meco_MobileCountryCode, meco_Preferred_Course, meco_PreferredLanguages, meco_preferred_timingsFirst,
+    meco_preferred_timingsScnd, meco_workshop_intrestedIn, meco_InterestedInJobWithUs, meco_hostelAccommodation,
+    meco_productInterestedIn, meco_SecondMobileCountryCode, meco_SecondMobileNo, meco_SecondLandLineCountryCode,
+    meco_SecondLandLineSTDCode, meco_SecondLandlineNo, meco_EmergencyContactNo, meco_EmergencyContactPerson, meco_club,
+    meco_facebookId, meco_twitterId, meco_orkutId, meco_linkedinId, meco_medicalAlert, meco_personalinterest, meco_NationalIn,
+    meco_Nationality, meco_ReferredBy, meco_accesscardissued, meco_accesscardissuedate, meco_ethnicity, meco_generalInfo,
+    meco_personalizeMessage, meco_marketingPreferences, membertype, exportedfrom, Clubid, FollowupReq, meco_PaybackNo,
+    contactype, meco_clientlanguage, meco_maritalstatus, meco_clienttype, meco_IDType, isCorporate, meco_taxnumber,
+    meco_bldngName);
+  SET @newmember = LAST_INSERT_ID();
+  IF followuptype IS NOT NULL THEN
+    INSERT INTO gym_followup (fol_TenantId, fol_MemberId, fol_Type, fol_Status, fol_Comments, fol_Date, fol_NextDate,
+      fol_AssignTo, fol_CreatedBy)
+    VALUES (meco_tenantid, @newmember, followuptype, followupstatus, callcomments, followupdate, nextfollowupdate, AssignTo,
+      meco_CreatedBy);
+  END IF;
+  SELECT @newmember;
+END$$
+DELIMITER ;
+
+-- One enquiry of a member in his enquiry history; returns its id.
+DROP PROCEDURE IF EXISTS Gym_EnquiryHistory_Insert;
+DELIMITER $$
+CREATE PROCEDURE Gym_EnquiryHistory_Insert(
+  IN enhi_commonId INT, IN enhi_enquiryDate DATETIME, IN enhi_tenantId INT, IN enhi_Source VARCHAR(100),
+  IN enhi_EnquiryType VARCHAR(100), IN enhi_PreferredWorkOuttime VARCHAR(100), IN enhi_HostuserID VARCHAR(20),
+  IN enhi_FitnessGoal VARCHAR(200), IN enhi_Comments VARCHAR(1000), IN enhi_text1 VARCHAR(500), IN enhi_text2 VARCHAR(500),
+  IN enhi_text3 VARCHAR(500), IN enhi_text4 VARCHAR(500), IN enhi_text5 VARCHAR(500), IN enhi_text6 VARCHAR(500),
+  IN enhi_text7 VARCHAR(500), IN enhi_text8 VARCHAR(500), IN enhi_text9 VARCHAR(500), IN enhi_text10 VARCHAR(500),
+  IN enhi_createdBy VARCHAR(20), IN enhi_createdDate DATETIME)
+BEGIN
+  INSERT INTO gym_enquiryhistory (enhi_commonId, enhi_enquiryDate, enhi_tenantId, enhi_Source, enhi_EnquiryType,
+    enhi_PreferredWorkOuttime, enhi_HostuserID, enhi_FitnessGoal, enhi_Comments, enhi_text1, enhi_text2, enhi_text3,
+    enhi_text4, enhi_text5, enhi_text6, enhi_text7, enhi_text8, enhi_text9, enhi_text10, enhi_createdBy, enhi_createdDate)
+  VALUES (enhi_commonId, enhi_enquiryDate, enhi_tenantId, enhi_Source, enhi_EnquiryType, enhi_PreferredWorkOuttime,
+    enhi_HostuserID, enhi_FitnessGoal, enhi_Comments, enhi_text1, enhi_text2, enhi_text3, enhi_text4, enhi_text5, enhi_text6,
+    enhi_text7, enhi_text8, enhi_text9, enhi_text10, enhi_createdBy, enhi_createdDate);
+  SELECT LAST_INSERT_ID();
 END$$
 DELIMITER ;

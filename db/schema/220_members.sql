@@ -3,6 +3,8 @@
 CREATE TABLE IF NOT EXISTS gym_memberCommon (
   meco_Commonid INT PRIMARY KEY
 );
+-- A new enquiry gets the next id.
+ALTER TABLE gym_memberCommon MODIFY meco_Commonid INT NOT NULL AUTO_INCREMENT;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
@@ -85,6 +87,59 @@ ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_IDType VARCHAR(100) N
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_bldngName VARCHAR(200) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_isCorporate TINYINT(1) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_taxnumber VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_enquiryDate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Status VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Promised VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_deleted VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MembershipType INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_CreatedBy VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_CreatedDate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_club INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_membertype VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exportedfrom VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Clubid INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FollowupReq INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_contactype VARCHAR(50) NULL;
+
+-- The enquiry's first follow-up, taken with it.
+CREATE TABLE IF NOT EXISTS gym_followup (
+  fol_Id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_TenantId INT NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_MemberId INT NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Type VARCHAR(100) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Status VARCHAR(50) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Comments VARCHAR(1000) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Date DATETIME NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_NextDate DATETIME NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_AssignTo VARCHAR(20) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CreatedBy INT NULL;
+
+-- The history of a member's enquiries (one row each time he enquires).
+CREATE TABLE IF NOT EXISTS gym_enquiryhistory (
+  enhi_Id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_commonId INT NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_enquiryDate DATETIME NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_tenantId INT NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_Source VARCHAR(100) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_EnquiryType VARCHAR(100) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_PreferredWorkOuttime VARCHAR(100) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_HostuserID VARCHAR(20) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_FitnessGoal VARCHAR(200) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_Comments VARCHAR(1000) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text1 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text2 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text3 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text4 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text5 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text6 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text7 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text8 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text9 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_text10 VARCHAR(500) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_createdBy VARCHAR(20) NULL;
+ALTER TABLE gym_enquiryhistory ADD COLUMN IF NOT EXISTS enhi_createdDate DATETIME NULL;
 
 -- Photos uploaded for a member; the newest is the member's photo.
 CREATE TABLE IF NOT EXISTS Member_Images (

@@ -30,6 +30,8 @@ namespace QuavoLin.Tests
         public void Dispose()
         {
             Sql("DELETE FROM Member_Images WHERE TenantId = @t");
+            Sql("DELETE FROM gym_enquiryhistory WHERE enhi_tenantId = @t");
+            Sql("DELETE FROM gym_followup WHERE fol_TenantId = @t");
             Sql("DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
@@ -147,6 +149,33 @@ namespace QuavoLin.Tests
             b.meco_tenantid = tenant + 1;
             Assert.Equal(0, Save(b, other));
             Assert.Equal("Bob", Read(other)["meco_FirstName"]);
+        }
+
+        [Fact]
+        public void NewEnquiry_CreatesTheClientWithFollowupAndHistory()
+        {
+            MemberCommonBLL b = Profile();
+            b.meco_Source = "Walk-in"; b.meco_EnquiryType = "Membership"; b.meco_Status = "Enquiry"; b.meco_CreatedDate = DateTimeOffset.Now;
+            b.followuptype = "Call"; b.followupstatus = "Open"; b.callcomments = "Wants yoga"; b.nextfollowupdate = new DateTime(2026, 1, 5);
+            b.assignto = Convert.ToString(user); b.FollowupRequired = true; b.contactype = "Phone"; b.meco_maritalstatus = "0";
+
+            int id;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                id = b.SaveEnquiry(tran);
+                b.SaveEnquiryHistory(tran, id);
+                tran.Commit();
+            }
+
+            DataRow r = Read(id);
+            Assert.Equal("Anna", r["FirstName"]);
+            Assert.Equal("9000000009", r["meco_MobileNo"]);
+            Assert.Equal(new DateTime(2026, 1, 2), r["meco_enquiryDate"]);
+            Assert.Equal("1", Convert.ToString(r["FollowupReq"]));
+            Assert.Equal("Phone", r["meco_contactype"]);
+            Assert.Equal(DBNull.Value, r["meco_maritalstatus"]);
+            Assert.Equal("Wants yoga", Scalar("SELECT fol_Comments FROM gym_followup WHERE fol_TenantId = @t AND fol_MemberId = " + id + " AND fol_AssignTo = @t"));
+            Assert.Equal("Walk-in", Scalar("SELECT enhi_Source FROM gym_enquiryhistory WHERE enhi_tenantId = @t AND enhi_commonId = " + id));
         }
 
         [Fact]

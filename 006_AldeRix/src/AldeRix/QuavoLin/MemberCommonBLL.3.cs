@@ -131,7 +131,7 @@ namespace AldeRix.QuavoLin
             AddMemberParms[92] = new MySqlParameter("@Clubid", Clubid != null ? (object)Clubid : DBNull.Value);
             AddMemberParms[93] = new MySqlParameter("@FollowupReq", Convert.ToString(FollowupRequired).Trim().ToLower() == "true" ? 1 : 0);
             AddMemberParms[94] = new MySqlParameter("@meco_PaybackNo", string.IsNullOrEmpty(meco_Paybackno) ? (object)DBNull.Value : meco_Paybackno);
-            AddMemberParms[95] = new MySqlParameter("@meco_PaybackNo", string.IsNullOrEmpty(contactype) ? (object)DBNull.Value : contactype);
+            AddMemberParms[95] = new MySqlParameter("@contactype", string.IsNullOrEmpty(contactype) ? (object)DBNull.Value : contactype);
             AddMemberParms[96] = new MySqlParameter("@meco_clientlanguage", meco_clientlanguage);
             // A local copy is used so that resolving "auto" never changes the entity's assignto
             // field.
