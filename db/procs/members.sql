@@ -98,7 +98,7 @@ BEGIN
 END$$
 DELIMITER ;
 
--- A photo uploaded for a member; returns its id.
+-- A photo uploaded for a member, which becomes his photo; returns its id.
 DROP PROCEDURE IF EXISTS Member_Images_Insert;
 DELIMITER $$
 CREATE PROCEDURE Member_Images_Insert(IN MemberId INT, IN ImageExtension VARCHAR(20), IN UploadedBy VARCHAR(20),
@@ -106,7 +106,10 @@ CREATE PROCEDURE Member_Images_Insert(IN MemberId INT, IN ImageExtension VARCHAR
 BEGIN
   INSERT INTO Member_Images (MemberId, ImageExtension, UploadedBy, TenantId, UploadedDate)
   VALUES (MemberId, ImageExtension, UploadedBy, TenantId, CurrentDate);
-  SELECT LAST_INSERT_ID();
+  SET @newimage = LAST_INSERT_ID();
+  UPDATE gym_memberCommon m SET m.meco_ImageExtension = ImageExtension
+  WHERE m.meco_Commonid = MemberId AND m.meco_tenantId = TenantId;
+  SELECT @newimage;
 END$$
 DELIMITER ;
 

@@ -100,6 +100,7 @@ ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exportedfrom VARCHAR(
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Clubid INT NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FollowupReq INT NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_contactype VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ImageExtension VARCHAR(10) NULL;
 
 -- The enquiry's first follow-up, taken with it.
 CREATE TABLE IF NOT EXISTS gym_followup (

@@ -187,7 +187,7 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
-        public void ChangePhoto_RecordsTheUploadAtTheClubsTime()
+        public void ChangePhoto_RecordsTheUploadAtTheClubsTimeAsTheMembersPhoto()
         {
             MemberCommonBLL b = new MemberCommonBLL();
             b.ImageExtension = ".jpg"; b.meco_CreatedBy = Convert.ToString(user); b.meco_tenantid = tenant;
@@ -198,6 +198,7 @@ namespace QuavoLin.Tests
             Assert.Equal(".jpg", Scalar("SELECT ImageExtension FROM Member_Images WHERE ImageId = " + id + " AND MemberId = @t AND TenantId = @t"));
             DateTime at = Convert.ToDateTime(Scalar("SELECT UploadedDate FROM Member_Images WHERE ImageId = " + id));
             Assert.InRange(at, DateTime.UtcNow.AddMinutes(-2), DateTime.UtcNow.AddMinutes(2));
+            Assert.Equal(".jpg", Read(member)["meco_ImageExtension"]);
         }
     }
 }
