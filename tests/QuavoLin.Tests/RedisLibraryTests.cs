@@ -1,0 +1,111 @@
+using System;
+using System.Data;
+using System.Linq;
+using AldeRix.CylaRio;
+using AldeRix.VelneVik;
+using MySql.Data.MySqlClient;
+using Newtonsoft.Json;
+using QuavoLin;
+using Xunit;
+
+namespace QuavoLin.Tests
+{
+    /// <summary>
+    /// RedisLibrary's cache as the back office uses it: at log-in SetMenus loads the user's access
+    /// templates from MariaDB into the cache, and pages read the user's rights from the cache. Each test
+    /// uses a user, tenant and template of its own.
+    /// </summary>
+    public class RedisLibraryTests : IDisposable
+    {
+        readonly int user, tenant, template;
+        static readonly Random rnd = new Random();
+        readonly RedisLibrary cache = new RedisLibrary();
+
+        public RedisLibraryTests()
+        {
+            lock (rnd) user = 1000000000 + rnd.Next(100000000);
+            tenant = user;
+            Sql("INSERT INTO Users (UserId, UserName, user_FirstName, user_lastName, User_Logon) VALUES (@u, 'Desk', 'Dana', 'Desk', 'dana.desk')");
+            template = Convert.ToInt32(Scalar("INSERT INTO AccessTemplate (companyId, templateName, userDiscount, cancelbillsandreceipts, CanBeBillOwner, NoOfInstanceFreezingDays) " +
+                "VALUES (7, 'Front desk', 12.5, 1, 1, '3'); SELECT LAST_INSERT_ID()"));
+            Sql("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@u, @u, " + template + ")");
+            Sql("INSERT INTO PageAccessTemplate (paac_templateId, paac_moduleID, paac_modulePageid) VALUES (" + template + ", 2, 10)");
+        }
+
+        public void Dispose()
+        {
+            Sql("DELETE FROM PageAccessTemplate WHERE paac_templateId = " + template);
+            Sql("DELETE FROM UserTenantAccessLink WHERE utal_userId = @u");
+            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = " + template);
+            Sql("DELETE FROM Users WHERE UserId = @u");
+            cache.DeleteKey("U_" + user);
+            cache.DeleteKey("T_" + template);
+        }
+
+        object Scalar(string sql)
+        {
+            using (MySqlConnection con = DataProvider.GetConnection())
+            {
+                con.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, con);
+                cmd.Parameters.AddWithValue("@u", user);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        void Sql(string sql) { Scalar(sql); }
+
+        [Fact]
+        public void WriteReadDelete_KeepAValueUnderItsKey()
+        {
+            string key = "K_" + user;
+            Assert.Null(cache.ReadData(key));
+            cache.WriteData(key, "one");
+            cache.WriteData(key, "two");
+            Assert.Equal("two", new RedisLibrary().ReadData(key));
+            Assert.True(cache.DeleteKey(key));
+            Assert.Null(cache.ReadData(key));
+            Assert.False(cache.DeleteKey(key));
+        }
+
+        [Fact]
+        public void SetMenus_CachesTheUser_AndRightsAreReadFromTheCache()
+        {
+            cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
+            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = " + template);  // pages read the cache, not the database
+
+            UsersCache cached = JsonConvert.DeserializeObject<UsersCache>(cache.ReadData("U_" + user));
+            Assert.Equal("dana.desk", cached.ul);
+            Assert.Equal(template, Assert.Single(cached.utal).tempid);
+            DataRow rights = Assert.Single(cache.GetUserAccessTemplateDT(user, tenant).Rows.Cast<DataRow>());
+            Assert.Equal("Front desk", rights["templateName"]);
+            Assert.Equal(12.5m, Convert.ToDecimal(rights["userDiscount"]));
+            Assert.True(Convert.ToBoolean(rights["cancelbillsandreceipts"]));
+            Assert.True(Convert.ToBoolean(rights["CanBeBillOwner"]));
+            Assert.False(Convert.ToBoolean(rights["exporttoexcel"]));
+            Assert.Equal("3", rights["NoOfInstanceFreezingDays"]);
+        }
+
+        [Fact]
+        public void GetUserAccessTemplateDT_IsEmptyBeforeSetMenusAndForAnUnlinkedTenant()
+        {
+            Assert.Equal(0, cache.GetUserAccessTemplateDT(user, tenant).Rows.Count);
+            cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
+            Assert.Equal(0, cache.GetUserAccessTemplateDT(user, tenant + 1).Rows.Count);
+        }
+
+        [Fact]
+        public void ResetAccessTemplateById_RefreshesTheCachedRightsOfAChangedTemplate()
+        {
+            cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
+            Sql("UPDATE AccessTemplate SET templateName = 'Manager', cancelbillsandreceipts = 0 WHERE accesstemplateId = " + template);
+            Assert.Equal("Front desk", cache.GetUserAccessTemplateDT(user, tenant).Rows[0]["templateName"]);
+
+            cache.ResetAccessTemplateById(template);
+
+            DataRow rights = cache.GetUserAccessTemplateDT(user, tenant).Rows[0];
+            Assert.Equal("Manager", rights["templateName"]);
+            Assert.False(Convert.ToBoolean(rights["cancelbillsandreceipts"]));
+        }
+    }
+}
