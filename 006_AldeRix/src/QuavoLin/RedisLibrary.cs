@@ -31,7 +31,7 @@ namespace QuavoLin
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
 
             // Needs a live HttpContext, so this only works while a web request is being handled.
-            string JsonString = System.IO.File.ReadAllText(HttpContext.Current.Request.PhysicalApplicationPath + "\\" + "JsonTable.menu");
+            string JsonString = System.IO.File.ReadAllText(System.IO.Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, "JsonTable.menu"));
             if (!string.IsNullOrEmpty(JsonString))
             {
                 Dictionary<string, string> deserializedDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonString);
