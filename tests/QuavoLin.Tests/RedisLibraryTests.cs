@@ -50,6 +50,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM Users WHERE UserId = @u");
             cache.DeleteKey("U_" + user);
             cache.DeleteKey("T_" + template);
+            if (Directory.Exists(site)) Directory.Delete(site, true);
         }
 
         object Scalar(string sql)
