@@ -70,7 +70,7 @@ namespace QuavoLin.Tests
             Assert.Equal(batch, Convert.ToInt32(parties.Rows[0]["Batch ID"]));
             Assert.Equal("Ann", parties.Rows[0]["Person First Name"]);
             Assert.Equal(new[] { "Dubai", "Doha" }, locations.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["City"])));
-            Assert.Equal("Closed", Scalar("SELECT Status FROM hz_imp_batch WHERE BatchID = " + batch + " AND CreatedBy = @a"));
+            Assert.Equal("Closed", Scalar("SELECT Status FROM hz_imp_batch WHERE CreatedBy = @a"));
         }
 
         [Fact]

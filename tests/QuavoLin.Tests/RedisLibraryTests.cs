@@ -38,15 +38,15 @@ namespace QuavoLin.Tests
             Sql("INSERT INTO Users (UserId, UserName, user_FirstName, user_lastName, User_Logon) VALUES (@u, 'Desk', 'Dana', 'Desk', 'dana.desk')");
             template = Convert.ToInt32(Scalar("INSERT INTO AccessTemplate (companyId, templateName, userDiscount, cancelbillsandreceipts, CanBeBillOwner, NoOfInstanceFreezingDays, changeCustomerOwner) " +
                 "VALUES (7, 'Front desk', 12.5, 1, 1, '3', 1); SELECT LAST_INSERT_ID()"));
-            Sql("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@u, @u, " + template + ")");
-            Sql("INSERT INTO PageAccessTemplate (paac_templateId, paac_moduleID, paac_modulePageid) VALUES (" + template + ", 2, 10), (" + template + ", 2, 82), (" + template + ", 5, 20)");
+            Sql("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@u, @u, @tp)");
+            Sql("INSERT INTO PageAccessTemplate (paac_templateId, paac_moduleID, paac_modulePageid) VALUES (@tp, 2, 10), (@tp, 2, 82), (@tp, 5, 20)");
         }
 
         public void Dispose()
         {
-            Sql("DELETE FROM PageAccessTemplate WHERE paac_templateId = " + template);
+            Sql("DELETE FROM PageAccessTemplate WHERE paac_templateId = @tp");
             Sql("DELETE FROM UserTenantAccessLink WHERE utal_userId = @u");
-            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = " + template);
+            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = @tp");
             Sql("DELETE FROM Users WHERE UserId = @u");
             cache.DeleteKey("U_" + user);
             cache.DeleteKey("T_" + template);
@@ -59,7 +59,7 @@ namespace QuavoLin.Tests
             {
                 con.Open();
                 MySqlCommand cmd = new MySqlCommand(sql, con);
-                cmd.Parameters.AddWithValue("@u", user);
+                cmd.Parameters.AddWithValue("@u", user); cmd.Parameters.AddWithValue("@tp", template);
                 return cmd.ExecuteScalar();
             }
         }
@@ -94,7 +94,7 @@ namespace QuavoLin.Tests
         public void SetMenus_CachesTheUser_AndRightsAreReadFromTheCache()
         {
             cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
-            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = " + template);  // pages read the cache, not the database
+            Sql("DELETE FROM AccessTemplate WHERE accesstemplateId = @tp");  // pages read the cache, not the database
 
             UsersCache cached = JsonConvert.DeserializeObject<UsersCache>(cache.ReadData("U_" + user));
             Assert.Equal("dana.desk", cached.ul);
@@ -120,7 +120,7 @@ namespace QuavoLin.Tests
         public void ResetAccessTemplateById_RefreshesTheCachedRightsOfAChangedTemplate()
         {
             cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
-            Sql("UPDATE AccessTemplate SET templateName = 'Manager', cancelbillsandreceipts = 0 WHERE accesstemplateId = " + template);
+            Sql("UPDATE AccessTemplate SET templateName = 'Manager', cancelbillsandreceipts = 0 WHERE accesstemplateId = @tp");
             Assert.Equal("Front desk", cache.GetUserAccessTemplateDT(user, tenant).Rows[0]["templateName"]);
 
             cache.ResetAccessTemplateById(template);
@@ -149,7 +149,7 @@ namespace QuavoLin.Tests
             Assert.Equal(new[] { 10, 82 }, pages.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["mopa_id"])));
             Assert.Equal("Mass Client Rep Change", pages.Rows[1]["mopa_name"]);
 
-            Sql("UPDATE AccessTemplate SET changeCustomerOwner = 0 WHERE accesstemplateId = " + template);
+            Sql("UPDATE AccessTemplate SET changeCustomerOwner = 0 WHERE accesstemplateId = @tp");
             cache.ResetAccessTemplateById(template);
             pages = InPage(() => cache.GetSubMenus(user, "2", tenant.ToString(), "7")).Tables[0];
             Assert.Equal(new[] { 10 }, pages.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["mopa_id"])));
