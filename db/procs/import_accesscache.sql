@@ -23,7 +23,7 @@ CREATE PROCEDURE Get_hz_imp_parties_t_data(IN FromDate DATETIME, IN ToDate DATET
 BEGIN
   SELECT BatchID AS `Batch ID`, 'GYM' AS `Party Original System`, m.meco_Commonid AS `Party Original System Reference`,
     'PERSON' AS `Party Type`, m.meco_FirstName AS `Person First Name`, m.meco_LastName AS `Person Last Name`,
-    m.meco_Emailaddress AS `Email Address`, m.meco_MobileNo AS `Phone Number`
+    m.meco_EmailAddress AS `Email Address`, m.meco_MobileNo AS `Phone Number`
   FROM gym_memberCommon m
   WHERE DATE(m.meco_CreatedDate) BETWEEN DATE(FromDate) AND DATE(ToDate)
   ORDER BY m.meco_Commonid;
@@ -85,7 +85,7 @@ DROP PROCEDURE IF EXISTS Get_hz_imp_locations_t_data$$
 CREATE PROCEDURE Get_hz_imp_locations_t_data(IN FromDate DATETIME, IN ToDate DATETIME, IN BatchID INT, IN Memberid TEXT)
 BEGIN
   SELECT BatchID AS `Batch ID`, CONCAT(m.meco_Commonid, '-L') AS `Location Original System Reference`,
-    m.meco_address AS `Address Line 1`, m.meco_addrCity AS `City`, m.meco_addrPinCode AS `Postal Code`, c.Coma_Name AS `Country`
+    m.meco_addrLocatoin AS `Address Line 1`, m.meco_addrCity AS `City`, m.meco_addrPinCode AS `Postal Code`, c.Coma_Name AS `Country`
   FROM gym_memberCommon m LEFT JOIN CountryMaster c ON c.Coma_Id = m.meco_addrCountry
   WHERE DATE(m.meco_CreatedDate) BETWEEN DATE(FromDate) AND DATE(ToDate) AND FIND_IN_SET(m.meco_Commonid, REPLACE(Memberid, ' ', '')) > 0
   ORDER BY m.meco_Commonid;

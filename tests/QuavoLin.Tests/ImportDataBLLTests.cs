@@ -23,7 +23,7 @@ namespace QuavoLin.Tests
         {
             lock (rnd) { a = 1000000000 + rnd.Next(100000000); day = new DateTime(1950, 1, 1).AddDays(rnd.Next(15000)); }
             b = a + 100000000; c = a + 200000000; user = a;
-            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_address, meco_addrCity, meco_CreatedDate) VALUES " +
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_addrLocatoin, meco_addrCity, meco_CreatedDate) VALUES " +
                 "(@a, 1, 'Ann', 'Export', '1 Main St', 'Dubai', @d1), (@b, 1, 'Bob', 'Export', '2 Side St', 'Doha', @d2), " +
                 "(@c, 1, 'Cy', 'Later', '3 Far Rd', 'Muscat', @d3)");
         }
