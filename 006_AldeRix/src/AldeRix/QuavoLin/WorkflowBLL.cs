@@ -855,7 +855,7 @@ namespace AldeRix.QuavoLin
                     new MySqlParameter("@MemberID", SqlDbType.BigInt), 
                     new MySqlParameter("@RequestID", SqlDbType.BigInt), 
                     new MySqlParameter("@RequestType", MySqlDbType.VarChar, 255), 
-                    new MySqlParameter("@CurrentDate", SqlDbType.DateTime), 
+                    new MySqlParameter("@CurrentDate", MySqlDbType.DateTime), 
                     new MySqlParameter("@Status", MySqlDbType.VarChar)
                 };
                 parms[0].Value = oTblWorkflowRequestLog.Id;
