@@ -87,3 +87,54 @@ BEGIN
    ORDER BY w.Seq, w.WorkflowID, k.Seq;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- follow-ups
+DROP PROCEDURE IF EXISTS WebTransaction_Followup_Create;
+DELIMITER $$
+CREATE PROCEDURE WebTransaction_Followup_Create(IN memberid INT, IN membertype VARCHAR(50), IN followuptype VARCHAR(100),
+  IN followupstatus VARCHAR(50), IN callresponse VARCHAR(100), IN callcomments VARCHAR(1000), IN callconvertibility VARCHAR(50),
+  IN followupdate DATETIME, IN nextfollowupdate DATETIME, IN createddate DATETIME, IN createdby INT, IN tenantId INT)
+BEGIN
+  INSERT INTO gym_followup (fol_TenantId, fol_MemberId, fol_MemberType, fol_Type, fol_Status, fol_CallResponse, fol_Comments,
+    fol_CallConvertibility, fol_Date, fol_NextDate, fol_CreatedDate, fol_CreatedBy)
+  VALUES (tenantId, memberid, membertype, followuptype, followupstatus, callresponse, callcomments, callconvertibility,
+    followupdate, nextfollowupdate, createddate, createdby);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+-- The follow-ups of a tenant that match the filters given (NULL or empty = any), newest first, one page.
+DROP PROCEDURE IF EXISTS Followup_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Followup_GetAll(IN p_membertype VARCHAR(50), IN p_followuptype VARCHAR(100), IN p_followupstatus VARCHAR(50),
+  IN p_callresponse VARCHAR(100), IN p_callconvertibility VARCHAR(50), IN p_followupdate DATETIME, IN p_followupdate_to DATETIME,
+  IN p_nextfollowupdate DATETIME, IN p_nextfollowupdate_to DATETIME, IN p_expecteddate DATETIME, IN p_expecteddate_to DATETIME,
+  IN p_enquiryDate DATETIME, IN p_enquiryDate_To DATETIME, IN p_tenantId VARCHAR(20), IN p_meco_HostUserId VARCHAR(50),
+  IN p_meco_Source VARCHAR(100), IN p_meco_preferred_language VARCHAR(50), IN p_location VARCHAR(100), IN p_startRowIndex INT,
+  IN p_maximumRows INT, IN p_SystemGenerated TINYINT, IN p_PWT VARCHAR(50), IN p_CommentAddedBy VARCHAR(50),
+  IN p_ClientStatus VARCHAR(50), IN p_Department VARCHAR(100), IN p_ServiceInterested VARCHAR(200),
+  IN p_smsverification VARCHAR(20), IN p_emailverification VARCHAR(20), IN p_AssignedTo VARCHAR(50), IN p_UserID VARCHAR(20))
+BEGIN
+  DECLARE v_start INT DEFAULT IFNULL(p_startRowIndex, 0);
+  DECLARE v_rows INT DEFAULT IFNULL(NULLIF(p_maximumRows, 0), 2147483647);
+  SELECT f.fol_Id AS id, f.fol_MemberId AS memberid, m.meco_FirstName, m.meco_LastName, f.fol_MemberType AS membertype,
+         f.fol_Type AS followuptype, f.fol_Status AS followupstatus, f.fol_CallResponse AS callresponse,
+         f.fol_Comments AS callcomments, f.fol_CallConvertibility AS callconvertibility, f.fol_Date AS followupdate,
+         f.fol_NextDate AS nextfollowupdate, f.fol_CreatedDate AS createddate, f.fol_CreatedBy AS createdby
+    FROM gym_followup f
+    LEFT JOIN gym_memberCommon m ON m.meco_Commonid = f.fol_MemberId
+   WHERE f.fol_TenantId = p_tenantId
+     AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
+     AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
+     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
+     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
+     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_CallConvertibility = p_callconvertibility)
+     AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
+     AND (p_followupdate_to IS NULL OR f.fol_Date <= p_followupdate_to)
+     AND (p_nextfollowupdate IS NULL OR f.fol_NextDate >= p_nextfollowupdate)
+     AND (p_nextfollowupdate_to IS NULL OR f.fol_NextDate <= p_nextfollowupdate_to)
+     AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
+   ORDER BY f.fol_Date DESC, f.fol_Id DESC
+   LIMIT v_start, v_rows;
+END$$
+DELIMITER ;
