@@ -138,3 +138,44 @@ BEGIN
    LIMIT v_start, v_rows;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- campaigns
+-- The campaigns of a tenant in a status (one campaign when an id is given), with the rules they set.
+DROP PROCEDURE IF EXISTS GetSingle_Campaign_New;
+DELIMITER $$
+CREATE PROCEDURE GetSingle_Campaign_New(IN Camp_CampaignId INT, IN Camp_TenantId INT, IN Camp_Status INT)
+BEGIN
+  SELECT c.* FROM gym_campaign c
+   WHERE c.Camp_TenantId = Camp_TenantId AND c.Camp_Status = Camp_Status
+     AND (Camp_CampaignId IS NULL OR c.Camp_CampaignId = Camp_CampaignId)
+   ORDER BY c.Camp_CampaignId;
+END$$
+DELIMITER ;
+
+-- What the campaign rules are checked against, in seven result sets: the member; the documents
+-- (surveys) the member handed in; the member's memberships with their days since activation; the
+-- number of bills; the number of members the member referred; the revenue of the bills; the sessions
+-- used. A NULL tenant (centralized) reads the member's data across tenants.
+DROP PROCEDURE IF EXISTS FunGetMemberDataIlligibleCampaign;
+DELIMITER $$
+CREATE PROCEDURE FunGetMemberDataIlligibleCampaign(IN MemberId BIGINT, IN TenantID INT)
+BEGIN
+  SELECT m.meco_Commonid, m.meco_gender, IFNULL(TIMESTAMPDIFF(YEAR, m.meco_DOB, CURDATE()), 0) AS age, m.meco_Type,
+         IFNULL(m.meco_ReferredBy, '') AS meco_ReferredBy, IFNULL(m.meco_Occuption, '') AS meco_Occuption,
+         IFNULL(m.meco_Source, '') AS meco_Source, IFNULL(m.meco_EnquiryType, '') AS meco_EnquiryType,
+         m.meco_NameofOrg, IFNULL(m.meco_clienttype, '') AS meco_clienttype
+    FROM gym_memberCommon m
+   WHERE m.meco_Commonid = MemberId AND (TenantID IS NULL OR m.meco_tenantId = TenantID);
+  SELECT s.SurveyID FROM gym_membersurvey s WHERE s.MemberID = MemberId;
+  SELECT p.Mepi_ProdType AS ProductType, DATEDIFF(CURDATE(), p.Mepi_ActivationDate) AS ValidDays
+    FROM gym_memberproductinfo p
+   WHERE p.Mepi_MemberId = MemberId AND (TenantID IS NULL OR p.Mepi_tenantId = TenantID);
+  SELECT COUNT(*) AS NoOfBills FROM gym_billing b
+   WHERE b.Bill_MemberCommonID = MemberId AND (TenantID IS NULL OR b.Bill_TenantId = TenantID);
+  SELECT COUNT(*) AS NoOfRefferedBY FROM gym_memberCommon r WHERE r.meco_ReferredBy = CAST(MemberId AS CHAR);
+  SELECT IFNULL(SUM(b.Bill_Amount), 0) AS TotalRevenue FROM gym_billing b
+   WHERE b.Bill_MemberCommonID = MemberId AND (TenantID IS NULL OR b.Bill_TenantId = TenantID);
+  SELECT IFNULL(SUM(a.TotalUsed), 0) AS NoofSessions FROM ServiceSeanceAllocation a
+   WHERE a.MemberId = MemberId AND (TenantID IS NULL OR a.TenantId = TenantID);
+END$$
+DELIMITER ;
