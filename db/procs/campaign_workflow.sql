@@ -179,3 +179,61 @@ BEGIN
    WHERE a.MemberId = MemberId AND (TenantID IS NULL OR a.TenantId = TenantID);
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- web shop catalogue
+-- The tenant's campaigns running at the given time (on the website flag when one is given).
+DROP PROCEDURE IF EXISTS GetCampaingId;
+DELIMITER $$
+CREATE PROCEDURE GetCampaingId(IN p_TenantId INT, IN p_Now DATETIME, IN p_ShowOnWebsite SMALLINT)
+BEGIN
+  SELECT c.Camp_CampaignId AS Id FROM gym_campaign c
+   WHERE c.Camp_TenantId = p_TenantId AND c.Camp_Status = 1 AND DATE(p_Now) BETWEEN DATE(c.Camp_StartDate) AND DATE(c.Camp_EndDate)
+     AND (p_ShowOnWebsite IS NULL OR c.Camp_ShowOnWebsite = p_ShowOnWebsite);
+END$$
+DELIMITER ;
+
+-- What the shop sells: the offers of the campaigns named in P_ElligibleCampaignIDs (a JSON array of
+-- {"id": ...}, or {"Id": ...} as GetCampaingId's column gives it) at their campaign prices, then the tenant's packages and products at their own prices;
+-- one row per product (with its package when sold in one). The second result holds the currency.
+DROP PROCEDURE IF EXISTS Proc_purchase_getproductpackagebyproducttype_elligiblecampaign;
+DELIMITER $$
+CREATE PROCEDURE Proc_purchase_getproductpackagebyproducttype_elligiblecampaign(IN P_TenantID INT, IN P_ProductType INT,
+  IN P_ElligibleCampaignIDs LONGTEXT, IN P_MemberID INT, IN P_IsAgreement TINYINT, IN P_Now DATETIME,
+  IN P_AgreementGraceDays INT, IN P_ShowOnWebsite SMALLINT)
+BEGIN
+  SELECT c.Camp_CampaignId AS CampaignID, c.Camp_Name AS CampaignName, c.Camp_ShowOnWebsite AS showonwebsite,
+         NULLIF(cp.cp_PackageId, 0) AS packageId, k.pack_name AS pack_Name,
+         IF(cp.cp_PackageId = 0, NULL, (SELECT SUM(x.cp_Price) FROM gym_campaignproduct x
+                                         WHERE x.cp_CampaignId = cp.cp_CampaignId AND x.cp_PackageId = cp.cp_PackageId)) AS pack_Total,
+         IF(cp.cp_PackageId = 0, p.prod_basecost, k.pack_Total) AS originalprodbasecost,
+         p.prod_Id AS ProductID, p.prod_name AS Prod_Name, t.prty_Icon AS Icon, p.prod_type, p.prod_validdays AS validdays,
+         p.prod_noofsessions AS noofsessions, p.prod_basecost AS originalBaseCost, t.prty_name AS Prty_Name,
+         cp.cp_Price AS prod_basecost, 0 AS contractid
+    FROM JSON_TABLE(P_ElligibleCampaignIDs, '$[*]' COLUMNS (id VARCHAR(20) PATH '$.id', Id2 VARCHAR(20) PATH '$.Id')) e
+    JOIN gym_campaign c ON c.Camp_CampaignId = COALESCE(e.id, e.Id2) AND c.Camp_TenantId = P_TenantID
+    JOIN gym_campaignproduct cp ON cp.cp_CampaignId = c.Camp_CampaignId
+    JOIN gym_product p ON p.prod_Id = cp.cp_ProductId
+    LEFT JOIN gym_package k ON k.pack_packageid = cp.cp_PackageId
+    LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
+   WHERE (P_ProductType IS NULL OR p.prod_type = P_ProductType)
+  UNION ALL
+  SELECT NULL, NULL, k.pack_showonwebsite, k.pack_packageid, k.pack_name, k.pack_Total, k.pack_Total,
+         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, p.prod_validdays, p.prod_noofsessions, p.prod_basecost,
+         t.prty_name, pp.pp_Price, 0
+    FROM gym_package k
+    JOIN gym_packageproduct pp ON pp.pp_PackageId = k.pack_packageid
+    JOIN gym_product p ON p.prod_Id = pp.pp_ProductId
+    LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
+   WHERE k.pack_TenantId = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
+     AND (P_ShowOnWebsite IS NULL OR k.pack_showonwebsite = P_ShowOnWebsite)
+  UNION ALL
+  SELECT NULL, NULL, p.prod_showonwebsite, NULL, NULL, NULL, p.prod_basecost,
+         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, p.prod_validdays, p.prod_noofsessions, p.prod_basecost,
+         t.prty_name, p.prod_basecost, 0
+    FROM gym_product p
+    LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
+   WHERE p.prod_TenantId = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
+     AND (P_ShowOnWebsite IS NULL OR p.prod_showonwebsite = P_ShowOnWebsite);
+  SELECT n.tent_Currency AS Currency FROM tenant n WHERE n.tent_tenantId = P_TenantID;
+END$$
+DELIMITER ;
