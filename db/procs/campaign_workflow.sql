@@ -237,3 +237,31 @@ BEGIN
   SELECT n.tent_Currency AS Currency FROM tenant n WHERE n.tent_tenantId = P_TenantID;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- enquiry form lists
+DROP PROCEDURE IF EXISTS Country_Getall;
+DELIMITER $$
+CREATE PROCEDURE Country_Getall()
+BEGIN
+  SELECT c.Coma_Id AS coma_id, c.Coma_Name AS coma_name, c.Coma_StdCode AS coma_stdCode, c.Coma_Nationality AS coma_Nationality
+    FROM CountryMaster c WHERE IFNULL(c.Coma_Status, 1) = 1 ORDER BY c.Coma_Name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS State_Getall;
+DELIMITER $$
+CREATE PROCEDURE State_Getall(IN CountryCode INT)
+BEGIN
+  SELECT s.Stma_StateCode AS stma_stateCode, s.Stma_StateName AS stma_stateName
+    FROM StateMaster s WHERE s.Stma_CountryCode = CountryCode ORDER BY s.Stma_StateName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS City_GetAll;
+DELIMITER $$
+CREATE PROCEDURE City_GetAll(IN StateCode INT)
+BEGIN
+  SELECT c.Cima_CityCode AS cima_cityCode, c.Cima_CityName AS cima_cityName, c.Cima_City_StdCode AS cima_city_stdcode
+    FROM CityMaster c WHERE c.Cima_StateCode = StateCode ORDER BY c.Cima_CityName;
+END$$
+DELIMITER ;
