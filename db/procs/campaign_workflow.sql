@@ -152,6 +152,28 @@ BEGIN
 END$$
 DELIMITER ;
 
+-- The campaign screen's search: the tenant's campaigns matching the filters given (NULL = any); the
+-- product and package filters are comma-separated ids of which the campaign must offer one. Contract
+-- and mode are taken and not used (campaigns keep no contract link here).
+DROP PROCEDURE IF EXISTS getCampaignSearch_New;
+DELIMITER $$
+CREATE PROCEDURE getCampaignSearch_New(IN TenantID INT, IN Type VARCHAR(50), IN Name VARCHAR(200), IN CampaignID INT,
+  IN SelectedProducts VARCHAR(2000), IN SelectedPackage VARCHAR(2000), IN SelectedContract VARCHAR(2000), IN Status INT,
+  IN Mode VARCHAR(50))
+BEGIN
+  SELECT c.Camp_CampaignId, c.Camp_Name, c.Camp_Type, c.Camp_StartDate, c.Camp_EndDate, c.Camp_Status
+    FROM gym_campaign c
+   WHERE c.Camp_TenantId = TenantID AND (Type IS NULL OR c.Camp_Type = Type)
+     AND (Name IS NULL OR c.Camp_Name LIKE CONCAT('%', Name, '%')) AND (CampaignID IS NULL OR c.Camp_CampaignId = CampaignID)
+     AND (Status IS NULL OR c.Camp_Status = Status)
+     AND (SelectedProducts IS NULL OR EXISTS (SELECT 1 FROM gym_campaignproduct cp
+           WHERE cp.cp_CampaignId = c.Camp_CampaignId AND FIND_IN_SET(cp.cp_ProductId, SelectedProducts)))
+     AND (SelectedPackage IS NULL OR EXISTS (SELECT 1 FROM gym_campaignproduct cp
+           WHERE cp.cp_CampaignId = c.Camp_CampaignId AND FIND_IN_SET(cp.cp_PackageId, SelectedPackage)))
+   ORDER BY c.Camp_CampaignId DESC;
+END$$
+DELIMITER ;
+
 -- What the campaign rules are checked against, in seven result sets: the member; the documents
 -- (surveys) the member handed in; the member's memberships with their days since activation; the
 -- number of bills; the number of members the member referred; the revenue of the bills; the sessions

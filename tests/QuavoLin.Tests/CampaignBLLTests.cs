@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
@@ -27,6 +28,7 @@ namespace QuavoLin.Tests
 
         public void Dispose()
         {
+            Sql("DELETE cp FROM gym_campaignproduct cp JOIN gym_campaign c ON c.Camp_CampaignId = cp.cp_CampaignId WHERE c.Camp_TenantId = @t");
             Sql("DELETE FROM gym_campaign WHERE Camp_TenantId = @t");
             Sql("DELETE FROM gym_billing WHERE Bill_TenantId = @t");
             Sql("DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t");
@@ -109,6 +111,21 @@ namespace QuavoLin.Tests
 
             Assert.False(Eligible(7).ContainsKey("Sold by 5"));
             Assert.True(Eligible(5).ContainsKey("Sold by 5"));
+        }
+    
+        [Fact]
+        public void CampaignSearch_FiltersOnNameStatusAndOfferedProduct()
+        {
+            Campaign("Summer gym", ", Camp_Type = 'Discount'");
+            Campaign("Summer pool", ", Camp_Type = 'Discount'");
+            Campaign("Winter gym", ", Camp_Type = 'Discount'");
+            Sql("UPDATE gym_campaign SET Camp_Status = 0 WHERE Camp_TenantId = @t AND Camp_Name = 'Winter gym'");
+            Sql("INSERT INTO gym_campaignproduct (cp_CampaignId, cp_ProductId, cp_Price) SELECT c.Camp_CampaignId, 77, 500 FROM gym_campaign c WHERE c.Camp_TenantId = @t AND c.Camp_Name LIKE '%gym'");
+
+            Func<DataTable, string> names = dt => string.Join(",", dt.Rows.Cast<DataRow>().Select(r => r["Camp_Name"]));
+            Assert.Equal("Summer pool,Summer gym", names(CampaignBLL.getCampaignSearch_New(tenant.ToString(), "Discount", "Summer", null, null, null, null, "1", "search")));
+            Assert.Equal("Summer gym", names(CampaignBLL.getCampaignSearch_New(tenant.ToString(), null, null, null, "5,77", null, "", "1", "search")));
+            Assert.Equal("Winter gym", names(CampaignBLL.getCampaignSearch_New(tenant.ToString(), null, "gym", null, null, null, null, "0", "search")));
         }
     }
 }

@@ -437,7 +437,7 @@ namespace AldeRix.QuavoLin
                 param[3] = new MySqlParameter("@CampaignID", string.IsNullOrEmpty(CampaignID) ? (object)DBNull.Value : CampaignID);
                 param[4] = new MySqlParameter("@SelectedProducts", string.IsNullOrEmpty(SelectedProducts) ? (object)DBNull.Value : SelectedProducts);
                 param[5] = new MySqlParameter("@SelectedPackage", string.IsNullOrEmpty(StrPriSelectedPackages) ? (object)DBNull.Value : StrPriSelectedPackages);
-                param[6] = new MySqlParameter("@SelectedPackage", string.IsNullOrEmpty(StrPriSelectedContract) ? (object)DBNull.Value : StrPriSelectedContract);
+                param[6] = new MySqlParameter("@SelectedContract", string.IsNullOrEmpty(StrPriSelectedContract) ? (object)DBNull.Value : StrPriSelectedContract);
                 param[7] = new MySqlParameter("@Status", string.IsNullOrEmpty(Status) ? (object)DBNull.Value : Status);
                 param[8] = new MySqlParameter("@Mode", StrPriMode);
                 dt = CampaignDAL.getCampaignSearch_New(param);
