@@ -96,7 +96,7 @@ CREATE PROCEDURE WebTransaction_Followup_Create(IN memberid INT, IN membertype V
   IN followupdate DATETIME, IN nextfollowupdate DATETIME, IN createddate DATETIME, IN createdby INT, IN tenantId INT)
 BEGIN
   INSERT INTO gym_followup (fol_TenantId, fol_MemberId, fol_MemberType, fol_Type, fol_Status, fol_CallResponse, fol_Comments,
-    fol_CallConvertibility, fol_Date, fol_NextDate, fol_CreatedDate, fol_CreatedBy)
+    fol_Convertibility, fol_Date, fol_NextDate, fol_CreatedDate, fol_CreatedBy)
   VALUES (tenantId, memberid, membertype, followuptype, followupstatus, callresponse, callcomments, callconvertibility,
     followupdate, nextfollowupdate, createddate, createdby);
   SELECT LAST_INSERT_ID();
@@ -119,7 +119,7 @@ BEGIN
   DECLARE v_rows INT DEFAULT IFNULL(NULLIF(p_maximumRows, 0), 2147483647);
   SELECT f.fol_Id AS id, f.fol_MemberId AS memberid, m.meco_FirstName, m.meco_LastName, f.fol_MemberType AS membertype,
          f.fol_Type AS followuptype, f.fol_Status AS followupstatus, f.fol_CallResponse AS callresponse,
-         f.fol_Comments AS callcomments, f.fol_CallConvertibility AS callconvertibility, f.fol_Date AS followupdate,
+         f.fol_Comments AS callcomments, f.fol_Convertibility AS callconvertibility, f.fol_Date AS followupdate,
          f.fol_NextDate AS nextfollowupdate, f.fol_CreatedDate AS createddate, f.fol_CreatedBy AS createdby
     FROM gym_followup f
     LEFT JOIN gym_memberCommon m ON m.meco_Commonid = f.fol_MemberId
@@ -128,7 +128,7 @@ BEGIN
      AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
      AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
      AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
-     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_CallConvertibility = p_callconvertibility)
+     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
      AND (p_followupdate_to IS NULL OR f.fol_Date <= p_followupdate_to)
      AND (p_nextfollowupdate IS NULL OR f.fol_NextDate >= p_nextfollowupdate)
@@ -182,8 +182,8 @@ DROP PROCEDURE IF EXISTS FunGetMemberDataIlligibleCampaign;
 DELIMITER $$
 CREATE PROCEDURE FunGetMemberDataIlligibleCampaign(IN MemberId BIGINT, IN TenantID INT)
 BEGIN
-  SELECT m.meco_Commonid, m.meco_gender, IFNULL(TIMESTAMPDIFF(YEAR, m.meco_DOB, CURDATE()), 0) AS age, m.meco_Type,
-         IFNULL(m.meco_ReferredBy, '') AS meco_ReferredBy, IFNULL(m.meco_Occuption, '') AS meco_Occuption,
+  SELECT m.meco_Commonid, m.meco_Gender AS meco_gender, IFNULL(TIMESTAMPDIFF(YEAR, m.meco_DateOfBirth, CURDATE()), 0) AS age, m.meco_Type,
+         IFNULL(CAST(m.meco_ReferredBy AS CHAR), '') AS meco_ReferredBy, IFNULL(m.meco_Occuption, '') AS meco_Occuption,
          IFNULL(m.meco_Source, '') AS meco_Source, IFNULL(m.meco_EnquiryType, '') AS meco_EnquiryType,
          m.meco_NameofOrg, IFNULL(m.meco_clienttype, '') AS meco_clienttype
     FROM gym_memberCommon m
@@ -194,7 +194,7 @@ BEGIN
    WHERE p.Mepi_MemberId = MemberId AND (TenantID IS NULL OR p.Mepi_tenantId = TenantID);
   SELECT COUNT(*) AS NoOfBills FROM gym_billing b
    WHERE b.Bill_MemberCommonID = MemberId AND (TenantID IS NULL OR b.Bill_TenantId = TenantID);
-  SELECT COUNT(*) AS NoOfRefferedBY FROM gym_memberCommon r WHERE r.meco_ReferredBy = CAST(MemberId AS CHAR);
+  SELECT COUNT(*) AS NoOfRefferedBY FROM gym_memberCommon r WHERE r.meco_ReferredBy = MemberId;
   SELECT IFNULL(SUM(b.Bill_Amount), 0) AS TotalRevenue FROM gym_billing b
    WHERE b.Bill_MemberCommonID = MemberId AND (TenantID IS NULL OR b.Bill_TenantId = TenantID);
   SELECT IFNULL(SUM(a.TotalUsed), 0) AS NoofSessions FROM ServiceSeanceAllocation a
@@ -228,7 +228,7 @@ BEGIN
          IF(cp.cp_PackageId = 0, NULL, (SELECT SUM(x.cp_Price) FROM gym_campaignproduct x
                                          WHERE x.cp_CampaignId = cp.cp_CampaignId AND x.cp_PackageId = cp.cp_PackageId)) AS pack_Total,
          IF(cp.cp_PackageId = 0, p.prod_basecost, k.pack_Total) AS originalprodbasecost,
-         p.prod_Id AS ProductID, p.prod_name AS Prod_Name, t.prty_Icon AS Icon, p.prod_type, p.prod_validdays AS validdays,
+         p.prod_Id AS ProductID, p.prod_name AS Prod_Name, t.prty_Icon AS Icon, p.prod_type, IFNULL(p.prod_ValidDays, 0) AS validdays,
          p.prod_noofsessions AS noofsessions, p.prod_basecost AS originalBaseCost, t.prty_name AS Prty_Name,
          cp.cp_Price AS prod_basecost, 0 AS contractid
     FROM JSON_TABLE(P_ElligibleCampaignIDs, '$[*]' COLUMNS (id VARCHAR(20) PATH '$.id', Id2 VARCHAR(20) PATH '$.Id')) e
@@ -240,21 +240,21 @@ BEGIN
    WHERE (P_ProductType IS NULL OR p.prod_type = P_ProductType)
   UNION ALL
   SELECT NULL, NULL, k.pack_showonwebsite, k.pack_packageid, k.pack_name, k.pack_Total, k.pack_Total,
-         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, p.prod_validdays, p.prod_noofsessions, p.prod_basecost,
-         t.prty_name, pp.pp_Price, 0
+         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, IFNULL(p.prod_ValidDays, 0), p.prod_noofsessions, p.prod_basecost,
+         t.prty_name, pp.Price, 0
     FROM gym_package k
-    JOIN gym_packageproduct pp ON pp.pp_PackageId = k.pack_packageid
-    JOIN gym_product p ON p.prod_Id = pp.pp_ProductId
+    JOIN gym_packageproduct pp ON pp.pack_packageid = k.pack_packageid
+    JOIN gym_product p ON p.prod_Id = pp.prod_Id
     LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
-   WHERE k.pack_TenantId = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
+   WHERE k.pack_tenantid = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
      AND (P_ShowOnWebsite IS NULL OR k.pack_showonwebsite = P_ShowOnWebsite)
   UNION ALL
   SELECT NULL, NULL, p.prod_showonwebsite, NULL, NULL, NULL, p.prod_basecost,
-         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, p.prod_validdays, p.prod_noofsessions, p.prod_basecost,
+         p.prod_Id, p.prod_name, t.prty_Icon, p.prod_type, IFNULL(p.prod_ValidDays, 0), p.prod_noofsessions, p.prod_basecost,
          t.prty_name, p.prod_basecost, 0
     FROM gym_product p
     LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
-   WHERE p.prod_TenantId = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
+   WHERE p.prod_tenantid = P_TenantID AND (P_ProductType IS NULL OR p.prod_type = P_ProductType)
      AND (P_ShowOnWebsite IS NULL OR p.prod_showonwebsite = P_ShowOnWebsite);
   SELECT n.tent_Currency AS Currency FROM tenant n WHERE n.tent_tenantId = P_TenantID;
 END$$

@@ -85,7 +85,7 @@ ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_AssignTo VARCHAR(20) NULL;
 ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CreatedBy INT NULL;
 ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_MemberType VARCHAR(50) NULL;
 ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CallResponse VARCHAR(100) NULL;
-ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CallConvertibility VARCHAR(50) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Convertibility VARCHAR(50) NULL;
 ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CreatedDate DATETIME NULL;
 
 -- Member fields the campaign rules look at.
@@ -95,15 +95,15 @@ CREATE TABLE IF NOT EXISTS gym_memberCommon (
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_gender VARCHAR(10) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_DOB DATE NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Gender VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_DateOfBirth DATE NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Type VARCHAR(50) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ReferredBy VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ReferredBy INT NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Occuption VARCHAR(100) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Source VARCHAR(100) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EnquiryType VARCHAR(100) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_NameofOrg VARCHAR(200) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_clienttype VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_clienttype VARCHAR(100) NULL;
 
 -- Documents (survey forms) a member has handed in.
 CREATE TABLE IF NOT EXISTS gym_membersurvey (
@@ -159,24 +159,24 @@ CREATE TABLE IF NOT EXISTS gym_product (
 );
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_name VARCHAR(200) NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_type INT NULL;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_TenantId INT NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_tenantid INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_basecost DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_validdays INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_ValidDays INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofsessions INT NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite SMALLINT NOT NULL DEFAULT 1;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gym_package (
   pack_packageid INT PRIMARY KEY
 );
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_name VARCHAR(200) NULL;
-ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_TenantId INT NULL;
+ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_tenantid INT NULL;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_Total DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite SMALLINT NOT NULL DEFAULT 1;
+ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gym_packageproduct (
-  pp_PackageId INT NOT NULL,
-  pp_ProductId INT NOT NULL,
-  pp_Price DECIMAL(18,2) NOT NULL DEFAULT 0,
-  PRIMARY KEY (pp_PackageId, pp_ProductId)
+  pack_packageid INT NOT NULL,
+  prod_Id INT NOT NULL,
+  PRIMARY KEY (pack_packageid, prod_Id)
 );
+ALTER TABLE gym_packageproduct ADD COLUMN IF NOT EXISTS Price DECIMAL(18,2) NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gym_campaignproduct (
   cp_CampaignId INT NOT NULL,
   cp_PackageId INT NOT NULL DEFAULT 0,

@@ -22,7 +22,7 @@ namespace QuavoLin.Tests
         {
             lock (rnd) tenant = 600000 + rnd.Next(300000);
             member = tenant;
-            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_gender, meco_DOB, meco_Type, meco_clienttype) VALUES (@t, @t, 'Ann', 'F', @p0, 'Member', 'corporate~Acme')",
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Gender, meco_DateOfBirth, meco_Type, meco_clienttype) VALUES (@t, @t, 'Ann', 'F', @p0, 'Member', 'corporate~Acme')",
                 DateTime.Today.AddYears(-25).AddDays(-1));
         }
 

@@ -21,11 +21,11 @@ namespace QuavoLin.Tests
             lock (rnd) tenant = 600000 + rnd.Next(300000);
             member = tenant; gym = tenant * 10 + 1; pool = tenant * 10 + 2; duo = tenant * 10 + 3;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_Currency) VALUES (@t, 'UTC', 'INR')");
-            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_gender, meco_Type) VALUES (@t, @t, 'Ann', 'F', 'Member')");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Gender, meco_Type) VALUES (@t, @t, 'Ann', 'F', 'Member')");
             Sql("INSERT INTO gym_producttype (prty_Id, prty_name, prty_Icon) VALUES (@t, 'Membership', 'gym.png')");
-            Sql("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_TenantId, prod_basecost, prod_validdays, prod_noofsessions) VALUES (@p0, 'Gym 1M', @t, @t, 1000, 30, 0), (@p1, 'Pool 1M', @t, @t, 400, 30, 8)", gym, pool);
-            Sql("INSERT INTO gym_package (pack_packageid, pack_name, pack_TenantId, pack_Total) VALUES (@p0, 'Duo', @t, 1200)", duo);
-            Sql("INSERT INTO gym_packageproduct (pp_PackageId, pp_ProductId, pp_Price) VALUES (@p0, @p1, 900), (@p0, @p2, 300)", duo, gym, pool);
+            Sql("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_noofsessions) VALUES (@p0, 'Gym 1M', @t, @t, 1000, 30, 0), (@p1, 'Pool 1M', @t, @t, 400, 30, 8)", gym, pool);
+            Sql("INSERT INTO gym_package (pack_packageid, pack_name, pack_tenantid, pack_Total) VALUES (@p0, 'Duo', @t, 1200)", duo);
+            Sql("INSERT INTO gym_packageproduct (pack_packageid, prod_Id, Price) VALUES (@p0, @p1, 900), (@p0, @p2, 300)", duo, gym, pool);
             int ladies = Campaign("Ladies", "F");
             Sql("INSERT INTO gym_campaignproduct (cp_CampaignId, cp_PackageId, cp_ProductId, cp_Price) VALUES (@p0, 0, @p1, 800), (@p0, @p2, @p1, 700), (@p0, @p2, @p3, 300)", ladies, gym, duo, pool);
             int men = Campaign("Men", "M");
@@ -36,9 +36,9 @@ namespace QuavoLin.Tests
         {
             Sql("DELETE cp FROM gym_campaignproduct cp JOIN gym_campaign c ON c.Camp_CampaignId = cp.cp_CampaignId WHERE c.Camp_TenantId = @t");
             Sql("DELETE FROM gym_campaign WHERE Camp_TenantId = @t");
-            Sql("DELETE FROM gym_packageproduct WHERE pp_PackageId = @p0", duo);
-            Sql("DELETE FROM gym_package WHERE pack_TenantId = @t");
-            Sql("DELETE FROM gym_product WHERE prod_TenantId = @t");
+            Sql("DELETE FROM gym_packageproduct WHERE pack_packageid = @p0", duo);
+            Sql("DELETE FROM gym_package WHERE pack_tenantid = @t");
+            Sql("DELETE FROM gym_product WHERE prod_tenantid = @t");
             Sql("DELETE FROM gym_producttype WHERE prty_Id = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
