@@ -74,6 +74,30 @@ BEGIN
 END$$
 DELIMITER ;
 
+-- ---------------------------------------------------------------- workflow rules
+DROP PROCEDURE IF EXISTS InsertWorkflowMaster;
+DELIMITER $$
+CREATE PROCEDURE InsertWorkflowMaster(IN CenterID INT, IN Name VARCHAR(200), IN AttributeName VARCHAR(50),
+  IN ModuleName VARCHAR(50), IN ValueType VARCHAR(50), IN MinValue DECIMAL(18,2), IN `MaxValue` DECIMAL(18,2),
+  IN FixedValue VARCHAR(200), IN ApprovalType VARCHAR(50), IN Active TINYINT, IN CreatedDate DATETIME, IN CreatedBy INT)
+BEGIN
+  INSERT INTO TblWorkflowMaster (CenterID, Name, AttributeName, ModuleName, ValueType, MinValue, `MaxValue`, FixedValue,
+    ApprovalType, Active, CreatedDate, CreatedBy)
+  VALUES (CenterID, Name, AttributeName, ModuleName, ValueType, MinValue, `MaxValue`, FixedValue, ApprovalType,
+    IFNULL(Active, 1), CreatedDate, CreatedBy);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS InsertWorkflowMasterLinking;
+DELIMITER $$
+CREATE PROCEDURE InsertWorkflowMasterLinking(IN WorkflowID INT, IN ApprovedBy INT, IN Seq SMALLINT, IN Active TINYINT)
+BEGIN
+  INSERT INTO TblWorkflowMasterLinking (WorkflowID, ApprovedBy, Seq, Active) VALUES (WorkflowID, ApprovedBy, Seq, IFNULL(Active, 1));
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
 -- The active rules of a centre for a module, one row per approver.
 DROP PROCEDURE IF EXISTS proc_Workflow_GetAll_Center;
 DELIMITER $$

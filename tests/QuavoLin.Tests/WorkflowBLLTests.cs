@@ -105,11 +105,20 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
-        public void EligibleWorkflow_MatchesBillDiscountAgainstRuleRangeAndReturnsItsApprovers()
+        public void SetUpRule_ThenBillDiscountInItsRangeNeedsItsApprovers()
         {
-            Sql("INSERT INTO TblWorkflowMaster (CenterID, Name, AttributeName, MinValue, `MaxValue`, ApprovalType, ModuleName, Active) VALUES (@t, 'Big discount', 'discount', 10, 20, 'any', 'billing', 1)");
-            int workflow = Convert.ToInt32(Sql("SELECT MAX(WorkflowID) FROM TblWorkflowMaster WHERE CenterID = @t"));
-            Sql("INSERT INTO TblWorkflowMasterLinking (WorkflowID, ApprovedBy, Seq, Active) VALUES (@p0, 11, 1, 1), (@p0, 12, 2, 1)", workflow);
+            TblWorkflowMaster rule = new TblWorkflowMaster { CenterID = tenant, Name = "Big discount", AttributeName = "Discount", ModuleName = "billing",
+                ValueType = "percent", MinValue = 10, ApprovalType = "any", Active = true, CreatedDate = DateTime.Now, CreatedBy = 1 };
+            Assert.Equal("Max value cannot be empty. ", WorkflowBLL.InsertWorkflowMaster_Validate(rule));
+            rule.MaxValue = 20;
+            Assert.Equal("", WorkflowBLL.InsertWorkflowMaster_Validate(rule));
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                int workflow = WorkflowBLL.InsertWorkflowMaster(tran, rule);
+                WorkflowBLL.InsertWorkflowMasterLinking(tran, new TblWorkflowMasterLinking { WorkflowID = workflow, ApprovedBy = 11, Seq = 1, Active = true });
+                WorkflowBLL.InsertWorkflowMasterLinking(tran, new TblWorkflowMasterLinking { WorkflowID = workflow, ApprovedBy = 12, Seq = 2, Active = true });
+                tran.Commit();
+            }
 
             DataTable approvers = WorkflowBLL.FunGetElligibleWorkflow(tenant, "20", 0, 0, 0m, 0, "billing");
             Assert.Equal(2, approvers.Rows.Count);
