@@ -496,7 +496,7 @@ namespace PRITANIX
                 oParam[2] = new MySqlParameter("@MemberID", SqlDbType.BigInt);
                 oParam[3] = new MySqlParameter("@RequestID", SqlDbType.BigInt);
                 oParam[4] = new MySqlParameter("@RequestType", MySqlDbType.VarChar, 255);
-                oParam[5] = new MySqlParameter("@CurrentDate", SqlDbType.DateTime);
+                oParam[5] = new MySqlParameter("@CurrentDate", MySqlDbType.DateTime);
                 oParam[6] = new MySqlParameter("@Status", MySqlDbType.VarChar);
 
                 oParam[0].Value = oTblWorkflowRequestLog.Id;
