@@ -473,7 +473,7 @@ namespace AldeRix.QuavoLin
         {
 
 
-            string postData = null;
+            string postData = posteddata;
             switch (providerUrl)
             {
                 case "http://sms.provider.example":
