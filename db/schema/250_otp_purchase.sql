@@ -74,3 +74,55 @@ ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS CompanyId VARCHAR(50) NULL;
 ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS CompanyName VARCHAR(200) NULL;
 ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS CenterDate VARCHAR(50) NULL;
 ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS DataDetails LONGTEXT NULL;
+
+-- Products and packages a tenant sells on its web purchase page: price, validity, payment type
+-- (1 = monthly instalments, taken automatically; else paid in full) and number of instalments.
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_tenantid INT NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_basecost DECIMAL(18,2) NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_ValidDays INT NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_paymenttype INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofinstallment INT NOT NULL DEFAULT 1;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
+ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_tenantid INT NULL;
+ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS gym_packageproduct (
+  pack_packageid INT NOT NULL,
+  prod_Id INT NOT NULL,
+  PRIMARY KEY (pack_packageid, prod_Id)
+);
+
+-- Details a buyer enters on the web purchase page; becomes a member (MemberId) once bought.
+CREATE TABLE IF NOT EXISTS Gym_MemberCommon_WebPurchase (
+  id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS TenantId INT NOT NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS CompanyId INT NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_Firstname VARCHAR(100) NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_Lastname VARCHAR(100) NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_MobileNo VARCHAR(50) NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_Emailaddress VARCHAR(200) NULL;
+ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS MemberId INT NULL;
+
+-- A member's photo file extension and client rep (the user who looks after the member).
+ALTER TABLE gym_memberCommon MODIFY meco_Commonid INT NOT NULL AUTO_INCREMENT;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ImageExtension VARCHAR(10) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ClientRep INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_CreatedDate DATETIME NULL;
+
+-- Follow-ups of a failed web transaction.
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_MemberType VARCHAR(50) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CallResponse VARCHAR(100) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Convertibility VARCHAR(50) NULL;
+ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CreatedDate DATETIME NULL;
+
+-- Errors of web payments.
+CREATE TABLE IF NOT EXISTS WebPurchase_ErrorLog (
+  Id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS MerchantReferenceID VARCHAR(100) NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS MshedulePaymentid VARCHAR(50) NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS Memberid INT NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS Tenantid INT NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS ErrorDetails LONGTEXT NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedBy VARCHAR(50) NULL;
+ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
