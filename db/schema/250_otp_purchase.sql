@@ -4,7 +4,7 @@
 -- What the OTP SMS reads of the member: language (1 = English) and type (member, enquiry, trial).
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Emailaddress VARCHAR(200) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LanguageId INT NOT NULL DEFAULT 1;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Type VARCHAR(20) NOT NULL DEFAULT 'member';
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Type VARCHAR(50) NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_TenantName VARCHAR(200) NULL;
 
 -- The fixed (non-editable) SMS and e-mail texts of the OTP messages, by template id

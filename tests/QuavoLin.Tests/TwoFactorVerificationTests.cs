@@ -25,7 +25,7 @@ namespace QuavoLin.Tests
         {
             lock (rnd) tenant = 300000 + rnd.Next(300000);
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
-            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo) VALUES (@t, @t, 'Ann', 'Member', '9876543210')");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo, meco_Type) VALUES (@t, @t, 'Ann', 'Member', '9876543210', 'member')");
             Sql("INSERT INTO otp_template (emstp_TemplateId, emstp_For, emstp_text) VALUES (@t, 'sms', 'Dear FIRSTNAME, your CLUBNAME code is OTPCODE')");
         }
 
