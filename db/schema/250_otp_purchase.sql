@@ -126,3 +126,36 @@ ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS Tenantid INT NULL;
 ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS ErrorDetails LONGTEXT NULL;
 ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedBy VARCHAR(50) NULL;
 ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
+
+-- What an upgrade reads of a product: sessions, usable days, days before which it may not be
+-- upgraded, and its taxes (a JSON list of CylaRio TaxDetails: name, percent, taxtype).
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_usabledays INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_sessions INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_upgradelockingdays INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_status VARCHAR(20) NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_taxdata TEXT NULL;
+
+-- Upgrades done: which member product became which.
+CREATE TABLE IF NOT EXISTS gym_upgrade (
+  updg_Id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS upgd_TenantId INT NOT NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_MemberProductInfoFrom INT NOT NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_MemberProductInfoTo INT NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_UpgradeDate DATETIME NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_CreatedDate DATETIME NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_CreatedBy INT NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_memberId INT NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS updg_upgradetype VARCHAR(20) NULL;
+ALTER TABLE gym_upgrade ADD COLUMN IF NOT EXISTS Updg_Billed_At_Center INT NULL;
+
+-- Member products moved from one member to another.
+CREATE TABLE IF NOT EXISTS gym_transferhistory (
+  trhi_Id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS From_MemberProductInfoID INT NOT NULL;
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS To_MemberProductInfoID INT NOT NULL;
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS TransferFrom_MemberId INT NOT NULL;
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS TransferTo_MemberId INT NOT NULL;
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS CreatedBy_Userid INT NULL;
+ALTER TABLE gym_transferhistory ADD COLUMN IF NOT EXISTS TransferDate DATETIME NULL;
