@@ -1,27 +1,26 @@
 -- The web purchase page (006 QuavoLin.WebPurchase through 009 AldeRix.VelneVik.Util.Util_WebPurchaseDAL).
 
--- What a tenant sells on the web (all types or one): its products, then the items of its packages
--- (rows of a package together; TotalCost of a package row is the package's), with the product types on offer.
+-- What a tenant sells on the web (all types or one): its products, then the items of its packages at
+-- their prices in the package (rows of a package together, TotalCost the package's), with the
+-- product types on offer.
 DROP PROCEDURE IF EXISTS WebPurchase_GetProducts;
 DELIMITER $$
 CREATE PROCEDURE WebPurchase_GetProducts(IN tenantid INT, IN productType VARCHAR(20), IN CurrentDate VARCHAR(50))
 BEGIN
   SELECT 0 AS pack_PackageID, NULL AS Pack_Name, p.prod_Id AS prod_Productid, p.prod_name AS Prod_Name,
-    p.prod_type AS Prod_type, t.prty_name AS Prod_typeName, p.prod_ValidDays AS Prod_ValidDays, p.prod_paymenttype,
+    p.prod_type AS Prod_type, t.prty_name AS Prod_typeName, p.prod_validdays AS Prod_ValidDays, p.prod_paymenttype,
     p.prod_noofinstallment AS Installment, p.prod_basecost, p.prod_basecost AS TotalCost,
     ROUND(p.prod_basecost / p.prod_noofinstallment, 2) AS CostPerMonth,
     CASE WHEN p.prod_paymenttype = 1 THEN 'Monthly (Auto)' ELSE 'Full Month' END AS PaymentType
   FROM gym_product p LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
   WHERE p.prod_tenantid = tenantid AND p.prod_showonwebsite = 1 AND (productType = 'All' OR p.prod_type = productType)
   UNION ALL
-  SELECT k.pack_packageid, k.pack_name, p.prod_Id, p.prod_name, p.prod_type, t.prty_name, p.prod_ValidDays, p.prod_paymenttype,
-    p.prod_noofinstallment, p.prod_basecost,
-    (SELECT SUM(ip.prod_basecost) FROM gym_packageproduct ipp JOIN gym_product ip ON ip.prod_Id = ipp.prod_Id WHERE ipp.pack_packageid = k.pack_packageid),
-    ROUND(p.prod_basecost / p.prod_noofinstallment, 2),
+  SELECT k.pack_packageid, k.pack_name, p.prod_Id, p.prod_name, p.prod_type, t.prty_name, p.prod_validdays, p.prod_paymenttype,
+    p.prod_noofinstallment, pp.pp_Price, k.pack_Total, ROUND(pp.pp_Price / p.prod_noofinstallment, 2),
     CASE WHEN p.prod_paymenttype = 1 THEN 'Monthly (Auto)' ELSE 'Full Month' END
   FROM gym_package k
-  JOIN gym_packageproduct pp ON pp.pack_packageid = k.pack_packageid
-  JOIN gym_product p ON p.prod_Id = pp.prod_Id
+  JOIN gym_packageproduct pp ON pp.pp_PackageId = k.pack_packageid
+  JOIN gym_product p ON p.prod_Id = pp.pp_ProductId
   LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
   WHERE k.pack_tenantid = tenantid AND k.pack_showonwebsite = 1 AND (productType = 'All' OR p.prod_type = productType)
   ORDER BY pack_PackageID, prod_Productid;

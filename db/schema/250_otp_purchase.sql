@@ -76,20 +76,24 @@ ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS CenterDate VARCHAR(50) NULL;
 ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS DataDetails LONGTEXT NULL;
 
 -- Products and packages a tenant sells on its web purchase page: price, validity, payment type
--- (1 = monthly instalments, taken automatically; else paid in full) and number of instalments.
+-- (1 = monthly instalments, taken automatically; else paid in full) and number of instalments; a
+-- package's total and the price of each of its products in it.
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_tenantid INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_basecost DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_ValidDays INT NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_validdays INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_paymenttype INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofinstallment INT NOT NULL DEFAULT 1;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_tenantid INT NULL;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gym_packageproduct (
-  pack_packageid INT NOT NULL,
-  prod_Id INT NOT NULL,
-  PRIMARY KEY (pack_packageid, prod_Id)
+  pp_PackageId INT NOT NULL,
+  pp_ProductId INT NOT NULL,
+  pp_Price DECIMAL(18,2) NOT NULL DEFAULT 0,
+  PRIMARY KEY (pp_PackageId, pp_ProductId)
 );
+ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_Total DECIMAL(18,2) NOT NULL DEFAULT 0;
+ALTER TABLE gym_packageproduct ADD COLUMN IF NOT EXISTS pp_Price DECIMAL(18,2) NOT NULL DEFAULT 0;
 
 -- Details a buyer enters on the web purchase page; becomes a member (MemberId) once bought.
 CREATE TABLE IF NOT EXISTS Gym_MemberCommon_WebPurchase (
@@ -130,7 +134,7 @@ ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedDate DATETIME N
 -- What an upgrade reads of a product: sessions, usable days, days before which it may not be
 -- upgraded, and its taxes (a JSON list of CylaRio TaxDetails: name, percent, taxtype).
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_usabledays INT NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_sessions INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofsessions INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_upgradelockingdays INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_status VARCHAR(20) NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_taxdata TEXT NULL;
