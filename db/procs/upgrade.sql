@@ -35,7 +35,7 @@ DELIMITER $$
 CREATE PROCEDURE Proc_GetProductAndCampaignForUpgrade(IN par_tenantid INT, IN par_productid INT, IN par_productamount DECIMAL(18,2),
   IN par_prod_type INT, IN par_SingleProductId INT, IN Par_SingleCampaignID INT, IN par_UpgradeDate DATETIME)
 BEGIN
-  SELECT p.prod_Id AS prod_productid, p.prod_name, p.prod_basecost, p.prod_validdays,
+  SELECT p.prod_Id AS prod_productid, p.prod_name, p.prod_basecost, IFNULL(p.prod_ValidDays, 0) AS prod_validdays,
     p.prod_usabledays, p.prod_noofsessions AS prod_sessions, p.prod_status, '' AS prod_description, p.prod_type, 0 AS prod_createdby,
     0 AS prod_updatedby, '' AS prod_createddate, '' AS prod_updateddate, 0 AS prod_max_freezing_day, 0 AS prod_min_freezing_day,
     0 AS prod_transferable, '' AS prod_oldproductid, 0 AS prod_reciprocitydays, '' AS prod_category, 0 AS prod_sessionduration,

@@ -8,19 +8,19 @@ DELIMITER $$
 CREATE PROCEDURE WebPurchase_GetProducts(IN tenantid INT, IN productType VARCHAR(20), IN CurrentDate VARCHAR(50))
 BEGIN
   SELECT 0 AS pack_PackageID, NULL AS Pack_Name, p.prod_Id AS prod_Productid, p.prod_name AS Prod_Name,
-    p.prod_type AS Prod_type, t.prty_name AS Prod_typeName, p.prod_validdays AS Prod_ValidDays, p.prod_paymenttype,
+    p.prod_type AS Prod_type, t.prty_name AS Prod_typeName, p.prod_ValidDays AS Prod_ValidDays, p.prod_paymenttype,
     p.prod_noofinstallment AS Installment, p.prod_basecost, p.prod_basecost AS TotalCost,
     ROUND(p.prod_basecost / p.prod_noofinstallment, 2) AS CostPerMonth,
     CASE WHEN p.prod_paymenttype = 1 THEN 'Monthly (Auto)' ELSE 'Full Month' END AS PaymentType
   FROM gym_product p LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
   WHERE p.prod_tenantid = tenantid AND p.prod_showonwebsite = 1 AND (productType = 'All' OR p.prod_type = productType)
   UNION ALL
-  SELECT k.pack_packageid, k.pack_name, p.prod_Id, p.prod_name, p.prod_type, t.prty_name, p.prod_validdays, p.prod_paymenttype,
-    p.prod_noofinstallment, pp.pp_Price, k.pack_Total, ROUND(pp.pp_Price / p.prod_noofinstallment, 2),
+  SELECT k.pack_packageid, k.pack_name, p.prod_Id, p.prod_name, p.prod_type, t.prty_name, p.prod_ValidDays, p.prod_paymenttype,
+    p.prod_noofinstallment, pp.Price, k.pack_Total, ROUND(pp.Price / p.prod_noofinstallment, 2),
     CASE WHEN p.prod_paymenttype = 1 THEN 'Monthly (Auto)' ELSE 'Full Month' END
   FROM gym_package k
-  JOIN gym_packageproduct pp ON pp.pp_PackageId = k.pack_packageid
-  JOIN gym_product p ON p.prod_Id = pp.pp_ProductId
+  JOIN gym_packageproduct pp ON pp.pack_packageid = k.pack_packageid
+  JOIN gym_product p ON p.prod_Id = pp.prod_Id
   LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
   WHERE k.pack_tenantid = tenantid AND k.pack_showonwebsite = 1 AND (productType = 'All' OR p.prod_type = productType)
   ORDER BY pack_PackageID, prod_Productid;

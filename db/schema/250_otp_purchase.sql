@@ -80,20 +80,19 @@ ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS DataDetails LONGTEXT NULL;
 -- package's total and the price of each of its products in it.
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_tenantid INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_basecost DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_validdays INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_ValidDays INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_paymenttype INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofinstallment INT NOT NULL DEFAULT 1;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_tenantid INT NULL;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
-CREATE TABLE IF NOT EXISTS gym_packageproduct (
-  pp_PackageId INT NOT NULL,
-  pp_ProductId INT NOT NULL,
-  pp_Price DECIMAL(18,2) NOT NULL DEFAULT 0,
-  PRIMARY KEY (pp_PackageId, pp_ProductId)
-);
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_Total DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_packageproduct ADD COLUMN IF NOT EXISTS pp_Price DECIMAL(18,2) NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS gym_packageproduct (
+  pack_packageid INT NOT NULL,
+  prod_Id INT NOT NULL,
+  PRIMARY KEY (pack_packageid, prod_Id)
+);
+ALTER TABLE gym_packageproduct ADD COLUMN IF NOT EXISTS Price DECIMAL(18,2) NOT NULL DEFAULT 0;
 
 -- Details a buyer enters on the web purchase page; becomes a member (MemberId) once bought.
 CREATE TABLE IF NOT EXISTS Gym_MemberCommon_WebPurchase (

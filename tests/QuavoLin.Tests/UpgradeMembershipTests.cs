@@ -25,7 +25,7 @@ namespace QuavoLin.Tests
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Type) VALUES (@t, @t, 'Ann', 'member')");
             Sql("INSERT INTO gym_producttype (prty_Id, prty_name) VALUES (@t * 10 + 1, 'Membership')");
-            Sql(@"INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_validdays, prod_noofsessions, prod_taxdata) VALUES
+            Sql(@"INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_noofsessions, prod_taxdata) VALUES
                 (@t * 10 + 1, 'Silver', @t * 10 + 1, @t, 8000, 365, 20, NULL),
                 (@t * 10 + 2, 'Gold', @t * 10 + 1, @t, 12000, 365, 30, '[{""name"":""VAT"",""percent"":5,""taxtype"":""VAT""}]')");
             Sql(@"INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_BaseCost, Mepi_ActualAmount, Mepi_Status,

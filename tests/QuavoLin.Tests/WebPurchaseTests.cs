@@ -21,14 +21,14 @@ namespace QuavoLin.Tests
             repA = tenant + 2000000; repB = tenant + 3000000;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO gym_producttype (prty_Id, prty_name) VALUES (@t * 10 + 1, 'Membership'), (@t * 10 + 2, 'PT')");
-            Sql(@"INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_validdays, prod_paymenttype, prod_noofinstallment, prod_showonwebsite) VALUES
+            Sql(@"INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_paymenttype, prod_noofinstallment, prod_showonwebsite) VALUES
                 (@t * 10 + 1, 'Gold 12M', @t * 10 + 1, @t, 12000, 365, 1, 12, 1),
                 (@t * 10 + 2, 'PT 10', @t * 10 + 2, @t, 5000, 90, 0, 1, 1),
                 (@t * 10 + 3, 'Staff only', @t * 10 + 1, @t, 100, 30, 0, 1, 0),
                 (@t * 10 + 4, 'Swim', @t * 10 + 1, @t, 3500, 90, 0, 1, 0),
                 (@t * 10 + 5, 'Spa', @t * 10 + 2, @t, 2500, 90, 0, 1, 0)");
             Sql("INSERT INTO gym_package (pack_packageid, pack_name, pack_tenantid, pack_showonwebsite, pack_Total) VALUES (@t, 'Swim and Spa', @t, 1, 5000)");
-            Sql("INSERT INTO gym_packageproduct (pp_PackageId, pp_ProductId, pp_Price) VALUES (@t, @t * 10 + 4, 3000), (@t, @t * 10 + 5, 2000)");
+            Sql("INSERT INTO gym_packageproduct (pack_packageid, prod_Id, Price) VALUES (@t, @t * 10 + 4, 3000), (@t, @t * 10 + 5, 2000)");
         }
 
         public void Dispose()
@@ -39,7 +39,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
             Sql("DELETE FROM Users WHERE UserId IN (@t + 2000000, @t + 3000000)");
-            Sql("DELETE FROM gym_packageproduct WHERE pp_PackageId = @t");
+            Sql("DELETE FROM gym_packageproduct WHERE pack_packageid = @t");
             Sql("DELETE FROM gym_package WHERE pack_packageid = @t");
             Sql("DELETE FROM gym_product WHERE prod_tenantid = @t");
             Sql("DELETE FROM gym_producttype WHERE prty_Id IN (@t * 10 + 1, @t * 10 + 2)");
