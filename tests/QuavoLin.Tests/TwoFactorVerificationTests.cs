@@ -19,11 +19,11 @@ namespace QuavoLin.Tests
     {
         const int Port = 18055;
         readonly int tenant;
-        static readonly Random rnd = new Random();
+        static readonly Random rnd = new Random(Guid.NewGuid().GetHashCode());
 
         public TwoFactorVerificationTests()
         {
-            lock (rnd) tenant = 300000 + rnd.Next(300000);
+            lock (rnd) tenant = 2500000 + rnd.Next(33000);
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo, meco_Type) VALUES (@t, @t, 'Ann', 'Member', '9876543210', 'member')");
             Sql("INSERT INTO otp_template (emstp_TemplateId, emstp_For, emstp_text) VALUES (@t, 'sms', 'Dear FIRSTNAME, your CLUBNAME code is OTPCODE')");

@@ -16,11 +16,11 @@ namespace QuavoLin.Tests
     {
         readonly int tenant, silver, gold, mepi;
         readonly DateTime activated = DateTime.Today.AddDays(-10);
-        static readonly Random rnd = new Random();
+        static readonly Random rnd = new Random(Guid.NewGuid().GetHashCode());
 
         public UpgradeMembershipTests()
         {
-            lock (rnd) tenant = 300000 + rnd.Next(300000);
+            lock (rnd) tenant = 2566000 + rnd.Next(33000);
             silver = tenant * 10 + 1; gold = tenant * 10 + 2;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Type) VALUES (@t, @t, 'Ann', 'member')");

@@ -12,13 +12,13 @@ namespace QuavoLin.Tests
     public class WebPurchaseTests : IDisposable
     {
         readonly int tenant, membership, pt, repA, repB;
-        static readonly Random rnd = new Random();
+        static readonly Random rnd = new Random(Guid.NewGuid().GetHashCode());
 
         public WebPurchaseTests()
         {
-            lock (rnd) tenant = 300000 + rnd.Next(300000);
+            lock (rnd) tenant = 2533000 + rnd.Next(33000);
             membership = tenant * 10 + 1; pt = tenant * 10 + 2;
-            repA = tenant + 2000000; repB = tenant + 3000000;
+            repA = tenant * 10 + 1; repB = tenant * 10 + 2;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
             Sql("INSERT INTO gym_producttype (prty_Id, prty_name) VALUES (@t * 10 + 1, 'Membership'), (@t * 10 + 2, 'PT')");
             Sql(@"INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_paymenttype, prod_noofinstallment, prod_showonwebsite) VALUES
@@ -38,7 +38,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
-            Sql("DELETE FROM Users WHERE UserId IN (@t + 2000000, @t + 3000000)");
+            Sql("DELETE FROM Users WHERE UserId IN (@t * 10 + 1, @t * 10 + 2)");
             Sql("DELETE FROM gym_packageproduct WHERE pack_packageid = @t");
             Sql("DELETE FROM gym_package WHERE pack_packageid = @t");
             Sql("DELETE FROM gym_product WHERE prod_tenantid = @t");
@@ -94,9 +94,9 @@ namespace QuavoLin.Tests
         [Fact]
         public void BuyerOfAWebPurchase_BecomesAMemberWithTheNextClientRep()
         {
-            Sql("INSERT INTO Users (UserId, UserName, CompanyId) VALUES (@t + 2000000, 'Rep A', 1), (@t + 3000000, 'Rep B', 1)");
-            Sql("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@t + 2000000, @t), (@t + 3000000, @t)");
-            Sql("INSERT INTO gym_memberCommon (meco_tenantId, meco_FirstName, meco_ClientRep) VALUES (@t, 'Old', @t + 2000000)");
+            Sql("INSERT INTO Users (UserId, UserName, CompanyId) VALUES (@t * 10 + 1, 'Rep A', 1), (@t * 10 + 2, 'Rep B', 1)");
+            Sql("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@t * 10 + 1, @t), (@t * 10 + 2, @t)");
+            Sql("INSERT INTO gym_memberCommon (meco_tenantId, meco_FirstName, meco_ClientRep) VALUES (@t, 'Old', @t * 10 + 1)");
             Sql("INSERT INTO Gym_MemberCommon_WebPurchase (TenantId, CompanyId, meco_Firstname, meco_Lastname, meco_MobileNo) VALUES (@t, 1, 'Web', 'Buyer', '9123456780')");
             string id = Convert.ToString(Scalar("SELECT MAX(id) FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t"));
 
