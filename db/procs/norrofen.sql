@@ -15,6 +15,9 @@ BEGIN
   WHERE PRM_TenantID = p_TenantId
     AND FIND_IN_SET(TRIM(PRM_Class), REPLACE(p_Class, ' ', '')) > 0
   ORDER BY PRM_Id;
+  -- Second table (006 ClsMemberBilling.SetGlobalParameters): a row when the tenant has refunds on.
+  SELECT PRM_Id FROM gym_Parameters
+  WHERE PRM_TenantID = p_TenantId AND PRM_Class = 'refund' AND PRM_Value = 'yes' AND prm_Status = 'Active';
 END$$
 
 -- Helper.FunSetAutoAssignee_ByType (inside the caller's transaction).

@@ -97,23 +97,30 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS GetNextNumberForBillsandPayment$$
--- The next bill number of the tenant in the financial year that starts on `date`.
+-- The next bill number of the tenant in the financial year that starts on `date`, with the tenant's
+-- numbering settings (006's clsgym reads IsGstEnabled, CompanyId, tent_Prefix).
 CREATE PROCEDURE GetNextNumberForBillsandPayment(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
 BEGIN
-  SELECT COUNT(*) + 1 FROM gym_billing WHERE Bill_TenantId = tenantid AND Bill_CreatedDate >= `date` AND Bill_CreatedDate < DATE_ADD(`date`, INTERVAL 1 YEAR);
+  SELECT n.NextNumber, IFNULL(t.tent_IsGstEnabled, 0) AS IsGstEnabled, t.tent_CompanyId AS CompanyId, t.tent_Prefix
+  FROM (SELECT COUNT(*) + 1 AS NextNumber FROM gym_billing WHERE Bill_TenantId = tenantid AND Bill_CreatedDate >= `date` AND Bill_CreatedDate < DATE_ADD(`date`, INTERVAL 1 YEAR)) n
+  LEFT JOIN tenant t ON t.tent_tenantId = tenantid;
 END$$
 
 DROP PROCEDURE IF EXISTS GetNextNumberForReceiptMaster$$
 CREATE PROCEDURE GetNextNumberForReceiptMaster(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
 BEGIN
-  SELECT COUNT(*) + 1 FROM gym_billingreceipt WHERE Bire_TenantId = tenantid AND Bire_ReceiptDate >= `date` AND Bire_ReceiptDate < DATE_ADD(`date`, INTERVAL 1 YEAR);
+  SELECT n.NextNumber, IFNULL(t.tent_IsGstEnabled, 0) AS IsGstEnabled, t.tent_CompanyId AS CompanyId, t.tent_Prefix
+  FROM (SELECT COUNT(*) + 1 AS NextNumber FROM gym_billingreceipt WHERE Bire_TenantId = tenantid AND Bire_ReceiptDate >= `date` AND Bire_ReceiptDate < DATE_ADD(`date`, INTERVAL 1 YEAR)) n
+  LEFT JOIN tenant t ON t.tent_tenantId = tenantid;
 END$$
 
 DROP PROCEDURE IF EXISTS GetNextNumberForReceiptLinkMaster$$
 CREATE PROCEDURE GetNextNumberForReceiptLinkMaster(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
 BEGIN
-  SELECT COUNT(*) + 1 FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
-  WHERE p.Bipy_tenantId = tenantid AND b.Bill_CreatedDate >= `date` AND b.Bill_CreatedDate < DATE_ADD(`date`, INTERVAL 1 YEAR);
+  SELECT n.NextNumber, IFNULL(t.tent_IsGstEnabled, 0) AS IsGstEnabled, t.tent_CompanyId AS CompanyId, t.tent_Prefix
+  FROM (SELECT COUNT(*) + 1 AS NextNumber FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
+        WHERE p.Bipy_tenantId = tenantid AND b.Bill_CreatedDate >= `date` AND b.Bill_CreatedDate < DATE_ADD(`date`, INTERVAL 1 YEAR)) n
+  LEFT JOIN tenant t ON t.tent_tenantId = tenantid;
 END$$
 
 DROP PROCEDURE IF EXISTS gym_billing_insert$$
@@ -292,6 +299,12 @@ DROP PROCEDURE IF EXISTS UpdateMemberBillingInfoAll$$
 CREATE PROCEDURE UpdateMemberBillingInfoAll(IN MemberId INT, IN BillingId INT, IN TenantId INT, IN BillAtId INT, IN BillForId INT, IN MemberProductInfoId INT)
 BEGIN
   UPDATE gym_memberCommon m SET m.meco_LastBillId = BillingId, m.meco_BillAtId = BillAtId WHERE m.meco_Commonid = MemberId;
+  -- 006's membership bill refreshes the bill's and the member's balances through this call only.
+  UPDATE gym_billing b SET b.Bill_Balance = b.Bill_Amount + b.Bill_AdditionalAmount -
+    (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p WHERE p.Bipy_BillNo = b.Bill_BillingID
+       AND LOWER(IFNULL(p.Bipy_ChequeStatus, '')) NOT IN ('bounced', 'cancelled'))
+  WHERE b.Bill_BillingID = BillingId;
+  CALL UpdateBalance_InMemberEnrollment(MemberId);
 END$$
 
 DROP PROCEDURE IF EXISTS FunUpdateMemberStatus$$

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using AldeRix.CylaRio;
+using AldeRix.QuavoLin;
+using AldeRix.VelneVik;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+namespace QuavoLin.Tests
+{
+    /// <summary>
+    /// 006's billing jobs (purchase.SaveBill over ClsMemberBilling, OfflineBillingBLL's upload) on
+    /// MariaDB, called as the web front end calls them. Each test class instance works on a tenant of
+    /// its own, which it removes afterwards.
+    /// </summary>
+    public class MemberBillingTests : IDisposable
+    {
+        readonly int tenant, member;
+        readonly DateTime day = DateTime.Today;
+        static readonly Random rnd = new Random();
+
+        public MemberBillingTests()
+        {
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/purchase.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current.Session["UserID"] = 7;
+            HttpContext.Current.Session["Centralized"] = "false";
+
+            lock (rnd) tenant = 100000 + rnd.Next(400000);
+            member = tenant * 10;
+            Sql("INSERT INTO tenant (tent_tenantId, tent_TenantName, tent_Name, tent_Timezone, tent_Currency) VALUES (@t, 'Test club', 'Test club', 'UTC', 'INR')");
+            foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
+                Sql("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@t, '" + kind + "', MAKEDATE(YEAR(CURDATE()), 1), 0, 1)");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@t * 10, @t, 'Asha', 'Rao')");
+        }
+
+        public void Dispose()
+        {
+            foreach (string del in new[] {
+                "DELETE FROM revenue_recognition WHERE BillNo IN (SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t)",
+                "DELETE FROM gym_billinglink WHERE Libi_TenantId = @t",
+                "DELETE FROM gym_billingreceiptlink WHERE Birl_TenantId = @t",
+                "DELETE FROM gym_billingpayment WHERE Bipy_tenantId = @t",
+                "DELETE FROM gym_billingreceipt WHERE Bire_TenantId = @t",
+                "DELETE FROM gym_billing WHERE Bill_TenantId = @t",
+                "DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t",
+                "DELETE FROM gym_followup WHERE fol_MemberId = @t * 10",
+                "DELETE FROM gym_group WHERE grup_tenantId = @t",
+                "DELETE FROM revenue_closedperiod WHERE rcp_TenantId = @t",
+                "DELETE FROM gym_billsandpaymentsformat WHERE bpf_TenantId = @t",
+                "DELETE FROM gym_Parameters WHERE PRM_TenantID = @t",
+                "DELETE FROM gym_memberCommon WHERE meco_tenantId = @t",
+                "DELETE FROM tenant WHERE tent_tenantId = @t" })
+                Sql(del);
+        }
+
+        object Scalar(string sql, params object[] values)
+        {
+            using (MySqlConnection c = DataProvider.GetConnection())
+            {
+                c.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, c);
+                cmd.Parameters.AddWithValue("@t", tenant);
+                for (int i = 0; i < values.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        void Sql(string sql, params object[] values) { Scalar(sql, values); }
+
+        /// <summary>A membership of "price" paid "paid" in cash, as the purchase page posts it.</summary>
+        BillingModel MembershipBill(decimal price, decimal paid)
+        {
+            return new BillingModel
+            {
+                Companyid = 1,
+                ClsBillingData = new ClsBillingData
+                {
+                    CurrentDateTime = day, Purchasedate = day, Enquirydate = day,
+                    Tenantid = tenant, BillAtId = tenant, BillForId = tenant, Memberid = member, Userid = 7,
+                    BillType = "membership", BillingAmt = price.ToString(), membershiptotal = price.ToString(),
+                    Additionalpaymentamt = "0", ReceiptAmtPaid = paid.ToString(), Balance = price - paid,
+                    productselected = "", hidcompulsoryfield = "", ReceiptComments = "", createdByName = "tester", posdecimal = 2
+                },
+                ClsMembershipData = new[]
+                {
+                    new ClsMembershipData
+                    {
+                        Productid = "11", Mepi_ProductID = "11", ProductName = "Gold 3 months", Producttype = "1", Mepi_ProdType = "1",
+                        Mepi_tenantId = tenant.ToString(), mepi_MemberId = member.ToString(), Mepi_packageId = "0", Mepi_CampaignID = "0", campaignid = "0",
+                        Actdate = day.ToString("dd-MMM-yyyy"), Mepi_ActivationDate = day.ToString("dd-MMM-yyyy"),
+                        Expdate = day.AddMonths(3).AddDays(-1).ToString("dd-MMM-yyyy"), Mepi_ExpiryDate = day.AddMonths(3).AddDays(-1).ToString("dd-MMM-yyyy"),
+                        Validdays = "90", Mepi_ProdValidDays = "90", Mepi_NoOfSession = "0",
+                        basecost = price.ToString(), netcost = price.ToString(), Mepi_BaseCost = price.ToString(), Mepi_ActualAmount = price.ToString(),
+                        Mepi_DiscountAmount = "0", Mepi_DiscountPercent = "0", Mepi_Status = "1", Mepi_CreatedBy = "7", Rowid = "1",
+                        taxdetails = new List<TaxDetails>()
+                    }
+                },
+                ClsFollowupData = new ClsFollowupData
+                {
+                    followuptype = "Balance Payment", followupstatus = "open", callcomments = "balance to collect",
+                    followupdate = day.ToString("dd-MMM-yyyy"), nextfollowupdate = day.AddDays(7).ToString("dd-MMM-yyyy"), assignto = "7"
+                },
+                ClsPaymentData = new[]
+                {
+                    new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = paid.ToString(), Bipy_PaymentType = "cash", Bipy_ChequeStatus = "cleared" }
+                }
+            };
+        }
+
+        /// <summary>
+        /// The purchase page's membership bill: 900 paid 600 in cash (the club lets a balance up to
+        /// 500 run) gives one bill with a balance of 300, the running membership linked to it, the
+        /// payment with its receipt, the balance follow-up, the member's balance and status, and
+        /// the revenue spread over the months it runs.
+        /// </summary>
+        [Fact]
+        public void SaveBill_MembershipBill_SavesBillReceiptPaymentAndRevenue()
+        {
+            Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, PRM_TenantID) VALUES ('minsuspendbalance', '500', @t)");
+            string result = AldeRix.QuavoLin.purchase.SaveBill(MembershipBill(900m, 600m));
+
+            Assert.True(result.Contains("\"success\":\"true\""), result);
+            object bill = Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t");
+            Assert.Contains("\"billno\":\"" + bill + "\"", result);
+            Assert.Equal(300m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(1, Scalar("SELECT m.Mepi_Status FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", bill));
+            Assert.Equal(day.AddDays(89), Scalar("SELECT m.Mepi_ExpiryDate FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0 AND m.Mepi_ProductID = 11", bill));
+            Assert.Equal(600m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId WHERE p.Bipy_BillNo = @p0", bill));
+            Assert.Equal(300m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+            Assert.Equal("Active", Scalar("SELECT meco_Status FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+            Assert.NotEqual(0L, Scalar("SELECT COUNT(*) FROM gym_followup WHERE fol_MemberId = @p0 AND fol_Type = 'Balance Payment'", member));
+            Assert.Equal(900m, Scalar("SELECT SUM(RecognizedValue) FROM revenue_recognition WHERE BillNo = @p0", bill));
+        }
+    }
+}
