@@ -42,4 +42,22 @@ BEGIN
     tenant INT PATH '$.Libi_TenantId', mepi INT PATH '$.Libi_memberProductInfoId', bill INT PATH '$.Libi_BillingId')) j;
 END$$
 
+DROP PROCEDURE IF EXISTS Billing_UpdateOfflineMappings$$
+-- Stores the offline till's ids against the server's bill and receipt of the tenant.
+CREATE PROCEDURE Billing_UpdateOfflineMappings(IN bill_billingid INT, IN bill_offlineid INT, IN bire_receiptid INT, IN bire_offlineid INT, IN tenantid INT)
+BEGIN
+  UPDATE gym_billing b SET b.Bill_OfflineId = bill_offlineid WHERE b.Bill_BillingID = bill_billingid AND b.Bill_TenantId = tenantid;
+  UPDATE gym_billingreceipt r SET r.Bire_OfflineId = bire_offlineid WHERE r.Bire_ReceiptId = bire_receiptid AND r.Bire_TenantId = tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS Billing_CheckOfflineIdMapping$$
+-- The server's bill (and its mapped receipt) that an offline id of the tenant was saved as.
+CREATE PROCEDURE Billing_CheckOfflineIdMapping(IN tenantid INT, IN tablename VARCHAR(50), IN offlineid VARCHAR(50))
+BEGIN
+  SELECT b.Bill_BillingID AS bill_billingid, IFNULL(MAX(r.Bire_ReceiptId), 0) AS bire_receiptid
+  FROM gym_billing b LEFT JOIN gym_billingreceipt r ON r.Bire_BillNo = b.Bill_BillingID AND r.Bire_OfflineId IS NOT NULL
+  WHERE tablename = 'billing' AND b.Bill_TenantId = tenantid AND b.Bill_OfflineId = offlineid
+  GROUP BY b.Bill_BillingID;
+END$$
+
 DELIMITER ;

@@ -139,5 +139,34 @@ namespace QuavoLin.Tests
             Assert.NotEqual(0L, Scalar("SELECT COUNT(*) FROM gym_followup WHERE fol_MemberId = @p0 AND fol_Type = 'Balance Payment'", member));
             Assert.Equal(900m, Scalar("SELECT SUM(RecognizedValue) FROM revenue_recognition WHERE BillNo = @p0", bill));
         }
+        /// <summary>
+        /// The offline till's upload of a payment on a bill: not yet mapped, it is saved with its
+        /// receipt against the bill (balances refreshed); once the ids are mapped, a resend is
+        /// answered with the same bill and receipt and nothing is saved twice.
+        /// </summary>
+        [Fact]
+        public void OfflineBilling_UploadPayment_SavesReceiptOnceAndMapsIds()
+        {
+            Sql("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Amount, Bill_Balance, Bill_CreatedDate) VALUES (@t, @t * 10, 900, 900, CURDATE())");
+            int bill = Convert.ToInt32(Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t"));
+            BillingModel upload = MembershipBill(900m, 600m);
+            upload.ClsBillingData.Balance = 300m;
+            upload.ClsBillingData.OfflineId = "77";
+            Assert.Equal("", OfflineBillingBLL.Billing_CheckOfflineIdMapping(upload));
+
+            string result = OfflineBillingBLL.SaveBillingPayment(upload, bill);
+
+            Assert.True(result.Contains("\"success\":\"true\""), result);
+            object receipt = Scalar("SELECT Bire_ReceiptId FROM gym_billingreceipt WHERE Bire_BillNo = @p0", bill);
+            Assert.Contains("\"billno\":\"" + bill + "\",\"receiptid\":\"" + receipt + "\"", result);
+            Assert.Equal(600m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId AND r.Birl_ReceiptId = @p0 WHERE p.Bipy_BillNo = @p1", receipt, bill));
+            Assert.Equal(300m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(300m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+
+            Assert.Equal(2, OfflineBillingBLL.Billing_UpdateOfflineMappings(new Dictionary<string, object> {
+                { "bill_billingid", bill }, { "bill_offlineid", 77 }, { "bire_receiptid", receipt }, { "bire_offlineid", 78 }, { "tenantid", tenant } }));
+            Assert.Equal("{\"success\":\"true\",\"message\":\"offline id already exists!\",\"billno\":\"" + bill + "\",\"receiptid\":\"" + receipt + "\"}",
+                OfflineBillingBLL.Billing_CheckOfflineIdMapping(upload));
+        }
     }
 }
