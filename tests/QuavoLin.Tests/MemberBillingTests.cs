@@ -45,6 +45,8 @@ namespace QuavoLin.Tests
             foreach (string del in new[] {
                 "DELETE FROM revenue_recognition WHERE BillNo IN (SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t)",
                 "DELETE FROM gym_billinglink WHERE Libi_TenantId = @t",
+                "DELETE FROM gym_changepaymenthistory WHERE tenantId = @t",
+                "DELETE FROM oracle_invoice_receipt WHERE oir_TenantId = @t",
                 "DELETE FROM gym_billingreceiptlink WHERE Birl_TenantId = @t",
                 "DELETE FROM gym_billingpayment WHERE Bipy_tenantId = @t",
                 "DELETE FROM gym_billingreceipt WHERE Bire_TenantId = @t",
@@ -139,6 +141,64 @@ namespace QuavoLin.Tests
             Assert.NotEqual(0L, Scalar("SELECT COUNT(*) FROM gym_followup WHERE fol_MemberId = @p0 AND fol_Type = 'Balance Payment'", member));
             Assert.Equal(900m, Scalar("SELECT SUM(RecognizedValue) FROM revenue_recognition WHERE BillNo = @p0", bill));
         }
+        /// <summary>
+        /// Rules of the membership bill: under the club's default settings any balance left
+        /// suspends the membership (status 6) and leaves the member inactive; a bill dated in a
+        /// closed accounting month is refused and nothing of it is kept.
+        /// </summary>
+        [Fact]
+        public void SaveBill_BalanceSuspendsMembership_ClosedMonthIsRefused()
+        {
+            string result = AldeRix.QuavoLin.purchase.SaveBill(MembershipBill(900m, 600m));
+            Assert.True(result.Contains("\"success\":\"true\""), result);
+            Assert.Equal(6, Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_tenantId = @t"));
+            Assert.Equal("InActive", Scalar("SELECT meco_Status FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+
+            Sql("INSERT INTO revenue_closedperiod (rcp_TenantId, rcp_Month, rcp_Year) VALUES (@t, @p0, @p1)", day.Month, day.Year);
+            result = AldeRix.QuavoLin.purchase.SaveBill(MembershipBill(900m, 600m));
+            Assert.Equal("{\"success\":\"false\",\"message\":\"Accounting period closed for the selected invoice date.\"}", result);
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_billing WHERE Bill_TenantId = @t"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_memberproductinfo WHERE Mepi_tenantId = @t"));
+        }
+
+        /// <summary>
+        /// The balance payment page (purchase.SaveReceipt): the 300 left on a membership bill is
+        /// paid in cash on a receipt of its own and clears the bill's and the member's balance.
+        /// </summary>
+        [Fact]
+        public void SaveReceipt_BalancePayment_ClearsBillAndMemberBalance()
+        {
+            string result = AldeRix.QuavoLin.purchase.SaveBill(MembershipBill(900m, 600m));
+            int bill = Convert.ToInt32(Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t"));
+            BillingModel payment = MembershipBill(900m, 300m);
+            payment.ClsBillingData.Billid = bill;
+            payment.ClsBillingData.Balance = 0m;
+
+            result = AldeRix.QuavoLin.purchase.SaveReceipt(payment);
+
+            Assert.True(result.Contains("\"success\":\"true\""), result);
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM gym_billingreceipt WHERE Bire_BillNo = @p0", bill));
+            Assert.Equal(300m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId WHERE r.Birl_ReceiptId = (SELECT MAX(Bire_ReceiptId) FROM gym_billingreceipt WHERE Bire_BillNo = @p0)", bill));
+            Assert.Equal(0m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(0m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+        }
+
+        /// <summary>
+        /// A club that asks for its own (external) receipt numbers refuses a payment without one and
+        /// keeps nothing of it.
+        /// </summary>
+        [Fact]
+        public void SaveReceipt_WithoutRequiredExternalReceiptNo_IsRefused()
+        {
+            Sql("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Amount, Bill_Balance, Bill_CreatedDate) VALUES (@t, @t * 10, 900, 900, CURDATE())");
+            Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, PRM_TenantID) VALUES ('ExternalReceiptNo', 'yes', @t)");
+            BillingModel payment = MembershipBill(900m, 900m);
+            payment.ClsBillingData.Billid = Convert.ToInt32(Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t"));
+
+            Assert.Equal("{\"success\":\"false\",\"message\":\"Please provide external Receipt no.\"}", AldeRix.QuavoLin.purchase.SaveReceipt(payment));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM gym_billingreceipt WHERE Bire_TenantId = @t"));
+        }
+
         /// <summary>
         /// The offline till's upload of a payment on a bill: not yet mapped, it is saved with its
         /// receipt against the bill (balances refreshed); once the ids are mapped, a resend is
