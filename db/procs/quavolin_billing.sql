@@ -60,4 +60,52 @@ BEGIN
   GROUP BY b.Bill_BillingID;
 END$$
 
+DROP PROCEDURE IF EXISTS gym_billingadditionalpayment_insert$$
+-- One extra charge of a bill (ClsMemberBilling.SaveAdditionalPayment); returns its id.
+CREATE PROCEDURE gym_billingadditionalpayment_insert(IN adpy_tenantId INT, IN adpy_BillNo INT, IN adpy_Name VARCHAR(200), IN adpy_Type VARCHAR(50),
+  IN adpy_comuteType VARCHAR(50), IN adpy_comuteAmount DECIMAL(18,2), IN adpy_multiplicity VARCHAR(20), IN adpy_status VARCHAR(20),
+  IN adpy_MemberProductGroupID VARCHAR(50), IN adpy_description VARCHAR(1000), IN adpy_ServiceOwner VARCHAR(50), IN adpy_RateServices VARCHAR(50),
+  IN adpy_Comments VARCHAR(1000), IN adpy_discount DECIMAL(18,2), IN adpy_Purchasedate DATETIME)
+BEGIN
+  INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_MemberId, adpy_Name, adpy_Type, adpy_comuteType, adpy_Amount,
+    adpy_multiplicity, adpy_status, adpy_MemberProductGroupID, adpy_description, adpy_ServiceOwner, adpy_RateServices, adpy_Comments,
+    adpy_DiscountAmount, adpy_PurchaseDate)
+  VALUES (adpy_tenantId, adpy_BillNo, (SELECT b.Bill_MemberCommonID FROM gym_billing b WHERE b.Bill_BillingID = adpy_BillNo), adpy_Name, adpy_Type,
+    adpy_comuteType, IFNULL(adpy_comuteAmount, 0), adpy_multiplicity, adpy_status, adpy_MemberProductGroupID, adpy_description, adpy_ServiceOwner,
+    adpy_RateServices, adpy_Comments, IFNULL(adpy_discount, 0), adpy_Purchasedate);
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_OutwardStock_Insert_New$$
+-- Stock given out to members (JSON rows of ClsMemberBilling's outward stock table); returns the rows written.
+CREATE PROCEDURE Proc_OutwardStock_Insert_New(IN p_tvpMemberStockDetails LONGTEXT)
+BEGIN
+  INSERT INTO Stock_Record_Details (MemberId, CenterId, RecordType, GroupRecord, MemberProductInfoId, StockId, StockStatus, AssignedStock, GivenStock,
+    ReturnStock, CreatedBy, CreatedByName, CreatedDate, MemberRecordType, LotNo, SubLotNo, MfgDate, MfgBy, ExpDate, GroupId, BarcodeNo, EntryType)
+  SELECT j.MemberId, j.CenterId, j.RecordType, j.GroupRecord, j.MemberProductInfoId, j.StockId, IF(j.StockStatus = 'true', 1, 0), j.AssignedStock,
+    j.GivenStock, j.ReturnStock, j.CreatedBy, j.CreatedByName, REPLACE(LEFT(j.CreatedDate, 19), 'T', ' '), j.MemberRecordType, j.LotNo, j.SubLotNo,
+    j.MfgDate, j.MfgBy, j.ExpDate, NULLIF(j.GroupId, ''), j.BarcodeNo, j.EntryType
+  FROM JSON_TABLE(p_tvpMemberStockDetails, '$[*]' COLUMNS (
+    MemberId INT PATH '$.MemberId', CenterId INT PATH '$.CenterId', RecordType VARCHAR(20) PATH '$.RecordType', GroupRecord VARCHAR(50) PATH '$.GroupRecord',
+    MemberProductInfoId INT PATH '$.MemberProductInfoId', StockId INT PATH '$.StockId', StockStatus VARCHAR(10) PATH '$.StockStatus',
+    AssignedStock DECIMAL(18,2) PATH '$.AssignedStock', GivenStock DECIMAL(18,2) PATH '$.GivenStock', ReturnStock DECIMAL(18,2) PATH '$.ReturnStock',
+    CreatedBy INT PATH '$.CreatedBy', CreatedByName VARCHAR(200) PATH '$.CreatedByName', CreatedDate VARCHAR(40) PATH '$.CreatedDate',
+    MemberRecordType VARCHAR(50) PATH '$.MemberRecordType', LotNo VARCHAR(50) PATH '$.LotNo', SubLotNo VARCHAR(50) PATH '$.SubLotNo',
+    MfgDate VARCHAR(30) PATH '$.MfgDate', MfgBy VARCHAR(50) PATH '$.MfgBy', ExpDate VARCHAR(30) PATH '$.ExpDate', GroupId VARCHAR(20) PATH '$.GroupId',
+    BarcodeNo VARCHAR(100) PATH '$.BarcodeNo', EntryType VARCHAR(50) PATH '$.EntryType')) j;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Billing_BillTransaction_Insert$$
+-- One debit or credit row of a bill's history (006 BillingBLL.InsertUpdateBillTransaction).
+CREATE PROCEDURE Billing_BillTransaction_Insert(IN BillId INT, IN ReceiptId INT, IN RecordId INT, IN Paymentmode VARCHAR(50), IN Credit DECIMAL(18,2),
+  IN Debit DECIMAL(18,2), IN RecordType VARCHAR(20), IN CreatedDate DATETIME, IN CreatedBy VARCHAR(20), IN UpdatedDate VARCHAR(30), IN UpdatedBy VARCHAR(20),
+  IN Description VARCHAR(200), IN Tenantid INT, IN PaymentStatus VARCHAR(20), IN Pagename VARCHAR(50))
+BEGIN
+  INSERT INTO gym_billtransaction (BillId, ReceiptId, RecordId, Paymentmode, Credit, Debit, RecordType, CreatedDate, CreatedBy, UpdatedDate, UpdatedBy,
+    Description, Tenantid, PaymentStatus, Pagename)
+  VALUES (BillId, ReceiptId, RecordId, Paymentmode, Credit, Debit, RecordType, CreatedDate, CreatedBy, UpdatedDate, UpdatedBy,
+    Description, Tenantid, PaymentStatus, Pagename);
+END$$
+
 DELIMITER ;

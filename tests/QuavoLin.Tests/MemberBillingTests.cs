@@ -45,6 +45,10 @@ namespace QuavoLin.Tests
             foreach (string del in new[] {
                 "DELETE FROM revenue_recognition WHERE BillNo IN (SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t)",
                 "DELETE FROM gym_billinglink WHERE Libi_TenantId = @t",
+                "DELETE FROM gym_billingadditionalpayment WHERE adpy_tenantid = @t",
+                "DELETE FROM Stock_Record_Details WHERE CenterId = @t",
+                "DELETE FROM gym_billtransaction WHERE Tenantid = @t",
+                "DELETE FROM revenue_recognition_pos WHERE TenantId = @t",
                 "DELETE FROM gym_changepaymenthistory WHERE tenantId = @t",
                 "DELETE FROM oracle_invoice_receipt WHERE oir_TenantId = @t",
                 "DELETE FROM gym_billingreceiptlink WHERE Birl_TenantId = @t",
@@ -197,6 +201,44 @@ namespace QuavoLin.Tests
 
             Assert.Equal("{\"success\":\"false\",\"message\":\"Please provide external Receipt no.\"}", AldeRix.QuavoLin.purchase.SaveReceipt(payment));
             Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM gym_billingreceipt WHERE Bire_TenantId = @t"));
+        }
+
+        /// <summary>
+        /// The point-of-sale page (purchase.SaveBill, bill type "pos"): a protein shake of 200 from
+        /// stock, paid in cash, gives a bill of extra charges only (no membership), its charge
+        /// line and revenue, the payment with its receipt, the bill's history row, and the shake
+        /// given out of stock to the member.
+        /// </summary>
+        [Fact]
+        public void SaveBill_PosBill_SavesChargePaymentAndOutwardStock()
+        {
+            BillingModel pos = MembershipBill(0m, 200m);
+            pos.ClsBillingData.BillType = "pos";
+            pos.ClsBillingData.Additionalpaymentamt = "200";
+            pos.ClsBillingData.Balance = 0m;
+            pos.ClsMembershipData = new ClsMembershipData[0];
+            pos.ClsAdditionalPaymentData = new[]
+            {
+                new ClsAdditionalPaymentData
+                {
+                    adpy_Name = "Protein shake", adpy_Type = "pos", adpy_comuteType = "fixed", adpy_comuteAmount = "200", adpy_multiplicity = "1",
+                    adpy_discount = "0", adpy_RateServices = "-1", adpy_Comments = "-1", stockid = "5", mainlotno = "L1", adpy_id = "9", groupid = "3",
+                    mfgdate = day.ToString("yyyy-MM-dd"), expdate = day.AddYears(1).ToString("yyyy-MM-dd"), mfgby = "", taxdetails = new List<TaxDetails>()
+                }
+            };
+
+            string result = AldeRix.QuavoLin.purchase.SaveBill(pos);
+
+            Assert.True(result.Contains("\"success\":\"true\""), result);
+            object bill = Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t");
+            Assert.Equal(200m, Scalar("SELECT Bill_AdditionalAmount FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(0m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal("Protein shake", Scalar("SELECT adpy_Name FROM gym_billingadditionalpayment WHERE adpy_fkBillId = @p0", bill));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM gym_memberproductinfo WHERE Mepi_tenantId = @t"));
+            Assert.Equal(200m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId WHERE p.Bipy_BillNo = @p0", bill));
+            Assert.Equal(200m, Scalar("SELECT Debit FROM gym_billtransaction WHERE BillId = @p0 AND RecordType = 'bill'", bill));
+            Assert.Equal(200m, Scalar("SELECT SUM(Amount) FROM revenue_recognition_pos WHERE TenantId = @t"));
+            Assert.Equal(1m, Scalar("SELECT GivenStock FROM Stock_Record_Details WHERE CenterId = @t AND MemberId = @p0 AND StockId = 5 AND RecordType = 'Outward'", member));
         }
 
         /// <summary>

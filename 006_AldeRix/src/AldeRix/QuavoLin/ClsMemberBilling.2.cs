@@ -411,7 +411,7 @@ namespace AldeRix.QuavoLin
             Rows["Bill_Comments"] = "";
             Rows["Bill_OrigenalType"] = "Original";
             Rows["Bill_CreatedBy"] = Userid;
-            Rows["Bill_CreatedDate"] = CurrentDateTime.ToString("dd-MMM-yyyy HH:mm");
+            Rows["Bill_CreatedDate"] = Common.ToDateTime(CurrentDateTime);
             Rows["Bill_Notes"] = null;
             Rows["Bill_Status"] = "Billed";
             Rows["Bill_GroupId"] = 0;
