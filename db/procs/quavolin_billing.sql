@@ -108,4 +108,93 @@ BEGIN
     Description, Tenantid, PaymentStatus, Pagename);
 END$$
 
+DROP PROCEDURE IF EXISTS Billing_sync_push$$
+-- The offline till's bills (OfflineBillingBLL.Billing_sync_push): JSON arrays of its rows under the
+-- server's column names, each carrying the till's own ids; the bills, memberships, links, receipts,
+-- payments and extra charges are saved with those ids turned into the new ones, the bills' and
+-- members' balances refreshed, and the new bill and receipt ids returned with the till's ids.
+CREATE PROCEDURE Billing_sync_push(IN invoice LONGTEXT, IN additionalpayment LONGTEXT, IN invoicepayment LONGTEXT, IN invoicesliplink LONGTEXT,
+  IN linkinvoice LONGTEXT, IN invoiceslip LONGTEXT, IN memberproductsdetailsinfo LONGTEXT)
+BEGIN
+  DECLARE fb, lb, fm, lm, fr, lr, fp, lp INT;
+  INSERT INTO gym_billing (Bill_OfflineId, Bill_TenantId, Bill_MemberCommonID, Bill_BillMemberName, Bill_Status, Bill_Notes, Bill_CreatedBy,
+    Bill_CreatedDate, Bill_Date, Bill_Amount, Bill_AdditionalAmount, Bill_No, Bill_GeneratedNo, Bill_ExternalNo)
+  SELECT j.id, j.tenant, j.member, j.name, j.status, j.notes, j.createdby, j.createddate, j.billdate, IFNULL(j.amount, 0), IFNULL(j.additional, 0),
+    j.billno, j.generatedno, j.externalno
+  FROM JSON_TABLE(invoice, '$[*]' COLUMNS (id INT PATH '$.Bill_BillingID', tenant INT PATH '$.Bill_TenantId', member INT PATH '$.Bill_MemberCommonID',
+    name VARCHAR(200) PATH '$.Bill_BillMemberName', status VARCHAR(20) PATH '$.Bill_Status', notes VARCHAR(1000) PATH '$.Bill_Notes',
+    createdby INT PATH '$.Bill_CreatedBy', createddate DATETIME PATH '$.Bill_CreatedDate', billdate VARCHAR(20) PATH '$.Bill_Date',
+    amount DECIMAL(18,2) PATH '$.Bill_Amount', additional DECIMAL(18,2) PATH '$.Bill_AdditionalAmount', billno VARCHAR(50) PATH '$.Bill_No',
+    generatedno VARCHAR(50) PATH '$.Bill_GeneratedNo', externalno VARCHAR(50) PATH '$.Bill_ExternalNo')) j;
+  SET lb = ROW_COUNT(), fb = LAST_INSERT_ID(), lb = fb + lb - 1;
+
+  INSERT INTO gym_memberproductinfo (Mepi_Column34, Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_BaseCost,
+    Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession,
+    Mepi_ProdValidDays, Mepi_CreatedBy, Mepi_CreatedDate)
+  SELECT j.id, j.tenant, j.member, j.product, j.package, j.campaign, j.basecost, j.discount, j.actual, j.balance, IFNULL(j.status, 0), j.actdate,
+    j.expdate, j.prodtype, j.sessions, j.validdays, j.createdby, IFNULL(j.createddate, NOW())
+  FROM JSON_TABLE(memberproductsdetailsinfo, '$[*]' COLUMNS (id INT PATH '$.Mepi_MemberProductInfoId', tenant INT PATH '$.Mepi_tenantId',
+    member INT PATH '$.Mepi_MemberId', product INT PATH '$.Mepi_ProductID', package INT PATH '$.Mepi_packageId', campaign INT PATH '$.Mepi_CampaignID',
+    basecost DECIMAL(18,2) PATH '$.Mepi_BaseCost', discount DECIMAL(18,2) PATH '$.Mepi_DiscountAmount', actual DECIMAL(18,2) PATH '$.Mepi_ActualAmount',
+    balance DECIMAL(18,2) PATH '$.Mepi_BalanceAmount', status INT PATH '$.Mepi_Status', actdate DATETIME PATH '$.Mepi_ActivationDate',
+    expdate DATETIME PATH '$.Mepi_ExpiryDate', prodtype INT PATH '$.Mepi_ProdType', sessions INT PATH '$.Mepi_NoOfSession',
+    validdays INT PATH '$.Mepi_ProdValidDays', createdby INT PATH '$.Mepi_CreatedBy', createddate DATETIME PATH '$.Mepi_CreatedDate')) j;
+  SET lm = ROW_COUNT(), fm = LAST_INSERT_ID(), lm = fm + lm - 1;
+
+  INSERT INTO gym_billinglink (Libi_TenantId, Libi_memberProductInfoId, Libi_BillingId)
+  SELECT b.Bill_TenantId, m.Mepi_MemberProductInfoId, b.Bill_BillingID
+  FROM JSON_TABLE(linkinvoice, '$[*]' COLUMNS (bill INT PATH '$.Libi_BillingId', mepi INT PATH '$.Libi_memberProductInfoId')) j
+  JOIN gym_billing b ON b.Bill_BillingID BETWEEN fb AND lb AND b.Bill_OfflineId = j.bill
+  JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId BETWEEN fm AND lm AND m.Mepi_Column34 = j.mepi;
+
+  INSERT INTO gym_billingreceipt (Bire_OfflineId, Bire_TenantId, Bire_BillNo, Bire_Comments, Bire_CreatedBy, Bire_CreatedDate, Bire_ReceiptDate,
+    Bire_ReceiptNo, Bire_GeneratedNo, Bire_ExternalNo)
+  SELECT j.id, b.Bill_TenantId, b.Bill_BillingID, j.comments, j.createdby, j.createddate, j.receiptdate, j.receiptno, j.generatedno, j.externalno
+  FROM JSON_TABLE(invoiceslip, '$[*]' COLUMNS (id INT PATH '$.Bire_ReceiptId', bill INT PATH '$.Bire_BillNo', comments VARCHAR(1000) PATH '$.Bire_Comments',
+    createdby INT PATH '$.Bire_CreatedBy', createddate DATETIME PATH '$.Bire_CreatedDate', receiptdate DATETIME PATH '$.Bire_ReceiptDate',
+    receiptno VARCHAR(50) PATH '$.Bire_ReceiptNo', generatedno VARCHAR(50) PATH '$.Bire_GeneratedNo', externalno VARCHAR(50) PATH '$.Bire_ExternalNo')) j
+  JOIN gym_billing b ON b.Bill_BillingID BETWEEN fb AND lb AND b.Bill_OfflineId = j.bill;
+  SET lr = ROW_COUNT(), fr = LAST_INSERT_ID(), lr = fr + lr - 1;
+
+  INSERT INTO gym_billingpayment (Bipy_OfflineId, Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_bankName, Bipy_ChequeNo,
+    Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
+  SELECT j.id, b.Bill_TenantId, b.Bill_BillingID, IFNULL(j.amount, 0), j.paytype, j.bank, j.chequeno, j.chequedate, j.chequestatus, j.receiptno, j.applied
+  FROM JSON_TABLE(invoicepayment, '$[*]' COLUMNS (id INT PATH '$.Bipy_PaymentId', bill INT PATH '$.Bipy_BillNo', amount DECIMAL(18,2) PATH '$.Bipy_AmountPaid',
+    paytype VARCHAR(50) PATH '$.Bipy_PaymentType', bank VARCHAR(100) PATH '$.Bipy_bankName', chequeno VARCHAR(50) PATH '$.Bipy_ChequeNo',
+    chequedate VARCHAR(30) PATH '$.Bipy_ChequeDate', chequestatus VARCHAR(20) PATH '$.Bipy_ChequeStatus', receiptno VARCHAR(50) PATH '$.Bipy_ReceiptNo',
+    applied DATETIME PATH '$.Bipy_AppliedDate')) j
+  JOIN gym_billing b ON b.Bill_BillingID BETWEEN fb AND lb AND b.Bill_OfflineId = j.bill;
+  SET lp = ROW_COUNT(), fp = LAST_INSERT_ID(), lp = fp + lp - 1;
+
+  INSERT INTO gym_billingreceiptlink (Birl_TenantId, Birl_ReceiptId, Birl_BillId, Birl_PaymentId)
+  SELECT b.Bill_TenantId, r.Bire_ReceiptId, b.Bill_BillingID, p.Bipy_PaymentId
+  FROM JSON_TABLE(invoicesliplink, '$[*]' COLUMNS (receipt INT PATH '$.Birl_ReceiptId', bill INT PATH '$.Birl_BillId', payment INT PATH '$.Birl_PaymentId')) j
+  JOIN gym_billing b ON b.Bill_BillingID BETWEEN fb AND lb AND b.Bill_OfflineId = j.bill
+  JOIN gym_billingreceipt r ON r.Bire_ReceiptId BETWEEN fr AND lr AND r.Bire_OfflineId = j.receipt
+  JOIN gym_billingpayment p ON p.Bipy_PaymentId BETWEEN fp AND lp AND p.Bipy_OfflineId = j.payment;
+
+  INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_MemberId, adpy_Name, adpy_Amount, adpy_DiscountAmount, adpy_PurchaseDate)
+  SELECT b.Bill_TenantId, b.Bill_BillingID, b.Bill_MemberCommonID, j.name, IFNULL(j.amount, 0), IFNULL(j.discount, 0), j.purchasedate
+  FROM JSON_TABLE(additionalpayment, '$[*]' COLUMNS (bill INT PATH '$.adpy_fkBillId', name VARCHAR(200) PATH '$.adpy_Name',
+    amount DECIMAL(18,2) PATH '$.adpy_Amount', discount DECIMAL(18,2) PATH '$.adpy_DiscountAmount', purchasedate DATETIME PATH '$.adpy_PurchaseDate')) j
+  JOIN gym_billing b ON b.Bill_BillingID BETWEEN fb AND lb AND b.Bill_OfflineId = j.bill;
+
+  UPDATE gym_billing b SET b.Bill_Balance = b.Bill_Amount + b.Bill_AdditionalAmount -
+    (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p WHERE p.Bipy_BillNo = b.Bill_BillingID
+       AND LOWER(IFNULL(p.Bipy_ChequeStatus, '')) NOT IN ('bounced', 'cancelled'))
+  WHERE b.Bill_BillingID BETWEEN fb AND lb;
+  UPDATE gym_memberCommon m SET m.meco_Balance =
+    (SELECT IFNULL(SUM(b.Bill_Amount + b.Bill_AdditionalAmount), 0) FROM gym_billing b
+      WHERE b.Bill_MemberCommonID = m.meco_Commonid AND IFNULL(b.Bill_Status, '') <> 'Cancelled')
+    - (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
+      WHERE b.Bill_MemberCommonID = m.meco_Commonid AND IFNULL(b.Bill_Status, '') <> 'Cancelled'
+        AND LOWER(IFNULL(p.Bipy_ChequeStatus, '')) NOT IN ('bounced', 'cancelled'))
+  WHERE m.meco_Commonid IN (SELECT b.Bill_MemberCommonID FROM gym_billing b WHERE b.Bill_BillingID BETWEEN fb AND lb);
+
+  SELECT b.Bill_BillingID AS bill_billingid, b.Bill_OfflineId AS bill_offlineid, r.Bire_ReceiptId AS bire_receiptid, r.Bire_OfflineId AS bire_offlineid,
+    b.Bill_TenantId AS tenantid
+  FROM gym_billing b LEFT JOIN gym_billingreceipt r ON r.Bire_BillNo = b.Bill_BillingID AND r.Bire_ReceiptId BETWEEN fr AND lr
+  WHERE b.Bill_BillingID BETWEEN fb AND lb ORDER BY b.Bill_BillingID, r.Bire_ReceiptId;
+END$$
+
 DELIMITER ;

@@ -241,20 +241,41 @@ namespace QuavoLin.Tests
             Assert.Equal(1m, Scalar("SELECT GivenStock FROM Stock_Record_Details WHERE CenterId = @t AND MemberId = @p0 AND StockId = 5 AND RecordType = 'Outward'", member));
         }
 
+        /// <summary>The offline till's rows of one bill (its own ids 501, 502, ...) as it pushes them.</summary>
+        Dictionary<string, object> OfflineBill(bool withPayment)
+        {
+            string d = day.ToString("yyyy-MM-dd");
+            return new Dictionary<string, object> {
+                { "invoice", "[{\"Bill_BillingID\":501,\"Bill_TenantId\":" + tenant + ",\"Bill_MemberCommonID\":" + member + ",\"Bill_Amount\":900,\"Bill_AdditionalAmount\":100,\"Bill_Date\":\"" + d + "\",\"Bill_CreatedDate\":\"" + d + "\"}]" },
+                { "memberproductsdetailsinfo", "[{\"Mepi_MemberProductInfoId\":502,\"Mepi_tenantId\":" + tenant + ",\"Mepi_MemberId\":" + member + ",\"Mepi_ProductID\":11,\"Mepi_ActualAmount\":900,\"Mepi_Status\":1,\"Mepi_ActivationDate\":\"" + d + "\",\"Mepi_ExpiryDate\":\"" + day.AddDays(89).ToString("yyyy-MM-dd") + "\",\"Mepi_ProdType\":1}]" },
+                { "linkinvoice", "[{\"Libi_BillingId\":501,\"Libi_memberProductInfoId\":502}]" },
+                { "additionalpayment", "[{\"adpy_fkBillId\":501,\"adpy_Name\":\"Towel\",\"adpy_Amount\":100}]" },
+                { "invoiceslip", withPayment ? "[{\"Bire_ReceiptId\":503,\"Bire_BillNo\":501,\"Bire_ReceiptDate\":\"" + d + "\"}]" : "[]" },
+                { "invoicepayment", withPayment ? "[{\"Bipy_PaymentId\":504,\"Bipy_BillNo\":501,\"Bipy_AmountPaid\":400,\"Bipy_PaymentType\":\"cash\",\"Bipy_ChequeStatus\":\"Cleared\"}]" : "[]" },
+                { "invoicesliplink", withPayment ? "[{\"Birl_ReceiptId\":503,\"Birl_BillId\":501,\"Birl_PaymentId\":504}]" : "[]" }
+            };
+        }
+
         /// <summary>
-        /// The offline till's upload of a payment on a bill: not yet mapped, it is saved with its
-        /// receipt against the bill (balances refreshed); once the ids are mapped, a resend is
-        /// answered with the same bill and receipt and nothing is saved twice.
+        /// The offline till's upload of a bill as the sync service runs it: not yet known, the bill
+        /// is pushed (bill, membership, link, extra charge), its payment saved with a receipt
+        /// against the new bill (balances refreshed), and the ids mapped; a resend is then answered
+        /// with the same bill and receipt.
         /// </summary>
         [Fact]
-        public void OfflineBilling_UploadPayment_SavesReceiptOnceAndMapsIds()
+        public void OfflineBilling_Upload_PushesBillSavesPaymentAndMapsIds()
         {
-            Sql("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Amount, Bill_Balance, Bill_CreatedDate) VALUES (@t, @t * 10, 900, 900, CURDATE())");
-            int bill = Convert.ToInt32(Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_TenantId = @t"));
-            BillingModel upload = MembershipBill(900m, 600m);
-            upload.ClsBillingData.Balance = 300m;
-            upload.ClsBillingData.OfflineId = "77";
+            BillingModel upload = MembershipBill(1000m, 600m);
+            upload.ClsBillingData.Balance = 400m;
+            upload.ClsBillingData.OfflineId = "501";
             Assert.Equal("", OfflineBillingBLL.Billing_CheckOfflineIdMapping(upload));
+
+            System.Data.DataTable pushed = OfflineBillingBLL.Billing_sync_push(OfflineBill(false)).Tables[0];
+            int bill = Convert.ToInt32(pushed.Rows[0]["bill_billingid"]);
+            Assert.Equal(501, pushed.Rows[0]["bill_offlineid"]);
+            Assert.Equal(11, Scalar("SELECT m.Mepi_ProductID FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", bill));
+            Assert.Equal(100m, Scalar("SELECT adpy_Amount FROM gym_billingadditionalpayment WHERE adpy_fkBillId = @p0", bill));
+            Assert.Equal(1000m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
 
             string result = OfflineBillingBLL.SaveBillingPayment(upload, bill);
 
@@ -262,13 +283,30 @@ namespace QuavoLin.Tests
             object receipt = Scalar("SELECT Bire_ReceiptId FROM gym_billingreceipt WHERE Bire_BillNo = @p0", bill);
             Assert.Contains("\"billno\":\"" + bill + "\",\"receiptid\":\"" + receipt + "\"", result);
             Assert.Equal(600m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId AND r.Birl_ReceiptId = @p0 WHERE p.Bipy_BillNo = @p1", receipt, bill));
-            Assert.Equal(300m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
-            Assert.Equal(300m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
+            Assert.Equal(400m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(400m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
 
             Assert.Equal(2, OfflineBillingBLL.Billing_UpdateOfflineMappings(new Dictionary<string, object> {
-                { "bill_billingid", bill }, { "bill_offlineid", 77 }, { "bire_receiptid", receipt }, { "bire_offlineid", 78 }, { "tenantid", tenant } }));
+                { "bill_billingid", bill }, { "bill_offlineid", 501 }, { "bire_receiptid", receipt }, { "bire_offlineid", 503 }, { "tenantid", tenant } }));
             Assert.Equal("{\"success\":\"true\",\"message\":\"offline id already exists!\",\"billno\":\"" + bill + "\",\"receiptid\":\"" + receipt + "\"}",
                 OfflineBillingBLL.Billing_CheckOfflineIdMapping(upload));
+        }
+
+        /// <summary>
+        /// A bill pushed with the payment the till took: its receipt and payment are saved linked to
+        /// the new bill, whose balance is what is left, and the new receipt id comes back with the
+        /// till's.
+        /// </summary>
+        [Fact]
+        public void OfflineBilling_PushWithPayment_LinksReceiptAndPayment()
+        {
+            System.Data.DataRow pushed = OfflineBillingBLL.Billing_sync_push(OfflineBill(true)).Tables[0].Rows[0];
+
+            object bill = pushed["bill_billingid"], receipt = pushed["bire_receiptid"];
+            Assert.Equal(503, pushed["bire_offlineid"]);
+            Assert.Equal(400m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId AND r.Birl_ReceiptId = @p0 WHERE p.Bipy_BillNo = @p1", receipt, bill));
+            Assert.Equal(600m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(600m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
         }
     }
 }
