@@ -208,11 +208,6 @@ CREATE TABLE IF NOT EXISTS UserAccessTemplate (
 CREATE TABLE IF NOT EXISTS gym_memberCommon (
   meco_Commonid INT PRIMARY KEY
 );
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MobileNo VARCHAR(50) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Status VARCHAR(50) NULL;
 
 -- Sessions a member product gives for a purpose, and how many are booked, used and missed.
 CREATE TABLE IF NOT EXISTS ServiceSeanceAllocation (
@@ -390,7 +385,6 @@ CREATE TABLE IF NOT EXISTS Company (
 );
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_CompanyId INT NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_City VARCHAR(100) NULL;
-ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_State VARCHAR(100) NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_AdminUserId INT NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_SendSmsWithCountryCode VARCHAR(10) NULL;
 

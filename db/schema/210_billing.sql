@@ -10,7 +10,6 @@ ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_Column34 INT NUL
 -- Numbering settings of a tenant that 006's bill and receipt numbers read.
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_Prefix VARCHAR(20) NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_IsGstEnabled TINYINT NOT NULL DEFAULT 0;
-ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_CompanyId INT NULL;
 
 -- Offline till ids of uploaded bills and receipts (OfflineBillingBLL's offline id mappings).
 ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_OfflineId INT NULL;

@@ -1,11 +1,8 @@
 -- OTPs sent to members by SMS (006 QuavoLin.TwoFactorVerification) and the web purchase / upgrade of
 -- memberships (006 QuavoLin.WebPurchase, UpgradeMembership).
 
--- What the OTP SMS reads of the member: language (1 = English) and type (member, enquiry, trial).
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Emailaddress VARCHAR(200) NULL;
+-- What the OTP SMS reads of the member: language (1 = English).
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LanguageId INT NOT NULL DEFAULT 1;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Type VARCHAR(50) NULL;
-ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_TenantName VARCHAR(200) NULL;
 
 -- The fixed (non-editable) SMS and e-mail texts of the OTP messages, by template id
 -- (CylaRio.OTP.Get_NonEditableTemplate) and channel ('sms' or 'email').
@@ -78,14 +75,9 @@ ALTER TABLE ErrorLog ADD COLUMN IF NOT EXISTS DataDetails LONGTEXT NULL;
 -- Products and packages a tenant sells on its web purchase page: price, validity, payment type
 -- (1 = monthly instalments, taken automatically; else paid in full) and number of instalments; a
 -- package's total and the price of each of its products in it.
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_tenantid INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_basecost DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_ValidDays INT NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_paymenttype INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofinstallment INT NOT NULL DEFAULT 1;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
-ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_tenantid INT NULL;
-ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_showonwebsite TINYINT(1) NOT NULL DEFAULT 0;
 ALTER TABLE gym_package ADD COLUMN IF NOT EXISTS pack_Total DECIMAL(18,2) NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gym_packageproduct (
   pack_packageid INT NOT NULL,
@@ -106,17 +98,9 @@ ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_MobileNo 
 ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS meco_Emailaddress VARCHAR(200) NULL;
 ALTER TABLE Gym_MemberCommon_WebPurchase ADD COLUMN IF NOT EXISTS MemberId INT NULL;
 
--- A member's photo file extension and client rep (the user who looks after the member).
+-- A member's client rep (the user who looks after the member).
 ALTER TABLE gym_memberCommon MODIFY meco_Commonid INT NOT NULL AUTO_INCREMENT;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ImageExtension VARCHAR(10) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_ClientRep INT NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_CreatedDate DATETIME NULL;
-
--- Follow-ups of a failed web transaction.
-ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_MemberType VARCHAR(50) NULL;
-ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CallResponse VARCHAR(100) NULL;
-ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_Convertibility VARCHAR(50) NULL;
-ALTER TABLE gym_followup ADD COLUMN IF NOT EXISTS fol_CreatedDate DATETIME NULL;
 
 -- Errors of web payments.
 CREATE TABLE IF NOT EXISTS WebPurchase_ErrorLog (
@@ -133,7 +117,6 @@ ALTER TABLE WebPurchase_ErrorLog ADD COLUMN IF NOT EXISTS CreatedDate DATETIME N
 -- What an upgrade reads of a product: sessions, usable days, days before which it may not be
 -- upgraded, and its taxes (a JSON list of CylaRio TaxDetails: name, percent, taxtype).
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_usabledays INT NOT NULL DEFAULT 0;
-ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_noofsessions INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_upgradelockingdays INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_status VARCHAR(20) NULL;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_taxdata TEXT NULL;

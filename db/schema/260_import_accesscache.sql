@@ -4,17 +4,6 @@
 CREATE TABLE IF NOT EXISTS gym_memberCommon (
   meco_Commonid INT PRIMARY KEY
 );
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_tenantId INT NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FirstName VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastName VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_EmailAddress VARCHAR(200) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_MobileNo VARCHAR(50) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrLocatoin VARCHAR(200) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrCity VARCHAR(100) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrState INT NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrCountry INT NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrPinCode VARCHAR(20) NULL;
-ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_CreatedDate DATETIME NULL;
 
 -- One member export batch: opened by CreateBatchID, closed by UpdateBatchID.
 CREATE TABLE IF NOT EXISTS hz_imp_batch (
@@ -31,7 +20,6 @@ CREATE TABLE IF NOT EXISTS Users (
 );
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_FirstName VARCHAR(100) NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_lastName VARCHAR(100) NULL;
-ALTER TABLE Users ADD COLUMN IF NOT EXISTS User_Logon VARCHAR(100) NULL;
 
 -- Which access template a user has on each tenant.
 CREATE TABLE IF NOT EXISTS UserTenantAccessLink (
