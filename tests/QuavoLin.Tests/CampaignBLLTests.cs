@@ -36,17 +36,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
         }
 
-        void Sql(string sql, params object[] values)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                cmd.ExecuteNonQuery();
-            }
-        }
+        void Sql(string sql, params object[] values) { TestDb.Scalar(sql, values, "@t", tenant); }
 
         /// <summary>A campaign running from yesterday to tomorrow with the given rule columns set.</summary>
         void Campaign(string name, string rules = "", int fromDays = -1, int toDays = 1)

@@ -44,17 +44,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
         }
 
-        object Sql(string sql, params object[] values)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Sql(string sql, params object[] values) { return TestDb.Scalar(sql, values, "@t", tenant); }
 
         int Campaign(string name, string gender)
         {

@@ -31,16 +31,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM CountryMaster WHERE Coma_Id = @c");
         }
 
-        void Sql(string sql)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@c", country);
-                cmd.ExecuteNonQuery();
-            }
-        }
+        void Sql(string sql) { TestDb.Scalar(sql, null, "@c", country); }
 
         [Fact]
         public void AddressLists_PreselectTheSavedAddressAndCarryDiallingCodes()

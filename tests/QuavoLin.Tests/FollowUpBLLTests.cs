@@ -30,16 +30,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
         }
 
-        void Sql(string sql)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                cmd.ExecuteNonQuery();
-            }
-        }
+        void Sql(string sql) { TestDb.Scalar(sql, null, "@t", tenant); }
 
         int Save(string status, DateTime date)
         {

@@ -34,18 +34,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM hz_imp_batch WHERE CreatedBy = @a");
         }
 
-        object Scalar(string sql)
-        {
-            using (MySqlConnection con = DataProvider.GetConnection())
-            {
-                con.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, con);
-                cmd.Parameters.AddWithValue("@a", a); cmd.Parameters.AddWithValue("@b", b); cmd.Parameters.AddWithValue("@c", c);
-                cmd.Parameters.AddWithValue("@d1", day.AddHours(10)); cmd.Parameters.AddWithValue("@d2", day.AddDays(1).AddHours(23));
-                cmd.Parameters.AddWithValue("@d3", day.AddDays(5));
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Scalar(string sql) { return TestDb.Scalar(sql, null, "@a", a, "@b", b, "@c", c, "@d1", day.AddHours(10), "@d2", day.AddDays(1).AddHours(23), "@d3", day.AddDays(5)); }
 
         void Sql(string sql) { Scalar(sql); }
 

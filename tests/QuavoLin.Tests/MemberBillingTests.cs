@@ -66,18 +66,7 @@ namespace QuavoLin.Tests
                 Sql(del);
         }
 
-        object Scalar(string sql, params object[] values)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Scalar(string sql, params object[] values) { return TestDb.Scalar(sql, values, "@t", tenant); }
 
         void Sql(string sql, params object[] values) { Scalar(sql, values); }
 

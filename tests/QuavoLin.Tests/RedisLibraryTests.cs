@@ -53,16 +53,7 @@ namespace QuavoLin.Tests
             if (Directory.Exists(site)) Directory.Delete(site, true);
         }
 
-        object Scalar(string sql)
-        {
-            using (MySqlConnection con = DataProvider.GetConnection())
-            {
-                con.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, con);
-                cmd.Parameters.AddWithValue("@u", user); cmd.Parameters.AddWithValue("@tp", template);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Scalar(string sql) { return TestDb.Scalar(sql, null, "@u", user, "@tp", template); }
 
         void Sql(string sql) { Scalar(sql); }
 

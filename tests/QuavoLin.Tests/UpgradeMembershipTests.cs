@@ -48,17 +48,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
         }
 
-        object Scalar(string sql)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                cmd.Parameters.AddWithValue("@a", activated);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Scalar(string sql) { return TestDb.Scalar(sql, null, "@t", tenant, "@a", activated); }
 
         void Sql(string sql) { Scalar(sql); }
 

@@ -46,16 +46,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
         }
 
-        object Scalar(string sql)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Scalar(string sql) { return TestDb.Scalar(sql, null, "@t", tenant); }
 
         void Sql(string sql) { Scalar(sql); }
 

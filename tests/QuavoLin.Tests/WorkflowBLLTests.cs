@@ -31,17 +31,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM TblWorkflowMaster WHERE CenterID = @t");
         }
 
-        object Sql(string sql, params object[] values)
-        {
-            using (MySqlConnection c = DataProvider.GetConnection())
-            {
-                c.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, c);
-                cmd.Parameters.AddWithValue("@t", tenant);
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
-        }
+        object Sql(string sql, params object[] values) { return TestDb.Scalar(sql, values, "@t", tenant); }
 
         /// <summary>A payment link request and its SMS log, written in one transaction as the web transaction page does.</summary>
         long[] CreateRequestWithLog(DateTime start, DateTime expiry)
