@@ -9,7 +9,6 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
-using ClsMemberBilling = PRITANIX.ClsMemberBilling;
 
 namespace QuavoLin
 {
