@@ -107,14 +107,17 @@ BEGIN
 END$$
 DELIMITER ;
 
--- Verifies the code of a tenant's OTP: marks it verified and returns it; no row when the code is wrong.
+-- Verifies the code of a tenant's OTP: marks it verified and returns it; no row when the code is
+-- wrong or has already been used.
 DROP PROCEDURE IF EXISTS Api_verifyOTP;
 DELIMITER $$
 CREATE PROCEDURE Api_verifyOTP(IN tenantid INT, IN otpid INT, IN otphexcode VARCHAR(20))
 BEGIN
+  DECLARE verified INT;
   UPDATE otp_history h SET h.otp_status = 1
-  WHERE h.otp_id = otpid AND h.otp_tenantid = tenantid AND h.otp_hexcode = otphexcode;
+  WHERE h.otp_id = otpid AND h.otp_tenantid = tenantid AND h.otp_hexcode = otphexcode AND h.otp_status = 0;
+  SET verified = ROW_COUNT();
   SELECT h.otp_id, h.otp_memberid, h.otp_for, h.otp_status FROM otp_history h
-  WHERE h.otp_id = otpid AND h.otp_tenantid = tenantid AND h.otp_hexcode = otphexcode;
+  WHERE h.otp_id = otpid AND h.otp_tenantid = tenantid AND verified > 0;
 END$$
 DELIMITER ;

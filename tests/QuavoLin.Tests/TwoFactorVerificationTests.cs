@@ -79,6 +79,7 @@ namespace QuavoLin.Tests
                 Assert.Equal(0, TwoFactorVerification.verifyOTP(tenant, otpId, wrong).Rows.Count);
                 Assert.Equal(0, TwoFactorVerification.verifyOTP(tenant + 1, otpId, code).Rows.Count);
                 Assert.Single(TwoFactorVerification.verifyOTP(tenant, otpId, code).Rows);
+                Assert.Equal(0, TwoFactorVerification.verifyOTP(tenant, otpId, code).Rows.Count);
                 Assert.Equal(1, Convert.ToInt32(Scalar("SELECT otp_status FROM otp_history WHERE otp_tenantid = @t")));
             }
         }

@@ -251,8 +251,8 @@ namespace PRITANIX.OTP
 
                         MySqlParameter ODataP = null;
                         // The whole table of successful sends is passed as one parameter to the
-                        // bulk-insert procedure.
-                        ODataP = new MySqlParameter("@SMSLOGINSERT_TVP", smsLogsData);
+                        // bulk-insert procedure, as JSON rows (MySQL has no table-valued parameters).
+                        ODataP = new MySqlParameter("@SMSLOGINSERT_TVP", Newtonsoft.Json.JsonConvert.SerializeObject(smsLogsData));
 
                         objCmnd.Parameters.Add(ODataP);
 

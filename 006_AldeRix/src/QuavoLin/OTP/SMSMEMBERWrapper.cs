@@ -257,8 +257,8 @@ namespace QuavoLin.OTP
 
                         MySqlParameter tvpParam = null;
                         // The whole DataTable is passed as a single parameter value to the stored
-                        // procedure.
-                        tvpParam = new MySqlParameter("@SMSLOGINSERT_TVP", dtautosms);
+                        // procedure, as JSON rows (MySQL has no table-valued parameters).
+                        tvpParam = new MySqlParameter("@SMSLOGINSERT_TVP", Newtonsoft.Json.JsonConvert.SerializeObject(dtautosms));
                         cmd.Parameters.Add(tvpParam);
                         cmd.ExecuteNonQuery();
                         sqlCon.Close();
