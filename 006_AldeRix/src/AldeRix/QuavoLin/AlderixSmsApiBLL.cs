@@ -587,7 +587,7 @@ namespace AldeRix.QuavoLin
         {
 
 
-            string postData = null;
+            string postData = posteddata;
             switch (providerUrl)
             {
                 case "http://sms.provider.example":
