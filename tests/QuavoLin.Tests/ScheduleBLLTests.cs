@@ -20,6 +20,9 @@ namespace QuavoLin.Tests
         public ScheduleBLLTests()
         {
             lock (rnd) tenant = 600000 + rnd.Next(300000);
+            // The web host's part: its bin folder, where the SMS plug-ins are, is the domain's private path.
+            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
+                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
             trainer = tenant;
             member = tenant;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");
@@ -34,6 +37,7 @@ namespace QuavoLin.Tests
         {
             Sql("DELETE FROM sms_providersettings WHERE tenantid = @t");
             Sql("DELETE FROM sms_template WHERE smtp_TenantId = @t");
+            Sql("DELETE FROM smslogs WHERE tenanatid = @t");
             Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
@@ -132,6 +136,26 @@ namespace QuavoLin.Tests
                 GatewayRequest sms = Assert.Single(gateway.Requests);
                 Assert.Equal("9876543210", sms.Query["mobilenumber"]);
                 Assert.Equal("Hi Ann, Yoga with Trainer is booked (No Action)", sms.Query["message"]);
+            }
+        }
+
+        [Fact]
+        public void AppointmentSmsForUsers_ReachesTheHostAndIsLogged()
+        {
+            Sql("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'SmsCountry', 'gymuser', 'secret', '127.0.0.1:19253', 'GYM', '/SMSCwebservice_Bulk.aspx?')");
+            Sql("INSERT INTO sms_template (smtp_TenantId, smtp_TemplateName, smtp_Template_text, smtp_appointmentstatus_multi) VALUES (@t, 'Appointment Creation for ApptWith', 'FIRSTNAME LASTNAME booked PURPOSENAME with you', '1')");
+            Sql("UPDATE Users SET user_MobileCountryCode = '91', user_MobileNo = '9811111111' WHERE UserId = @t");
+            long xref = Create("Appointment", DateTime.Today.AddDays(1).AddHours(8), 30, member);
+
+            using (Gateway gateway = new Gateway(19253))
+            {
+                gateway.Start();
+                Common.SendAppointmentSMS_ForUsers("Appointment Creation for ApptWith", xref, member, tenant, trainer, "API", "trainer");
+
+                GatewayRequest sms = Assert.Single(gateway.Requests);
+                Assert.Equal("919811111111", sms.Query["mobilenumber"]);
+                Assert.Equal("Ann Member booked Yoga with you", sms.Query["message"]);
+                Assert.Equal("919811111111", Scalar("SELECT mobileno FROM smslogs WHERE tenanatid = @t AND msgStatus LIKE 'OK%'"));
             }
         }
 

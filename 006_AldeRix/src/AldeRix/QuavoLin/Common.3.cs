@@ -18,26 +18,21 @@ namespace AldeRix.QuavoLin
 
         /// <summary>
         /// Sends one templated SMS to one member's mobile number through the tenant's SMS provider
-        /// (a RaltaLin.SMS class of GripSMS named by the provider row). A tenant without a provider
-        /// sends nothing.
+        /// (006's SMSMEMBERWrapper, which loads GripSMS.dll and logs the send).
         /// </summary>
         public static void SendSMS(string mobileno, string memberid, string tenantid, string message, string userid, string templateid, string pagename, string username)
         {
-            DataTable dtsms = global::NORROFEN.OTP.SMSSettingDal.SMSProvider_getall_forTenant(new MySqlParameter[] { new MySqlParameter("@tenantid", tenantid) });
-            if (dtsms.Rows.Count == 0)
-                return;
-            Type provider = typeof(RaltaLin.SMS.ISynoLin).Assembly.GetType("RaltaLin.SMS." + Convert.ToString(dtsms.Rows[0]["ClassName"]).Trim(), true, true);
-            RaltaLin.SMS.ISynoLin sms = (RaltaLin.SMS.ISynoLin)Activator.CreateInstance(provider);
-            sms.username = Convert.ToString(dtsms.Rows[0]["username"]);
-            sms.password = Convert.ToString(dtsms.Rows[0]["password"]);
-            sms.providerIPAddress = Convert.ToString(dtsms.Rows[0]["providerIPAddress"]);
-            sms.senderId = Convert.ToString(dtsms.Rows[0]["senderid"]);
-            sms.cdmaheader = Convert.ToString(dtsms.Rows[0]["cdmaheader"]);
-            sms.appendurl = Convert.ToString(dtsms.Rows[0]["AdditionalURL"]);
-            sms.ParameterOrder = Convert.ToString(dtsms.Rows[0]["ParameterOrder"]);
-            sms.mobileno = mobileno;
-            sms.message = message;
-            sms.sendSMS();
+            DataTable member = new DataTable();
+            member.Columns.Add("Mobileno");
+            member.Rows.Add(mobileno);
+            global::QuavoLin.OTP.SMSMEMBERWrapper sms = new global::QuavoLin.OTP.SMSMEMBERWrapper();
+            sms.MemberList = memberid;
+            sms.MemberData = member;
+            sms._Message = message;
+            sms.Tenantid = tenantid;
+            sms.UserId = userid;
+            sms.TemplateID = templateid;
+            sms.SendSMS();
         }
 
         /// <summary>
