@@ -85,6 +85,22 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void SendOtpBySms_InTheMembersOwnLanguage_GoesAsUnicode()
+        {
+            Sql("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'SmsCountry', 'gymuser', 'secret', '127.0.0.1:" + Port + "', 'GYM', '/SMSCwebservice_Bulk.aspx?')");
+            Sql("UPDATE gym_memberCommon SET meco_LanguageId = 2 WHERE meco_Commonid = @t");
+            using (Gateway gateway = new Gateway(Port))
+            {
+                gateway.Start();
+                int otpId = SendOtp();
+
+                string body = Assert.Single(gateway.Requests).Body;
+                string code = Convert.ToString(Scalar("SELECT otp_hexcode FROM otp_history WHERE otp_id = " + otpId));
+                Assert.Contains("&mno_msg=9876543210^" + TwoFactorVerification.GetUnicodeMessage("Dear Ann, your Test club code is " + code) + "&mtype=L&", body);
+            }
+        }
+
+        [Fact]
         public void SendOtp_WithoutSmsProvider_LogsTheOtpAsNotSent()
         {
             using (Gateway gateway = new Gateway(Port))
