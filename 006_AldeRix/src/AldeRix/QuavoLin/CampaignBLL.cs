@@ -329,10 +329,10 @@ namespace AldeRix.QuavoLin
             try
             {
                 ObjPriSqlParams = new MySqlParameter[6];
-                ObjPriSqlParams[0] = new MySqlParameter("@RequestDate", SqlDbType.DateTime);
+                ObjPriSqlParams[0] = new MySqlParameter("@RequestDate", MySqlDbType.DateTime);
                 ObjPriSqlParams[1] = new MySqlParameter("@RequestedBy", SqlDbType.Int);
                 ObjPriSqlParams[2] = new MySqlParameter("@CenterID", SqlDbType.Int);
-                ObjPriSqlParams[3] = new MySqlParameter("@Parameters", SqlDbType.Xml);
+                ObjPriSqlParams[3] = new MySqlParameter("@Parameters", MySqlDbType.Text);
                 ObjPriSqlParams[4] = new MySqlParameter("@UniqueParameterID", MySqlDbType.VarChar, 50);
                 ObjPriSqlParams[5] = new MySqlParameter("@RequestType", SqlDbType.Int);
 
