@@ -50,3 +50,57 @@ CREATE TABLE IF NOT EXISTS gym_campaigneligiblemember (
   createddate DATETIME NULL,
   KEY ix_cem_request (requestid)
 );
+
+-- Coupons of a company: the master (one per prefix), its codes (each may be assigned to a member), the
+-- products and packages it applies to, and the brands and centres it is valid in.
+CREATE TABLE IF NOT EXISTS gym_couponmaster (
+  CouponId INT AUTO_INCREMENT PRIMARY KEY,
+  CompanyId INT NULL,
+  TenantId INT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL,
+  CouponType VARCHAR(50) NULL,
+  SubType VARCHAR(50) NULL,
+  Code VARCHAR(100) NULL,
+  AssignTo INT NULL,
+  Description VARCHAR(1000) NULL,
+  NoOfTimes INT NOT NULL DEFAULT 0,
+  Prefix VARCHAR(50) NULL,
+  Category VARCHAR(100) NULL,
+  StartDate DATETIME NULL,
+  EndDate DATETIME NULL,
+  DiscountType VARCHAR(50) NULL,
+  Status TINYINT NOT NULL DEFAULT 1,
+  Value DECIMAL(18,2) NOT NULL DEFAULT 0,
+  ApplyFor VARCHAR(50) NULL,
+  KEY ix_coupon_prefix (Prefix),
+  KEY ix_coupon_category (Category)
+);
+CREATE TABLE IF NOT EXISTS gym_couponcode (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  CouponId INT NOT NULL,
+  Code VARCHAR(100) NOT NULL,
+  MemberId INT NULL,
+  Value DECIMAL(18,2) NULL,
+  UsedCount INT NOT NULL DEFAULT 0,
+  KEY ix_couponcode_coupon (CouponId)
+);
+CREATE TABLE IF NOT EXISTS gym_couponproductpackage (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  CouponId INT NOT NULL,
+  TenantId INT NULL,
+  ProductId INT NULL,
+  PackageId INT NULL,
+  KEY ix_couponpp_coupon (CouponId)
+);
+CREATE TABLE IF NOT EXISTS gym_couponbrand (
+  CouponId INT NOT NULL,
+  BrandId INT NOT NULL,
+  PRIMARY KEY (CouponId, BrandId)
+);
+CREATE TABLE IF NOT EXISTS gym_couponbrandcenter (
+  CouponId INT NOT NULL,
+  BrandId INT NOT NULL,
+  CenterId INT NOT NULL,
+  PRIMARY KEY (CouponId, BrandId, CenterId)
+);
