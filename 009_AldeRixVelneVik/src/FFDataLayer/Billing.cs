@@ -17,8 +17,8 @@ namespace FFDataLayer
         private const string S_PROC_BILLING_SESSIONDETAILS_GET = "Billing_SessionDetails_Get";
         private const string S_PROC_BILLING_SESSIONHISTORY_GET = "Billing_SessionHistory_Get";
         private const string S_PROC_BILLING_SESSIONOWNER_UPDATE = "Billing_SessionOwner_Update";
-        private const string S_PROC_BILLING_BILLTRANSACTION_INSERTUPDATE = "Billing_BillTransaction_InsertUpdate";
-        private const string S_PROC_BILLING_BILLTRANSACTION_INSERT = "Billing_BillTransaction_Insert";
+        private const string S_PROC_BILLING_BILLTRANSACTION_INSERTUPDATE = "Proc_Update_BillTransaction";
+        private const string S_PROC_BILLING_BILLTRANSACTION_INSERT = "Proc_Insert_BillTransaction";
         private const string S_PROC_BILLING_RECEIPTPAYMENTS_GET = "Billing_ReceiptPayments_Get";
         private const string S_PROC_BILLING_PAYMENT_GETBYBILLID = "Billing_Payment_GetByBillid";
         private const string S_PROC_BILLING_MEMBERPRODUCTINFO_GETBYBILLID = "Billing_MemberProductInfo_GetByBillid";
