@@ -164,13 +164,14 @@ END$$
 DELIMITER ;
 
 -- ---------------------------------------------------------------- campaigns
--- The campaigns of a tenant in a status (one campaign when an id is given), with the rules they set.
+-- The campaigns of a tenant in a status (one campaign when an id is given), with the rules they set;
+-- a NULL tenant or status (CampaignBLL.Get_Campaign_all_new) is any.
 DROP PROCEDURE IF EXISTS GetSingle_Campaign_New;
 DELIMITER $$
 CREATE PROCEDURE GetSingle_Campaign_New(IN Camp_CampaignId INT, IN Camp_TenantId INT, IN Camp_Status INT)
 BEGIN
   SELECT c.* FROM gym_campaign c
-   WHERE c.Camp_TenantId = Camp_TenantId AND c.Camp_Status = Camp_Status
+   WHERE (Camp_TenantId IS NULL OR c.Camp_TenantId = Camp_TenantId) AND (Camp_Status IS NULL OR c.Camp_Status = Camp_Status)
      AND (Camp_CampaignId IS NULL OR c.Camp_CampaignId = Camp_CampaignId)
    ORDER BY c.Camp_CampaignId;
 END$$

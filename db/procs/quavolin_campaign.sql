@@ -236,3 +236,14 @@ BEGIN
   SELECT e.* FROM gym_campaigneligiblemember e WHERE e.requestid = RequestID ORDER BY e.Id LIMIT v_start, v_rows;
 END$$
 DELIMITER ;
+
+-- One member checked against one campaign (CampaignBLL.FunValidateCampaign): the member's data in the
+-- layout of FunGetMemberDataIlligibleCampaign; the campaign's product type and referral source are sent
+-- too and not needed for it.
+DROP PROCEDURE IF EXISTS FunValidateCampaign;
+DELIMITER $$
+CREATE PROCEDURE FunValidateCampaign(IN MemberId BIGINT, IN TenantID INT, IN Mepi_ProdType INT, IN RefferedBySource VARCHAR(500))
+BEGIN
+  CALL FunGetMemberDataIlligibleCampaign(MemberId, TenantID);
+END$$
+DELIMITER ;

@@ -136,5 +136,23 @@ namespace QuavoLin.Tests
             Assert.Equal(request, Convert.ToInt32(CampaignBLL.FunGetCampaignRequests(1, tenant, campaign, xml).Rows[0]["RequestID"]));
             Assert.Equal(other, Convert.ToInt32(CampaignBLL.FunGetCampaignRequests(2, tenant, campaign, null).Rows[0]["RequestID"]));
         }
+    
+
+        [Fact]
+        public void ValidateCampaign_CollectsEveryRuleTheMemberFails()
+        {
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Gender, meco_DateOfBirth, meco_Type) VALUES (@t, @t, 'Ann', 'F', @p0, 'Member')", DateTime.Today.AddYears(-50));
+            Sql("INSERT INTO gym_campaign SET Camp_TenantId = @t, Camp_Name = 'Young men', Camp_Status = 1, Camp_StartDate = @p0, Camp_EndDate = @p0, gender = 'M', minage = 18, maxage = 30, RequiredDocs = '4'", DateTime.Today);
+            Sql("INSERT INTO gym_campaign SET Camp_TenantId = @t, Camp_Name = 'Members', Camp_Status = 1, Camp_StartDate = @p0, Camp_EndDate = @p0, CustomerType = 'Member'", DateTime.Today);
+            Sql("INSERT INTO gym_campaign SET Camp_TenantId = @t, Camp_Name = 'Stopped', Camp_Status = 0");
+            DataTable all = CampaignBLL.Get_Campaign_all_new(null, tenant, null);
+            Assert.Equal("Young men,Members,Stopped", string.Join(",", all.Rows.Cast<DataRow>().Select(r => r["Camp_Name"])));
+
+            DataTable member = null;
+            System.Collections.ArrayList errors = CampaignBLL.FunValidateCampaign(Convert.ToInt32(all.Rows[0]["Camp_CampaignId"]), tenant, tenant, ref member);
+            Assert.Equal(new object[] { "gender", "age", "Insufficient required documents." }, errors.ToArray());
+            Assert.Equal(tenant, Convert.ToInt32(member.Rows[0]["meco_Commonid"]));
+            Assert.Empty(CampaignBLL.FunValidateCampaign(Convert.ToInt32(all.Rows[1]["Camp_CampaignId"]), tenant, tenant, ref member));
+        }
     }
 }
