@@ -162,3 +162,28 @@ BEGIN
   SELECT k.pack_packageid, k.pack_name, k.pack_Total FROM gym_package k WHERE k.pack_tenantid = p_tenantid ORDER BY k.pack_name;
 END$$
 DELIMITER ;
+
+-- The active category groups of the company (and those of no company).
+DROP PROCEDURE IF EXISTS Coupon_CategoryGroups_Get;
+DELIMITER $$
+CREATE PROCEDURE Coupon_CategoryGroups_Get(IN p_companyid INT)
+BEGIN
+  SELECT g.GroupID, g.GroupName, g.GroupCategories, g.GroupGender FROM CategoryGroup g
+   WHERE g.Status = 1 AND (g.CompanyId IS NULL OR g.CompanyId = p_companyid) ORDER BY g.GroupName;
+END$$
+DELIMITER ;
+
+-- The centres whose category is in one of the chosen groups (a JSON array of {"GroupID"}), within the
+-- group's company.
+DROP PROCEDURE IF EXISTS Coupon_CentersByCategoryGroup_Get;
+DELIMITER $$
+CREATE PROCEDURE Coupon_CentersByCategoryGroup_Get(IN p_json LONGTEXT)
+BEGIN
+  SELECT DISTINCT t.tent_tenantId, COALESCE(t.tent_Name, t.tent_TenantName) AS tent_Name, t.tent_CategoryId
+    FROM JSON_TABLE(p_json, '$[*]' COLUMNS (GroupID INT PATH '$.GroupID')) s
+    JOIN CategoryGroup g ON g.GroupID = s.GroupID
+    JOIN JSON_TABLE(g.GroupCategories, '$[*]' COLUMNS (categoryID INT PATH '$.categoryID')) c
+    JOIN tenant t ON t.tent_CategoryId = c.categoryID AND (g.CompanyId IS NULL OR t.tent_CompanyId = g.CompanyId)
+   ORDER BY t.tent_tenantId;
+END$$
+DELIMITER ;

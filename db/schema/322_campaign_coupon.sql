@@ -138,3 +138,15 @@ CREATE TABLE IF NOT EXISTS gym_billownerhistory (
   UpdatedDate DATETIME NULL,
   KEY ix_boh_bill (BillId)
 );
+
+-- Category groups of the masters (as 006's Categories keeps them: GroupCategories is a JSON array of
+-- {"categoryID", "level"}) and the category of a centre, which a coupon's centres are chosen by.
+CREATE TABLE IF NOT EXISTS CategoryGroup (
+  GroupID INT AUTO_INCREMENT PRIMARY KEY,
+  GroupName VARCHAR(200) NOT NULL,
+  GroupCategories TEXT NULL,
+  GroupGender VARCHAR(20) NULL,
+  Status TINYINT(1) NOT NULL DEFAULT 1,
+  CompanyId INT NULL
+);
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_CategoryId INT NULL;

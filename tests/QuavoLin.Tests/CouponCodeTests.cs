@@ -19,7 +19,7 @@ namespace QuavoLin.Tests
         public CouponCodeTests()
         {
             lock (rnd) tenant = 22300000 + rnd.Next(50000);
-            Sql("INSERT INTO tenant (tent_tenantId, tent_CompanyId) VALUES (@t, @t)");
+            Sql("INSERT INTO tenant (tent_tenantId, tent_CompanyId, tent_Name, tent_CategoryId) VALUES (@t, @t, 'Ladies club', 1), (@t + 50000, @t, 'Kids club', 2)");
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo) VALUES (@t, @t, 'Ann', 'Lee', '97000'), (@t + 50000, @t, 'Bob', 'Ray', '98000')");
             Sql("INSERT INTO gym_product (prod_Id, prod_tenantid, prod_name, prod_type, prod_basecost) VALUES (@t * 10 + 1, @t, 'Gym 1M', 2, 1000), (@t * 10 + 2, @t, 'PT 10', 3, 800)");
             Sql("INSERT INTO gym_package (pack_packageid, pack_tenantid, pack_name, pack_Total) VALUES (@t * 10 + 1, @t, 'Gym and PT', 1600)");
@@ -35,7 +35,8 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_product WHERE prod_tenantid = @t");
             Sql("DELETE FROM gym_package WHERE pack_tenantid = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
-            Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
+            Sql("DELETE FROM CategoryGroup WHERE CompanyId = @t");
+            Sql("DELETE FROM tenant WHERE tent_tenantId IN (@t, @t + 50000)");
         }
 
         object Sql(string sql, params object[] values) { return TestDb.Scalar(sql, values, "@t", tenant); }
@@ -80,6 +81,11 @@ namespace QuavoLin.Tests
             Assert.Equal(0, Convert.ToInt32(CouponCode.GetAllCouponValue(id).Rows[0]["Status"]));
             CouponCode.EditCouponStatus(id, true);
             Assert.Equal(1, Convert.ToInt32(CouponCode.GetAllCouponValue(id).Rows[0]["Status"]));
+
+            Sql("INSERT INTO CategoryGroup (GroupName, GroupCategories, GroupGender, Status, CompanyId) VALUES ('Women', '[{\"categoryID\":1,\"level\":1}]', 'F', 1, @t), ('Old', '[]', 'M', 0, @t)");
+            DataRow[] groups = CouponCode.GetCategoryGroups(tenant.ToString()).Rows.Cast<DataRow>().Where(r => Convert.ToString(r["GroupName"]) == "Women" || Convert.ToString(r["GroupName"]) == "Old").ToArray();
+            Assert.Equal("Women", groups.Single()["GroupName"]);
+            Assert.Equal("Ladies club", CouponCode.GetCentersByCategoryGroup("[{\"GroupID\":" + groups[0]["GroupID"] + "}]").Rows.Cast<DataRow>().Single()["tent_Name"]);
 
             Assert.Equal("PT 10", CouponCode.GetProductByTypeAndCenters(3, "1," + tenant).Rows.Cast<DataRow>().Single()["prod_name"]);
             Assert.Equal("Gym and PT", CouponCode.GetPackagesByTenant(tenant).Rows.Cast<DataRow>().Single()["pack_name"]);
