@@ -139,6 +139,18 @@ BEGIN
 END$$
 DELIMITER ;
 
+-- The users of a centre of the company, to choose who may sell a campaign (CanBeSoldBy).
+DROP PROCEDURE IF EXISTS GetUser;
+DELIMITER $$
+CREATE PROCEDURE GetUser(IN CompanyID INT, IN TenantID INT)
+BEGIN
+  SELECT u.UserId AS user_userId, COALESCE(NULLIF(TRIM(CONCAT_WS(' ', u.user_FirstName, u.user_lastName)), ''), u.UserName) AS UserName
+    FROM UserTenantAccessLink l JOIN Users u ON u.UserId = l.utal_userId JOIN tenant t ON t.tent_tenantId = l.utal_tenantId
+   WHERE l.utal_tenantId = TenantID AND (t.tent_CompanyId IS NULL OR t.tent_CompanyId = CompanyID)
+   ORDER BY 2;
+END$$
+DELIMITER ;
+
 -- ---------------------------------------------------------------- eligible-members report
 -- Queues a request (status 0) and returns its id.
 DROP PROCEDURE IF EXISTS FunSaveEligibleCampaignForMemberRequestInsert;

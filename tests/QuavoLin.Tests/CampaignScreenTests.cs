@@ -23,6 +23,9 @@ namespace QuavoLin.Tests
             lock (rnd) tenant = 22000000 + rnd.Next(100000);
             Sql("INSERT INTO gym_product (prod_Id, prod_tenantid, prod_name, prod_type, prod_basecost) VALUES (@t * 10 + 1, @t, 'Gym 1M', 2, 1000), (@t * 10 + 2, @t, 'Pool 1M', 3, 800)");
             Sql("INSERT INTO gym_package (pack_packageid, pack_tenantid, pack_name, pack_Total) VALUES (@t * 10 + 1, @t, 'Gym and pool', 1600)");
+            Sql("INSERT INTO tenant (tent_tenantId, tent_CompanyId) VALUES (@t, 9)");
+            Sql("INSERT INTO Users (UserId, UserName) VALUES (@t, 'Seller')");
+            Sql("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@t, @t, 0)");
         }
 
         public void Dispose()
@@ -36,6 +39,9 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_package WHERE pack_tenantid = @t");
             Sql("DELETE FROM gym_billing WHERE Bill_TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
+            Sql("DELETE FROM UserTenantAccessLink WHERE utal_tenantId = @t");
+            Sql("DELETE FROM Users WHERE UserId = @t");
+            Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
         }
 
         object Sql(string sql, params object[] values) { return TestDb.Scalar(sql, values, "@t", tenant); }
@@ -104,6 +110,7 @@ namespace QuavoLin.Tests
             Assert.Equal(0L, Convert.ToInt64(Sql("SELECT COUNT(*) FROM gym_campaignadditionalpayment WHERE cap_CampaignId = @p0", id)));
             Assert.Equal(0, CampaignBLL.GetCampaignBLL(tenant, id.ToString(), null).Tables[0].Rows.Count);
 
+            Assert.Equal("Seller", CampaignBLL.GetUserBLL("9", tenant.ToString()).Rows.Cast<DataRow>().Single()["UserName"]);
             DataTable items = CampaignBLL.GetAll_Product_New(new[] { new MySqlParameter("@TenantID", tenant) });
             Assert.Equal("product:Gym 1M,product:Pool 1M,package:Gym and pool", string.Join(",", items.Rows.Cast<DataRow>().Select(r => r["ItemType"] + ":" + r["Name"])));
         }
