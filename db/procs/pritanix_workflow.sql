@@ -1,0 +1,118 @@
+-- Procedures of 004's WorkflowBLL (through 007 NORROFEN.WorkflowDAL and 009 WorkflowDAL, which 006's
+-- purchase also calls), WebTransactionBLL, the payment gateways, OracleFusionData and
+-- SalesCommissionPlanBLL. Parameters carry the names the code gives them.
+
+-- ---------------------------------------------------------------- refund and approval workflow
+-- proc_WorkflowRequest_Insert (campaign_workflow.sql) as 004's refund request needs it: the approvers
+-- sent in ApprovalFor (<approval><users><workflowid/><approvedby/><approvalorder/></users>...) become
+-- the request's approver rows.
+DROP PROCEDURE IF EXISTS proc_WorkflowRequest_Insert;
+DELIMITER $$
+CREATE PROCEDURE proc_WorkflowRequest_Insert(IN CenterID INT, IN JSON TEXT, IN ApprovalType VARCHAR(50),
+  IN CreatedDate DATETIME, IN CreatedBy INT, IN ApprovalFor TEXT, IN MemberID INT, IN StartDate VARCHAR(50),
+  IN ReasonForApproval VARCHAR(2000), IN ExpiryDate DATETIME, IN RequestType VARCHAR(100), IN Status VARCHAR(50),
+  IN Amount DECIMAL(18,2), IN BillNo BIGINT, IN Reason VARCHAR(2000), IN RequestStatus VARCHAR(50),
+  IN ContractId INT, IN CancelContract INT)
+BEGIN
+  DECLARE v_id BIGINT;
+  DECLARE i INT DEFAULT 1;
+  INSERT INTO TblWorkflowRequests (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID,
+    StartDate, ReasonForApproval, ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId,
+    CancelContract)
+  VALUES (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID, StartDate, ReasonForApproval,
+    ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId, CancelContract);
+  SET v_id = LAST_INSERT_ID();
+  IF ApprovalFor LIKE '<approval>%' THEN
+    WHILE i <= ExtractValue(ApprovalFor, 'count(/approval/users)') DO
+      INSERT INTO tblworkflowrequestlink (RequestID, WorkflowID, ApprovedBy, ApprovalOrder)
+      VALUES (v_id, ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/workflowid')),
+              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvedby')),
+              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvalorder')));
+      SET i = i + 1;
+    END WHILE;
+  END IF;
+  SELECT v_id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_updte_tblworkflowrequests_refund_membership_PosJson;
+DELIMITER $$
+CREATE PROCEDURE proc_updte_tblworkflowrequests_refund_membership_PosJson(IN p_billid BIGINT, IN p_requestid BIGINT,
+  IN p_refund_membership_pos_Json TEXT)
+BEGIN
+  UPDATE TblWorkflowRequests SET Refund_Membership_PosJson = p_refund_membership_pos_Json
+   WHERE RequestID = p_requestid AND BillNo = p_billid;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+-- The approvers of a request in order, with the member, the workflow and who asked.
+DROP PROCEDURE IF EXISTS Proc_getWorkflowapprovalwithrequestid;
+DELIMITER $$
+CREATE PROCEDURE Proc_getWorkflowapprovalwithrequestid(IN Tenantid INT, IN CompanyId INT, IN Requestid BIGINT)
+BEGIN
+  SELECT k.RequestlinkId, u.UserName AS Approvedby, k.ApprovedBy AS user_userid, u.user_emailid,
+         w.Name AS workflowname, CONCAT_WS(' ', m.meco_FirstName, m.meco_LastName) AS MemberName, r.MemberID,
+         r.ApprovalType, k.Status AS status, k.ApprovalOrder, r.CreatedBy AS Requestedbyid
+    FROM tblworkflowrequestlink k
+    JOIN TblWorkflowRequests r ON r.RequestID = k.RequestID
+    LEFT JOIN Users u ON u.UserId = k.ApprovedBy
+    LEFT JOIN TblWorkflowMaster w ON w.WorkflowID = k.WorkflowID
+    LEFT JOIN gym_memberCommon m ON m.meco_Commonid = r.MemberID
+   WHERE r.RequestID = Requestid AND r.CenterID = Tenantid
+   ORDER BY k.ApprovalOrder, k.RequestlinkId;
+END$$
+DELIMITER ;
+
+-- A refund request is cancelled while it waits; a closed one is left as it is (0 rows).
+DROP PROCEDURE IF EXISTS proc_cancel_refundRequest;
+DELIMITER $$
+CREATE PROCEDURE proc_cancel_refundRequest(IN P_RequestID BIGINT)
+BEGIN
+  UPDATE TblWorkflowRequests SET RequestStatus = 'cancelled'
+   WHERE RequestID = P_RequestID AND RequestType = 'refund' AND RequestStatus = 'pending';
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_workflowrequestByID;
+DELIMITER $$
+CREATE PROCEDURE proc_workflowrequestByID(IN p_RequestID BIGINT)
+BEGIN
+  SELECT r.RequestID, r.CenterID, r.MemberID, IFNULL(r.WorkflowID, 0) AS WorkflowID, r.ApprovalType, r.RequestStatus,
+         IFNULL(r.ApprovalDate, r.CreatedDate) AS ApprovalDate, r.CreatedDate, r.CreatedBy, r.StartDate,
+         r.ReasonForApproval, IFNULL(r.BillNo, 0) AS BillNo, r.ExpiryDate, r.RequestType, r.Status,
+         IFNULL(r.Amount, 0) AS Amount, r.ReferenceKey, r.Reason, r.JSON, r.Razorpay_suscriptionid
+    FROM TblWorkflowRequests r WHERE r.RequestID = p_RequestID;
+END$$
+DELIMITER ;
+
+-- One approver's decision (006 and 004 purchase.SaveBill); returns the request.
+DROP PROCEDURE IF EXISTS FunApproveWorkflowRequest;
+DELIMITER $$
+CREATE PROCEDURE FunApproveWorkflowRequest(IN ID BIGINT, IN Status SMALLINT, IN Reason VARCHAR(2000), IN ApprovalDate DATETIME)
+BEGIN
+  UPDATE tblworkflowrequestlink k SET k.Status = Status, k.Reason = Reason, k.ApprovalDate = ApprovalDate
+   WHERE k.RequestlinkId = ID;
+  SELECT r.* FROM TblWorkflowRequests r JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID WHERE k.RequestlinkId = ID;
+END$$
+DELIMITER ;
+
+-- The final approval closes the request with the bill made for it (0 keeps the bill it names).
+DROP PROCEDURE IF EXISTS FunUpdateWorkflowRequest;
+DELIMITER $$
+CREATE PROCEDURE FunUpdateWorkflowRequest(IN RequestID BIGINT, IN BillNo BIGINT, IN MemberID INT, IN ApprovalDate DATETIME)
+BEGIN
+  UPDATE TblWorkflowRequests r SET r.RequestStatus = 'approved', r.ApprovalDate = ApprovalDate,
+         r.BillNo = IF(IFNULL(BillNo, 0) = 0, r.BillNo, BillNo)
+   WHERE r.RequestID = RequestID AND r.MemberID = MemberID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS bulkEmailSetting_getByTenantId;
+DELIMITER $$
+CREATE PROCEDURE bulkEmailSetting_getByTenantId(IN tenantid INT)
+BEGIN
+  SELECT s.* FROM bulkemailsetting s WHERE s.bese_tenantid = tenantid;
+END$$
+DELIMITER ;
