@@ -214,17 +214,19 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
-CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN p_memberid INT, IN p_tenantid INT)
+CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
-  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState
-  FROM gym_memberCommon m WHERE m.meco_Commonid = p_memberid;
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
+    m.meco_Balance, m.meco_MobileCountryCode, m.meco_MobileNo, m.meco_SecondMobileCountryCode, m.meco_SecondMobileNo, m.meco_EmailAddress
+  FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 
 DROP PROCEDURE IF EXISTS proc_GetTenant_ById$$
-CREATE PROCEDURE proc_GetTenant_ById(IN p_tenantid INT)
+CREATE PROCEDURE proc_GetTenant_ById(IN Tenantid INT)
 BEGIN
-  SELECT t.tent_tenantId, t.tent_Name, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State
-  FROM tenant t WHERE t.tent_tenantId = p_tenantid;
+  SELECT t.tent_tenantId, t.tent_Name, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State,
+    t.tent_Currency
+  FROM tenant t WHERE t.tent_tenantId = Tenantid;
 END$$
 
 DROP PROCEDURE IF EXISTS Save_Tax_For_MemberShip$$

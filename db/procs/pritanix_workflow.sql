@@ -116,3 +116,64 @@ BEGIN
   SELECT s.* FROM bulkemailsetting s WHERE s.bese_tenantid = tenantid;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- balance-payment link
+-- The member's bills with a balance: bill number, balance, and the campaigns, packages and products
+-- (name(Act:... Exp:...)) sold on each.
+DROP PROCEDURE IF EXISTS PROC_GetMemberBalanceBills;
+DELIMITER $$
+CREATE PROCEDURE PROC_GetMemberBalanceBills(IN MemberID INT, IN TenantID INT)
+BEGIN
+  SELECT b.Bill_BillingID, b.Bill_No AS Bill_Col11, b.Bill_Balance,
+         GROUP_CONCAT(DISTINCT c.Camp_Name) AS campaign, GROUP_CONCAT(DISTINCT k.pack_name) AS package,
+         GROUP_CONCAT(CONCAT(p.prod_name, '(Act:', DATE_FORMAT(m.Mepi_ActivationDate, '%d-%b-%Y'),
+                             ' Exp:', DATE_FORMAT(m.Mepi_ExpiryDate, '%d-%b-%Y'), ')')) AS product
+    FROM gym_billing b
+    LEFT JOIN gym_billinglink l ON l.Libi_BillingId = b.Bill_BillingID
+    LEFT JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+    LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+    LEFT JOIN gym_campaign c ON c.Camp_CampaignId = m.Mepi_CampaignID
+    LEFT JOIN gym_package k ON k.pack_packageid = m.Mepi_packageId
+   WHERE b.Bill_MemberCommonID = MemberID AND b.Bill_TenantId = TenantID AND b.Bill_Balance > 0
+   GROUP BY b.Bill_BillingID, b.Bill_No, b.Bill_Balance
+   ORDER BY b.Bill_BillingID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS PROC_MapWorkflowRequestLogID_SMS;
+DELIMITER $$
+CREATE PROCEDURE PROC_MapWorkflowRequestLogID_SMS(IN WorkflowRequestLogID BIGINT, IN SrNo BIGINT)
+BEGIN
+  UPDATE TblWorkflowRequestLog SET SMS_SrNo = SrNo WHERE Id = WorkflowRequestLogID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS PROC_MapWorkflowRequestLogID_Email;
+DELIMITER $$
+CREATE PROCEDURE PROC_MapWorkflowRequestLogID_Email(IN WorkflowRequestLogID BIGINT, IN SrNo BIGINT)
+BEGIN
+  UPDATE TblWorkflowRequestLog SET Mail_SrNo = SrNo WHERE Id = WorkflowRequestLogID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_TemplateForLiveEmail_GetAll;
+DELIMITER $$
+CREATE PROCEDURE proc_TemplateForLiveEmail_GetAll(IN tenantid INT, IN templatename VARCHAR(200), IN memberid INT)
+BEGIN
+  SELECT t.emtp_id, t.emstp_id, t.emstp_SubTemplateId, t.emstp_subject, t.emstp_text
+    FROM email_template t WHERE t.emtp_TenantId = tenantid AND t.emtp_TemplateName = templatename AND t.emtp_Status = 1
+   ORDER BY t.emtp_id DESC LIMIT 1;
+END$$
+DELIMITER ;
+
+-- OfflineBillingBLL.Log_SyncError (WebTransactionBLL.Log_Error): the same error log as ErrorLog_Insert.
+DROP PROCEDURE IF EXISTS Proc_ErrorLog_Insert_New;
+DELIMITER $$
+CREATE PROCEDURE Proc_ErrorLog_Insert_New(IN ErrorExeption LONGTEXT, IN ErrorURL VARCHAR(1000), IN ErrorDate DATETIME, IN TenantId VARCHAR(50),
+  IN Utility VARCHAR(500), IN TenantIdName VARCHAR(200), IN CreatedBy VARCHAR(50), IN CreatedByName VARCHAR(200),
+  IN CompanyId VARCHAR(50), IN CompanyName VARCHAR(200), IN CenterDate VARCHAR(50), IN DataDetails LONGTEXT)
+BEGIN
+  CALL ErrorLog_Insert(ErrorExeption, ErrorURL, ErrorDate, TenantId, Utility, TenantIdName, CreatedBy, CreatedByName,
+    CompanyId, CompanyName, CenterDate, DataDetails);
+END$$
+DELIMITER ;

@@ -27,3 +27,19 @@ CREATE TABLE IF NOT EXISTS bulkemailsetting (
   bese_fromname VARCHAR(200) NULL,
   bese_fromId VARCHAR(200) NULL
 );
+
+-- The SMS log and e-mail log serial numbers of a balance-payment link sent.
+ALTER TABLE TblWorkflowRequestLog ADD COLUMN IF NOT EXISTS SMS_SrNo BIGINT NULL;
+ALTER TABLE TblWorkflowRequestLog ADD COLUMN IF NOT EXISTS Mail_SrNo BIGINT NULL;
+
+-- A tenant's live e-mail templates by name (emtp) with the language text sent (emstp).
+CREATE TABLE IF NOT EXISTS email_template (
+  emtp_id INT AUTO_INCREMENT PRIMARY KEY,
+  emtp_TenantId INT NOT NULL,
+  emtp_TemplateName VARCHAR(200) NOT NULL,
+  emtp_Status TINYINT(1) NOT NULL DEFAULT 1,
+  emstp_id INT NOT NULL DEFAULT 1,
+  emstp_SubTemplateId INT NOT NULL DEFAULT 0,
+  emstp_subject VARCHAR(500) NULL,
+  emstp_text TEXT NULL
+);
