@@ -48,7 +48,7 @@ namespace NORROFEN
             // These parameter names must match the declared parameters of the bank file settings
             // procedure exactly.
             MySqlParameter[] param = new MySqlParameter[] { new MySqlParameter("p_CompanyID", Companyid), new MySqlParameter("p_TenantID", tenantid) };
-            using (MySqlConnection conn = GetConnection())
+            MySqlConnection conn = GetConnection();
             {
                 // The reader is handed to the caller, who must close it.
                 return SqlHelper.ExecuteReader(conn, CommandType.StoredProcedure, S_PROC_GETBANKFILESETTINGDETAILS, param);

@@ -177,3 +177,43 @@ BEGIN
     CompanyId, CompanyName, CenterDate, DataDetails);
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- payment gateway of contracts
+DROP PROCEDURE IF EXISTS Proc_GetBankfilesettingdetails;
+DELIMITER $$
+CREATE PROCEDURE Proc_GetBankfilesettingdetails(IN p_CompanyID INT, IN p_TenantID INT)
+BEGIN
+  SELECT s.* FROM onlinebankfilesettings s
+   WHERE s.obfs_companyid = p_CompanyID AND s.obfs_tenantid = p_TenantID AND s.obfs_status = 1
+   ORDER BY s.obfs_id DESC LIMIT 1;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_workflowrequest_update_suscriptionid;
+DELIMITER $$
+CREATE PROCEDURE proc_workflowrequest_update_suscriptionid(IN RequestID BIGINT, IN Razorpay_suscriptionid VARCHAR(100))
+BEGIN
+  UPDATE TblWorkflowRequests r SET r.Razorpay_suscriptionid = Razorpay_suscriptionid WHERE r.RequestID = RequestID;
+END$$
+DELIMITER ;
+
+-- A new token (MemberTokenId null) or the update of one; returns its id.
+DROP PROCEDURE IF EXISTS Proc_InsertUpdateMemberToken;
+DELIMITER $$
+CREATE PROCEDURE Proc_InsertUpdateMemberToken(IN Memberid INT, IN Tenantid INT, IN CardNo VARCHAR(30), IN CardExpiry DATETIME,
+  IN UpdateDate DATETIME, IN lastfourdig INT, IN Creadtedby INT, IN CardHolderName VARCHAR(200), IN BankName VARCHAR(100),
+  IN Status TINYINT, IN MemberTokenId INT, IN TokenId VARCHAR(100), IN CardType VARCHAR(50))
+BEGIN
+  IF MemberTokenId IS NULL THEN
+    INSERT INTO membertoken (Memberid, Tenantid, CardNo, CardExpiry, UpdateDate, lastfourdig, Creadtedby, CardHolderName, BankName,
+      Status, TokenId, CardType)
+    VALUES (Memberid, Tenantid, CardNo, CardExpiry, UpdateDate, lastfourdig, Creadtedby, CardHolderName, BankName, Status, TokenId, CardType);
+    SELECT LAST_INSERT_ID();
+  ELSE
+    UPDATE membertoken t SET t.CardNo = CardNo, t.CardExpiry = CardExpiry, t.UpdateDate = UpdateDate, t.lastfourdig = lastfourdig,
+      t.CardHolderName = CardHolderName, t.BankName = BankName, t.Status = Status, t.TokenId = TokenId, t.CardType = CardType
+     WHERE t.MemberTokenId = MemberTokenId;
+    SELECT MemberTokenId;
+  END IF;
+END$$
+DELIMITER ;

@@ -43,3 +43,34 @@ CREATE TABLE IF NOT EXISTS email_template (
   emstp_subject VARCHAR(500) NULL,
   emstp_text TEXT NULL
 );
+
+-- A company's online payment gateway per tenant (bank file settings): merchant, key and secret, currency.
+CREATE TABLE IF NOT EXISTS onlinebankfilesettings (
+  obfs_id INT AUTO_INCREMENT PRIMARY KEY,
+  obfs_tenantid INT NOT NULL,
+  obfs_companyid INT NOT NULL,
+  obfs_status TINYINT(1) NOT NULL DEFAULT 1,
+  obfs_merchantid VARCHAR(100) NULL,
+  obfs_merchantname VARCHAR(200) NULL,
+  obfs_currencycode VARCHAR(10) NULL,
+  obfs_merchantaccountnumber VARCHAR(200) NULL,
+  obfs_merchantifccode VARCHAR(200) NULL,
+  PG_Name VARCHAR(50) NULL
+);
+
+-- A member's card token at the gateway (a contract's recurring payments).
+CREATE TABLE IF NOT EXISTS membertoken (
+  MemberTokenId INT AUTO_INCREMENT PRIMARY KEY,
+  Memberid INT NOT NULL,
+  Tenantid INT NOT NULL,
+  CardNo VARCHAR(30) NULL,
+  CardExpiry DATETIME NULL,
+  UpdateDate DATETIME NULL,
+  lastfourdig INT NULL,
+  Creadtedby INT NULL,
+  CardHolderName VARCHAR(200) NULL,
+  BankName VARCHAR(100) NULL,
+  Status TINYINT(1) NOT NULL DEFAULT 1,
+  TokenId VARCHAR(100) NULL,
+  CardType VARCHAR(50) NULL
+);
