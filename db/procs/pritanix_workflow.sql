@@ -217,3 +217,341 @@ BEGIN
   END IF;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- Oracle Fusion export
+-- The staged invoice (+) and receipt rows of each event, in oracle_invoice_receipt as
+-- proc_oracle_insert_into_invoice_receipt (pritanix_billing.sql) stages a new bill; reversals are negative.
+DROP PROCEDURE IF EXISTS proc_oracle_insert_into_invoice_receipt_corporate;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_insert_into_invoice_receipt_corporate(IN p_BillID INT)
+BEGIN
+  CALL proc_oracle_insert_into_invoice_receipt(p_BillID);
+END$$
+DELIMITER ;
+
+-- The upgrade's price difference against the new product's bill, and that bill's payments.
+DROP PROCEDURE IF EXISTS proc_oracle_upgrade_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_upgrade_into_invoice_receipt(IN p_oldMepiId INT, IN p_newMepid INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'upgrade', l.Libi_BillingId, n.Mepi_MemberProductInfoId, IFNULL(n.Mepi_ActualAmount, 0) - IFNULL(o.Mepi_ActualAmount, 0), n.Mepi_tenantId, NOW()
+    FROM gym_memberproductinfo n JOIN gym_billinglink l ON l.Libi_memberProductInfoId = n.Mepi_MemberProductInfoId
+    JOIN gym_memberproductinfo o ON o.Mepi_MemberProductInfoId = p_oldMepiId
+   WHERE n.Mepi_MemberProductInfoId = p_newMepid;
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'receipt', p.Bipy_BillNo, p.Bipy_PaymentId, p.Bipy_AmountPaid, p.Bipy_tenantId, NOW()
+    FROM gym_billingpayment p JOIN gym_billinglink l ON l.Libi_BillingId = p.Bipy_BillNo
+   WHERE l.Libi_memberProductInfoId = p_newMepid;
+END$$
+DELIMITER ;
+
+-- The freeze charge's bill and its payments.
+DROP PROCEDURE IF EXISTS proc_oracle_freeze_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_freeze_into_invoice_receipt(IN p_BillID INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'freeze', b.Bill_BillingID, b.Bill_BillingID, b.Bill_Amount + b.Bill_AdditionalAmount, b.Bill_TenantId, NOW()
+    FROM gym_billing b WHERE b.Bill_BillingID = p_BillID;
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'receipt', p.Bipy_BillNo, p.Bipy_PaymentId, p.Bipy_AmountPaid, p.Bipy_tenantId, NOW()
+    FROM gym_billingpayment p WHERE p.Bipy_BillNo = p_BillID;
+END$$
+DELIMITER ;
+
+-- A cancelled bill: its invoice and all its receipts reversed.
+DROP PROCEDURE IF EXISTS proc_oracle_cancle_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_cancle_into_invoice_receipt(IN p_BillID INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'cancel', b.Bill_BillingID, b.Bill_BillingID, -(b.Bill_Amount + b.Bill_AdditionalAmount), b.Bill_TenantId, NOW()
+    FROM gym_billing b WHERE b.Bill_BillingID = p_BillID;
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'cancelreceipt', p.Bipy_BillNo, p.Bipy_PaymentId, -p.Bipy_AmountPaid, p.Bipy_tenantId, NOW()
+    FROM gym_billingpayment p WHERE p.Bipy_BillNo = p_BillID;
+END$$
+DELIMITER ;
+
+-- One cancelled receipt: its payments reversed.
+DROP PROCEDURE IF EXISTS proc_oracle_cancle_single_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_cancle_single_into_invoice_receipt(IN p_ReceiptID INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'cancelreceipt', p.Bipy_BillNo, p.Bipy_PaymentId, -p.Bipy_AmountPaid, p.Bipy_tenantId, NOW()
+    FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId
+   WHERE r.Birl_ReceiptId = p_ReceiptID;
+END$$
+DELIMITER ;
+
+-- A balance payment: the payments of its receipt.
+DROP PROCEDURE IF EXISTS proc_oracle_balancepayment_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_balancepayment_into_invoice_receipt(IN p_ReceiptID INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'receipt', p.Bipy_BillNo, p.Bipy_PaymentId, p.Bipy_AmountPaid, p.Bipy_tenantId, NOW()
+    FROM gym_billingpayment p JOIN gym_billingreceiptlink r ON r.Birl_PaymentId = p.Bipy_PaymentId
+   WHERE r.Birl_ReceiptId = p_ReceiptID;
+END$$
+DELIMITER ;
+
+-- A refund of the bill: the amount of its approved refund request, paid back.
+DROP PROCEDURE IF EXISTS proc_oracle_refund_into_invoice_receipt;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_refund_into_invoice_receipt(IN p_BillID INT)
+BEGIN
+  INSERT INTO oracle_invoice_receipt (oir_Type, oir_BillId, oir_RefId, oir_Amount, oir_TenantId, oir_Date)
+  SELECT 'refund', r.BillNo, r.RequestID, -r.Amount, r.CenterID, NOW()
+    FROM TblWorkflowRequests r
+   WHERE r.BillNo = p_BillID AND r.RequestType = 'refund' AND r.RequestStatus = 'approved'
+   ORDER BY r.RequestID DESC LIMIT 1;
+END$$
+DELIMITER ;
+
+-- ---------------------------------------------------------------- Oracle Fusion mappings
+-- A row with an id (> 0) is updated, one without is added; each returns the row saved.
+DROP PROCEDURE IF EXISTS proc_oracle_save_segment;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_save_segment(IN p_SegmentNo TINYINT, IN p_SegmentID INT, IN p_Type VARCHAR(50), IN p_Name VARCHAR(200),
+  IN p_Value INT, IN p_CompanyID INT, IN p_Status INT, IN p_UserID INT)
+BEGIN
+  IF IFNULL(p_SegmentID, 0) > 0 THEN
+    UPDATE oracle_segment SET Type = p_Type, Name = p_Name, Value = p_Value, Status = p_Status, UserID = p_UserID
+     WHERE SegmentID = p_SegmentID AND SegmentNo = p_SegmentNo;
+  ELSE
+    INSERT INTO oracle_segment (SegmentNo, Type, Name, Value, CompanyID, Status, UserID)
+    VALUES (p_SegmentNo, p_Type, p_Name, p_Value, p_CompanyID, p_Status, p_UserID);
+    SET p_SegmentID = LAST_INSERT_ID();
+  END IF;
+  SELECT s.* FROM oracle_segment s WHERE s.SegmentID = p_SegmentID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_Insert_OracleSegmentOne;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_OracleSegmentOne(IN p_Segment1ID INT, IN p_Name VARCHAR(200), IN p_Value INT, IN p_CompanyID INT,
+  IN p_Status INT, IN p_UserID INT, IN p_Mode VARCHAR(20))
+BEGIN
+  CALL proc_oracle_save_segment(1, p_Segment1ID, NULL, p_Name, p_Value, p_CompanyID, p_Status, p_UserID);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_Insert_OracleSegmentFour;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_OracleSegmentFour(IN p_Segment4ID INT, IN p_Type VARCHAR(50), IN p_Name VARCHAR(200), IN p_Value INT,
+  IN p_CompanyID INT, IN p_Status INT, IN p_UserID INT, IN p_Mode VARCHAR(20))
+BEGIN
+  CALL proc_oracle_save_segment(4, p_Segment4ID, p_Type, p_Name, p_Value, p_CompanyID, p_Status, p_UserID);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_Insert_OracleSegmentFive;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_OracleSegmentFive(IN p_Segment5ID INT, IN p_Name VARCHAR(200), IN p_Value INT, IN p_CompanyID INT,
+  IN p_Status INT, IN p_UserID INT, IN p_Mode VARCHAR(20))
+BEGIN
+  CALL proc_oracle_save_segment(5, p_Segment5ID, NULL, p_Name, p_Value, p_CompanyID, p_Status, p_UserID);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_GetSegmentOneList;
+DELIMITER $$
+CREATE PROCEDURE proc_GetSegmentOneList(IN p_CompanyID INT)
+BEGIN
+  SELECT s.SegmentID AS Segment1ID, s.Name, s.Value, s.Status FROM oracle_segment s WHERE s.CompanyID = p_CompanyID AND s.SegmentNo = 1 ORDER BY s.SegmentID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_GetSegmentFourList;
+DELIMITER $$
+CREATE PROCEDURE proc_GetSegmentFourList(IN p_CompanyID INT)
+BEGIN
+  SELECT s.SegmentID AS Segment4ID, s.Type, s.Name, s.Value, s.Status FROM oracle_segment s WHERE s.CompanyID = p_CompanyID AND s.SegmentNo = 4 ORDER BY s.SegmentID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_GetSegmentFiveList;
+DELIMITER $$
+CREATE PROCEDURE proc_GetSegmentFiveList(IN p_CompanyID INT)
+BEGIN
+  SELECT s.SegmentID AS Segment5ID, s.Name, s.Value, s.Status FROM oracle_segment s WHERE s.CompanyID = p_CompanyID AND s.SegmentNo = 5 ORDER BY s.SegmentID;
+END$$
+DELIMITER ;
+
+-- The active company (1) and category (5) segment values to choose from.
+DROP PROCEDURE IF EXISTS proc_oracle_getCompanySegment1;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_getCompanySegment1(IN p_CompanyID INT)
+BEGIN
+  SELECT s.Name, s.Value FROM oracle_segment s WHERE s.CompanyID = p_CompanyID AND s.SegmentNo = 1 AND s.Status = 1 ORDER BY s.Name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_oracle_getCategorySegment5;
+DELIMITER $$
+CREATE PROCEDURE proc_oracle_getCategorySegment5(IN p_CompanyID INT)
+BEGIN
+  SELECT s.Name, s.Value FROM oracle_segment s WHERE s.CompanyID = p_CompanyID AND s.SegmentNo = 5 AND s.Status = 1 ORDER BY s.Name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_Insert_OracleMemoLine;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_OracleMemoLine(IN p_MemoLineID INT, IN p_MemoLineName VARCHAR(200), IN p_CompanyID INT, IN p_Status INT,
+  IN p_Mode VARCHAR(20), IN p_UserID INT)
+BEGIN
+  IF IFNULL(p_MemoLineID, 0) > 0 THEN
+    UPDATE oracle_memoline SET MemoLineName = p_MemoLineName, Status = p_Status, UserID = p_UserID WHERE MemoLineID = p_MemoLineID;
+  ELSE
+    INSERT INTO oracle_memoline (MemoLineName, CompanyID, Status, UserID) VALUES (p_MemoLineName, p_CompanyID, p_Status, p_UserID);
+    SET p_MemoLineID = LAST_INSERT_ID();
+  END IF;
+  SELECT m.* FROM oracle_memoline m WHERE m.MemoLineID = p_MemoLineID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_geMemoLineListAll;
+DELIMITER $$
+CREATE PROCEDURE proc_geMemoLineListAll(IN p_CompanyID INT)
+BEGIN
+  SELECT m.MemoLineID, m.MemoLineName, m.Status FROM oracle_memoline m WHERE m.CompanyID = p_CompanyID ORDER BY m.MemoLineID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_geMemoLineList;
+DELIMITER $$
+CREATE PROCEDURE proc_geMemoLineList(IN p_CompanyID INT)
+BEGIN
+  SELECT m.MemoLineID, m.MemoLineName FROM oracle_memoline m WHERE m.CompanyID = p_CompanyID AND m.Status = 1 ORDER BY m.MemoLineName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_Insert_OracleReceiptClass;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_OracleReceiptClass(IN p_Segment5ID INT, IN p_Name VARCHAR(200), IN p_CompanyID INT, IN p_Status INT,
+  IN p_UserID INT, IN p_Mode VARCHAR(20))
+BEGIN
+  IF IFNULL(p_Segment5ID, 0) > 0 THEN
+    UPDATE oracle_receiptclass SET ReceiptClass = p_Name, Status = p_Status, UserID = p_UserID WHERE ReceiptClassID = p_Segment5ID;
+  ELSE
+    INSERT INTO oracle_receiptclass (ReceiptClass, CompanyID, Status, UserID) VALUES (p_Name, p_CompanyID, p_Status, p_UserID);
+    SET p_Segment5ID = LAST_INSERT_ID();
+  END IF;
+  SELECT c.* FROM oracle_receiptclass c WHERE c.ReceiptClassID = p_Segment5ID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_GetReceiptClassList;
+DELIMITER $$
+CREATE PROCEDURE proc_GetReceiptClassList(IN p_CompanyID INT)
+BEGIN
+  SELECT c.ReceiptClassID, c.ReceiptClass, c.Status FROM oracle_receiptclass c WHERE c.CompanyID = p_CompanyID ORDER BY c.ReceiptClassID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_GetReceiptClass;
+DELIMITER $$
+CREATE PROCEDURE proc_GetReceiptClass(IN p_CompanyID INT)
+BEGIN
+  SELECT c.ReceiptClassID, c.ReceiptClass FROM oracle_receiptclass c WHERE c.CompanyID = p_CompanyID AND c.Status = 1 ORDER BY c.ReceiptClass;
+END$$
+DELIMITER ;
+
+-- Receipt methods: the club's payment type (ReceiptMethod_FF) and its Fusion method, bank and account.
+DROP PROCEDURE IF EXISTS proc_Insert_ReceiptMethodWithOracleFusion;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_ReceiptMethodWithOracleFusion(IN p_ReceiptMethodID INT, IN p_ReceiptClass VARCHAR(200),
+  IN p_ReceiptMethod_FF VARCHAR(100), IN p_ReceiptMethod_Fusion VARCHAR(200), IN p_Bank VARCHAR(200), IN p_Branch VARCHAR(200),
+  IN p_Account VARCHAR(100), IN p_TenantID INT, IN p_UserID INT, IN p_Mode VARCHAR(20))
+BEGIN
+  IF IFNULL(p_ReceiptMethodID, 0) > 0 THEN
+    UPDATE oracle_receiptmethod SET ReceiptClass = p_ReceiptClass, ReceiptMethod_FF = p_ReceiptMethod_FF,
+      ReceiptMethod_Fusion = p_ReceiptMethod_Fusion, Bank = p_Bank, Branch = p_Branch, Account = p_Account, UserID = p_UserID
+     WHERE ReceiptMethodID = p_ReceiptMethodID;
+  ELSE
+    INSERT INTO oracle_receiptmethod (TenantID, ReceiptClass, ReceiptMethod_FF, ReceiptMethod_Fusion, Bank, Branch, Account, UserID)
+    VALUES (p_TenantID, p_ReceiptClass, p_ReceiptMethod_FF, p_ReceiptMethod_Fusion, p_Bank, p_Branch, p_Account, p_UserID);
+    SET p_ReceiptMethodID = LAST_INSERT_ID();
+  END IF;
+  SELECT m.* FROM oracle_receiptmethod m WHERE m.ReceiptMethodID = p_ReceiptMethodID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_getReceiptMethodMappingList;
+DELIMITER $$
+CREATE PROCEDURE proc_getReceiptMethodMappingList(IN p_TenantID INT)
+BEGIN
+  SELECT m.* FROM oracle_receiptmethod m WHERE m.TenantID = p_TenantID ORDER BY m.ReceiptMethodID;
+END$$
+DELIMITER ;
+
+-- A tenant's cost centre (segment 2) with its company (1) and category (5) segments.
+DROP PROCEDURE IF EXISTS proc_Insert_TenantMapWithCostCenterInOracleFusion;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_TenantMapWithCostCenterInOracleFusion(IN p_Description VARCHAR(200), IN p_Segment2 INT, IN p_Segment1 INT,
+  IN p_Segment5 INT, IN p_TenantID INT, IN p_IsActive INT, IN p_Mode VARCHAR(20))
+BEGIN
+  INSERT INTO oracle_tenantcostcenter (TenantID, Description, Segment1, Segment2, Segment5, IsActive)
+  VALUES (p_TenantID, p_Description, p_Segment1, p_Segment2, p_Segment5, p_IsActive)
+  ON DUPLICATE KEY UPDATE Description = p_Description, Segment1 = p_Segment1, Segment2 = p_Segment2, Segment5 = p_Segment5, IsActive = p_IsActive;
+  SELECT c.* FROM oracle_tenantcostcenter c WHERE c.TenantID = p_TenantID;
+END$$
+DELIMITER ;
+
+-- The company's tenants, and the same with their cost-centre mapping.
+DROP PROCEDURE IF EXISTS proc_getTenantListForOracle;
+DELIMITER $$
+CREATE PROCEDURE proc_getTenantListForOracle(IN p_CompanyID INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name FROM tenant t WHERE t.tent_CompanyId = p_CompanyID ORDER BY t.tent_Name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_geTenantCostCenterMappingList;
+DELIMITER $$
+CREATE PROCEDURE proc_geTenantCostCenterMappingList(IN p_CompanyID INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name, c.Description, c.Segment1, c.Segment2, c.Segment5, c.IsActive
+    FROM tenant t JOIN oracle_tenantcostcenter c ON c.TenantID = t.tent_tenantId
+   WHERE t.tent_CompanyId = p_CompanyID ORDER BY t.tent_Name;
+END$$
+DELIMITER ;
+
+-- A product's deferred and recognised revenue accounts (segment 4 values) and memo line.
+DROP PROCEDURE IF EXISTS proc_Insert_ProductMapWithOracleFusion;
+DELIMITER $$
+CREATE PROCEDURE proc_Insert_ProductMapWithOracleFusion(IN p_Product INT, IN p_DeferredRevenueValue INT, IN p_RevenueRecognitionValue INT,
+  IN p_MemoLineName VARCHAR(200), IN p_Mode VARCHAR(20), IN p_TenantID INT)
+BEGIN
+  INSERT INTO oracle_productmap (TenantID, ProductID, DeferredRevenueValue, RevenueRecognitionValue, MemoLineName)
+  VALUES (p_TenantID, p_Product, p_DeferredRevenueValue, p_RevenueRecognitionValue, p_MemoLineName)
+  ON DUPLICATE KEY UPDATE DeferredRevenueValue = p_DeferredRevenueValue, RevenueRecognitionValue = p_RevenueRecognitionValue,
+    MemoLineName = p_MemoLineName;
+  SELECT m.* FROM oracle_productmap m WHERE m.TenantID = p_TenantID AND m.ProductID = p_Product;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_geProductMappingList;
+DELIMITER $$
+CREATE PROCEDURE proc_geProductMappingList(IN p_TenantID INT)
+BEGIN
+  SELECT p.prod_Id, p.prod_name, m.DeferredRevenueValue, m.RevenueRecognitionValue, m.MemoLineName
+    FROM oracle_productmap m JOIN gym_product p ON p.prod_Id = m.ProductID
+   WHERE m.TenantID = p_TenantID ORDER BY p.prod_name;
+END$$
+DELIMITER ;
+
+-- The tenant's products of a type (0: all) with their mapping if any.
+DROP PROCEDURE IF EXISTS proc_GetOracleProduct;
+DELIMITER $$
+CREATE PROCEDURE proc_GetOracleProduct(IN p_TenantID INT, IN p_ProductTypeID INT)
+BEGIN
+  SELECT p.prod_Id, p.prod_name, p.prod_type, m.DeferredRevenueValue, m.RevenueRecognitionValue, m.MemoLineName
+    FROM gym_product p LEFT JOIN oracle_productmap m ON m.TenantID = p_TenantID AND m.ProductID = p.prod_Id
+   WHERE p.prod_tenantid = p_TenantID AND (IFNULL(p_ProductTypeID, 0) = 0 OR p.prod_type = p_ProductTypeID)
+   ORDER BY p.prod_name;
+END$$
+DELIMITER ;

@@ -74,3 +74,57 @@ CREATE TABLE IF NOT EXISTS membertoken (
   TokenId VARCHAR(100) NULL,
   CardType VARCHAR(50) NULL
 );
+
+-- Oracle Fusion mappings of a company: chart-of-accounts segment values (1 company, 4 account with its
+-- type, 5 category), memo lines, receipt classes; per tenant: cost centre, products and receipt methods.
+CREATE TABLE IF NOT EXISTS oracle_segment (
+  SegmentID INT AUTO_INCREMENT PRIMARY KEY,
+  SegmentNo TINYINT NOT NULL,
+  Type VARCHAR(50) NULL,
+  Name VARCHAR(200) NULL,
+  Value INT NULL,
+  CompanyID INT NOT NULL,
+  Status INT NOT NULL DEFAULT 1,
+  UserID INT NULL
+);
+CREATE TABLE IF NOT EXISTS oracle_memoline (
+  MemoLineID INT AUTO_INCREMENT PRIMARY KEY,
+  MemoLineName VARCHAR(200) NOT NULL,
+  CompanyID INT NOT NULL,
+  Status INT NOT NULL DEFAULT 1,
+  UserID INT NULL
+);
+CREATE TABLE IF NOT EXISTS oracle_receiptclass (
+  ReceiptClassID INT AUTO_INCREMENT PRIMARY KEY,
+  ReceiptClass VARCHAR(200) NOT NULL,
+  CompanyID INT NOT NULL,
+  Status INT NOT NULL DEFAULT 1,
+  UserID INT NULL
+);
+CREATE TABLE IF NOT EXISTS oracle_tenantcostcenter (
+  TenantID INT PRIMARY KEY,
+  Description VARCHAR(200) NULL,
+  Segment1 INT NULL,
+  Segment2 INT NULL,
+  Segment5 INT NULL,
+  IsActive INT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS oracle_productmap (
+  TenantID INT NOT NULL,
+  ProductID INT NOT NULL,
+  DeferredRevenueValue INT NULL,
+  RevenueRecognitionValue INT NULL,
+  MemoLineName VARCHAR(200) NULL,
+  PRIMARY KEY (TenantID, ProductID)
+);
+CREATE TABLE IF NOT EXISTS oracle_receiptmethod (
+  ReceiptMethodID INT AUTO_INCREMENT PRIMARY KEY,
+  TenantID INT NOT NULL,
+  ReceiptClass VARCHAR(200) NULL,
+  ReceiptMethod_FF VARCHAR(100) NULL,
+  ReceiptMethod_Fusion VARCHAR(200) NULL,
+  Bank VARCHAR(200) NULL,
+  Branch VARCHAR(200) NULL,
+  Account VARCHAR(100) NULL,
+  UserID INT NULL
+);
