@@ -555,3 +555,174 @@ BEGIN
    ORDER BY p.prod_name;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- sales commission
+DROP PROCEDURE IF EXISTS proc_sales_commission_plan_insert;
+DELIMITER $$
+CREATE PROCEDURE proc_sales_commission_plan_insert(IN TenantID INT, IN PlanMonth VARCHAR(20), IN PlanName VARCHAR(200),
+  IN CommissionOn VARCHAR(50), IN PlanStatus VARCHAR(20), IN CommissionType VARCHAR(50), IN PlanType VARCHAR(50))
+BEGIN
+  INSERT INTO sales_commission_plan (TenantID, PlanMonth, PlanName, CommissionOn, PlanStatus, CommissionType, PlanType, CreatedDate)
+  VALUES (TenantID, PlanMonth, PlanName, CommissionOn, PlanStatus, CommissionType, PlanType, NOW());
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_product_wise_targetunit_insert;
+DELIMITER $$
+CREATE PROCEDURE proc_product_wise_targetunit_insert(IN TenantID INT, IN PlanID INT, IN TargetUnits LONGTEXT)
+BEGIN
+  INSERT INTO sales_commission_product (saco_planid, TenantID, ProductTypeID, ProductID, TargetUnitFrom, TargetUnitNo, TargetUnitTo,
+    TargetUnitValue, TargetUnitType)
+  SELECT PlanID, TenantID, j.ptype, j.prod, j.ufrom, j.uno, j.uto, j.val, j.typ
+    FROM JSON_TABLE(TargetUnits, '$[*]' COLUMNS (ptype INT PATH '$.ProductTypeID', prod INT PATH '$.ProductID',
+      ufrom INT PATH '$.TargetUnitFrom', uno INT PATH '$.TargetUnitNo', uto INT PATH '$.TargetUnitTo',
+      val DECIMAL(18,2) PATH '$.TargetUnitValue', typ VARCHAR(20) PATH '$.TargetUnitType')) j;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_sales_rep_with_targetunits_insert;
+DELIMITER $$
+CREATE PROCEDURE proc_sales_rep_with_targetunits_insert(IN TenantID INT, IN PlanID INT, IN SalesRepWithTargetUnits LONGTEXT)
+BEGIN
+  INSERT INTO sales_commission_salesrep (saco_planid, TenantID, SalesRepID, TargetUnits)
+  SELECT PlanID, TenantID, j.rep, j.units
+    FROM JSON_TABLE(SalesRepWithTargetUnits, '$[*]' COLUMNS (rep INT PATH '$.SalesRepID', units INT PATH '$.TargetUnits')) j;
+END$$
+DELIMITER ;
+
+-- The product types, and a type's products, a plan can target.
+DROP PROCEDURE IF EXISTS proc_producttype_salescommission;
+DELIMITER $$
+CREATE PROCEDURE proc_producttype_salescommission(IN TenantID INT)
+BEGIN
+  SELECT DISTINCT t.prty_Id, t.prty_name FROM gym_producttype t JOIN gym_product p ON p.prod_type = t.prty_Id
+   WHERE p.prod_tenantid = TenantID ORDER BY t.prty_name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_product_salescommission;
+DELIMITER $$
+CREATE PROCEDURE proc_product_salescommission(IN TenantID INT, IN ProductTypeID INT)
+BEGIN
+  SELECT p.prod_Id, p.prod_name, p.prod_basecost FROM gym_product p
+   WHERE p.prod_tenantid = TenantID AND p.prod_type = ProductTypeID ORDER BY p.prod_name;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Get_allUSER_canbeclientrep;
+DELIMITER $$
+CREATE PROCEDURE Get_allUSER_canbeclientrep(IN p_tenantid INT)
+BEGIN
+  SELECT u.UserId, u.UserName FROM Users u JOIN UserTenantAccessLink l ON l.utal_userId = u.UserId
+   WHERE l.utal_tenantId = p_tenantid AND u.user_CanBeClientRep = 1 ORDER BY u.UserName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS getplancommisondetails;
+DELIMITER $$
+CREATE PROCEDURE getplancommisondetails(IN TenantID INT, IN PlanMonth VARCHAR(20), IN Status VARCHAR(20))
+BEGIN
+  SELECT p.* FROM sales_commission_plan p
+   WHERE p.TenantID = TenantID AND (IFNULL(PlanMonth, '') = '' OR p.PlanMonth = PlanMonth)
+     AND (IFNULL(Status, '') = '' OR p.PlanStatus = Status)
+   ORDER BY p.saco_planid;
+END$$
+DELIMITER ;
+
+-- A plan (the parameter carries the plan id): its header, product targets and reps.
+DROP PROCEDURE IF EXISTS commissionplandetailsbyid;
+DELIMITER $$
+CREATE PROCEDURE commissionplandetailsbyid(IN copro_commissionproductid INT)
+BEGIN
+  SELECT p.* FROM sales_commission_plan p WHERE p.saco_planid = copro_commissionproductid;
+  SELECT c.* FROM sales_commission_product c WHERE c.saco_planid = copro_commissionproductid ORDER BY c.copro_commissionproductid;
+  SELECT r.* FROM sales_commission_salesrep r WHERE r.saco_planid = copro_commissionproductid ORDER BY r.cosr_id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_salescommision_planwise;
+DELIMITER $$
+CREATE PROCEDURE proc_salescommision_planwise(IN copro_commissionproductid INT)
+BEGIN
+  SELECT c.*, t.prty_name, p.prod_name FROM sales_commission_product c
+    LEFT JOIN gym_producttype t ON t.prty_Id = c.ProductTypeID LEFT JOIN gym_product p ON p.prod_Id = c.ProductID
+   WHERE c.saco_planid = copro_commissionproductid ORDER BY c.ProductID, c.TargetUnitFrom;
+  SELECT r.SalesRepID, u.UserName, r.TargetUnits FROM sales_commission_salesrep r LEFT JOIN Users u ON u.UserId = r.SalesRepID
+   WHERE r.saco_planid = copro_commissionproductid ORDER BY r.cosr_id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_salesRepByPlanid;
+DELIMITER $$
+CREATE PROCEDURE proc_salesRepByPlanid(IN planid INT)
+BEGIN
+  SELECT r.SalesRepID, u.UserName, r.TargetUnits FROM sales_commission_salesrep r LEFT JOIN Users u ON u.UserId = r.SalesRepID
+   WHERE r.saco_planid = planid ORDER BY r.cosr_id;
+END$$
+DELIMITER ;
+
+-- The commission report of a plan month: per rep (all, or the one asked) and plan product, the units of
+-- it the rep sold (bills he owns, of the centre asked or any) and their worth, and the commission of
+-- the slab the units fall in (a percent of the worth, else an amount per unit); then each rep's totals
+-- with what was processed and approved.
+DROP PROCEDURE IF EXISTS proc_salescommisionReportNew;
+DELIMITER $$
+CREATE PROCEDURE proc_salescommisionReportNew(IN planid INT, IN planmonth VARCHAR(20), IN salesrep VARCHAR(20), IN action VARCHAR(50),
+  IN center VARCHAR(20))
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS tmp_commission;
+  CREATE TEMPORARY TABLE tmp_commission AS
+  SELECT r.SalesRepID, s.ProductID, COUNT(m.Mepi_MemberProductInfoId) AS UnitSold, IFNULL(SUM(m.Mepi_ActualAmount), 0) AS UnitSoldWorth
+    FROM sales_commission_salesrep r
+    JOIN (SELECT DISTINCT saco_planid, ProductID FROM sales_commission_product) s ON s.saco_planid = r.saco_planid
+    LEFT JOIN (gym_billing b JOIN gym_billinglink l ON l.Libi_BillingId = b.Bill_BillingID
+               JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId)
+      ON b.BillOwner = CAST(r.SalesRepID AS CHAR) AND m.Mepi_ProductID = s.ProductID
+     AND DATE_FORMAT(b.Bill_CreatedDate, '%Y-%m') = planmonth AND (IFNULL(center, '') IN ('', '0') OR b.Bill_TenantId = center)
+   WHERE r.saco_planid = planid AND (IFNULL(salesrep, '') IN ('', '0') OR r.SalesRepID = salesrep)
+   GROUP BY r.SalesRepID, s.ProductID;
+  SELECT t.SalesRepID, u.UserName, t.ProductID, p.prod_name, t.UnitSold, t.UnitSoldWorth,
+         IFNULL((SELECT IF(c.TargetUnitType = 'percent', t.UnitSoldWorth * c.TargetUnitValue / 100, t.UnitSold * c.TargetUnitValue)
+                   FROM sales_commission_product c
+                  WHERE c.saco_planid = planid AND c.ProductID = t.ProductID AND t.UnitSold BETWEEN c.TargetUnitFrom AND c.TargetUnitTo
+                  ORDER BY c.TargetUnitFrom DESC LIMIT 1), 0) AS CommissionEarn
+    FROM tmp_commission t LEFT JOIN Users u ON u.UserId = t.SalesRepID LEFT JOIN gym_product p ON p.prod_Id = t.ProductID
+   ORDER BY t.SalesRepID, t.ProductID;
+  SELECT r.SalesRepID, u.UserName, r.TargetUnits, x.processCommision, x.totalCommisionEarn, x.approvedby
+    FROM sales_commission_salesrep r LEFT JOIN Users u ON u.UserId = r.SalesRepID
+    LEFT JOIN sales_commission_process x ON x.planId = r.saco_planid AND x.planmonth = planmonth AND x.salesrepId = r.SalesRepID
+   WHERE r.saco_planid = planid AND (IFNULL(salesrep, '') IN ('', '0') OR r.SalesRepID = salesrep)
+   ORDER BY r.SalesRepID;
+  DROP TEMPORARY TABLE tmp_commission;
+END$$
+DELIMITER ;
+
+-- A rep's commission of the month, processed (or processed again); returns its id.
+DROP PROCEDURE IF EXISTS proc_sales_commission_process_insert;
+DELIMITER $$
+CREATE PROCEDURE proc_sales_commission_process_insert(IN planId INT, IN planmonth VARCHAR(20), IN salesrepId INT, IN totalUnitSold VARCHAR(50),
+  IN totalUnitSoldWorth VARCHAR(50), IN totalCommisionEarn VARCHAR(50), IN cancelCommision VARCHAR(50), IN cancelreason VARCHAR(1000),
+  IN processCommision VARCHAR(50), IN createdby INT)
+BEGIN
+  INSERT INTO sales_commission_process (planId, planmonth, salesrepId, totalUnitSold, totalUnitSoldWorth, totalCommisionEarn,
+    cancelCommision, cancelreason, processCommision, createdby, createddate)
+  VALUES (planId, planmonth, salesrepId, totalUnitSold, totalUnitSoldWorth, totalCommisionEarn, cancelCommision, cancelreason,
+    processCommision, createdby, NOW())
+  ON DUPLICATE KEY UPDATE scp_id = LAST_INSERT_ID(scp_id), totalUnitSold = VALUES(totalUnitSold),
+    totalUnitSoldWorth = VALUES(totalUnitSoldWorth), totalCommisionEarn = VALUES(totalCommisionEarn),
+    cancelCommision = VALUES(cancelCommision), cancelreason = VALUES(cancelreason), processCommision = VALUES(processCommision);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+-- The approval of a processed commission; returns the rows approved (0 when none was processed).
+DROP PROCEDURE IF EXISTS proc_sales_commission_Approve;
+DELIMITER $$
+CREATE PROCEDURE proc_sales_commission_Approve(IN planId INT, IN planmonth VARCHAR(20), IN salesrepId INT, IN approveby INT)
+BEGIN
+  UPDATE sales_commission_process x SET x.approvedby = approveby, x.approveddate = NOW()
+   WHERE x.planId = planId AND x.planmonth = planmonth AND x.salesrepId = salesrepId AND x.approvedby IS NULL;
+  SELECT ROW_COUNT();
+END$$
+DELIMITER ;

@@ -128,3 +128,56 @@ CREATE TABLE IF NOT EXISTS oracle_receiptmethod (
   Account VARCHAR(100) NULL,
   UserID INT NULL
 );
+
+-- Sales commission plans of a month: product-wise target slabs (units from-to earning a value, a percent of
+-- the worth sold or an amount per unit) and the sales reps with their targets; each rep's processed and
+-- approved commission of a month.
+CREATE TABLE IF NOT EXISTS sales_commission_plan (
+  saco_planid INT AUTO_INCREMENT PRIMARY KEY,
+  TenantID INT NOT NULL,
+  PlanMonth VARCHAR(20) NOT NULL,
+  PlanName VARCHAR(200) NULL,
+  CommissionOn VARCHAR(50) NULL,
+  PlanStatus VARCHAR(20) NULL,
+  CommissionType VARCHAR(50) NULL,
+  PlanType VARCHAR(50) NULL,
+  CreatedDate DATETIME NULL
+);
+CREATE TABLE IF NOT EXISTS sales_commission_product (
+  copro_commissionproductid INT AUTO_INCREMENT PRIMARY KEY,
+  saco_planid INT NOT NULL,
+  TenantID INT NOT NULL,
+  ProductTypeID INT NULL,
+  ProductID INT NULL,
+  TargetUnitFrom INT NULL,
+  TargetUnitNo INT NULL,
+  TargetUnitTo INT NULL,
+  TargetUnitValue DECIMAL(18,2) NULL,
+  TargetUnitType VARCHAR(20) NULL
+);
+CREATE TABLE IF NOT EXISTS sales_commission_salesrep (
+  cosr_id INT AUTO_INCREMENT PRIMARY KEY,
+  saco_planid INT NOT NULL,
+  TenantID INT NOT NULL,
+  SalesRepID INT NOT NULL,
+  TargetUnits INT NULL
+);
+CREATE TABLE IF NOT EXISTS sales_commission_process (
+  scp_id INT AUTO_INCREMENT PRIMARY KEY,
+  planId INT NOT NULL,
+  planmonth VARCHAR(20) NOT NULL,
+  salesrepId INT NOT NULL,
+  totalUnitSold VARCHAR(50) NULL,
+  totalUnitSoldWorth VARCHAR(50) NULL,
+  totalCommisionEarn VARCHAR(50) NULL,
+  cancelCommision VARCHAR(50) NULL,
+  cancelreason VARCHAR(1000) NULL,
+  processCommision VARCHAR(50) NULL,
+  createdby INT NULL,
+  createddate DATETIME NULL,
+  approvedby INT NULL,
+  approveddate DATETIME NULL,
+  UNIQUE KEY uq_scp (planId, planmonth, salesrepId)
+);
+-- Which users may be chosen as a client's (sales) rep.
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_CanBeClientRep TINYINT(1) NOT NULL DEFAULT 0;
