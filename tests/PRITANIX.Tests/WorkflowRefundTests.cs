@@ -144,5 +144,31 @@ namespace PRITANIX.Tests
             Assert.Equal("cancelled successfully.", WorkflowBLL.CancelRefundRequest(tenant.ToString(), "7", request.ToString()));
             Assert.Equal("cancelled", Web.Scalar("SELECT RequestStatus FROM TblWorkflowRequests WHERE RequestID = @p0", request));
         }
+            /// <summary>A request and its link log are read back while the link is valid; after its expiry it is not offered.</summary>
+        [Fact]
+        public void RequestAndLog_AreReadWhileValid_NotAfterExpiry()
+        {
+            DateTime start = DateTime.Now.AddMinutes(-1), expiry = DateTime.Now.AddDays(2);
+            using (MySqlTransaction tran = NORROFEN.DataProvider.GetTransaction())
+            {
+                long request = Convert.ToInt64(WorkflowBLL.InsertWorkflowrequest(tran, new AldeRix.CylaRio.TblWorkflowRequests
+                {
+                    CenterID = tenant, JSON = "{data:0}", ApprovalType = "none", CreatedDate = DateTime.Now, CreatedBy = 7, MemberID = tenant,
+                    StartDate = start.ToString("dd-MMM-yyyy"), ExpiryDate = expiry, RequestType = "balancepayment", Status = "pending", Amount = 0, BillNo = 0, RequestStatus = "approved"
+                }));
+                long log = Convert.ToInt64(WorkflowBLL.InsertWorkflowrequestLog(tran, new AldeRix.CylaRio.TblWorkflowRequestLog
+                {
+                    Tenantid = tenant, MemberID = tenant, RequestType = "balancepayment", StartDate = start, ExpiryDate = expiry, CreatedBy = 7,
+                    CreatedDate = DateTime.Now, Status = "pending", RequestID = (int)request, MobileNo = "9876543210", RequestCount = 0
+                }));
+                Assert.Equal(1, WorkflowBLL.WorkflowrequestLog_UpdateLinks(tran, new AldeRix.CylaRio.TblWorkflowRequestLog { Id = log, ActualLink = "http://127.0.0.1/pay", ShortLink = "http://127.0.0.1/s/1" }));
+                tran.Commit();
+                Assert.Equal("approved", WorkflowBLL.Get_RequestBy_RequestId((int)request).RequestStatus);
+            }
+            var criteria = new AldeRix.CylaRio.TblWorkflowRequestLog { Tenantid = tenant, MemberID = tenant, RequestType = "balancepayment", Status = "pending" };
+
+            Assert.Equal("http://127.0.0.1/s/1", WorkflowBLL.Get_WorkflowRequestLog(criteria, DateTime.Now).Tables[0].Rows[0]["ShortLink"]);
+            Assert.Equal(0, WorkflowBLL.Get_WorkflowRequestLog(criteria, expiry.AddMinutes(1)).Tables[0].Rows.Count);
+        }
     }
 }
