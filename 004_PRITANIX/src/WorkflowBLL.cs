@@ -317,9 +317,9 @@ namespace PRITANIX
             string requestId, MySqlTransaction tran)
         {
             MySqlParameter[] oParams = new MySqlParameter[3];
-            oParams[0] = new MySqlParameter("p_Tenantid", tenantId);
-            oParams[1] = new MySqlParameter("p_CompanyId", companyId);
-            oParams[2] = new MySqlParameter("P_Requestid", requestId);
+            oParams[0] = new MySqlParameter("@Tenantid", tenantId);
+            oParams[1] = new MySqlParameter("@CompanyId", companyId);
+            oParams[2] = new MySqlParameter("@Requestid", requestId);
             return WorkflowDAL.GetWorkFlowApprovalUsingReqId(oParams, tran);
         }
 

@@ -112,7 +112,9 @@ namespace PRITANIX.Tests
             object request = Web.Scalar("SELECT RequestID FROM TblWorkflowRequests WHERE CenterID = @p0 AND RequestType = 'refund' AND RequestStatus = 'pending' AND Amount = 500 AND BillNo = 4711", tenant);
             Assert.Equal("[{\"billid\":4711}]", Web.Scalar("SELECT Refund_Membership_PosJson FROM TblWorkflowRequests WHERE RequestID = @p0", request));
             Assert.Equal(",,Bill amount(500) is between 0.00 and 1000.00 in Workflow(Refund approval),", (string)Web.Scalar("SELECT ReasonForApproval FROM TblWorkflowRequests WHERE RequestID = @p0", request));
-            Assert.Equal(2L, Web.Scalar("SELECT COUNT(*) FROM tblworkflowrequestlink WHERE RequestID = @p0 AND Status = 0", request));
+            var approvers = WorkflowBLL.GetWorkFlowApprovalUsingReqId(tenant.ToString(), "1", request.ToString(), null);
+            Assert.Equal(new[] { "Approver1", "Approver2" }, approvers.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Approvedby"]).ToArray());
+            Assert.Equal(new[] { 0, 0 }, approvers.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["status"])).ToArray());
             var mail = Web.WaitMail(Smtp, "approver1." + tenant + "@example.com");
             Assert.NotNull(mail);
             Assert.Contains("Request for Refund approval Workflow for  Member Asha Rao(" + tenant + ")", mail.Data);
