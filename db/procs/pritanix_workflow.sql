@@ -46,6 +46,30 @@ BEGIN
 END$$
 DELIMITER ;
 
+-- A refund request for a freeze charge's bill, with the approvers of the tenant's refund workflow whose
+-- bill-amount range holds the amount; returns the request id.
+DROP PROCEDURE IF EXISTS proc_insert_TblWorkflowRequests_tblworkflowrequestlink;
+DELIMITER $$
+CREATE PROCEDURE proc_insert_TblWorkflowRequests_tblworkflowrequestlink(IN p_Tenantid INT, IN p_MemberId INT, IN p_CreatedBy INT,
+  IN p_Billid BIGINT, IN p_FreezeAmt DECIMAL(18,2))
+BEGIN
+  DECLARE v_id BIGINT;
+  DECLARE v_workflow INT;
+  DECLARE v_type VARCHAR(50);
+  SELECT w.WorkflowID, w.ApprovalType INTO v_workflow, v_type FROM TblWorkflowMaster w
+   WHERE w.CenterID = p_Tenantid AND w.ModuleName = 'refund' AND w.AttributeName = 'billamount' AND w.Active = 1
+     AND p_FreezeAmt BETWEEN w.MinValue AND w.MaxValue ORDER BY w.WorkflowID LIMIT 1;
+  INSERT INTO TblWorkflowRequests (CenterID, MemberID, WorkflowID, JSON, ApprovalType, CreatedDate, CreatedBy, StartDate, ExpiryDate,
+    RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId, CancelContract)
+  VALUES (p_Tenantid, p_MemberId, v_workflow, '{data:0}', v_type, NOW(), p_CreatedBy, DATE_FORMAT(NOW(), '%d-%b-%Y'), NOW(),
+    'refund', 'freeze', p_FreezeAmt, p_Billid, 'freeze charge', 'pending', 0, 0);
+  SET v_id = LAST_INSERT_ID();
+  INSERT INTO tblworkflowrequestlink (RequestID, WorkflowID, ApprovedBy, ApprovalOrder)
+  SELECT v_id, k.WorkflowID, k.ApprovedBy, k.Seq FROM TblWorkflowMasterLinking k WHERE k.WorkflowID = v_workflow AND k.Active = 1;
+  SELECT v_id;
+END$$
+DELIMITER ;
+
 -- The approvers of a request in order, with the member, the workflow and who asked.
 DROP PROCEDURE IF EXISTS Proc_getWorkflowapprovalwithrequestid;
 DELIMITER $$

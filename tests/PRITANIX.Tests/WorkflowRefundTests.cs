@@ -135,7 +135,7 @@ namespace PRITANIX.Tests
         }
 
         [Fact]
-        public void SendRefundRequest_WithoutWorkflow_IsRefused_PendingOneIsCancelled()
+        public void SendRefundRequest_WithoutWorkflow_IsRefused_PendingOneIsCancelled_FreezeChargeRequest()
         {
             Assert.Equal("{\"t\":false,\"success\":\"No workflow defined for given refund values.\"}",
                 WorkflowBLL.SendRefundRequest(tenant.ToString(), 500m, "7", tenant.ToString(), "refund", "4711", "moved away", "", "1", "0", "[]"));
@@ -145,6 +145,13 @@ namespace PRITANIX.Tests
             object request = Web.Scalar("SELECT RequestID FROM TblWorkflowRequests WHERE CenterID = @p0 AND BillNo = 4712", tenant);
             Assert.Equal("cancelled successfully.", WorkflowBLL.CancelRefundRequest(tenant.ToString(), "7", request.ToString()));
             Assert.Equal("cancelled", Web.Scalar("SELECT RequestStatus FROM TblWorkflowRequests WHERE RequestID = @p0", request));
+
+            using (MySqlTransaction tran = NORROFEN.DataProvider.GetTransaction())
+            {
+                int freeze = WorkflowBLL.GetRefundRequestId(tran, tenant, tenant, 4713, 200m, 7);
+                tran.Commit();
+                Assert.Equal(2L, Web.Scalar("SELECT COUNT(*) FROM tblworkflowrequestlink k JOIN TblWorkflowRequests r ON r.RequestID = k.RequestID WHERE r.RequestID = @p0 AND r.BillNo = 4713 AND r.Amount = 200 AND r.RequestStatus = 'pending'", freeze));
+            }
         }
             /// <summary>A request and its link log are read back while the link is valid; after its expiry it is not offered.</summary>
         [Fact]
