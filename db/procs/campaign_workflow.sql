@@ -3,20 +3,34 @@
 -- code gives them; columns are read through table aliases.
 
 -- ---------------------------------------------------------------- workflow requests and their log
+-- 004's refund request sends the approvers of its workflow in ApprovalFor
+-- (<approval><users><workflowid/><approvedby/><approvalorder/></users>...): they become the request's approver rows.
 DROP PROCEDURE IF EXISTS proc_WorkflowRequest_Insert;
 DELIMITER $$
 CREATE PROCEDURE proc_WorkflowRequest_Insert(IN CenterID INT, IN JSON TEXT, IN ApprovalType VARCHAR(50),
-  IN CreatedDate DATETIME, IN CreatedBy INT, IN ApprovalFor VARCHAR(100), IN MemberID INT, IN StartDate VARCHAR(50),
+  IN CreatedDate DATETIME, IN CreatedBy INT, IN ApprovalFor TEXT, IN MemberID INT, IN StartDate VARCHAR(50),
   IN ReasonForApproval VARCHAR(2000), IN ExpiryDate DATETIME, IN RequestType VARCHAR(100), IN Status VARCHAR(50),
   IN Amount DECIMAL(18,2), IN BillNo BIGINT, IN Reason VARCHAR(2000), IN RequestStatus VARCHAR(50),
   IN ContractId INT, IN CancelContract INT)
 BEGIN
+  DECLARE v_id BIGINT;
+  DECLARE i INT DEFAULT 1;
   INSERT INTO TblWorkflowRequests (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID,
     StartDate, ReasonForApproval, ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId,
     CancelContract)
   VALUES (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID, StartDate, ReasonForApproval,
     ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId, CancelContract);
-  SELECT LAST_INSERT_ID();
+  SET v_id = LAST_INSERT_ID();
+  IF ApprovalFor LIKE '<approval>%' THEN
+    WHILE i <= ExtractValue(ApprovalFor, 'count(/approval/users)') DO
+      INSERT INTO tblworkflowrequestlink (RequestID, WorkflowID, ApprovedBy, ApprovalOrder)
+      VALUES (v_id, ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/workflowid')),
+              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvedby')),
+              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvalorder')));
+      SET i = i + 1;
+    END WHILE;
+  END IF;
+  SELECT v_id;
 END$$
 DELIMITER ;
 

@@ -3,38 +3,7 @@
 -- SalesCommissionPlanBLL. Parameters carry the names the code gives them.
 
 -- ---------------------------------------------------------------- refund and approval workflow
--- proc_WorkflowRequest_Insert (campaign_workflow.sql) as 004's refund request needs it: the approvers
--- sent in ApprovalFor (<approval><users><workflowid/><approvedby/><approvalorder/></users>...) become
--- the request's approver rows.
-DROP PROCEDURE IF EXISTS proc_WorkflowRequest_Insert;
-DELIMITER $$
-CREATE PROCEDURE proc_WorkflowRequest_Insert(IN CenterID INT, IN JSON TEXT, IN ApprovalType VARCHAR(50),
-  IN CreatedDate DATETIME, IN CreatedBy INT, IN ApprovalFor TEXT, IN MemberID INT, IN StartDate VARCHAR(50),
-  IN ReasonForApproval VARCHAR(2000), IN ExpiryDate DATETIME, IN RequestType VARCHAR(100), IN Status VARCHAR(50),
-  IN Amount DECIMAL(18,2), IN BillNo BIGINT, IN Reason VARCHAR(2000), IN RequestStatus VARCHAR(50),
-  IN ContractId INT, IN CancelContract INT)
-BEGIN
-  DECLARE v_id BIGINT;
-  DECLARE i INT DEFAULT 1;
-  INSERT INTO TblWorkflowRequests (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID,
-    StartDate, ReasonForApproval, ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId,
-    CancelContract)
-  VALUES (CenterID, JSON, ApprovalType, CreatedDate, CreatedBy, ApprovalFor, MemberID, StartDate, ReasonForApproval,
-    ExpiryDate, RequestType, Status, Amount, BillNo, Reason, RequestStatus, ContractId, CancelContract);
-  SET v_id = LAST_INSERT_ID();
-  IF ApprovalFor LIKE '<approval>%' THEN
-    WHILE i <= ExtractValue(ApprovalFor, 'count(/approval/users)') DO
-      INSERT INTO tblworkflowrequestlink (RequestID, WorkflowID, ApprovedBy, ApprovalOrder)
-      VALUES (v_id, ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/workflowid')),
-              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvedby')),
-              ExtractValue(ApprovalFor, CONCAT('/approval/users[', i, ']/approvalorder')));
-      SET i = i + 1;
-    END WHILE;
-  END IF;
-  SELECT v_id;
-END$$
-DELIMITER ;
-
+-- (proc_WorkflowRequest_Insert, in campaign_workflow.sql, makes the approver rows of a refund request.)
 DROP PROCEDURE IF EXISTS proc_updte_tblworkflowrequests_refund_membership_PosJson;
 DELIMITER $$
 CREATE PROCEDURE proc_updte_tblworkflowrequests_refund_membership_PosJson(IN p_billid BIGINT, IN p_requestid BIGINT,
