@@ -81,10 +81,10 @@ DROP PROCEDURE IF EXISTS Proc_OutwardStock_Insert_New$$
 CREATE PROCEDURE Proc_OutwardStock_Insert_New(IN p_tvpMemberStockDetails LONGTEXT)
 BEGIN
   INSERT INTO Stock_Record_Details (MemberId, CenterId, RecordType, GroupRecord, MemberProductInfoId, StockId, StockStatus, AssignedStock, GivenStock,
-    ReturnStock, CreatedBy, CreatedByName, CreatedDate, MemberRecordType, LotNo, SubLotNo, MfgDate, MfgBy, ExpDate, GroupId, BarcodeNo, EntryType)
+    ReturnStock, CreatedBy, CreatedByName, CreatedDate, MemberRecordType, LotNo, SubLotNo, MfgDate, MfgBy, ExpDate, GroupId, BarcodeNo, EntryType, StockName)
   SELECT j.MemberId, j.CenterId, j.RecordType, j.GroupRecord, j.MemberProductInfoId, j.StockId, IF(j.StockStatus = 'true', 1, 0), j.AssignedStock,
     j.GivenStock, j.ReturnStock, j.CreatedBy, j.CreatedByName, REPLACE(LEFT(j.CreatedDate, 19), 'T', ' '), j.MemberRecordType, j.LotNo, j.SubLotNo,
-    j.MfgDate, j.MfgBy, j.ExpDate, NULLIF(j.GroupId, ''), j.BarcodeNo, j.EntryType
+    j.MfgDate, j.MfgBy, j.ExpDate, NULLIF(j.GroupId, ''), j.BarcodeNo, j.EntryType, (SELECT MAX(s.StockName) FROM Stock_Record_Details s WHERE s.StockId = j.StockId)
   FROM JSON_TABLE(p_tvpMemberStockDetails, '$[*]' COLUMNS (
     MemberId INT PATH '$.MemberId', CenterId INT PATH '$.CenterId', RecordType VARCHAR(20) PATH '$.RecordType', GroupRecord VARCHAR(50) PATH '$.GroupRecord',
     MemberProductInfoId INT PATH '$.MemberProductInfoId', StockId INT PATH '$.StockId', StockStatus VARCHAR(10) PATH '$.StockStatus',

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using AldeRix.CylaRio;
 using System.Linq;
 using MySql.Data.MySqlClient;
 using Xunit;
@@ -12,6 +17,18 @@ namespace PRITANIX.Tests
     /// </summary>
     public class AccessControlBLLTests
     {
+        /// <summary>The web front end's request and session (user 7), which the billing code reads.</summary>
+        public AccessControlBLLTests()
+        {
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/purchase.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current.Session["UserID"] = 7;
+            HttpContext.Current.Session["Centralized"] = "false";
+        }
+
         /// <summary>
         /// A member enrolled in groups 3 and 9 of the company (and 5, not chosen) has 3 and 9 cleared in
         /// one transaction with the history row; the club's address is where the notice goes.
@@ -68,6 +85,56 @@ namespace PRITANIX.Tests
             Assert.Equal(1m, Scalar("SELECT ReturnStock FROM Stock_Record_Details WHERE CenterId = @p0 AND RecordType = 'Return' AND StockName = 'Key fobs'", tenant));
             Assert.Empty(InTransaction(trans => AccessControlBLL.checkoutward_keyfob(trans, tenant.ToString(), member.ToString())).Rows);
             Assert.Equal(stock, Convert.ToInt32(InTransaction(trans => AccessControlBLL.GetfobDetails(trans, tenant.ToString(), "4711")).Rows[0]["stockid"]));
+        }
+    
+        /// <summary>
+        /// A membership bill that hands the member key fob 4712, with key fob stock managed at the club:
+        /// the fob goes out of stock to the member (an outward row holding its number), and a second
+        /// bill does not hand out another.
+        /// </summary>
+        [Fact]
+        public void KeyFobIssue_OnMembershipBill_TakesTheFobOutOfStock()
+        {
+            DateTime today = DateTime.Today;
+            int tenant = NewTenant(), member = tenant + 1, stock = tenant % 100000;
+            foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
+                Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, @p2, 0, 1)",
+                    tenant, kind, new DateTime(today.Year, 1, 1));
+            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@p0, @p1, 'Asha', 'Rao')", member, tenant);
+            Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('keyfobstock', 'Yes', 'Active', @p0)", tenant);
+            Scalar("INSERT INTO Stock_Record_Details (CenterId, RecordType, StockId, StockName, comments) VALUES (@p0, 'Inward', @p1, 'Key fobs', '4712')", tenant, stock);
+
+            for (int bill = 0; bill < 2; bill++)
+                Assert.Contains("\"success\":\"true\"", purchase.SaveBill(new BillingModel
+                {
+                    Companyid = 1,
+                    ClsBillingData = new ClsBillingData
+                    {
+                        CurrentDateTime = today, Purchasedate = today, Enquirydate = today, Tenantid = tenant, BillAtId = tenant, BillForId = tenant,
+                        Memberid = member, Userid = 7, BillType = "membership", BillingAmt = "100", membershiptotal = "100", Additionalpaymentamt = "0",
+                        ReceiptAmtPaid = "100", Balance = 0, productselected = "", hidcompulsoryfield = "", ReceiptComments = "", createdByName = "Desk",
+                        posdecimal = 2, ac_CardNo = "4712"
+                    },
+                    ClsMembershipData = new[]
+                    {
+                        new ClsMembershipData
+                        {
+                            Productid = "11", Mepi_ProductID = "11", ProductName = "Gold", Producttype = "1", Mepi_ProdType = "1", Mepi_tenantId = tenant.ToString(),
+                            mepi_MemberId = member.ToString(), Mepi_packageId = "0", Mepi_CampaignID = "0", campaignid = "0",
+                            Actdate = today.ToString("dd-MMM-yyyy"), Mepi_ActivationDate = today.ToString("dd-MMM-yyyy"),
+                            Expdate = today.AddDays(29).ToString("dd-MMM-yyyy"), Mepi_ExpiryDate = today.AddDays(29).ToString("dd-MMM-yyyy"),
+                            Validdays = "30", Mepi_ProdValidDays = "30", Mepi_NoOfSession = "0", basecost = "100", netcost = "100", Mepi_BaseCost = "100",
+                            Mepi_ActualAmount = "100", Mepi_DiscountAmount = "0", Mepi_DiscountPercent = "0", Mepi_Status = "1", Mepi_CreatedBy = "7", Rowid = "1",
+                            taxdetails = new List<TaxDetails>()
+                        }
+                    },
+                    ClsFollowupData = new ClsFollowupData(),
+                    ClsPaymentData = new[] { new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = "100", Bipy_PaymentType = "cash", Bipy_ChequeStatus = "cleared" } }
+                }));
+
+            Assert.Equal("4712", InTransaction(trans => AccessControlBLL.checkoutward_keyfob(trans, tenant.ToString(), member.ToString())).Rows[0]["keyfobno"]);
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM Stock_Record_Details WHERE CenterId = @p0 AND RecordType = 'Outward' AND GivenStock = 1", tenant));
+            Assert.Empty(InTransaction(trans => AccessControlBLL.GetfobDetails(trans, tenant.ToString(), "4712")).Rows);
         }
     }
 }
