@@ -231,7 +231,7 @@ namespace PRITANIX
             {
                 MySqlParameter[] param = new MySqlParameter[]
                 {
-                    new MySqlParameter("@brand ",obj.brand_name),           
+                    new MySqlParameter("@brand",obj.brand_name),           
                     new MySqlParameter("@citycode",obj.address.city_code),
                     new MySqlParameter("@statecode",obj.address.state_code),            
                     new MySqlParameter("@countrycode",obj.address.country_code),

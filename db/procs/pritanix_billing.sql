@@ -221,10 +221,11 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS proc_GetTenant_ById$$
-CREATE PROCEDURE proc_GetTenant_ById(IN p_tenantid INT)
+-- TenantBLL.GetTenantById sends @Tenantid; the billing and upgrade callers send the id by position.
+CREATE PROCEDURE proc_GetTenant_ById(IN Tenantid INT)
 BEGIN
-  SELECT t.tent_tenantId, t.tent_Name, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State
-  FROM tenant t WHERE t.tent_tenantId = p_tenantid;
+  SELECT t.tent_tenantId, t.tent_Name, t.tent_Currency, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State
+  FROM tenant t WHERE t.tent_tenantId = Tenantid;
 END$$
 
 DROP PROCEDURE IF EXISTS Save_Tax_For_MemberShip$$

@@ -116,3 +116,170 @@ BEGIN
 END$$
 
 DELIMITER ;
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS proc_CentuserClubAccess_insert$$
+CREATE PROCEDURE proc_CentuserClubAccess_insert(IN userid INT, IN tenantid INT, IN createdby INT)
+BEGIN
+  INSERT IGNORE INTO centuserclubaccess (cuca_UserId, cuca_TenantId, cuca_CreatedBy, cuca_CreatedDate) VALUES (userid, tenantid, createdby, NOW());
+END$$
+
+DROP PROCEDURE IF EXISTS proc_centUserclubaccess_Delete$$
+-- Takes away all the user's club access (the page then inserts the clubs it keeps).
+CREATE PROCEDURE proc_centUserclubaccess_Delete(IN userid INT)
+BEGIN
+  DELETE FROM centuserclubaccess WHERE cuca_UserId = userid;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_UserClubAccess$$
+-- The clubs of the given club's company that the user may work in, of the given club status (any when null).
+CREATE PROCEDURE proc_UserClubAccess(IN userid INT, IN status VARCHAR(20), IN tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name, t.tent_Status
+  FROM centuserclubaccess a JOIN tenant t ON t.tent_tenantId = a.cuca_TenantId
+  WHERE a.cuca_UserId = userid AND (status IS NULL OR t.tent_Status = status)
+    AND t.tent_CompanyId = (SELECT c.tent_CompanyId FROM tenant c WHERE c.tent_tenantId = tenantid)
+  ORDER BY t.tent_Name, t.tent_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getuseraccesstoclub$$
+-- The user's access to one club (no row: none).
+CREATE PROCEDURE proc_getuseraccesstoclub(IN userid INT, IN tenantid INT)
+BEGIN
+  SELECT a.cuca_UserId, a.cuca_TenantId FROM centuserclubaccess a WHERE a.cuca_UserId = userid AND a.cuca_TenantId = tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getclubbytenant$$
+-- The clubs of the club's company.
+CREATE PROCEDURE proc_getclubbytenant(IN tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name FROM tenant t
+  WHERE t.tent_CompanyId = (SELECT c.tent_CompanyId FROM tenant c WHERE c.tent_tenantId = tenantid) ORDER BY t.tent_Name, t.tent_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_centClubInfo_GetByTenant$$
+CREATE PROCEDURE proc_centClubInfo_GetByTenant(IN tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name, t.tent_CompanyId, t.tent_emailid, t.tent_phone1, t.tent_Address, t.tent_Status FROM tenant t WHERE t.tent_tenantId = tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Billing_ClubAccess$$
+-- The bill's club and whether the user may work on it there (its own club, or a club he has access to).
+CREATE PROCEDURE Proc_Billing_ClubAccess(IN billind INT, IN Tenantid INT, IN Userid INT)
+BEGIN
+  SELECT b.Bill_BillingID, b.Bill_TenantId,
+         (b.Bill_TenantId = Tenantid OR EXISTS (SELECT 1 FROM centuserclubaccess a WHERE a.cuca_UserId = Userid AND a.cuca_TenantId = b.Bill_TenantId)) AS ClubAccess
+  FROM gym_billing b WHERE b.Bill_BillingID = billind;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetCLubName$$
+-- The names of the clubs in a comma list of ids.
+CREATE PROCEDURE Proc_GetCLubName(IN strClub VARCHAR(4000))
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name FROM tenant t WHERE FIND_IN_SET(t.tent_tenantId, REPLACE(strClub, ' ', '')) ORDER BY t.tent_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS GetTenantIsoCode$$
+CREATE PROCEDURE GetTenantIsoCode(IN p_tenantid INT)
+BEGIN
+  SELECT c.Coma_IsoCode AS iso_code FROM tenant t JOIN CountryMaster c ON c.Coma_Id = t.tent_Country WHERE t.tent_tenantId = p_tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_get_allCenters_byUserid$$
+-- The company's clubs the user works in: his own club's and those he has access to.
+CREATE PROCEDURE proc_get_allCenters_byUserid(IN p_comp_CompanyID INT, IN p_comp_UserID INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name FROM tenant t
+  WHERE t.tent_CompanyId = p_comp_CompanyID
+    AND (EXISTS (SELECT 1 FROM centuserclubaccess a WHERE a.cuca_UserId = p_comp_UserID AND a.cuca_TenantId = t.tent_tenantId)
+         OR EXISTS (SELECT 1 FROM UserAccessTemplate u WHERE u.UserId = p_comp_UserID AND u.TenantId = t.tent_tenantId))
+  ORDER BY t.tent_Name, t.tent_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getalltenant_bycompanyid$$
+-- The company's clubs of a status (any when null) that the user works in.
+CREATE PROCEDURE proc_getalltenant_bycompanyid(IN p_companyid INT, IN p_userid INT, IN p_status VARCHAR(20))
+BEGIN
+  SELECT t.tent_tenantId, t.tent_Name, t.tent_Status FROM tenant t
+  WHERE t.tent_CompanyId = p_companyid AND (p_status IS NULL OR t.tent_Status = p_status)
+    AND (EXISTS (SELECT 1 FROM centuserclubaccess a WHERE a.cuca_UserId = p_userid AND a.cuca_TenantId = t.tent_tenantId)
+         OR EXISTS (SELECT 1 FROM UserAccessTemplate u WHERE u.UserId = p_userid AND u.TenantId = t.tent_tenantId))
+  ORDER BY t.tent_Name, t.tent_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getalltenant_bytenantid$$
+-- As proc_getalltenant_bycompanyid, for the company of the club whose id comes as p_companyid.
+CREATE PROCEDURE proc_getalltenant_bytenantid(IN p_companyid INT, IN p_userid INT, IN p_status VARCHAR(20))
+BEGIN
+  DECLARE company INT DEFAULT (SELECT c.tent_CompanyId FROM tenant c WHERE c.tent_tenantId = p_companyid);
+  CALL proc_getalltenant_bycompanyid(company, p_userid, p_status);
+END$$
+
+DROP PROCEDURE IF EXISTS demo_apiproc_getcenterslist$$
+-- The centre API's list: active clubs by brand, city, state, country and location (each filter unused when null or 0),
+-- a page of them sorted by a column of the card.
+CREATE PROCEDURE demo_apiproc_getcenterslist(IN brand VARCHAR(200), IN citycode INT, IN statecode INT, IN countrycode INT, IN location VARCHAR(200),
+  IN page INT, IN pagesize INT, IN sort VARCHAR(10), IN sortcolumn VARCHAR(50))
+BEGIN
+  DECLARE skip INT DEFAULT GREATEST(IFNULL(page, 1) - 1, 0) * IFNULL(NULLIF(pagesize, 0), 100000);
+  SELECT t.tent_tenantId AS tent_tenantID, t.tent_Name, t.tent_emailid, t.tent_image, t.tent_phone1,
+         (SELECT COUNT(*) FROM gym_memberCommon m WHERE m.meco_tenantId = t.tent_tenantId AND m.meco_Status = 'Active') AS tent_livemembers,
+         IFNULL(t.tent_minage, 0) AS tent_minage, t.tent_Status, IFNULL(t.tent_brand, 0) AS tent_brand, t.tent_brandname, t.tent_Address,
+         IFNULL(t.tent_City, 0) AS tent_city_code, ci.Cima_CityName AS tent_cityname, IFNULL(t.tent_State, 0) AS tent_State, st.Stma_StateName AS tent_statename,
+         IFNULL(t.tent_Country, 0) AS tent_Country, co.Coma_Name AS tent_countryname, t.tent_Location, IFNULL(t.tent_branch_pincode, 0) AS tent_branch_pincode
+  FROM tenant t
+  LEFT JOIN CityMaster ci ON ci.Cima_CityCode = t.tent_City
+  LEFT JOIN StateMaster st ON st.Stma_StateCode = t.tent_State
+  LEFT JOIN CountryMaster co ON co.Coma_Id = t.tent_Country
+  WHERE t.tent_Status = 'Active' AND (IFNULL(brand, '') = '' OR t.tent_brandname = brand) AND (IFNULL(citycode, 0) = 0 OR t.tent_City = citycode)
+    AND (IFNULL(statecode, 0) = 0 OR t.tent_State = statecode) AND (IFNULL(countrycode, 0) = 0 OR t.tent_Country = countrycode)
+    AND (IFNULL(location, '') = '' OR t.tent_Location = location)
+  ORDER BY CASE WHEN sort = 'desc' THEN NULL ELSE CASE sortcolumn WHEN 'name' THEN t.tent_Name WHEN 'location' THEN t.tent_Location ELSE LPAD(t.tent_tenantId, 11, '0') END END,
+           CASE WHEN sort = 'desc' THEN CASE sortcolumn WHEN 'name' THEN t.tent_Name WHEN 'location' THEN t.tent_Location ELSE LPAD(t.tent_tenantId, 11, '0') END END DESC
+  LIMIT skip, 100000;
+END$$
+
+DROP PROCEDURE IF EXISTS demo_apiproc_getcenterbyid$$
+CREATE PROCEDURE demo_apiproc_getcenterbyid(IN Tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId AS tent_tenantID, t.tent_Name, t.tent_emailid, t.tent_image, t.tent_phone1,
+         (SELECT COUNT(*) FROM gym_memberCommon m WHERE m.meco_tenantId = t.tent_tenantId AND m.meco_Status = 'Active') AS tent_livemembers,
+         IFNULL(t.tent_minage, 0) AS tent_minage, t.tent_Status, IFNULL(t.tent_brand, 0) AS tent_brand, t.tent_brandname, t.tent_Address,
+         IFNULL(t.tent_City, 0) AS tent_city_code, ci.Cima_CityName AS tent_cityname, IFNULL(t.tent_State, 0) AS tent_State, st.Stma_StateName AS tent_statename,
+         IFNULL(t.tent_Country, 0) AS tent_Country, co.Coma_Name AS tent_countryname, t.tent_Location, IFNULL(t.tent_branch_pincode, 0) AS tent_branch_pincode
+  FROM tenant t
+  LEFT JOIN CityMaster ci ON ci.Cima_CityCode = t.tent_City
+  LEFT JOIN StateMaster st ON st.Stma_StateCode = t.tent_State
+  LEFT JOIN CountryMaster co ON co.Coma_Id = t.tent_Country
+  WHERE t.tent_tenantId = Tenantid;
+END$$
+
+DELIMITER ;
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS proc_users_GetSingle$$
+CREATE PROCEDURE proc_users_GetSingle(IN par_User_Userid INT, IN par_user_companyId INT)
+BEGIN
+  SELECT u.UserId AS user_userId, u.CompanyId AS user_companyId, u.user_FirstName, u.user_lastName, u.User_Logon AS user_logon, u.user_emailid,
+         u.user_export_to_excel, u.user_sensitive_export_to_excel, u.User_sensitivedata
+  FROM Users u WHERE u.UserId = par_User_Userid AND u.CompanyId = par_user_companyId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_GlobalVariables_GetAllActive$$
+-- The club's active parameters (the classes Gym_Global_Variables_Get reads one at a time).
+CREATE PROCEDURE gym_GlobalVariables_GetAllActive(IN Prm_Tenantid INT)
+BEGIN
+  SELECT p.PRM_Id, p.PRM_Class, p.PRM_TEXT, p.PRM_Value AS prm_value, p.prm_Status AS prm_status FROM gym_Parameters p
+  WHERE p.PRM_TenantID = Prm_Tenantid AND p.prm_Status = 'Active' ORDER BY p.PRM_Class, p.PRM_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_ChangeCustomerOwner$$
+-- Hands the member over from one user (his client rep) to another; returns nothing but the rows changed.
+CREATE PROCEDURE Proc_ChangeCustomerOwner(IN userid INT, IN HostUserid INT, IN memberid INT, IN currentdate VARCHAR(30))
+BEGIN
+  UPDATE gym_memberCommon m SET m.meco_ClientRep = userid WHERE m.meco_Commonid = memberid AND IFNULL(m.meco_ClientRep, HostUserid) = HostUserid;
+END$$
+
+DELIMITER ;

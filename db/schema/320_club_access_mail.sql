@@ -13,3 +13,29 @@ CREATE TABLE IF NOT EXISTS ClearTemplateHistory (
 
 -- The club's own e-mail address (notices of cleared templates go to it; TenantBLL reads it as tent_emailid).
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_emailid VARCHAR(200) NULL;
+
+-- The club's card as the centre API gives it (TenantBLL.Get_CenterById, Get_CentersList).
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_Status VARCHAR(20) NOT NULL DEFAULT 'Active';
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_image VARCHAR(500) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_phone1 VARCHAR(50) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_minage INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_brand INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_brandname VARCHAR(200) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_Address VARCHAR(500) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_branch_pincode VARCHAR(20) NULL;
+ALTER TABLE CountryMaster ADD COLUMN IF NOT EXISTS Coma_IsoCode VARCHAR(10) NULL;
+
+-- The clubs a centralised user may work in besides his own (CentralizedClubBll).
+CREATE TABLE IF NOT EXISTS centuserclubaccess (
+  cuca_Id INT AUTO_INCREMENT PRIMARY KEY,
+  cuca_UserId INT NOT NULL,
+  cuca_TenantId INT NOT NULL,
+  cuca_CreatedBy INT NULL,
+  cuca_CreatedDate DATETIME NULL,
+  UNIQUE KEY (cuca_UserId, cuca_TenantId)
+);
+
+-- A user's export rights (UserAccessTemplateBLL.Get_User maps them).
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_export_to_excel INT NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_sensitive_export_to_excel VARCHAR(20) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS User_sensitivedata VARCHAR(20) NULL;

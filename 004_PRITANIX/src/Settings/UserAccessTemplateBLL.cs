@@ -10,7 +10,7 @@ namespace PRITANIX.Settings
             MySql.Data.MySqlClient.MySqlParameter[] param = new MySql.Data.MySqlClient.MySqlParameter[]
             {
                 new MySql.Data.MySqlClient.MySqlParameter("@userId",userId),
-                new MySql.Data.MySqlClient.MySqlParameter("@comanyId",comanyId),
+                new MySql.Data.MySqlClient.MySqlParameter("@companyId",comanyId),
                 new MySql.Data.MySqlClient.MySqlParameter("@tenantId",tenantId)
             };
             return UserAccessTemplateDAL.GetUserSetting(param);
