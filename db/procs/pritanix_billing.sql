@@ -214,10 +214,12 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
-CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN p_memberid INT, IN p_tenantid INT)
+-- MemberCommonBLL.MemberCommon_GetData and enquiryminicommon send @meco_commonid, @meco_tenantid; billing sends them by position and reads Balance.
+CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
-  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState
-  FROM gym_memberCommon m WHERE m.meco_Commonid = p_memberid;
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
+         IFNULL(m.meco_Balance, 0) AS Balance
+  FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 
 DROP PROCEDURE IF EXISTS proc_GetTenant_ById$$

@@ -283,3 +283,177 @@ BEGIN
 END$$
 
 DELIMITER ;
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS proc_gym_membercommon_getsingle$$
+-- The member's current status.
+CREATE PROCEDURE proc_gym_membercommon_getsingle(IN commonid INT, IN tenantid INT)
+BEGIN
+  SELECT m.meco_Commonid, m.meco_tenantId, m.meco_FirstName, m.meco_LastName, m.meco_Status FROM gym_memberCommon m WHERE m.meco_Commonid = commonid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_getCountryStateAndCityData$$
+-- The masters of the address: countries, the country's states, the state's cities.
+CREATE PROCEDURE Proc_getCountryStateAndCityData(IN p_stma_countryCode INT, IN p_cima_stateCode INT)
+BEGIN
+  SELECT c.Coma_Id, c.Coma_Name FROM CountryMaster c ORDER BY c.Coma_Name;
+  SELECT s.Stma_StateCode, s.Stma_StateName FROM StateMaster s WHERE s.Stma_CountryCode = p_stma_countryCode ORDER BY s.Stma_StateName;
+  SELECT ci.Cima_CityCode, ci.Cima_CityName FROM CityMaster ci WHERE ci.Cima_StateCode = p_cima_stateCode ORDER BY ci.Cima_CityName;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_ClientRepNew_GetAll$$
+-- The users of the club (or of the clubs in a comma list) who can be a member's client rep.
+CREATE PROCEDURE proc_ClientRepNew_GetAll(IN tenantid INT, IN club VARCHAR(4000))
+BEGIN
+  SELECT DISTINCT u.UserId AS user_userId, CONCAT_WS(' ', u.user_FirstName, u.user_lastName) AS UserName
+  FROM Users u JOIN UserAccessTemplate a ON a.UserId = u.UserId
+  WHERE a.TenantId = tenantid OR FIND_IN_SET(a.TenantId, REPLACE(IFNULL(club, ''), ' ', ''))
+  ORDER BY UserName;
+END$$
+
+DROP PROCEDURE IF EXISTS servicesInterestedIn_GetAll$$
+-- The services an enquiry can be interested in: the club's active 'ServicesInterestedIn' parameters.
+CREATE PROCEDURE servicesInterestedIn_GetAll(IN tenantid INT)
+BEGIN
+  SELECT p.PRM_Id, p.PRM_Value, p.PRM_TEXT FROM gym_Parameters p
+  WHERE p.PRM_TenantID = tenantid AND p.PRM_Class = 'ServicesInterestedIn' AND p.prm_Status = 'Active' ORDER BY p.PRM_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetReqField$$
+-- The member form's required fields: the club's active 'RequiredField' parameters.
+CREATE PROCEDURE Proc_GetReqField(IN tenantid INT)
+BEGIN
+  SELECT p.PRM_Value AS FieldName, p.PRM_TEXT AS FieldText FROM gym_Parameters p
+  WHERE p.PRM_TenantID = tenantid AND p.PRM_Class = 'RequiredField' AND p.prm_Status = 'Active' ORDER BY p.PRM_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GlobalParameters_GetAll$$
+-- The club's active parameters a page uses (prm_Ed1 names the page; all pages when none is given).
+CREATE PROCEDURE Proc_GlobalParameters_GetAll(IN p_tenantid INT, IN p_Page_Name VARCHAR(100))
+BEGIN
+  SELECT p.PRM_Id, p.PRM_Class, p.PRM_Value AS prm_value, p.PRM_TEXT FROM gym_Parameters p
+  WHERE p.PRM_TenantID = p_tenantid AND p.prm_Status = 'Active' AND (IFNULL(p_Page_Name, '') = '' OR p.prm_Ed1 = p_Page_Name) ORDER BY p.PRM_Class, p.PRM_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_MemberCommon_Fields$$
+-- The member form's fields and which of them the club requires.
+CREATE PROCEDURE Proc_MemberCommon_Fields(IN tenantid INT)
+BEGIN
+  SELECT c.COLUMN_NAME AS FieldName,
+         EXISTS (SELECT 1 FROM gym_Parameters p WHERE p.PRM_TenantID = tenantid AND p.PRM_Class = 'RequiredField' AND p.prm_Status = 'Active'
+                 AND p.PRM_Value = c.COLUMN_NAME) AS IsRequired
+  FROM information_schema.COLUMNS c WHERE c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'gym_memberCommon' ORDER BY c.ORDINAL_POSITION;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_get_enquiryVisited_New$$
+-- The enquiry's visits (its enquiry history at the club), newest first.
+CREATE PROCEDURE gym_get_enquiryVisited_New(IN tenantid INT, IN enquiryid INT)
+BEGIN
+  SELECT h.enhi_Id, h.enhi_enquiryDate, h.enhi_Source, h.enhi_EnquiryType, h.enhi_Comments, h.enhi_createdBy
+  FROM gym_enquiryhistory h WHERE h.enhi_commonId = enquiryid AND h.enhi_tenantId = tenantid ORDER BY h.enhi_enquiryDate DESC, h.enhi_Id DESC;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_promised_Insert$$
+-- A visit the enquiry promised (the columns of the page's promised-visit row).
+CREATE PROCEDURE gym_promised_Insert(IN prom_MemberId INT, IN prom_TenantId INT, IN prom_PromisedDate DATETIME, IN prom_Comments VARCHAR(1000),
+  IN prom_CreatedBy VARCHAR(20), IN prom_CreatedDate DATETIME)
+BEGIN
+  INSERT INTO gym_promised (prom_MemberId, prom_TenantId, prom_PromisedDate, prom_Comments, prom_CreatedBy, prom_CreatedDate)
+  VALUES (prom_MemberId, prom_TenantId, prom_PromisedDate, prom_Comments, prom_CreatedBy, prom_CreatedDate);
+END$$
+
+DROP PROCEDURE IF EXISTS Gym_MemberCommon_UpdateRepeatEnquiry$$
+-- The member enquired again: one more repeat enquiry and its date. Returns the count so far.
+CREATE PROCEDURE Gym_MemberCommon_UpdateRepeatEnquiry(IN meco_commonid INT, IN meco_EnquiryDate DATETIME)
+BEGIN
+  UPDATE gym_memberCommon m SET m.meco_RepeatEnquiryCount = m.meco_RepeatEnquiryCount + 1, m.meco_LastEnquiryDate = meco_EnquiryDate
+  WHERE m.meco_Commonid = meco_commonid;
+  SELECT m.meco_RepeatEnquiryCount FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
+END$$
+
+DROP PROCEDURE IF EXISTS getMemberSurvey_forMemberSummary$$
+-- The answers of one filled form of the member, in the form's order.
+CREATE PROCEDURE getMemberSurvey_forMemberSummary(IN memberCommonId INT, IN guid VARCHAR(100))
+BEGIN
+  SELECT s.SURVEY_NM, q.QUESTION_VALUE, IFNULL(r.QR_AnswerName, r.QR_Text) AS Answer
+  FROM gym_QUESTION_RESPONSE r
+  JOIN gym_SURVEY s ON s.SURVEY_ID = r.QR_SURVEY_ID
+  JOIN gym_QUESTION q ON q.QUESTION_ID = r.QR_QUESTION_ID
+  WHERE r.QR_MBR_ID = memberCommonId AND r.QR_GUIID = guid ORDER BY q.QUESTION_ORDER, r.QR_ID;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_getMemberPackageDetails_All$$
+-- The member's memberships at the club with their products, newest first.
+CREATE PROCEDURE gym_getMemberPackageDetails_All(IN memberCommonId INT, IN tenantid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_packageId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate,
+         m.Mepi_ActualAmount, m.Mepi_BalanceAmount, m.Mepi_Status
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_MemberId = memberCommonId AND m.Mepi_tenantId = tenantid ORDER BY m.Mepi_ActivationDate DESC, m.Mepi_MemberProductInfoId DESC;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_Data_for_Basicinfoblock$$
+-- The member's basic info block: the member, and the memberships running on the day.
+CREATE PROCEDURE proc_Data_for_Basicinfoblock(IN memberid INT, IN tenantid INT, IN TodayDate DATETIME)
+BEGIN
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, m.meco_MobileNo, m.meco_Status, IFNULL(m.meco_Balance, 0) AS meco_Balance
+  FROM gym_memberCommon m WHERE m.meco_Commonid = memberid;
+  SELECT i.Mepi_MemberProductInfoId, p.prod_name, i.Mepi_ActivationDate, i.Mepi_ExpiryDate
+  FROM gym_memberproductinfo i LEFT JOIN gym_product p ON p.prod_Id = i.Mepi_ProductID
+  WHERE i.Mepi_MemberId = memberid AND i.Mepi_Status = 1 AND DATE(TodayDate) BETWEEN DATE(i.Mepi_ActivationDate) AND DATE(i.Mepi_ExpiryDate)
+  ORDER BY i.Mepi_ExpiryDate;
+END$$
+
+DROP PROCEDURE IF EXISTS gettotalpaymentforonemember$$
+-- All the member has paid on his bills at the club.
+CREATE PROCEDURE gettotalpaymentforonemember(IN tenantid INT, IN memberCommonId INT)
+BEGIN
+  SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) AS TotalPayment
+  FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
+  WHERE b.Bill_MemberCommonID = memberCommonId AND b.Bill_TenantId = tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS par_question_getsingle$$
+CREATE PROCEDURE par_question_getsingle(IN tenantid INT, IN status INT)
+BEGIN
+  SELECT q.parq_QuestionId, q.parq_Question, q.parq_Order FROM par_question q WHERE q.parq_TenantId = tenantid AND q.parq_Status = status
+  ORDER BY q.parq_Order, q.parq_QuestionId;
+END$$
+
+DROP PROCEDURE IF EXISTS par_response_getsingle$$
+CREATE PROCEDURE par_response_getsingle(IN memberCommonId INT, IN tenantid INT)
+BEGIN
+  SELECT q.parq_QuestionId, q.parq_Question, r.parr_Answer, r.parr_Comments
+  FROM par_response r JOIN par_question q ON q.parq_QuestionId = r.parr_QuestionId
+  WHERE r.parr_MemberId = memberCommonId AND r.parr_TenantId = tenantid ORDER BY q.parq_Order, q.parq_QuestionId;
+END$$
+
+DROP PROCEDURE IF EXISTS par_attachment_getsingle$$
+CREATE PROCEDURE par_attachment_getsingle(IN memberCommonId INT, IN tenantid INT)
+BEGIN
+  SELECT a.para_Id, a.para_FileName, a.para_FilePath FROM par_attachment a WHERE a.para_MemberId = memberCommonId AND a.para_TenantId = tenantid ORDER BY a.para_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_update_parq$$
+-- The member's PAR-Q answers (JSON rows {parq_QuestionId, parr_Answer, parr_Comments}) replace his earlier ones. Returns the answers kept.
+CREATE PROCEDURE Proc_update_parq(IN p_jsonparqdata LONGTEXT, IN p_memberid INT, IN p_tenantid INT)
+BEGIN
+  DELETE FROM par_response WHERE parr_MemberId = p_memberid AND parr_TenantId = p_tenantid;
+  INSERT INTO par_response (parr_MemberId, parr_TenantId, parr_QuestionId, parr_Answer, parr_Comments)
+  SELECT p_memberid, p_tenantid, j.q, j.a, j.c
+  FROM JSON_TABLE(p_jsonparqdata, '$[*]' COLUMNS (q INT PATH '$.parq_QuestionId', a VARCHAR(20) PATH '$.parr_Answer', c VARCHAR(1000) PATH '$.parr_Comments')) j;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_update_attachment_parq$$
+-- Documents attached to the member's PAR-Q (JSON rows {para_FileName, para_FilePath}). Returns the rows added.
+CREATE PROCEDURE Proc_update_attachment_parq(IN p_jsonattachmentparqdata LONGTEXT, IN p_memberid INT, IN p_tenantid INT)
+BEGIN
+  INSERT INTO par_attachment (para_MemberId, para_TenantId, para_FileName, para_FilePath)
+  SELECT p_memberid, p_tenantid, j.f, j.p
+  FROM JSON_TABLE(p_jsonattachmentparqdata, '$[*]' COLUMNS (f VARCHAR(500) PATH '$.para_FileName', p VARCHAR(1000) PATH '$.para_FilePath')) j;
+  SELECT ROW_COUNT();
+END$$
+
+DELIMITER ;

@@ -39,3 +39,40 @@ CREATE TABLE IF NOT EXISTS centuserclubaccess (
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_export_to_excel INT NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_sensitive_export_to_excel VARCHAR(20) NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS User_sensitivedata VARCHAR(20) NULL;
+
+-- A member's repeated enquiries and promised visits (MemberCommonBLL).
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_RepeatEnquiryCount INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastEnquiryDate DATETIME NULL;
+CREATE TABLE IF NOT EXISTS gym_promised (
+  prom_Id INT AUTO_INCREMENT PRIMARY KEY,
+  prom_MemberId INT NOT NULL,
+  prom_TenantId INT NULL,
+  prom_PromisedDate DATETIME NULL,
+  prom_Comments VARCHAR(1000) NULL,
+  prom_CreatedBy VARCHAR(20) NULL,
+  prom_CreatedDate DATETIME NULL
+);
+
+-- PAR-Q: the club's health questions, a member's answers and the documents he attached.
+CREATE TABLE IF NOT EXISTS par_question (
+  parq_QuestionId INT AUTO_INCREMENT PRIMARY KEY,
+  parq_TenantId INT NOT NULL,
+  parq_Question VARCHAR(1000) NOT NULL,
+  parq_Order INT NOT NULL DEFAULT 0,
+  parq_Status INT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS par_response (
+  parr_MemberId INT NOT NULL,
+  parr_TenantId INT NOT NULL,
+  parr_QuestionId INT NOT NULL,
+  parr_Answer VARCHAR(20) NULL,
+  parr_Comments VARCHAR(1000) NULL,
+  PRIMARY KEY (parr_MemberId, parr_TenantId, parr_QuestionId)
+);
+CREATE TABLE IF NOT EXISTS par_attachment (
+  para_Id INT AUTO_INCREMENT PRIMARY KEY,
+  para_MemberId INT NOT NULL,
+  para_TenantId INT NOT NULL,
+  para_FileName VARCHAR(500) NULL,
+  para_FilePath VARCHAR(1000) NULL
+);
