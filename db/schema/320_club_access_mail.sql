@@ -76,3 +76,58 @@ CREATE TABLE IF NOT EXISTS par_attachment (
   para_FileName VARCHAR(500) NULL,
   para_FilePath VARCHAR(1000) NULL
 );
+
+-- A club's (or its company's, tenant 0) bulk e-mail account with the mail API: key, sender and credits left.
+CREATE TABLE IF NOT EXISTS bulkemailsetting (
+  bes_SettingId INT AUTO_INCREMENT PRIMARY KEY,
+  bes_TenantId INT NOT NULL DEFAULT 0,
+  bes_CompanyId INT NULL,
+  bes_Provider VARCHAR(50) NULL,
+  bes_ApiKey VARCHAR(200) NULL,
+  bes_SubAccount VARCHAR(100) NULL,
+  bes_FromEmailId VARCHAR(200) NULL,
+  bes_FromName VARCHAR(200) NULL,
+  bes_Balance INT NOT NULL DEFAULT 0
+);
+
+-- Every e-mail sent to a member or user, with what the mail API answered (status 3 sent, 10-13 failed).
+CREATE TABLE IF NOT EXISTS gym_emailqueue (
+  emqu_Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  emqu_MemberId INT NULL,
+  emqu_EmailType VARCHAR(20) NULL,
+  emqu_EmailFor VARCHAR(20) NULL,
+  emqu_PageName VARCHAR(200) NULL,
+  emqu_TemplateId INT NULL,
+  emqu_SubTemplateId INT NULL,
+  emqu_LanguageId INT NULL,
+  emqu_CreatedDate DATETIME NULL,
+  emqu_ResponseJobId VARCHAR(100) NULL,
+  emqu_Variables TEXT NULL,
+  emqu_TemplateText LONGTEXT NULL,
+  emqu_Subject VARCHAR(1000) NULL,
+  emqu_HeaderFooterRequired TINYINT(1) NULL,
+  emqu_EmailHeader TEXT NULL,
+  emqu_EmailFooter TEXT NULL,
+  emqu_FileName VARCHAR(500) NULL,
+  emqu_FilePath TEXT NULL,
+  emqu_TenantId INT NULL,
+  emqu_CompanyId INT NULL,
+  emqu_CreatedById INT NULL,
+  emqu_CreatedByName VARCHAR(200) NULL,
+  emqu_Status VARCHAR(50) NULL,
+  emqu_StatusId INT NULL,
+  emqu_ErrorMessage TEXT NULL,
+  emqu_FromEmailId VARCHAR(200) NULL,
+  emqu_ToEmailId VARCHAR(500) NULL,
+  KEY ix_emqu_member (emqu_MemberId)
+);
+
+-- Mails that could not be built for sending (the error text in TemplateName, as the caller sends it).
+CREATE TABLE IF NOT EXISTS bulkmailerrorlog (
+  bmel_Id INT AUTO_INCREMENT PRIMARY KEY,
+  bmel_EmailId VARCHAR(500) NULL,
+  bmel_SentDate DATETIME NULL,
+  bmel_SentBy INT NULL,
+  bmel_TemplateName TEXT NULL,
+  bmel_TenantId INT NULL
+);
