@@ -200,8 +200,8 @@ namespace PRITANIX
         }
 
         /// <summary>
-        /// The table is passed whole as the value of a single parameter, and no rows are checked
-        /// here, so an empty table is handed on unchanged.
+        /// The table is passed whole as the value of a single parameter (as JSON rows: MySQL has no
+        /// table-valued parameters), and no rows are checked here, so an empty table is handed on unchanged.
         /// </summary>
         public static int stockreturn_Insert(MySqlTransaction trans, DataTable memberDt)
         {
@@ -210,7 +210,7 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = new MySqlParameter[1];
-                param[0] = new MySqlParameter("@tvpMemberStockDetails", (object)memberDt);
+                param[0] = new MySqlParameter("@tvpMemberStockDetails", Newtonsoft.Json.JsonConvert.SerializeObject(memberDt));
 
                 result = AccessControlDAL.stockreturn_Insert(trans, param);
 

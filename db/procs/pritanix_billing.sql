@@ -214,11 +214,11 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
--- MemberCommonBLL.MemberCommon_GetData and enquiryminicommon send @meco_commonid, @meco_tenantid; billing sends them by position and reads Balance.
+-- Balance: the member's prepaid wallet.
 CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
   SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
-         IFNULL(m.meco_Balance, 0) AS Balance
+    m.meco_PrepaidBalance AS Balance
   FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 

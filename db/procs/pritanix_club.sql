@@ -165,12 +165,14 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_Billing_ClubAccess$$
--- The bill's club and whether the user may work on it there (its own club, or a club he has access to).
+-- Whether the user may work on the bill (first column: 1 when the bill is of the user's club or the
+-- user has an access template at the bill's club) and whether that club is open (second: 1).
 CREATE PROCEDURE Proc_Billing_ClubAccess(IN billind INT, IN Tenantid INT, IN Userid INT)
 BEGIN
-  SELECT b.Bill_BillingID, b.Bill_TenantId,
-         (b.Bill_TenantId = Tenantid OR EXISTS (SELECT 1 FROM centuserclubaccess a WHERE a.cuca_UserId = Userid AND a.cuca_TenantId = b.Bill_TenantId)) AS ClubAccess
-  FROM gym_billing b WHERE b.Bill_BillingID = billind;
+  SELECT IF(b.Bill_TenantId = Tenantid OR EXISTS (SELECT 1 FROM UserAccessTemplate u WHERE u.UserId = Userid AND u.TenantId = b.Bill_TenantId), 1, 0) AS HasAccess,
+    IF(t.tent_tenantId IS NULL, 0, 1) AS IsActive
+  FROM gym_billing b LEFT JOIN tenant t ON t.tent_tenantId = b.Bill_TenantId
+  WHERE b.Bill_BillingID = billind;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_GetCLubName$$

@@ -1,20 +1,12 @@
 -- Procedures of 004's e-mail (the mail API's credits and logs, the SMTP mail log) and SMS provider settings.
 DELIMITER $$
 
-DROP PROCEDURE IF EXISTS bulkEmailSetting_getByTenantId$$
-CREATE PROCEDURE bulkEmailSetting_getByTenantId(IN tenantid INT)
-BEGIN
-  SELECT s.bes_SettingId AS settingid, s.bes_Provider AS Provider, s.bes_ApiKey AS ApiKey, s.bes_SubAccount AS SubAccount,
-         s.bes_FromEmailId AS FromEmailId, s.bes_FromName AS FromName, s.bes_Balance AS Balance
-  FROM bulkemailsetting s WHERE s.bes_TenantId = tenantid;
-END$$
-
 DROP PROCEDURE IF EXISTS DeductEmailBalance_sp$$
 -- Takes the credits of a send from the club's account: 1 when it had them, 0 (nothing taken) when not.
 CREATE PROCEDURE DeductEmailBalance_sp(IN settingid INT, IN balance INT, IN tenant INT)
 BEGIN
-  UPDATE bulkemailsetting s SET s.bes_Balance = s.bes_Balance - balance
-  WHERE s.bes_SettingId = settingid AND s.bes_TenantId = tenant AND s.bes_Balance >= balance;
+  UPDATE bulkemailsetting s SET s.bese_balance = s.bese_balance - balance
+  WHERE s.bese_settingid = settingid AND s.bese_tenantid = tenant AND s.bese_balance >= balance;
   SELECT ROW_COUNT() > 0;
 END$$
 
@@ -22,8 +14,8 @@ DROP PROCEDURE IF EXISTS deductemailbalance_companylevel_sp$$
 -- As DeductEmailBalance_sp, from the company's account.
 CREATE PROCEDURE deductemailbalance_companylevel_sp(IN settingid INT, IN balance INT, IN companyid INT)
 BEGIN
-  UPDATE bulkemailsetting s SET s.bes_Balance = s.bes_Balance - balance
-  WHERE s.bes_SettingId = settingid AND s.bes_CompanyId = companyid AND s.bes_Balance >= balance;
+  UPDATE bulkemailsetting s SET s.bese_balance = s.bese_balance - balance
+  WHERE s.bese_settingid = settingid AND s.bese_companyid = companyid AND s.bese_balance >= balance;
   SELECT ROW_COUNT() > 0;
 END$$
 
@@ -31,7 +23,7 @@ DROP PROCEDURE IF EXISTS RevertEmailCedits_Sp$$
 -- Gives the credits of a failed send back to the club's account.
 CREATE PROCEDURE RevertEmailCedits_Sp(IN credits INT, IN TenantId INT)
 BEGIN
-  UPDATE bulkemailsetting s SET s.bes_Balance = s.bes_Balance + credits WHERE s.bes_TenantId = TenantId;
+  UPDATE bulkemailsetting s SET s.bese_balance = s.bese_balance + credits WHERE s.bese_tenantid = TenantId;
 END$$
 
 DROP PROCEDURE IF EXISTS bulkMailErrorLog_Insert$$

@@ -40,6 +40,9 @@ ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_export_to_excel INT NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_sensitive_export_to_excel VARCHAR(20) NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS User_sensitivedata VARCHAR(20) NULL;
 
+-- The member's prepaid wallet (Gym_MemberCommon_Get_Data's Balance), as 004's prepaid wallet declares it.
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_PrepaidBalance DECIMAL(18,2) NOT NULL DEFAULT 0;
+
 -- A member's repeated enquiries and promised visits (MemberCommonBLL).
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_RepeatEnquiryCount INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_LastEnquiryDate DATETIME NULL;
@@ -77,18 +80,20 @@ CREATE TABLE IF NOT EXISTS par_attachment (
   para_FilePath VARCHAR(1000) NULL
 );
 
--- A club's (or its company's, tenant 0) bulk e-mail account with the mail API: key, sender and credits left.
+-- A club's bulk e-mail account with the mail API (as the balance-payment link declares it), with the company
+-- it may also belong to (tenant 0), its sub-account and the credits left.
 CREATE TABLE IF NOT EXISTS bulkemailsetting (
-  bes_SettingId INT AUTO_INCREMENT PRIMARY KEY,
-  bes_TenantId INT NOT NULL DEFAULT 0,
-  bes_CompanyId INT NULL,
-  bes_Provider VARCHAR(50) NULL,
-  bes_ApiKey VARCHAR(200) NULL,
-  bes_SubAccount VARCHAR(100) NULL,
-  bes_FromEmailId VARCHAR(200) NULL,
-  bes_FromName VARCHAR(200) NULL,
-  bes_Balance INT NOT NULL DEFAULT 0
+  bese_settingid INT AUTO_INCREMENT PRIMARY KEY,
+  bese_tenantid INT NOT NULL,
+  bese_activeProvider VARCHAR(50) NULL,
+  bese_userid VARCHAR(200) NULL,
+  bese_password VARCHAR(200) NULL,
+  bese_fromname VARCHAR(200) NULL,
+  bese_fromId VARCHAR(200) NULL
 );
+ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_companyid INT NULL;
+ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_subaccount VARCHAR(100) NULL;
+ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_balance INT NOT NULL DEFAULT 0;
 
 -- Every e-mail sent to a member or user, with what the mail API answered (status 3 sent, 10-13 failed).
 CREATE TABLE IF NOT EXISTS gym_emailqueue (

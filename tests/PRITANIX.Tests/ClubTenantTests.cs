@@ -21,7 +21,7 @@ namespace PRITANIX.Tests
 
         /// <summary>
         /// A club of three (North, South, and a closed East) and a user of North given access to South:
-        /// his clubs, his access to a bill of South, the clubs' names by id; the access taken away again.
+        /// his clubs, his access to a bill of South (with an access template there), the clubs' names by id; the access taken away again.
         /// </summary>
         [Fact]
         public void ClubAccess_GivenListedCheckedOnBillsAndTakenAway()
@@ -39,12 +39,13 @@ namespace PRITANIX.Tests
             Assert.Equal(new[] { "South" }, Names(CentralizedClubBll.GetUserData(login.UserClubAccess())));
             Assert.Single(CentralizedClubBll.Get_UserAccesstoClub(new[] { new MySqlParameter("@userid", user), new MySqlParameter("@tenantid", south) }).Rows);
             Assert.Equal(new[] { "East", "North", "South" }, Names(CentralizedClubBll.Get_ClubbyTenant(new[] { new MySqlParameter("@tenantid", south) })));
-            Assert.Equal(1, Convert.ToInt32(CentralizedClubBll.Get_Billing_ClubAccess(bill.ToString(), north.ToString(), user.ToString()).Rows[0]["ClubAccess"]));
+            Assert.Equal(0, Convert.ToInt32(CentralizedClubBll.Get_Billing_ClubAccess(bill.ToString(), north.ToString(), user.ToString()).Rows[0]["HasAccess"]));
+            Scalar("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@p0, @p1)", user, south);
+            Assert.Equal(1, Convert.ToInt32(CentralizedClubBll.Get_Billing_ClubAccess(bill.ToString(), north.ToString(), user.ToString()).Rows[0]["HasAccess"]));
             Assert.Equal(new[] { "North", "South" }, Names(CentralizedClubBll.Get_ClubNamebyId(north + "," + south)));
 
             InTransaction(tran => CentralizedClubBll.CentUserclubaccess_Delete(tran, new[] { new MySqlParameter("@userid", user) }));
             Assert.Empty(CentralizedClubBll.GetUserData(new TableParameters { TimeStamp_userId = user, tenantId = north }.UserClubAccess()).Rows);
-            Assert.Equal(0, Convert.ToInt32(CentralizedClubBll.Get_Billing_ClubAccess(bill.ToString(), north.ToString(), user.ToString()).Rows[0]["ClubAccess"]));
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace PRITANIX.Tests
 
         private static int Setting(int tenant, int credits)
         {
-            return Convert.ToInt32(Scalar("INSERT INTO bulkemailsetting (bes_TenantId, bes_CompanyId, bes_Balance) VALUES (@p0, @p0, @p1); SELECT LAST_INSERT_ID()", tenant, credits));
+            return Convert.ToInt32(Scalar("INSERT INTO bulkemailsetting (bese_tenantid, bese_companyid, bese_balance) VALUES (@p0, @p0, @p1); SELECT LAST_INSERT_ID()", tenant, credits));
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace PRITANIX.Tests
 
             RelayedMail sent = Relay.Mails.Single(m => m.Subject == "Welcome " + tenant);
             Assert.Equal(new[] { "asha@example.com", "desk@example.com", "<p>Hello</p>" }, new[] { sent.To, sent.Cc, sent.Body });
-            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT bes_Balance FROM bulkemailsetting WHERE bes_SettingId = @p0", setting)));
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT bese_balance FROM bulkemailsetting WHERE bese_settingid = @p0", setting)));
             Assert.Equal(sent.MessageIds.OrderBy(i => i), Enumerable.Range(0, 2).Select(i => Convert.ToString(Scalar(
                 "SELECT emqu_ResponseJobId FROM gym_emailqueue WHERE emqu_TenantId = @p0 AND emqu_Status = 'sent' AND emqu_StatusId = 3 ORDER BY emqu_ResponseJobId LIMIT 1 OFFSET " + i, tenant))));
         }

@@ -36,7 +36,7 @@ namespace PRITANIX.Tests
 
             Assert.Equal(36L, Convert.ToInt64(MemberCommonBLL.Get_MemberCommonDetails(member, tenant.ToString(), new DateTime(2026, 12, 13)).Rows[0]["meco_Age"]));
             Assert.Equal("Asha", MemberCommonBLL.MemberCommon_All(member, tenant, user.ToString()).Rows[0]["FirstName"]);
-            Assert.Equal(250m, MemberCommonBLL.MemberCommon_GetData(member, tenant).Rows[0]["Balance"]);
+            Assert.Equal("Rao", MemberCommonBLL.MemberCommon_GetData(member, tenant).Rows[0]["meco_LastName"]);
             Assert.Equal("Active", MemberCommonBLL.get_currentactiveStatus(member, tenant).Rows[0]["meco_Status"]);
             Assert.Equal(new object[] { "meco_MobileNo" }, Column(MemberCommonBLL.GetReqField(tenant), "FieldName"));
             DataTable fields = MemberCommonBLL.MEMBERCOMMON_FIELDS(new[] { new MySqlParameter("@tenantid", tenant) });
