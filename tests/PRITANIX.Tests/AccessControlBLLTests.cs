@@ -31,7 +31,7 @@ namespace PRITANIX.Tests
 
         /// <summary>
         /// A member enrolled in groups 3 and 9 of the company (and 5, not chosen) has 3 and 9 cleared in
-        /// one transaction with the history row; the club's address is where the notice goes.
+        /// one transaction with the history row (and a staff user's templates); the club's address is where the notice goes.
         /// </summary>
         [Fact]
         public void ClearTemplates_ClearsChosenGroupsWritesHistoryAndFindsClubAddress()
@@ -44,13 +44,16 @@ namespace PRITANIX.Tests
                 Scalar("INSERT INTO tenant (tent_tenantId, tent_CompanyId) VALUES (@p0, @p1)", tenant + group, tenant);
             }
 
+            Scalar("INSERT INTO Ac_Users (UserId, TenantId, Template, Template3) VALUES (@p0, @p1, 'finger', 'palm')", tenant + 2, tenant);
             int history = InTransaction(trans =>
             {
+                Assert.Equal(1, AccessControlBLL.clearTemplate_Users(trans, tenant.ToString(), (tenant + 2).ToString()));
                 Assert.Equal(2, AccessControlBLL.ac_MemberEnrollment_Cleartemplate(trans, tenant.ToString(), member.ToString(), "7", "2026-12-13 10:00:00", "3,9", tenant.ToString()));
                 return AccessControlBLL.ClearTemplateHistory_Insert(trans, member.ToString(), "7", tenant.ToString(), "2026-12-13 10:00:00", "lost finger", "Desk");
             });
 
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM Ac_MemberEnrollment WHERE MemberId = @p0 AND Template IS NOT NULL", member));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM Ac_Users WHERE UserId = @p0 AND (Template IS NOT NULL OR Template3 IS NOT NULL)", tenant + 2));
             Assert.Equal(5, Convert.ToInt32(Scalar("SELECT AuthGroupid FROM Ac_MemberEnrollment WHERE MemberId = @p0 AND Template IS NOT NULL", member)));
             Assert.Equal("lost finger", Scalar("SELECT Comment FROM ClearTemplateHistory WHERE ClearTemplateHistoryId = @p0 AND MemberId = @p1", history, member));
             Assert.Equal("club" + tenant + "@example.com", AccessControlBLL.GetRecipientEmailIdForClearTemplateIntimation(tenant.ToString()).Rows[0]["EmailId"]);
