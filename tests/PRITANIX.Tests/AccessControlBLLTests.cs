@@ -71,7 +71,7 @@ namespace PRITANIX.Tests
         [Fact]
         public void KeyFobReturn_WritesReturnAndFreesTheFob()
         {
-            int tenant = NewTenant(), member = tenant + 1, stock = tenant % 100000;
+            int tenant = NewTenant(), member = tenant + 1, stock = tenant;
             Scalar("INSERT INTO Stock_Record_Details (CenterId, RecordType, StockId, StockName, comments) VALUES (@p0, 'Inward', @p1, 'Key fobs', '4711')", tenant, stock);
             Scalar("INSERT INTO Stock_Record_Details (MemberId, CenterId, RecordType, StockId, StockName, StockStatus, GivenStock, comments) VALUES (@p2, @p0, 'Outward', @p1, 'Key fobs', 1, 1, '4711')", tenant, stock, member);
             Assert.Empty(InTransaction(trans => AccessControlBLL.GetfobDetails(trans, tenant.ToString(), "4711")).Rows);
@@ -99,7 +99,7 @@ namespace PRITANIX.Tests
         public void KeyFobIssue_OnMembershipBill_TakesTheFobOutOfStock()
         {
             DateTime today = DateTime.Today;
-            int tenant = NewTenant(), member = tenant + 1, stock = tenant % 100000;
+            int tenant = NewTenant(), member = tenant + 1, stock = tenant;
             foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
                 Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, @p2, 0, 1)",
                     tenant, kind, new DateTime(today.Year, 1, 1));

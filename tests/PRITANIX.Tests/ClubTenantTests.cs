@@ -57,10 +57,10 @@ namespace PRITANIX.Tests
         {
             int north = NewTenant(), south = north + 1, user = north + 3;
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_CompanyId, tent_Location, tent_Country, tent_branch_pincode) VALUES (@p0, 'South', @p1, @p2, @p3, '560001')",
-                south, north, "loc" + north, north % 1000);
-            Scalar("INSERT INTO CountryMaster (Coma_Id, Coma_Name, Coma_IsoCode) VALUES (@p0, 'India', 'IN') ON DUPLICATE KEY UPDATE Coma_IsoCode = 'IN'", north % 1000);
+                south, north, "loc" + north, north);
+            Scalar("INSERT INTO CountryMaster (Coma_Id, Coma_Name, Coma_IsoCode) VALUES (@p0, 'India', 'IN')", north);
             Scalar("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@p0, @p1)", user, south);
-            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_Status) VALUES (@p0, @p1, 'Active'), (@p2, @p1, 'Inactive')", south * 10, south, south * 10 + 1);
+            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_Status) VALUES (@p0, @p1, 'Active'), (@p2, @p1, 'Inactive')", north + 4, south, north + 5);
 
             Assert.Equal(new[] { "South" }, Names(TenantBLL.GetCenterByUserId(north, user)));
             Assert.Equal(new[] { "South" }, Names(TenantBLL.GetAllTenant_bycompanyid(north, user, "Active")));
@@ -84,7 +84,7 @@ namespace PRITANIX.Tests
         [Fact]
         public void Settings_UserTemplateUserParametersAndOwner()
         {
-            int tenant = NewTenant(), user = tenant + 3, member = tenant * 10 % 1000000000;
+            int tenant = NewTenant(), user = tenant + 3, member = tenant + 1;
             Scalar("INSERT INTO Users (UserId, CompanyId, User_Logon, user_sensitive_export_to_excel) VALUES (@p0, @p1, 'desk', 'No')", user, tenant);
             Scalar("INSERT INTO UserAccessTemplate (UserId, TenantId, CantakeAppointment) VALUES (@p0, @p1, 1)", user, tenant);
             Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('posdecimal', '2', 'Active', @p0), ('oldclass', 'x', 'Inactive', @p0)", tenant);

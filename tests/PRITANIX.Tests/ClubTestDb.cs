@@ -37,11 +37,14 @@ namespace PRITANIX.Tests
             }
         }
 
-        /// <summary>A club of its own company (company id = tenant id), with its e-mail address.</summary>
+        /// <summary>
+        /// A club of its own company (company id = tenant id), with its e-mail address; the ids up to
+        /// tenant + 9 are the test's own for its other clubs, users, members and stock.
+        /// </summary>
         public static int NewTenant()
         {
             int tenant;
-            lock (random) tenant = random.Next(20000000, 20999990);
+            lock (random) tenant = random.Next(2000000, 2100000) * 10;
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency, tent_CompanyId, tent_emailid) VALUES (@p0, 'Test club', 'UTC', 'INR', @p0, @p1)",
                 tenant, "club" + tenant + "@example.com");
             return tenant;

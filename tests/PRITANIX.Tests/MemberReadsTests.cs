@@ -28,7 +28,7 @@ namespace PRITANIX.Tests
         [Fact]
         public void MemberDetailsFieldsAndMasters()
         {
-            int tenant = NewTenant(), member = NewMember(tenant), user = tenant + 3, country = tenant % 100000;
+            int tenant = NewTenant(), member = NewMember(tenant), user = tenant + 3, country = tenant;
             Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, PRM_TEXT, prm_Ed1, PRM_TenantID) VALUES ('RequiredField', 'meco_MobileNo', 'Mobile', 'member', @p0), ('ServicesInterestedIn', 'Yoga', 'Yoga', NULL, @p0)", tenant);
             Scalar("INSERT INTO CountryMaster (Coma_Id, Coma_Name) VALUES (@p0, 'India'); INSERT INTO StateMaster (Stma_StateCode, Stma_StateName, Stma_CountryCode) VALUES (@p0, 'Karnataka', @p0); INSERT INTO CityMaster (Cima_CityCode, Cima_CityName, Cima_StateCode) VALUES (@p0, 'Mysore', @p0)", country);
             Scalar("INSERT INTO Users (UserId, user_FirstName, user_lastName) VALUES (@p0, 'Ravi', 'K')", user);
@@ -90,7 +90,7 @@ namespace PRITANIX.Tests
         [Fact]
         public void MemberSummary_SurveyPackagesBasicInfoPaymentsAndParq()
         {
-            int tenant = NewTenant(), member = NewMember(tenant), product = tenant % 100000 + 300000;
+            int tenant = NewTenant(), member = NewMember(tenant), product = tenant;
             object survey = Scalar("INSERT INTO gym_SURVEY (SURVEY_TENANTID, SURVEY_NM) VALUES (@p0, 'Intake'); SELECT LAST_INSERT_ID()", tenant);
             object question = Scalar("INSERT INTO gym_QUESTION (QUESTION_VALUE) VALUES ('Goal?'); SELECT LAST_INSERT_ID()");
             Scalar("INSERT INTO gym_QUESTION_RESPONSE (QR_GUIID, QR_MBR_ID, QR_SURVEY_ID, QR_QUESTION_ID, QR_Text) VALUES (@p0, @p1, @p2, @p3, 'Run 10k')", "g" + tenant, member, survey, question);
