@@ -214,18 +214,20 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
+-- Balance: the member's prepaid wallet.
 CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
   SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
-    m.meco_Balance, m.meco_MobileCountryCode, m.meco_MobileNo, m.meco_SecondMobileCountryCode, m.meco_SecondMobileNo, m.meco_EmailAddress
+    m.meco_Balance, m.meco_MobileCountryCode, m.meco_MobileNo, m.meco_SecondMobileCountryCode, m.meco_SecondMobileNo, m.meco_EmailAddress,
+    m.meco_PrepaidBalance AS Balance
   FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 
 DROP PROCEDURE IF EXISTS proc_GetTenant_ById$$
+-- TenantBLL.GetTenantById sends @Tenantid; the billing and upgrade callers send the id by position.
 CREATE PROCEDURE proc_GetTenant_ById(IN Tenantid INT)
 BEGIN
-  SELECT t.tent_tenantId, t.tent_Name, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State,
-    t.tent_Currency
+  SELECT t.tent_tenantId, t.tent_Name, t.tent_Currency, IFNULL(t.ComplainceName, '') AS ComplainceName, IFNULL(t.tent_Country, 0) AS tent_Country, IFNULL(t.tent_State, 0) AS tent_State
   FROM tenant t WHERE t.tent_tenantId = Tenantid;
 END$$
 
