@@ -75,11 +75,4 @@ BEGIN
     Subject, HeaderFooterRequired, EMailHeader, EMailFooter, FileName, FilePath, tenantId, CreatedById, CreatedByName, 'queued');
 END$$
 
-DROP PROCEDURE IF EXISTS proc_SMSProvider_Settings_getallfortenant$$
--- The club's active SMS providers (SMSTemplateBLL.SMSProvider_getall_forTenant).
-CREATE PROCEDURE proc_SMSProvider_Settings_getallfortenant(IN tenantid INT)
-BEGIN
-  SELECT p.* FROM sms_providersettings p WHERE p.tenantid = tenantid AND p.IsActive = 1 ORDER BY p.smsproviderid;
-END$$
-
 DELIMITER ;
