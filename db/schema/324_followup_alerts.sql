@@ -1,0 +1,41 @@
+-- Follow-ups of 006 (FollowUpBLL): the follow-up types and call responses a tenant offers, the users
+-- who can be client reps, and the report queue a scheduled export is saved in.
+CREATE TABLE IF NOT EXISTS gym_followuptype (
+  fut_Id INT AUTO_INCREMENT PRIMARY KEY,
+  fut_TenantId INT NOT NULL,
+  fut_Name VARCHAR(100) NOT NULL,
+  fut_Status VARCHAR(20) NULL
+);
+
+-- The call responses that a follow-up of a status may record.
+CREATE TABLE IF NOT EXISTS gym_callresponse (
+  cr_Id INT AUTO_INCREMENT PRIMARY KEY,
+  cr_TenantId INT NOT NULL,
+  cr_FollowupStatus VARCHAR(50) NULL,
+  cr_Name VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS Users (
+  UserId INT PRIMARY KEY
+);
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_Designation VARCHAR(100) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status VARCHAR(20) NULL;
+
+-- A report asked for now or on a schedule, with its procedure and parameters as XML.
+CREATE TABLE IF NOT EXISTS ReportEmailQueue (
+  QueueID INT AUTO_INCREMENT PRIMARY KEY,
+  RequestDate DATETIME NULL,
+  RequestedBy INT NULL,
+  CenterID INT NULL,
+  Parameters TEXT NULL,
+  UniqueParameterID VARCHAR(100) NULL,
+  RequestType INT NULL,
+  Repeats VARCHAR(50) NULL,
+  RepeatsEvery INT NULL,
+  RepeatWeekDay VARCHAR(50) NULL,
+  ScheduleTime TIME NULL,
+  ScheduleEndDate DATETIME NULL,
+  AccesstemplateID VARCHAR(50) NULL,
+  Users VARCHAR(500) NULL,
+  TenantIDs VARCHAR(500) NULL
+);
