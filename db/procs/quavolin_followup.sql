@@ -145,3 +145,16 @@ BEGIN
   SELECT * FROM ReportEmailQueue WHERE QueueID = LAST_INSERT_ID();
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- survey forms (007 FormsProj.CLientFormsFilter)
+-- The tenant's surveys in a status (their names) and the form types they have.
+DROP PROCEDURE IF EXISTS Proc_GetSurveyName;
+DELIMITER $$
+CREATE PROCEDURE Proc_GetSurveyName(IN tenantid INT, IN status TINYINT)
+BEGIN
+  SELECT s.SURVEY_ID, s.SURVEY_NM FROM gym_SURVEY s
+  WHERE s.SURVEY_TENANTID = tenantid AND s.SURVEY_STATUS = status ORDER BY s.SURVEY_NM;
+  SELECT DISTINCT s.FormType FROM gym_SURVEY s
+  WHERE s.SURVEY_TENANTID = tenantid AND s.SURVEY_STATUS = status AND s.FormType IS NOT NULL ORDER BY s.FormType;
+END$$
+DELIMITER ;
