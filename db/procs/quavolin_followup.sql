@@ -158,3 +158,134 @@ BEGIN
   WHERE s.SURVEY_TENANTID = tenantid AND s.SURVEY_STATUS = status AND s.FormType IS NOT NULL ORDER BY s.FormType;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- workflow rules and approvals (009 WorkflowDAL)
+DROP PROCEDURE IF EXISTS GetWorkflowMaster;
+DELIMITER $$
+CREATE PROCEDURE GetWorkflowMaster(IN WorkflowID INT, IN CenterID INT)
+BEGIN
+  SELECT w.* FROM TblWorkflowMaster w WHERE w.WorkflowID = WorkflowID AND w.CenterID = CenterID;
+  SELECT k.* FROM TblWorkflowMasterLinking k JOIN TblWorkflowMaster w ON w.WorkflowID = k.WorkflowID
+   WHERE k.WorkflowID = WorkflowID AND w.CenterID = CenterID AND k.Active = 1 ORDER BY k.Seq;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS UpdateWorkflowMaster;
+DELIMITER $$
+CREATE PROCEDURE UpdateWorkflowMaster(IN WorkflowID INT, IN Name VARCHAR(200), IN AttributeName VARCHAR(50),
+  IN ModuleName VARCHAR(50), IN ValueType VARCHAR(50), IN MinValue DECIMAL(18,2), IN `MaxValue` DECIMAL(18,2),
+  IN FixedValue VARCHAR(200), IN ApprovalType VARCHAR(50), IN Active TINYINT, IN UpdatedDate DATETIME, IN UpdatedBy INT)
+BEGIN
+  UPDATE TblWorkflowMaster w SET w.Name = Name, w.AttributeName = AttributeName, w.ModuleName = ModuleName,
+    w.ValueType = ValueType, w.MinValue = MinValue, w.`MaxValue` = `MaxValue`, w.FixedValue = FixedValue,
+    w.ApprovalType = ApprovalType, w.Active = IFNULL(Active, w.Active), w.UpdatedDate = UpdatedDate, w.UpdatedBy = UpdatedBy
+   WHERE w.WorkflowID = WorkflowID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS UpdateWorkflowMasterLinking;
+DELIMITER $$
+CREATE PROCEDURE UpdateWorkflowMasterLinking(IN ID BIGINT, IN ApprovedBy INT, IN Seq SMALLINT, IN Active TINYINT)
+BEGIN
+  UPDATE TblWorkflowMasterLinking k SET k.ApprovedBy = ApprovedBy, k.Seq = Seq, k.Active = IFNULL(Active, k.Active)
+   WHERE k.ID = ID;
+END$$
+DELIMITER ;
+
+-- Saves an approver link again: the row of that id (or of that rule and approver) is updated, else added; returns its id.
+DROP PROCEDURE IF EXISTS InsertUpdateWorkflowMasterLinking;
+DELIMITER $$
+CREATE PROCEDURE InsertUpdateWorkflowMasterLinking(IN ID BIGINT, IN WorkflowID INT, IN ApprovedBy INT, IN Seq SMALLINT, IN Active TINYINT)
+BEGIN
+  DECLARE v_id BIGINT DEFAULT NULL;
+  SELECT MAX(k.ID) INTO v_id FROM TblWorkflowMasterLinking k
+   WHERE k.WorkflowID = WorkflowID AND (k.ID = ID OR (IFNULL(ID, 0) = 0 AND k.ApprovedBy = ApprovedBy));
+  IF v_id IS NULL THEN
+    INSERT INTO TblWorkflowMasterLinking (WorkflowID, ApprovedBy, Seq, Active) VALUES (WorkflowID, ApprovedBy, Seq, IFNULL(Active, 1));
+    SET v_id = LAST_INSERT_ID();
+  ELSE
+    UPDATE TblWorkflowMasterLinking k SET k.ApprovedBy = ApprovedBy, k.Seq = Seq, k.Active = IFNULL(Active, 1) WHERE k.ID = v_id;
+  END IF;
+  SELECT v_id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS SetInactiveWorkflowMasterLinking;
+DELIMITER $$
+CREATE PROCEDURE SetInactiveWorkflowMasterLinking(IN WorkflowID INT)
+BEGIN
+  UPDATE TblWorkflowMasterLinking k SET k.Active = 0 WHERE k.WorkflowID = WorkflowID;
+END$$
+DELIMITER ;
+
+-- The pending requests of a centre that wait on the user's decision, and their number.
+DROP PROCEDURE IF EXISTS GetPendingApprovals;
+DELIMITER $$
+CREATE PROCEDURE GetPendingApprovals(IN UserId INT, IN Tenantid INT)
+BEGIN
+  SELECT r.RequestID, r.MemberID, CONCAT_WS(' ', m.meco_FirstName, m.meco_LastName) AS MemberName, r.ApprovalType,
+         w.Name AS workflowname, r.RequestType, r.Amount, r.CreatedDate AS RequestedDate, k.RequestlinkId, k.ApprovalOrder
+    FROM TblWorkflowRequests r
+    JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID AND k.ApprovedBy = UserId AND k.Status = 0
+    LEFT JOIN TblWorkflowMaster w ON w.WorkflowID = k.WorkflowID
+    LEFT JOIN gym_memberCommon m ON m.meco_Commonid = r.MemberID
+   WHERE r.CenterID = Tenantid AND r.RequestStatus = 'pending'
+   ORDER BY r.CreatedDate DESC, r.RequestID DESC;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS GetPendingWFRequestCount;
+DELIMITER $$
+CREATE PROCEDURE GetPendingWFRequestCount(IN UserId INT, IN Tenantid INT)
+BEGIN
+  SELECT COUNT(DISTINCT r.RequestID) AS PendingCount
+    FROM TblWorkflowRequests r
+    JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID AND k.ApprovedBy = UserId AND k.Status = 0
+   WHERE r.CenterID = Tenantid AND r.RequestStatus = 'pending';
+END$$
+DELIMITER ;
+
+-- The pending requests the user approves (of the centre, or of all the company's centres when
+-- centralised; one request when asked), and all their approvers.
+DROP PROCEDURE IF EXISTS GetworkFlowapprovals;
+DELIMITER $$
+CREATE PROCEDURE GetworkFlowapprovals(IN UserId INT, IN Tenantid INT, IN CompanyId INT, IN Iscentralized TINYINT, IN Requestid BIGINT)
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS tmp_wf_requests;
+  CREATE TEMPORARY TABLE tmp_wf_requests AS
+  SELECT DISTINCT r.RequestID FROM TblWorkflowRequests r
+    JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID AND k.ApprovedBy = UserId
+   WHERE r.RequestStatus = 'pending' AND (Requestid IS NULL OR r.RequestID = Requestid)
+     AND (r.CenterID = Tenantid OR (Iscentralized = 1 AND r.CenterID IN (SELECT t.tent_tenantId FROM tenant t WHERE t.tent_CompanyId = CompanyId)));
+
+  SELECT r.RequestID, r.MemberID, r.MemberID AS memberid, CONCAT_WS(' ', m.meco_FirstName, m.meco_LastName) AS MemberName,
+         r.ApprovalType, (SELECT w.Name FROM tblworkflowrequestlink k JOIN TblWorkflowMaster w ON w.WorkflowID = k.WorkflowID
+                          WHERE k.RequestID = r.RequestID ORDER BY k.ApprovalOrder LIMIT 1) AS workflowname,
+         r.RequestType, r.RequestType AS Requestfor, u.UserName AS Requestedby, r.CreatedBy AS Requestedbyid,
+         r.CreatedDate AS RequestedDate, r.JSON, r.Reason AS RefundReson, r.BillNo AS BillId, r.Amount
+    FROM TblWorkflowRequests r
+    JOIN tmp_wf_requests q ON q.RequestID = r.RequestID
+    LEFT JOIN gym_memberCommon m ON m.meco_Commonid = r.MemberID
+    LEFT JOIN Users u ON u.UserId = r.CreatedBy
+   ORDER BY r.CreatedDate DESC, r.RequestID DESC;
+
+  SELECT k.RequestID, k.RequestlinkId, k.ApprovedBy AS user_userid, u.UserName AS ApprovedBy, k.ApprovalOrder,
+         k.Status AS status, k.Reason, k.ApprovalDate
+    FROM tblworkflowrequestlink k
+    JOIN tmp_wf_requests q ON q.RequestID = k.RequestID
+    LEFT JOIN Users u ON u.UserId = k.ApprovedBy
+   ORDER BY k.RequestID, k.ApprovalOrder, k.RequestlinkId;
+  DROP TEMPORARY TABLE tmp_wf_requests;
+END$$
+DELIMITER ;
+
+-- One approver's decision (also 004's, as 004's workflow file defines it); returns the request.
+DROP PROCEDURE IF EXISTS FunApproveWorkflowRequest;
+DELIMITER $$
+CREATE PROCEDURE FunApproveWorkflowRequest(IN ID BIGINT, IN Status SMALLINT, IN Reason VARCHAR(2000), IN ApprovalDate DATETIME)
+BEGIN
+  UPDATE tblworkflowrequestlink k SET k.Status = Status, k.Reason = Reason, k.ApprovalDate = ApprovalDate
+   WHERE k.RequestlinkId = ID;
+  SELECT r.* FROM TblWorkflowRequests r JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID WHERE k.RequestlinkId = ID;
+END$$
+DELIMITER ;

@@ -39,3 +39,20 @@ CREATE TABLE IF NOT EXISTS ReportEmailQueue (
   Users VARCHAR(500) NULL,
   TenantIDs VARCHAR(500) NULL
 );
+
+-- Workflow rules of 006's WorkflowBLL: who changed a rule last.
+ALTER TABLE TblWorkflowMaster ADD COLUMN IF NOT EXISTS UpdatedDate DATETIME NULL;
+ALTER TABLE TblWorkflowMaster ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
+
+-- One row per approver of a request, in approval order: 0 pending, 1 approved, 2 rejected
+-- (the same table 004's refund requests fill).
+CREATE TABLE IF NOT EXISTS tblworkflowrequestlink (
+  RequestlinkId BIGINT AUTO_INCREMENT PRIMARY KEY,
+  RequestID BIGINT NOT NULL,
+  WorkflowID INT NULL,
+  ApprovedBy INT NULL,
+  ApprovalOrder SMALLINT NULL,
+  Status SMALLINT NOT NULL DEFAULT 0,
+  Reason VARCHAR(2000) NULL,
+  ApprovalDate DATETIME NULL
+);
