@@ -56,3 +56,6 @@ CREATE TABLE IF NOT EXISTS tblworkflowrequestlink (
   Reason VARCHAR(2000) NULL,
   ApprovalDate DATETIME NULL
 );
+
+-- Business alerts (006 BusinessAlerts): when a back-office user last logged in.
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_LastLoginDate DATETIME NULL;
