@@ -59,3 +59,36 @@ CREATE TABLE IF NOT EXISTS tblworkflowrequestlink (
 
 -- Business alerts (006 BusinessAlerts): when a back-office user last logged in.
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_LastLoginDate DATETIME NULL;
+
+-- Mail parser (006 MailParser): the companies whose inbox is read for leads, from which date, the
+-- mail ids told of the outcome (a company's, or a branch's), and each parsed mail with its outcome
+-- (Success, ErrorValidBranch, ErrorInvalidBranch).
+CREATE TABLE IF NOT EXISTS MailParser_Company (
+  CompanyID INT PRIMARY KEY,
+  EmailID VARCHAR(200) NULL,
+  LastMailDate DATETIME NULL
+);
+
+CREATE TABLE IF NOT EXISTS MailParser_EmailID (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  CompanyID INT NOT NULL,
+  BranchID INT NULL,
+  EmailID VARCHAR(200) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS MailParser_Details (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  CompanyID INT NULL,
+  Branch VARCHAR(200) NULL,
+  BranchID INT NULL,
+  Name VARCHAR(200) NULL,
+  MobileNo VARCHAR(50) NULL,
+  EmailID VARCHAR(200) NULL,
+  Comments VARCHAR(2000) NULL,
+  Subject VARCHAR(500) NULL,
+  MailDate DATETIME NULL,
+  Status VARCHAR(30) NULL,
+  ErrorMessage VARCHAR(500) NULL,
+  MemberID INT NULL,
+  CreatedDate DATETIME NULL
+);

@@ -1,0 +1,119 @@
+-- Procedures of 009's MailParser that 006's MailParser calls: the leads read from the companies' inboxes.
+-- A mail names its branch (a centre of the company, tent_Name); a mail of a known branch with a name and a
+-- mobile number or e-mail becomes an enquiry of that centre.
+
+-- The inboxes to read and the date to read them from (the last mail read, else today).
+DROP PROCEDURE IF EXISTS MailParser_ReadMail_fromDate;
+DELIMITER $$
+CREATE PROCEDURE MailParser_ReadMail_fromDate()
+BEGIN
+  SELECT p.CompanyID, p.EmailID, IFNULL(p.LastMailDate, CURDATE()) AS FromDate FROM MailParser_Company p ORDER BY p.CompanyID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS MailParser_CompanyDetails_Get;
+DELIMITER $$
+CREATE PROCEDURE MailParser_CompanyDetails_Get()
+BEGIN
+  SELECT p.CompanyID, c.comp_Name AS CompanyName, p.EmailID, p.LastMailDate
+    FROM MailParser_Company p JOIN Company c ON c.comp_CompanyId = p.CompanyID ORDER BY p.CompanyID;
+END$$
+DELIMITER ;
+
+-- Saves the parsed mails (JSON rows: CompanyID, Branch, Name, MobileNo, EmailID, Comments, Subject, MailDate),
+-- each with its outcome, the leads of the valid ones, and the companies' last mail date.
+DROP PROCEDURE IF EXISTS MailParser_Details_Save;
+DELIMITER $$
+CREATE PROCEDURE MailParser_Details_Save(IN p_jsondata LONGTEXT, IN p_lastmaildate DATETIME)
+BEGIN
+  DECLARE v_done INT DEFAULT 0;
+  DECLARE v_id, v_branch, v_member INT;
+  DECLARE cur CURSOR FOR SELECT d.Id, d.BranchID FROM MailParser_Details d WHERE d.Status = 'New';
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET v_done = 1;
+
+  INSERT INTO MailParser_Details (CompanyID, Branch, BranchID, Name, MobileNo, EmailID, Comments, Subject, MailDate, Status, CreatedDate)
+  SELECT j.CompanyID, j.Branch,
+         (SELECT MIN(t.tent_tenantId) FROM tenant t WHERE t.tent_CompanyId = j.CompanyID AND t.tent_Name = TRIM(j.Branch)),
+         NULLIF(TRIM(j.Name), ''), NULLIF(TRIM(j.MobileNo), ''), NULLIF(TRIM(j.EmailID), ''), j.Comments, j.Subject,
+         REPLACE(j.MailDate, 'T', ' '), 'New', NOW()
+    FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (CompanyID INT PATH '$.CompanyID', Branch VARCHAR(200) PATH '$.Branch',
+         Name VARCHAR(200) PATH '$.Name', MobileNo VARCHAR(50) PATH '$.MobileNo', EmailID VARCHAR(200) PATH '$.EmailID',
+         Comments VARCHAR(2000) PATH '$.Comments', Subject VARCHAR(500) PATH '$.Subject', MailDate VARCHAR(40) PATH '$.MailDate')) j;
+
+  UPDATE MailParser_Details d SET d.Status = 'ErrorInvalidBranch', d.ErrorMessage = CONCAT('No branch named ', IFNULL(d.Branch, ''))
+   WHERE d.Status = 'New' AND d.BranchID IS NULL;
+  UPDATE MailParser_Details d SET d.Status = 'ErrorValidBranch', d.ErrorMessage = 'A name and a mobile number or e-mail are needed'
+   WHERE d.Status = 'New' AND (d.Name IS NULL OR (d.MobileNo IS NULL AND d.EmailID IS NULL));
+
+  OPEN cur;
+  read_loop: LOOP
+    FETCH cur INTO v_id, v_branch;
+    IF v_done = 1 THEN LEAVE read_loop; END IF;
+    INSERT INTO gym_memberCommon (meco_tenantId, meco_FirstName, meco_MobileNo, meco_EmailAddress, meco_Type, meco_Source, meco_CreatedDate)
+    SELECT d.BranchID, d.Name, d.MobileNo, d.EmailID, 'Enquiry', 'Mail', NOW() FROM MailParser_Details d WHERE d.Id = v_id;
+    SET v_member = LAST_INSERT_ID();
+    INSERT INTO gym_enquiryhistory (enhi_commonId, enhi_enquiryDate, enhi_tenantId, enhi_Source, enhi_Comments, enhi_createdDate)
+    SELECT v_member, IFNULL(d.MailDate, NOW()), d.BranchID, 'Mail', d.Comments, NOW() FROM MailParser_Details d WHERE d.Id = v_id;
+    UPDATE MailParser_Details d SET d.Status = 'Success', d.MemberID = v_member WHERE d.Id = v_id;
+  END LOOP;
+  CLOSE cur;
+
+  IF p_lastmaildate IS NOT NULL THEN
+    UPDATE MailParser_Company p SET p.LastMailDate = p_lastmaildate
+     WHERE p.CompanyID IN (SELECT j.CompanyID FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (CompanyID INT PATH '$.CompanyID')) j);
+  END IF;
+END$$
+DELIMITER ;
+
+-- The mails saved after MaxID with each outcome.
+DROP PROCEDURE IF EXISTS MailParser_ReadMail_Success;
+DELIMITER $$
+CREATE PROCEDURE MailParser_ReadMail_Success(IN MaxID INT)
+BEGIN
+  SELECT d.* FROM MailParser_Details d WHERE d.Id > MaxID AND d.Status = 'Success' ORDER BY d.Id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS MailParser_ReadMail_ErrorValidBranch;
+DELIMITER $$
+CREATE PROCEDURE MailParser_ReadMail_ErrorValidBranch(IN MaxID INT)
+BEGIN
+  SELECT d.* FROM MailParser_Details d WHERE d.Id > MaxID AND d.Status = 'ErrorValidBranch' ORDER BY d.Id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS MailParser_ReadMail_ErrorInvalidBranch;
+DELIMITER $$
+CREATE PROCEDURE MailParser_ReadMail_ErrorInvalidBranch(IN MaxID INT)
+BEGIN
+  SELECT d.* FROM MailParser_Details d WHERE d.Id > MaxID AND d.Status = 'ErrorInvalidBranch' ORDER BY d.Id;
+END$$
+DELIMITER ;
+
+-- The company's branches (centres).
+DROP PROCEDURE IF EXISTS MailParser_BranchRecord_Get;
+DELIMITER $$
+CREATE PROCEDURE MailParser_BranchRecord_Get(IN CompanyID INT)
+BEGIN
+  SELECT t.tent_tenantId AS BranchID, t.tent_Name AS BranchName FROM tenant t WHERE t.tent_CompanyId = CompanyID ORDER BY t.tent_Name;
+END$$
+DELIMITER ;
+
+-- The company's mail ids (of the company and of its branches), and those told of a branch's mails
+-- (the company's own and, when a branch is given, that branch's).
+DROP PROCEDURE IF EXISTS MailParser_EmailID_Get;
+DELIMITER $$
+CREATE PROCEDURE MailParser_EmailID_Get(IN CompanyID VARCHAR(20))
+BEGIN
+  SELECT e.EmailID, e.BranchID FROM MailParser_EmailID e WHERE e.CompanyID = CompanyID ORDER BY e.Id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS MailParser_CompanyLevelEmailID_Get;
+DELIMITER $$
+CREATE PROCEDURE MailParser_CompanyLevelEmailID_Get(IN Companyid INT, IN BranchId INT)
+BEGIN
+  SELECT e.EmailID, e.BranchID FROM MailParser_EmailID e
+   WHERE e.CompanyID = Companyid AND (e.BranchID IS NULL OR e.BranchID = BranchId) ORDER BY e.Id;
+END$$
+DELIMITER ;
