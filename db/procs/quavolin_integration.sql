@@ -117,3 +117,81 @@ BEGIN
    WHERE e.CompanyID = Companyid AND (e.BranchID IS NULL OR e.BranchID = BranchId) ORDER BY e.Id;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- integrations (009 IntegerationDAL)
+-- Every integration type with the tenant's setting of it (if any) and its Fitternity listing.
+DROP PROCEDURE IF EXISTS Integeration_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Integeration_GetAll(IN Tenantid INT)
+BEGIN
+  SELECT t.ID AS IntegerationTypeID, t.Name AS IntegerationName, c.ID AS API_TenantConfigurationID, c.CompanyID,
+         c.Status, c.AuthenticationKey, c.CreatedDate, c.UpdateDate, f.ID AS FitternityID, f.Status AS FitternityStatus
+    FROM API_IntegerationType t
+    LEFT JOIN API_TenantConfiguration c ON c.IntegerationTypeID = t.ID AND c.Tenantid = Tenantid
+    LEFT JOIN API_Fitternity f ON f.API_TenantConfigurationID = c.ID
+   ORDER BY t.ID;
+END$$
+DELIMITER ;
+
+-- Saves the tenant's setting of an integration type with a new key (the row of that type is kept and re-keyed).
+DROP PROCEDURE IF EXISTS SettingTenantIntegeration_Save;
+DELIMITER $$
+CREATE PROCEDURE SettingTenantIntegeration_Save(IN CompanyID INT, IN Tenantid INT, IN Status TINYINT, IN IntegerationTypeID INT,
+  IN AuthenticationKey VARCHAR(64), IN CreatedDate DATETIME, IN Createdby INT)
+BEGIN
+  IF EXISTS (SELECT 1 FROM API_TenantConfiguration c WHERE c.Tenantid = Tenantid AND c.IntegerationTypeID = IntegerationTypeID) THEN
+    UPDATE API_TenantConfiguration c SET c.CompanyID = CompanyID, c.Status = Status, c.AuthenticationKey = AuthenticationKey,
+           c.UpdateDate = CreatedDate, c.Updateby = Createdby
+     WHERE c.Tenantid = Tenantid AND c.IntegerationTypeID = IntegerationTypeID;
+  ELSE
+    INSERT INTO API_TenantConfiguration (CompanyID, Tenantid, Status, IntegerationTypeID, AuthenticationKey, CreatedDate, Createdby)
+    VALUES (CompanyID, Tenantid, Status, IntegerationTypeID, AuthenticationKey, CreatedDate, Createdby);
+  END IF;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Fitternity_Enable;
+DELIMITER $$
+CREATE PROCEDURE Fitternity_Enable(IN Tenantid INT, IN CompanyId INT, IN API_TenantConfigurationID INT, IN API_IntegerationTypeID INT,
+  IN status TINYINT, IN CreateEnquiry TINYINT, IN CreateBill TINYINT, IN Purposeid INT, IN PurposeName VARCHAR(200),
+  IN CreateAppointment TINYINT, IN Createdby INT, IN CreatedDate DATETIME)
+BEGIN
+  INSERT INTO API_Fitternity (Tenantid, CompanyId, API_TenantConfigurationID, API_IntegerationTypeID, Status, CreateEnquiry,
+    CreateBill, Purposeid, PurposeName, CreateAppointment, Createdby, CreatedDate)
+  VALUES (Tenantid, CompanyId, API_TenantConfigurationID, API_IntegerationTypeID, status, CreateEnquiry, CreateBill, Purposeid,
+    PurposeName, CreateAppointment, Createdby, CreatedDate);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Fitternity_Update;
+DELIMITER $$
+CREATE PROCEDURE Fitternity_Update(IN CreateEnquiry TINYINT, IN CreateBill TINYINT, IN Purposeid INT, IN PurposeName VARCHAR(200),
+  IN CreateAppointment TINYINT, IN Updateby INT, IN UpdatedDate DATETIME, IN Fitternity INT)
+BEGIN
+  UPDATE API_Fitternity f SET f.CreateEnquiry = CreateEnquiry, f.CreateBill = CreateBill, f.Purposeid = Purposeid,
+         f.PurposeName = PurposeName, f.CreateAppointment = CreateAppointment, f.Updateby = Updateby, f.UpdatedDate = UpdatedDate
+   WHERE f.ID = Fitternity;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Fitternity_Get;
+DELIMITER $$
+CREATE PROCEDURE Fitternity_Get(IN FitternityID INT)
+BEGIN
+  SELECT f.* FROM API_Fitternity f WHERE f.ID = FitternityID;
+END$$
+DELIMITER ;
+
+-- Turns a tenant's API setting (and its partner listing, when one is named) on ('enable') or off.
+DROP PROCEDURE IF EXISTS ApiIntegeration_DisableEnable;
+DELIMITER $$
+CREATE PROCEDURE ApiIntegeration_DisableEnable(IN companyID INT, IN TenantID INT, IN IntegerationID INT, IN tentapiintegerationID INT,
+  IN apiintegerationvendorid INT, IN forenableordisable VARCHAR(20), IN UpdatedDate DATETIME, IN UpdateBy INT)
+BEGIN
+  DECLARE v_on TINYINT DEFAULT IF(LOWER(forenableordisable) = 'enable', 1, 0);
+  UPDATE API_TenantConfiguration c SET c.Status = v_on, c.UpdateDate = UpdatedDate, c.Updateby = UpdateBy
+   WHERE c.ID = tentapiintegerationID AND c.Tenantid = TenantID AND c.IntegerationTypeID = IntegerationID;
+  UPDATE API_Fitternity f SET f.Status = v_on, f.UpdatedDate = UpdatedDate, f.Updateby = UpdateBy
+   WHERE f.ID = apiintegerationvendorid AND f.API_TenantConfigurationID = tentapiintegerationID;
+END$$
+DELIMITER ;

@@ -92,3 +92,41 @@ CREATE TABLE IF NOT EXISTS MailParser_Details (
   MemberID INT NULL,
   CreatedDate DATETIME NULL
 );
+
+-- Integrations (006 IntegerationBLL): the integration types offered, a tenant's API setting with its key,
+-- and the Fitternity partner listing of a tenant.
+CREATE TABLE IF NOT EXISTS API_IntegerationType (
+  ID INT PRIMARY KEY,
+  Name VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS API_TenantConfiguration (
+  ID INT AUTO_INCREMENT PRIMARY KEY,
+  CompanyID INT NULL,
+  Tenantid INT NOT NULL,
+  Status TINYINT(1) NOT NULL DEFAULT 1,
+  IntegerationTypeID INT NOT NULL,
+  AuthenticationKey VARCHAR(64) NULL,
+  CreatedDate DATETIME NULL,
+  Createdby INT NULL,
+  UpdateDate DATETIME NULL,
+  Updateby INT NULL
+);
+
+CREATE TABLE IF NOT EXISTS API_Fitternity (
+  ID INT AUTO_INCREMENT PRIMARY KEY,
+  Tenantid INT NOT NULL,
+  CompanyId INT NULL,
+  API_TenantConfigurationID INT NULL,
+  API_IntegerationTypeID INT NULL,
+  Status TINYINT(1) NOT NULL DEFAULT 1,
+  CreateEnquiry TINYINT(1) NOT NULL DEFAULT 0,
+  CreateBill TINYINT(1) NOT NULL DEFAULT 0,
+  Purposeid INT NULL,
+  PurposeName VARCHAR(200) NULL,
+  CreateAppointment TINYINT(1) NOT NULL DEFAULT 0,
+  Createdby INT NULL,
+  CreatedDate DATETIME NULL,
+  Updateby INT NULL,
+  UpdatedDate DATETIME NULL
+);

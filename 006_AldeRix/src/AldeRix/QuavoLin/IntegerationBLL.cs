@@ -200,9 +200,9 @@ namespace AldeRix.QuavoLin
             try {
                 MySqlParameter[] myParams = new MySqlParameter[]{
              new MySqlParameter("@companyID",companyid),
-             new MySqlParameter("@TenantID ",tenantid),
-             new MySqlParameter("@IntegerationID ",integerationid),
-             new MySqlParameter("@tentapiintegerationID ",tentapiintegerationID),
+             new MySqlParameter("@TenantID",tenantid),
+             new MySqlParameter("@IntegerationID",integerationid),
+             new MySqlParameter("@tentapiintegerationID",tentapiintegerationID),
              new MySqlParameter("@apiintegerationvendorid",apiintegerationvendorid),
              new MySqlParameter("@forenableordisable",forenableordisable),         
          
