@@ -195,3 +195,24 @@ BEGIN
    WHERE f.ID = apiintegerationvendorid AND f.API_TenantConfigurationID = tentapiintegerationID;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- push notifications (009 AWSDAL, EventNotification)
+-- (the member's device endpoint is read by Notification_MemberEndpoint_Get, schedule.sql)
+DROP PROCEDURE IF EXISTS Notification_Detail_Insert;
+DELIMITER $$
+CREATE PROCEDURE Notification_Detail_Insert(IN memberid VARCHAR(20), IN topicarn VARCHAR(300), IN applicationarn VARCHAR(300),
+  IN platformendpointarn VARCHAR(300), IN createddate VARCHAR(40), IN mobileno VARCHAR(50), IN subject VARCHAR(200), IN message TEXT)
+BEGIN
+  INSERT INTO api_notificationdetail (memberid, topicarn, applicationarn, platformendpointarn, createddate, mobileno, subject, message)
+  VALUES (memberid, topicarn, applicationarn, platformendpointarn, IFNULL(NULLIF(createddate, ''), NOW()), mobileno, subject, message);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS MobileNotification_Template_CancelledClass_Get;
+DELIMITER $$
+CREATE PROCEDURE MobileNotification_Template_CancelledClass_Get()
+BEGIN
+  SELECT t.notification FROM MobileNotification_Template t WHERE t.eventname = 'ClassCancelled' ORDER BY t.id LIMIT 1;
+END$$
+DELIMITER ;

@@ -15,9 +15,6 @@ CREATE TABLE IF NOT EXISTS gym_callresponse (
   cr_Name VARCHAR(100) NOT NULL
 );
 
-CREATE TABLE IF NOT EXISTS Users (
-  UserId INT PRIMARY KEY
-);
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_Designation VARCHAR(100) NULL;
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status VARCHAR(20) NULL;
 
@@ -129,4 +126,24 @@ CREATE TABLE IF NOT EXISTS API_Fitternity (
   CreatedDate DATETIME NULL,
   Updateby INT NULL,
   UpdatedDate DATETIME NULL
+);
+
+-- Push notifications (006 AWSBAL): each notification recorded for a member's mobile app, and the mobile
+-- notification templates of events.
+CREATE TABLE IF NOT EXISTS api_notificationdetail (
+  id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  memberid VARCHAR(20) NULL,
+  topicarn VARCHAR(300) NULL,
+  applicationarn VARCHAR(300) NULL,
+  platformendpointarn VARCHAR(300) NULL,
+  createddate DATETIME NULL,
+  mobileno VARCHAR(50) NULL,
+  subject VARCHAR(200) NULL,
+  message TEXT NULL
+);
+
+CREATE TABLE IF NOT EXISTS MobileNotification_Template (
+  id INT AUTO_INCREMENT PRIMARY KEY,
+  eventname VARCHAR(100) NOT NULL,
+  notification VARCHAR(1000) NULL
 );
