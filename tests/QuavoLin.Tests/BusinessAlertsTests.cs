@@ -18,7 +18,7 @@ namespace QuavoLin.Tests
 
         public BusinessAlertsTests()
         {
-            lock (rnd) company = 24300000 + rnd.Next(100000) * 5;
+            lock (rnd) company = 24300000 + rnd.Next(20000) * 5;
             busy = company + 1; quiet = company + 2;
             Sql("INSERT INTO Company (comp_CompanyId, comp_Name, comp_website) VALUES (@c, CONCAT('Fit ', @c), 'fit.example')");
             Sql("INSERT INTO tenant (tent_tenantId, tent_Name, tent_CompanyId) VALUES (@c + 1, 'Busy club', @c), (@c + 2, 'Quiet club', @c)");

@@ -19,7 +19,7 @@ namespace QuavoLin.Tests
 
         public FollowUpListsTests()
         {
-            lock (rnd) tenant = 24000000 + rnd.Next(100000) * 10;
+            lock (rnd) tenant = 24000000 + rnd.Next(10000) * 10;
             rep = tenant + 1; clerk = tenant + 2;
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName) VALUES (@t, @t, 'Ann'), (@t + 3, @t, 'Bob')");
             Sql("INSERT INTO Users (UserId, UserName, Department, user_Designation, user_status) VALUES (@t + 1, 'Rita Rep', 'Sales', 'Advisor', 'Active'), (@t + 2, 'Carl Clerk', 'Front desk', 'Clerk', 'Inactive')");

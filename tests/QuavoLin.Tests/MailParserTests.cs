@@ -20,7 +20,7 @@ namespace QuavoLin.Tests
 
         public MailParserTests()
         {
-            lock (rnd) company = 24400000 + rnd.Next(100000) * 5;
+            lock (rnd) company = 24400000 + rnd.Next(20000) * 5;
             north = company + 1;
             Sql("INSERT INTO Company (comp_CompanyId, comp_Name) VALUES (@c, 'Mail gyms')");
             Sql("INSERT INTO tenant (tent_tenantId, tent_Name, tent_CompanyId) VALUES (@c + 1, 'North', @c), (@c + 2, 'South', @c)");

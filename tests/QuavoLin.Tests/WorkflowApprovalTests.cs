@@ -20,7 +20,7 @@ namespace QuavoLin.Tests
 
         public WorkflowApprovalTests()
         {
-            lock (rnd) tenant = 24200000 + rnd.Next(100000) * 5;
+            lock (rnd) tenant = 24200000 + rnd.Next(20000) * 5;
             first = tenant + 1; second = tenant + 2; third = tenant + 3;
             Sql("INSERT INTO Users (UserId, UserName) VALUES (@t + 1, 'Anna Owner'), (@t + 2, 'Ben Manager'), (@t + 3, 'Cleo Clerk')");
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@t, @t, 'Max', 'Member')");
