@@ -279,13 +279,5 @@ BEGIN
 END$$
 DELIMITER ;
 
--- One approver's decision (also 004's, as 004's workflow file defines it); returns the request.
-DROP PROCEDURE IF EXISTS FunApproveWorkflowRequest;
-DELIMITER $$
-CREATE PROCEDURE FunApproveWorkflowRequest(IN ID BIGINT, IN Status SMALLINT, IN Reason VARCHAR(2000), IN ApprovalDate DATETIME)
-BEGIN
-  UPDATE tblworkflowrequestlink k SET k.Status = Status, k.Reason = Reason, k.ApprovalDate = ApprovalDate
-   WHERE k.RequestlinkId = ID;
-  SELECT r.* FROM TblWorkflowRequests r JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID WHERE k.RequestlinkId = ID;
-END$$
-DELIMITER ;
+-- One approver's decision: FunApproveWorkflowRequest of pritanix_workflow.sql (004's and 006's).
+

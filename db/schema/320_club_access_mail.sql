@@ -82,15 +82,7 @@ CREATE TABLE IF NOT EXISTS par_attachment (
 
 -- A club's bulk e-mail account with the mail API (as the balance-payment link declares it), with the company
 -- it may also belong to (tenant 0), its sub-account and the credits left.
-CREATE TABLE IF NOT EXISTS bulkemailsetting (
-  bese_settingid INT AUTO_INCREMENT PRIMARY KEY,
-  bese_tenantid INT NOT NULL,
-  bese_activeProvider VARCHAR(50) NULL,
-  bese_userid VARCHAR(200) NULL,
-  bese_password VARCHAR(200) NULL,
-  bese_fromname VARCHAR(200) NULL,
-  bese_fromId VARCHAR(200) NULL
-);
+-- bulkemailsetting: created by 319_workflow_gateways.sql.
 ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_companyid INT NULL;
 ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_subaccount VARCHAR(100) NULL;
 ALTER TABLE bulkemailsetting ADD COLUMN IF NOT EXISTS bese_balance INT NOT NULL DEFAULT 0;

@@ -43,16 +43,7 @@ ALTER TABLE TblWorkflowMaster ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
 
 -- One row per approver of a request, in approval order: 0 pending, 1 approved, 2 rejected
 -- (the same table 004's refund requests fill).
-CREATE TABLE IF NOT EXISTS tblworkflowrequestlink (
-  RequestlinkId BIGINT AUTO_INCREMENT PRIMARY KEY,
-  RequestID BIGINT NOT NULL,
-  WorkflowID INT NULL,
-  ApprovedBy INT NULL,
-  ApprovalOrder SMALLINT NULL,
-  Status SMALLINT NOT NULL DEFAULT 0,
-  Reason VARCHAR(2000) NULL,
-  ApprovalDate DATETIME NULL
-);
+-- tblworkflowrequestlink: created by 319_workflow_gateways.sql.
 
 -- Business alerts (006 BusinessAlerts): when a back-office user last logged in.
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_LastLoginDate DATETIME NULL;
