@@ -43,7 +43,7 @@ DELIMITER $$
 CREATE PROCEDURE ClientRep(IN p_tenantId VARCHAR(20))
 BEGIN
   SELECT u.UserId AS Userid, u.UserName, u.Department AS user_Department, u.user_Designation, u.user_status,
-         IF(IFNULL(u.user_status, 'Active') = 'Active', 1, 0) AS Available
+         IF(u.user_status = 1, 1, 0) AS Available
   FROM UserAccessTemplate a JOIN Users u ON u.UserId = a.UserId
   WHERE a.TenantId = p_tenantId
   ORDER BY u.UserName;

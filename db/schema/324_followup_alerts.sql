@@ -16,7 +16,7 @@ CREATE TABLE IF NOT EXISTS gym_callresponse (
 );
 
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_Designation VARCHAR(100) NULL;
-ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status VARCHAR(20) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status TINYINT NOT NULL DEFAULT 1;
 
 -- A report asked for now or on a schedule, with its procedure and parameters as XML.
 CREATE TABLE IF NOT EXISTS ReportEmailQueue (

@@ -22,7 +22,7 @@ namespace QuavoLin.Tests
             lock (rnd) tenant = 24000000 + rnd.Next(10000) * 10;
             rep = tenant + 1; clerk = tenant + 2;
             Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName) VALUES (@t, @t, 'Ann'), (@t + 3, @t, 'Bob')");
-            Sql("INSERT INTO Users (UserId, UserName, Department, user_Designation, user_status) VALUES (@t + 1, 'Rita Rep', 'Sales', 'Advisor', 'Active'), (@t + 2, 'Carl Clerk', 'Front desk', 'Clerk', 'Inactive')");
+            Sql("INSERT INTO Users (UserId, UserName, Department, user_Designation, user_status) VALUES (@t + 1, 'Rita Rep', 'Sales', 'Advisor', 1), (@t + 2, 'Carl Clerk', 'Front desk', 'Clerk', 0)");
             Sql("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@t + 1, @t), (@t + 2, @t)");
             Sql("INSERT INTO gym_followuptype (fut_TenantId, fut_Name, fut_Status) VALUES (@t, 'Enquiry', 'Active'), (@t, 'Renewal', 'Active'), (@t, 'Old', 'Inactive')");
             Sql("INSERT INTO gym_callresponse (cr_TenantId, cr_FollowupStatus, cr_Name) VALUES (@t, 'Open', 'Call back'), (@t, 'Closed', 'Joined')");
@@ -68,7 +68,7 @@ namespace QuavoLin.Tests
             Assert.Equal("Joined", Col(bll.CallResponse_GetAllByStatus(out error).Tables[0], 1));
 
             string json = bll.ClientRep_AsJson();
-            Assert.Contains("'UserName':'Rita Rep','user_Department':'Sales','user_Designation':'Advisor','user_status':'Active','Available':'1'", json);
+            Assert.Contains("'UserName':'Rita Rep','user_Department':'Sales','user_Designation':'Advisor','user_status':'1','Available':'1'", json);
             Assert.Contains("'UserName':'Carl Clerk'", json);
             Assert.Contains("'Available':'0'", json);
             using (MySqlDataReader dr = bll.CommentAddedBy())
