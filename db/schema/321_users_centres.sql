@@ -1,0 +1,40 @@
+-- Users, login log, tenants' IP addresses and host headers, centres and masters of 006 (issue 21).
+
+-- Login, status and IP rule of a user; his account details.
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_password VARCHAR(200) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status TINYINT(1) NOT NULL DEFAULT 1;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_ipSetting VARCHAR(500) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_Designation VARCHAR(100) NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_Birthdate DATE NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_PasswordUpdatedDate DATETIME NULL;
+ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_ImageExtension VARCHAR(20) NULL;
+ALTER TABLE UserAccessTemplate ADD COLUMN IF NOT EXISTS uat_status INT NULL;
+
+-- Every login attempt, granted or refused.
+CREATE TABLE IF NOT EXISTS UserTimeStamp (
+  TimeStampId INT AUTO_INCREMENT PRIMARY KEY,
+  Login_Id VARCHAR(100) NULL,
+  UserName VARCHAR(200) NULL,
+  UserId INT NULL,
+  companyid INT NULL,
+  IP_Address VARCHAR(100) NULL,
+  CompanyName VARCHAR(200) NULL,
+  Message VARCHAR(200) NULL,
+  LoginDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- A user's photos.
+CREATE TABLE IF NOT EXISTS User_Images (
+  ImageId INT AUTO_INCREMENT PRIMARY KEY,
+  UserId INT NOT NULL,
+  CompanyId INT NULL,
+  ImageExtension VARCHAR(20) NULL,
+  UploadedBy INT NULL,
+  UploadedDate DATETIME NULL
+);
+
+-- The club's own addresses (comma list) that a user's IP rule may name, and its status.
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_IPAddress VARCHAR(500) NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_status TINYINT(1) NOT NULL DEFAULT 1;
+-- The host name a company's back office is reached under.
+ALTER TABLE Company ADD COLUMN IF NOT EXISTS comp_HostHeader VARCHAR(200) NULL;
