@@ -184,3 +184,197 @@ BEGIN
   FROM Users u WHERE u.UserId = par_User_Userid AND u.CompanyId = par_user_companyId;
 END$$
 DELIMITER ;
+
+-- The center header's quick search over the members of the clubs the user reaches (or one club):
+-- by the column the screen names (mobile, e-mail, id; else the name), sorted and paged as sent.
+-- A second table gives the number of matches.
+DROP PROCEDURE IF EXISTS CenterHeader_QuickSearch_Filter;
+DELIMITER $$
+CREATE PROCEDURE CenterHeader_QuickSearch_Filter(IN TenantId VARCHAR(20), IN UserId VARCHAR(20), IN ColumnName VARCHAR(100),
+  IN ColumnValue VARCHAR(200), IN SortColumn VARCHAR(100), IN SortOrder VARCHAR(10), IN StartRowIndex INT, IN MaximumRows INT)
+BEGIN
+  DECLARE v_rows BIGINT UNSIGNED DEFAULT IF(MaximumRows > 0, MaximumRows, 18446744073709551615);
+  DROP TEMPORARY TABLE IF EXISTS tmp_quicksearch;
+  CREATE TEMPORARY TABLE tmp_quicksearch AS
+  SELECT m.meco_Commonid, m.meco_tenantId, m.meco_FirstName, m.meco_LastName,
+    TRIM(CONCAT(IFNULL(m.meco_FirstName, ''), ' ', IFNULL(m.meco_LastName, ''))) AS meco_Name,
+    m.meco_MobileNo, m.meco_EmailAddress, m.meco_Type
+  FROM gym_memberCommon m
+  WHERE (TenantId IS NULL OR m.meco_tenantId = TenantId)
+    AND (UserId IS NULL OR m.meco_tenantId IN (SELECT l.utal_tenantId FROM UserTenantAccessLink l WHERE l.utal_userId = UserId))
+    AND (ColumnValue IS NULL OR CASE ColumnName
+      WHEN 'meco_MobileNo' THEN m.meco_MobileNo LIKE CONCAT('%', ColumnValue, '%')
+      WHEN 'meco_EmailAddress' THEN m.meco_EmailAddress LIKE CONCAT('%', ColumnValue, '%')
+      WHEN 'meco_Commonid' THEN m.meco_Commonid = ColumnValue
+      ELSE CONCAT(IFNULL(m.meco_FirstName, ''), ' ', IFNULL(m.meco_LastName, '')) LIKE CONCAT('%', ColumnValue, '%') END);
+  SELECT q.* FROM tmp_quicksearch q
+  ORDER BY
+    CASE WHEN IFNULL(SortOrder, 'ASC') <> 'DESC' THEN CASE SortColumn WHEN 'meco_MobileNo' THEN q.meco_MobileNo
+      WHEN 'meco_EmailAddress' THEN q.meco_EmailAddress WHEN 'meco_Commonid' THEN LPAD(q.meco_Commonid, 12, '0') ELSE q.meco_Name END END ASC,
+    CASE WHEN SortOrder = 'DESC' THEN CASE SortColumn WHEN 'meco_MobileNo' THEN q.meco_MobileNo
+      WHEN 'meco_EmailAddress' THEN q.meco_EmailAddress WHEN 'meco_Commonid' THEN LPAD(q.meco_Commonid, 12, '0') ELSE q.meco_Name END END DESC
+  LIMIT StartRowIndex, v_rows;
+  SELECT COUNT(*) AS TotalRows FROM tmp_quicksearch;
+  DROP TEMPORARY TABLE tmp_quicksearch;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CenterHeader_QuickSearch_Filter_Inner;
+DELIMITER $$
+CREATE PROCEDURE CenterHeader_QuickSearch_Filter_Inner(IN TenantId VARCHAR(20), IN UserId VARCHAR(20), IN ColumnName VARCHAR(100),
+  IN ColumnValue VARCHAR(200), IN SortColumn VARCHAR(100), IN SortOrder VARCHAR(10), IN StartRowIndex INT, IN MaximumRows INT)
+BEGIN
+  CALL CenterHeader_QuickSearch_Filter(TenantId, UserId, ColumnName, ColumnValue, SortColumn, SortOrder, StartRowIndex, MaximumRows);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CenterHeader_QuickSearch_Filter_Revised;
+DELIMITER $$
+CREATE PROCEDURE CenterHeader_QuickSearch_Filter_Revised(IN TenantId VARCHAR(20), IN UserId VARCHAR(20), IN ColumnName VARCHAR(100),
+  IN ColumnValue VARCHAR(200), IN SortColumn VARCHAR(100), IN SortOrder VARCHAR(10), IN StartRowIndex INT, IN MaximumRows INT)
+BEGIN
+  CALL CenterHeader_QuickSearch_Filter(TenantId, UserId, ColumnName, ColumnValue, SortColumn, SortOrder, StartRowIndex, MaximumRows);
+END$$
+DELIMITER ;
+
+-- The clubs of a company that a user reaches, by status, account manager, country, city and location
+-- (NULL or '' = any), by name (pagesorting DESC reverses), a page of PageSize (0 = all) at PageIndex (from 1).
+DROP PROCEDURE IF EXISTS CenterSelection_GetALLTenantUsersWise;
+DELIMITER $$
+CREATE PROCEDURE CenterSelection_GetALLTenantUsersWise(IN comp_CompanyID INT, IN comp_UserID INT, IN comp_status VARCHAR(10),
+  IN tent_status VARCHAR(10), IN pagesorting VARCHAR(50), IN pagemode VARCHAR(50), IN PageIndex INT, IN PageSize INT,
+  IN purpose VARCHAR(100), IN tent_AccountManager INT, IN tent_Country INT, IN tent_City VARCHAR(100), IN tent_location VARCHAR(200))
+BEGIN
+  DECLARE v_rows BIGINT UNSIGNED DEFAULT IF(PageSize > 0, PageSize, 18446744073709551615);
+  DECLARE v_from BIGINT UNSIGNED DEFAULT IF(PageSize > 0, GREATEST(IFNULL(PageIndex, 1) - 1, 0) * PageSize, 0);
+  SELECT t.tent_tenantId, t.tent_TenantName, t.tent_Location, t.tent_City, t.tent_Country, t.tent_AccountManager, t.tent_status,
+    c.comp_CompanyId, c.comp_Name
+  FROM tenant t JOIN Company c ON c.comp_CompanyId = t.tent_CompanyId
+  JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = comp_UserID
+  WHERE t.tent_CompanyId = comp_CompanyID AND (IFNULL(comp_status, '') = '' OR c.comp_Status = comp_status)
+    AND (IFNULL(tent_status, '') = '' OR t.tent_status = tent_status)
+    AND (tent_AccountManager IS NULL OR t.tent_AccountManager = tent_AccountManager)
+    AND (tent_Country IS NULL OR t.tent_Country = tent_Country) AND (tent_City IS NULL OR t.tent_City = tent_City)
+    AND (tent_location IS NULL OR t.tent_Location = tent_location)
+  ORDER BY CASE WHEN pagesorting = 'DESC' THEN NULL ELSE t.tent_TenantName END ASC,
+    CASE WHEN pagesorting = 'DESC' THEN t.tent_TenantName END DESC
+  LIMIT v_from, v_rows;
+END$$
+DELIMITER ;
+
+-- The clubs a user reaches for the multi-club report: one club or all (NULL), by the same filters.
+DROP PROCEDURE IF EXISTS CenterSelection_GetALLTenantMCR;
+DELIMITER $$
+CREATE PROCEDURE CenterSelection_GetALLTenantMCR(IN tenantid INT, IN comp_UserID INT, IN comp_status VARCHAR(10), IN tent_status VARCHAR(10),
+  IN purpose VARCHAR(100), IN tent_AccountManager INT, IN tent_Country INT, IN tent_City VARCHAR(100), IN tent_location VARCHAR(200))
+BEGIN
+  SELECT t.tent_tenantId, t.tent_TenantName, t.tent_Location, t.tent_City, t.tent_Country, t.tent_AccountManager, t.tent_status,
+    c.comp_CompanyId, c.comp_Name
+  FROM tenant t JOIN Company c ON c.comp_CompanyId = t.tent_CompanyId
+  JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = comp_UserID
+  WHERE (tenantid IS NULL OR t.tent_tenantId = tenantid) AND (IFNULL(comp_status, '') = '' OR c.comp_Status = comp_status)
+    AND (IFNULL(tent_status, '') = '' OR t.tent_status = tent_status)
+    AND (tent_AccountManager IS NULL OR t.tent_AccountManager = tent_AccountManager)
+    AND (tent_Country IS NULL OR t.tent_Country = tent_Country) AND (tent_City IS NULL OR t.tent_City = tent_City)
+    AND (tent_location IS NULL OR t.tent_Location = tent_location)
+  ORDER BY t.tent_TenantName;
+END$$
+DELIMITER ;
+
+-- All the clubs of all companies a user reaches, by the same filters and paging.
+DROP PROCEDURE IF EXISTS UsersCenter_GetAll;
+DELIMITER $$
+CREATE PROCEDURE UsersCenter_GetAll(IN comp_UserID INT, IN comp_status VARCHAR(10), IN tent_status VARCHAR(10), IN pagesorting VARCHAR(50),
+  IN pagemode VARCHAR(50), IN PageIndex INT, IN PageSize INT, IN purpose VARCHAR(100), IN tent_tenantid VARCHAR(20),
+  IN tent_AccountManager INT, IN tent_Country INT, IN tent_City VARCHAR(100), IN tent_location VARCHAR(200))
+BEGIN
+  DECLARE v_rows BIGINT UNSIGNED DEFAULT IF(PageSize > 0, PageSize, 18446744073709551615);
+  DECLARE v_from BIGINT UNSIGNED DEFAULT IF(PageSize > 0, GREATEST(IFNULL(PageIndex, 1) - 1, 0) * PageSize, 0);
+  SELECT t.tent_tenantId, t.tent_TenantName, t.tent_Location, t.tent_City, t.tent_Country, t.tent_AccountManager, t.tent_status,
+    c.comp_CompanyId, c.comp_Name
+  FROM tenant t JOIN Company c ON c.comp_CompanyId = t.tent_CompanyId
+  JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = comp_UserID
+  WHERE (tent_tenantid IS NULL OR t.tent_tenantId = tent_tenantid) AND (IFNULL(comp_status, '') = '' OR c.comp_Status = comp_status)
+    AND (IFNULL(tent_status, '') = '' OR t.tent_status = tent_status)
+    AND (tent_AccountManager IS NULL OR t.tent_AccountManager = tent_AccountManager)
+    AND (tent_Country IS NULL OR t.tent_Country = tent_Country) AND (tent_City IS NULL OR t.tent_City = tent_City)
+    AND (tent_location IS NULL OR t.tent_Location = tent_location)
+  ORDER BY c.comp_Name, t.tent_TenantName
+  LIMIT v_from, v_rows;
+END$$
+DELIMITER ;
+
+-- The clubs of the tenant's company that an active (or, by status, any) user reaches.
+DROP PROCEDURE IF EXISTS CentralizedClub_GetALLTenantUsersWise;
+DELIMITER $$
+CREATE PROCEDURE CentralizedClub_GetALLTenantUsersWise(IN userid INT, IN status VARCHAR(10), IN tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_TenantName, t.tent_Location, t.tent_CompanyId
+  FROM tenant t JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = userid
+  JOIN Users u ON u.UserId = userid
+  WHERE t.tent_CompanyId = (SELECT o.tent_CompanyId FROM tenant o WHERE o.tent_tenantId = tenantid)
+    AND (IFNULL(status, '') = '' OR u.user_status = status)
+  ORDER BY t.tent_TenantName;
+END$$
+DELIMITER ;
+
+-- The companies (one, or all when NULL) and their clubs that a user reaches, by status ('' = any).
+DROP PROCEDURE IF EXISTS Company_GetALLTenantUsersWise;
+DELIMITER $$
+CREATE PROCEDURE Company_GetALLTenantUsersWise(IN comp_companyid VARCHAR(20), IN comp_UserID INT, IN comp_status VARCHAR(10),
+  IN tent_status VARCHAR(10))
+BEGIN
+  SELECT c.comp_CompanyId, c.comp_Name, t.tent_tenantId, t.tent_TenantName, t.tent_Location
+  FROM tenant t JOIN Company c ON c.comp_CompanyId = t.tent_CompanyId
+  JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = comp_UserID
+  WHERE (comp_companyid IS NULL OR c.comp_CompanyId = comp_companyid) AND (IFNULL(comp_status, '') = '' OR c.comp_Status = comp_status)
+    AND (IFNULL(tent_status, '') = '' OR t.tent_status = tent_status)
+  ORDER BY c.comp_Name, t.tent_TenantName;
+END$$
+DELIMITER ;
+
+-- A company's membership templates by name, status and option (NULL = any).
+DROP PROCEDURE IF EXISTS MembershipTemplateType_Get;
+DELIMITER $$
+CREATE PROCEDURE MembershipTemplateType_Get(IN CompanyID INT, IN TemplateName VARCHAR(200), IN TemplateStatus TINYINT, IN OptionName VARCHAR(100))
+BEGIN
+  SELECT m.TemplateId, m.CompanyId, m.TemplateName, m.OptionName, m.OptionValue, m.status FROM MembershipTemplate m
+  WHERE m.CompanyId = CompanyID AND (TemplateName IS NULL OR m.TemplateName = TemplateName)
+    AND (TemplateStatus IS NULL OR m.status = TemplateStatus) AND (OptionName IS NULL OR m.OptionName = OptionName)
+  ORDER BY m.TemplateName, m.OptionName;
+END$$
+DELIMITER ;
+
+-- The option of the templates given to a club (CompanyID carries the club's id, TemplateName the option).
+DROP PROCEDURE IF EXISTS MembershipTemplateAccess_Get;
+DELIMITER $$
+CREATE PROCEDURE MembershipTemplateAccess_Get(IN CompanyID INT, IN TemplateName VARCHAR(100))
+BEGIN
+  SELECT m.TemplateId, m.TemplateName, m.OptionName, m.OptionValue, m.status FROM MembershipTemplate m
+  JOIN MembershipTemplateAccess a ON a.TemplateId = m.TemplateId
+  WHERE a.TenantId = CompanyID AND m.OptionName = TemplateName ORDER BY m.status DESC, m.TemplateId;
+END$$
+DELIMITER ;
+
+-- The option of a company's active templates.
+DROP PROCEDURE IF EXISTS MembershipTemplateAccess_CompanyLevel_Get;
+DELIMITER $$
+CREATE PROCEDURE MembershipTemplateAccess_CompanyLevel_Get(IN CompanyID INT, IN OptionName VARCHAR(100))
+BEGIN
+  SELECT m.TemplateId, m.TemplateName, m.OptionName, m.OptionValue, m.status FROM MembershipTemplate m
+  WHERE m.CompanyId = CompanyID AND m.OptionName = OptionName AND m.status = 1 ORDER BY m.TemplateId;
+END$$
+DELIMITER ;
+
+-- Clubs by id (0 = any), name, company and status (NULL = any).
+DROP PROCEDURE IF EXISTS Gym_Tenant_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Gym_Tenant_GetAll(IN tent_tenantID INT, IN tent_Name VARCHAR(200), IN tent_CompanyId INT, IN tent_status VARCHAR(10))
+BEGIN
+  SELECT t.* FROM tenant t
+  WHERE (IFNULL(tent_tenantID, 0) = 0 OR t.tent_tenantId = tent_tenantID)
+    AND (tent_Name IS NULL OR IFNULL(t.tent_TenantName, t.tent_Name) LIKE CONCAT('%', tent_Name, '%'))
+    AND (tent_CompanyId IS NULL OR t.tent_CompanyId = tent_CompanyId) AND (tent_status IS NULL OR t.tent_status = tent_status)
+  ORDER BY t.tent_tenantId;
+END$$
+DELIMITER ;

@@ -38,3 +38,21 @@ ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_IPAddress VARCHAR(500) NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_status TINYINT(1) NOT NULL DEFAULT 1;
 -- The host name a company's back office is reached under.
 ALTER TABLE Company ADD COLUMN IF NOT EXISTS comp_HostHeader VARCHAR(200) NULL;
+-- The account manager (a user) who looks after a club.
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_AccountManager INT NULL;
+
+-- A company's membership templates: each row one option (otp, freeze ...) of a template with its value,
+-- and the clubs each template is given to.
+CREATE TABLE IF NOT EXISTS MembershipTemplate (
+  TemplateId INT AUTO_INCREMENT PRIMARY KEY,
+  CompanyId INT NOT NULL,
+  TemplateName VARCHAR(200) NOT NULL,
+  OptionName VARCHAR(100) NOT NULL,
+  OptionValue VARCHAR(100) NULL,
+  status TINYINT(1) NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS MembershipTemplateAccess (
+  TemplateId INT NOT NULL,
+  TenantId INT NOT NULL,
+  PRIMARY KEY (TemplateId, TenantId)
+);
