@@ -378,3 +378,224 @@ BEGIN
   ORDER BY t.tent_tenantId;
 END$$
 DELIMITER ;
+
+-- Categories, their groups and a company's regions.
+DROP PROCEDURE IF EXISTS Category_Insert;
+DELIMITER $$
+CREATE PROCEDURE Category_Insert(IN p_CategoryName VARCHAR(200), IN p_CategoryStatus TINYINT)
+BEGIN
+  INSERT INTO Category (CategoryName, CategoryStatus) VALUES (p_CategoryName, p_CategoryStatus);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Category_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Category_GetAll()
+BEGIN
+  SELECT c.CategoryID, c.CategoryName, c.CategoryStatus FROM Category c ORDER BY c.CategoryName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Category_Update;
+DELIMITER $$
+CREATE PROCEDURE Category_Update(IN p_CategoryID INT, IN p_CategoryName VARCHAR(200), IN p_CategoryStatus TINYINT)
+BEGIN
+  UPDATE Category c SET c.CategoryName = p_CategoryName, c.CategoryStatus = p_CategoryStatus WHERE c.CategoryID = p_CategoryID;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Category_GetActive;
+DELIMITER $$
+CREATE PROCEDURE Category_GetActive()
+BEGIN
+  SELECT c.CategoryID, c.CategoryName FROM Category c WHERE c.CategoryStatus = 1 ORDER BY c.CategoryName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CategoryGroup_Save;
+DELIMITER $$
+CREATE PROCEDURE CategoryGroup_Save(IN p_GroupName VARCHAR(200), IN p_GroupCategories TEXT, IN p_GroupGender VARCHAR(20), IN p_status TINYINT)
+BEGIN
+  INSERT INTO CategoryGroup (GroupName, GroupCategories, GroupGender, Status) VALUES (p_GroupName, p_GroupCategories, p_GroupGender, p_status);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CategoryGroup_GetAll;
+DELIMITER $$
+CREATE PROCEDURE CategoryGroup_GetAll()
+BEGIN
+  SELECT g.GroupID, g.GroupName, g.GroupCategories, g.GroupGender, g.Status FROM CategoryGroup g ORDER BY g.GroupName;
+END$$
+DELIMITER ;
+
+-- The groups of a company and those saved for all companies.
+DROP PROCEDURE IF EXISTS CategoryGroup_GetByCompany;
+DELIMITER $$
+CREATE PROCEDURE CategoryGroup_GetByCompany(IN p_companyid INT)
+BEGIN
+  SELECT g.GroupID, g.GroupName, g.GroupCategories, g.GroupGender, g.Status FROM CategoryGroup g
+  WHERE g.CompanyId IS NULL OR g.CompanyId = p_companyid ORDER BY g.GroupName;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Regions_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Regions_GetAll(IN p_compnayid INT)
+BEGIN
+  SELECT r.RegionId, r.RegionName FROM Regions r WHERE r.CompanyId = p_compnayid ORDER BY r.RegionName;
+END$$
+DELIMITER ;
+
+-- Product types: rows of p_jsondata are {CompanyProducttypeid, companyid, producttypename, status, userid}.
+-- The names that already belong to another product type of the company (or repeat in the rows sent).
+DROP PROCEDURE IF EXISTS ProductTypeName_VerifyDuplicate;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeName_VerifyDuplicate(IN p_jsondata LONGTEXT)
+BEGIN
+  SELECT j.producttypename FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (rowno FOR ORDINALITY,
+    CompanyProducttypeid INT PATH '$.CompanyProducttypeid', companyid INT PATH '$.companyid',
+    producttypename VARCHAR(200) PATH '$.producttypename')) j
+  WHERE EXISTS (SELECT 1 FROM CompanyProductType p WHERE p.companyid = j.companyid AND p.producttypename = TRIM(j.producttypename)
+      AND p.CompanyProducttypeid <> IFNULL(j.CompanyProducttypeid, 0))
+    OR EXISTS (SELECT 1 FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (rowno FOR ORDINALITY, companyid INT PATH '$.companyid',
+      producttypename VARCHAR(200) PATH '$.producttypename')) k
+      WHERE k.rowno < j.rowno AND k.companyid = j.companyid AND TRIM(k.producttypename) = TRIM(j.producttypename));
+END$$
+DELIMITER ;
+
+-- Saves the new product types (a name the company already has is not saved again); returns those saved.
+DROP PROCEDURE IF EXISTS ProductTypeMaster_Save;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeMaster_Save(IN p_jsondata LONGTEXT)
+BEGIN
+  DECLARE v_first INT;
+  SELECT IFNULL(MAX(CompanyProducttypeid), 0) INTO v_first FROM CompanyProductType;
+  INSERT INTO CompanyProductType (companyid, producttypename, status, createdby, createddate)
+  SELECT j.companyid, TRIM(j.producttypename), IFNULL(j.status, 1), j.userid, NOW()
+  FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (companyid INT PATH '$.companyid', producttypename VARCHAR(200) PATH '$.producttypename',
+    status TINYINT PATH '$.status', userid INT PATH '$.userid')) j
+  WHERE NOT EXISTS (SELECT 1 FROM CompanyProductType p WHERE p.companyid = j.companyid AND p.producttypename = TRIM(j.producttypename));
+  SELECT p.CompanyProducttypeid, p.companyid, p.producttypename, p.status FROM CompanyProductType p
+  WHERE p.CompanyProducttypeid > v_first ORDER BY p.CompanyProducttypeid;
+END$$
+DELIMITER ;
+
+-- Renames or (de)activates product types; returns them.
+DROP PROCEDURE IF EXISTS ProductTypeMaster_Update;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeMaster_Update(IN p_jsondata LONGTEXT)
+BEGIN
+  UPDATE CompanyProductType p JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (CompanyProducttypeid INT PATH '$.CompanyProducttypeid',
+    producttypename VARCHAR(200) PATH '$.producttypename', status TINYINT PATH '$.status', userid INT PATH '$.userid')) j
+    ON j.CompanyProducttypeid = p.CompanyProducttypeid
+  SET p.producttypename = TRIM(j.producttypename), p.status = IFNULL(j.status, p.status), p.updatedby = j.userid, p.updateddate = NOW();
+  SELECT p.CompanyProducttypeid, p.companyid, p.producttypename, p.status FROM CompanyProductType p
+  WHERE p.CompanyProducttypeid IN (SELECT j.CompanyProducttypeid FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (
+    CompanyProducttypeid INT PATH '$.CompanyProducttypeid')) j);
+END$$
+DELIMITER ;
+
+-- The clubs of the company the user reaches.
+DROP PROCEDURE IF EXISTS ProductTypeMaster_TenantList;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeMaster_TenantList(IN userid INT, IN companyid INT)
+BEGIN
+  SELECT t.tent_tenantId, t.tent_TenantName FROM tenant t
+  JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = userid
+  WHERE t.tent_CompanyId = companyid ORDER BY t.tent_TenantName;
+END$$
+DELIMITER ;
+
+-- A company's product types (one, or all when NULL; by status when sent) with their groups.
+DROP PROCEDURE IF EXISTS ProductTypeMaster_GetAll;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeMaster_GetAll(IN CompanyProducttypeid INT, IN companyid INT, IN status TINYINT)
+BEGIN
+  SELECT p.CompanyProducttypeid, p.producttypename, p.status, p.groupid, g.groupname FROM CompanyProductType p
+  LEFT JOIN ProductTypeGroup g ON g.groupid = p.groupid
+  WHERE p.companyid = companyid AND (CompanyProducttypeid IS NULL OR p.CompanyProducttypeid = CompanyProducttypeid)
+    AND (status IS NULL OR p.status = status)
+  ORDER BY p.producttypename;
+END$$
+DELIMITER ;
+
+-- A group of product types: rows of p_jsondata are {companyid, groupname, CompanyProducttypeid, userid}, one per
+-- product type of the group. A name the company already has is refused (Result 0), else the group is saved and
+-- its product types joined to it (Result = the group's id).
+DROP PROCEDURE IF EXISTS ProductTypeGroup_VerifyDuplicateAndSave;
+DELIMITER $$
+CREATE PROCEDURE ProductTypeGroup_VerifyDuplicateAndSave(IN p_jsondata LONGTEXT)
+BEGIN
+  DECLARE v_company INT;
+  DECLARE v_name VARCHAR(200);
+  DECLARE v_user INT;
+  SELECT JSON_VALUE(p_jsondata, '$[0].companyid'), TRIM(JSON_VALUE(p_jsondata, '$[0].groupname')), JSON_VALUE(p_jsondata, '$[0].userid')
+    INTO v_company, v_name, v_user;
+  IF EXISTS (SELECT 1 FROM ProductTypeGroup g WHERE g.companyid = v_company AND g.groupname = v_name) THEN
+    SELECT 0 AS Result, 'Group name already exists' AS Message;
+  ELSE
+    INSERT INTO ProductTypeGroup (companyid, groupname, createdby, createddate) VALUES (v_company, v_name, v_user, NOW());
+    SET @groupid = LAST_INSERT_ID();
+    UPDATE CompanyProductType p SET p.groupid = @groupid
+    WHERE p.companyid = v_company AND p.CompanyProducttypeid IN (SELECT j.CompanyProducttypeid FROM JSON_TABLE(p_jsondata, '$[*]'
+      COLUMNS (CompanyProducttypeid INT PATH '$.CompanyProducttypeid')) j);
+    SELECT @groupid AS Result, 'Saved' AS Message;
+  END IF;
+END$$
+DELIMITER ;
+
+-- The bill's incentive row for its sales rep.
+DROP PROCEDURE IF EXISTS IncentiveBillDetail_insert;
+DELIMITER $$
+CREATE PROCEDURE IncentiveBillDetail_insert(IN BillId INT, IN TenantId INT, IN SalesRepId INT, IN BillDate DATETIME, IN ReceiptId INT)
+BEGIN
+  INSERT INTO IncentiveBillDetail (BillId, TenantId, SalesRepId, BillDate, ReceiptId) VALUES (BillId, TenantId, SalesRepId, BillDate, ReceiptId);
+END$$
+DELIMITER ;
+
+-- The club's active trainers (who may take appointments) free over the slot, the one after the purpose's
+-- last automatic trainer first (round robin).
+DROP PROCEDURE IF EXISTS proc_GetAutoappointmentwith;
+DELIMITER $$
+CREATE PROCEDURE proc_GetAutoappointmentwith(IN Purposeid INT, IN Tenantid INT, IN Companyid INT, IN AppointmentstartDate DATETIME,
+  IN AppointmentendDate DATETIME, IN appointmentwith INT)
+BEGIN
+  DECLARE v_last INT DEFAULT IFNULL((SELECT a.appointmentwithid FROM AutoAppointmentWith a WHERE a.tenantid = Tenantid AND a.purposeid = Purposeid), 0);
+  SELECT u.UserId, u.UserName FROM Users u JOIN UserAccessTemplate t ON t.UserId = u.UserId AND t.TenantId = Tenantid
+  WHERE t.CantakeAppointment = 1 AND u.user_status = 1 AND u.CompanyId = Companyid
+    AND NOT EXISTS (SELECT 1 FROM ScheduleXref_Users x JOIN Schedule s ON s.Xref_ScheduleId = x.Xref_ScheduleId
+      WHERE x.UserId = u.UserId AND x.StartDate < AppointmentendDate AND x.EndDate > AppointmentstartDate
+        AND IFNULL(s.ClassStatus, '') <> 'cancelled')
+  ORDER BY u.UserId <= v_last, u.UserId;
+END$$
+DELIMITER ;
+
+-- As above, for moving a booking of the trainer appointmentwith to another free trainer.
+DROP PROCEDURE IF EXISTS proc_GetAutoappointmentwithupdate;
+DELIMITER $$
+CREATE PROCEDURE proc_GetAutoappointmentwithupdate(IN Purposeid INT, IN Tenantid INT, IN Companyid INT, IN AppointmentstartDate DATETIME,
+  IN AppointmentendDate DATETIME, IN appointmentwith INT)
+BEGIN
+  DECLARE v_last INT DEFAULT IFNULL((SELECT a.appointmentwithid FROM AutoAppointmentWith a WHERE a.tenantid = Tenantid AND a.purposeid = Purposeid), 0);
+  SELECT u.UserId, u.UserName FROM Users u JOIN UserAccessTemplate t ON t.UserId = u.UserId AND t.TenantId = Tenantid
+  WHERE t.CantakeAppointment = 1 AND u.user_status = 1 AND u.CompanyId = Companyid AND u.UserId <> appointmentwith
+    AND NOT EXISTS (SELECT 1 FROM ScheduleXref_Users x JOIN Schedule s ON s.Xref_ScheduleId = x.Xref_ScheduleId
+      WHERE x.UserId = u.UserId AND x.StartDate < AppointmentendDate AND x.EndDate > AppointmentstartDate
+        AND IFNULL(s.ClassStatus, '') <> 'cancelled')
+  ORDER BY u.UserId <= v_last, u.UserId;
+END$$
+DELIMITER ;
+
+-- Records the trainer a purpose's appointment was given automatically; returns the rows written.
+DROP PROCEDURE IF EXISTS Proc_updateautoappointmentwithtime;
+DELIMITER $$
+CREATE PROCEDURE Proc_updateautoappointmentwithtime(IN tenantid INT, IN porposeid INT, IN Updatedate DATETIME, IN updatefor VARCHAR(50),
+  IN updatedby INT, IN appointmentwithid INT, IN oldappointmentwithid INT)
+BEGIN
+  INSERT INTO AutoAppointmentWith (tenantid, purposeid, appointmentwithid, updatefor, updatedby, updatedate)
+  VALUES (tenantid, porposeid, appointmentwithid, updatefor, updatedby, Updatedate)
+  ON DUPLICATE KEY UPDATE appointmentwithid = VALUES(appointmentwithid), updatefor = VALUES(updatefor),
+    updatedby = VALUES(updatedby), updatedate = VALUES(updatedate);
+  SELECT COUNT(*) FROM AutoAppointmentWith a WHERE a.tenantid = tenantid AND a.purposeid = porposeid AND a.appointmentwithid = appointmentwithid;
+END$$
+DELIMITER ;

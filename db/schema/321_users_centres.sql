@@ -56,3 +56,64 @@ CREATE TABLE IF NOT EXISTS MembershipTemplateAccess (
   TenantId INT NOT NULL,
   PRIMARY KEY (TemplateId, TenantId)
 );
+
+-- Masters: categories and their groups, regions of a company.
+CREATE TABLE IF NOT EXISTS Category (
+  CategoryID INT AUTO_INCREMENT PRIMARY KEY,
+  CategoryName VARCHAR(200) NOT NULL,
+  CategoryStatus TINYINT(1) NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS CategoryGroup (
+  GroupID INT AUTO_INCREMENT PRIMARY KEY,
+  GroupName VARCHAR(200) NOT NULL,
+  GroupCategories TEXT NULL,
+  GroupGender VARCHAR(20) NULL,
+  Status TINYINT(1) NOT NULL DEFAULT 1,
+  CompanyId INT NULL
+);
+CREATE TABLE IF NOT EXISTS Regions (
+  RegionId INT AUTO_INCREMENT PRIMARY KEY,
+  RegionName VARCHAR(200) NOT NULL,
+  CompanyId INT NOT NULL
+);
+
+-- A company's product types (names unique within the company) and their groups.
+CREATE TABLE IF NOT EXISTS CompanyProductType (
+  CompanyProducttypeid INT AUTO_INCREMENT PRIMARY KEY,
+  companyid INT NOT NULL,
+  producttypename VARCHAR(200) NOT NULL,
+  status TINYINT(1) NOT NULL DEFAULT 1,
+  groupid INT NULL,
+  createdby INT NULL,
+  createddate DATETIME NULL,
+  updatedby INT NULL,
+  updateddate DATETIME NULL
+);
+CREATE TABLE IF NOT EXISTS ProductTypeGroup (
+  groupid INT AUTO_INCREMENT PRIMARY KEY,
+  companyid INT NOT NULL,
+  groupname VARCHAR(200) NOT NULL,
+  createdby INT NULL,
+  createddate DATETIME NULL
+);
+
+-- The sales rep's incentive row of a bill.
+CREATE TABLE IF NOT EXISTS IncentiveBillDetail (
+  IncentiveBillDetailId INT AUTO_INCREMENT PRIMARY KEY,
+  BillId INT NOT NULL,
+  TenantId INT NOT NULL,
+  SalesRepId INT NULL,
+  BillDate DATETIME NULL,
+  ReceiptId INT NULL
+);
+
+-- The trainer last given a purpose's appointments automatically (round robin over the free trainers).
+CREATE TABLE IF NOT EXISTS AutoAppointmentWith (
+  tenantid INT NOT NULL,
+  purposeid INT NOT NULL,
+  appointmentwithid INT NOT NULL,
+  updatefor VARCHAR(50) NULL,
+  updatedby INT NULL,
+  updatedate DATETIME NULL,
+  PRIMARY KEY (tenantid, purposeid)
+);
