@@ -599,3 +599,79 @@ BEGIN
   SELECT COUNT(*) FROM AutoAppointmentWith a WHERE a.tenantid = tenantid AND a.purposeid = porposeid AND a.appointmentwithid = appointmentwithid;
 END$$
 DELIMITER ;
+
+-- The member page's basic-info block: the member with his age and his membership running on the club's day.
+DROP PROCEDURE IF EXISTS proc_BasicInfoData_byMemberId_TenantId;
+DELIMITER $$
+CREATE PROCEDURE proc_BasicInfoData_byMemberId_TenantId(IN memberid INT, IN tenantid INT, IN TodayDate VARCHAR(30))
+BEGIN
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, m.meco_MobileNo, m.meco_EmailAddress, m.meco_Type, m.meco_Gender,
+    m.meco_ImageExtension, m.meco_Balance, TIMESTAMPDIFF(YEAR, m.meco_DateOfBirth, TodayDate) AS meco_Age,
+    p.Mepi_MemberProductInfoId, g.prod_name, p.Mepi_ActivationDate, p.Mepi_ExpiryDate,
+    DATEDIFF(p.Mepi_ExpiryDate, TodayDate) AS DaysLeft
+  FROM gym_memberCommon m
+  LEFT JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = (SELECT i.Mepi_MemberProductInfoId FROM gym_memberproductinfo i
+    WHERE i.Mepi_MemberId = m.meco_Commonid AND i.Mepi_tenantId = tenantid AND DATE(TodayDate) BETWEEN DATE(i.Mepi_ActivationDate) AND DATE(i.Mepi_ExpiryDate)
+    ORDER BY i.Mepi_ExpiryDate DESC LIMIT 1)
+  LEFT JOIN gym_product g ON g.prod_Id = p.Mepi_ProductID
+  WHERE m.meco_Commonid = memberid AND m.meco_tenantId = tenantid;
+END$$
+DELIMITER ;
+
+-- The block's data: the member, his memberships running on the day, his open follow-ups and his coming appointments.
+DROP PROCEDURE IF EXISTS proc_Data_for_Basicinfoblock;
+DELIMITER $$
+CREATE PROCEDURE proc_Data_for_Basicinfoblock(IN memberid INT, IN tenantid INT, IN TodayDate VARCHAR(30))
+BEGIN
+  CALL proc_BasicInfoData_byMemberId_TenantId(memberid, tenantid, TodayDate);
+  SELECT p.Mepi_MemberProductInfoId, g.prod_name, p.Mepi_ActivationDate, p.Mepi_ExpiryDate, p.Mepi_Status FROM gym_memberproductinfo p
+  LEFT JOIN gym_product g ON g.prod_Id = p.Mepi_ProductID
+  WHERE p.Mepi_MemberId = memberid AND p.Mepi_tenantId = tenantid AND DATE(TodayDate) BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate)
+  ORDER BY p.Mepi_ExpiryDate;
+  CALL proc_memberAppointment_for_Basicinfoblock_returntable(memberid, tenantid);
+  CALL proc_BasicInfo_appointment_Data_byMemberId_TenantId(memberid, tenantid, TodayDate);
+END$$
+DELIMITER ;
+
+-- The member's open follow-ups, next first.
+DROP PROCEDURE IF EXISTS proc_memberAppointment_for_Basicinfoblock_returntable;
+DELIMITER $$
+CREATE PROCEDURE proc_memberAppointment_for_Basicinfoblock_returntable(IN memberid INT, IN tenantid INT)
+BEGIN
+  SELECT f.fol_Id, f.fol_Type, f.fol_Status, f.fol_Comments, f.fol_Date, f.fol_NextDate, f.fol_AssignTo, u.UserName AS AssignToName
+  FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_AssignTo
+  WHERE f.fol_MemberId = memberid AND f.fol_TenantId = tenantid AND IFNULL(f.fol_Status, '') <> 'Closed'
+  ORDER BY f.fol_NextDate;
+END$$
+DELIMITER ;
+
+-- The member's appointments from the day on, with their status.
+DROP PROCEDURE IF EXISTS proc_BasicInfo_appointment_Data_byMemberId_TenantId;
+DELIMITER $$
+CREATE PROCEDURE proc_BasicInfo_appointment_Data_byMemberId_TenantId(IN memberid INT, IN tenantid INT, IN todaydate VARCHAR(30))
+BEGIN
+  SELECT x.Xref_ScheduleId, x.PurposeName, x.StartDate, x.EndDate, x.StatusId, st.StatusName, s.HostUserId, u.UserName AS HostName
+  FROM ScheduleXref_Members x JOIN Schedule s ON s.Xref_ScheduleId = x.Xref_ScheduleId
+  LEFT JOIN Schedule_Status st ON st.StatusId = x.StatusId LEFT JOIN Users u ON u.UserId = s.HostUserId
+  WHERE x.MemberId = memberid AND x.TenantId = tenantid AND x.StartDate >= DATE(todaydate)
+  ORDER BY x.StartDate;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS proc_appointment_Status_Get;
+DELIMITER $$
+CREATE PROCEDURE proc_appointment_Status_Get()
+BEGIN
+  SELECT s.StatusId, s.StatusName FROM Schedule_Status s ORDER BY s.StatusId;
+END$$
+DELIMITER ;
+
+-- The member's status in an appointment, with who set it and why.
+DROP PROCEDURE IF EXISTS proc_appointment_Status_Update;
+DELIMITER $$
+CREATE PROCEDURE proc_appointment_Status_Update(IN scheduleid BIGINT, IN memberid INT, IN statusid SMALLINT, IN updatedby INT, IN reason VARCHAR(1000))
+BEGIN
+  UPDATE ScheduleXref_Members x SET x.StatusId = statusid, x.UpdatedBy = updatedby, x.UpdatedDate = NOW(), x.Reason = reason
+  WHERE x.Xref_ScheduleId = scheduleid AND x.MemberId = memberid;
+END$$
+DELIMITER ;

@@ -117,3 +117,11 @@ CREATE TABLE IF NOT EXISTS AutoAppointmentWith (
   updatedate DATETIME NULL,
   PRIMARY KEY (tenantid, purposeid)
 );
+
+-- The statuses an appointment of a member can take (006's ScheduleStatus).
+CREATE TABLE IF NOT EXISTS Schedule_Status (
+  StatusId SMALLINT PRIMARY KEY,
+  StatusName VARCHAR(50) NOT NULL
+);
+INSERT IGNORE INTO Schedule_Status (StatusId, StatusName) VALUES
+  (1, 'No Action'), (2, 'Attended'), (3, 'Cancelled'), (4, 'No Show'), (5, 'Confirmed'), (6, 'Waitlist'), (7, 'Hold');
