@@ -675,3 +675,196 @@ BEGIN
   WHERE x.Xref_ScheduleId = scheduleid AND x.MemberId = memberid;
 END$$
 DELIMITER ;
+
+-- The member's memberships that run on the check-in day, with where they were bought, their session owner
+-- and whether they are suspended (frozen over the day).
+DROP PROCEDURE IF EXISTS GetCheckinData;
+DELIMITER $$
+CREATE PROCEDURE GetCheckinData(IN TenantId INT, IN MemberId INT, IN CheckInDate VARCHAR(30))
+BEGIN
+  SELECT p.Mepi_MemberProductInfoId, p.Mepi_MemberId, p.Mepi_tenantId, p.Mepi_ProductID, p.Mepi_ProdType, g.prod_name AS Prod_Name,
+    IFNULL(t.tent_TenantName, t.tent_Name) AS Location, p.Mepi_ActivationDate AS Mepi_activationDate, p.Mepi_ExpiryDate,
+    u.UserName AS SessionOwnerName,
+    IF(EXISTS (SELECT 1 FROM Ac_MemberProduct_Freeze f WHERE f.MemberProductInfoId = p.Mepi_MemberProductInfoId
+      AND DATE(CheckInDate) BETWEEN DATE(f.FreezFromDate) AND DATE(f.FreezToDate)), 'Suspended', 'Active') AS Status
+  FROM gym_memberproductinfo p LEFT JOIN gym_product g ON g.prod_Id = p.Mepi_ProductID
+  LEFT JOIN tenant t ON t.tent_tenantId = IFNULL(p.Mepi_BilledAtCenter, p.Mepi_tenantId) LEFT JOIN Users u ON u.UserId = p.Mepi_SessionOwner
+  WHERE p.Mepi_MemberId = MemberId AND p.Mepi_tenantId = TenantId
+    AND DATE(CheckInDate) BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate)
+  ORDER BY p.Mepi_ExpiryDate;
+END$$
+DELIMITER ;
+
+-- A check-in from the back office (the boxes ticked on the check-in pop-up): one time stamp of the member
+-- on his membership; returns its id.
+DROP PROCEDURE IF EXISTS Checkin_Insert;
+DELIMITER $$
+CREATE PROCEDURE Checkin_Insert(IN TenantId INT, IN MemberId INT, IN MemberProductInfoId INT, IN ProductId INT, IN ProductType INT,
+  IN CheckInDate DATETIME, IN CreatedBy INT)
+BEGIN
+  INSERT INTO Ac_MemberTimeStamp (TimeStampTenantid, MemberTenantId, MemberID, ProductType, ProductID, AccessStatus, MemberProductInfoid,
+    AccessStatusReason, `TimeStamp`, `In`, Createddate, ServerTime, TimeType, MachineTimeVerifiedby)
+  VALUES (TenantId, TenantId, MemberId, ProductType, ProductId, 1, MemberProductInfoId, 'Back office check-in',
+    CheckInDate, 1, NOW(), NOW(), 'Manual', CreatedBy);
+  SELECT LAST_INSERT_ID();
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CheckinInsert;
+DELIMITER $$
+CREATE PROCEDURE CheckinInsert(IN TenantId INT, IN MemberId INT, IN MemberProductInfoId INT, IN ProductId INT, IN ProductType INT,
+  IN CheckInDate DATETIME, IN CreatedBy INT)
+BEGIN
+  CALL Checkin_Insert(TenantId, MemberId, MemberProductInfoId, ProductId, ProductType, CheckInDate, CreatedBy);
+END$$
+DELIMITER ;
+
+-- The freeze of the membership that covers the day (none when it runs).
+DROP PROCEDURE IF EXISTS GetFreezeStatus_onDate;
+DELIMITER $$
+CREATE PROCEDURE GetFreezeStatus_onDate(IN MemberProductInfoId INT, IN OnDate DATETIME)
+BEGIN
+  SELECT f.Id, f.FreezFromDate, f.FreezToDate, f.Status FROM Ac_MemberProduct_Freeze f
+  WHERE f.MemberProductInfoId = MemberProductInfoId AND DATE(OnDate) BETWEEN DATE(f.FreezFromDate) AND DATE(f.FreezToDate);
+END$$
+DELIMITER ;
+
+-- The membership when it runs on the day and is not frozen then.
+DROP PROCEDURE IF EXISTS ValidateMembership_ByMemberProductInfoId;
+DELIMITER $$
+CREATE PROCEDURE ValidateMembership_ByMemberProductInfoId(IN MemberProductInfoId INT, IN OnDate DATETIME)
+BEGIN
+  SELECT p.Mepi_MemberProductInfoId, p.Mepi_MemberId, p.Mepi_ActivationDate, p.Mepi_ExpiryDate FROM gym_memberproductinfo p
+  WHERE p.Mepi_MemberProductInfoId = MemberProductInfoId AND DATE(OnDate) BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate)
+    AND NOT EXISTS (SELECT 1 FROM Ac_MemberProduct_Freeze f WHERE f.MemberProductInfoId = p.Mepi_MemberProductInfoId
+      AND DATE(OnDate) BETWEEN DATE(f.FreezFromDate) AND DATE(f.FreezToDate));
+END$$
+DELIMITER ;
+
+-- The club's OTP settings of a group (a row = OTP rights in the group).
+DROP PROCEDURE IF EXISTS CheckOTPskipsettings;
+DELIMITER $$
+CREATE PROCEDURE CheckOTPskipsettings(IN otp_tenantid INT, IN otp_setting_groupname VARCHAR(100))
+BEGIN
+  SELECT s.otp_setting_id, s.otp_setting_pagename_otp, s.otp_for, s.otp_setting_priority FROM otp_setting s
+  WHERE s.otp_tenantid = otp_tenantid AND s.otp_setting_groupname = otp_setting_groupname;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CheckOTPskipsettings_CompanyLevel;
+DELIMITER $$
+CREATE PROCEDURE CheckOTPskipsettings_CompanyLevel(IN otp_companyid INT, IN otp_setting_groupname VARCHAR(100))
+BEGIN
+  SELECT s.otp_setting_id, s.otp_setting_pagename_otp, s.otp_for, s.otp_setting_priority FROM otp_setting s
+  WHERE s.otp_companyid = otp_companyid AND s.otp_setting_groupname = otp_setting_groupname;
+END$$
+DELIMITER ;
+
+-- The club's OTP setting of a page for SMS or e-mail (priority 1 = OTP may not be skipped).
+DROP PROCEDURE IF EXISTS CheckOTPskipsettings_checkbox;
+DELIMITER $$
+CREATE PROCEDURE CheckOTPskipsettings_checkbox(IN otp_tenantid INT, IN otp_setting_pagename_otp VARCHAR(100), IN memberid VARCHAR(20), IN otpfor VARCHAR(10))
+BEGIN
+  SELECT s.otp_setting_id, s.otp_setting_priority FROM otp_setting s
+  WHERE s.otp_tenantid = otp_tenantid AND s.otp_setting_pagename_otp = otp_setting_pagename_otp AND s.otp_for = otpfor
+  ORDER BY s.otp_setting_priority;
+END$$
+DELIMITER ;
+
+-- The centres assigned to the user by city, state, account manager and club (NULL, '' or -1 = any), a page of
+-- 50 (pageid from 1; 0 = all), then the club's parameters of the master classes listed in masCat.
+DROP PROCEDURE IF EXISTS Center_AssignedToUser_GetAll;
+DELIMITER $$
+CREATE PROCEDURE Center_AssignedToUser_GetAll(IN userId VARCHAR(20), IN tenantCity VARCHAR(100), IN accountManager VARCHAR(20), IN masCat TEXT,
+  IN tenantid VARCHAR(20), IN tenantState VARCHAR(20), IN pageid INT)
+BEGIN
+  DECLARE v_rows BIGINT UNSIGNED DEFAULT IF(pageid > 0, 50, 18446744073709551615);
+  DECLARE v_from BIGINT UNSIGNED DEFAULT IF(pageid > 0, (pageid - 1) * 50, 0);
+  SELECT t.tent_tenantId, IFNULL(t.tent_TenantName, t.tent_Name) AS tent_Name, t.tent_City AS tent_city, c.Cima_CityName AS cima_cityName,
+    t.tent_State AS tent_state, s.Stma_StateName AS stma_stateName, t.tent_AccountManager, m.UserName AS AccountManager
+  FROM tenant t JOIN UserTenantAccessLink l ON l.utal_tenantId = t.tent_tenantId AND l.utal_userId = userId
+  LEFT JOIN CityMaster c ON c.Cima_CityCode = t.tent_City LEFT JOIN StateMaster s ON s.Stma_StateCode = t.tent_State
+  LEFT JOIN Users m ON m.UserId = t.tent_AccountManager
+  WHERE (IFNULL(tenantCity, '') IN ('', '-1') OR t.tent_City = tenantCity) AND (IFNULL(tenantState, '') IN ('', '-1') OR t.tent_State = tenantState)
+    AND (IFNULL(accountManager, '') IN ('', '-1') OR t.tent_AccountManager = accountManager)
+    AND (IFNULL(tenantid, '') IN ('', '-1') OR t.tent_tenantId = tenantid)
+  ORDER BY tent_Name
+  LIMIT v_from, v_rows;
+  SELECT p.PRM_Id, p.PRM_Class, p.PRM_TEXT, p.PRM_Value, p.prm_Status FROM gym_Parameters p
+  WHERE FIND_IN_SET(p.PRM_Class, masCat) AND p.PRM_TenantID = IF(IFNULL(tenantid, '') IN ('', '-1'), p.PRM_TenantID, tenantid)
+    AND p.PRM_TenantID IN (SELECT l.utal_tenantId FROM UserTenantAccessLink l WHERE l.utal_userId = userId)
+  ORDER BY p.PRM_Class, p.PRM_TEXT;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS Center_AssignedToUser_GetAll_New;
+DELIMITER $$
+CREATE PROCEDURE Center_AssignedToUser_GetAll_New(IN userId VARCHAR(20), IN tenantCity VARCHAR(100), IN accountManager VARCHAR(20), IN masCat TEXT,
+  IN tenantid VARCHAR(20), IN tenantState VARCHAR(20))
+BEGIN
+  CALL Center_AssignedToUser_GetAll(userId, tenantCity, accountManager, masCat, tenantid, tenantState, 0);
+END$$
+DELIMITER ;
+
+-- The club's staff, by department, for the customer owner lists (club NULL = the tenant's own).
+DROP PROCEDURE IF EXISTS proc_ClientRepNew_GetAll;
+DELIMITER $$
+CREATE PROCEDURE proc_ClientRepNew_GetAll(IN tenantid INT, IN club VARCHAR(20))
+BEGIN
+  SELECT u.UserId AS user_userId, u.UserName AS UsreName, u.UserName, u.Department AS user_Department, u.user_status
+  FROM Users u JOIN UserTenantAccessLink l ON l.utal_userId = u.UserId AND l.utal_tenantId = IFNULL(club, tenantid)
+  ORDER BY u.Department, u.UserName;
+END$$
+DELIMITER ;
+
+-- The POS enquiry form: [0] the club, [1] its clubs to choose, [2] the default age, [3] the fields of the
+-- enquiry form, [4] the digits of mobile and phone numbers.
+DROP PROCEDURE IF EXISTS MEMBERCOMMON_FIELDS_ENQUIRYPOS;
+DELIMITER $$
+CREATE PROCEDURE MEMBERCOMMON_FIELDS_ENQUIRYPOS(IN tenantid INT)
+BEGIN
+  SELECT t.tent_tenantId, IFNULL(t.tent_TenantName, t.tent_Name) AS tent_Name FROM tenant t WHERE t.tent_tenantId = tenantid;
+  SELECT o.tent_tenantId, IFNULL(o.tent_TenantName, o.tent_Name) AS tent_Name FROM tenant t JOIN tenant o ON o.tent_CompanyId = t.tent_CompanyId
+  WHERE t.tent_tenantId = tenantid ORDER BY tent_Name;
+  SELECT t.tent_DefaultAge FROM tenant t WHERE t.tent_tenantId = tenantid AND t.tent_DefaultAge IS NOT NULL;
+  SELECT f.Field_Name, f.Field_Caption, f.ControlType, IF(f.Req_Validate = 1, 'true', 'false') AS REQ_VALIDATE, f.Section
+  FROM MemberCommon_Fields f WHERE f.tenantid = tenantid AND f.Page_Name = 'enquirypos' ORDER BY f.SortOrder, f.Field_Id;
+  SELECT IFNULL(t.tent_mobiledigit, 10) AS tent_mobiledigit, IFNULL(t.tent_phonedigit, 8) AS tent_phonedigit FROM tenant t WHERE t.tent_tenantId = tenantid;
+END$$
+DELIMITER ;
+
+-- A member's search record (the fields the search index keeps), by id or for a comma list of ids.
+DROP PROCEDURE IF EXISTS ElasticSearch_GetMemberDetails;
+DELIMITER $$
+CREATE PROCEDURE ElasticSearch_GetMemberDetails(IN MemberId INT)
+BEGIN
+  CALL GetMemberByIds(MemberId);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS GetMemberByIds;
+DELIMITER $$
+CREATE PROCEDURE GetMemberByIds(IN clientIds TEXT)
+BEGIN
+  SELECT m.meco_Commonid, t.tent_CompanyId AS companyid, t.tent_CompanyId AS meco_companyid, m.meco_tenantId AS meco_tenantid,
+    IFNULL(t.tent_TenantName, t.tent_Name) AS meco_tenantname, m.meco_NameofOrg, m.meco_FirstName AS meco_Firstname,
+    m.meco_LastName AS meco_Lastname, m.meco_MiddleName, IF(m.meco_ImageExtension IS NULL, '', CONCAT(m.meco_Commonid, m.meco_ImageExtension)) AS meco_photo,
+    m.meco_EmailAddress AS meco_Emailaddress, m.meco_MobileNo, m.meco_SecondMobileNo, m.meco_OfficeTelno, m.meco_Fax, m.meco_HomeNo,
+    m.meco_SecondLandlineNo, m.meco_Status, m.meco_Nationality, e.MemberEnrollmentKey AS meco_enrollmentkey,
+    IFNULL(e.MemberEnrollmentKey_new, 0) AS meco_enrollmentkey_New, m.meco_Type, m.meco_addrLocatoin, m.meco_addrLocatoin AS meco_addrlocation,
+    m.meco_nationalIn AS meco_NationalIn, h.tent_tenantId AS meco_homeclubtenantid, IFNULL(h.tent_TenantName, h.tent_Name) AS meco_homeclubtenantname
+  FROM gym_memberCommon m LEFT JOIN tenant t ON t.tent_tenantId = m.meco_tenantId LEFT JOIN tenant h ON h.tent_tenantId = m.meco_Clubid
+  LEFT JOIN Ac_MemberEnrollment e ON e.MemberEnrollmentID = (SELECT MAX(x.MemberEnrollmentID) FROM Ac_MemberEnrollment x WHERE x.MemberId = m.meco_Commonid)
+  WHERE FIND_IN_SET(m.meco_Commonid, clientIds)
+  ORDER BY m.meco_Commonid;
+END$$
+DELIMITER ;
+
+-- A failed search-index operation of a member with the server's reply.
+DROP PROCEDURE IF EXISTS ElasticSearch_ErrorLog;
+DELIMITER $$
+CREATE PROCEDURE ElasticSearch_ErrorLog(IN MemberId INT, IN response TEXT, IN optType VARCHAR(50))
+BEGIN
+  INSERT INTO ElasticSearch_ErrorLog (MemberId, response, optType) VALUES (MemberId, response, optType);
+END$$
+DELIMITER ;

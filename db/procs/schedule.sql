@@ -243,7 +243,7 @@ CREATE PROCEDURE GetUserDetails_WithAccessTemplatesRights_ByTenantId(IN userId I
 BEGIN
   SELECT u.UserId, u.UserName, u.User_Logon, u.CompanyId, t.TenantId, t.User_appointmentsrights,
     t.CreateEditBackDatedAppointments, t.ChangeStatusOfNoShow, t.CantakeAppointment, t.DisallowManualStatusUpdate,
-    t.canusercancel_class, t.canusercreateedit_class, t.canusereditmaxbook_and_wait, t.canuserupdateclass_status
+    t.canusercancel_class, t.canusercreateedit_class, t.canusereditmaxbook_and_wait, t.canuserupdateclass_status, t.Canthisusereditclientprofilepage
   FROM Users u JOIN UserAccessTemplate t ON t.UserId = u.UserId
   WHERE u.UserId = userId AND t.TenantId = tenantid;
 END$$

@@ -125,3 +125,38 @@ CREATE TABLE IF NOT EXISTS Schedule_Status (
 );
 INSERT IGNORE INTO Schedule_Status (StatusId, StatusName) VALUES
   (1, 'No Action'), (2, 'Attended'), (3, 'Cancelled'), (4, 'No Show'), (5, 'Confirmed'), (6, 'Waitlist'), (7, 'Hold');
+
+-- Member screens: the session owner of a membership, the OTP settings of a club's pages and groups,
+-- the POS enquiry form's defaults and the search index's error log.
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_SessionOwner INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_mobiledigit INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_phonedigit INT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_DefaultAge INT NULL;
+CREATE TABLE IF NOT EXISTS otp_setting (
+  otp_setting_id INT AUTO_INCREMENT PRIMARY KEY,
+  otp_tenantid INT NULL,
+  otp_companyid INT NULL,
+  otp_setting_groupname VARCHAR(100) NULL,
+  otp_setting_pagename_otp VARCHAR(100) NULL,
+  otp_for VARCHAR(10) NULL,
+  otp_setting_priority INT NOT NULL DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS ElasticSearch_ErrorLog (
+  ErrorLogId INT AUTO_INCREMENT PRIMARY KEY,
+  MemberId INT NOT NULL,
+  response TEXT NULL,
+  optType VARCHAR(50) NULL,
+  LoggedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+-- The fields of a club's member forms (by page), their section, caption, control and whether required.
+CREATE TABLE IF NOT EXISTS MemberCommon_Fields (
+  Field_Id INT AUTO_INCREMENT PRIMARY KEY,
+  tenantid INT NOT NULL,
+  Page_Name VARCHAR(100) NOT NULL,
+  Section VARCHAR(50) NULL,
+  Field_Name VARCHAR(100) NOT NULL,
+  Field_Caption VARCHAR(200) NULL,
+  ControlType VARCHAR(50) NULL,
+  Req_Validate TINYINT(1) NOT NULL DEFAULT 0,
+  SortOrder INT NOT NULL DEFAULT 0
+);

@@ -1,0 +1,192 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.SessionState;
+using AldeRix.QuavoLin;
+using AldeRix.VelneVik;
+using MySql.Data.MySqlClient;
+using QuavoLin;
+using Xunit;
+using Users = AldeRix.QuavoLin.Users;
+
+namespace QuavoLin.Tests
+{
+    /// <summary>
+    /// The member screens' jobs of 006's MemberCommonBLL on MariaDB: a club (id = company) with a user and a
+    /// member holding two memberships (one frozen over the test day), as the member page calls them.
+    /// </summary>
+    public class MemberScreensTests : IDisposable
+    {
+        const int tenant = 21000500, club2 = 21000501, user = 21000502, member = 21000503, other = 21000504;
+        const string day = "2026-03-10";
+
+        public MemberScreensTests()
+        {
+            Dispose();
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/MemberCommon_ff.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current.Session["UserID"] = user;
+            HttpContext.Current.Session["CompanyID"] = tenant;
+            Sql("INSERT INTO Company (comp_CompanyId, comp_Name) VALUES (@t, 'Fit Co')");
+            Sql("INSERT INTO tenant (tent_tenantId, tent_TenantName, tent_CompanyId, tent_Timezone, tent_AccountManager, tent_mobiledigit) VALUES " +
+                "(@t, 'Alpha Club', @t, 'UTC', @t + 2, 8), (@t + 1, 'Beta Club', @t, 'UTC', NULL, NULL)");
+            Sql("INSERT INTO Users (UserId, UserName, CompanyId, Department, user_status) VALUES (@t + 2, 'Ann Lee', @t, 'Sales', 1)");
+            Sql("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@t + 2, @t, 1), (@t + 2, @t + 1, 1)");
+            Sql("INSERT INTO UserAccessTemplate (UserId, TenantId, Canthisusereditclientprofilepage) VALUES (@t + 2, @t, 1)");
+            Sql("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo, meco_Type, meco_Clubid) VALUES " +
+                "(@t + 3, @t, 'Zoe', 'Hart', '9100000001', 'Member', @t + 1), (@t + 4, @t, 'Bob', 'Ray', NULL, 'Enquiry', NULL)");
+            Sql("INSERT INTO gym_product (prod_Id, prod_name) VALUES (@t, 'Gold'), (@t + 1, 'Swim')");
+            Sql("INSERT INTO gym_memberproductinfo (Mepi_MemberProductInfoId, Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_ProdType, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_SessionOwner) VALUES " +
+                "(@t, @t, @t + 3, @t, 1, '2026-01-01', '2026-12-31', @t + 2), (@t + 1, @t, @t + 3, @t + 1, 2, '2026-03-01', '2026-03-31', NULL)");
+            Sql("INSERT INTO Ac_MemberProduct_Freeze (Id, MemberProductInfoId, tenantId, FreezFromDate, FreezToDate, Status) VALUES (@t, @t + 1, @t, '2026-03-05', '2026-03-15', 'Frozen')");
+        }
+
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+            Sql("DELETE FROM ElasticSearch_ErrorLog WHERE MemberId IN (@t + 3, @t + 4)");
+            Sql("DELETE FROM MemberCommon_Fields WHERE tenantid = @t");
+            Sql("DELETE FROM otp_setting WHERE otp_tenantid = @t OR otp_companyid = @t");
+            Sql("DELETE FROM gym_Parameters WHERE PRM_TenantID IN (@t, @t + 1)");
+            Sql("DELETE FROM Ac_MemberTimeStamp WHERE TimeStampTenantid = @t");
+            Sql("DELETE FROM Ac_MemberProduct_Freeze WHERE tenantId = @t");
+            Sql("DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t");
+            Sql("DELETE FROM gym_product WHERE prod_Id IN (@t, @t + 1)");
+            Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
+            Sql("DELETE FROM UserAccessTemplate WHERE UserId = @t + 2");
+            Sql("DELETE FROM UserTenantAccessLink WHERE utal_userId = @t + 2");
+            Sql("DELETE FROM Users WHERE UserId = @t + 2");
+            Sql("DELETE FROM tenant WHERE tent_tenantId IN (@t, @t + 1)");
+            Sql("DELETE FROM Company WHERE comp_CompanyId = @t");
+        }
+
+        static object Scalar(string sql) { return TestDb.Scalar(sql, null, "@t", tenant); }
+
+        static void Sql(string sql) { Scalar(sql); }
+
+        static MySqlParameter[] P(params object[] nameValue)
+        {
+            var p = new MySqlParameter[nameValue.Length / 2];
+            for (int i = 0; i < p.Length; i++) p[i] = new MySqlParameter((string)nameValue[2 * i], nameValue[2 * i + 1]);
+            return p;
+        }
+
+        [Fact]
+        public void CheckIn_ListsTheRunningMembershipsAndRecordsTheCheckIn()
+        {
+            bool found;
+            string html = new MemberCommonBLL().FillMemberCheckin(Convert.ToString(tenant), Convert.ToString(member), day, new DateTimeOffset(2026, 3, 10, 14, 5, 0, TimeSpan.Zero), out found);
+            Assert.True(found);
+            Assert.Contains("<div>Gold</div>", html);
+            Assert.Contains("<div>Ann Lee</div>", html);
+            Assert.Contains("MemberProductInfoid='" + tenant + "'", html);
+            Assert.Contains("<div>Suspended</div>", html);
+            Assert.DoesNotContain("MemberProductInfoid='" + (tenant + 1) + "'", html);
+            Assert.Contains("value='02:05 PM'", html);
+            new MemberCommonBLL().FillMemberCheckin(Convert.ToString(tenant), Convert.ToString(other), day, DateTimeOffset.Now, out found);
+            Assert.False(found);
+
+            int id;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                id = MemberCommonBLL.Checkin_Insert(tran, P("@TenantId", tenant, "@MemberId", member, "@MemberProductInfoId", tenant, "@ProductId", tenant,
+                    "@ProductType", 1, "@CheckInDate", new DateTime(2026, 3, 10, 14, 5, 0), "@CreatedBy", user));
+                tran.Commit();
+            }
+            Assert.Equal("Manual|" + member, Scalar("SELECT CONCAT(TimeType, '|', MemberID) FROM Ac_MemberTimeStamp WHERE AutoId = " + id + " AND TimeStampTenantid = @t"));
+        }
+
+        [Fact]
+        public void FreezeStatusOnADay_AndTheMembershipsValidity()
+        {
+            using (var r = MemberCommonBLL.GetFreezeStatus_onDate(P("@MemberProductInfoId", tenant + 1, "@OnDate", new DateTime(2026, 3, 10))))
+                Assert.True(r.Read());
+            using (var r = MemberCommonBLL.GetFreezeStatus_onDate(P("@MemberProductInfoId", tenant + 1, "@OnDate", new DateTime(2026, 3, 20))))
+                Assert.False(r.Read());
+            using (var r = MemberCommonBLL.ValidateMembership_ByMemberProductInfoId(P("@MemberProductInfoId", tenant + 1, "@OnDate", new DateTime(2026, 3, 10))))
+                Assert.False(r.Read());
+            using (var r = MemberCommonBLL.ValidateMembership_ByMemberProductInfoId(P("@MemberProductInfoId", tenant + 1, "@OnDate", new DateTime(2026, 3, 20))))
+                Assert.True(r.Read());
+        }
+
+        [Fact]
+        public void OtpSkipSettings_OfTheClubTheCompanyAndThePage()
+        {
+            Sql("INSERT INTO otp_setting (otp_tenantid, otp_companyid, otp_setting_groupname, otp_setting_pagename_otp, otp_for, otp_setting_priority) VALUES " +
+                "(@t, NULL, 'enquirysms', 'enquiry', 'SMS', 2), (NULL, @t, 'membersms', NULL, NULL, 1)");
+            Assert.True(TwoFactorVerification.HasOTPrights(tenant, "enquirysms"));
+            Assert.False(TwoFactorVerification.HasOTPrights(tenant, "membersms"));
+            Assert.True(TwoFactorVerification.HasOTPrights_CompanyLevel(tenant, "membersms", "otp_setting_priority"));
+            DataTable dt = MemberCommonBLL.CheckOTPskipsettings_checkbox(P("@otp_tenantid", tenant, "@otp_setting_pagename_otp", "enquiry", "@memberid", Convert.ToString(member), "@otpfor", "SMS"));
+            Assert.Equal(2, Convert.ToInt32(Assert.Single(dt.Rows.Cast<DataRow>())["otp_setting_priority"]));
+            Assert.Empty(MemberCommonBLL.CheckOTPskipsettings_checkbox(P("@otp_tenantid", tenant, "@otp_setting_pagename_otp", "enquiry", "@memberid", "", "@otpfor", "Email")).Rows);
+        }
+
+        [Fact]
+        public void CentresOfTheUser_WithTheirMastersAndAccountManagers()
+        {
+            Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_TEXT, PRM_Value, PRM_TenantID) VALUES ('occupation', 'Doctor', 'D', @t), ('other', 'X', 'X', @t)");
+            DataSet ds = MemberCommonBLL.Center_AssignedToUser_GetAll(Convert.ToString(user), "", "-1", "", "", 1);
+            Assert.Equal(new[] { "Alpha Club", "Beta Club" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["tent_Name"]).ToArray());
+            Assert.Equal("Ann Lee", ds.Tables[0].Rows[0]["AccountManager"]);
+            Assert.Equal("Doctor", Assert.Single(ds.Tables[1].Rows.Cast<DataRow>())["PRM_TEXT"]);
+            ds = MemberCommonBLL.Center_AssignedToUser_GetAll_New(Convert.ToString(user), "", Convert.ToString(user), "", "");
+            Assert.Equal("Alpha Club", Assert.Single(ds.Tables[0].Rows.Cast<DataRow>())["tent_Name"]);
+        }
+
+        [Fact]
+        public void PosEnquiryForm_IsBuiltFromTheClubsFields()
+        {
+            Sql("INSERT INTO MemberCommon_Fields (tenantid, Page_Name, Field_Name, Field_Caption, ControlType, Req_Validate, SortOrder) VALUES " +
+                "(@t, 'enquirypos', 'meco_FirstName', 'First Name', 'text', 1, 1), (@t, 'enquirypos', 'meco_EmailAddress', 'E-mail', 'email', 0, 2)");
+            string[] parts = MemberCommonBLL.CreatePersonalInfo_POS_Dynamic(Convert.ToString(tenant)).Split(new[] { "#@@#" }, StringSplitOptions.None);
+            Assert.Contains("First Name", parts[0]);
+            Assert.Contains("E-mail", parts[0]);
+            Assert.Equal("8", parts[3]);
+        }
+
+        [Fact]
+        public void PurchaseCheck_NeedsTheRequiredFieldsWhenTheUserMayEditProfiles()
+        {
+            DataTable fields = new DataTable();
+            fields.Columns.Add("Section"); fields.Columns.Add("Field_Name");
+            fields.Rows.Add("Contact_Info", "meco_MobileNo"); fields.Rows.Add("Personal_Info", "meco_FirstName");
+            MemberCommonBLL b = new MemberCommonBLL();
+            Assert.True(b.Checkurl_NewPurchasePage(member, tenant, b.MemberCommon_All(member, tenant, Convert.ToString(user)), new DataView(fields)));
+            Assert.False(b.Checkurl_NewPurchasePage(other, tenant, b.MemberCommon_All(other, tenant, Convert.ToString(user)), new DataView(fields)));
+            Sql("UPDATE UserAccessTemplate SET Canthisusereditclientprofilepage = 0 WHERE UserId = @t + 2");
+            Assert.True(b.Checkurl_NewPurchasePage(other, tenant, b.MemberCommon_All(other, tenant, Convert.ToString(user)), new DataView(fields)));
+        }
+
+        [Fact]
+        public void SearchIndex_TakesTheMember_AndARefusalIsLogged()
+        {
+            using (var server = new SearchServer.SearchServer(19211))
+            {
+                server.Start();
+                string response = "";
+                Assert.True(MemberCommonBLL.Elastic_MemberDataUpdate("members", member, ref response));
+                Assert.Contains("\"result\":\"created\"", response);
+                var doc = server.Document("members", Convert.ToString(member));
+                Assert.Equal("Zoe", doc["meco_Firstname"]);
+                Assert.Equal("Beta Club", doc["meco_homeclubtenantname"]);
+
+                Assert.False(MemberCommonBLL.Elastic_MemberDataUpdate("Members", member, ref response));
+                MemberCommonBLL.BLL_ElasticSearch_ErrorLog(member, response, "update");
+                Assert.Contains("400", Convert.ToString(Scalar("SELECT response FROM ElasticSearch_ErrorLog WHERE MemberId = @t + 3 AND optType = 'update'")));
+
+                string file = Path.Combine(Path.GetTempPath(), "bulk" + tenant + ".json");
+                response = new MemberCommonBLL().GetDataForBulKPushByClientIds("http://127.0.0.1:19211/_bulk", "members", "POST", member + "," + other, file);
+                Assert.Contains("\"errors\":false", response);
+                Assert.Equal("Bob", server.Document("members", Convert.ToString(other))["meco_firstname"]);
+                Assert.Equal("Alpha Club", server.Document("members", Convert.ToString(other))["meco_homeclubtenantname"]);
+                Assert.False(File.Exists(file));
+            }
+        }
+    }
+}
