@@ -13,9 +13,12 @@ namespace AldeRix.QuavoLin
             return value == null || value == DBNull.Value;
         }
 
+        /// <summary>
+        /// A date gives its day (dd-MMM-yyyy), which the API joins with a time of day ("hh:mm tt").
+        /// </summary>
         public static string assignString(object value)
         {
-            return IsEmpty(value) ? "" : Convert.ToString(value);
+            return IsEmpty(value) ? "" : value is DateTime ? ((DateTime)value).ToString("dd-MMM-yyyy") : Convert.ToString(value);
         }
 
         public static int assignInt(object value)
