@@ -868,3 +868,102 @@ BEGIN
   INSERT INTO ElasticSearch_ErrorLog (MemberId, response, optType) VALUES (MemberId, response, optType);
 END$$
 DELIMITER ;
+
+-- A POS enquiry (the parameter set of SaveEnquiry_POS): the client and his follow-up, as InsertMemberCommon
+-- saves an enquiry; returns the new client's id.
+DROP PROCEDURE IF EXISTS InsertMemberCommon_POS;
+DELIMITER $$
+CREATE PROCEDURE InsertMemberCommon_POS(
+  IN meco_tenantid INT, IN meco_Lastname VARCHAR(100), IN meco_Firstname VARCHAR(100),
+  IN meco_MiddleName VARCHAR(100), IN meco_EnrollmentDate DATETIME, IN meco_EnquiryDate DATETIME,
+  IN meco_HomeNo VARCHAR(50), IN meco_MobileNo VARCHAR(50), IN meco_Emailaddress VARCHAR(200),
+  IN meco_HostuserID VARCHAR(20), IN meco_Status VARCHAR(50), IN meco_CreatedBy VARCHAR(20),
+  IN meco_CreatedDate DATETIME, IN meco_HomeSTDCode VARCHAR(10), IN meco_HomeCountryCode VARCHAR(10),
+  IN meco_MobileCountryCode VARCHAR(10), IN membertype VARCHAR(50), IN exportedfrom VARCHAR(100),
+  IN followuptype VARCHAR(100), IN followupstatus VARCHAR(50), IN callresponse VARCHAR(200),
+  IN callcomments VARCHAR(1000), IN callconvertibility VARCHAR(100), IN followupdate DATETIME,
+  IN nextfollowupdate DATETIME, IN recordstatus VARCHAR(50), IN expecteddate DATETIME, IN expectedamt INT,
+  IN Clubid INT, IN FollowupReq TINYINT, IN meco_type VARCHAR(50), IN meco_clientlanguage INT,
+  IN AssignTo VARCHAR(20), IN meco_maritalstatus VARCHAR(50), IN meco_clienttype VARCHAR(100))
+BEGIN
+  CALL InsertMemberCommon(
+    meco_tenantid, meco_Lastname, meco_Firstname, meco_MiddleName, meco_EnrollmentDate, NULL, NULL, NULL, NULL,
+    meco_EnquiryDate, NULL, meco_HomeNo, meco_MobileNo, NULL, NULL, NULL, NULL, NULL, meco_Emailaddress, NULL, NULL,
+    NULL, NULL, NULL, meco_type, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, meco_HostuserID, NULL,
+    meco_Status, NULL, NULL, meco_CreatedBy, meco_CreatedDate, NULL, meco_HomeSTDCode, NULL, NULL,
+    meco_HomeCountryCode, NULL, meco_MobileCountryCode, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
+    NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
+    NULL, NULL, membertype, exportedfrom, followuptype, followupstatus, callresponse, callcomments,
+    callconvertibility, followupdate, nextfollowupdate, recordstatus, expecteddate, expectedamt, Clubid, FollowupReq,
+    NULL, NULL, meco_clientlanguage, AssignTo, meco_maritalstatus, meco_clienttype, NULL, NULL, NULL, NULL);
+END$$
+DELIMITER ;
+
+-- A web-purchase enquiry (the parameter set of SaveEnquiry_WebPurchase, its created date as dd-MMM-yyyy hh:mm tt):
+-- the client and his follow-up as InsertMemberCommon saves them, or the client already known (meco_commonid);
+-- returns the client's id.
+DROP PROCEDURE IF EXISTS InsertMemberCommon_webpurchase;
+DELIMITER $$
+CREATE PROCEDURE InsertMemberCommon_webpurchase(
+  IN meco_tenantid INT, IN meco_Lastname VARCHAR(100), IN meco_Firstname VARCHAR(100),
+  IN meco_MiddleName VARCHAR(100), IN meco_EnrollmentDate DATETIME, IN meco_DateOfBirth DATE,
+  IN meco_Gender VARCHAR(20), IN meco_Anniversary DATETIME, IN meco_SpouseName VARCHAR(100),
+  IN meco_EnquiryDate DATETIME, IN meco_OfficeTelno VARCHAR(50), IN meco_HomeNo VARCHAR(50),
+  IN meco_MobileNo VARCHAR(50), IN meco_Fax VARCHAR(50), IN meco_Source VARCHAR(100),
+  IN meco_Addressline1 VARCHAR(500), IN meco_addressline2 VARCHAR(500), IN meco_addressline3 VARCHAR(500),
+  IN meco_Emailaddress VARCHAR(200), IN meco_addrLocatoin VARCHAR(200), IN meco_addrCountry INT,
+  IN meco_addrCity VARCHAR(100), IN meco_addrState INT, IN meco_addrPinCode VARCHAR(20), IN meco_Type VARCHAR(50),
+  IN meco_NameofOrg VARCHAR(200), IN meco_Designation VARCHAR(100), IN meco_Salary VARCHAR(50),
+  IN meco_Occuption VARCHAR(100), IN meco_FitnessGoal VARCHAR(200), IN meco_bloodgroup VARCHAR(20),
+  IN meco_Height VARCHAR(20), IN meco_weight VARCHAR(20), IN meco_PreferredWorkOuttime VARCHAR(100),
+  IN meco_Promised VARCHAR(200), IN meco_HostuserID VARCHAR(20), IN meco_deleted VARCHAR(10),
+  IN meco_Status VARCHAR(50), IN meco_MembershipType INT, IN meco_EnquiryType VARCHAR(100),
+  IN meco_CreatedBy VARCHAR(20), IN meco_CreatedDate VARCHAR(30), IN meco_OfficeSTDCode VARCHAR(10),
+  IN meco_HomeSTDCode VARCHAR(10), IN meco_FaxSTDCode VARCHAR(10), IN meco_OfficeCountryCode VARCHAR(10),
+  IN meco_HomeCountryCode VARCHAR(10), IN meco_FaxCountryCode VARCHAR(10), IN meco_MobileCountryCode VARCHAR(10),
+  IN meco_Preferred_Course VARCHAR(100), IN meco_PreferredLanguages VARCHAR(100),
+  IN meco_preferred_timingsFirst VARCHAR(100), IN meco_preferred_timingsScnd VARCHAR(100),
+  IN meco_workshop_intrestedIn VARCHAR(200), IN meco_InterestedInJobWithUs SMALLINT,
+  IN meco_hostelAccommodation SMALLINT, IN meco_productInterestedIn VARCHAR(200),
+  IN meco_SecondMobileCountryCode VARCHAR(10), IN meco_SecondMobileNo VARCHAR(50),
+  IN meco_SecondLandLineCountryCode VARCHAR(10), IN meco_SecondLandLineSTDCode VARCHAR(10),
+  IN meco_SecondLandlineNo VARCHAR(50), IN meco_EmergencyContactNo VARCHAR(50),
+  IN meco_EmergencyContactPerson VARCHAR(100), IN meco_club INT, IN meco_facebookId VARCHAR(100),
+  IN meco_twitterId VARCHAR(100), IN meco_orkutId VARCHAR(100), IN meco_linkedinId VARCHAR(100),
+  IN meco_medicalAlert VARCHAR(500), IN meco_personalinterest VARCHAR(200), IN meco_NationalIn VARCHAR(100),
+  IN meco_Nationality VARCHAR(100), IN meco_ReferredBy INT, IN meco_accesscardissued SMALLINT,
+  IN meco_accesscardissuedate DATETIME, IN meco_ethnicity VARCHAR(100), IN meco_generalInfo VARCHAR(1000),
+  IN meco_personalizeMessage VARCHAR(1000), IN meco_marketingPreferences VARCHAR(200), IN membertype VARCHAR(50),
+  IN exportedfrom VARCHAR(100), IN followuptype VARCHAR(100), IN followupstatus VARCHAR(50),
+  IN callresponse VARCHAR(200), IN callcomments VARCHAR(1000), IN callconvertibility VARCHAR(100),
+  IN followupdate DATETIME, IN nextfollowupdate DATETIME, IN recordstatus VARCHAR(50), IN expecteddate DATETIME,
+  IN expectedamt INT, IN Clubid INT, IN FollowupReq TINYINT, IN Termsandcondition VARCHAR(100),
+  IN productid VARCHAR(50), IN activationdate DATETIME, IN referencekey VARCHAR(100), IN meco_commonid INT,
+  IN meco_purchasedate DATETIME, IN meco_imagepath VARCHAR(500), IN campaignid VARCHAR(50),
+  IN extra_comments VARCHAR(1000), IN VoucherNumber VARCHAR(100))
+BEGIN
+  IF IFNULL(meco_commonid, 0) > 0 THEN
+    SELECT meco_commonid;
+  ELSE
+    CALL InsertMemberCommon(
+      meco_tenantid, meco_Lastname, meco_Firstname, meco_MiddleName, meco_EnrollmentDate, meco_DateOfBirth,
+      meco_Gender, meco_Anniversary, meco_SpouseName, meco_EnquiryDate, meco_OfficeTelno, meco_HomeNo, meco_MobileNo,
+      meco_Fax, meco_Source, meco_Addressline1, meco_addressline2, meco_addressline3, meco_Emailaddress,
+      meco_addrLocatoin, meco_addrCountry, meco_addrCity, meco_addrState, meco_addrPinCode, meco_Type, meco_NameofOrg,
+      meco_Designation, meco_Salary, meco_Occuption, meco_FitnessGoal, meco_bloodgroup, meco_Height, meco_weight,
+      meco_PreferredWorkOuttime, meco_Promised, meco_HostuserID, meco_deleted, meco_Status, meco_MembershipType,
+      meco_EnquiryType, meco_CreatedBy, STR_TO_DATE(meco_CreatedDate, '%d-%b-%Y %h:%i %p'), meco_OfficeSTDCode,
+      meco_HomeSTDCode, meco_FaxSTDCode, meco_OfficeCountryCode, meco_HomeCountryCode, meco_FaxCountryCode,
+      meco_MobileCountryCode, meco_Preferred_Course, meco_PreferredLanguages, meco_preferred_timingsFirst,
+      meco_preferred_timingsScnd, meco_workshop_intrestedIn, meco_InterestedInJobWithUs, meco_hostelAccommodation,
+      meco_productInterestedIn, meco_SecondMobileCountryCode, meco_SecondMobileNo, meco_SecondLandLineCountryCode,
+      meco_SecondLandLineSTDCode, meco_SecondLandlineNo, meco_EmergencyContactNo, meco_EmergencyContactPerson,
+      meco_club, meco_facebookId, meco_twitterId, meco_orkutId, meco_linkedinId, meco_medicalAlert,
+      meco_personalinterest, meco_NationalIn, meco_Nationality, meco_ReferredBy, meco_accesscardissued,
+      meco_accesscardissuedate, meco_ethnicity, meco_generalInfo, meco_personalizeMessage, meco_marketingPreferences,
+      membertype, exportedfrom, followuptype, followupstatus, callresponse, callcomments, callconvertibility,
+      followupdate, nextfollowupdate, recordstatus, expecteddate, expectedamt, Clubid, FollowupReq, NULL, NULL, NULL,
+      NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+  END IF;
+END$$
+DELIMITER ;

@@ -49,6 +49,7 @@ namespace QuavoLin.Tests
         public void Dispose()
         {
             HttpContext.Current = null;
+            Sql("DELETE FROM gym_followup WHERE fol_TenantId = @t");
             Sql("DELETE FROM ElasticSearch_ErrorLog WHERE MemberId IN (@t + 3, @t + 4)");
             Sql("DELETE FROM MemberCommon_Fields WHERE tenantid = @t");
             Sql("DELETE FROM otp_setting WHERE otp_tenantid = @t OR otp_companyid = @t");
@@ -148,6 +149,33 @@ namespace QuavoLin.Tests
             Assert.Contains("First Name", parts[0]);
             Assert.Contains("E-mail", parts[0]);
             Assert.Equal("8", parts[3]);
+        }
+
+        [Fact]
+        public void PosAndWebEnquiries_SaveTheClientWithHisFollowup()
+        {
+            MemberCommonBLL b = new MemberCommonBLL();
+            b.meco_tenantid = tenant; b.TimeZone = "UTC"; b.meco_Firstname = "Pia"; b.meco_Lastname = "Stone"; b.meco_MobileNo = "9300000001";
+            b.meco_EnquiryDate = new DateTime(2026, 3, 10); b.meco_CreatedBy = Convert.ToString(user); b.meco_Type = "Enquiry"; b.meco_maritalstatus = "0";
+            b.followuptype = "Call"; b.followupstatus = "Open"; b.callcomments = "POS walk-in"; b.nextfollowupdate = new DateTime(2026, 3, 12);
+            b.assignto = Convert.ToString(user); b.FollowupRequired = true;
+            var web = new AldeRix.CylaRio.MemberCommon_WebPurchase { meco_tenantid = tenant, meco_Firstname = "Web", meco_Lastname = "Buyer", meco_MobileNo = "9300000002",
+                meco_EnquiryDate = new DateTime(2026, 3, 11), meco_CreatedDate = new DateTimeOffset(2026, 3, 11, 15, 30, 0, TimeSpan.Zero), meco_Type = "Member",
+                followuptype = "Call", followupstatus = "Open", callcomments = "Bought online", FollowupRequired = true };
+            int pos, bought;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                pos = b.SaveEnquiry_POS(tran);
+                bought = b.SaveEnquiry_WebPurchase(tran, web);
+                web.meco_Commonid = bought;
+                Assert.Equal(bought, b.SaveEnquiry_WebPurchase(tran, web));
+                tran.Commit();
+            }
+            Assert.Equal("Pia|9300000001|Enquiry|1", Scalar("SELECT CONCAT(meco_FirstName, '|', meco_MobileNo, '|', meco_Type, '|', meco_FollowupReq) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_Commonid = " + pos));
+            Assert.Equal("POS walk-in", Scalar("SELECT fol_Comments FROM gym_followup WHERE fol_TenantId = @t AND fol_MemberId = " + pos + " AND fol_AssignTo = @t + 2"));
+            Assert.Equal("Web|2026-03-11 15:30:00", Scalar("SELECT CONCAT(meco_FirstName, '|', meco_CreatedDate) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_Commonid = " + bought));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_FirstName = 'Web'")));
+            Assert.Equal("Bought online", Scalar("SELECT fol_Comments FROM gym_followup WHERE fol_TenantId = @t AND fol_MemberId = " + bought));
         }
 
         [Fact]
