@@ -967,3 +967,53 @@ BEGIN
   END IF;
 END$$
 DELIMITER ;
+
+-- The member form's look-ups: members a referrer may be (name or mobile containing the text, as one JSON
+-- array), the organisations of the club's clients, the club's languages with the client's own, his type and
+-- the club's members holding a mobile number.
+DROP PROCEDURE IF EXISTS GetReferredBy;
+DELIMITER $$
+CREATE PROCEDURE GetReferredBy(IN tenantid INT, IN text VARCHAR(200))
+BEGIN
+  SELECT IFNULL(JSON_ARRAYAGG(JSON_OBJECT('id', m.meco_Commonid, 'name', TRIM(CONCAT(IFNULL(m.meco_FirstName, ''), ' ', IFNULL(m.meco_LastName, ''))),
+    'mobile', m.meco_MobileNo)), '[]') AS ReferredBy
+  FROM gym_memberCommon m
+  WHERE m.meco_tenantId = tenantid AND (CONCAT(IFNULL(m.meco_FirstName, ''), ' ', IFNULL(m.meco_LastName, '')) LIKE CONCAT('%', text, '%')
+    OR m.meco_MobileNo LIKE CONCAT('%', text, '%'));
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS GetNameOfOrganization;
+DELIMITER $$
+CREATE PROCEDURE GetNameOfOrganization(IN tenantId INT)
+BEGIN
+  SELECT DISTINCT m.meco_NameofOrg FROM gym_memberCommon m
+  WHERE m.meco_tenantId = tenantId AND IFNULL(m.meco_NameofOrg, '') <> '' ORDER BY m.meco_NameofOrg;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS GetlanguageList;
+DELIMITER $$
+CREATE PROCEDURE GetlanguageList(IN TenantId INT, IN MemberID INT)
+BEGIN
+  SELECT l.id, l.name, IFNULL((SELECT m.meco_clientlanguage FROM gym_memberCommon m WHERE m.meco_Commonid = MemberID), 0) AS language
+  FROM Tenant_Language l WHERE l.tenantid = TenantId ORDER BY l.id;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS GetMemberType;
+DELIMITER $$
+CREATE PROCEDURE GetMemberType(IN CommonId INT)
+BEGIN
+  SELECT m.meco_Type, m.meco_membertype, m.meco_clienttype FROM gym_memberCommon m WHERE m.meco_Commonid = CommonId;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS CheckDuplicateMobileNo;
+DELIMITER $$
+CREATE PROCEDURE CheckDuplicateMobileNo(IN tenantid INT, IN MobileNo VARCHAR(50))
+BEGIN
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName FROM gym_memberCommon m
+  WHERE m.meco_tenantId = tenantid AND m.meco_MobileNo = MobileNo;
+END$$
+DELIMITER ;

@@ -160,3 +160,9 @@ CREATE TABLE IF NOT EXISTS MemberCommon_Fields (
   Req_Validate TINYINT(1) NOT NULL DEFAULT 0,
   SortOrder INT NOT NULL DEFAULT 0
 );
+-- The languages a club offers its clients.
+CREATE TABLE IF NOT EXISTS Tenant_Language (
+  id INT AUTO_INCREMENT PRIMARY KEY,
+  tenantid INT NOT NULL,
+  name VARCHAR(100) NOT NULL
+);

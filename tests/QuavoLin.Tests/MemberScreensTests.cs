@@ -52,6 +52,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM gym_followup WHERE fol_TenantId = @t");
             Sql("DELETE FROM ElasticSearch_ErrorLog WHERE MemberId IN (@t + 3, @t + 4)");
             Sql("DELETE FROM MemberCommon_Fields WHERE tenantid = @t");
+            Sql("DELETE FROM Tenant_Language WHERE tenantid = @t");
             Sql("DELETE FROM otp_setting WHERE otp_tenantid = @t OR otp_companyid = @t");
             Sql("DELETE FROM gym_Parameters WHERE PRM_TenantID IN (@t, @t + 1)");
             Sql("DELETE FROM Ac_MemberTimeStamp WHERE TimeStampTenantid = @t");
@@ -176,6 +177,23 @@ namespace QuavoLin.Tests
             Assert.Equal("Web|2026-03-11 15:30:00", Scalar("SELECT CONCAT(meco_FirstName, '|', meco_CreatedDate) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_Commonid = " + bought));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_FirstName = 'Web'")));
             Assert.Equal("Bought online", Scalar("SELECT fol_Comments FROM gym_followup WHERE fol_TenantId = @t AND fol_MemberId = " + bought));
+        }
+
+        [Fact]
+        public void FormLookups_ReferrerOrganisationLanguageTypeAndMobile()
+        {
+            Sql("UPDATE gym_memberCommon SET meco_NameofOrg = 'Acme', meco_clientlanguage = @t WHERE meco_Commonid = @t + 3");
+            Sql("INSERT INTO Tenant_Language (id, tenantid, name) VALUES (@t, @t, 'English'), (@t + 1, @t, 'Arabic')");
+            MemberCommonBLL b = new MemberCommonBLL();
+            string referrers = b.GetReferredBy(tenant, "Har");
+            Assert.Contains("\"name\": \"Zoe Hart\"", referrers);
+            Assert.DoesNotContain("Bob", referrers);
+            Assert.Equal("<option selected = 'selected' value='Acme'>Acme</option>", b.PopulateOrganization(tenant, "acme"));
+            Assert.Equal("<option selected = 'selected' value='" + tenant + "'>English</option><option  value='" + (tenant + 1) + "'>Arabic</option>",
+                MemberCommonBLL.Populateclientlanguage_static(tenant, member));
+            Assert.Equal("Enquiry", b.GetMemberType(other).Rows[0]["meco_Type"]);
+            Assert.True(MemberCommonBLL.CheckDuplicateMobileNo(tenant, "9100000001"));
+            Assert.False(MemberCommonBLL.CheckDuplicateMobileNo(tenant, "9100000009"));
         }
 
         [Fact]
