@@ -1017,3 +1017,13 @@ BEGIN
   WHERE m.meco_tenantId = tenantid AND m.meco_MobileNo = MobileNo;
 END$$
 DELIMITER ;
+
+-- The enquiry type and source of the member's latest enquiry in his history.
+DROP PROCEDURE IF EXISTS UpdateEnquiryHistory;
+DELIMITER $$
+CREATE PROCEDURE UpdateEnquiryHistory(IN MemberId INT, IN enhi_EnquiryType VARCHAR(100), IN enhi_Source VARCHAR(100))
+BEGIN
+  UPDATE gym_enquiryhistory h SET h.enhi_EnquiryType = enhi_EnquiryType, h.enhi_Source = enhi_Source
+  WHERE h.enhi_Id = (SELECT x.enhi_Id FROM (SELECT MAX(e.enhi_Id) AS enhi_Id FROM gym_enquiryhistory e WHERE e.enhi_commonId = MemberId) x);
+END$$
+DELIMITER ;

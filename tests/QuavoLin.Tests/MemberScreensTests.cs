@@ -50,6 +50,7 @@ namespace QuavoLin.Tests
         {
             HttpContext.Current = null;
             Sql("DELETE FROM gym_followup WHERE fol_TenantId = @t");
+            Sql("DELETE FROM gym_enquiryhistory WHERE enhi_tenantId = @t");
             Sql("DELETE FROM ElasticSearch_ErrorLog WHERE MemberId IN (@t + 3, @t + 4)");
             Sql("DELETE FROM MemberCommon_Fields WHERE tenantid = @t");
             Sql("DELETE FROM Tenant_Language WHERE tenantid = @t");
@@ -177,6 +178,15 @@ namespace QuavoLin.Tests
             Assert.Equal("Web|2026-03-11 15:30:00", Scalar("SELECT CONCAT(meco_FirstName, '|', meco_CreatedDate) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_Commonid = " + bought));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM gym_memberCommon WHERE meco_tenantId = @t AND meco_FirstName = 'Web'")));
             Assert.Equal("Bought online", Scalar("SELECT fol_Comments FROM gym_followup WHERE fol_TenantId = @t AND fol_MemberId = " + bought));
+
+            Sql("INSERT INTO gym_enquiryhistory (enhi_commonId, enhi_tenantId, enhi_Source, enhi_EnquiryType) VALUES (" + pos + ", @t, 'Walk-in', 'Gym')");
+            b.meco_EnquiryType = "Pool"; b.meco_Source = "Web";
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                b.UpdateEnquiryHistory(tran, pos);
+                tran.Commit();
+            }
+            Assert.Equal("Pool|Web", Scalar("SELECT CONCAT(enhi_EnquiryType, '|', enhi_Source) FROM gym_enquiryhistory WHERE enhi_commonId = " + pos));
         }
 
         [Fact]
