@@ -45,6 +45,7 @@ namespace QuavoLin.Tests
 
         public void Dispose()
         {
+            Sql("DELETE FROM AutoAppointmentWith WHERE tenantid = @t");
             Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_History WHERE TenantId = @t");
@@ -149,8 +150,14 @@ namespace QuavoLin.Tests
             long id = (long)Prop(r, "ScheduleId");
             Assert.Equal(Convert.ToString(member), Convert.ToString(Scalar("SELECT MemberId FROM ScheduleXref_Members WHERE Xref_ScheduleId = " + id)));
 
+            Appointment auto = Booking(start.AddHours(3));
+            auto.sessionowner = "auto";
+            Assert.True((bool)Prop(ApiAppointment.CreateAppointmentMobels(auto), "result"));
+            Assert.Equal(Convert.ToString(admin), Convert.ToString(Scalar("SELECT appointmentwithid FROM AutoAppointmentWith WHERE tenantid = @t AND purposeid = " + purpose)));
+
             Appointment list = Booking(DateTime.UtcNow.Date);
-            DataRow row = Assert.Single(ApiAppointment.GetMemberApointment(list).Rows.Cast<DataRow>());
+            DataRow row = ApiAppointment.GetMemberApointment(list).Rows[0];
+            Assert.Equal(2, ApiAppointment.GetMemberApointment(list).Rows.Count);
             Assert.Equal(id, Convert.ToInt64(row["appointmentid"]));
             Assert.Equal("Yoga", row["purposename"]);
         }
