@@ -304,16 +304,6 @@ BEGIN
   SELECT ci.Cima_CityCode, ci.Cima_CityName FROM CityMaster ci WHERE ci.Cima_StateCode = p_cima_stateCode ORDER BY ci.Cima_CityName;
 END$$
 
-DROP PROCEDURE IF EXISTS proc_ClientRepNew_GetAll$$
--- The users of the club (or of the clubs in a comma list) who can be a member's client rep.
-CREATE PROCEDURE proc_ClientRepNew_GetAll(IN tenantid INT, IN club VARCHAR(4000))
-BEGIN
-  SELECT DISTINCT u.UserId AS user_userId, CONCAT_WS(' ', u.user_FirstName, u.user_lastName) AS UserName
-  FROM Users u JOIN UserAccessTemplate a ON a.UserId = u.UserId
-  WHERE a.TenantId = tenantid OR FIND_IN_SET(a.TenantId, REPLACE(IFNULL(club, ''), ' ', ''))
-  ORDER BY UserName;
-END$$
-
 DROP PROCEDURE IF EXISTS servicesInterestedIn_GetAll$$
 -- The services an enquiry can be interested in: the club's active 'ServicesInterestedIn' parameters.
 CREATE PROCEDURE servicesInterestedIn_GetAll(IN tenantid INT)
@@ -393,18 +383,6 @@ BEGIN
          m.Mepi_ActualAmount, m.Mepi_BalanceAmount, m.Mepi_Status
   FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
   WHERE m.Mepi_MemberId = memberCommonId AND m.Mepi_tenantId = tenantid ORDER BY m.Mepi_ActivationDate DESC, m.Mepi_MemberProductInfoId DESC;
-END$$
-
-DROP PROCEDURE IF EXISTS proc_Data_for_Basicinfoblock$$
--- The member's basic info block: the member, and the memberships running on the day.
-CREATE PROCEDURE proc_Data_for_Basicinfoblock(IN memberid INT, IN tenantid INT, IN TodayDate DATETIME)
-BEGIN
-  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, m.meco_MobileNo, m.meco_Status, IFNULL(m.meco_Balance, 0) AS meco_Balance
-  FROM gym_memberCommon m WHERE m.meco_Commonid = memberid;
-  SELECT i.Mepi_MemberProductInfoId, p.prod_name, i.Mepi_ActivationDate, i.Mepi_ExpiryDate
-  FROM gym_memberproductinfo i LEFT JOIN gym_product p ON p.prod_Id = i.Mepi_ProductID
-  WHERE i.Mepi_MemberId = memberid AND i.Mepi_Status = 1 AND DATE(TodayDate) BETWEEN DATE(i.Mepi_ActivationDate) AND DATE(i.Mepi_ExpiryDate)
-  ORDER BY i.Mepi_ExpiryDate;
 END$$
 
 DROP PROCEDURE IF EXISTS gettotalpaymentforonemember$$

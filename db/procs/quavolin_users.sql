@@ -812,7 +812,7 @@ DELIMITER $$
 CREATE PROCEDURE proc_ClientRepNew_GetAll(IN tenantid INT, IN club VARCHAR(20))
 BEGIN
   SELECT u.UserId AS user_userId, u.UserName AS UsreName, u.UserName, u.Department AS user_Department, u.user_status
-  FROM Users u JOIN UserTenantAccessLink l ON l.utal_userId = u.UserId AND l.utal_tenantId = IFNULL(club, tenantid)
+  FROM Users u JOIN UserTenantAccessLink l ON l.utal_userId = u.UserId AND l.utal_tenantId = IF(IFNULL(club, '') = '', tenantid, club)
   ORDER BY u.Department, u.UserName;
 END$$
 DELIMITER ;

@@ -31,8 +31,9 @@ namespace PRITANIX.Tests
             int tenant = NewTenant(), member = NewMember(tenant), user = tenant + 3, country = tenant;
             Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, PRM_TEXT, prm_Ed1, PRM_TenantID) VALUES ('RequiredField', 'meco_MobileNo', 'Mobile', 'member', @p0), ('ServicesInterestedIn', 'Yoga', 'Yoga', NULL, @p0)", tenant);
             Scalar("INSERT INTO CountryMaster (Coma_Id, Coma_Name) VALUES (@p0, 'India'); INSERT INTO StateMaster (Stma_StateCode, Stma_StateName, Stma_CountryCode) VALUES (@p0, 'Karnataka', @p0); INSERT INTO CityMaster (Cima_CityCode, Cima_CityName, Cima_StateCode) VALUES (@p0, 'Mysore', @p0)", country);
-            Scalar("INSERT INTO Users (UserId, user_FirstName, user_lastName) VALUES (@p0, 'Ravi', 'K')", user);
+            Scalar("INSERT INTO Users (UserId, UserName, user_FirstName, user_lastName) VALUES (@p0, 'Ravi K', 'Ravi', 'K')", user);
             Scalar("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@p0, @p1)", user, tenant);
+            Scalar("INSERT INTO UserTenantAccessLink (utal_userId, utal_tenantId, utal_accesstemplateId) VALUES (@p0, @p1, 0)", user, tenant);
 
             Assert.Equal(36L, Convert.ToInt64(MemberCommonBLL.Get_MemberCommonDetails(member, tenant.ToString(), new DateTime(2026, 12, 13)).Rows[0]["meco_Age"]));
             Assert.Equal("Asha", MemberCommonBLL.MemberCommon_All(member, tenant, user.ToString()).Rows[0]["FirstName"]);
