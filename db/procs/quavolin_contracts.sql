@@ -1,0 +1,313 @@
+-- Procedures of 009's AldeRix.VelneVik.ContractManagementDAL that 006's ContractManagementBLL calls
+-- for contract masters (with their products and additional payments), additional payment
+-- masters, sales commission plans, renewal and activation of member contracts, a member
+-- contract's card token and its bills. Rows come as JSON row arrays under the entities' column
+-- names (CylaRio.ContractMaster, ContractProducts, ContractAdditionalPayment,
+-- ClsContractManagementENT); a write returns the rows it changed.
+
+-- The contract masters of the rows.
+DROP PROCEDURE IF EXISTS insertcontractmaster;
+DELIMITER $$
+CREATE PROCEDURE insertcontractmaster(IN p_jsondata LONGTEXT)
+BEGIN
+  INSERT INTO gym_contractmaster (CompanyId, Tenantid, TenantProductTypeID, TenantProductId, ContractName, Status,
+    Occurance, AfterContractOption, RenewalContractId, AdjusementType, AdjustPriceOption, AdjustPriceValue,
+    TerminateOnline, Min_Installment_No, Min_Contract_Period, Billing_Cycle, ContractPrice, CreatedBy, CreatedDate)
+  SELECT j.CompanyId, j.Tenantid, j.TenantProductTypeID, j.TenantProductId, j.ContractName, IFNULL(j.Status, 1),
+    j.Occurance, j.AfterContractOption, j.RenewalContractId, j.AdjusementType, j.AdjustPriceOption, j.AdjustPriceValue,
+    j.TerminateOnline, j.Min_Installment_No, j.Min_Contract_Period, j.Billing_Cycle, j.ContractPrice, j.CreatedBy, j.CreatedDate
+  FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (CompanyId INT PATH '$.CompanyId', Tenantid INT PATH '$.Tenantid',
+    TenantProductTypeID VARCHAR(50) PATH '$.TenantProductTypeID', TenantProductId VARCHAR(50) PATH '$.TenantProductId',
+    ContractName VARCHAR(200) PATH '$.ContractName', Status TINYINT PATH '$.Status', Occurance INT PATH '$.Occurance',
+    AfterContractOption VARCHAR(50) PATH '$.AfterContractOption', RenewalContractId INT PATH '$.RenewalContractId',
+    AdjusementType VARCHAR(50) PATH '$.AdjusementType', AdjustPriceOption VARCHAR(50) PATH '$.AdjustPriceOption',
+    AdjustPriceValue DECIMAL(18,2) PATH '$.AdjustPriceValue', TerminateOnline TINYINT PATH '$.TerminateOnline',
+    Min_Installment_No INT PATH '$.Min_Installment_No', Min_Contract_Period VARCHAR(50) PATH '$.Min_Contract_Period',
+    Billing_Cycle INT PATH '$.Billing_Cycle', ContractPrice DECIMAL(18,2) PATH '$.ContractPrice',
+    CreatedBy INT PATH '$.CreatedBy', CreatedDate DATETIME PATH '$.CreatedDate')) j;
+END$$
+DELIMITER ;
+
+-- The masters of the rows, by ContractID; a field the row leaves out keeps its value.
+DROP PROCEDURE IF EXISTS updatecontractmaster;
+DELIMITER $$
+CREATE PROCEDURE updatecontractmaster(IN p_jsondata LONGTEXT)
+BEGIN
+  UPDATE gym_contractmaster c JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (ContractID INT PATH '$.ContractID',
+    TenantProductTypeID VARCHAR(50) PATH '$.TenantProductTypeID', TenantProductId VARCHAR(50) PATH '$.TenantProductId',
+    ContractName VARCHAR(200) PATH '$.ContractName', Status TINYINT PATH '$.Status', Occurance INT PATH '$.Occurance',
+    AfterContractOption VARCHAR(50) PATH '$.AfterContractOption', RenewalContractId INT PATH '$.RenewalContractId',
+    AdjusementType VARCHAR(50) PATH '$.AdjusementType', AdjustPriceOption VARCHAR(50) PATH '$.AdjustPriceOption',
+    AdjustPriceValue DECIMAL(18,2) PATH '$.AdjustPriceValue', TerminateOnline TINYINT PATH '$.TerminateOnline',
+    Min_Installment_No INT PATH '$.Min_Installment_No', Min_Contract_Period VARCHAR(50) PATH '$.Min_Contract_Period',
+    Billing_Cycle INT PATH '$.Billing_Cycle', ContractPrice DECIMAL(18,2) PATH '$.ContractPrice',
+    UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate DATETIME PATH '$.UpdatedDate')) j ON c.ContractID = j.ContractID
+  SET c.TenantProductTypeID = IFNULL(j.TenantProductTypeID, c.TenantProductTypeID),
+    c.TenantProductId = IFNULL(j.TenantProductId, c.TenantProductId), c.ContractName = IFNULL(j.ContractName, c.ContractName),
+    c.Status = IFNULL(j.Status, c.Status), c.Occurance = IFNULL(j.Occurance, c.Occurance),
+    c.AfterContractOption = IFNULL(j.AfterContractOption, c.AfterContractOption),
+    c.RenewalContractId = IFNULL(j.RenewalContractId, c.RenewalContractId),
+    c.AdjusementType = IFNULL(j.AdjusementType, c.AdjusementType), c.AdjustPriceOption = IFNULL(j.AdjustPriceOption, c.AdjustPriceOption),
+    c.AdjustPriceValue = IFNULL(j.AdjustPriceValue, c.AdjustPriceValue), c.TerminateOnline = IFNULL(j.TerminateOnline, c.TerminateOnline),
+    c.Min_Installment_No = IFNULL(j.Min_Installment_No, c.Min_Installment_No),
+    c.Min_Contract_Period = IFNULL(j.Min_Contract_Period, c.Min_Contract_Period),
+    c.Billing_Cycle = IFNULL(j.Billing_Cycle, c.Billing_Cycle), c.ContractPrice = IFNULL(j.ContractPrice, c.ContractPrice),
+    c.UpdatedBy = j.UpdatedBy, c.UpdatedDate = j.UpdatedDate;
+END$$
+DELIMITER ;
+
+-- Adds products/packages (ContractProducts rows) and additional payments (ContractAdditionalPayment
+-- rows with their ContractId and TenantId) to contracts.
+DROP PROCEDURE IF EXISTS addPPAToContract;
+DELIMITER $$
+CREATE PROCEDURE addPPAToContract(IN p_jsoncontractproducts LONGTEXT, IN p_jsonadditionalpayment LONGTEXT)
+BEGIN
+  DECLARE made INT;
+  INSERT INTO gym_contractproducts (TenantId, ContractID, ProductID, PackageID, Price, IsRecurring)
+  SELECT j.TenantId, j.ContractID, j.ProductID, j.PackageID, j.Price, j.IsRecurring
+  FROM JSON_TABLE(IFNULL(p_jsoncontractproducts, '[]'), '$[*]' COLUMNS (TenantId INT PATH '$.TenantId',
+    ContractID INT PATH '$.ContractID', ProductID INT PATH '$.ProductID', PackageID INT PATH '$.PackageID',
+    Price DECIMAL(18,2) PATH '$.Price', IsRecurring TINYINT PATH '$.IsRecurring')) j;
+  SET made = ROW_COUNT();
+  INSERT INTO gym_contractadditionalpayment (TenantId, ContractId, AdditionalPaymentMstId, IsRecurring)
+  SELECT j.TenantId, j.ContractId, j.AdditionalPaymentMstId, j.IsRecurring
+  FROM JSON_TABLE(IFNULL(p_jsonadditionalpayment, '[]'), '$[*]' COLUMNS (TenantId INT PATH '$.TenantId',
+    ContractId INT PATH '$.ContractId', AdditionalPaymentMstId INT PATH '$.AdditionalPaymentMstId',
+    IsRecurring TINYINT PATH '$.IsRecurring')) j;
+  SET made = made + ROW_COUNT();
+  SELECT made AS RowsAdded;
+END$$
+DELIMITER ;
+
+-- Replaces the additional payments of the tenant's contract by the rows.
+DROP PROCEDURE IF EXISTS updatecontractadditionalpayment;
+DELIMITER $$
+CREATE PROCEDURE updatecontractadditionalpayment(IN p_jsondata LONGTEXT, IN p_tenantid INT, IN p_contractid INT)
+BEGIN
+  DELETE FROM gym_contractadditionalpayment WHERE ContractId = p_contractid AND TenantId = p_tenantid;
+  INSERT INTO gym_contractadditionalpayment (TenantId, ContractId, AdditionalPaymentMstId, IsRecurring)
+  SELECT p_tenantid, p_contractid, j.AdditionalPaymentMstId, j.IsRecurring
+  FROM JSON_TABLE(IFNULL(p_jsondata, '[]'), '$[*]' COLUMNS (AdditionalPaymentMstId INT PATH '$.AdditionalPaymentMstId',
+    IsRecurring TINYINT PATH '$.IsRecurring')) j;
+END$$
+DELIMITER ;
+
+-- A contract with its products and additional payments: the master (first row of p_jsonmaster)
+-- goes to the tenant, the other rows to the new contract.
+DROP PROCEDURE IF EXISTS insertcontractdetails;
+DELIMITER $$
+CREATE PROCEDURE insertcontractdetails(IN p_jsonmaster LONGTEXT, IN p_jsonproducts LONGTEXT,
+  IN p_jsonadditionalpayment LONGTEXT, IN p_tenantid INT)
+BEGIN
+  DECLARE cid INT;
+  CALL insertcontractmaster(JSON_ARRAY(JSON_SET(JSON_EXTRACT(p_jsonmaster, '$[0]'), '$.Tenantid', p_tenantid)));
+  SET cid = LAST_INSERT_ID();
+  INSERT INTO gym_contractproducts (TenantId, ContractID, ProductID, PackageID, Price, IsRecurring)
+  SELECT p_tenantid, cid, j.ProductID, j.PackageID, j.Price, j.IsRecurring
+  FROM JSON_TABLE(IFNULL(p_jsonproducts, '[]'), '$[*]' COLUMNS (ProductID INT PATH '$.ProductID',
+    PackageID INT PATH '$.PackageID', Price DECIMAL(18,2) PATH '$.Price', IsRecurring TINYINT PATH '$.IsRecurring')) j;
+  CALL updatecontractadditionalpayment(p_jsonadditionalpayment, p_tenantid, cid);
+  SELECT cid AS ContractID;
+END$$
+DELIMITER ;
+
+-- The master (its ContractID in the first row of p_jsonmaster), and the contract's products and
+-- additional payments replaced by the rows.
+DROP PROCEDURE IF EXISTS updatecontractdetails;
+DELIMITER $$
+CREATE PROCEDURE updatecontractdetails(IN p_jsonmaster LONGTEXT, IN p_jsonproducts LONGTEXT,
+  IN p_jsonadditionalpayment LONGTEXT, IN p_tenantid INT)
+BEGIN
+  DECLARE cid INT DEFAULT JSON_VALUE(p_jsonmaster, '$[0].ContractID');
+  CALL updatecontractmaster(p_jsonmaster);
+  DELETE FROM gym_contractproducts WHERE ContractID = cid AND TenantId = p_tenantid;
+  INSERT INTO gym_contractproducts (TenantId, ContractID, ProductID, PackageID, Price, IsRecurring)
+  SELECT p_tenantid, cid, j.ProductID, j.PackageID, j.Price, j.IsRecurring
+  FROM JSON_TABLE(IFNULL(p_jsonproducts, '[]'), '$[*]' COLUMNS (ProductID INT PATH '$.ProductID',
+    PackageID INT PATH '$.PackageID', Price DECIMAL(18,2) PATH '$.Price', IsRecurring TINYINT PATH '$.IsRecurring')) j;
+  CALL updatecontractadditionalpayment(p_jsonadditionalpayment, p_tenantid, cid);
+  SELECT cid AS ContractID;
+END$$
+DELIMITER ;
+
+-- The tenant's contract: the master, its products, its additional payments (with their names).
+DROP PROCEDURE IF EXISTS getcontractmaster;
+DELIMITER $$
+CREATE PROCEDURE getcontractmaster(IN contractid INT, IN tenantid INT)
+BEGIN
+  SELECT c.* FROM gym_contractmaster c WHERE c.ContractID = contractid AND c.Tenantid = tenantid;
+  SELECT p.* FROM gym_contractproducts p WHERE p.ContractID = contractid AND p.TenantId = tenantid ORDER BY p.id;
+  SELECT a.*, b.bpap_name FROM gym_contractadditionalpayment a
+  LEFT JOIN gym_billingproductadditionalpayment b ON b.bpap_id = a.AdditionalPaymentMstId
+  WHERE a.ContractId = contractid AND a.TenantId = tenantid ORDER BY a.id;
+END$$
+DELIMITER ;
+
+-- The tenant's active contracts that renew into another, with the one they renew into.
+DROP PROCEDURE IF EXISTS getrenewalcontractmasters;
+DELIMITER $$
+CREATE PROCEDURE getrenewalcontractmasters(IN tenantid INT)
+BEGIN
+  SELECT c.*, r.ContractName AS RenewalContractName, r.ContractPrice AS RenewalContractPrice
+  FROM gym_contractmaster c JOIN gym_contractmaster r ON r.ContractID = c.RenewalContractId
+  WHERE c.Tenantid = tenantid AND c.Status = 1 ORDER BY c.ContractID;
+END$$
+DELIMITER ;
+
+-- An additional payment master with its service-owner commission rows.
+DROP PROCEDURE IF EXISTS insertaddpaymst;
+DELIMITER $$
+CREATE PROCEDURE insertaddpaymst(IN p_companyid INT, IN p_tenantid INT, IN p_bpap_name VARCHAR(200),
+  IN p_bpap_status VARCHAR(20), IN p_bpap_comp_type VARCHAR(50), IN p_comp_def_amt DECIMAL(18,2), IN p_group INT,
+  IN p_compulsory VARCHAR(20), IN p_numberoftimes INT, IN p_serviceowner VARCHAR(100), IN p_tallymap VARCHAR(100),
+  IN p_pickcolor VARCHAR(50), IN p_pickicon VARCHAR(100), IN p_bpap_level VARCHAR(50), IN p_createdby INT,
+  IN p_createddate DATETIME, IN p_multiplicity VARCHAR(20), IN p_nonmember_compamt DECIMAL(18,2), IN p_jsondata LONGTEXT)
+BEGIN
+  INSERT INTO gym_billingproductadditionalpayment (bpap_companyid, bpap_tenantId, bpap_name, bpap_status, bpap_comp_type,
+    bpap_comp_def_amt, bpap_group, bpap_compulsory, bpap_numberoftimes, bpap_serviceowner, bpap_tallymap, bpap_pickcolor,
+    bpap_pickicon, bpap_Level, bpap_multiplicity, bpap_nonmember_compamt, bpap_createdby, bpap_createddate)
+  VALUES (p_companyid, p_tenantid, p_bpap_name, p_bpap_status, p_bpap_comp_type, p_comp_def_amt, p_group, p_compulsory,
+    p_numberoftimes, p_serviceowner, p_tallymap, p_pickcolor, p_pickicon, p_bpap_level, p_multiplicity,
+    p_nonmember_compamt, p_createdby, p_createddate);
+  CALL savemasterrows('bpap', LAST_INSERT_ID(), p_jsondata);
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS updateaddpaymst;
+DELIMITER $$
+CREATE PROCEDURE updateaddpaymst(IN p_companyid INT, IN p_tenantid INT, IN p_bpap_name VARCHAR(200),
+  IN p_bpap_status VARCHAR(20), IN p_bpap_comp_type VARCHAR(50), IN p_comp_def_amt DECIMAL(18,2), IN p_group INT,
+  IN p_compulsory VARCHAR(20), IN p_numberoftimes INT, IN p_serviceowner VARCHAR(100), IN p_tallymap VARCHAR(100),
+  IN p_pickcolor VARCHAR(50), IN p_pickicon VARCHAR(100), IN p_bpap_level VARCHAR(50), IN p_createdby INT,
+  IN p_createddate DATETIME, IN p_multiplicity VARCHAR(20), IN p_nonmember_compamt DECIMAL(18,2), IN p_jsondata LONGTEXT,
+  IN p_bpap_id INT)
+BEGIN
+  UPDATE gym_billingproductadditionalpayment b SET b.bpap_name = p_bpap_name, b.bpap_status = p_bpap_status,
+    b.bpap_comp_type = p_bpap_comp_type, b.bpap_comp_def_amt = p_comp_def_amt, b.bpap_group = p_group,
+    b.bpap_compulsory = p_compulsory, b.bpap_numberoftimes = p_numberoftimes, b.bpap_serviceowner = p_serviceowner,
+    b.bpap_tallymap = p_tallymap, b.bpap_pickcolor = p_pickcolor, b.bpap_pickicon = p_pickicon, b.bpap_Level = p_bpap_level,
+    b.bpap_multiplicity = p_multiplicity, b.bpap_nonmember_compamt = p_nonmember_compamt
+  WHERE b.bpap_id = p_bpap_id AND b.bpap_tenantId = p_tenantid;
+  IF ROW_COUNT() > 0 THEN
+    CALL savemasterrows('bpap', p_bpap_id, p_jsondata);
+  END IF;
+END$$
+DELIMITER ;
+
+-- A sales commission plan with its incentive rows.
+DROP PROCEDURE IF EXISTS insertsalescomdata;
+DELIMITER $$
+CREATE PROCEDURE insertsalescomdata(IN p_tenantid INT, IN p_startdate DATETIME, IN p_enddate DATETIME,
+  IN p_planname VARCHAR(200), IN p_status VARCHAR(20), IN p_createdby INT, IN p_createddate DATETIME,
+  IN p_commissionon VARCHAR(50), IN p_jsondata LONGTEXT)
+BEGIN
+  INSERT INTO gym_salescommissionplan (scp_tenantid, scp_startdate, scp_enddate, scp_planname, scp_status,
+    scp_commissionon, scp_createdby, scp_createddate)
+  VALUES (p_tenantid, p_startdate, p_enddate, p_planname, p_status, p_commissionon, p_createdby, p_createddate);
+  CALL savemasterrows('salescom', LAST_INSERT_ID(), p_jsondata);
+END$$
+DELIMITER ;
+
+-- Replaces the rows kept with a master (p_for, p_masterid) by the rows of the JSON array; returns
+-- how many there are (at least 1 for the master itself).
+DROP PROCEDURE IF EXISTS savemasterrows;
+DELIMITER $$
+CREATE PROCEDURE savemasterrows(IN p_for VARCHAR(20), IN p_masterid INT, IN p_jsondata LONGTEXT)
+BEGIN
+  DELETE FROM gym_masterrows WHERE mr_for = p_for AND mr_masterid = p_masterid;
+  INSERT INTO gym_masterrows (mr_for, mr_masterid, mr_row)
+  SELECT p_for, p_masterid, JSON_EXTRACT(p_jsondata, CONCAT('$[', j.n - 1, ']'))
+  FROM JSON_TABLE(IFNULL(p_jsondata, '[]'), '$[*]' COLUMNS (n FOR ORDINALITY)) j;
+  SELECT GREATEST(ROW_COUNT(), 1) AS RowsSaved;
+END$$
+DELIMITER ;
+
+-- Renewal of member contracts (ClsContractManagementENT rows by MemberContractid): the new end,
+-- next installment and price where the row gives them, the card token, active again.
+DROP PROCEDURE IF EXISTS updateRenwalData;
+DELIMITER $$
+CREATE PROCEDURE updateRenwalData(IN p_jsondata LONGTEXT, IN p_tenantid INT, IN p_updatedate DATETIME,
+  IN p_updatedby INT, IN p_tokenid VARCHAR(50), IN p_successresponse VARCHAR(100))
+BEGIN
+  UPDATE gym_membercontract m JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (MemberContractid INT PATH '$.MemberContractid',
+    ContractPrice DECIMAL(18,2) PATH '$.ContractPrice', ContractEndDate DATETIME PATH '$.ContractEndDate',
+    TotalOccurance INT PATH '$.TotalOccurance', NextInstallmentDate DATETIME PATH '$.NextInstallmentDate',
+    NextInstallmentAmt DECIMAL(18,2) PATH '$.NextInstallmentAmt')) j ON m.MemberContractid = j.MemberContractid
+  SET m.Status = 'active', m.ContractPrice = IFNULL(j.ContractPrice, m.ContractPrice),
+    m.ContractEndDate = IFNULL(j.ContractEndDate, m.ContractEndDate), m.TotalOccurance = IFNULL(j.TotalOccurance, m.TotalOccurance),
+    m.NextInstallmentDate = IFNULL(j.NextInstallmentDate, m.NextInstallmentDate),
+    m.NextInstallmentAmt = IFNULL(j.NextInstallmentAmt, m.NextInstallmentAmt),
+    m.Member_TokenId = IFNULL(NULLIF(p_tokenid, ''), m.Member_TokenId), m.UpdatedBy = p_updatedby, m.UpdatedDate = p_updatedate
+  WHERE m.Tenantid = p_tenantid;
+END$$
+DELIMITER ;
+
+DROP PROCEDURE IF EXISTS updateRenwalData_GetUpdatedData;
+DELIMITER $$
+CREATE PROCEDURE updateRenwalData_GetUpdatedData(IN p_jsondata LONGTEXT, IN p_tenantid INT, IN p_updatedate DATETIME,
+  IN p_updatedby INT, IN p_tokenid VARCHAR(50), IN p_successresponse VARCHAR(100))
+BEGIN
+  CALL updateRenwalData(p_jsondata, p_tenantid, p_updatedate, p_updatedby, p_tokenid, p_successresponse);
+  SELECT m.* FROM gym_membercontract m
+  JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (MemberContractid INT PATH '$.MemberContractid')) j ON m.MemberContractid = j.MemberContractid
+  WHERE m.Tenantid = p_tenantid AND m.UpdatedDate = p_updatedate ORDER BY m.MemberContractid;
+END$$
+DELIMITER ;
+
+-- The card token a member's contract is charged on (all the member's active contracts of the
+-- centre when MemberContractID is NULL); each change is kept.
+DROP PROCEDURE IF EXISTS UpdateCardmappingwithcontract;
+DELIMITER $$
+CREATE PROCEDURE UpdateCardmappingwithcontract(IN CenterID INT, IN MemberID INT, IN MemberContractID INT, IN TokenID INT,
+  IN ChangedBy INT, IN ChangedDate DATETIME, IN GUIDTokenno VARCHAR(100))
+BEGIN
+  INSERT INTO gym_membercontracttokenhistory (mcth_tenantid, mcth_memberid, mcth_membercontractid, mcth_tokenid,
+    mcth_guidtokenno, mcth_changedby, mcth_changeddate)
+  SELECT m.Tenantid, m.MemberId, m.MemberContractid, TokenID, GUIDTokenno, ChangedBy, ChangedDate
+  FROM gym_membercontract m
+  WHERE m.Tenantid = CenterID AND m.MemberId = MemberID
+    AND (MemberContractID IS NULL AND m.Status = 'active' OR m.MemberContractid = MemberContractID);
+  UPDATE gym_membercontract m SET m.Member_TokenId = TokenID, m.UpdatedBy = ChangedBy, m.UpdatedDate = ChangedDate
+  WHERE m.Tenantid = CenterID AND m.MemberId = MemberID
+    AND (MemberContractID IS NULL AND m.Status = 'active' OR m.MemberContractid = MemberContractID);
+END$$
+DELIMITER ;
+
+-- A member contract's bills with what was paid on each, after the contract's own installment
+-- fields; no bill yet gives one row of the contract alone.
+DROP PROCEDURE IF EXISTS getMemberContractPaymentDetails;
+DELIMITER $$
+CREATE PROCEDURE getMemberContractPaymentDetails(IN MemberID INT, IN membercontractid INT, IN TenantId INT)
+BEGIN
+  SELECT m.MemberContractid, m.Status, m.ContractPrice, m.TotalOccurance, m.NextInstallmentDate, m.NextInstallmentAmt,
+    b.Bill_BillingID, b.Bill_Date, b.Bill_Amount, b.Bill_Balance, b.Bill_Status,
+    (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p WHERE p.Bipy_BillNo = b.Bill_BillingID) AS AmountPaid
+  FROM gym_membercontract m
+  LEFT JOIN gym_billing b ON b.Bill_ContractID = m.MemberContractid AND b.Bill_TenantId = m.Tenantid
+  WHERE m.MemberContractid = membercontractid AND m.MemberId = MemberID AND m.Tenantid = TenantId
+  ORDER BY b.Bill_BillingID;
+END$$
+DELIMITER ;
+
+-- Member contracts changed from the rows (by MemberContractid); returns them.
+DROP PROCEDURE IF EXISTS updateContract;
+DELIMITER $$
+CREATE PROCEDURE updateContract(IN p_jsondata LONGTEXT)
+BEGIN
+  UPDATE gym_membercontract m JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (MemberContractid INT PATH '$.MemberContractid',
+    Status VARCHAR(50) PATH '$.Status', ProductId INT PATH '$.ProductId', TotalOccurance INT PATH '$.TotalOccurance',
+    CommittedOccurance INT PATH '$.CommittedOccurance', ContractPrice DECIMAL(18,2) PATH '$.ContractPrice',
+    ContractEndDate DATETIME PATH '$.ContractEndDate', Member_TokenId INT PATH '$.Member_TokenId',
+    NextInstallmentDate DATETIME PATH '$.NextInstallmentDate', NextInstallmentAmt DECIMAL(18,2) PATH '$.NextInstallmentAmt',
+    UpdatedBy INT PATH '$.UpdatedBy', UpdatedDate DATETIME PATH '$.UpdatedDate')) j ON m.MemberContractid = j.MemberContractid
+  SET m.Status = IFNULL(NULLIF(j.Status, ''), m.Status), m.ProductId = IFNULL(j.ProductId, m.ProductId),
+    m.TotalOccurance = IFNULL(j.TotalOccurance, m.TotalOccurance), m.CommittedOccurance = IFNULL(j.CommittedOccurance, m.CommittedOccurance),
+    m.ContractPrice = IFNULL(j.ContractPrice, m.ContractPrice), m.ContractEndDate = IFNULL(j.ContractEndDate, m.ContractEndDate),
+    m.Member_TokenId = IFNULL(j.Member_TokenId, m.Member_TokenId), m.NextInstallmentDate = IFNULL(j.NextInstallmentDate, m.NextInstallmentDate),
+    m.NextInstallmentAmt = IFNULL(j.NextInstallmentAmt, m.NextInstallmentAmt), m.UpdatedBy = j.UpdatedBy,
+    m.UpdatedDate = IFNULL(j.UpdatedDate, NOW());
+  SELECT m.* FROM gym_membercontract m
+  JOIN JSON_TABLE(p_jsondata, '$[*]' COLUMNS (MemberContractid INT PATH '$.MemberContractid')) j ON m.MemberContractid = j.MemberContractid
+  ORDER BY m.MemberContractid;
+END$$
+DELIMITER ;

@@ -1,0 +1,112 @@
+-- Tables of 006 QuavoLin's ContractManagementBLL (contract masters with their products and
+-- additional payments, additional payment masters, sales commission plans, card tokens of member
+-- contracts).
+
+-- A tenant's contract (columns as CylaRio.ContractMaster names them). Status 1 = active.
+CREATE TABLE IF NOT EXISTS gym_contractmaster (
+  ContractID INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS CompanyId INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Tenantid INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS TenantProductTypeID VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS TenantProductId VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS ContractName VARCHAR(200) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Status TINYINT(1) NOT NULL DEFAULT 1;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Occurance INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS AfterContractOption VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS RenewalContractId INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS AdjusementType VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS AdjustPriceOption VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS AdjustPriceValue DECIMAL(18,2) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS TerminateOnline TINYINT(1) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Min_Installment_No INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Min_Contract_Period VARCHAR(50) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS Billing_Cycle INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS ContractPrice DECIMAL(18,2) NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS CreatedBy INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
+ALTER TABLE gym_contractmaster ADD COLUMN IF NOT EXISTS UpdatedDate DATETIME NULL;
+
+-- Products and packages of a contract (CylaRio.ContractProducts).
+CREATE TABLE IF NOT EXISTS gym_contractproducts (
+  id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS TenantId INT NULL;
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS ContractID INT NULL;
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS ProductID INT NULL;
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS PackageID INT NULL;
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS Price DECIMAL(18,2) NULL;
+ALTER TABLE gym_contractproducts ADD COLUMN IF NOT EXISTS IsRecurring TINYINT(1) NULL;
+ALTER TABLE gym_contractproducts ADD INDEX IF NOT EXISTS ix_copr_contract (ContractID);
+
+-- Additional payments of a contract (CylaRio.ContractAdditionalPayment).
+CREATE TABLE IF NOT EXISTS gym_contractadditionalpayment (
+  id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_contractadditionalpayment ADD COLUMN IF NOT EXISTS TenantId INT NULL;
+ALTER TABLE gym_contractadditionalpayment ADD COLUMN IF NOT EXISTS ContractId INT NULL;
+ALTER TABLE gym_contractadditionalpayment ADD COLUMN IF NOT EXISTS AdditionalPaymentMstId INT NULL;
+ALTER TABLE gym_contractadditionalpayment ADD COLUMN IF NOT EXISTS IsRecurring TINYINT(1) NULL;
+
+-- Additional payment masters (bpap_: billing product additional payment).
+CREATE TABLE IF NOT EXISTS gym_billingproductadditionalpayment (
+  bpap_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_companyid INT NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_tenantId INT NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_name VARCHAR(200) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_status VARCHAR(20) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_comp_type VARCHAR(50) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_comp_def_amt DECIMAL(18,2) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_group INT NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_compulsory VARCHAR(20) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_numberoftimes INT NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_serviceowner VARCHAR(100) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_tallymap VARCHAR(100) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_pickcolor VARCHAR(50) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_pickicon VARCHAR(100) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_Level VARCHAR(50) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_multiplicity VARCHAR(20) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_nonmember_compamt DECIMAL(18,2) NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_createdby INT NULL;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS bpap_createddate DATETIME NULL;
+
+-- Rows that go with a master as the page sends them, kept whole (JSON): an additional payment's
+-- service-owner commissions (bpap), a sales commission plan's incentive slabs (salescom).
+CREATE TABLE IF NOT EXISTS gym_masterrows (
+  mr_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_masterrows ADD COLUMN IF NOT EXISTS mr_for VARCHAR(20) NOT NULL;
+ALTER TABLE gym_masterrows ADD COLUMN IF NOT EXISTS mr_masterid INT NOT NULL;
+ALTER TABLE gym_masterrows ADD COLUMN IF NOT EXISTS mr_row LONGTEXT NULL;
+ALTER TABLE gym_masterrows ADD INDEX IF NOT EXISTS ix_mr_master (mr_for, mr_masterid);
+
+-- Sales commission plans.
+CREATE TABLE IF NOT EXISTS gym_salescommissionplan (
+  scp_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_tenantid INT NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_startdate DATETIME NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_enddate DATETIME NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_planname VARCHAR(200) NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_status VARCHAR(20) NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_commissionon VARCHAR(50) NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_createdby INT NULL;
+ALTER TABLE gym_salescommissionplan ADD COLUMN IF NOT EXISTS scp_createddate DATETIME NULL;
+
+-- A member contract's bills (the installments billed and paid).
+ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_ContractID INT NULL;
+
+-- The card token a member contract is charged on, and each change of it.
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
+CREATE TABLE IF NOT EXISTS gym_membercontracttokenhistory (
+  mcth_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_tenantid INT NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_memberid INT NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_membercontractid INT NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_tokenid INT NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_guidtokenno VARCHAR(100) NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_changedby INT NULL;
+ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_changeddate DATETIME NULL;
