@@ -311,3 +311,63 @@ BEGIN
   ORDER BY m.MemberContractid;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- purchase look-ups (009 purchase)
+
+-- The memberships the tenant sells (the shop's list: eligible campaigns' offers, packages,
+-- products), ProductTypeID '' for every type, ShowOnWebsite '' for all.
+DROP PROCEDURE IF EXISTS purchase_GetMemberships;
+DELIMITER $$
+CREATE PROCEDURE purchase_GetMemberships(IN TenantID INT, IN ProductTypeID VARCHAR(20), IN ElligibleCamp LONGTEXT,
+  IN MemberID INT, IN IsAgreement TINYINT, IN Now DATETIME, IN AgreementGraceDays INT, IN ShowOnWebsite VARCHAR(5))
+BEGIN
+  CALL Proc_purchase_getproductpackagebyproducttype_elligiblecampaign(TenantID, NULLIF(ProductTypeID, ''),
+    IFNULL(ElligibleCamp, '[]'), MemberID, IsAgreement, Now, AgreementGraceDays, NULLIF(ShowOnWebsite, ''));
+END$$
+DELIMITER ;
+
+-- The same for the offline till: no campaigns.
+DROP PROCEDURE IF EXISTS purchase_GetMemberships_Offline;
+DELIMITER $$
+CREATE PROCEDURE purchase_GetMemberships_Offline(IN TenantID INT, IN ProductTypeID VARCHAR(20))
+BEGIN
+  CALL Proc_purchase_getproductpackagebyproducttype_elligiblecampaign(TenantID, NULLIF(ProductTypeID, ''), '[]',
+    NULL, NULL, NOW(), NULL, NULL);
+END$$
+DELIMITER ;
+
+-- The active taxes of the company for the tenant (its own and the company-wide ones).
+DROP PROCEDURE IF EXISTS purchase_GetTaxDetails;
+DELIMITER $$
+CREATE PROCEDURE purchase_GetTaxDetails(IN p_companyid INT, IN p_tenantid INT)
+BEGIN
+  SELECT x.id, x.groupid, x.name, x.groupname, x.percent, 0 AS value, x.companyid, x.taxtype FROM gym_tax x
+  WHERE x.companyid = p_companyid AND (x.tenantid IS NULL OR x.tenantid = p_tenantid) AND x.status = 1 ORDER BY x.id;
+END$$
+DELIMITER ;
+
+-- How many contract groups of the center already carry the name (as it is, or numbered after it).
+DROP PROCEDURE IF EXISTS CheckDuplicateContractGroupName;
+DELIMITER $$
+CREATE PROCEDURE CheckDuplicateContractGroupName(IN CenterID INT, IN ContractGroupName VARCHAR(200))
+BEGIN
+  SELECT COUNT(*) FROM gym_contractgroup g WHERE g.cg_tenantid = CenterID
+    AND (g.cg_name = ContractGroupName OR (LEFT(g.cg_name, CHAR_LENGTH(ContractGroupName)) = ContractGroupName
+      AND SUBSTRING(g.cg_name, CHAR_LENGTH(ContractGroupName) + 1) REGEXP '^[0-9]+$'));
+END$$
+DELIMITER ;
+
+-- The stock of a key fob item (an additional payment master kept in stock) at the center up to
+-- the date: assigned less given plus returned.
+DROP PROCEDURE IF EXISTS FunGetStockByKeyFobID;
+DELIMITER $$
+CREATE PROCEDURE FunGetStockByKeyFobID(IN GetDate DATETIME, IN bpap_tenantId INT, IN KeyfobID INT)
+BEGIN
+  SELECT b.bpap_id AS StockId, b.bpap_name AS StockName,
+    IFNULL(SUM(IFNULL(s.AssignedStock, 0) - IFNULL(s.GivenStock, 0) + IFNULL(s.ReturnStock, 0)), 0) AS AvailableStock
+  FROM gym_billingproductadditionalpayment b
+  LEFT JOIN Stock_Record_Details s ON s.StockId = b.bpap_id AND s.CenterId = bpap_tenantId AND s.CreatedDate <= GetDate
+  WHERE b.bpap_id = KeyfobID AND b.bpap_tenantId = bpap_tenantId
+  GROUP BY b.bpap_id, b.bpap_name;
+END$$
+DELIMITER ;

@@ -110,3 +110,25 @@ ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_tokenid
 ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_guidtokenno VARCHAR(100) NULL;
 ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_changedby INT NULL;
 ALTER TABLE gym_membercontracttokenhistory ADD COLUMN IF NOT EXISTS mcth_changeddate DATETIME NULL;
+
+-- Taxes of a company (a row without a tenant holds for all its tenants), as CylaRio.TaxDetails
+-- names them.
+CREATE TABLE IF NOT EXISTS gym_tax (
+  id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS companyid INT NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS tenantid INT NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS groupid INT NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS name VARCHAR(100) NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS groupname VARCHAR(100) NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS percent DECIMAL(9,4) NOT NULL DEFAULT 0;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS taxtype VARCHAR(20) NULL;
+ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS status TINYINT(1) NOT NULL DEFAULT 1;
+
+-- Named groups of members sharing a contract (ClsGroupMembersForContract).
+CREATE TABLE IF NOT EXISTS gym_contractgroup (
+  cg_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_tenantid INT NULL;
+ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_name VARCHAR(200) NULL;
+ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_guid VARCHAR(100) NULL;
