@@ -132,3 +132,55 @@ CREATE TABLE IF NOT EXISTS gym_contractgroup (
 ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_tenantid INT NULL;
 ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_name VARCHAR(200) NULL;
 ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_guid VARCHAR(100) NULL;
+
+-- ---------------------------------------------------------------- offline till sync (pull side)
+-- A till pulls the rows of its tenant changed since the last event it saw. As the kiosk tables
+-- do (003), each pulled table carries an EventId taken from ac_eventid_seq when a row is written
+-- (Ac_Users already has it, set by the kiosk procedures).
+ALTER TABLE gym_producttype ADD COLUMN IF NOT EXISTS prty_tenantid INT NULL;
+CREATE TABLE IF NOT EXISTS gym_billingproductadditionalpaymentgroup (
+  bpapg_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_billingproductadditionalpaymentgroup ADD COLUMN IF NOT EXISTS bpapg_tenantid INT NULL;
+ALTER TABLE gym_billingproductadditionalpaymentgroup ADD COLUMN IF NOT EXISTS bpapg_name VARCHAR(200) NULL;
+ALTER TABLE gym_billingproductadditionalpaymentgroup ADD COLUMN IF NOT EXISTS bpapg_status TINYINT(1) NOT NULL DEFAULT 1;
+-- The ways a tenant takes payment (cash, card, ...).
+CREATE TABLE IF NOT EXISTS gym_paymenttype (
+  pt_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_paymenttype ADD COLUMN IF NOT EXISTS pt_tenantid INT NULL;
+ALTER TABLE gym_paymenttype ADD COLUMN IF NOT EXISTS pt_name VARCHAR(100) NULL;
+ALTER TABLE gym_paymenttype ADD COLUMN IF NOT EXISTS pt_status TINYINT(1) NOT NULL DEFAULT 1;
+-- The last event of each table a tenant's till synced, and its own highest id then.
+CREATE TABLE IF NOT EXISTS offline_lastsynced (
+  ols_tenantid INT NOT NULL,
+  ols_tablename VARCHAR(100) NOT NULL,
+  PRIMARY KEY (ols_tenantid, ols_tablename)
+);
+ALTER TABLE offline_lastsynced ADD COLUMN IF NOT EXISTS ols_lastsyncedeventid BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE offline_lastsynced ADD COLUMN IF NOT EXISTS ols_lastsyncedclientmaxid BIGINT NOT NULL DEFAULT 0;
+
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE gym_producttype ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE UserTenantAccessLink ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE AccessTemplate ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE gym_billingproductadditionalpayment ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE gym_billingproductadditionalpaymentgroup ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE gym_Parameters ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS EventId BIGINT NOT NULL DEFAULT 0;
+CREATE OR REPLACE TRIGGER trg_gym_product_evi BEFORE INSERT ON gym_product FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_product_evu BEFORE UPDATE ON gym_product FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_producttype_evi BEFORE INSERT ON gym_producttype FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_producttype_evu BEFORE UPDATE ON gym_producttype FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_usertenantaccesslink_evi BEFORE INSERT ON UserTenantAccessLink FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_usertenantaccesslink_evu BEFORE UPDATE ON UserTenantAccessLink FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_accesstemplate_evi BEFORE INSERT ON AccessTemplate FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_accesstemplate_evu BEFORE UPDATE ON AccessTemplate FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_bpap_evi BEFORE INSERT ON gym_billingproductadditionalpayment FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_bpap_evu BEFORE UPDATE ON gym_billingproductadditionalpayment FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_bpapg_evi BEFORE INSERT ON gym_billingproductadditionalpaymentgroup FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_bpapg_evu BEFORE UPDATE ON gym_billingproductadditionalpaymentgroup FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_parameters_evi BEFORE INSERT ON gym_Parameters FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_parameters_evu BEFORE UPDATE ON gym_Parameters FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_membercommon_evi BEFORE INSERT ON gym_memberCommon FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+CREATE OR REPLACE TRIGGER trg_gym_membercommon_evu BEFORE UPDATE ON gym_memberCommon FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
