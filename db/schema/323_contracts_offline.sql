@@ -184,3 +184,26 @@ CREATE OR REPLACE TRIGGER trg_gym_parameters_evi BEFORE INSERT ON gym_Parameters
 CREATE OR REPLACE TRIGGER trg_gym_parameters_evu BEFORE UPDATE ON gym_Parameters FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
 CREATE OR REPLACE TRIGGER trg_gym_membercommon_evi BEFORE INSERT ON gym_memberCommon FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
 CREATE OR REPLACE TRIGGER trg_gym_membercommon_evu BEFORE UPDATE ON gym_memberCommon FOR EACH ROW SET NEW.EventId = NEXTVAL(ac_eventid_seq);
+
+-- ---------------------------------------------------------------- web purchase (the reads)
+-- The club's web terms, its zone's UTC offset as the page shows it, the member's card key.
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_TermsNConditions_web TEXT NULL;
+ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_timezoneValue VARCHAR(20) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_enrollmentkey_New VARCHAR(100) NULL;
+-- Values a web purchase carries by type (payment reference, key, ...) that find it again.
+CREATE TABLE IF NOT EXISTS Gym_MemberCommon_WebPurchase_Ref (
+  id INT NOT NULL,
+  RefTYPE VARCHAR(50) NOT NULL,
+  PRIMARY KEY (id, RefTYPE)
+);
+ALTER TABLE Gym_MemberCommon_WebPurchase_Ref ADD COLUMN IF NOT EXISTS RefValue VARCHAR(500) NULL;
+-- The payment gateway a tenant takes web payments through.
+CREATE TABLE IF NOT EXISTS gym_paymentgateway (
+  pg_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_tenantid INT NULL;
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_name VARCHAR(100) NULL;
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_merchantid VARCHAR(200) NULL;
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_url VARCHAR(500) NULL;
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_currency VARCHAR(10) NULL;
+ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_status TINYINT(1) NOT NULL DEFAULT 1;
