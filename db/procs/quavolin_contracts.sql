@@ -371,3 +371,25 @@ BEGIN
   GROUP BY b.bpap_id, b.bpap_name;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- freeze templates (006 FreezeBLL)
+
+-- The tenant's (bound as CompanyID) membership template options of the name.
+DROP PROCEDURE IF EXISTS MembershipTemplateAccess_Get;
+DELIMITER $$
+CREATE PROCEDURE MembershipTemplateAccess_Get(IN CompanyID INT, IN TemplateName VARCHAR(100))
+BEGIN
+  SELECT a.OptionName, a.OptionValue, a.status FROM gym_membershiptemplateaccess a
+  WHERE a.mta_tenantid = CompanyID AND a.OptionName = TemplateName ORDER BY a.mta_id;
+END$$
+DELIMITER ;
+
+-- The tenant's chargeable freeze cycle.
+DROP PROCEDURE IF EXISTS Proc_getSettingforfreeze;
+DELIMITER $$
+CREATE PROCEDURE Proc_getSettingforfreeze(IN p_tenantid INT)
+BEGIN
+  SELECT s.freezecycletext, s.freezecyclevalue, s.freezefixedcycleDate, s.freezevariableDays
+  FROM gym_freezesetting s WHERE s.fs_tenantid = p_tenantid;
+END$$
+DELIMITER ;

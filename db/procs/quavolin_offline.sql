@@ -11,12 +11,14 @@ BEGIN
 END$$
 DELIMITER ;
 
--- The product types of the tenant and the shared ones written since the event.
+-- The product types of the tenant (its own, and those of its products) written since the event.
 DROP PROCEDURE IF EXISTS ProductType_sync_pull;
 DELIMITER $$
 CREATE PROCEDURE ProductType_sync_pull(IN tenantid INT, IN eventid BIGINT)
 BEGIN
-  SELECT t.* FROM gym_producttype t WHERE (t.prty_tenantid IS NULL OR t.prty_tenantid = tenantid) AND t.EventId > eventid ORDER BY t.EventId;
+  SELECT t.* FROM gym_producttype t
+  WHERE (t.prty_tenantid = tenantid OR EXISTS (SELECT 1 FROM gym_product p WHERE p.prod_type = t.prty_Id AND p.prod_tenantid = tenantid))
+    AND t.EventId > eventid ORDER BY t.EventId;
 END$$
 DELIMITER ;
 

@@ -207,3 +207,22 @@ ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_merchantid VARCHAR(20
 ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_url VARCHAR(500) NULL;
 ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_currency VARCHAR(10) NULL;
 ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_status TINYINT(1) NOT NULL DEFAULT 1;
+
+-- ---------------------------------------------------------------- freeze (006 FreezeBLL)
+-- A tenant's membership template options (freeze, otp, ...): OptionValue 'yes' turns one on.
+CREATE TABLE IF NOT EXISTS gym_membershiptemplateaccess (
+  mta_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS mta_tenantid INT NULL;
+ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS OptionName VARCHAR(100) NULL;
+ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS OptionValue VARCHAR(100) NULL;
+ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS status TINYINT(1) NOT NULL DEFAULT 1;
+-- A tenant's chargeable freeze cycle: 'M' monthly from a fixed day of the month, 'D' every
+-- freezecyclevalue days (with its variable days).
+CREATE TABLE IF NOT EXISTS gym_freezesetting (
+  fs_tenantid INT PRIMARY KEY
+);
+ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezecycletext VARCHAR(5) NULL;
+ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezecyclevalue INT NULL;
+ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezefixedcycleDate INT NULL;
+ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezevariableDays INT NULL;
