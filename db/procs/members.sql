@@ -2,7 +2,8 @@
 -- MemberCommonDAL. Parameters carry the names the code gives them; columns are read through table aliases.
 
 -- The member's record for the member page: every column of the member, the names and flags the page
--- reads beside them, and the language and edit right of the user who opens it.
+-- reads beside them, and the language and edit right of the user who opens it; the web purchase page
+-- reads the check-list fields, the photo's file and the age under its own names.
 DROP PROCEDURE IF EXISTS memberCommon_GetAll;
 DELIMITER $$
 CREATE PROCEDURE memberCommon_GetAll(IN p_memberCommonId INT, IN p_tenantid INT, IN p_userid VARCHAR(20))
@@ -15,7 +16,10 @@ BEGIN
     m.meco_FollowupReq AS FollowupReq,
     IFNULL((SELECT a.Canthisusereditclientprofilepage FROM UserAccessTemplate a
             WHERE a.UserId = p_userid AND a.TenantId = p_tenantid), 0) AS CanEditRec,
-    (SELECT u.UserLanguage FROM Users u WHERE u.UserId = p_userid) AS UserLanguage
+    (SELECT u.UserLanguage FROM Users u WHERE u.UserId = p_userid) AS UserLanguage,
+    m.meco_workshop_intrestedIn AS chklstServicesInterestedIn, m.meco_personalInterest AS chklstPersonalInterest,
+    m.meco_marketingPreferences AS chkLstMarketingPreferences, m.meco_PreferredWorkOuttime AS chkPWT,
+    CONCAT(m.meco_Commonid, IFNULL(m.meco_ImageExtension, '')) AS FileUpload, TIMESTAMPDIFF(YEAR, m.meco_DateOfBirth, CURDATE()) AS meco_Age
   FROM gym_memberCommon m
   LEFT JOIN gym_memberCommon r ON r.meco_Commonid = m.meco_ReferredBy
   WHERE m.meco_Commonid = p_memberCommonId AND m.meco_tenantId = p_tenantid;

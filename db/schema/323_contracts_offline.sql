@@ -190,6 +190,20 @@ CREATE OR REPLACE TRIGGER trg_gym_membercommon_evu BEFORE UPDATE ON gym_memberCo
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_TermsNConditions_web TEXT NULL;
 ALTER TABLE tenant ADD COLUMN IF NOT EXISTS tent_timezoneValue VARCHAR(20) NULL;
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_enrollmentkey_New VARCHAR(100) NULL;
+-- The rest of the member's record that the web purchase page shows (WebPurchase_MemberDetails).
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrFlatno VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrResi_building VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrlandMark VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_addrRoad VARCHAR(200) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_Comments VARCHAR(2000) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_enrollmentkey VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exportedby INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exporteddate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exportedForFollowUpby INT NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_exportedForFolloUpdate DATETIME NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_FollowupType VARCHAR(100) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_migrationId VARCHAR(50) NULL;
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_sheet VARCHAR(100) NULL;
 -- Values a web purchase carries by type (payment reference, key, ...) that find it again.
 CREATE TABLE IF NOT EXISTS Gym_MemberCommon_WebPurchase_Ref (
   id INT NOT NULL,

@@ -57,11 +57,15 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
-        public void Buyer_ByMobile_AndTheWebPurchaseByIdAndKey()
+        public void Buyer_ByMobile_MemberDetails_AndTheWebPurchaseByIdAndKey()
         {
             string found = WebPurchase.Check_byMobileNo(new[] { new MySqlParameter("@MobileNo", "9800000001"), new MySqlParameter("@TenantId", tenant) });
             Assert.Equal(tenant + " @$@9800000001 @$@ @$@Ravi @$@K @$@North club @$@No refunds @$@Asia/Kolkata @$@+05:30 @$@r@k.in", found);
             Assert.Equal("", WebPurchase.Check_byMobileNo(new[] { new MySqlParameter("@MobileNo", "9800000009"), new MySqlParameter("@TenantId", tenant) }));
+
+            string details = WebPurchase.WebPurchase_MemberDetails(tenant, tenant, "1");
+            Assert.StartsWith("meco_Commonid$$" + tenant + "@##@meco_tenantid$$" + tenant + "@##@meco_Lastname$$K@##@meco_Firstname$$Ravi", details);
+            Assert.Contains("@##@meco_MobileNo$$9800000001@##@", details);
 
             int id = Convert.ToInt32(Sql("SELECT id FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t"));
             Assert.Equal("Nina", WebPurchase.Gym_MemberCommon_WebPurchase_Byid(new[] { new MySqlParameter("@id", id) }).Rows[0]["meco_Firstname"]);
