@@ -393,3 +393,68 @@ BEGIN
   FROM gym_freezesetting s WHERE s.fs_tenantid = p_tenantid;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- recurring billing download (getmembertokanBLL)
+
+-- The installments due on the date: one row per active member contract of the tenant with its
+-- card (CustomerID member_contract, Amount the next installment), all in batch RID 1; then the batches.
+DROP PROCEDURE IF EXISTS getmembertokedetails;
+DELIMITER $$
+CREATE PROCEDURE getmembertokedetails(IN Tenantid INT, IN EffectivDate DATETIME, IN successresponse VARCHAR(20))
+BEGIN
+  SELECT CONCAT(m.MemberId, '_', m.MemberContractid) AS CustomerID, m.NextInstallmentDate AS EffectiveDate,
+    k.CardNo, k.CardExpiryDate, m.NextInstallmentAmt AS Amount, 1 AS RID
+  FROM gym_membercontract m JOIN gym_membercardtoken k ON k.TokenId = m.Member_TokenId
+  WHERE m.Tenantid = Tenantid AND m.Status = 'active' AND DATE(m.NextInstallmentDate) = DATE(EffectivDate)
+  ORDER BY m.MemberContractid;
+  SELECT DISTINCT 1 AS RID FROM gym_membercontract m JOIN gym_membercardtoken k ON k.TokenId = m.Member_TokenId
+  WHERE m.Tenantid = Tenantid AND m.Status = 'active' AND DATE(m.NextInstallmentDate) = DATE(EffectivDate);
+END$$
+DELIMITER ;
+
+-- The rows already downloaded for the tenant's billing date; then those of them the bank answered
+-- other than with the success response (which may be downloaded again).
+DROP PROCEDURE IF EXISTS veriystoredownloaddata;
+DELIMITER $$
+CREATE PROCEDURE veriystoredownloaddata(IN Tenantid INT, IN billingcycleDate DATETIME, IN successresponse VARCHAR(20))
+BEGIN
+  SELECT d.* FROM gym_recurringdownload d WHERE d.TenantID = Tenantid AND DATE(d.installmentDate) = DATE(billingcycleDate);
+  SELECT d.* FROM gym_recurringdownload d WHERE d.TenantID = Tenantid AND DATE(d.installmentDate) = DATE(billingcycleDate)
+    AND d.ResponseCode IS NOT NULL AND d.ResponseCode <> successresponse;
+END$$
+DELIMITER ;
+
+-- What the checks of a batch need per member of its rows (MemberID_BillNo: the batch as a JSON
+-- row array, CustomerID member_contract): balance, the contract's state, card and installment.
+DROP PROCEDURE IF EXISTS proc_GetMemberInfo_Recurring;
+DELIMITER $$
+CREATE PROCEDURE proc_GetMemberInfo_Recurring(IN MemberID_BillNo LONGTEXT, IN EffectiveDate DATETIME)
+BEGIN
+  SELECT m.MemberId AS MemberID, IFNULL(c.meco_Balance, 0) AS balance, IF(m.Status = 'active', '', m.Status) AS Bill_Status_Freez,
+    1 AS isbillcancel_Advance, k.CardExpiryDate, IFNULL(m.Member_TokenId, 0) AS MemberTokenID,
+    IFNULL(m.NextInstallmentAmt, 0) AS ValidAmount, IF(m.Status = 'cancelled', m.MemberContractid, 0) AS CancellationId
+  FROM JSON_TABLE(MemberID_BillNo, '$[*]' COLUMNS (CustomerID VARCHAR(50) PATH '$.CustomerID')) j
+  JOIN gym_membercontract m ON m.MemberContractid = SUBSTRING_INDEX(j.CustomerID, '_', -1)
+    AND m.MemberId = SUBSTRING_INDEX(j.CustomerID, '_', 1)
+  LEFT JOIN gym_memberCommon c ON c.meco_Commonid = m.MemberId
+  LEFT JOIN gym_membercardtoken k ON k.TokenId = m.Member_TokenId;
+END$$
+DELIMITER ;
+
+-- Stores the rows of a downloaded file.
+DROP PROCEDURE IF EXISTS StoreDownloadedData;
+DELIMITER $$
+CREATE PROCEDURE StoreDownloadedData(IN p_jsondata LONGTEXT)
+BEGIN
+  INSERT INTO gym_recurringdownload (CustomerID, EffectiveDate, CardNo, CardExpiryDate, IsValid, Error, TenantID, BillingCycle,
+    installmentDate, DownloadedDate, Downloadedby, Uniquetokenset, crdr_transactiontype)
+  SELECT j.CustomerID, j.EffectiveDate, j.CardNo, j.CardExpiryDate, j.IsValid, j.Error, j.TenantID, j.BillingCycle,
+    j.installmentDate, j.DownloadedDate, j.Downloadedby, j.Uniquetokenset, j.crdr_transactiontype
+  FROM JSON_TABLE(p_jsondata, '$[*]' COLUMNS (CustomerID VARCHAR(50) PATH '$.CustomerID', EffectiveDate DATETIME PATH '$.EffectiveDate',
+    CardNo VARCHAR(500) PATH '$.CardNo', CardExpiryDate DATETIME PATH '$.CardExpiryDate', IsValid TINYINT PATH '$.IsValid',
+    Error VARCHAR(200) PATH '$.Error', TenantID INT PATH '$.TenantID', BillingCycle INT PATH '$.BillingCycle',
+    installmentDate DATETIME PATH '$.installmentDate', DownloadedDate DATETIME PATH '$.DownloadedDate',
+    Downloadedby INT PATH '$.Downloadedby', Uniquetokenset VARCHAR(20) PATH '$.Uniquetokenset',
+    crdr_transactiontype VARCHAR(20) PATH '$.crdr_transactiontype')) j;
+END$$
+DELIMITER ;

@@ -240,3 +240,33 @@ ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezecycletext VARCHAR(5
 ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezecyclevalue INT NULL;
 ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezefixedcycleDate INT NULL;
 ALTER TABLE gym_freezesetting ADD COLUMN IF NOT EXISTS freezevariableDays INT NULL;
+
+-- ---------------------------------------------------------------- recurring billing download (member tokens)
+-- A member's stored card (CardNo as the code encrypts it), charged for the contracts mapped to it.
+CREATE TABLE IF NOT EXISTS gym_membercardtoken (
+  TokenId INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_membercardtoken ADD COLUMN IF NOT EXISTS TenantId INT NULL;
+ALTER TABLE gym_membercardtoken ADD COLUMN IF NOT EXISTS MemberId INT NULL;
+ALTER TABLE gym_membercardtoken ADD COLUMN IF NOT EXISTS CardNo VARCHAR(500) NULL;
+ALTER TABLE gym_membercardtoken ADD COLUMN IF NOT EXISTS CardExpiryDate DATE NULL;
+ALTER TABLE gym_membercardtoken ADD COLUMN IF NOT EXISTS GUIDTokenno VARCHAR(100) NULL;
+-- Each installment row put in a downloaded bank file, with its token set; ResponseCode is the
+-- bank's answer once the file comes back.
+CREATE TABLE IF NOT EXISTS gym_recurringdownload (
+  rd_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS CustomerID VARCHAR(50) NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS EffectiveDate DATETIME NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS CardNo VARCHAR(500) NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS CardExpiryDate DATETIME NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS IsValid TINYINT NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS Error VARCHAR(200) NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS TenantID INT NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS BillingCycle INT NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS installmentDate DATETIME NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS DownloadedDate DATETIME NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS Downloadedby INT NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS Uniquetokenset VARCHAR(20) NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS crdr_transactiontype VARCHAR(20) NULL;
+ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS ResponseCode VARCHAR(20) NULL;

@@ -35,6 +35,8 @@ namespace QuavoLin.Tests
                 "DELETE FROM gym_contractadditionalpayment WHERE TenantId = @t",
                 "DELETE FROM gym_contractmaster WHERE Tenantid = @t",
                 "DELETE FROM gym_membercontracttokenhistory WHERE mcth_tenantid = @t",
+                "DELETE FROM gym_membercardtoken WHERE TenantId = @t", "DELETE FROM gym_recurringdownload WHERE TenantID = @t",
+                "DELETE FROM gym_memberCommon WHERE meco_tenantId = @t",
                 "DELETE FROM gym_billingpayment WHERE Bipy_tenantId = @t",
                 "DELETE FROM gym_billing WHERE Bill_TenantId = @t",
                 "DELETE FROM gym_membercontract WHERE Tenantid = @t" })
@@ -162,6 +164,34 @@ namespace QuavoLin.Tests
             Assert.Equal(bill, Convert.ToInt32(pay["Bill_BillingID"]));
             Assert.Equal(60m, Convert.ToDecimal(pay["AmountPaid"]));
             Assert.Equal(100m, Convert.ToDecimal(pay["NextInstallmentAmt"]));
+        }
+
+        [Fact]
+        public void MemberToken_DownloadsTheDueInstallmentsOnce_WithTheirChecks()
+        {
+            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_Balance) VALUES (@t, @t, 'Ira', 0), (@t + 1, @t, 'Om', 0)");
+            int good = Convert.ToInt32(Scalar("INSERT INTO gym_membercardtoken (TenantId, MemberId, CardNo, CardExpiryDate) VALUES (@t, @t, @p0, '2030-01-31'); SELECT LAST_INSERT_ID()",
+                Common.EncryptWithKeyNEW("4111111111111111", "YOUR_CARD_KEY")));
+            int expired = Convert.ToInt32(Scalar("INSERT INTO gym_membercardtoken (TenantId, MemberId, CardNo, CardExpiryDate) VALUES (@t, @t + 1, @p0, '2020-01-31'); SELECT LAST_INSERT_ID()",
+                Common.EncryptWithKeyNEW("5500000000000004", "YOUR_CARD_KEY")));
+            DataTable dt = Rows("MemberId,Tenantid,Contractid,Member_TokenId,NextInstallmentDate,NextInstallmentAmt",
+                new object[] { member, tenant, 3, good, "2026-12-20", "100" }, new object[] { member + 1, tenant, 3, expired, "2026-12-20", "80" });
+            InTransaction(t => ContractManagementBLL.createContract(dt, t));
+
+            string tokenset = "", error = "";
+            DataSet file = ContractManagementBLL.getmembertokanBLL(tenant, "2026-12-20", 7, DateTime.Now, "00", ref tokenset, ref error, 1);
+            Assert.Equal("", error);
+            Assert.Equal(10, tokenset.Length);
+            DataRow[] rows = file.Tables["dt1"].Select("", "CustomerID");
+            Assert.Equal(new[] { "4111111111111111", "1", "" }, new[] { (string)rows[0]["CardNo"], (string)rows[0]["IsValid"], Convert.ToString(rows[0]["Error"]) });
+            Assert.Equal(new[] { "0", "Card is expired." }, new[] { (string)rows[1]["IsValid"], (string)rows[1]["Error"] });
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM gym_recurringdownload WHERE TenantID = @t AND Uniquetokenset = @p0 AND CardNo <> '4111111111111111'", tokenset));
+
+            ContractManagementBLL.getmembertokanBLL(tenant, "2026-12-20", 7, DateTime.Now, "00", ref tokenset, ref error, 1);
+            Assert.Equal("This file is already downloaded.", error);
+            error = "";
+            ContractManagementBLL.getmembertokanBLL(tenant, "2026-12-21", 7, DateTime.Now, "00", ref tokenset, ref error, 1);
+            Assert.Equal("There is no file to download", error);
         }
     }
 }
