@@ -11,7 +11,7 @@ namespace QuavoLin.Tests
     /// ContractManagementBLL's contract set-up jobs (contract masters with products and additional
     /// payments, additional payment masters, sales commission plans) and the member contract's
     /// renewal, card token and payments, on MariaDB. Each instance works on a tenant of its own
-    /// (23.0M-23.5M), which it removes afterwards.
+    /// (23.0M-23.4M), which it removes afterwards.
     /// </summary>
     public class ContractMasterTests : IDisposable
     {
@@ -20,7 +20,7 @@ namespace QuavoLin.Tests
 
         public ContractMasterTests()
         {
-            lock (rnd) tenant = 23000000 + rnd.Next(500000);
+            lock (rnd) tenant = 23000000 + rnd.Next(400000);
             member = tenant;
         }
 
