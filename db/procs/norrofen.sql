@@ -13,7 +13,7 @@ BEGIN
   SELECT PRM_Id, PRM_Class, PRM_Value, PRM_TEXT, prm_Ed1, prm_Ed2, prm_Ed3, prm_Ed4, prm_Status, PRM_TenantID
   FROM gym_Parameters
   WHERE PRM_TenantID = p_TenantId
-    AND FIND_IN_SET(TRIM(PRM_Class), REPLACE(p_Class, ' ', '')) > 0
+    AND FIND_IN_SET(REPLACE(TRIM(PRM_Class), ' ', ''), REPLACE(p_Class, ' ', '')) > 0
   ORDER BY PRM_Id;
   -- Second table (006 ClsMemberBilling.SetGlobalParameters): a row when the tenant has refunds on.
   SELECT PRM_Id FROM gym_Parameters

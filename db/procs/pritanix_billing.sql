@@ -216,7 +216,8 @@ END$$
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
 CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN p_memberid INT, IN p_tenantid INT)
 BEGIN
-  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
+    m.meco_PrepaidBalance AS Balance
   FROM gym_memberCommon m WHERE m.meco_Commonid = p_memberid;
 END$$
 

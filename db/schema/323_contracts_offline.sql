@@ -270,3 +270,24 @@ ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS Downloadedby INT NULL
 ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS Uniquetokenset VARCHAR(20) NULL;
 ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS crdr_transactiontype VARCHAR(20) NULL;
 ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS ResponseCode VARCHAR(20) NULL;
+
+-- ---------------------------------------------------------------- prepaid (digital wallet)
+-- The member's prepaid (digital wallet) money, apart from the balance due on bills (meco_Balance).
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_PrepaidBalance DECIMAL(18,2) NOT NULL DEFAULT 0;
+-- Each credit (deposit) and debit (spend) of a member's prepaid money.
+CREATE TABLE IF NOT EXISTS gym_prepaiddeposittransaction (
+  pdt_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS TenantId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS MemberId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Amount DECIMAL(18,2) NOT NULL DEFAULT 0;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS ReceiptId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS PaymentId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS PaymentType VARCHAR(50) NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Status VARCHAR(20) NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS TransactionType VARCHAR(20) NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS BillingId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CompanyId INT NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Comments VARCHAR(500) NULL;
+ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS MemberContractId INT NULL;

@@ -10,7 +10,7 @@ namespace QuavoLin.Tests
     /// <summary>
     /// OfflineBillingBLL's pull side on MariaDB, called as a till's sync calls it: what the till's
     /// tenant has written since the last event the till saw, and the record of each table's last
-    /// sync. Each instance works on a tenant of its own (23.7M-23.9M), which it removes afterwards.
+    /// sync. Each instance works on a tenant of its own (23.70M-23.85M), which it removes afterwards.
     /// </summary>
     public class OfflineSyncPullTests : IDisposable
     {
@@ -19,7 +19,7 @@ namespace QuavoLin.Tests
 
         public OfflineSyncPullTests()
         {
-            lock (rnd) tenant = 23700000 + rnd.Next(200000);
+            lock (rnd) tenant = 23700000 + rnd.Next(150000);
             Sql("INSERT INTO tenant (tent_tenantId, tent_Name, tent_CompanyId) VALUES (@t, 'Till club', @t)");
             Sql("INSERT INTO gym_producttype (prty_Id, prty_name, prty_tenantid) VALUES (@t, 'Gym', @t)");
             Sql("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost) VALUES (@t, 'Monthly', @t, @t, 100), (@t + 1, 'Yearly', @t, @t, 1000)");
