@@ -1,6 +1,7 @@
 -- The web purchase page's reads (006 QuavoLin.WebPurchase through 009 Util_WebPurchaseDAL): the
 -- buyer found by mobile, the products and types on sale, terms, the purchase by id or key and its
--- values, the next client rep, the gateway, the drop-downs, campaign products, activation date.
+-- values, the next client rep, the gateway, the drop-downs, campaign products, activation date, the
+-- bill of a purchase by its reference.
 
 -- The tenant's members with the mobile number, with the club they belong to.
 DROP PROCEDURE IF EXISTS WebPurchase_CheckByMobileNo;
@@ -151,5 +152,21 @@ BEGIN
   SELECT GREATEST(DATE(CurrentDate), IFNULL(DATE(MAX(i.Mepi_ExpiryDate)) + INTERVAL 1 DAY, DATE(CurrentDate))) AS ActivationDate
   FROM gym_memberproductinfo i
   WHERE i.Mepi_MemberId = memberid AND i.Mepi_ProdType = producttype AND i.Mepi_Status = 1;
+END$$
+DELIMITER ;
+
+-- The bills of the member a web purchase made, found by a value the purchase carries (its
+-- payment reference), newest first.
+DROP PROCEDURE IF EXISTS GetBillingDetails_ByRef;
+DELIMITER $$
+CREATE PROCEDURE GetBillingDetails_ByRef(IN RefValue VARCHAR(500))
+BEGIN
+  SELECT w.id AS WebpurchaseId, b.Bill_BillingID, b.Bill_TenantId, b.Bill_MemberCommonID, b.Bill_Date, b.Bill_Amount,
+    b.Bill_Balance, b.Bill_No, b.Bill_Status
+  FROM Gym_MemberCommon_WebPurchase_Ref r
+  JOIN Gym_MemberCommon_WebPurchase w ON w.id = r.id
+  JOIN gym_billing b ON b.Bill_MemberCommonID = w.MemberId AND b.Bill_TenantId = w.TenantId
+  WHERE r.RefValue = RefValue
+  ORDER BY b.Bill_BillingID DESC;
 END$$
 DELIMITER ;

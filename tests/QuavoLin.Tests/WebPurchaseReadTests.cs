@@ -37,7 +37,7 @@ namespace QuavoLin.Tests
         {
             foreach (string del in new[] {
                 "DELETE FROM Gym_MemberCommon_WebPurchase_Ref WHERE id IN (SELECT id FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t)",
-                "DELETE FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t", "DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t",
+                "DELETE FROM Gym_MemberCommon_WebPurchase WHERE TenantId = @t", "DELETE FROM gym_billing WHERE Bill_TenantId = @t", "DELETE FROM gym_memberproductinfo WHERE Mepi_tenantId = @t",
                 "DELETE FROM gym_memberCommon WHERE meco_tenantId = @t", "DELETE FROM gym_campaignproduct WHERE cp_CampaignId = @t",
                 "DELETE FROM gym_campaign WHERE Camp_TenantId = @t", "DELETE FROM gym_product WHERE prod_tenantid = @t",
                 "DELETE FROM gym_producttype WHERE prty_Id = @t", "DELETE FROM CountryMaster WHERE Coma_Id = @t",
@@ -74,6 +74,12 @@ namespace QuavoLin.Tests
             Assert.Empty(WebPurchase.Gym_MemberCommon_WebPurchase_Bykey(new[] { new MySqlParameter("@key", "ref-" + id) }).Rows);
             Assert.Equal(id, Convert.ToInt32(WebPurchase.Gym_MemberCommon_WebPurchase_Bykey(new[] { new MySqlParameter("@key", "ref2-" + id) }).Rows[0]["id"]));
             Assert.Equal(tenant, WebPurchase.Update_Webpurchase_DataValue(tenant.ToString(), tenant.ToString()));
+
+            // Once bought, the purchase's reference finds the member's bill.
+            Sql("UPDATE Gym_MemberCommon_WebPurchase SET MemberId = @t WHERE TenantId = @t");
+            Sql("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Amount) VALUES (@t, @t, 1200)");
+            DataRow bill = (DataRow)Assert.Single(WebPurchase.GetBillingDetails_ByRef(new[] { new MySqlParameter("@RefValue", "ref2-" + id) }).Rows);
+            Assert.Equal(1200m, Convert.ToDecimal(bill["Bill_Amount"]));
         }
 
         [Fact]
