@@ -486,3 +486,31 @@ BEGIN
   SELECT m.meco_PrepaidBalance FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 DELIMITER ;
+
+-- ---------------------------------------------------------------- free membership from a campaign offer (ClsMemberBilling)
+
+-- The offers that the sold items (JSON rows: Tenantid, CampaignId, RecordType, RecordFromId) carry.
+DROP PROCEDURE IF EXISTS OfferMapping_GetData;
+DELIMITER $$
+CREATE PROCEDURE OfferMapping_GetData(IN tvpOfferMappingData LONGTEXT)
+BEGIN
+  SELECT o.CampaignId, o.RecordType, o.RecordFromId, o.RecordToId
+  FROM JSON_TABLE(tvpOfferMappingData, '$[*]' COLUMNS (Tenantid INT PATH '$.Tenantid', CampaignId INT PATH '$.CampaignId',
+    RecordType VARCHAR(20) PATH '$.RecordType', RecordFromId INT PATH '$.RecordFromId')) j
+  JOIN gym_offermapping o ON o.Tenantid = j.Tenantid AND o.CampaignId = j.CampaignId AND o.RecordType = j.RecordType
+    AND o.RecordFromId = j.RecordFromId
+  ORDER BY o.om_id;
+END$$
+DELIMITER ;
+
+-- Records on the bill the free package or product it gives and the campaign it came from.
+DROP PROCEDURE IF EXISTS Proc_UpdateBilling_forDalmetra;
+DELIMITER $$
+CREATE PROCEDURE Proc_UpdateBilling_forDalmetra(IN Billid INT, IN Bill_FromCampaignId INT, IN FromPackageId INT,
+  IN Free_ToMemberId INT, IN Free_ToProductId INT)
+BEGIN
+  UPDATE gym_billing b SET b.Bill_FromCampaignId = NULLIF(Bill_FromCampaignId, 0), b.Bill_FromPackageId = NULLIF(FromPackageId, 0),
+    b.Bill_FreeToMemberId = Free_ToMemberId, b.Bill_FreeToProductId = NULLIF(Free_ToProductId, 0)
+  WHERE b.Bill_BillingID = Billid;
+END$$
+DELIMITER ;

@@ -291,3 +291,20 @@ ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CompanyId INT
 ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
 ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Comments VARCHAR(500) NULL;
 ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS MemberContractId INT NULL;
+
+-- ---------------------------------------------------------------- free membership from a campaign offer
+-- What a campaign's package or product sold at a center of the offer (appSetting Temp_Centerids)
+-- gives free: a package or a product (RecordToId).
+CREATE TABLE IF NOT EXISTS gym_offermapping (
+  om_id INT AUTO_INCREMENT PRIMARY KEY
+);
+ALTER TABLE gym_offermapping ADD COLUMN IF NOT EXISTS Tenantid INT NULL;
+ALTER TABLE gym_offermapping ADD COLUMN IF NOT EXISTS CampaignId INT NULL;
+ALTER TABLE gym_offermapping ADD COLUMN IF NOT EXISTS RecordType VARCHAR(20) NULL;
+ALTER TABLE gym_offermapping ADD COLUMN IF NOT EXISTS RecordFromId INT NULL;
+ALTER TABLE gym_offermapping ADD COLUMN IF NOT EXISTS RecordToId INT NULL;
+-- The free membership a bill gives, from the campaign it was sold under.
+ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_FromCampaignId INT NULL;
+ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_FromPackageId INT NULL;
+ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_FreeToMemberId INT NULL;
+ALTER TABLE gym_billing ADD COLUMN IF NOT EXISTS Bill_FreeToProductId INT NULL;
