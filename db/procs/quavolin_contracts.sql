@@ -374,15 +374,7 @@ DELIMITER ;
 
 -- ---------------------------------------------------------------- freeze templates (006 FreezeBLL)
 
--- The tenant's (bound as CompanyID) membership template options of the name.
-DROP PROCEDURE IF EXISTS MembershipTemplateAccess_Get;
-DELIMITER $$
-CREATE PROCEDURE MembershipTemplateAccess_Get(IN CompanyID INT, IN TemplateName VARCHAR(100))
-BEGIN
-  SELECT a.OptionName, a.OptionValue, a.status FROM gym_membershiptemplateaccess a
-  WHERE a.mta_tenantid = CompanyID AND a.OptionName = TemplateName ORDER BY a.mta_id;
-END$$
-DELIMITER ;
+-- The tenant's membership template options: MembershipTemplateAccess_Get of quavolin_users.sql.
 
 -- The tenant's chargeable freeze cycle.
 DROP PROCEDURE IF EXISTS Proc_getSettingforfreeze;

@@ -223,14 +223,8 @@ ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_currency VARCHAR(10) 
 ALTER TABLE gym_paymentgateway ADD COLUMN IF NOT EXISTS pg_status TINYINT(1) NOT NULL DEFAULT 1;
 
 -- ---------------------------------------------------------------- freeze (006 FreezeBLL)
--- A tenant's membership template options (freeze, otp, ...): OptionValue 'yes' turns one on.
-CREATE TABLE IF NOT EXISTS gym_membershiptemplateaccess (
-  mta_id INT AUTO_INCREMENT PRIMARY KEY
-);
-ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS mta_tenantid INT NULL;
-ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS OptionName VARCHAR(100) NULL;
-ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS OptionValue VARCHAR(100) NULL;
-ALTER TABLE gym_membershiptemplateaccess ADD COLUMN IF NOT EXISTS status TINYINT(1) NOT NULL DEFAULT 1;
+-- A tenant's membership template options (freeze, otp, ...): MembershipTemplate and
+-- MembershipTemplateAccess of 321_users_centres.sql.
 -- A tenant's chargeable freeze cycle: 'M' monthly from a fixed day of the month, 'D' every
 -- freezecyclevalue days (with its variable days).
 CREATE TABLE IF NOT EXISTS gym_freezesetting (

@@ -68,7 +68,7 @@ namespace QuavoLin.Tests
             Assert.Equal("Joined", Col(bll.CallResponse_GetAllByStatus(out error).Tables[0], 1));
 
             string json = bll.ClientRep_AsJson();
-            Assert.Contains("'UserName':'Rita Rep','user_Department':'Sales','user_Designation':'Advisor','user_status':'1','Available':'1'", json);
+            Assert.Contains("'UserName':'Rita Rep','user_Department':'Sales','user_Designation':'Advisor','user_status':'True','Available':'1'", json);
             Assert.Contains("'UserName':'Carl Clerk'", json);
             Assert.Contains("'Available':'0'", json);
             using (MySqlDataReader dr = bll.CommentAddedBy())

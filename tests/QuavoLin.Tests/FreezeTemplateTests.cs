@@ -20,7 +20,7 @@ namespace QuavoLin.Tests
 
         public void Dispose()
         {
-            foreach (string del in new[] { "DELETE FROM gym_membershiptemplateaccess WHERE mta_tenantid = @t",
+            foreach (string del in new[] { "DELETE FROM MembershipTemplate WHERE CompanyId = @t", "DELETE FROM MembershipTemplateAccess WHERE TenantId = @t",
                 "DELETE FROM gym_freezesetting WHERE fs_tenantid = @t", "DELETE FROM gym_Parameters WHERE PRM_TenantID = @t" })
                 Sql(del);
         }
@@ -37,13 +37,14 @@ namespace QuavoLin.Tests
         public void ChargeableFreeze_ReadsTheTemplateTheParameterAndTheCycle()
         {
             string period, unit, fixedDay, variableDays;
-            Sql("INSERT INTO gym_membershiptemplateaccess (mta_tenantid, OptionName, OptionValue) VALUES (@t, 'freeze', 'no')");
+            Sql("INSERT INTO MembershipTemplate (CompanyId, TemplateName, OptionName, OptionValue) VALUES (@t, 'Freeze', 'freeze', 'no')");
+            Sql("INSERT INTO MembershipTemplateAccess (TemplateId, TenantId) SELECT TemplateId, @t FROM MembershipTemplate WHERE CompanyId = @t");
             Sql("INSERT INTO gym_Parameters (PRM_TenantID, PRM_Class, PRM_Value, prm_Status) VALUES (@t, 'ChargebleFreeze', ' Yes ', 'Active')");
             Sql("INSERT INTO gym_freezesetting (fs_tenantid, freezecycletext, freezecyclevalue, freezefixedcycleDate, freezevariableDays) VALUES (@t, 'M', 0, 5, 3)");
             Assert.False(Templates(out period, out unit, out fixedDay, out variableDays));
             Assert.Equal("unset", period);
 
-            Sql("UPDATE gym_membershiptemplateaccess SET OptionValue = 'yes' WHERE mta_tenantid = @t");
+            Sql("UPDATE MembershipTemplate SET OptionValue = 'yes' WHERE CompanyId = @t");
             Assert.True(Templates(out period, out unit, out fixedDay, out variableDays));
             Assert.Equal(new[] { "1", "m", "5", "" }, new[] { period, unit, fixedDay, variableDays });
 
