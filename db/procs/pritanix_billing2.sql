@@ -1,0 +1,225 @@
+-- Procedures of 007's BillingDAL and PaymentSQL that 004's BillingBLL and Payment call: reads of a
+-- bill (header, receipts, payments, invoice, membership status, transfer, transaction history,
+-- SMS details, corporate line items), bill and payment cancellation.
+-- Parameters carry the names the code gives them; columns are read through table aliases.
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS gym_billing_getBillingInfo_header_ForRefund$$
+-- A bill's header: number, date, amounts, status and member.
+CREATE PROCEDURE gym_billing_getBillingInfo_header_ForRefund(IN bill_billingId INT, IN bill_tenantId INT)
+BEGIN
+  SELECT b.Bill_BillingID, b.Bill_TenantId, b.Bill_No, b.Bill_GeneratedNo, b.Bill_Date, b.Bill_CreatedDate, b.Bill_Amount,
+    b.Bill_AdditionalAmount, b.Bill_Balance, b.Bill_Status, b.Bill_MemberCommonID, b.Bill_BillMemberName,
+    m.meco_FirstName, m.meco_LastName, m.meco_MobileNo
+  FROM gym_billing b LEFT JOIN gym_memberCommon m ON m.meco_Commonid = b.Bill_MemberCommonID
+  WHERE b.Bill_BillingID = bill_billingId AND (bill_tenantId IS NULL OR b.Bill_TenantId = bill_tenantId);
+END$$
+
+DROP PROCEDURE IF EXISTS GetBillStatus$$
+CREATE PROCEDURE GetBillStatus(IN billiID INT)
+BEGIN
+  SELECT b.Bill_BillingID, b.Bill_Status, b.Bill_Balance, b.Bill_Amount, b.Bill_AdditionalAmount, b.Bill_TenantId, b.Bill_MemberCommonID
+  FROM gym_billing b WHERE b.Bill_BillingID = billiID;
+END$$
+
+DROP PROCEDURE IF EXISTS GetbillingReceiptByBillingId$$
+-- The receipts of a bill with what each took in.
+CREATE PROCEDURE GetbillingReceiptByBillingId(IN billiID INT)
+BEGIN
+  SELECT r.Bire_ReceiptId, r.Bire_ReceiptNo, r.Bire_GeneratedNo, r.Bire_ReceiptDate, r.Bire_col1, r.Bire_TenantId,
+    IFNULL(SUM(p.Bipy_AmountPaid), 0) AS ReceiptAmount
+  FROM gym_billingreceipt r
+  LEFT JOIN gym_billingreceiptlink l ON l.Birl_ReceiptId = r.Bire_ReceiptId
+  LEFT JOIN gym_billingpayment p ON p.Bipy_PaymentId = l.Birl_PaymentId
+  WHERE r.Bire_BillNo = billiID
+  GROUP BY r.Bire_ReceiptId ORDER BY r.Bire_ReceiptId;
+END$$
+
+DROP PROCEDURE IF EXISTS Gym_Billing_Receipt_Info_Get_ByBillId_aggr$$
+-- The receipts of a bill, one row each, Status 'cancel' for a cancelled one.
+CREATE PROCEDURE Gym_Billing_Receipt_Info_Get_ByBillId_aggr(IN BillId INT, IN tenantId INT)
+BEGIN
+  SELECT r.Bire_ReceiptId, r.Bire_ReceiptNo, r.Bire_GeneratedNo, r.Bire_ReceiptDate, r.Bire_Comments,
+    IFNULL(r.Bire_col1, 'active') AS Status, IFNULL(SUM(p.Bipy_AmountPaid), 0) AS AmountPaid,
+    GROUP_CONCAT(p.Bipy_PaymentType ORDER BY p.Bipy_PaymentId) AS PaymentTypes
+  FROM gym_billingreceipt r
+  LEFT JOIN gym_billingreceiptlink l ON l.Birl_ReceiptId = r.Bire_ReceiptId
+  LEFT JOIN gym_billingpayment p ON p.Bipy_PaymentId = l.Birl_PaymentId
+  WHERE r.Bire_BillNo = BillId AND r.Bire_TenantId = tenantId
+  GROUP BY r.Bire_ReceiptId ORDER BY r.Bire_ReceiptId;
+END$$
+
+DROP PROCEDURE IF EXISTS Gym_Billing_Receipt_Info_Get_ByReceiptId$$
+CREATE PROCEDURE Gym_Billing_Receipt_Info_Get_ByReceiptId(IN ReceiptId INT, IN tenantId INT)
+BEGIN
+  SELECT r.Bire_ReceiptId, r.Bire_BillNo, r.Bire_ReceiptNo, r.Bire_GeneratedNo, r.Bire_ReceiptDate, r.Bire_Comments, IFNULL(r.Bire_col1, 'active') AS Status,
+    p.Bipy_PaymentId, p.Bipy_AmountPaid, p.Bipy_PaymentType, p.Bipy_ChequeNo, p.Bipy_ChequeDate, p.Bipy_bankName, p.Bipy_ChequeStatus
+  FROM gym_billingreceipt r
+  JOIN gym_billingreceiptlink l ON l.Birl_ReceiptId = r.Bire_ReceiptId
+  JOIN gym_billingpayment p ON p.Bipy_PaymentId = l.Birl_PaymentId
+  WHERE r.Bire_ReceiptId = ReceiptId AND r.Bire_TenantId = tenantId ORDER BY p.Bipy_PaymentId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_billing_getPaymentInfo$$
+-- The payments of a bill (the invoice's payment lines).
+CREATE PROCEDURE gym_billing_getPaymentInfo(IN billingId INT, IN tenantId INT)
+BEGIN
+  SELECT p.Bipy_PaymentId, p.Bipy_PaymentType, p.Bipy_AmountPaid, r.Bire_Comments AS Bipy_Comments, p.Bipy_ChequeStatus AS Bipy_Status,
+    NULL AS Bipy_CreditCardType, NULL AS Bipy_AuthenticNo, p.Bipy_ChequeDate, p.Bipy_ChequeNo, p.Bipy_bankName, NULL AS Bipy_branchName,
+    l.Birl_ReceiptId AS Bire_ReceiptId
+  FROM gym_billingpayment p
+  LEFT JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+  LEFT JOIN gym_billingreceipt r ON r.Bire_ReceiptId = l.Birl_ReceiptId
+  WHERE p.Bipy_BillNo = billingId AND p.Bipy_tenantId = tenantId ORDER BY p.Bipy_PaymentId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_billing_getPaymentInfo_Single$$
+CREATE PROCEDURE gym_billing_getPaymentInfo_Single(IN billingId INT, IN paymentID INT)
+BEGIN
+  SELECT p.Bipy_PaymentId, p.Bipy_PaymentType, p.Bipy_AmountPaid, p.Bipy_ChequeStatus, p.Bipy_ChequeDate, p.Bipy_ChequeNo, p.Bipy_bankName
+  FROM gym_billingpayment p WHERE p.Bipy_BillNo = billingId AND p.Bipy_PaymentId = paymentID;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Get_ReceiptPaymentsByBillingId$$
+-- Each payment of a bill with its receipt.
+CREATE PROCEDURE Proc_Get_ReceiptPaymentsByBillingId(IN billID INT, IN tenantID INT)
+BEGIN
+  SELECT l.Birl_ReceiptId AS Bire_ReceiptId, p.Bipy_PaymentId AS PaymentId, p.Bipy_PaymentType, p.Bipy_AmountPaid, p.Bipy_ChequeStatus, r.Bire_col1
+  FROM gym_billingpayment p
+  JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+  JOIN gym_billingreceipt r ON r.Bire_ReceiptId = l.Birl_ReceiptId
+  WHERE p.Bipy_BillNo = billID AND p.Bipy_tenantId = tenantID ORDER BY p.Bipy_PaymentId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Get_ReceiptPaymentsBypaymentId$$
+CREATE PROCEDURE Proc_Get_ReceiptPaymentsBypaymentId(IN paymentId INT)
+BEGIN
+  SELECT l.Birl_ReceiptId AS Bire_ReceiptId, p.Bipy_PaymentId AS PaymentId, p.Bipy_BillNo, p.Bipy_PaymentType, p.Bipy_AmountPaid, p.Bipy_ChequeStatus
+  FROM gym_billingpayment p LEFT JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+  WHERE p.Bipy_PaymentId = paymentId;
+END$$
+
+DROP PROCEDURE IF EXISTS billing_Payment_Count$$
+-- The payments of a receipt of a bill (or of the whole bill when no receipt is given).
+CREATE PROCEDURE billing_Payment_Count(IN tenantId INT, IN receiptid INT, IN billNo INT)
+BEGIN
+  SELECT p.Bipy_PaymentId AS PaymentId, l.Birl_ReceiptId AS Bire_ReceiptId, p.Bipy_PaymentType, p.Bipy_AmountPaid, p.Bipy_ChequeStatus
+  FROM gym_billingpayment p JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+  WHERE p.Bipy_BillNo = billNo AND p.Bipy_tenantId = tenantId AND (receiptid IS NULL OR l.Birl_ReceiptId = receiptid)
+  ORDER BY p.Bipy_PaymentId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_billing_getBillingInfo_Invoice$$
+-- The invoice's bill, member and club columns (BillingBLL.Get_InvoiceDetailsById).
+CREATE PROCEDURE gym_billing_getBillingInfo_Invoice(IN BillId INT)
+BEGIN
+  SELECT t.tent_Timezone AS tent_timezone, b.Bill_TenantId AS Bill_TenantID, IFNULL(NULLIF(b.Bill_GeneratedNo, ''), b.Bill_No) AS BillNo,
+    DATE_FORMAT(b.Bill_CreatedDate, '%Y-%m-%d %H:%i:%s') AS PurchaseDate, b.Bill_CreatedBy, u.UserName AS BillCreatedBy,
+    IFNULL(ta.tent_Name, t.tent_Name) AS BillAtcenter, IFNULL(tf.tent_Name, t.tent_Name) AS Billforcenter, b.Bill_Balance AS BillBalance,
+    NULL AS TermsAndCondition, NULL AS comp_imglogo, m.meco_Commonid AS Meco_CommonId, m.meco_FirstName AS Meco_FirstName, m.meco_MiddleName,
+    m.meco_LastName, m.meco_EmailAddress AS EmailId, m.meco_MobileNo AS Meco_MobileNo, t.tent_Name AS HomeClub, CONCAT_WS(' ', m.meco_addressline1, m.meco_addressline2, m.meco_addressline3) AS MemberAddress,
+    NULL AS meco_addrFlatno, m.meco_bldngName AS meco_addrResi_building, NULL AS meco_addrlandMark, m.meco_addrLocatoin,
+    IFNULL(m.meco_addrCity, 0) AS meco_addrCity, IFNULL(m.meco_addrState, 0) AS meco_addrState, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry
+  FROM gym_billing b
+  JOIN tenant t ON t.tent_tenantId = b.Bill_TenantId
+  LEFT JOIN tenant ta ON ta.tent_tenantId = b.Bill_AtId
+  LEFT JOIN tenant tf ON tf.tent_tenantId = b.Bill_ForId
+  LEFT JOIN gym_memberCommon m ON m.meco_Commonid = b.Bill_MemberCommonID
+  LEFT JOIN Users u ON u.UserId = b.Bill_CreatedBy
+  WHERE b.Bill_BillingID = BillId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_billing_getProductInfo$$
+-- The products of a bill with their package and campaign names (NULL when sold alone).
+CREATE PROCEDURE gym_billing_getProductInfo(IN billingId INT, IN tenantId INT)
+BEGIN
+  SELECT p.Mepi_MemberProductInfoId AS mepi_memberproductinfoid, p.Mepi_ProductID AS Prod_productid, pr.prod_name AS Prod_name,
+    p.Mepi_Status AS mepi_Status, DATE_FORMAT(p.Mepi_ActivationDate, '%Y-%m-%d') AS mepi_ActivationDate,
+    DATE_FORMAT(p.Mepi_ExpiryDate, '%Y-%m-%d') AS mepi_ExpiryDate, IFNULL(p.Mepi_BaseCost, 0) AS mepi_BaseCost,
+    IFNULL(p.Mepi_DiscountAmount, 0) AS mepi_userDiscount, IFNULL(p.Mepi_ActualAmount, 0) AS mepi_ActualAmount,
+    NULLIF(p.Mepi_packageId, 0) AS pack_packageid, pk.pack_name AS Pack_Name, NULLIF(p.Mepi_CampaignID, 0) AS Camp_CampaignId, c.Camp_Name
+  FROM gym_billinglink l
+  JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  LEFT JOIN gym_product pr ON pr.prod_Id = p.Mepi_ProductID
+  LEFT JOIN gym_package pk ON pk.pack_packageid = p.Mepi_packageId
+  LEFT JOIN gym_campaign c ON c.Camp_CampaignId = p.Mepi_CampaignID
+  WHERE l.Libi_BillingId = billingId AND l.Libi_TenantId = tenantId ORDER BY p.Mepi_MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_billing_getAddtionalpaymet$$
+CREATE PROCEDURE gym_billing_getAddtionalpaymet(IN billingId INT, IN tenantId INT)
+BEGIN
+  SELECT a.Adpy_Id, a.adpy_Name, a.adpy_Type, a.adpy_Amount, a.adpy_DiscountAmount, a.adpy_status
+  FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = billingId AND a.adpy_tenantid = tenantId ORDER BY a.Adpy_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS GetMembershipStatus_FromBillId$$
+-- The memberships of a bill (of the member, when given) with their status.
+CREATE PROCEDURE GetMembershipStatus_FromBillId(IN tenantId INT, IN billid INT, IN memberid INT)
+BEGIN
+  SELECT p.Mepi_MemberProductInfoId, p.Mepi_ProductID, p.Mepi_Status, p.Mepi_ActivationDate, p.Mepi_ExpiryDate, b.Bill_Status AS BillStatus
+  FROM gym_billinglink l
+  JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  JOIN gym_billing b ON b.Bill_BillingID = l.Libi_BillingId
+  WHERE l.Libi_BillingId = billid AND (tenantId IS NULL OR l.Libi_TenantId = tenantId) AND (memberid IS NULL OR p.Mepi_MemberId = memberid)
+  ORDER BY p.Mepi_MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_get_membership_by_billid$$
+CREATE PROCEDURE proc_get_membership_by_billid(IN billingId INT, IN tenantid INT)
+BEGIN
+  CALL GetMembershipStatus_FromBillId(tenantid, billingId, NULL);
+END$$
+
+DROP PROCEDURE IF EXISTS getTransferDetailsByBillId$$
+-- The memberships of a bill that were transferred (Mepi_Status 2).
+CREATE PROCEDURE getTransferDetailsByBillId(IN tenantId INT, IN billId INT)
+BEGIN
+  SELECT p.Mepi_MemberProductInfoId, p.Mepi_MemberId, p.Mepi_ProductID, p.Mepi_ActivationDate, p.Mepi_ExpiryDate, p.Mepi_Status
+  FROM gym_billinglink l JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  WHERE l.Libi_BillingId = billId AND l.Libi_TenantId = tenantId AND p.Mepi_Status = 2;
+END$$
+
+DROP PROCEDURE IF EXISTS BillTransactionHistory$$
+-- The latest entries of a bill's debit/credit history (count NULL = all).
+CREATE PROCEDURE BillTransactionHistory(IN billingId INT, IN `count` INT)
+BEGIN
+  DECLARE n INT DEFAULT IFNULL(`count`, 2147483647);
+  SELECT t.BillTransactionId, t.BillId, t.ReceiptId, t.RecordId, t.Paymentmode, t.Credit, t.Debit, t.RecordType, t.Description,
+    t.PaymentStatus, t.Pagename, t.CreatedDate, t.CreatedBy
+  FROM gym_billtransaction t WHERE t.BillId = billingId
+  ORDER BY t.BillTransactionId DESC LIMIT n;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getBillingDetailsForSms$$
+-- What a bill's SMS tells the member: name, mobile, bill number, amount, paid and balance.
+CREATE PROCEDURE proc_getBillingDetailsForSms(IN bill_billingId INT, IN bill_tenantId INT)
+BEGIN
+  SELECT m.meco_Commonid, m.meco_FirstName AS FirstName, m.meco_LastName AS LastName, m.meco_MobileNo AS MobileNo,
+    IFNULL(NULLIF(b.Bill_GeneratedNo, ''), b.Bill_No) AS BillNo, b.Bill_Amount + b.Bill_AdditionalAmount AS BillAmount,
+    b.Bill_Amount + b.Bill_AdditionalAmount - b.Bill_Balance AS PaidAmount, b.Bill_Balance AS BalanceAmount, t.tent_Name AS ClubName
+  FROM gym_billing b
+  JOIN gym_memberCommon m ON m.meco_Commonid = b.Bill_MemberCommonID
+  LEFT JOIN tenant t ON t.tent_tenantId = b.Bill_TenantId
+  WHERE b.Bill_BillingID = bill_billingId AND b.Bill_TenantId = bill_tenantId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetCorporateMembershipData$$
+-- A corporate bill's membership line (first result) and the members it covers (second result).
+CREATE PROCEDURE Proc_GetCorporateMembershipData(IN billid INT, IN tenantid INT)
+BEGIN
+  SELECT pr.prod_name, DATE_FORMAT(p.Mepi_ActivationDate, '%d-%b-%Y') AS mepi_activationdate, DATE_FORMAT(p.Mepi_ExpiryDate, '%d-%b-%Y') AS mepi_expirydate,
+    IFNULL(p.Mepi_BaseCost, 0) AS mepi_BaseCost, IFNULL(p.Mepi_DiscountAmount, 0) AS mepi_userDiscount, IFNULL(p.Mepi_ActualAmount, 0) AS mepi_ActualAmount
+  FROM gym_billinglink l
+  JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  LEFT JOIN gym_product pr ON pr.prod_Id = p.Mepi_ProductID
+  WHERE l.Libi_BillingId = billid AND l.Libi_TenantId = tenantid ORDER BY p.Mepi_MemberProductInfoId LIMIT 1;
+  SELECT DISTINCT m.meco_Commonid AS meco_commonid, CONCAT_WS(' ', m.meco_FirstName, m.meco_LastName) AS MemberName, NULL AS img,
+    DATE_FORMAT(p.Mepi_CreatedDate, '%d-%b-%Y') AS AddedOn
+  FROM gym_billinglink l
+  JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  JOIN gym_memberCommon m ON m.meco_Commonid = p.Mepi_MemberId
+  WHERE l.Libi_BillingId = billid AND l.Libi_TenantId = tenantid ORDER BY m.meco_Commonid;
+END$$
+
+DELIMITER ;
