@@ -517,7 +517,7 @@ namespace PRITANIX
                 // receiptId is passed as text, not converted to int.
                 objParam[3] = new MySql.Data.MySqlClient.MySqlParameter("@receiptid", !string.IsNullOrEmpty(receiptId) ? receiptId : (object)DBNull.Value);
 
-                objParam[4] = new MySql.Data.MySqlClient.MySqlParameter("@membercontractid", Common.ToDateTime(DateTime.Now));
+                objParam[4] = new MySql.Data.MySqlClient.MySqlParameter("@membercontractid", string.IsNullOrEmpty(membercontractid) ? (object)DBNull.Value : Convert.ToInt32(membercontractid));
 
                 objParam[5] = new MySql.Data.MySqlClient.MySqlParameter("@nextinstallmentDate", Convert.ToDateTime(nextinstallmentDate));
 

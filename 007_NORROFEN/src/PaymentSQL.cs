@@ -612,7 +612,7 @@ namespace NORROFEN
 
 
 
-        public static string S_PROC_CANCEL_SINGLE_PAYMENT = "Cancel single payment";
+        public static string S_PROC_CANCEL_SINGLE_PAYMENT = "`Cancel single payment`";
         /// <summary>
         /// The rethrow resets the stack trace to this method. Callers still receive the exception
         /// and must roll back trans themselves.

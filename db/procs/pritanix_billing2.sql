@@ -222,4 +222,116 @@ BEGIN
   WHERE l.Libi_BillingId = billid AND l.Libi_TenantId = tenantid ORDER BY m.meco_Commonid;
 END$$
 
+DROP PROCEDURE IF EXISTS proc_CancelBill$$
+-- Cancels a bill: its memberships (status 7), receipts ('cancel') and payments, the member's
+-- balance it carried and, when Cancelcontract says so, the member's contract. A bill dated in a
+-- closed accounting month, or one already cancelled, is refused.
+CREATE PROCEDURE proc_CancelBill(IN billingId INT, IN tenantid INT, IN userid INT, IN Comments VARCHAR(1000), IN CurrentDate VARCHAR(30),
+  IN Cancelcontract VARCHAR(20), IN membercontractid INT, IN membercommonId INT)
+BEGIN
+  DECLARE billdate DATETIME;
+  DECLARE status VARCHAR(20);
+  DECLARE balance DECIMAL(18,2);
+  DECLARE stamp DATETIME DEFAULT STR_TO_DATE(CurrentDate, '%d-%b-%Y %H:%i:%s');
+  SELECT b.Bill_CreatedDate, b.Bill_Status, b.Bill_Balance INTO billdate, status, balance
+  FROM gym_billing b WHERE b.Bill_BillingID = billingId AND b.Bill_TenantId = tenantid;
+  IF EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = tenantid AND c.rcp_Month = MONTH(billdate) AND c.rcp_Year = YEAR(billdate)) THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Accounting period closed for the selected invoice date.';
+  END IF;
+  IF LOWER(status) = 'cancelled' THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'this bill already cancelled';
+  END IF;
+  UPDATE gym_memberproductinfo p JOIN gym_billinglink l ON l.Libi_memberProductInfoId = p.Mepi_MemberProductInfoId
+  SET p.Mepi_Status = 7 WHERE l.Libi_BillingId = billingId;
+  UPDATE gym_billingreceipt r SET r.Bire_col1 = 'cancel' WHERE r.Bire_BillNo = billingId;
+  UPDATE gym_billingpayment p SET p.Bipy_ChequeStatus = 'Cancelled' WHERE p.Bipy_BillNo = billingId;
+  UPDATE gym_memberCommon m SET m.meco_Balance = m.meco_Balance - IFNULL(balance, 0) WHERE m.meco_Commonid = membercommonId;
+  IF LOWER(IFNULL(Cancelcontract, '')) IN ('yes', 'true', '1') AND membercontractid > 0 THEN
+    UPDATE gym_membercontract c SET c.Status = 'cancelled', c.CancelledDate = stamp, c.CancelledBy = userid, c.UpdatedDate = stamp
+    WHERE c.MemberContractid = membercontractid;
+  END IF;
+  UPDATE gym_billing b SET b.Bill_Status = 'Cancelled', b.Bill_Balance = 0, b.Bill_CancelComments = Comments, b.Bill_CancelledBy = userid,
+    b.Bill_CancelledDate = stamp
+  WHERE b.Bill_BillingID = billingId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_CancelFreezeoncancelbill$$
+-- Cancels the freezes sold on a bill: each frozen membership gets its frozen days back off its
+-- expiry and is active again. Returns the freezes cancelled.
+CREATE PROCEDURE Proc_CancelFreezeoncancelbill(IN Billid INT, IN Tenantid INT, IN userid INT, IN `comment` VARCHAR(1000), IN currentDate DATETIME)
+BEGIN
+  UPDATE gym_memberproductinfo p JOIN MemberProduct_Freeze f ON f.MemberProductInfoId = p.Mepi_MemberProductInfoId
+  SET p.Mepi_ExpiryDate = DATE_SUB(p.Mepi_ExpiryDate, INTERVAL DATEDIFF(f.FreezToDate, f.FreezFromDate) + 1 DAY),
+    p.Mepi_Status = IF(p.Mepi_Status = 3, 1, p.Mepi_Status)
+  WHERE f.BillId = Billid AND f.TenantId = Tenantid AND IFNULL(f.Status, '') <> 'Cancelled';
+  UPDATE MemberProduct_Freeze f SET f.Status = 'Cancelled', f.Comments = `comment`, f.UpdatedBy = userid, f.UpdatedDate = currentDate
+  WHERE f.BillId = Billid AND f.TenantId = Tenantid AND IFNULL(f.Status, '') <> 'Cancelled';
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_getbillcreatedbydaemon$$
+-- The bill when it is an instalment bill of the member's contract.
+CREATE PROCEDURE Proc_getbillcreatedbydaemon(IN Billid INT, IN TenantId INT, IN MemContractId INT, IN MemberId INT)
+BEGIN
+  SELECT b.Bill_BillingID, b.Bill_ContractID, b.Bill_Status, b.Bill_CreatedDate, b.Bill_Balance
+  FROM gym_billing b
+  WHERE b.Bill_BillingID = Billid AND b.Bill_TenantId = TenantId AND b.Bill_ContractID = MemContractId AND b.Bill_MemberCommonID = MemberId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_CancelRecurringContract$$
+-- Cancels the member's recurring contract; returns the rows changed.
+CREATE PROCEDURE Proc_CancelRecurringContract(IN Billid INT, IN TenantId INT, IN MemContractId INT, IN MemberId INT)
+BEGIN
+  UPDATE gym_membercontract c SET c.Status = 'cancelled', c.CancelledDate = NOW(), c.UpdatedDate = NOW()
+  WHERE c.MemberContractid = MemContractId AND c.MemberId = MemberId AND c.Tenantid = TenantId AND c.Status <> 'cancelled';
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_getmembercontractcontract$$
+CREATE PROCEDURE proc_getmembercontractcontract(IN Membercontractid INT, IN Tenantid INT)
+BEGIN
+  SELECT c.* FROM gym_membercontract c WHERE c.MemberContractid = Membercontractid AND c.Tenantid = Tenantid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_AvoidcancelreceiptofadvancepaymentcontractbyBillingid$$
+-- The bill's contract (first result) and the contract's other bills dated after today (second).
+CREATE PROCEDURE Proc_AvoidcancelreceiptofadvancepaymentcontractbyBillingid(IN Tenantid INT, IN memberid INT, IN Billid INT,
+  IN membercontractid INT, IN Todaydate VARCHAR(30))
+BEGIN
+  SELECT c.* FROM gym_membercontract c WHERE c.MemberContractid = membercontractid AND c.MemberId = memberid AND c.Tenantid = Tenantid;
+  SELECT b.Bill_BillingID, b.Bill_Status, b.Bill_CreatedDate FROM gym_billing b
+  WHERE b.Bill_ContractID = membercontractid AND b.Bill_BillingID <> Billid AND b.Bill_CreatedDate > STR_TO_DATE(Todaydate, '%d-%b-%Y %H:%i:%s');
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_setNextinstallmentdate$$
+-- Moves the contract's next instalment date (the cancelled instalment's bill is left as it is).
+CREATE PROCEDURE Proc_setNextinstallmentdate(IN Tenantid INT, IN memberid INT, IN Billid INT, IN receiptid VARCHAR(20), IN membercontractid INT,
+  IN nextinstallmentDate DATETIME, IN cancelledby INT, IN Cancelleddate DATETIME)
+BEGIN
+  UPDATE gym_membercontract c SET c.NextInstallmentDate = nextinstallmentDate, c.UpdatedDate = Cancelleddate
+  WHERE c.MemberContractid = membercontractid AND c.MemberId = memberid AND c.Tenantid = Tenantid;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS `Cancel single payment`$$
+-- Cancels one payment of a receipt: the bill and the member owe its amount again, and the receipt
+-- is cancelled once none of its payments stands. Returns the payments cancelled.
+CREATE PROCEDURE `Cancel single payment`(IN billing INT, IN receiptid INT, IN paymentId INT, IN tenantid INT)
+BEGIN
+  DECLARE amount DECIMAL(18,2);
+  DECLARE member INT;
+  SELECT p.Bipy_AmountPaid INTO amount FROM gym_billingpayment p
+  WHERE p.Bipy_PaymentId = paymentId AND p.Bipy_BillNo = billing AND p.Bipy_tenantId = tenantid AND IFNULL(p.Bipy_ChequeStatus, '') <> 'Cancelled';
+  IF amount IS NOT NULL THEN
+    UPDATE gym_billingpayment p SET p.Bipy_ChequeStatus = 'Cancelled' WHERE p.Bipy_PaymentId = paymentId;
+    UPDATE gym_billing b SET b.Bill_Balance = b.Bill_Balance + amount WHERE b.Bill_BillingID = billing;
+    SELECT b.Bill_MemberCommonID INTO member FROM gym_billing b WHERE b.Bill_BillingID = billing;
+    UPDATE gym_memberCommon m SET m.meco_Balance = m.meco_Balance + amount WHERE m.meco_Commonid = member;
+    UPDATE gym_billingreceipt r SET r.Bire_col1 = 'cancel'
+    WHERE r.Bire_ReceiptId = receiptid AND NOT EXISTS (SELECT 1 FROM gym_billingreceiptlink l JOIN gym_billingpayment p ON p.Bipy_PaymentId = l.Birl_PaymentId
+      WHERE l.Birl_ReceiptId = receiptid AND IFNULL(p.Bipy_ChequeStatus, '') <> 'Cancelled');
+  END IF;
+  SELECT IF(amount IS NULL, 0, 1);
+END$$
+
 DELIMITER ;
