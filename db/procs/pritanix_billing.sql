@@ -214,10 +214,12 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Gym_MemberCommon_Get_Data$$
-CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN p_memberid INT, IN p_tenantid INT)
+-- Balance: the member's prepaid wallet.
+CREATE PROCEDURE Gym_MemberCommon_Get_Data(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
-  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState
-  FROM gym_memberCommon m WHERE m.meco_Commonid = p_memberid;
+  SELECT m.meco_Commonid, m.meco_FirstName, m.meco_LastName, IFNULL(m.meco_addrCountry, 0) AS meco_addrCountry, IFNULL(m.meco_addrState, 0) AS meco_addrState,
+    m.meco_PrepaidBalance AS Balance
+  FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
 END$$
 
 DROP PROCEDURE IF EXISTS proc_GetTenant_ById$$

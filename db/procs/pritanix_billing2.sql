@@ -334,4 +334,71 @@ BEGIN
   SELECT IF(amount IS NULL, 0, 1);
 END$$
 
+DROP PROCEDURE IF EXISTS proc_update_gym_membercommon_balance$$
+-- Adds to (credit) or takes from (debit) the member's prepaid wallet; returns the rows changed.
+CREATE PROCEDURE proc_update_gym_membercommon_balance(IN meco_commonid INT, IN tenantid INT, IN tran_type VARCHAR(10), IN amount DECIMAL(18,2))
+BEGIN
+  UPDATE gym_memberCommon m SET m.meco_PrepaidBalance = m.meco_PrepaidBalance + IF(LOWER(tran_type) = 'debit', -amount, amount)
+  WHERE m.meco_Commonid = meco_commonid;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_prepaid_deposit_amount_transaction_insert$$
+-- One wallet movement written by Payment (CreatedDate as dd-MMM-yyyy HH:mm:ss text); returns its id.
+CREATE PROCEDURE proc_prepaid_deposit_amount_transaction_insert(IN TenantId INT, IN MemberId INT, IN CreatedBy INT, IN ReceiptId INT, IN Amount DECIMAL(18,2),
+  IN Paymentid INT, IN Paymentmode VARCHAR(50), IN status VARCHAR(20), IN trantype VARCHAR(10), IN BillId INT, IN CompanyId INT, IN CreatedDate VARCHAR(30),
+  IN TranDis VARCHAR(1000), IN membercontractid DECIMAL(18,0))
+BEGIN
+  INSERT INTO gym_prepaiddeposittransaction (TenantId, MemberId, ReceiptId, PaymentId, BillId, PaymentType, Status, TranType, Credit, Debit, CompanyId,
+    CreatedBy, CreatedDate, TranDisc, MemberContractId)
+  VALUES (TenantId, MemberId, ReceiptId, Paymentid, BillId, Paymentmode, status, LOWER(trantype), IF(LOWER(trantype) = 'debit', 0, Amount),
+    IF(LOWER(trantype) = 'debit', Amount, 0), CompanyId, CreatedBy, STR_TO_DATE(CreatedDate, '%d-%b-%Y %H:%i:%s'), TranDis, membercontractid);
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS gym_prepaiddeposittransaction_insert$$
+-- One wallet movement written by the billing classes (ClsMemberBilling.Save_Prepaid_Amount_Deposit_Transaction).
+CREATE PROCEDURE gym_prepaiddeposittransaction_insert(IN TenantId INT, IN MemberId INT, IN Amount DECIMAL(18,2), IN ReceiptId INT, IN PaymentId INT,
+  IN PaymentType VARCHAR(50), IN Status VARCHAR(20), IN TransactionType VARCHAR(10), IN BillingId INT, IN CompanyId INT, IN CreatedDate DATETIME,
+  IN Comments VARCHAR(1000), IN MemberContractId INT)
+BEGIN
+  INSERT INTO gym_prepaiddeposittransaction (TenantId, MemberId, ReceiptId, PaymentId, BillId, PaymentType, Status, TranType, Credit, Debit, CompanyId,
+    CreatedDate, TranDisc, MemberContractId)
+  VALUES (TenantId, MemberId, ReceiptId, PaymentId, BillingId, PaymentType, Status, LOWER(TransactionType), IF(LOWER(TransactionType) = 'debit', 0, Amount),
+    IF(LOWER(TransactionType) = 'debit', Amount, 0), CompanyId, CreatedDate, Comments, MemberContractId);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_PrepaidBillingInfoByBillId$$
+-- What cancelling a bill does to the wallet. A bill that sold a prepaid deposit gives three results:
+-- its deposits (bill_balance = what it put in the wallet), the bill with its payment, the wallet.
+-- Any other bill gives four: its spends from the wallet (bill_balance = their total), the bill with
+-- its prepaid payments, the wallet, the bill's receipts.
+CREATE PROCEDURE Proc_PrepaidBillingInfoByBillId(IN billid INT, IN memberid INT, IN tenantid INT)
+BEGIN
+  IF EXISTS (SELECT 1 FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = billid AND LOWER(a.adpy_Name) = 'prepaid deposit amount') THEN
+    SELECT t.Credit AS credit, t.PaymentId, t.TranDisc, t.ReceiptId AS Bire_ReceiptId,
+      (SELECT SUM(x.Credit) FROM gym_prepaiddeposittransaction x WHERE x.BillId = billid AND x.TranType = 'credit') AS bill_balance
+    FROM gym_prepaiddeposittransaction t WHERE t.BillId = billid AND t.MemberId = memberid AND t.TranType = 'credit' ORDER BY t.pdt_Id;
+    SELECT b.Bill_Status, a.adpy_Name AS adpy_name, p.Bipy_PaymentType, p.Bipy_ChequeStatus, l.Birl_ReceiptId AS Bire_ReceiptId
+    FROM gym_billing b
+    JOIN gym_billingadditionalpayment a ON a.adpy_fkBillId = b.Bill_BillingID
+    JOIN gym_billingpayment p ON p.Bipy_BillNo = b.Bill_BillingID
+    LEFT JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+    WHERE b.Bill_BillingID = billid;
+    SELECT m.meco_PrepaidBalance AS Balance FROM gym_memberCommon m WHERE m.meco_Commonid = memberid;
+  ELSE
+    SELECT t.Debit AS debit, t.PaymentId, t.TranDisc, t.ReceiptId AS Bire_ReceiptId,
+      (SELECT SUM(x.Debit) FROM gym_prepaiddeposittransaction x WHERE x.BillId = billid AND x.TranType = 'debit') AS bill_balance
+    FROM gym_prepaiddeposittransaction t WHERE t.BillId = billid AND t.MemberId = memberid AND t.TranType = 'debit' ORDER BY t.pdt_Id;
+    SELECT b.Bill_Status AS bill_status, r.Bire_col1 AS bire_col1, p.Bipy_PaymentType, r.Bire_ReceiptId
+    FROM gym_billing b
+    JOIN gym_billingpayment p ON p.Bipy_BillNo = b.Bill_BillingID
+    JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId
+    JOIN gym_billingreceipt r ON r.Bire_ReceiptId = l.Birl_ReceiptId
+    WHERE b.Bill_BillingID = billid AND LOWER(p.Bipy_PaymentType) = 'prepaid';
+    SELECT m.meco_PrepaidBalance AS Balance FROM gym_memberCommon m WHERE m.meco_Commonid = memberid;
+    SELECT r.Bire_ReceiptId, r.Bire_col1 FROM gym_billingreceipt r WHERE r.Bire_BillNo = billid;
+  END IF;
+END$$
+
 DELIMITER ;

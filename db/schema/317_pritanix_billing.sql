@@ -23,3 +23,27 @@ ALTER TABLE MemberProduct_Freeze ADD COLUMN IF NOT EXISTS Status VARCHAR(20) NUL
 ALTER TABLE MemberProduct_Freeze ADD COLUMN IF NOT EXISTS Comments VARCHAR(1000) NULL;
 ALTER TABLE MemberProduct_Freeze ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
 ALTER TABLE MemberProduct_Freeze ADD COLUMN IF NOT EXISTS UpdatedDate DATETIME NULL;
+
+-- The member's prepaid wallet (digital wallet) balance, apart from meco_Balance (what the member owes
+-- on bills), and each deposit (credit) or spend (debit) of it.
+ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_PrepaidBalance DECIMAL(18,2) NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS gym_prepaiddeposittransaction (
+  pdt_Id INT AUTO_INCREMENT PRIMARY KEY,
+  TenantId INT NULL,
+  MemberId INT NOT NULL,
+  ReceiptId INT NULL,
+  PaymentId INT NULL,
+  BillId INT NULL,
+  PaymentType VARCHAR(50) NULL,
+  Status VARCHAR(20) NULL,
+  TranType VARCHAR(10) NOT NULL,
+  Credit DECIMAL(18,2) NOT NULL DEFAULT 0,
+  Debit DECIMAL(18,2) NOT NULL DEFAULT 0,
+  CompanyId INT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL,
+  TranDisc VARCHAR(1000) NULL,
+  MemberContractId INT NULL,
+  KEY ix_pdt_member (MemberId),
+  KEY ix_pdt_bill (BillId)
+);
