@@ -307,7 +307,7 @@ namespace PRITANIX
 
                 if (result > 0)
                 {
-                    Common.UpdateBalance_InMemberEnrollment(null, memberId);
+                    Common.UpdateBalance_InMemberEnrollment(tran, memberId);
                     Common.UpdateBalanceInBilling(tran, Convert.ToInt32(billId));
                     Common.FunUpdateMemberStatus(memberId, tran);
                     //make a entry in BillingTransaction in case of writeoffcancel

@@ -266,19 +266,21 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_UpdateBalanceInBilling$$
--- A bill's balance: its amount and extra charges less the payments on it that are not bounced or cancelled.
+-- A bill's balance: its amount and extra charges less the payments on it that are not bounced or
+-- cancelled and less the amounts written off (BillingReceipt_WriteOffBLL).
 CREATE PROCEDURE Proc_UpdateBalanceInBilling(IN BillingId INT)
 BEGIN
   UPDATE gym_billing b SET b.Bill_Balance = b.Bill_Amount + b.Bill_AdditionalAmount -
     (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p WHERE p.Bipy_BillNo = b.Bill_BillingID
        AND LOWER(IFNULL(p.Bipy_ChequeStatus, '')) NOT IN ('bounced', 'cancelled'))
+    - (SELECT IFNULL(SUM(w.Amt), 0) FROM All_billingReceipt_WriteOff w WHERE w.Billingid = b.Bill_BillingID AND w.Status = 'allowed')
   WHERE b.Bill_BillingID = BillingId;
   SELECT ROW_COUNT();
 END$$
 
 DROP PROCEDURE IF EXISTS UpdateBalance_InMemberEnrollment$$
 -- The member's outstanding balance: what his bills (cancelled ones aside) charge less the payments
--- on them that are not bounced or cancelled.
+-- on them that are not bounced or cancelled and less the amounts written off.
 CREATE PROCEDURE UpdateBalance_InMemberEnrollment(IN MemberId INT)
 BEGIN
   UPDATE gym_memberCommon m SET m.meco_Balance =
@@ -287,6 +289,8 @@ BEGIN
     - (SELECT IFNULL(SUM(p.Bipy_AmountPaid), 0) FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
       WHERE b.Bill_MemberCommonID = m.meco_Commonid AND IFNULL(b.Bill_Status, '') <> 'Cancelled'
         AND LOWER(IFNULL(p.Bipy_ChequeStatus, '')) NOT IN ('bounced', 'cancelled'))
+    - (SELECT IFNULL(SUM(w.Amt), 0) FROM All_billingReceipt_WriteOff w JOIN gym_billing b ON b.Bill_BillingID = w.Billingid
+      WHERE b.Bill_MemberCommonID = m.meco_Commonid AND IFNULL(b.Bill_Status, '') <> 'Cancelled' AND w.Status = 'allowed')
   WHERE m.meco_Commonid = MemberId;
 END$$
 

@@ -401,4 +401,52 @@ BEGIN
   END IF;
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_Billing_ClubAccess$$
+-- Whether the user may work on the bill (first column: 1 when the bill is of the user's club or the
+-- user has an access template at the bill's club) and whether that club is open (second: 1).
+CREATE PROCEDURE Proc_Billing_ClubAccess(IN billind INT, IN Tenantid INT, IN Userid INT)
+BEGIN
+  SELECT IF(b.Bill_TenantId = Tenantid OR EXISTS (SELECT 1 FROM UserAccessTemplate u WHERE u.UserId = Userid AND u.TenantId = b.Bill_TenantId), 1, 0) AS HasAccess,
+    IF(t.tent_tenantId IS NULL, 0, 1) AS IsActive
+  FROM gym_billing b LEFT JOIN tenant t ON t.tent_tenantId = b.Bill_TenantId
+  WHERE b.Bill_BillingID = billind;
+END$$
+
+DROP PROCEDURE IF EXISTS Billing_PaymentInfo_ByBillingId$$
+-- A bill of the member with what is left to pay on it (Balance).
+CREATE PROCEDURE Billing_PaymentInfo_ByBillingId(IN tenantid INT, IN memberId INT, IN bill_id INT)
+BEGIN
+  SELECT b.Bill_BillingID, IFNULL(NULLIF(b.Bill_GeneratedNo, ''), b.Bill_No) AS BillNo, b.Bill_Amount + b.Bill_AdditionalAmount AS BillAmount,
+    b.Bill_Balance AS Balance, b.Bill_Status, b.Bill_CreatedDate
+  FROM gym_billing b WHERE b.Bill_BillingID = bill_id AND b.Bill_MemberCommonID = memberId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_billingReceipt_WriteOff_insert$$
+CREATE PROCEDURE proc_billingReceipt_WriteOff_insert(IN Amt DECIMAL(18,2), IN Billingid INT, IN Tenantid INT, IN memberid INT, IN Status VARCHAR(20),
+  IN WriteOffCreationReason VARCHAR(500), IN CreatedBy INT, IN CreatedDate DATETIME, IN WriteOffComment VARCHAR(1000))
+BEGIN
+  INSERT INTO All_billingReceipt_WriteOff (Amt, Billingid, Tenantid, memberid, Status, WriteOffCreationReason, CreatedBy, CreatedDate, WriteOffComment)
+  VALUES (Amt, Billingid, Tenantid, memberid, Status, WriteOffCreationReason, CreatedBy, CreatedDate, WriteOffComment);
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_BillingReceipt_WriteOff_Getall$$
+-- The write-offs of a tenant, of a bill or the one given (a NULL or empty filter takes all).
+CREATE PROCEDURE Proc_BillingReceipt_WriteOff_Getall(IN id VARCHAR(20), IN billid VARCHAR(20), IN tenantid VARCHAR(20))
+BEGIN
+  SELECT w.* FROM All_billingReceipt_WriteOff w
+  WHERE (IFNULL(id, '') = '' OR w.ID = id) AND (IFNULL(billid, '') = '' OR w.Billingid = billid) AND (IFNULL(tenantid, '') = '' OR w.Tenantid = tenantid)
+  ORDER BY w.ID;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_billingReceipt_WriteOff_update$$
+-- Cancels (or re-allows) a write-off (UpdatedDate as dd-MMM-yyyy text).
+CREATE PROCEDURE proc_billingReceipt_WriteOff_update(IN ID INT, IN Tenantid INT, IN Status VARCHAR(20), IN WriteOffCancellationReason VARCHAR(500),
+  IN UpdatedBy INT, IN UpdatedDate VARCHAR(30))
+BEGIN
+  UPDATE All_billingReceipt_WriteOff w SET w.Status = Status, w.WriteOffCancellationReason = WriteOffCancellationReason, w.UpdatedBy = UpdatedBy,
+    w.UpdatedDate = STR_TO_DATE(UpdatedDate, '%d-%b-%Y')
+  WHERE w.ID = ID AND w.Tenantid = Tenantid;
+END$$
+
 DELIMITER ;

@@ -47,3 +47,21 @@ CREATE TABLE IF NOT EXISTS gym_prepaiddeposittransaction (
   KEY ix_pdt_member (MemberId),
   KEY ix_pdt_bill (BillId)
 );
+
+-- Amounts of a bill written off (Status 'allowed'; 'cancelled' once the write-off is cancelled).
+CREATE TABLE IF NOT EXISTS All_billingReceipt_WriteOff (
+  ID INT AUTO_INCREMENT PRIMARY KEY,
+  Amt DECIMAL(18,2) NOT NULL,
+  Billingid INT NOT NULL,
+  Tenantid INT NOT NULL,
+  memberid INT NULL,
+  Status VARCHAR(20) NOT NULL,
+  WriteOffCreationReason VARCHAR(500) NULL,
+  WriteOffComment VARCHAR(1000) NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL,
+  WriteOffCancellationReason VARCHAR(500) NULL,
+  UpdatedBy INT NULL,
+  UpdatedDate DATETIME NULL,
+  KEY ix_writeoff_bill (Billingid)
+);
