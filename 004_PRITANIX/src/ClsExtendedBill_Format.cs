@@ -61,7 +61,6 @@ namespace PRITANIX
                     {
                         dt = SqlHelper.ExecuteDataset(_tran, "GetNextNumberForPayments", param).Tables[0];
                     }
-                    dt = ClsMemberBilling.GetNextNumberForReceiptMaster(param);
                     iNextGeneratedNumber = Convert.ToInt32(dt.Rows[0][0]);
                     break;
                 case "receipt":

@@ -449,4 +449,34 @@ BEGIN
   WHERE w.ID = ID AND w.Tenantid = Tenantid;
 END$$
 
+DROP PROCEDURE IF EXISTS GetNextNumberForBills$$
+-- The next bill number of the tenant, read inside the bill's transaction: in the financial year that
+-- starts on `date` (regular format) or, with no `date`, in the month of FormatStartdate (extended
+-- format, whose numbers carry the month).
+CREATE PROCEDURE GetNextNumberForBills(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
+BEGIN
+  DECLARE fromdate DATETIME DEFAULT IFNULL(`date`, DATE_FORMAT(FormatStartdate, '%Y-%m-01'));
+  DECLARE todate DATETIME DEFAULT IF(`date` IS NULL, DATE_ADD(fromdate, INTERVAL 1 MONTH), DATE_ADD(fromdate, INTERVAL 1 YEAR));
+  SELECT COUNT(*) + 1 AS NextNumber FROM gym_billing b WHERE b.Bill_TenantId = tenantid AND b.Bill_CreatedDate >= fromdate AND b.Bill_CreatedDate < todate;
+END$$
+
+DROP PROCEDURE IF EXISTS GetNextNumberForPayments$$
+-- The next receipt number (as GetNextNumberForBills).
+CREATE PROCEDURE GetNextNumberForPayments(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
+BEGIN
+  DECLARE fromdate DATETIME DEFAULT IFNULL(`date`, DATE_FORMAT(FormatStartdate, '%Y-%m-01'));
+  DECLARE todate DATETIME DEFAULT IF(`date` IS NULL, DATE_ADD(fromdate, INTERVAL 1 MONTH), DATE_ADD(fromdate, INTERVAL 1 YEAR));
+  SELECT COUNT(*) + 1 AS NextNumber FROM gym_billingreceipt r WHERE r.Bire_TenantId = tenantid AND r.Bire_ReceiptDate >= fromdate AND r.Bire_ReceiptDate < todate;
+END$$
+
+DROP PROCEDURE IF EXISTS GetNextNumberForReceiptLink$$
+-- The next payment (receipt line) number (as GetNextNumberForBills).
+CREATE PROCEDURE GetNextNumberForReceiptLink(IN FormatStartdate DATETIME, IN `date` DATETIME, IN tenantid INT, IN `Type` TINYINT, IN clubid INT)
+BEGIN
+  DECLARE fromdate DATETIME DEFAULT IFNULL(`date`, DATE_FORMAT(FormatStartdate, '%Y-%m-01'));
+  DECLARE todate DATETIME DEFAULT IF(`date` IS NULL, DATE_ADD(fromdate, INTERVAL 1 MONTH), DATE_ADD(fromdate, INTERVAL 1 YEAR));
+  SELECT COUNT(*) + 1 AS NextNumber FROM gym_billingpayment p JOIN gym_billing b ON b.Bill_BillingID = p.Bipy_BillNo
+  WHERE p.Bipy_tenantId = tenantid AND b.Bill_CreatedDate >= fromdate AND b.Bill_CreatedDate < todate;
+END$$
+
 DELIMITER ;
