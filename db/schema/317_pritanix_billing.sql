@@ -65,3 +65,29 @@ CREATE TABLE IF NOT EXISTS All_billingReceipt_WriteOff (
   UpdatedDate DATETIME NULL,
   KEY ix_writeoff_bill (Billingid)
 );
+
+-- Taxes a club charges (purchase.GetTaxDetails).
+CREATE TABLE IF NOT EXISTS gym_taxmaster (
+  tax_Id INT AUTO_INCREMENT PRIMARY KEY,
+  tax_CompanyId INT NULL,
+  tax_TenantId INT NOT NULL,
+  tax_Name VARCHAR(100) NOT NULL,
+  tax_Percent DECIMAL(9,4) NOT NULL DEFAULT 0,
+  tax_Status TINYINT NOT NULL DEFAULT 1
+);
+
+-- Groups of members sharing one contract (a family or corporate contract), named per club.
+CREATE TABLE IF NOT EXISTS gym_contractgroup (
+  cg_Id INT AUTO_INCREMENT PRIMARY KEY,
+  TenantId INT NOT NULL,
+  BillingId INT NULL,
+  GroupName VARCHAR(200) NOT NULL,
+  GroupGuid VARCHAR(100) NULL,
+  MemberIds VARCHAR(1000) NULL,
+  ContractId INT NULL,
+  MemberId INT NULL,
+  MemberContractId INT NULL,
+  JSON LONGTEXT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL
+);
