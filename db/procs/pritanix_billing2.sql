@@ -552,4 +552,156 @@ BEGIN
   CALL ErrorLog_Insert(ErrorExeption, ErrorURL, ErrorDate, TenantId, Utility, TenantIdName, CreatedBy, CreatedByName, CompanyId, CompanyName, CenterDate, DataDetails);
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_RecurringBilling_Member_GetAll$$
+-- The members' active contracts (of the contract given, all when 0) whose next instalment falls due
+-- within Days and is not billed yet: one row per instalment to bill, its membership running a month.
+CREATE PROCEDURE Proc_RecurringBilling_Member_GetAll(IN Days INT, IN TenantId INT, IN ContractId INT)
+BEGIN
+  SELECT c.Tenantid AS TenantId, c.Contractid AS ContractId, c.MemberContractid AS MemberContractId, c.MemberId,
+    c.NextInstallmentDate AS PurchaseDate, c.NextInstallmentDate AS ActivationDate,
+    DATE_SUB(DATE_ADD(c.NextInstallmentDate, INTERVAL 1 MONTH), INTERVAL 1 DAY) AS ExpiryDate, c.Member_TokenId AS TokenNo, NOW() AS CreatedDate,
+    c.NextInstallmentDate, 0 AS BillCreated, 0 AS BillId, 0 AS ReceiptId, 0 AS PaymentId, 0 AS UserId, t.tent_CompanyId AS CompanyId,
+    c.NextInstallmentDate AS EffectiveDate
+  FROM gym_membercontract c LEFT JOIN tenant t ON t.tent_tenantId = c.Tenantid
+  WHERE c.Tenantid = TenantId AND (IFNULL(ContractId, 0) = 0 OR c.Contractid = ContractId) AND c.Status = 'active'
+    AND c.NextInstallmentDate <= DATE_ADD(CURDATE(), INTERVAL Days DAY) AND (c.ContractEndDate IS NULL OR c.NextInstallmentDate <= c.ContractEndDate)
+    AND NOT EXISTS (SELECT 1 FROM gym_recurringbillingmembers r WHERE r.MemberContractId = c.MemberContractid AND r.EffectiveDate = c.NextInstallmentDate AND r.BillCreated = 1)
+  ORDER BY c.MemberContractid;
+END$$
+
+DROP PROCEDURE IF EXISTS GetNextBillingCycleAvialableslot$$
+-- The next instalment falls on the day after the billed period.
+CREATE PROCEDURE GetNextBillingCycleAvialableslot(IN membercontractid INT, IN memberid INT, IN tenantid INT, IN FromDate DATE, IN ToDate DATE)
+BEGIN
+  SELECT DATE_ADD(ToDate, INTERVAL 1 DAY) AS Avialableslot;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_MemberProductInfo_Insert_ForContract$$
+-- The contract's recurring memberships (those of its latest instalment) again for the new period;
+-- returns the new ones.
+CREATE PROCEDURE Proc_MemberProductInfo_Insert_ForContract(IN Mepi_Status INT, IN Mepi_ActivationDate DATETIME, IN Mepi_ExpiryDate DATETIME,
+  IN Mepi_GroupPaymentId VARCHAR(50), IN Mepi_GUID VARCHAR(50), IN Mepi_Column7 VARCHAR(20), IN Mepi_tenantId INT, IN ContractId INT, IN MemberId INT,
+  IN CreatedDate DATETIME, IN `comment` VARCHAR(1000))
+BEGIN
+  INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_GroupPaymentId, Mepi_BaseCost,
+    Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession, Mepi_ProdValidDays,
+    Mepi_CreatedDate, Mepi_IsRecurring, Mepi_MemberContractId, Mepi_GUID, Mepi_Column7, Mepi_Comments)
+  SELECT Mepi_tenantId, p.Mepi_MemberId, p.Mepi_ProductID, p.Mepi_packageId, p.Mepi_CampaignID, Mepi_GroupPaymentId, p.Mepi_BaseCost,
+    p.Mepi_DiscountAmount, p.Mepi_ActualAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, p.Mepi_ProdType, p.Mepi_NoOfSession,
+    DATEDIFF(Mepi_ExpiryDate, Mepi_ActivationDate) + 1, CreatedDate, 1, ContractId, Mepi_GUID, Mepi_Column7, `comment`
+  FROM gym_memberproductinfo p
+  WHERE p.Mepi_MemberContractId = ContractId AND p.Mepi_MemberId = MemberId AND p.Mepi_IsRecurring = 1
+    AND p.Mepi_ActivationDate = (SELECT MAX(x.Mepi_ActivationDate) FROM gym_memberproductinfo x WHERE x.Mepi_MemberContractId = ContractId AND x.Mepi_IsRecurring = 1);
+  SELECT p.Mepi_MemberProductInfoId AS MemberProductInfoId FROM gym_memberproductinfo p WHERE p.Mepi_GUID = Mepi_GUID ORDER BY p.Mepi_MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Billing_Insert_ForContract$$
+-- An instalment bill of the member's contract (Bill_Col2 its amount, else what its memberships of the
+-- group cost); returns its id.
+CREATE PROCEDURE Proc_Billing_Insert_ForContract(IN Bill_Status VARCHAR(20), IN Bill_GroupId VARCHAR(50), IN tenantId INT, IN ContractId INT, IN MemberId INT,
+  IN Bill_Col1 VARCHAR(20), IN Bill_Col2 VARCHAR(30), IN Bill_Col11 VARCHAR(50), IN Bill_Col12 VARCHAR(50), IN CreatedDate DATETIME)
+BEGIN
+  DECLARE amount DECIMAL(18,2) DEFAULT IFNULL(CAST(NULLIF(Bill_Col2, '') AS DECIMAL(18,2)),
+    (SELECT IFNULL(SUM(p.Mepi_ActualAmount), 0) FROM gym_memberproductinfo p WHERE p.Mepi_GroupPaymentId = Bill_GroupId AND p.Mepi_MemberId = MemberId));
+  INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_BillMemberName, Bill_Status, Bill_GroupId, Bill_CreatedDate, Bill_Date, Bill_Amount,
+    Bill_Balance, Bill_No, Bill_GeneratedNo, Bill_ContractID)
+  SELECT tenantId, MemberId, CONCAT_WS(' ', m.meco_FirstName, m.meco_LastName), Bill_Status, Bill_GroupId, CreatedDate, Bill_Col1, amount, amount,
+    Bill_Col11, Bill_Col12, ContractId
+  FROM gym_memberCommon m WHERE m.meco_Commonid = MemberId;
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_LinkBilling_Insert_ForContract$$
+CREATE PROCEDURE Proc_LinkBilling_Insert_ForContract(IN tenantId INT, IN MemberProductInfo INT, IN BillingId INT)
+BEGIN
+  CALL gym_billingLink_insert(tenantId, MemberProductInfo, BillingId);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_BillingReceipt_Insert_ForContract$$
+CREATE PROCEDURE Proc_BillingReceipt_Insert_ForContract(IN TenantId INT, IN BillingId INT, IN CreatedDate DATETIME, IN ReceiptNo VARCHAR(50),
+  IN ReceiptGeneratedNo VARCHAR(50), IN ContractId INT, IN MemberId INT)
+BEGIN
+  INSERT INTO gym_billingreceipt (Bire_TenantId, Bire_BillNo, Bire_CreatedDate, Bire_ReceiptDate, Bire_ReceiptNo, Bire_GeneratedNo)
+  VALUES (TenantId, BillingId, CreatedDate, CreatedDate, ReceiptNo, ReceiptGeneratedNo);
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_BillingPayment_Insert_ForContract$$
+-- The instalment's payment, taken on the member's recurring token (CreatedDate as dd-MMM-yyyy): the
+-- bill is paid in full; returns the payment's id.
+CREATE PROCEDURE Proc_BillingPayment_Insert_ForContract(IN CreatedDate VARCHAR(20), IN PaymentNo VARCHAR(50), IN PaymentGeneratedNo VARCHAR(50),
+  IN ContractId INT, IN MemberId INT, IN TokenNo VARCHAR(100), IN BillNo INT)
+BEGIN
+  DECLARE paymentid INT;
+  INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
+  SELECT b.Bill_TenantId, BillNo, b.Bill_Amount, 'cc recurring', TokenNo, CreatedDate, 'Cleared', PaymentNo, STR_TO_DATE(CreatedDate, '%d-%b-%Y')
+  FROM gym_billing b WHERE b.Bill_BillingID = BillNo;
+  SET paymentid = LAST_INSERT_ID();
+  UPDATE gym_billing b SET b.Bill_Balance = 0 WHERE b.Bill_BillingID = BillNo;
+  SELECT paymentid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_BillingReceiptLink_Insert_ForContract$$
+CREATE PROCEDURE Proc_BillingReceiptLink_Insert_ForContract(IN ReceiptId INT, IN BillingId INT, IN PaymentId INT, IN MemberId INT, IN ContractId INT)
+BEGIN
+  INSERT INTO gym_billingreceiptlink (Birl_TenantId, Birl_ReceiptId, Birl_BillId, Birl_PaymentId)
+  SELECT b.Bill_TenantId, ReceiptId, BillingId, PaymentId FROM gym_billing b WHERE b.Bill_BillingID = BillingId;
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_ReceiptAdditionalPayment_Insert_ForContract$$
+-- Ties the instalment bill's extra charges to its receipt date; returns how many.
+CREATE PROCEDURE Proc_ReceiptAdditionalPayment_Insert_ForContract(IN MemberId INT, IN ContractId INT, IN BillingId INT, IN ReceiptId INT, IN PaymentId INT,
+  IN CreatedDate DATETIME)
+BEGIN
+  UPDATE gym_billingadditionalpayment a SET a.adpy_PurchaseDate = IFNULL(a.adpy_PurchaseDate, CreatedDate) WHERE a.adpy_fkBillId = BillingId;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_AdditionalPayment_Insert_ForContract_New$$
+-- The contract's recurring extra charges of the group (none are kept apart from their bills: 0).
+CREATE PROCEDURE Proc_AdditionalPayment_Insert_ForContract_New(IN MemberProductGroupID VARCHAR(50), IN MemberCommonID INT, IN BillNo INT)
+BEGIN
+  SELECT COUNT(*) FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = BillNo;
+END$$
+
+DROP PROCEDURE IF EXISTS UpdateMemerProductInfo_ForMemberType$$
+-- The bill's memberships take the member's membership type.
+CREATE PROCEDURE UpdateMemerProductInfo_ForMemberType(IN MemberId INT, IN BillingId INT, IN TenantId INT)
+BEGIN
+  UPDATE gym_memberproductinfo p JOIN gym_billinglink l ON l.Libi_memberProductInfoId = p.Mepi_MemberProductInfoId
+  JOIN gym_memberCommon m ON m.meco_Commonid = MemberId
+  SET p.Mepi_GroupTypeId = m.meco_MembershipType WHERE l.Libi_BillingId = BillingId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_RecurringBillingMembers_Insert$$
+-- The instalments billed by a run (JSON rows); each contract's next instalment moves on.
+CREATE PROCEDURE Proc_RecurringBillingMembers_Insert(IN p_tvpRecurringBillingMembers LONGTEXT)
+BEGIN
+  INSERT INTO gym_recurringbillingmembers (TenantId, ContractId, MemberContractId, MemberId, BillCreated, BillId, ReceiptId, PaymentId, EffectiveDate,
+    NextInstallmentDate, CreatedDate)
+  SELECT j.TenantId, j.ContractId, j.MemberContractId, j.MemberId, IF(LOWER(j.BillCreated) IN ('true', '1'), 1, 0), j.BillId, j.ReceiptId, j.PaymentId,
+    j.EffectiveDate, j.NextInstallmentDate, j.CreatedDate
+  FROM JSON_TABLE(p_tvpRecurringBillingMembers, '$[*]' COLUMNS (TenantId INT PATH '$.TenantId', ContractId INT PATH '$.ContractId',
+    MemberContractId INT PATH '$.MemberContractId', MemberId INT PATH '$.MemberId', BillCreated VARCHAR(10) PATH '$.BillCreated',
+    BillId INT PATH '$.BillId', ReceiptId INT PATH '$.ReceiptId', PaymentId INT PATH '$.PaymentId', EffectiveDate DATETIME PATH '$.EffectiveDate',
+    NextInstallmentDate DATETIME PATH '$.NextInstallmentDate', CreatedDate DATETIME PATH '$.CreatedDate')) j;
+  UPDATE gym_membercontract c JOIN JSON_TABLE(p_tvpRecurringBillingMembers, '$[*]' COLUMNS (MemberContractId INT PATH '$.MemberContractId',
+    NextInstallmentDate DATETIME PATH '$.NextInstallmentDate')) j ON j.MemberContractId = c.MemberContractid
+  SET c.NextInstallmentDate = j.NextInstallmentDate;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Updatememberproductinfostatus$$
+-- Activates the memberships of a bill (an advance contract payment stores them inactive), over the
+-- period given when there is one.
+CREATE PROCEDURE Proc_Updatememberproductinfostatus(IN Memberid INT, IN billid INT, IN CurrentDate DATETIME, IN Changedby INT, IN membercontractid INT,
+  IN FromDate DATETIME, IN ToDate DATETIME, IN Tenantid INT, IN receiptid INT, IN `comment` VARCHAR(1000))
+BEGIN
+  UPDATE gym_memberproductinfo p JOIN gym_billinglink l ON l.Libi_memberProductInfoId = p.Mepi_MemberProductInfoId
+  SET p.Mepi_Status = 1, p.Mepi_ActivationDate = IFNULL(FromDate, p.Mepi_ActivationDate), p.Mepi_ExpiryDate = IFNULL(ToDate, p.Mepi_ExpiryDate),
+    p.Mepi_Comments = IFNULL(NULLIF(`comment`, ''), p.Mepi_Comments)
+  WHERE l.Libi_BillingId = billid AND p.Mepi_MemberId = Memberid AND p.Mepi_Status = 0;
+  CALL FunUpdateMemberStatus(Memberid);
+END$$
+
 DELIMITER ;

@@ -91,3 +91,24 @@ CREATE TABLE IF NOT EXISTS gym_contractgroup (
   CreatedBy INT NULL,
   CreatedDate DATETIME NULL
 );
+
+-- A contract's memberships (Mepi_MemberContractId) and the run of its recurring bills: each
+-- instalment billed for a member's contract.
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_MemberContractId INT NULL;
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_GUID VARCHAR(50) NULL;
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_Column7 VARCHAR(20) NULL;
+CREATE TABLE IF NOT EXISTS gym_recurringbillingmembers (
+  rbm_Id INT AUTO_INCREMENT PRIMARY KEY,
+  TenantId INT NULL,
+  ContractId INT NULL,
+  MemberContractId INT NOT NULL,
+  MemberId INT NOT NULL,
+  BillCreated TINYINT(1) NOT NULL DEFAULT 0,
+  BillId INT NULL,
+  ReceiptId INT NULL,
+  PaymentId INT NULL,
+  EffectiveDate DATETIME NULL,
+  NextInstallmentDate DATETIME NULL,
+  CreatedDate DATETIME NULL,
+  KEY ix_rbm_contract (MemberContractId)
+);

@@ -1,0 +1,73 @@
+using System;
+using System.Data;
+using MySql.Data.MySqlClient;
+using NORROFEN;
+using Xunit;
+using static PRITANIX.Tests.BillingTestDb;
+
+namespace PRITANIX.Tests
+{
+    /// <summary>Members' contracts: the recurring bill run (ClsMemberBilling) and activating a contract's membership.</summary>
+    public class ContractTests
+    {
+        readonly int tenant, contract;
+
+        /// <summary>A member with an active contract (contract 3) whose monthly instalment of 500 falls due today.</summary>
+        public ContractTests()
+        {
+            Session();
+            tenant = NewTenant();
+            DateTime today = DateTime.Today;
+            Scalar("INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, ProductId, Status, ContractStartDate, ContractEndDate, NextInstallmentDate, NextInstallmentAmt, Member_TokenId) " +
+                "VALUES (3, @p0, @p0, @p0, 'active', @p1, @p2, @p3, 500, 991)", tenant, today.AddMonths(-1), today.AddMonths(11), today);
+            contract = Convert.ToInt32(Scalar("SELECT MAX(MemberContractid) FROM gym_membercontract WHERE Tenantid = @p0", tenant));
+            Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_ActualAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_IsRecurring, Mepi_MemberContractId) " +
+                "VALUES (@p0, @p0, @p0, 500, 1, @p1, @p2, 1, @p3)", tenant, today.AddMonths(-1), today.AddDays(-1), contract);
+        }
+
+        /// <summary>
+        /// The run finds the instalment due, bills it (a month's membership, bill, receipt and payment of 500),
+        /// records it and moves the contract's next instalment a month on; a second run finds nothing due.
+        /// </summary>
+        [Fact]
+        public void RecurringBillRun_BillsTheDueInstalmentOnce()
+        {
+            DateTime today = DateTime.Today;
+            ClsMemberBilling run = new ClsMemberBilling { Userid = 7, Companyid = 1, BillAtId = tenant, BillForId = tenant, CurrentDateTime = DateTime.Now, membershipcomment = "" };
+            run.dt_RecurringMem = run.RecurringBillingMembers(0, tenant, 3);
+            Assert.Equal(contract, Convert.ToInt32(Assert.Single(run.dt_RecurringMem.Rows) is DataRow r ? r["MemberContractId"] : 0));
+
+            run.CreateRecurringBill();
+
+            object bill = Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_ContractID = @p0", contract);
+            Assert.NotNull(bill);
+            Assert.Equal(500m, Scalar("SELECT Bill_Amount FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(today.AddMonths(1).AddDays(-1), Scalar("SELECT m.Mepi_ExpiryDate FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", bill));
+            Assert.Equal(500m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId WHERE p.Bipy_BillNo = @p0", bill));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_recurringbillingmembers WHERE MemberContractId = @p0 AND BillCreated = 1", contract));
+            Assert.Equal(today.AddMonths(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", contract));
+            Assert.Empty(run.RecurringBillingMembers(0, tenant, 3).Rows);
+        }
+
+        /// <summary>A contract membership paid in advance (stored inactive) is activated over the period given.</summary>
+        [Fact]
+        public void ActivateMembership_ActivatesTheBillsMembershipOverThePeriod()
+        {
+            int bill = SaveBill(tenant, 500m, 500m);
+            object mepi = Scalar("SELECT Libi_memberProductInfoId FROM gym_billinglink WHERE Libi_BillingId = @p0", bill);
+            Scalar("UPDATE gym_memberproductinfo SET Mepi_Status = 0 WHERE Mepi_MemberProductInfoId = @p0", mepi);
+            DateTime from = DateTime.Today.AddDays(3);
+
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                ClsMemberBilling billing = new ClsMemberBilling { Memberid = tenant, Tenantid = tenant, Userid = 7, MemberContractId = contract, tran = tran,
+                    Ins_BillingId = bill, Purchasedate = DateTime.Today, AdvanceFreeFrom = from, AdvanceFreeTo = from.AddMonths(1).AddDays(-1), membershipcomment = "advance paid" };
+                billing.ActivateMembership();
+                tran.Commit();
+            }
+
+            Assert.Equal(1, Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", mepi));
+            Assert.Equal(from, Scalar("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", mepi));
+        }
+    }
+}
