@@ -524,8 +524,7 @@ namespace PRITANIX
                 mysqlparam = new MySqlParameter("p_tvp_Overlapping_Products_Check", JsonConvert.SerializeObject(dt_ProductOverlappingCheck));
                 myCommand.Parameters.Add(mysqlparam);
 
-                // CloseConnection closes the transaction's connection when the reader is disposed.
-                MySqlDataReader sqlDataReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                MySqlDataReader sqlDataReader = myCommand.ExecuteReader();
                 DataTable dt_CheckDuplicateForProduct = new DataTable();
                 dt_CheckDuplicateForProduct.Load(sqlDataReader);
                 // The result is written to the first membership only; an empty result clears that

@@ -704,4 +704,96 @@ BEGIN
   CALL FunUpdateMemberStatus(Memberid);
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_MemberContract_Insert_New$$
+-- The member's new contract of a contract master (active; CreatedDate as dd-MMM-yyyy HH:mm:ss) with the
+-- master's instalment settings.
+CREATE PROCEDURE Proc_MemberContract_Insert_New(IN Contractid INT, IN MemberId INT, IN ContractStartDate DATETIME, IN ContractEndDate DATETIME,
+  IN CreatedBy INT, IN CreatedDate VARCHAR(30), IN Member_TokenId INT, IN NextInstallmentDate DATETIME)
+BEGIN
+  DECLARE id INT;
+  INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, Status, ContractStartDate, ContractEndDate, Member_TokenId, NextInstallmentDate,
+    CreatedBy, CreatedDate)
+  SELECT Contractid, m.meco_tenantId, MemberId, 'active', ContractStartDate, ContractEndDate, Member_TokenId, NextInstallmentDate, CreatedBy,
+    STR_TO_DATE(CreatedDate, '%d-%b-%Y %H:%i:%s')
+  FROM gym_memberCommon m WHERE m.meco_Commonid = MemberId;
+  SET id = LAST_INSERT_ID();
+  SELECT id AS MemberContractId, IFNULL(c.Min_Installment_No, 1) AS Min_Installment_No, IFNULL(c.PercentageOf_Days_ForInstallment, 0) AS PercentageOf_Days_ForInstallment
+  FROM (SELECT 1) x LEFT JOIN gym_contract c ON c.ContractId = Contractid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_MemberContract_Insert$$
+-- The member's contract with all its terms (CreatedDate/UpdatedDate as dd-MMM-yyyy HH:mm:ss); returns its id.
+CREATE PROCEDURE Proc_MemberContract_Insert(IN Contractid INT, IN Tenantid INT, IN ProductId INT, IN MemberId INT, IN Status VARCHAR(50),
+  IN TotalOccurance INT, IN CommittedOccurance INT, IN ContractPrice VARCHAR(30), IN AfterContractOption VARCHAR(50), IN RenewalContractId INT,
+  IN AdjusementType VARCHAR(50), IN AdjustPriceOption VARCHAR(50), IN AdjustPriceValue DECIMAL(18,2), IN ContractStartDate DATETIME, IN ContractEndDate DATETIME,
+  IN TerminateOnline SMALLINT, IN CreatedBy INT, IN CreatedDate VARCHAR(30), IN UpdatedBy INT, IN UpdatedDate VARCHAR(30), IN Member_TokenId INT,
+  IN ProductType VARCHAR(50), IN MasterContractId INT, IN RenewalMasterContractId INT)
+BEGIN
+  INSERT INTO gym_membercontract (Contractid, Tenantid, ProductId, MemberId, Status, TotalOccurance, CommittedOccurance, ContractPrice, AfterContractOption,
+    RenewalContractId, AdjusementType, AdjustPriceOption, AdjustPriceValue, ContractStartDate, ContractEndDate, TerminateOnline, CreatedBy, CreatedDate,
+    UpdatedBy, UpdatedDate, Member_TokenId, ProductType, MasterContractId, RenewalMasterContractId, NextInstallmentDate)
+  VALUES (Contractid, Tenantid, ProductId, MemberId, IFNULL(NULLIF(Status, ''), 'active'), TotalOccurance, CommittedOccurance, CAST(NULLIF(ContractPrice, '') AS DECIMAL(18,2)),
+    AfterContractOption, RenewalContractId, AdjusementType, AdjustPriceOption, AdjustPriceValue, ContractStartDate, ContractEndDate, TerminateOnline, CreatedBy,
+    STR_TO_DATE(CreatedDate, '%d-%b-%Y %H:%i:%s'), UpdatedBy, STR_TO_DATE(UpdatedDate, '%d-%b-%Y %H:%i:%s'), Member_TokenId, ProductType, MasterContractId,
+    RenewalMasterContractId, ContractStartDate);
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_MemberContract_Delete$$
+-- Takes back a contract whose first bill failed.
+CREATE PROCEDURE Proc_MemberContract_Delete(IN MemberContractId INT, IN MemberId INT)
+BEGIN
+  DELETE c FROM gym_membercontract c WHERE c.MemberContractid = MemberContractId AND c.MemberId = MemberId;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_contract_update$$
+-- A contract's first bill: its membership and bill belong to the contract, whose instalment is the
+-- recurring amount, due a month after the membership starts.
+CREATE PROCEDURE proc_contract_update(IN ContractId INT, IN BillingId INT, IN MemberProductInfoId INT, IN RecurringAmt DECIMAL(18,2))
+BEGIN
+  UPDATE gym_memberproductinfo p SET p.Mepi_MemberContractId = ContractId WHERE p.Mepi_MemberProductInfoId = MemberProductInfoId;
+  UPDATE gym_billing b SET b.Bill_ContractID = ContractId WHERE b.Bill_BillingID = BillingId;
+  UPDATE gym_membercontract c JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = MemberProductInfoId
+  SET c.NextInstallmentAmt = RecurringAmt, c.NextInstallmentDate = DATE_ADD(p.Mepi_ActivationDate, INTERVAL 1 MONTH), c.ProductId = IFNULL(c.ProductId, p.Mepi_ProductID)
+  WHERE c.MemberContractid = ContractId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_MemberProductInfo_Update$$
+-- Marks a bill's memberships recurring with their monthly price (JSON rows).
+CREATE PROCEDURE Proc_MemberProductInfo_Update(IN p_tvpMemberProductInfo LONGTEXT)
+BEGIN
+  UPDATE gym_memberproductinfo p JOIN JSON_TABLE(p_tvpMemberProductInfo, '$[*]' COLUMNS (id INT PATH '$.Mepi_MemberProductInfoId',
+    recurring VARCHAR(10) PATH '$.Mepi_IsRecurring', price VARCHAR(30) PATH '$.Mepi_RecurringPrice')) j ON j.id = p.Mepi_MemberProductInfoId
+  SET p.Mepi_IsRecurring = IF(LOWER(j.recurring) IN ('true', '1'), 1, 0), p.Mepi_RecurringPrice = CAST(NULLIF(j.price, '') AS DECIMAL(18,2));
+END$$
+
+DROP PROCEDURE IF EXISTS Update_Member_FromMembershipRecord$$
+CREATE PROCEDURE Update_Member_FromMembershipRecord(IN MemberId INT, IN TenantId INT)
+BEGIN
+  CALL FunUpdateMemberStatus(MemberId);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Renew_Contract$$
+-- Renews the member's latest contract from ContractStartDate for as long as it ran; returns the new one.
+CREATE PROCEDURE Proc_Renew_Contract(IN MemberId INT, IN ContractStartDate DATETIME, IN CreatedDate DATETIME, IN tenantId INT)
+BEGIN
+  DECLARE id INT;
+  INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, ProductId, Status, TotalOccurance, CommittedOccurance, ContractPrice, ContractStartDate,
+    ContractEndDate, Member_TokenId, NextInstallmentDate, NextInstallmentAmt, ProductType, RenewalContractId, CreatedDate)
+  SELECT c.Contractid, c.Tenantid, c.MemberId, c.ProductId, 'active', c.TotalOccurance, c.CommittedOccurance, c.ContractPrice, ContractStartDate,
+    DATE_ADD(ContractStartDate, INTERVAL DATEDIFF(c.ContractEndDate, c.ContractStartDate) DAY), c.Member_TokenId, ContractStartDate, c.NextInstallmentAmt,
+    c.ProductType, c.MemberContractid, CreatedDate
+  FROM gym_membercontract c WHERE c.MemberId = MemberId AND c.Tenantid = tenantId ORDER BY c.MemberContractid DESC LIMIT 1;
+  SET id = LAST_INSERT_ID();
+  UPDATE gym_membercontract c SET c.Status = 'renewed' WHERE c.MemberContractid = (SELECT r.RenewalContractId FROM (SELECT x.RenewalContractId FROM gym_membercontract x WHERE x.MemberContractid = id) r);
+  SELECT c.* FROM gym_membercontract c WHERE c.MemberContractid = id;
+END$$
+
+DROP PROCEDURE IF EXISTS UpdateContractDatainContractGroup_Member$$
+-- The member's contract joins its contract group (by the group's guid).
+CREATE PROCEDURE UpdateContractDatainContractGroup_Member(IN BillingId INT, IN ContractGroupGuid VARCHAR(100), IN MemberId INT, IN MemberContractId INT)
+BEGIN
+  UPDATE gym_membercontract c SET c.contractgroupguid = NULLIF(ContractGroupGuid, '') WHERE c.MemberContractid = MemberContractId AND c.MemberId = MemberId;
+END$$
+
 DELIMITER ;

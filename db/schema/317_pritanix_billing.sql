@@ -112,3 +112,24 @@ CREATE TABLE IF NOT EXISTS gym_recurringbillingmembers (
   CreatedDate DATETIME NULL,
   KEY ix_rbm_contract (MemberContractId)
 );
+
+-- Contract masters a club sells (instalments to deposit up front, the start-day threshold for one bill)
+-- and a membership's monthly price under its contract.
+CREATE TABLE IF NOT EXISTS gym_contract (
+  ContractId INT PRIMARY KEY,
+  TenantId INT NULL,
+  ContractName VARCHAR(200) NULL,
+  Min_Installment_No INT NOT NULL DEFAULT 1,
+  PercentageOf_Days_ForInstallment INT NOT NULL DEFAULT 0
+);
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_RecurringPrice DECIMAL(18,2) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS AfterContractOption VARCHAR(50) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS RenewalContractId INT NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS AdjusementType VARCHAR(50) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS AdjustPriceOption VARCHAR(50) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS AdjustPriceValue DECIMAL(18,2) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS TerminateOnline SMALLINT NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS UpdatedBy INT NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS ProductType VARCHAR(50) NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS MasterContractId INT NULL;
+ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS RenewalMasterContractId INT NULL;

@@ -58,6 +58,19 @@ namespace PRITANIX.Tests
         /// <summary>Saves a membership bill of the tenant's member through purchase.SaveBill; returns the bill id.</summary>
         public static int SaveBill(int tenant, decimal price, decimal paid, string paymentType = "cash")
         {
+            return SaveBill(tenant, MembershipBill(tenant, price, paid, paymentType));
+        }
+
+        public static int SaveBill(int tenant, BillingModel bill)
+        {
+            string result = PRITANIX.purchase.SaveBill(bill);
+            if (!result.Contains("\"success\":\"true\"")) throw new Exception(result);
+            return Convert.ToInt32(Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_TenantId = @p0", tenant));
+        }
+
+        /// <summary>A membership bill of the tenant's product for 3 months from today.</summary>
+        public static BillingModel MembershipBill(int tenant, decimal price, decimal paid, string paymentType = "cash")
+        {
             DateTime day = DateTime.Today;
             string act = day.ToString("dd-MMM-yyyy"), exp = day.AddMonths(3).AddDays(-1).ToString("dd-MMM-yyyy");
             BillingModel bill = new BillingModel
@@ -91,9 +104,7 @@ namespace PRITANIX.Tests
                 },
                 ClsPaymentData = new[] { new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = paid.ToString(), Bipy_PaymentType = paymentType, Bipy_ChequeStatus = "cleared" } }
             };
-            string result = PRITANIX.purchase.SaveBill(bill);
-            if (!result.Contains("\"success\":\"true\"")) throw new Exception(result);
-            return Convert.ToInt32(Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_TenantId = @p0", tenant));
+            return bill;
         }
     }
 }

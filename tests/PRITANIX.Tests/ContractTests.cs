@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using AldeRix.CylaRio;
 using MySql.Data.MySqlClient;
 using NORROFEN;
 using Xunit;
@@ -47,6 +48,38 @@ namespace PRITANIX.Tests
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_recurringbillingmembers WHERE MemberContractId = @p0 AND BillCreated = 1", contract));
             Assert.Equal(today.AddMonths(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", contract));
             Assert.Empty(run.RecurringBillingMembers(0, tenant, 3).Rows);
+        }
+
+        /// <summary>
+        /// A contract saved with its terms (SaveContract) and the member's latest contract renewed from the day after
+        /// it ends (Renew_Contract): a new active contract as long as the old one, which is marked renewed.
+        /// </summary>
+        [Fact]
+        public void SaveAndRenewContract_KeepTheTermsAndRenewForTheSameLength()
+        {
+            DateTime start = DateTime.Today.AddMonths(-12), end = DateTime.Today.AddDays(-1);
+            int saved;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                ClsMemberBilling billing = new ClsMemberBilling { Tenantid = tenant, Memberid = tenant, Userid = 7, CurrentDateTime = DateTime.Now, tran = tran,
+                    EntContractData = new ClsContractManagementENT { Contractid = 4, ProductId = tenant, Status = "active", TotalOccurance = 12, ContractPrice = "6000",
+                        ContractStartDate = start, ContractEndDate = end, ProductType = "1", Member_TokenId = 77, AfterContractOption = "renew" } };
+                saved = billing.SaveContract();
+                tran.Commit();
+            }
+            Assert.Equal(saved, Convert.ToInt32(Scalar("SELECT MemberContractid FROM gym_membercontract WHERE MemberId = @p0 AND Contractid = 4 AND ContractPrice = 6000 AND AfterContractOption = 'renew'", tenant)));
+
+            DataSet renewed;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                renewed = new ClsMemberBilling { tran = tran }.Renew_Contract(tenant, DateTime.Today, DateTimeOffset.Now, tenant);
+                tran.Commit();
+            }
+            DataRow contract = renewed.Tables[0].Rows[0];
+            Assert.Equal(DateTime.Today, contract["ContractStartDate"]);
+            Assert.Equal(DateTime.Today.AddDays((end - start).TotalDays), contract["ContractEndDate"]);
+            Assert.Equal("active", contract["Status"]);
+            Assert.Equal("renewed", Scalar("SELECT Status FROM gym_membercontract WHERE MemberContractid = @p0", saved));
         }
 
         /// <summary>A contract membership paid in advance (stored inactive) is activated over the period given.</summary>
