@@ -627,14 +627,14 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_BillingPayment_Insert_ForContract$$
--- The instalment's payment, taken on the member's recurring token (CreatedDate as dd-MMM-yyyy): the
--- bill is paid in full; returns the payment's id.
+-- The instalment's payment, taken on the member's recurring token (CreatedDate as dd-MMM-yyyy): what
+-- is left on the bill is paid; returns the payment's id.
 CREATE PROCEDURE Proc_BillingPayment_Insert_ForContract(IN CreatedDate VARCHAR(20), IN PaymentNo VARCHAR(50), IN PaymentGeneratedNo VARCHAR(50),
   IN ContractId INT, IN MemberId INT, IN TokenNo VARCHAR(100), IN BillNo INT)
 BEGIN
   DECLARE paymentid INT;
   INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
-  SELECT b.Bill_TenantId, BillNo, b.Bill_Amount, 'cc recurring', TokenNo, CreatedDate, 'Cleared', PaymentNo, STR_TO_DATE(CreatedDate, '%d-%b-%Y')
+  SELECT b.Bill_TenantId, BillNo, b.Bill_Balance, 'cc recurring', TokenNo, CreatedDate, 'Cleared', PaymentNo, STR_TO_DATE(CreatedDate, '%d-%b-%Y')
   FROM gym_billing b WHERE b.Bill_BillingID = BillNo;
   SET paymentid = LAST_INSERT_ID();
   UPDATE gym_billing b SET b.Bill_Balance = 0 WHERE b.Bill_BillingID = BillNo;
@@ -794,6 +794,16 @@ DROP PROCEDURE IF EXISTS UpdateContractDatainContractGroup_Member$$
 CREATE PROCEDURE UpdateContractDatainContractGroup_Member(IN BillingId INT, IN ContractGroupGuid VARCHAR(100), IN MemberId INT, IN MemberContractId INT)
 BEGIN
   UPDATE gym_membercontract c SET c.contractgroupguid = NULLIF(ContractGroupGuid, '') WHERE c.MemberContractid = MemberContractId AND c.MemberId = MemberId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_UpdateDeclinesuccesscontract$$
+-- The contract instalment of the bill is paid after all (its receipt given); returns how many.
+CREATE PROCEDURE Proc_UpdateDeclinesuccesscontract(IN memberid INT, IN tenantid INT, IN Billid INT, IN MemberContractId INT, IN Receiptid INT,
+  IN installmentdate DATETIME)
+BEGIN
+  UPDATE gym_recurringbillingmembers r SET r.PaymentStatus = 'success', r.ReceiptId = Receiptid
+  WHERE r.BillId = Billid AND r.MemberContractId = MemberContractId AND r.MemberId = memberid;
+  SELECT ROW_COUNT();
 END$$
 
 DELIMITER ;

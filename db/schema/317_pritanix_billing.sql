@@ -112,6 +112,8 @@ CREATE TABLE IF NOT EXISTS gym_recurringbillingmembers (
   CreatedDate DATETIME NULL,
   KEY ix_rbm_contract (MemberContractId)
 );
+-- 'declined' when the instalment's payment failed, 'success' once it is paid.
+ALTER TABLE gym_recurringbillingmembers ADD COLUMN IF NOT EXISTS PaymentStatus VARCHAR(20) NULL;
 
 -- Contract masters a club sells (instalments to deposit up front, the start-day threshold for one bill)
 -- and a membership's monthly price under its contract.

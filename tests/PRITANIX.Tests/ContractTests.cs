@@ -82,6 +82,29 @@ namespace PRITANIX.Tests
             Assert.Equal("renewed", Scalar("SELECT Status FROM gym_membercontract WHERE MemberContractid = @p0", saved));
         }
 
+        /// <summary>
+        /// An instalment bill of 500 whose payment was declined gets its balance-payment receipt: paid 500 in full,
+        /// the bill and the member owe nothing, the instalment is marked paid.
+        /// </summary>
+        [Fact]
+        public void ContractBalancePaymentReceipt_PaysTheDeclinedInstalment()
+        {
+            Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Status, Bill_CreatedDate, Bill_Amount, Bill_Balance, Bill_ContractID) VALUES (@p0, @p0, 'Billed', @p1, 500, 500, @p2)",
+                tenant, DateTime.Today, contract);
+            object bill = Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_ContractID = @p0", contract);
+            Scalar("INSERT INTO gym_recurringbillingmembers (TenantId, MemberContractId, MemberId, BillCreated, BillId, PaymentStatus) VALUES (@p0, @p1, @p0, 1, @p2, 'declined')", tenant, contract, bill);
+            DataTable due = new DataTable();
+            foreach (string c in new[] { "Billid", "Tenantid", "Memberid", "membercontractid", "Purchasedate" }) due.Columns.Add(c);
+            due.Rows.Add(bill, tenant, tenant, contract, DateTime.Today.ToString("dd-MMM-yyyy"));
+
+            new ClsMemberBilling { Userid = 7, CurrentDateTime = DateTime.Now, dtrecurringBalancePaymentReceipt = due }.CreateContractBalancePaymentReceipt();
+
+            Assert.Equal(500m, Scalar("SELECT p.Bipy_AmountPaid FROM gym_billingpayment p JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId WHERE p.Bipy_BillNo = @p0", bill));
+            Assert.Equal(0m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal(0m, Scalar("SELECT meco_Balance FROM gym_memberCommon WHERE meco_Commonid = @p0", tenant));
+            Assert.Equal("success", Scalar("SELECT PaymentStatus FROM gym_recurringbillingmembers WHERE BillId = @p0", bill));
+        }
+
         /// <summary>A contract membership paid in advance (stored inactive) is activated over the period given.</summary>
         [Fact]
         public void ActivateMembership_ActivatesTheBillsMembershipOverThePeriod()
