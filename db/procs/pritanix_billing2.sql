@@ -806,4 +806,41 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_FreezedContractPayment_Member_GetAll$$
+-- The unpaid instalment bills of frozen contracts (of the contract master given, all when 0), each to
+-- be paid on the member's recurring token.
+CREATE PROCEDURE Proc_FreezedContractPayment_Member_GetAll(IN TenantId INT, IN ContractId INT)
+BEGIN
+  SELECT b.Bill_BillingID AS BillNo, c.MemberId, b.Bill_Balance AS Amount, c.Member_TokenId AS TokenNo, DATE_FORMAT(CURDATE(), '%d-%b-%Y') AS PurchaseDate,
+    c.Tenantid AS TenantId, c.Contractid AS ContractId, c.MemberContractid AS MemberContractId, b.Bill_CreatedDate AS ActivationDate,
+    b.Bill_CreatedDate AS ExpiryDate, NOW() AS CreatedDate, c.NextInstallmentDate, b.Bill_CreatedDate AS EffectiveDate, 0 AS BillCreated, 0 AS BillId,
+    0 AS UserId, t.tent_CompanyId AS CompanyId, CAST('' AS CHAR(500)) AS Message
+  FROM gym_membercontract c
+  JOIN gym_billing b ON b.Bill_ContractID = c.MemberContractid AND b.Bill_Balance > 0 AND IFNULL(b.Bill_Status, '') <> 'Cancelled'
+  LEFT JOIN tenant t ON t.tent_tenantId = c.Tenantid
+  WHERE c.Tenantid = TenantId AND (IFNULL(ContractId, 0) = 0 OR c.Contractid = ContractId) AND c.Status IN ('freeze', 'freezed', 'frozen')
+  ORDER BY b.Bill_BillingID;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_MakePaymentForFreezedContract$$
+-- Pays a frozen contract's instalment bill on the member's token: receipt, payment and their link; the
+-- bill and the member owe that much less. Returns 1 when paid.
+CREATE PROCEDURE proc_MakePaymentForFreezedContract(IN BillNo INT, IN MemberId INT, IN PaymentNo VARCHAR(50), IN PaymentGeneratedNo VARCHAR(50),
+  IN ReceiptNo VARCHAR(50), IN ReceiptNoGenerated VARCHAR(50), IN AmountPaid DECIMAL(18,2), IN TokenNo VARCHAR(100), IN CreatedDate VARCHAR(30), IN TenantId INT)
+BEGIN
+  DECLARE receipt INT;
+  DECLARE payment INT;
+  DECLARE paidon DATETIME DEFAULT STR_TO_DATE(CreatedDate, '%d-%b-%Y');
+  INSERT INTO gym_billingreceipt (Bire_TenantId, Bire_BillNo, Bire_CreatedDate, Bire_ReceiptDate, Bire_ReceiptNo, Bire_GeneratedNo)
+  VALUES (TenantId, BillNo, paidon, paidon, ReceiptNo, ReceiptNoGenerated);
+  SET receipt = LAST_INSERT_ID();
+  INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
+  VALUES (TenantId, BillNo, AmountPaid, 'cc recurring', TokenNo, CreatedDate, 'Cleared', PaymentNo, paidon);
+  SET payment = LAST_INSERT_ID();
+  INSERT INTO gym_billingreceiptlink (Birl_TenantId, Birl_ReceiptId, Birl_BillId, Birl_PaymentId) VALUES (TenantId, receipt, BillNo, payment);
+  CALL Proc_UpdateBalanceInBilling(BillNo);
+  CALL UpdateBalance_InMemberEnrollment(MemberId);
+  SELECT 1;
+END$$
+
 DELIMITER ;

@@ -105,6 +105,25 @@ namespace PRITANIX.Tests
             Assert.Equal("success", Scalar("SELECT PaymentStatus FROM gym_recurringbillingmembers WHERE BillId = @p0", bill));
         }
 
+        /// <summary>A frozen contract's unpaid instalment of 500 is found and paid on the member's token.</summary>
+        [Fact]
+        public void FrozenContractPayment_PaysTheUnpaidInstalment()
+        {
+            Scalar("UPDATE gym_membercontract SET Status = 'freezed' WHERE MemberContractid = @p0", contract);
+            Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Status, Bill_CreatedDate, Bill_Amount, Bill_Balance, Bill_ContractID) VALUES (@p0, @p0, 'Billed', @p1, 500, 500, @p2)",
+                tenant, DateTime.Today, contract);
+            object bill = Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_ContractID = @p0", contract);
+            ClsMemberBilling billing = new ClsMemberBilling { Userid = 7, Tenantid = tenant, CurrentDateTime = DateTime.Now };
+
+            billing.dt_RecurringMem = billing.FreezeContract_Payment(tenant, 3).Tables[0];
+            Assert.Equal(500m, ((DataRow)Assert.Single(billing.dt_RecurringMem.Rows))["Amount"]);
+            billing.MakePayment_FreezedContract();
+
+            Assert.Equal(0m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Equal("991", Scalar("SELECT p.Bipy_ChequeNo FROM gym_billingpayment p JOIN gym_billingreceiptlink l ON l.Birl_PaymentId = p.Bipy_PaymentId WHERE p.Bipy_BillNo = @p0", bill));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_recurringbillingmembers WHERE BillId = @p0 AND BillCreated = 1", bill));
+        }
+
         /// <summary>A contract membership paid in advance (stored inactive) is activated over the period given.</summary>
         [Fact]
         public void ActivateMembership_ActivatesTheBillsMembershipOverThePeriod()
