@@ -843,4 +843,11 @@ BEGIN
   SELECT 1;
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_updatecontractidinbilling$$
+-- The bill (a contract deposit) belongs to the member's contract.
+CREATE PROCEDURE Proc_updatecontractidinbilling(IN ContractId INT, IN BillingId INT, IN memberid INT, IN Tenantid INT, IN BillAtId INT)
+BEGIN
+  UPDATE gym_billing b SET b.Bill_ContractID = ContractId WHERE b.Bill_BillingID = BillingId AND b.Bill_MemberCommonID = memberid;
+END$$
+
 DELIMITER ;

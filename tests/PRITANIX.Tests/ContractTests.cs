@@ -124,6 +124,27 @@ namespace PRITANIX.Tests
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM gym_recurringbillingmembers WHERE BillId = @p0 AND BillCreated = 1", bill));
         }
 
+        /// <summary>
+        /// A deposit of 1000 on the member's contract: a bill of the "Contract Deposit Amount" paid in cash, tied to
+        /// the contract, and 1000 credited to the member's wallet for that contract.
+        /// </summary>
+        [Fact]
+        public void ContractDeposit_BillsTheDepositAndCreditsTheWallet()
+        {
+            ClsMemberBilling billing = new ClsMemberBilling { Tenantid = tenant, Memberid = tenant, Userid = 7, Companyid = 1, BillAtId = tenant, BillForId = tenant,
+                CurrentDateTime = DateTime.Today, Purchasedate = DateTime.Today, MemberContractId = contract, lastmonthdeposit = true, posdecimal = 2,
+                EntMemberships = new ClsMembershipData[0], ReceiptComments = "", createdByName = "tester",
+                EntPayment = new[] { new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = "1000", Bipy_PaymentType = "cash", Bipy_ChequeStatus = "cleared" } } };
+
+            Assert.True(billing.ContractDeposit("1000"));
+
+            Assert.Equal(contract, Scalar("SELECT Bill_ContractID FROM gym_billing WHERE Bill_BillingID = @p0", billing.Ins_BillingId));
+            Assert.Equal("Contract Deposit Amount", Scalar("SELECT adpy_Name FROM gym_billingadditionalpayment WHERE adpy_fkBillId = @p0", billing.Ins_BillingId));
+            Assert.Equal(0m, Scalar("SELECT Bill_Balance FROM gym_billing WHERE Bill_BillingID = @p0", billing.Ins_BillingId));
+            Assert.Equal(1000m, Scalar("SELECT Credit FROM gym_prepaiddeposittransaction WHERE MemberContractId = @p0", contract));
+            Assert.Equal(1000m, Scalar("SELECT meco_PrepaidBalance FROM gym_memberCommon WHERE meco_Commonid = @p0", tenant));
+        }
+
         /// <summary>A contract membership paid in advance (stored inactive) is activated over the period given.</summary>
         [Fact]
         public void ActivateMembership_ActivatesTheBillsMembershipOverThePeriod()
