@@ -51,6 +51,35 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
+        /// A one-month membership of 500 sold under contract 4 (12 instalments, billing cycle from today) through the
+        /// purchase page's call in its transaction: the member's contract is made, the first bill and its membership
+        /// belong to it, the membership recurs at 500 and the next instalment of 500 falls due in a month.
+        /// </summary>
+        [Fact]
+        public void CreateContract_SavesContractFirstBillAndNextInstalment()
+        {
+            DateTime today = DateTime.Today;
+            BillingModel model = MembershipBill(tenant, 500m, 500m);
+            model.ClsBillingData.BillingCycleDate = today;
+            model.ClsAdditionalPaymentData = new ClsAdditionalPaymentData[0];
+            model.ClsMembershipData[0].Mepi_IsRecurring = true;
+            model.ClsMembershipData[0].Mepi_RecurringPrice = "500";
+            model.ClsMembershipData[0].Prod_ProductMonth = 1;
+            model.ClsContractData = new ClsContractManagementENT { Contractid = 4, TotalOccurance = 12, ContractPrice = "6000", ProductType = "1",
+                ContractStartDate = today, ContractEndDate = today.AddMonths(12).AddDays(-1), NextInstallmentDate = today.AddMonths(1), Member_TokenId = 77 };
+
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+                Assert.Contains("\"success\":\"true\"", purchase.SaveBill(model, tran));
+
+            object mc = Scalar("SELECT MemberContractid FROM gym_membercontract WHERE MemberId = @p0 AND Contractid = 4", tenant);
+            Assert.NotNull(mc);
+            object bill = Scalar("SELECT MIN(Bill_BillingID) FROM gym_billing WHERE Bill_ContractID = @p0", mc);
+            Assert.Equal(500m, Scalar("SELECT NextInstallmentAmt FROM gym_membercontract WHERE MemberContractid = @p0", mc));
+            Assert.Equal(today.AddMonths(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", mc));
+            Assert.Equal(500m, Scalar("SELECT m.Mepi_RecurringPrice FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0 AND m.Mepi_IsRecurring = 1 AND m.Mepi_MemberContractId = @p1", bill, mc));
+        }
+
+        /// <summary>
         /// A contract saved with its terms (SaveContract) and the member's latest contract renewed from the day after
         /// it ends (Renew_Contract): a new active contract as long as the old one, which is marked renewed.
         /// </summary>
