@@ -850,4 +850,26 @@ BEGIN
   UPDATE gym_billing b SET b.Bill_ContractID = ContractId WHERE b.Bill_BillingID = BillingId AND b.Bill_MemberCommonID = memberid;
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_RecurringBilling_Member_GetAll_new$$
+-- The instalments due today (as Proc_RecurringBilling_Member_GetAll) of contracts billed on the cycle day
+-- given (0 = any day), then the recurring memberships each instalment renews.
+CREATE PROCEDURE Proc_RecurringBilling_Member_GetAll_new(IN TenantId INT, IN ContractId INT, IN Billingcycledays INT)
+BEGIN
+  SELECT c.Tenantid AS TenantId, c.Contractid AS ContractId, c.MemberContractid AS MemberContractId, c.MemberId,
+    c.NextInstallmentDate AS PurchaseDate, c.NextInstallmentDate AS ActivationDate,
+    DATE_SUB(DATE_ADD(c.NextInstallmentDate, INTERVAL 1 MONTH), INTERVAL 1 DAY) AS ExpiryDate, c.Member_TokenId AS TokenNo, NOW() AS CreatedDate,
+    c.NextInstallmentDate, c.NextInstallmentAmt, 0 AS BillCreated, 0 AS BillId, 0 AS ReceiptId, 0 AS PaymentId, 0 AS UserId, t.tent_CompanyId AS CompanyId,
+    c.NextInstallmentDate AS EffectiveDate
+  FROM gym_membercontract c LEFT JOIN tenant t ON t.tent_tenantId = c.Tenantid
+  WHERE c.Tenantid = TenantId AND (IFNULL(ContractId, 0) = 0 OR c.Contractid = ContractId) AND c.Status = 'active'
+    AND c.NextInstallmentDate <= CURDATE() AND (IFNULL(Billingcycledays, 0) = 0 OR DAY(c.NextInstallmentDate) = Billingcycledays)
+    AND NOT EXISTS (SELECT 1 FROM gym_recurringbillingmembers r WHERE r.MemberContractId = c.MemberContractid AND r.EffectiveDate = c.NextInstallmentDate AND r.BillCreated = 1)
+  ORDER BY c.MemberContractid;
+  SELECT p.Mepi_MemberContractId AS MemberContractId, p.Mepi_MemberProductInfoId, p.Mepi_ProductID, p.Mepi_ActualAmount, p.Mepi_RecurringPrice
+  FROM gym_memberproductinfo p JOIN gym_membercontract c ON c.MemberContractid = p.Mepi_MemberContractId
+  WHERE c.Tenantid = TenantId AND (IFNULL(ContractId, 0) = 0 OR c.Contractid = ContractId) AND c.Status = 'active' AND p.Mepi_IsRecurring = 1
+    AND p.Mepi_ActivationDate = (SELECT MAX(x.Mepi_ActivationDate) FROM gym_memberproductinfo x WHERE x.Mepi_MemberContractId = c.MemberContractid AND x.Mepi_IsRecurring = 1)
+  ORDER BY p.Mepi_MemberContractId, p.Mepi_MemberProductInfoId;
+END$$
+
 DELIMITER ;

@@ -27,7 +27,7 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
-        /// The run finds the instalment due, bills it (a month's membership, bill, receipt and payment of 500),
+        /// The run finds the instalment due (with the membership it renews), bills it (a month's membership, bill, receipt and payment of 500),
         /// records it and moves the contract's next instalment a month on; a second run finds nothing due.
         /// </summary>
         [Fact]
@@ -35,6 +35,9 @@ namespace PRITANIX.Tests
         {
             DateTime today = DateTime.Today;
             ClsMemberBilling run = new ClsMemberBilling { Userid = 7, Companyid = 1, BillAtId = tenant, BillForId = tenant, CurrentDateTime = DateTime.Now, membershipcomment = "" };
+            DataSet due = run.RecurringBillingMembers_New(0, tenant, 3);
+            Assert.Equal(500m, ((DataRow)Assert.Single(due.Tables[0].Rows))["NextInstallmentAmt"]);
+            Assert.Equal(500m, ((DataRow)Assert.Single(due.Tables[1].Rows))["Mepi_ActualAmount"]);
             run.dt_RecurringMem = run.RecurringBillingMembers(0, tenant, 3);
             Assert.Equal(contract, Convert.ToInt32(Assert.Single(run.dt_RecurringMem.Rows) is DataRow r ? r["MemberContractId"] : 0));
 
