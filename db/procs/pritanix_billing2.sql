@@ -872,4 +872,24 @@ BEGIN
   ORDER BY p.Mepi_MemberContractId, p.Mepi_MemberProductInfoId;
 END$$
 
+DROP PROCEDURE IF EXISTS Proc_AdditionalPayment_Insert_ForContract_New_multiplepayment$$
+-- As Proc_AdditionalPayment_Insert_ForContract_New, for an instalment paid in several modes.
+CREATE PROCEDURE Proc_AdditionalPayment_Insert_ForContract_New_multiplepayment(IN MemberProductGroupID VARCHAR(50), IN MemberCommonID INT, IN BillNo INT)
+BEGIN
+  CALL Proc_AdditionalPayment_Insert_ForContract_New(MemberProductGroupID, MemberCommonID, BillNo);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_updateFullRecurringpayment_multiplepayment$$
+-- An instalment paid in advance: the bill belongs to the member's contract, its memberships are active
+-- over the period paid, and the contract's next instalment moves to the day after it.
+CREATE PROCEDURE Proc_updateFullRecurringpayment_multiplepayment(IN Memberid INT, IN Tenantid INT, IN billid INT, IN receiptid INT, IN createddate DATETIME,
+  IN createdby INT, IN membercontracitd INT, IN FromDate DATETIME, IN ToDate DATETIME, IN nextinstallmentdate DATETIME, IN BillAtId INT,
+  IN `comment` VARCHAR(1000), IN paymentforadvanceorfree INT)
+BEGIN
+  UPDATE gym_billing b SET b.Bill_ContractID = membercontracitd WHERE b.Bill_BillingID = billid;
+  CALL Proc_Updatememberproductinfostatus(Memberid, billid, createddate, createdby, membercontracitd, FromDate, ToDate, Tenantid, receiptid, `comment`);
+  UPDATE gym_membercontract c SET c.NextInstallmentDate = nextinstallmentdate, c.UpdatedDate = createddate
+  WHERE c.MemberContractid = membercontracitd AND c.MemberId = Memberid;
+END$$
+
 DELIMITER ;

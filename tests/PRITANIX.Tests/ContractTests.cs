@@ -137,6 +137,34 @@ namespace PRITANIX.Tests
             Assert.Equal("success", Scalar("SELECT PaymentStatus FROM gym_recurringbillingmembers WHERE BillId = @p0", bill));
         }
 
+        /// <summary>
+        /// The due instalment paid in advance in cash (CreateRecurringBillWithMultiplePaymentMode) in the caller's
+        /// transaction: a bill of 500 tied to the contract, its membership active over the period paid, and the next
+        /// instalment the day after that period.
+        /// </summary>
+        [Fact]
+        public void AdvanceRecurringBill_BillsThePeriodPaidAndMovesTheNextInstalment()
+        {
+            DateTime from = DateTime.Today, to = DateTime.Today.AddMonths(1).AddDays(-1);
+            ClsMemberBilling run = new ClsMemberBilling { Userid = 7, Companyid = 1, Tenantid = tenant, Memberid = tenant, BillAtId = tenant, BillForId = tenant,
+                CurrentDateTime = DateTime.Today, Purchasedate = DateTime.Today, AdvanceFreeFrom = from, AdvanceFreeTo = to, paymentforadvanceorfree = "1",
+                BillingAmt = "500", Additionalpaymentamt = "0", posdecimal = 2, ReceiptComments = "", createdByName = "tester", membershipcomment = "",
+                EntMemberships = new ClsMembershipData[0], EntAdditionalPayments = new ClsAdditionalPaymentData[0],
+                EntPayment = new[] { new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = "500", Bipy_PaymentType = "cash", Bipy_ChequeStatus = "cleared" } } };
+            run.dt_RecurringMem = run.RecurringBillingMembers(0, tenant, 3);
+            using (run.tran = DataProvider.GetTransaction())
+            {
+                run.CreateRecurringBillWithMultiplePaymentMode();
+                run.tran.Commit();
+            }
+
+            object bill = Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_ContractID = @p0", contract);
+            Assert.Equal(run.Ins_BillingId, Convert.ToInt32(bill));
+            Assert.Equal(500m, Scalar("SELECT SUM(Bipy_AmountPaid) FROM gym_billingpayment WHERE Bipy_BillNo = @p0", bill));
+            Assert.Equal(1, Scalar("SELECT m.Mepi_Status FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", bill));
+            Assert.Equal(to.AddDays(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", contract));
+        }
+
         /// <summary>A frozen contract's unpaid instalment of 500 is found and paid on the member's token.</summary>
         [Fact]
         public void FrozenContractPayment_PaysTheUnpaidInstalment()
