@@ -46,7 +46,7 @@ namespace PRITANIX
             MySqlParameter[] mySqlParameters = new MySqlParameter[2];
             FreezRev freeze = new FreezRev();
             freeze.FreezEndDate = freezEnd;
-            mySqlParameters[0] = new MySqlParameter("p_memberprodinfoid", memberProductInfoId);
+            mySqlParameters[0] = new MySqlParameter("p_oldmepiid", memberProductInfoId);
             mySqlParameters[1] = new MySqlParameter("p_newmepiid", memberProductInfoId);
             ds = SqlHelper.ExecuteDataset(tran, Proc_GetRevDetails, mySqlParameters);
             if (ds.Tables.Count > 0)

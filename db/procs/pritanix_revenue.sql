@@ -1,0 +1,242 @@
+-- Procedures of 004 PRITANIX's membership changes after the bill (freeze, upgrade, cancellation,
+-- refund, expiry change, bill cancellation) and of their revenue recognition (revenue_recognition,
+-- one row per membership and month; a month is closed by a revenue_closedperiod row).
+DELIMITER $$
+
+-- ---------------------------------------------------------------- freeze (FreezeBLL)
+
+DROP PROCEDURE IF EXISTS proc_GetMemberProductForFreeze$$
+-- The member's memberships that may be frozen (not expired), the freeze charges of the tenant,
+-- its freeze settings and the freeze steps (none kept).
+CREATE PROCEDURE proc_GetMemberProductForFreeze(IN MemberId INT, IN TenantId INT, IN memberproductinfoid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_packageId, m.Mepi_CampaignID, m.Mepi_GroupPaymentId,
+    m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_Status, p.prod_min_freezing_day, p.prod_max_freezing_day, m.Mepi_FreezeAttempt,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillId
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_MemberId = MemberId AND m.Mepi_tenantId = TenantId AND m.Mepi_ExpiryDate >= CURDATE()
+    AND (memberproductinfoid IS NULL OR m.Mepi_MemberProductInfoId = memberproductinfoid);
+  SELECT g.PRM_Id, g.PRM_Value AS Amount, g.PRM_TEXT AS Name FROM gym_Parameters g
+  WHERE g.PRM_TenantID = TenantId AND g.PRM_Class = 'freeze fee' AND g.prm_Status = 'Active';
+  SELECT g.PRM_Class, g.PRM_Value FROM gym_Parameters g
+  WHERE g.PRM_TenantID = TenantId AND g.PRM_Class IN ('cancel freeze', 'freeze') AND g.prm_Status = 'Active';
+  SELECT g.PRM_Value AS Step FROM gym_Parameters g WHERE g.PRM_TenantID = TenantId AND g.PRM_Class = 'freeze step';
+END$$
+
+DROP PROCEDURE IF EXISTS proc_GetMemberProductFreezeHistory$$
+-- The freezes of the member (one membership when given) with what happened to them later.
+CREATE PROCEDURE proc_GetMemberProductFreezeHistory(IN MemberId INT, IN TenantId INT, IN memberproductinfoid INT)
+BEGIN
+  SELECT f.Id AS prfr_Id, f.MemberProductInfoId AS prfr_MemberProductInfoId, p.prod_name, f.FreezFromDate AS prfr_FreezFromDate,
+    f.FreezToDate AS prfr_FreezToDate, DATEDIFF(f.FreezToDate, f.FreezFromDate) + 1 AS FreezeDays, f.Status AS prfr_Status,
+    f.Comments AS prfr_Comments, f.CreatedDate AS prfr_CreatedDate, h.frhi_RecordFrom AS RecordFrom
+  FROM Ac_MemberProduct_Freeze f LEFT JOIN gym_product p ON p.prod_Id = f.ProductId
+  LEFT JOIN memberproductinfo_freeze_history h ON h.frhi_FreezeId = f.Id
+  WHERE f.CustomerId = MemberId AND f.tenantId = TenantId AND (memberproductinfoid IS NULL OR f.MemberProductInfoId = memberproductinfoid)
+  ORDER BY f.FreezFromDate, h.frhi_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_GetMemberProductInfo_ForFreeze_validation$$
+-- The membership with what refuses the freeze asked for (Message empty when it may be saved):
+-- dates outside the membership, fewer or more days than the product allows, an overlapping freeze
+-- (other than freezeid, the one being edited).
+CREATE PROCEDURE proc_GetMemberProductInfo_ForFreeze_validation(IN p_MemberId INT, IN p_TenantId INT, IN memberproductinfoid INT,
+  IN p_userId INT, IN FreezeFromDate DATETIME, IN FreezeToDate DATETIME, IN freezeid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, p.prod_min_freezing_day, p.prod_max_freezing_day,
+    DATEDIFF(FreezeToDate, FreezeFromDate) + 1 AS FreezeDays,
+    DATE_ADD(m.Mepi_ExpiryDate, INTERVAL DATEDIFF(FreezeToDate, FreezeFromDate) + 1 DAY) AS NewExpiryDate,
+    CASE
+      WHEN FreezeToDate < FreezeFromDate OR DATE(FreezeFromDate) < DATE(m.Mepi_ActivationDate) OR DATE(FreezeFromDate) > DATE(m.Mepi_ExpiryDate)
+        THEN 'Freeze dates are outside the membership period'
+      WHEN DATEDIFF(FreezeToDate, FreezeFromDate) + 1 < p.prod_min_freezing_day
+        THEN CONCAT('Minimum freeze days is ', p.prod_min_freezing_day)
+      WHEN p.prod_max_freezing_day > 0 AND DATEDIFF(FreezeToDate, FreezeFromDate) + 1 > p.prod_max_freezing_day
+        THEN CONCAT('Maximum freeze days is ', p.prod_max_freezing_day)
+      WHEN EXISTS (SELECT 1 FROM Ac_MemberProduct_Freeze f WHERE f.MemberProductInfoId = m.Mepi_MemberProductInfoId
+          AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled') AND f.Id <> IFNULL(freezeid, 0)
+          AND DATE(f.FreezFromDate) <= DATE(FreezeToDate) AND DATE(f.FreezToDate) >= DATE(FreezeFromDate))
+        THEN 'Freeze overlaps another freeze of the membership'
+      ELSE '' END AS Message
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_MemberId = p_MemberId AND m.Mepi_tenantId = p_TenantId AND m.Mepi_MemberProductInfoId = memberproductinfoid;
+END$$
+
+DROP PROCEDURE IF EXISTS MemberProduct_Freeze_Insert$$
+CREATE PROCEDURE MemberProduct_Freeze_Insert(IN prfr_CustomerId INT, IN prfr_ProductId INT, IN prfr_FreezFromDate DATETIME, IN prfr_FreezToDate DATETIME,
+  IN prfr_CreatedBy INT, IN prfr_UpdatedBy INT, IN prfr_CreatedDate DATETIME, IN prfr_UpdatedDate DATETIME, IN prfr_PackageId INT,
+  IN prfr_CampaginId INT, IN prfr_tenantId INT, IN prfr_Status VARCHAR(50), IN prfr_Comments TEXT, IN prfr_MemberProductInfoId INT,
+  IN prfr_GroupPaymentId VARCHAR(50), IN prfr_Billid INT)
+BEGIN
+  DECLARE newid INT;
+  SELECT IFNULL(MAX(Id), 0) + 1 INTO newid FROM Ac_MemberProduct_Freeze;
+  INSERT INTO Ac_MemberProduct_Freeze (Id, CustomerId, ProductId, FreezFromDate, FreezToDate, CreatedBy, CreatedDate, UpdatedBy, Updateddate,
+    PackageId, CampaginId, tenantId, Status, Comments, MemberProductInfoId, GroupPaymentId, Billid, EventId)
+  VALUES (newid, prfr_CustomerId, prfr_ProductId, prfr_FreezFromDate, prfr_FreezToDate, prfr_CreatedBy, prfr_CreatedDate, prfr_UpdatedBy,
+    prfr_UpdatedDate, prfr_PackageId, prfr_CampaginId, prfr_tenantId, prfr_Status, prfr_Comments, prfr_MemberProductInfoId,
+    prfr_GroupPaymentId, prfr_Billid, NEXTVAL(ac_eventid_seq));
+  UPDATE gym_memberproductinfo SET Mepi_FreezeAttempt = Mepi_FreezeAttempt + 1 WHERE Mepi_MemberProductInfoId = prfr_MemberProductInfoId;
+  SELECT newid;
+END$$
+
+DROP PROCEDURE IF EXISTS FreezedProductInfo_update$$
+-- The membership's new expiry (and status when given) after a freeze.
+CREATE PROCEDURE FreezedProductInfo_update(IN par_Mepi_MemberProductInfoId INT, IN par_Mepi_tenantId INT, IN par_status INT, IN par_Mepi_ExpiryDate DATETIME)
+BEGIN
+  UPDATE gym_memberproductinfo SET Mepi_ExpiryDate = par_Mepi_ExpiryDate, Mepi_Status = IFNULL(par_status, Mepi_Status)
+  WHERE Mepi_MemberProductInfoId = par_Mepi_MemberProductInfoId AND Mepi_tenantId = par_Mepi_tenantId;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_check_freeze_OverLapping$$
+-- Other freezes of the membership that share a day with the period (freezeid, when sent, is left out).
+CREATE PROCEDURE proc_check_freeze_OverLapping(IN memberId INT, IN memberproductinfoid INT, IN freezefromdate DATETIME, IN freezetodate DATETIME, IN freezeid INT)
+BEGIN
+  SELECT f.Id AS prfr_Id, f.FreezFromDate AS prfr_FreezFromDate, f.FreezToDate AS prfr_FreezToDate, f.Status AS prfr_Status
+  FROM Ac_MemberProduct_Freeze f
+  WHERE f.CustomerId = memberId AND f.MemberProductInfoId = memberproductinfoid AND f.Id <> IFNULL(freezeid, 0)
+    AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled')
+    AND DATE(f.FreezFromDate) <= DATE(freezetodate) AND DATE(f.FreezToDate) >= DATE(freezefromdate);
+END$$
+
+DROP PROCEDURE IF EXISTS proc_GetAppoinmentOf_Membership$$
+-- Bookings (not cancelled) on the membership in the period, and of them the ones already attended.
+CREATE PROCEDURE proc_GetAppoinmentOf_Membership(IN memberid INT, IN memberproductinfoid INT, IN startdate DATETIME, IN enddate DATETIME)
+BEGIN
+  SELECT x.Xref_ScheduleId AS scheduleid, x.MemberId AS memberid, x.MemberProductInfoId AS memberproductinfoid, x.StartDate, x.EndDate,
+    x.PurposeName, x.StatusId
+  FROM ScheduleXref_Members x
+  WHERE x.MemberId = memberid AND x.MemberProductInfoId = memberproductinfoid AND x.StartDate BETWEEN startdate AND enddate AND IFNULL(x.StatusId, 0) <> 3;
+  SELECT x.Xref_ScheduleId AS scheduleid, x.MemberId AS memberid, x.MemberProductInfoId AS memberproductinfoid, x.StartDate, x.EndDate
+  FROM ScheduleXref_Members x
+  WHERE x.MemberId = memberid AND x.MemberProductInfoId = memberproductinfoid AND x.StartDate BETWEEN startdate AND enddate AND IFNULL(x.Used, 0) = 1;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_GetAttendedAppoinment_Membership$$
+CREATE PROCEDURE proc_GetAttendedAppoinment_Membership(IN memberid INT, IN memberproductinfoid INT, IN startdate DATETIME, IN enddate DATETIME)
+BEGIN
+  SELECT x.Xref_ScheduleId AS scheduleid, x.MemberId AS memberid, x.MemberProductInfoId AS memberproductinfoid, x.StartDate, x.EndDate
+  FROM ScheduleXref_Members x
+  WHERE x.MemberId = memberid AND x.MemberProductInfoId = memberproductinfoid AND x.StartDate BETWEEN startdate AND enddate AND IFNULL(x.Used, 0) = 1;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_check_attended_club$$
+-- The member's visits to the club (kiosk check-ins) in the period.
+CREATE PROCEDURE proc_check_attended_club(IN memberId INT, IN memberproductinfoid INT, IN freezefromdate DATETIME, IN freezetodate DATETIME)
+BEGIN
+  SELECT t.AutoId, t.MemberID, t.`TimeStamp`, t.AccessStatus FROM Ac_MemberTimeStamp t
+  WHERE t.MemberID = memberId AND DATE(t.`TimeStamp`) BETWEEN DATE(freezefromdate) AND DATE(freezetodate);
+END$$
+
+DROP PROCEDURE IF EXISTS proc_UpdateAppoinment$$
+-- Bookings of the membership in the period get the status (a freeze cancels them).
+CREATE PROCEDURE proc_UpdateAppoinment(IN memberId INT, IN memberproductInfoId INT, IN startDate DATETIME, IN endDate DATETIME, IN statusId INT)
+BEGIN
+  UPDATE ScheduleXref_Members x SET x.StatusId = statusId
+  WHERE x.MemberId = memberId AND x.MemberProductInfoId = memberproductInfoId AND DATE(x.StartDate) BETWEEN DATE(startDate) AND DATE(endDate);
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_GlobalSetting$$
+CREATE PROCEDURE proc_GlobalSetting(IN prm_Status VARCHAR(20), IN PRM_Class VARCHAR(100), IN TenantId INT)
+BEGIN
+  SELECT g.PRM_Id, g.PRM_Class, g.PRM_Value AS prm_value FROM gym_Parameters g
+  WHERE g.PRM_TenantID = TenantId AND g.PRM_Class = PRM_Class AND g.prm_Status = prm_Status;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_getFreezebyFreezeid$$
+CREATE PROCEDURE Proc_getFreezebyFreezeid(IN P_Freezeid INT)
+BEGIN
+  SELECT f.Id AS prfr_Id, f.CustomerId AS prfr_CustomerId, f.MemberProductInfoId AS prfr_MemberProductInfoId, f.FreezFromDate AS prfr_FreezFromDate,
+    f.FreezToDate AS prfr_FreezToDate, f.Status AS prfr_Status, f.tenantId AS prfr_tenantId, f.Billid AS prfr_Billid
+  FROM Ac_MemberProduct_Freeze f WHERE f.Id = P_Freezeid;
+END$$
+
+DROP PROCEDURE IF EXISTS MemberProduct_Freeze_Status_update$$
+CREATE PROCEDURE MemberProduct_Freeze_Status_update(IN prfr_Id INT, IN prfr_tenantId INT, IN prfr_Status VARCHAR(50), IN prfr_Comments TEXT,
+  IN prfr_FreezToDate DATETIME, IN prfr_FreezFromDate DATETIME)
+BEGIN
+  UPDATE Ac_MemberProduct_Freeze SET Status = prfr_Status, Comments = prfr_Comments, FreezToDate = prfr_FreezToDate, FreezFromDate = prfr_FreezFromDate,
+    Updateddate = NOW(), EventId = NEXTVAL(ac_eventid_seq)
+  WHERE Id = prfr_Id AND tenantId = prfr_tenantId;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS memberproductinfo_freeze_History_Insert$$
+CREATE PROCEDURE memberproductinfo_freeze_History_Insert(IN prfr_Id INT, IN p_recordfrom VARCHAR(50))
+BEGIN
+  INSERT INTO memberproductinfo_freeze_history (frhi_FreezeId, frhi_RecordFrom, frhi_FreezFromDate, frhi_FreezToDate, frhi_Status, frhi_CreatedDate)
+  SELECT f.Id, p_recordfrom, f.FreezFromDate, f.FreezToDate, f.Status, NOW() FROM Ac_MemberProduct_Freeze f WHERE f.Id = prfr_Id;
+  SELECT LAST_INSERT_ID();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_Updatemepi_Incfreezeattempt_cancel$$
+-- A cancelled freeze gives the membership its expiry and status back.
+CREATE PROCEDURE proc_Updatemepi_Incfreezeattempt_cancel(IN p_mepiid INT, IN p_mepi_expirydate DATETIME, IN p_mepi_status INT)
+BEGIN
+  UPDATE gym_memberproductinfo SET Mepi_ExpiryDate = p_mepi_expirydate, Mepi_Status = p_mepi_status WHERE Mepi_MemberProductInfoId = p_mepiid;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_Updatemepi_Decfreezeattempt$$
+CREATE PROCEDURE proc_Updatemepi_Decfreezeattempt(IN p_mepiid INT)
+BEGIN
+  UPDATE gym_memberproductinfo SET Mepi_FreezeAttempt = GREATEST(Mepi_FreezeAttempt - 1, 0) WHERE Mepi_MemberProductInfoId = p_mepiid;
+  SELECT ROW_COUNT();
+END$$
+
+-- ---------------------------------------------------------------- revenue rows
+
+DROP PROCEDURE IF EXISTS Proc_GetRevDetails$$
+-- The revenue months of the old membership (with whether each is closed), the new membership
+-- (the same one for a freeze), its freezes and the sessions used on it per month.
+CREATE PROCEDURE Proc_GetRevDetails(IN p_oldmepiid INT, IN p_newmepiid INT)
+BEGIN
+  SELECT r.MemberProductInfoId, r.Month, r.Year, r.Days, r.ValidDays, r.ActiveDays, r.PerDayValue, r.DiscountPerDayValue, r.RecognizedValue,
+    IFNULL(r.IsSessionBased, 0) AS IsSessionBased, IFNULL(r.NoofSessions, 0) AS NoofSessions, r.TenantId, r.MemberId, r.BillNo,
+    m.Mepi_ActivationDate AS ActivationDate, m.Mepi_ExpiryDate AS ExpiryDate, m.Mepi_ProductID AS ProductID, IFNULL(m.Mepi_ProdType, 0) AS ProductType,
+    EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year) AS IsRevenueClosed
+  FROM revenue_recognition r JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = r.MemberProductInfoId
+  WHERE r.MemberProductInfoId = p_oldmepiid ORDER BY r.Year, r.Month;
+  SELECT m.Mepi_MemberProductInfoId, IFNULL(m.Mepi_ProdValidDays, 0) AS Mepi_ProdValidDays, m.Mepi_ProductID, IFNULL(m.Mepi_ProdType, 0) AS Mepi_ProdType,
+    '' AS Mepi_Column33, IFNULL(m.Mepi_NoOfSession, 0) AS mepi_noofsession, IFNULL(m.Mepi_ActualAmount, 0) AS Mepi_ActualAmount,
+    IFNULL(m.Mepi_DiscountAmount, 0) AS Mepi_DiscountAmount, IFNULL(m.Mepi_BaseCost, 0) AS Mepi_BaseCost, m.Mepi_tenantId AS TenantId,
+    m.Mepi_MemberId AS MemberId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_GroupPaymentId, m.Mepi_Status,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillNo
+  FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = p_newmepiid;
+  SELECT f.Id AS prfr_Id, f.FreezFromDate AS prfr_FreezFromDate, f.FreezToDate AS prfr_FreezToDate FROM Ac_MemberProduct_Freeze f
+  WHERE f.MemberProductInfoId = p_newmepiid AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled');
+  SELECT MONTH(x.StartDate) AS Month, YEAR(x.StartDate) AS Year, x.MemberProductInfoId AS memberproductinfoid, COUNT(*) AS TotalUsed
+  FROM ScheduleXref_Members x WHERE x.MemberProductInfoId = p_newmepiid AND IFNULL(x.Used, 0) = 1
+  GROUP BY MONTH(x.StartDate), YEAR(x.StartDate), x.MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_DeleteUnclosedRevenue$$
+-- The membership's revenue months that are not closed (rebuilt by the caller).
+CREATE PROCEDURE Proc_DeleteUnclosedRevenue(IN P_MemberProductInfoId INT)
+BEGIN
+  DELETE r FROM revenue_recognition r WHERE r.MemberProductInfoId = P_MemberProductInfoId
+    AND NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year);
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_RevenueRecognition_Freez$$
+-- The membership's revenue months from the month given on.
+CREATE PROCEDURE Proc_Delete_RevenueRecognition_Freez(IN P_MemberProductInfoId INT, IN p_month INT, IN p_year INT)
+BEGIN
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = P_MemberProductInfoId AND Year * 12 + Month >= p_year * 12 + p_month;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_UpdateFreezCharegeRecognizedDate$$
+-- The freeze charge (the extra charge of its bill) is recognised in the month given.
+CREATE PROCEDURE Proc_UpdateFreezCharegeRecognizedDate(IN p_freezchargebillid INT, IN p_freezchargerecognizeddate VARCHAR(20), IN p_freezchargemonth INT,
+  IN p_freezchargeyear INT, IN p_updatedby INT)
+BEGIN
+  UPDATE revenue_recognition_pos SET RecognizedDate = STR_TO_DATE(REPLACE(p_freezchargerecognizeddate, ' ', ''), '%Y-%m-%d'),
+    Month = p_freezchargemonth, Year = p_freezchargeyear
+  WHERE BillNo = p_freezchargebillid;
+  SELECT ROW_COUNT();
+END$$
+
+DELIMITER ;

@@ -1,0 +1,25 @@
+-- Membership changes after the bill and their revenue (004 PRITANIX: FreezeBLL, FreezeRevenue /
+-- FreezRev, UpgradeRevenue, MembershipCancelledRevenue, BillCancelledRev, CloseAccountingPerioud).
+
+-- A freeze is the row the kiosks already sync (Ac_MemberProduct_Freeze); the back office adds who
+-- made it, when, and the bill of its charge.
+ALTER TABLE Ac_MemberProduct_Freeze ADD COLUMN IF NOT EXISTS CreatedBy INT NULL;
+ALTER TABLE Ac_MemberProduct_Freeze ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
+ALTER TABLE Ac_MemberProduct_Freeze ADD COLUMN IF NOT EXISTS Billid INT NULL;
+
+-- What happened to a freeze later (date change, stop, cancel).
+CREATE TABLE IF NOT EXISTS memberproductinfo_freeze_history (
+  frhi_Id INT AUTO_INCREMENT PRIMARY KEY,
+  frhi_FreezeId INT NOT NULL,
+  frhi_RecordFrom VARCHAR(50) NOT NULL,
+  frhi_FreezFromDate DATETIME NULL,
+  frhi_FreezToDate DATETIME NULL,
+  frhi_Status VARCHAR(50) NULL,
+  frhi_CreatedDate DATETIME NULL
+);
+
+-- The shortest and longest freeze a product allows, and the freezes taken on a membership.
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_min_freezing_day INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_max_freezing_day INT NOT NULL DEFAULT 0;
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_FreezeAttempt INT NOT NULL DEFAULT 0;
+

@@ -1,0 +1,140 @@
+using System;
+using System.Configuration;
+using System.Data;
+using MySql.Data.MySqlClient;
+using NORROFEN;
+using Xunit;
+
+namespace PRITANIX.Tests
+{
+    /// <summary>
+    /// A tenant of the 18M range with one member holding a 90-day membership of 900 (10 a day) from
+    /// 1 March 2027, billed, with its revenue spread over March (31 days), April (30) and May (29).
+    /// </summary>
+    public class Membership
+    {
+        public static readonly string Conn = ConfigurationManager.AppSettings["ConnectionInfo"];
+        public static readonly DateTime Activation = new DateTime(2027, 3, 1);
+        public int Tenant, Member, Product, Mepi, Bill;
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            using (MySqlConnection con = new MySqlConnection(Conn))
+            {
+                con.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, con);
+                for (int i = 0; i < values.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        public Membership()
+        {
+            Tenant = new Random().Next(18000000, 18999999);
+            Member = Tenant * 10;
+            Product = Tenant;
+            Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", Tenant);
+            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@p0, @p1, 'Asha', 'Rao')", Member, Tenant);
+            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_min_freezing_day, prod_max_freezing_day) VALUES (@p0, 'Gold 3 months', 1, @p1, 900, 90, 7, 30)", Product, Tenant);
+            Mepi = Convert.ToInt32(Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_GroupPaymentId, Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession, Mepi_ProdValidDays) VALUES (@p0, @p1, @p2, 0, 0, 'g1', 900, 0, 900, 0, 1, @p3, @p4, 1, 0, 90); SELECT LAST_INSERT_ID()",
+                Tenant, Member, Product, Activation, Activation.AddDays(89)));
+            Bill = Convert.ToInt32(Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_CreatedDate, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No) VALUES (@p0, @p1, @p2, 900, 0, 0, 1); SELECT LAST_INSERT_ID()", Tenant, Member, Activation));
+            Scalar("INSERT INTO gym_billinglink (Libi_TenantId, Libi_memberProductInfoId, Libi_BillingId) VALUES (@p0, @p1, @p2)", Tenant, Mepi, Bill);
+            foreach (int[] m in new[] { new[] { 3, 31, 31 }, new[] { 4, 30, 30 }, new[] { 5, 31, 29 } })
+                Scalar("INSERT INTO revenue_recognition (MemberProductInfoId, Month, Year, Days, ValidDays, ActiveDays, PerDayValue, DiscountPerDayValue, RecognizedValue, IsSessionBased, NoofSessions, TenantId, MemberId, BillNo) VALUES (@p0, @p1, 2027, @p2, 90, @p3, 10, 0, @p3 * 10, 0, 0, @p4, @p5, @p6)",
+                    Mepi, m[0], m[1], m[2], Tenant, Member, Bill);
+        }
+
+        /// <summary>Active days of the membership's revenue rows, month by month ("3:31 4:30 5:29").</summary>
+        public string Months(int mepi = 0)
+        {
+            return Convert.ToString(Scalar("SELECT GROUP_CONCAT(CONCAT(Month, ':', ActiveDays) ORDER BY Year, Month SEPARATOR ' ') FROM revenue_recognition WHERE MemberProductInfoId = @p0", mepi == 0 ? Mepi : mepi));
+        }
+
+        public decimal Recognized(int mepi = 0)
+        {
+            return Convert.ToDecimal(Scalar("SELECT IFNULL(SUM(RecognizedValue), 0) FROM revenue_recognition WHERE MemberProductInfoId = @p0", mepi == 0 ? Mepi : mepi));
+        }
+    }
+
+    /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
+    public class FreezeTests
+    {
+        private readonly Membership m = new Membership();
+        private static readonly DateTime From = new DateTime(2027, 4, 10), To = new DateTime(2027, 4, 19);
+
+        private int Freeze()
+        {
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            int id = FreezeBLL.SaveFreeze(m.Mepi.ToString(), m.Member, "g1", 10, From, To, 7, 0, m.Tenant, "travel", "scheduled", m.Product, 0, 0, DateTime.Today, tran);
+            FreezeBLL.FreezedProductInfo_update(m.Mepi.ToString(), m.Tenant, 0, new DateTime(2027, 6, 8), tran);
+            FreezeRevenue.ProcessRev(From, To, new DateTime(2027, 6, 8), true, false, From, 0, m.Mepi, 7, tran);
+            tran.Commit();
+            return id;
+        }
+
+        /// <summary>
+        /// Ten days frozen in April: the expiry moves to 8 June, and April keeps 20 days of revenue
+        /// while 8 days go to June, the 900 staying whole; the freeze shows in the history.
+        /// </summary>
+        [Fact]
+        public void SaveFreeze_MovesExpiryAndSplitsRevenue()
+        {
+            Assert.Contains("Gold 3 months", FreezeBLL.GetMemberProducts(m.Member, m.Tenant, m.Mepi.ToString()));
+            DataTable check = FreezeBLL.GetMemberProductInfo_ForFreeze_validation(m.Member, m.Tenant, m.Mepi.ToString(), 7, From, To, 0);
+            Assert.Equal("", check.Rows[0]["Message"]);
+
+            int id = Freeze();
+
+            Assert.True(id > 0);
+            Assert.Equal(new DateTime(2027, 6, 8), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("3:31 4:20 5:31 6:8", m.Months());
+            Assert.Equal(900m, m.Recognized());
+            Assert.Contains("travel", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
+        }
+
+        /// <summary>
+        /// Refused: a freeze shorter than the product's 7 days, one overlapping a saved freeze, and
+        /// a period with a booking or a visit to the club.
+        /// </summary>
+        [Fact]
+        public void Validation_RefusesShortOverlappingBookedOrVisited()
+        {
+            Assert.Equal("Minimum freeze days is 7", FreezeBLL.GetMemberProductInfo_ForFreeze_validation(m.Member, m.Tenant, m.Mepi.ToString(), 7, From, From.AddDays(2), 0).Rows[0]["Message"]);
+            int id = Freeze();
+            Assert.Equal("Freeze overlaps another freeze of the membership", FreezeBLL.GetMemberProductInfo_ForFreeze_validation(m.Member, m.Tenant, m.Mepi.ToString(), 7, To, To.AddDays(8), 0).Rows[0]["Message"]);
+            Assert.Equal(1, FreezeBLL.checkFreezeOverllaping(m.Member, m.Mepi, To, To.AddDays(8), 0).Rows.Count);
+            Assert.Equal(0, FreezeBLL.checkFreezeOverllaping(m.Member, m.Mepi, To, To.AddDays(8), id).Rows.Count);
+
+            DateTime later = new DateTime(2027, 5, 3);
+            Membership.Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, TenantId, StatusId, MemberProductInfoId, Used) VALUES (@p0, @p0, @p1, @p2, @p2, @p3, 1, @p4, 0)", m.Tenant, m.Member, later.AddHours(9), m.Tenant, m.Mepi);
+            Membership.Scalar("INSERT INTO Ac_MemberTimeStamp (MemberID, MemberTenantId, `TimeStamp`) VALUES (@p0, @p1, @p2)", m.Member, m.Tenant, later.AddDays(2).AddHours(7));
+            Assert.Equal(1, FreezeBLL.checkAppoinment(m.Member.ToString(), m.Mepi.ToString(), later.ToString("yyyy-MM-dd"), later.AddDays(9).ToString("yyyy-MM-dd")).Tables[0].Rows.Count);
+            Assert.Equal(1, FreezeBLL.check_attended_club(m.Member, m.Mepi, later, later.AddDays(9)).Rows.Count);
+            Assert.Equal(0, FreezeBLL.check_attended_club(m.Member, m.Mepi, From, To).Rows.Count);
+        }
+
+        /// <summary>
+        /// Cancelling the freeze gives the expiry back, records it in the freeze's history, and
+        /// FreezRev rebuilds April on: 30 days in April, May to 29 days, no June.
+        /// </summary>
+        [Fact]
+        public void CancelFreeze_RestoresExpiryAndRevenue()
+        {
+            int id = Freeze();
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            FreezeBLL.MemberProduct_Freeze_Status_update(tran, id, m.Tenant, "Cancelled", "back early", Tuple.Create(From, To));
+            FreezeBLL.MemberProduct_Freeze_History_insert(tran, id, "cancelfreeze");
+            FreezeBLL.Update_Mepi_IncAttempt(tran, m.Mepi, Membership.Activation.AddDays(89), 1);
+            FreezRev.ProcessRevenueForFreez(From, To, m.Mepi, 7, false, true, From, 0, false, false, tran);
+            tran.Commit();
+
+            Assert.Equal(Membership.Activation.AddDays(89), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("3:31 4:30 5:29", m.Months());
+            Assert.Equal(900m, m.Recognized());
+            Assert.Contains("Freeze Cancelled", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
+        }
+    }
+}
