@@ -445,7 +445,7 @@ namespace PRITANIX
 
             DataSet frmDs = RevenueDAL.GetUpgradeFromAndToDetails(frompar, tran);
             MySqlParameter[] upFrompar ={
-                new MySqlParameter("",newMepid)
+                new MySqlParameter("p_newmepiid",newMepid)
             };
             // When the new line already came from earlier upgrades, the days those upgrades used
             // are summed into UpgradeFromPrevousTotalUsedDays.

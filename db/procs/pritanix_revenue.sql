@@ -239,4 +239,92 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- upgrade (UpgradeBLL, UpgradeRevenue, UpgradeRev)
+
+DROP PROCEDURE IF EXISTS PROC_CHECKDUPLICATEFORPRODUCT$$
+-- The member's other memberships of the product type whose dates meet the window of the product
+-- upgraded to.
+CREATE PROCEDURE PROC_CHECKDUPLICATEFORPRODUCT(IN MemberProductinfoid INT, IN Memberid INT, IN activationfrom DATETIME, IN activationto DATETIME,
+  IN mepi_prodtype INT, IN tenantid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_ActivationDate, m.Mepi_ExpiryDate
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_MemberId = Memberid AND m.Mepi_tenantId = tenantid AND m.Mepi_MemberProductInfoId <> MemberProductinfoid
+    AND m.Mepi_ProdType = mepi_prodtype AND m.Mepi_Status = 1
+    AND DATE(m.Mepi_ActivationDate) <= DATE(activationto) AND DATE(m.Mepi_ExpiryDate) >= DATE(activationfrom);
+END$$
+
+DROP PROCEDURE IF EXISTS PROC_CHECKDUPLICATEFORPRODUCT_Centralization$$
+-- The same at every club of the member (no tenant filter).
+CREATE PROCEDURE PROC_CHECKDUPLICATEFORPRODUCT_Centralization(IN MemberProductinfoid INT, IN Memberid INT, IN activationfrom DATETIME, IN activationto DATETIME,
+  IN mepi_prodtype INT, IN tenantid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_ActivationDate, m.Mepi_ExpiryDate
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_MemberId = Memberid AND m.Mepi_MemberProductInfoId <> MemberProductinfoid
+    AND m.Mepi_ProdType = mepi_prodtype AND m.Mepi_Status = 1
+    AND DATE(m.Mepi_ActivationDate) <= DATE(activationto) AND DATE(m.Mepi_ExpiryDate) >= DATE(activationfrom);
+END$$
+
+DROP PROCEDURE IF EXISTS proc_updateMemberProductinfobyID$$
+-- The memberships upgraded from (ids comma separated) end: status 0 (inactive).
+CREATE PROCEDURE proc_updateMemberProductinfobyID(IN MemberProductids LONGTEXT, IN updatedby INT, IN updateddate DATETIME)
+BEGIN
+  UPDATE gym_memberproductinfo SET Mepi_Status = 0, Mepi_UpdatedBy = updatedby, Mepi_UpdatedDate = updateddate
+  WHERE FIND_IN_SET(Mepi_MemberProductInfoId, MemberProductids) > 0;
+END$$
+
+DROP PROCEDURE IF EXISTS gym_upgrade_Insert$$
+-- One upgrade row for each membership upgraded from and each one it gave (ids comma separated).
+CREATE PROCEDURE gym_upgrade_Insert(IN upgd_TenantId INT, IN updg_MemberProductInfoFrom LONGTEXT, IN updg_MemberProductInfoTo LONGTEXT,
+  IN updg_UpgradeDate DATETIME, IN updg_CreatedDate DATETIME, IN updg_CreatedBy INT, IN updg_memberId INT, IN par_updg_upgradetype VARCHAR(20),
+  IN par_Updg_Billed_At_Center INT)
+BEGIN
+  INSERT INTO gym_upgrade (upgd_TenantId, updg_MemberProductInfoFrom, updg_MemberProductInfoTo, updg_UpgradeDate, updg_CreatedDate, updg_CreatedBy,
+    updg_memberId, updg_upgradetype, Updg_Billed_At_Center)
+  SELECT upgd_TenantId, f.Mepi_MemberProductInfoId, t.Mepi_MemberProductInfoId, updg_UpgradeDate, updg_CreatedDate, updg_CreatedBy, updg_memberId,
+    par_updg_upgradetype, par_Updg_Billed_At_Center
+  FROM gym_memberproductinfo f JOIN gym_memberproductinfo t
+  WHERE FIND_IN_SET(f.Mepi_MemberProductInfoId, updg_MemberProductInfoFrom) > 0 AND FIND_IN_SET(t.Mepi_MemberProductInfoId, updg_MemberProductInfoTo) > 0;
+END$$
+
+DROP PROCEDURE IF EXISTS PROC_UPGRADE_APPOINTMENTDATA$$
+-- Bookings (not cancelled) of the old membership from the upgrade on move to the new one.
+CREATE PROCEDURE PROC_UPGRADE_APPOINTMENTDATA(IN UpdatedBy INT, IN UpdatedDate DATETIME, IN FromId INT, IN TOId INT)
+BEGIN
+  UPDATE ScheduleXref_Members x SET x.MemberProductInfoId = TOId, x.UpdatedBy = UpdatedBy, x.UpdatedDate = UpdatedDate
+  WHERE x.MemberProductInfoId = FromId AND x.StartDate >= DATE(UpdatedDate) AND IFNULL(x.StatusId, 0) <> 3;
+END$$
+
+DROP PROCEDURE IF EXISTS S_PROC_UPDATE_MEPI_ACTUALREVISED_AMOUNT$$
+CREATE PROCEDURE S_PROC_UPDATE_MEPI_ACTUALREVISED_AMOUNT(IN p_memberProductinfoIdTo INT, IN p_actualRevisedAmount DECIMAL(18,2))
+BEGIN
+  UPDATE gym_memberproductinfo SET Mepi_ActualRevisedAmount = p_actualRevisedAmount WHERE Mepi_MemberProductInfoId = p_memberProductinfoIdTo;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_get_all_used_dyas_upgradedfrom_membership$$
+-- The revenue months of the memberships that were upgraded into the one now upgraded from (an
+-- earlier upgrade in the chain that ends in p_newmepiid).
+CREATE PROCEDURE proc_get_all_used_dyas_upgradedfrom_membership(IN p_newmepiid INT)
+BEGIN
+  SELECT r.MemberProductInfoId, r.Month, r.Year, r.ActiveDays
+  FROM gym_upgrade u1 JOIN gym_upgrade u0 ON u0.updg_MemberProductInfoTo = u1.updg_MemberProductInfoFrom
+  JOIN revenue_recognition r ON r.MemberProductInfoId = u0.updg_MemberProductInfoFrom
+  WHERE u1.updg_MemberProductInfoTo = p_newmepiid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_Upgrade$$
+-- The membership upgraded from keeps the days earned in the upgrade month and loses the months
+-- after it (their value is carried into the new membership's revenue).
+CREATE PROCEDURE Proc_Delete_Update_Rev_Upgrade(IN p_month INT, IN p_memberprodinfoid INT, IN p_ActiveDays INT, IN p_upgradedeffered DECIMAL(18,2),
+  IN p_upgradeddeffereddiscount DECIMAL(18,2), IN p_upgradeDate VARCHAR(20), IN p_UpgradeType VARCHAR(20), IN p_UpgradeBillNo INT)
+BEGIN
+  DECLARE y INT DEFAULT YEAR(p_upgradeDate);
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberprodinfoid AND Year * 12 + Month > y * 12 + p_month;
+  UPDATE revenue_recognition SET ActiveDays = p_ActiveDays, RecognizedValue = ROUND(p_ActiveDays * PerDayValue, 2)
+  WHERE MemberProductInfoId = p_memberprodinfoid AND Year = y AND Month = p_month;
+  SELECT ROW_COUNT();
+END$$
+
 DELIMITER ;

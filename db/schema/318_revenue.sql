@@ -23,3 +23,9 @@ ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_min_freezing_day INT NOT N
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_max_freezing_day INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_FreezeAttempt INT NOT NULL DEFAULT 0;
 
+
+-- What the member pays for the membership an upgrade gives, once the old one's unearned value is
+-- counted in (UpgradeBLL.UpdateMepiReviseActualAmount), and who last changed the membership.
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_ActualRevisedAmount DECIMAL(18,2) NULL;
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_UpdatedBy INT NULL;
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_UpdatedDate DATETIME NULL;

@@ -31,7 +31,7 @@ namespace PRITANIX.Tests
 
         public Membership()
         {
-            Tenant = new Random().Next(18000000, 18999999);
+            Tenant = new Random().Next(9000000, 9499999) * 2;
             Member = Tenant * 10;
             Product = Tenant;
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", Tenant);
@@ -55,6 +55,68 @@ namespace PRITANIX.Tests
         public decimal Recognized(int mepi = 0)
         {
             return Convert.ToDecimal(Scalar("SELECT IFNULL(SUM(RecognizedValue), 0) FROM revenue_recognition WHERE MemberProductInfoId = @p0", mepi == 0 ? Mepi : mepi));
+        }
+    }
+
+    /// <summary>Upgrading a membership (UpgradeBLL, UpgradeRevenue) as the upgrade page does it.</summary>
+    public class UpgradeTests
+    {
+        private readonly Membership m = new Membership();
+        private static readonly DateTime Day = new DateTime(2027, 4, 11);
+
+        /// <summary>The membership the bill of the upgrade gave: 90 days from the upgrade day, 410 paid on top.</summary>
+        private int NewMembership(int product, DateTime from)
+        {
+            return Convert.ToInt32(Membership.Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession, Mepi_ProdValidDays) VALUES (@p0, @p1, @p2, 0, 0, 1300, 0, 410, 1, @p3, @p4, 1, 0, 90); SELECT LAST_INSERT_ID()",
+                m.Tenant, m.Member, product, from, from.AddDays(89)));
+        }
+
+        /// <summary>
+        /// An adjustment upgrade on 11 April to a dearer product: the old membership ends, keeps March
+        /// and ten days of April (410); its 490 not yet earned goes with the 410 paid into the new
+        /// one, 10 a day from 11 April over 90 days, April to July; the booking of 20 April moves.
+        /// </summary>
+        [Fact]
+        public void SaveUpgrade_MovesBookingsAndCarriesUnearnedValue()
+        {
+            int platinum = m.Product + 1;
+            Membership.Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays) VALUES (@p0, 'Platinum', 1, @p1, 1300, 90)", platinum, m.Tenant);
+            Membership.Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, TenantId, StatusId, MemberProductInfoId) VALUES (@p0, @p0, @p1, @p2, @p2, @p0, 1, @p3)", m.Tenant, m.Member, new DateTime(2027, 4, 20, 9, 0, 0), m.Mepi);
+            Assert.Contains(UpgradeBLL.GetMemberProducts(m.Member, m.Tenant), p => p.Mepi_memberProductInfoId == m.Mepi);
+            Assert.Contains(UpgradeBLL.GetUpgradeToProductsAndCampaign(m.Tenant, Day), p => p.prod_productid == platinum);
+            Assert.Equal(0, UpgradeBLL.CheckFutureDatedfreez(m.Member, m.Mepi, Day).Rows.Count);
+            int newMepi = NewMembership(platinum, Day);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            UpgradeDAL.updateMemberProductinfobyID(tran, new[] { m.Mepi }, 7, Day);
+            UpgradeBLL.SaveUpgrade(tran, m.Tenant, new[] { m.Mepi.ToString() }, new[] { newMepi.ToString() }, Day, DateTime.Now, 7, m.Member, false, m.Tenant);
+            UpgradeBLL.SaveAppointmentUpdate(tran, m.Mepi, newMepi, 7, Day);
+            UpgradeBLL.UpdateMepiReviseActualAmount(tran, newMepi, 900);
+            UpgradeRevenue.ProcessRev(Day, m.Mepi, newMepi, Membership.Activation, false, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("adjustment", Membership.Scalar("SELECT updg_upgradetype FROM gym_upgrade WHERE updg_MemberProductInfoFrom = @p0 AND updg_MemberProductInfoTo = @p1", m.Mepi, newMepi));
+            Assert.Equal(0, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal(newMepi, Membership.Scalar("SELECT MemberProductInfoId FROM ScheduleXref_Members WHERE MemberId = @p0", m.Member));
+            Assert.Equal("3:31 4:10", m.Months());
+            Assert.Equal(410m, m.Recognized());
+            Assert.Equal("4:20 5:31 6:30 7:9", m.Months(newMepi));
+            Assert.Equal(900m, m.Recognized(newMepi));
+        }
+
+        /// <summary>Refused: another running membership of the type in the new window, and a freeze not yet over.</summary>
+        [Fact]
+        public void Checks_FindOverlapAndFutureFreeze()
+        {
+            int other = NewMembership(m.Product, new DateTime(2027, 6, 1));
+            var cart = new CylaRio.UpgradeCart { Prod_ValidDays = 90, Prod_Type = "1" };
+            var selected = new CylaRio.SelectedProduct { Mepi_memberProductInfoId = m.Mepi, mepi_memberId = m.Member, mepi_ActivationDate = Day.ToString("yyyy-MM-dd") };
+            Assert.Equal(other, UpgradeBLL.CheckOverLappingProducts(cart, selected, m.Tenant, false).Rows[0]["Mepi_MemberProductInfoId"]);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            FreezeBLL.SaveFreeze(m.Mepi.ToString(), m.Member, "g1", 10, new DateTime(2027, 5, 1), new DateTime(2027, 5, 10), 7, 0, m.Tenant, "", "scheduled", m.Product, 0, 0, DateTime.Today, tran);
+            tran.Commit();
+            Assert.Equal(1, UpgradeBLL.CheckFutureDatedfreez(m.Member, m.Mepi, Day).Rows.Count);
         }
     }
 
