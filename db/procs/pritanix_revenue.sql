@@ -327,4 +327,80 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- termination (MembershipDetailsBLL, MembershipCancelledRevenue)
+
+DROP PROCEDURE IF EXISTS CancelallmemberProduct$$
+-- Termination: the member's running memberships end today; how many did.
+CREATE PROCEDURE CancelallmemberProduct(IN p_meco_commonid_id INT, IN p_terminateComment VARCHAR(500), IN p_userid INT)
+BEGIN
+  DECLARE n INT;
+  UPDATE gym_memberproductinfo SET Mepi_Status = 0, Mepi_TerminatedDate = NOW(), Mepi_Comments = p_terminateComment,
+    Mepi_UpdatedBy = p_userid, Mepi_UpdatedDate = NOW()
+  WHERE Mepi_MemberId = p_meco_commonid_id AND Mepi_Status = 1 AND DATE(Mepi_ExpiryDate) >= CURDATE();
+  SET n = ROW_COUNT();
+  UPDATE gym_memberCommon SET meco_Status = 'Terminated' WHERE meco_Commonid = p_meco_commonid_id AND n > 0;
+  SELECT n;
+END$$
+
+DROP PROCEDURE IF EXISTS memberterminate$$
+-- p_action 'revoke' gives the member and the memberships the termination ended back; any other
+-- action marks the member terminated.
+CREATE PROCEDURE memberterminate(IN p_meco_commonid_id INT, IN p_action VARCHAR(20))
+BEGIN
+  DECLARE n INT;
+  IF LOWER(p_action) = 'revoke' THEN
+    UPDATE gym_memberproductinfo SET Mepi_Status = 1, Mepi_TerminatedDate = NULL
+    WHERE Mepi_MemberId = p_meco_commonid_id AND Mepi_TerminatedDate IS NOT NULL;
+    UPDATE gym_memberCommon SET meco_Status = 'Active' WHERE meco_Commonid = p_meco_commonid_id;
+  ELSE
+    UPDATE gym_memberCommon SET meco_Status = 'Terminated' WHERE meco_Commonid = p_meco_commonid_id;
+  END IF;
+  SET n = ROW_COUNT();
+  SELECT n;
+END$$
+
+DROP PROCEDURE IF EXISTS saveMemberTerminateRevokeHistory$$
+-- A termination is a new history row; a revocation (its reason given) completes the member's last one.
+CREATE PROCEDURE saveMemberTerminateRevokeHistory(IN P_metr_memberid INT, IN P_metr_createdby INT, IN P_metr_createdDate DATETIME,
+  IN P_metr_terminateReason VARCHAR(500), IN P_metr_updatedBy INT, IN P_metr_updateddate DATETIME, IN P_metr_revokeReason VARCHAR(500))
+BEGIN
+  DECLARE n INT;
+  IF P_metr_revokeReason IS NULL THEN
+    INSERT INTO member_terminatehistory (metr_memberid, metr_createdby, metr_createdDate, metr_terminateReason)
+    VALUES (P_metr_memberid, P_metr_createdby, P_metr_createdDate, P_metr_terminateReason);
+    SET n = LAST_INSERT_ID();
+  ELSE
+    SELECT MAX(metr_Id) INTO n FROM member_terminatehistory WHERE metr_memberid = P_metr_memberid;
+    UPDATE member_terminatehistory SET metr_updatedBy = P_metr_updatedBy, metr_updateddate = P_metr_updateddate, metr_revokeReason = P_metr_revokeReason
+    WHERE metr_Id = n;
+  END IF;
+  SELECT n;
+END$$
+
+DROP PROCEDURE IF EXISTS GetRevForTerminate$$
+-- How many of the member's memberships still have revenue in open months.
+CREATE PROCEDURE GetRevForTerminate(IN P_memberid INT)
+BEGIN
+  DECLARE n INT;
+  SELECT COUNT(DISTINCT r.MemberProductInfoId) INTO n FROM revenue_recognition r
+  WHERE r.MemberId = P_memberid
+    AND NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year);
+  SELECT n;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_MembershipCancelled$$
+-- A cancelled or terminated membership: what was left to earn is recognised in the month it ended
+-- (p_ActiveDays at p_perdayvalue) and the later months go.
+CREATE PROCEDURE Proc_Delete_Update_Rev_MembershipCancelled(IN p_month INT, IN p_memberprodinfoid INT, IN p_terminateamount DECIMAL(18,2),
+  IN p_ActiveDays INT, IN p_perdayvalue DECIMAL(18,6), IN p_DiscountPerDayValue DECIMAL(18,6), IN p_oldActiveDays INT, IN p_terminatetype VARCHAR(50),
+  IN p_membershipcancelleddate DATETIME, IN p_activationdate DATE, IN p_expirydate DATETIME, IN p_terminate_cancelledby INT)
+BEGIN
+  DECLARE y INT DEFAULT YEAR(p_membershipcancelleddate);
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberprodinfoid AND Year * 12 + Month > y * 12 + p_month;
+  UPDATE revenue_recognition SET ActiveDays = p_ActiveDays, PerDayValue = p_perdayvalue, DiscountPerDayValue = p_DiscountPerDayValue,
+    RecognizedValue = ROUND(p_ActiveDays * p_perdayvalue, 2), CreatedBy = p_terminate_cancelledby, CreatedDate = NOW()
+  WHERE MemberProductInfoId = p_memberprodinfoid AND Year = y AND Month = p_month;
+  SELECT ROW_COUNT();
+END$$
+
 DELIMITER ;

@@ -29,3 +29,16 @@ ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_FreezeAttempt IN
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_ActualRevisedAmount DECIMAL(18,2) NULL;
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_UpdatedBy INT NULL;
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_UpdatedDate DATETIME NULL;
+
+-- A member's termination (all memberships cancelled) and its revocation.
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_TerminatedDate DATETIME NULL;
+CREATE TABLE IF NOT EXISTS member_terminatehistory (
+  metr_Id INT AUTO_INCREMENT PRIMARY KEY,
+  metr_memberid INT NOT NULL,
+  metr_createdby INT NULL,
+  metr_createdDate DATETIME NULL,
+  metr_terminateReason VARCHAR(500) NULL,
+  metr_updatedBy INT NULL,
+  metr_updateddate DATETIME NULL,
+  metr_revokeReason VARCHAR(500) NULL
+);

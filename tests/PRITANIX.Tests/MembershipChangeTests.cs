@@ -120,6 +120,44 @@ namespace PRITANIX.Tests
         }
     }
 
+    /// <summary>Terminating a member (MembershipDetailsBLL, MembershipCancelledRevenue) and revoking it.</summary>
+    public class TerminationTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>
+        /// Terminated on 11 April: the membership ends, the member is terminated with a history row,
+        /// and the 490 not yet earned is recognised in April with its ten days earned (590), May
+        /// going; revoking gives member and membership back and completes the history row.
+        /// </summary>
+        [Fact]
+        public void Terminate_EndsMembershipsAndRecognisesTheRestThenRevoke()
+        {
+            DateTime day = new DateTime(2027, 4, 11);
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            Assert.Equal(1, MembershipDetailsBLL.GetRevForTerminate(m.Member, tran));
+            Assert.Equal(1, MembershipDetailsBLL.cancelallmemberproduct(m.Member, "moving away", 7, tran));
+            int history = MembershipDetailsBLL.savememberTerminatehistory(m.Member, 7, day.ToString("yyyy-MM-dd"), "moving away", 7, null, null, tran);
+            MembershipCancelledRevenue.ProcessRev(m.Bill, 7, day, m.Mepi, "terminate", tran);
+            tran.Commit();
+
+            Assert.Equal("Terminated", Membership.Scalar("SELECT meco_Status FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member));
+            Assert.Equal(0, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("moving away", Membership.Scalar("SELECT metr_terminateReason FROM member_terminatehistory WHERE metr_Id = @p0", history));
+            Assert.Equal("3:31 4:10", m.Months());
+            Assert.Equal(590m, Membership.Scalar("SELECT RecognizedValue FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
+            Assert.Equal(900m, m.Recognized());
+
+            tran = DataProvider.GetTransaction();
+            Assert.Equal(1, MembershipDetailsBLL.memberterminateRevoke(m.Member, "revoke", tran));
+            Assert.Equal(history, MembershipDetailsBLL.savememberTerminatehistory(m.Member, 7, null, null, 7, day.AddDays(3).ToString("yyyy-MM-dd"), "came back", tran));
+            tran.Commit();
+            Assert.Equal("Active", Membership.Scalar("SELECT meco_Status FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member));
+            Assert.Equal(1, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("came back", Membership.Scalar("SELECT metr_revokeReason FROM member_terminatehistory WHERE metr_Id = @p0", history));
+        }
+    }
+
     /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
     public class FreezeTests
     {
