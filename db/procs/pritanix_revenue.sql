@@ -403,4 +403,97 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- bill cancelled (BillCancelledRevenue), period close (CloseAccountingPerioud)
+
+DROP PROCEDURE IF EXISTS Proc_GetMemberProductInfoIdAndAdditionalPaymentId$$
+-- What a bill sold: its memberships and its extra charges (POS products), with the day each one's
+-- revenue starts.
+CREATE PROCEDURE Proc_GetMemberProductInfoIdAndAdditionalPaymentId(IN p_billid INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId AS Id, 1 AS IsMembershipBill, m.Mepi_ActivationDate AS RevenueStartDate
+  FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = p_billid
+  UNION ALL
+  SELECT a.Adpy_Id, 0, IFNULL(a.adpy_PurchaseDate, b.Bill_CreatedDate)
+  FROM gym_billingadditionalpayment a JOIN gym_billing b ON b.Bill_BillingID = a.adpy_fkBillId WHERE a.adpy_fkBillId = p_billid;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_get_revenue_upload_date$$
+-- The day from which a club's revenue was loaded from its former system (global setting
+-- 'revenue start date'); no row when it has none.
+CREATE PROCEDURE proc_get_revenue_upload_date(IN p_tenantid INT, IN p_billid INT)
+BEGIN
+  SELECT STR_TO_DATE(g.PRM_Value, '%Y-%m-%d') AS revenuestartdate FROM gym_Parameters g
+  WHERE g.PRM_Class = 'revenue start date' AND g.prm_Status = 'Active'
+    AND g.PRM_TenantID = IFNULL(p_tenantid, (SELECT b.Bill_TenantId FROM gym_billing b WHERE b.Bill_BillingID = p_billid));
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetRevDetails_BillCancelled$$
+-- The kind of the bill (POS, membership, made by an upgrade or a transfer of the membership), the
+-- memberships it came from (with whether the month it was made in is closed), the one it gave, and
+-- the details of those it came from.
+CREATE PROCEDURE Proc_GetRevDetails_BillCancelled(IN p_billid INT, IN p_memberproductinfoid INT)
+BEGIN
+  SELECT EXISTS (SELECT 1 FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = p_billid) AS IsPosBill,
+    EXISTS (SELECT 1 FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid) AS IsMemberShipBill,
+    EXISTS (SELECT 1 FROM gym_transferhistory t WHERE t.To_MemberProductInfoID = p_memberproductinfoid) AS IsBillCreatedFromTransfer,
+    EXISTS (SELECT 1 FROM gym_upgrade u WHERE u.updg_MemberProductInfoTo = p_memberproductinfoid) AS IsBillCreatedFromUpgrade,
+    IFNULL((SELECT MAX(u.updg_UpgradeDate) FROM gym_upgrade u WHERE u.updg_MemberProductInfoTo = p_memberproductinfoid),
+      (SELECT MAX(t.TransferDate) FROM gym_transferhistory t WHERE t.To_MemberProductInfoID = p_memberproductinfoid)) AS TransferUpgradeDate;
+  SELECT x.fromid AS transfer_Upgrade_from, x.toid AS transfer_Upgrade_to,
+    EXISTS (SELECT 1 FROM revenue_closedperiod c JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = x.fromid
+      WHERE c.rcp_TenantId = m.Mepi_tenantId AND c.rcp_Month = MONTH(x.d) AND c.rcp_Year = YEAR(x.d)) AS isrevenueclosed
+  FROM (SELECT u.updg_MemberProductInfoFrom AS fromid, u.updg_MemberProductInfoTo AS toid, u.updg_UpgradeDate AS d FROM gym_upgrade u
+        WHERE u.updg_MemberProductInfoTo = p_memberproductinfoid
+        UNION ALL
+        SELECT t.From_MemberProductInfoID, t.To_MemberProductInfoID, t.TransferDate FROM gym_transferhistory t
+        WHERE t.To_MemberProductInfoID = p_memberproductinfoid) x;
+  SELECT p_billid AS billno, m.Mepi_MemberProductInfoId AS memberproductinfoid, m.Mepi_ActivationDate AS activationdate, 0 AS mepi_migrationid
+  FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = p_memberproductinfoid
+    AND (EXISTS (SELECT 1 FROM gym_upgrade u WHERE u.updg_MemberProductInfoTo = m.Mepi_MemberProductInfoId)
+      OR EXISTS (SELECT 1 FROM gym_transferhistory t WHERE t.To_MemberProductInfoID = m.Mepi_MemberProductInfoId));
+  SELECT m.* FROM gym_memberproductinfo m
+  WHERE m.Mepi_MemberProductInfoId IN (SELECT u.updg_MemberProductInfoFrom FROM gym_upgrade u WHERE u.updg_MemberProductInfoTo = p_memberproductinfoid)
+    OR m.Mepi_MemberProductInfoId IN (SELECT t.From_MemberProductInfoID FROM gym_transferhistory t WHERE t.To_MemberProductInfoID = p_memberproductinfoid);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership$$
+-- How many revenue months of the membership (or of the extra charge) of the bill are closed.
+CREATE PROCEDURE Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership(IN p_billid INT, IN p_memberproductinfoid INT, IN p_additionalpaymentid INT)
+BEGIN
+  SELECT (SELECT COUNT(*) FROM revenue_recognition r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
+          WHERE r.MemberProductInfoId = p_memberproductinfoid AND p_memberproductinfoid > 0)
+       + (SELECT COUNT(*) FROM revenue_recognition_pos r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
+          WHERE r.AdditionalPaymentId = p_additionalpaymentid AND r.BillNo = p_billid AND p_additionalpaymentid > 0) AS `Count`;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_DeleteRevenue_AdditionalPayment_Membership$$
+-- A cancelled bill's revenue goes: the membership's months or the extra charge's.
+CREATE PROCEDURE Proc_DeleteRevenue_AdditionalPayment_Membership(IN p_billid INT, IN p_memberproductinfoid INT, IN p_additionalpaymentid INT)
+BEGIN
+  DECLARE n INT;
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberproductinfoid AND p_memberproductinfoid > 0;
+  SET n = ROW_COUNT();
+  DELETE FROM revenue_recognition_pos WHERE AdditionalPaymentId = p_additionalpaymentid AND BillNo = p_billid AND p_additionalpaymentid > 0;
+  SELECT n + ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS proc_close_revenue_accountingperioud$$
+-- Closes the tenant's month (once); 1 when it was closed now.
+CREATE PROCEDURE proc_close_revenue_accountingperioud(IN p_month INT, IN p_year INT, IN p_tenantid INT, IN p_userid INT, IN p_closeDate DATETIME)
+BEGIN
+  INSERT INTO revenue_closedperiod (rcp_TenantId, rcp_Month, rcp_Year, rcp_ClosedDate, rcp_ClosedBy)
+  SELECT p_tenantid, p_month, p_year, p_closeDate, p_userid FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = p_tenantid AND c.rcp_Month = p_month AND c.rcp_Year = p_year);
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Get_OpenMinMaxMonthYear$$
+-- The first and the last month of the tenant's revenue that are not closed.
+CREATE PROCEDURE Proc_Get_OpenMinMaxMonthYear(IN p_tenantid INT)
+BEGIN
+  SELECT MIN(k) MOD 12 + 1 AS MinMonth, MIN(k) DIV 12 AS MinYear, MAX(k) MOD 12 + 1 AS MaxMonth, MAX(k) DIV 12 AS MaxYear
+  FROM (SELECT r.Year * 12 + r.Month - 1 AS k FROM revenue_recognition r WHERE r.TenantId = p_tenantid
+          AND NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year)) o;
+END$$
+
 DELIMITER ;

@@ -42,3 +42,6 @@ CREATE TABLE IF NOT EXISTS member_terminatehistory (
   metr_updateddate DATETIME NULL,
   metr_revokeReason VARCHAR(500) NULL
 );
+
+-- Who closed an accounting month.
+ALTER TABLE revenue_closedperiod ADD COLUMN IF NOT EXISTS rcp_ClosedBy INT NULL;

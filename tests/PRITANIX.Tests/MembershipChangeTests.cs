@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data;
 using MySql.Data.MySqlClient;
 using NORROFEN;
+using PRITANIX.RevenueRecgnition;
 using Xunit;
 
 namespace PRITANIX.Tests
@@ -155,6 +156,47 @@ namespace PRITANIX.Tests
             Assert.Equal("Active", Membership.Scalar("SELECT meco_Status FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member));
             Assert.Equal(1, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
             Assert.Equal("came back", Membership.Scalar("SELECT metr_revokeReason FROM member_terminatehistory WHERE metr_Id = @p0", history));
+        }
+    }
+
+    /// <summary>A bill's cancellation (BillCancelledRevenue) and the close of an accounting month (CloseAccountingPerioud).</summary>
+    public class BillCancelAndCloseTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>Cancelling the bill removes the revenue of its membership and of its extra charge.</summary>
+        [Fact]
+        public void BillCancelled_RemovesRevenueOfMembershipAndExtraCharge()
+        {
+            object charge = Membership.Scalar("INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_MemberId, adpy_Amount, adpy_PurchaseDate) VALUES (@p0, @p1, @p2, 100, @p3); SELECT LAST_INSERT_ID()", m.Tenant, m.Bill, m.Member, Membership.Activation);
+            Membership.Scalar("INSERT INTO revenue_recognition_pos (AdditionalPaymentId, Month, Year, Amount, TenantId, MemberId, BillNo) VALUES (@p0, 3, 2027, 100, @p1, @p2, @p3)", charge, m.Tenant, m.Member, m.Bill);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            BillCancelledRevenue.ProcessRev(m.Bill, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("", m.Months());
+            Assert.Equal(0L, Membership.Scalar("SELECT COUNT(*) FROM revenue_recognition_pos WHERE BillNo = @p0", m.Bill));
+        }
+
+        /// <summary>
+        /// March closed (once: closing it again changes nothing), April is the first open month, and
+        /// cancelling the bill whose revenue has March in it is refused, its revenue kept.
+        /// </summary>
+        [Fact]
+        public void CloseMonth_RefusesBillCancellationInIt()
+        {
+            Assert.Equal(1, CloseAccountingPerioud.CloseOpenRevenue(3, 2027, m.Tenant.ToString(), 7, DateTime.Now));
+            Assert.Equal(0, CloseAccountingPerioud.CloseOpenRevenue(3, 2027, m.Tenant.ToString(), 7, DateTime.Now));
+            DataTable open = CloseAccountingPerioud.GetOpenMinAndMaxMonthYear(m.Tenant);
+            Assert.Equal("4/2027-5/2027", open.Rows[0]["MinMonth"] + "/" + open.Rows[0]["MinYear"] + "-" + open.Rows[0]["MaxMonth"] + "/" + open.Rows[0]["MaxYear"]);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            Exception refused = Assert.Throws<Exception>(() => BillCancelledRevenue.ProcessRev(m.Bill, 7, tran));
+            tran.Rollback();
+
+            Assert.Equal("Accounting period closed for the selected invoice date.", refused.Message);
+            Assert.Equal("3:31 4:30 5:29", m.Months());
         }
     }
 
