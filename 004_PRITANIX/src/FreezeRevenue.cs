@@ -220,7 +220,7 @@ namespace PRITANIX
         {
             MySqlParameter[] paramColl =
            {
-                new MySqlParameter("P_MemberProductInfoId",
+                new MySqlParameter("p_memberprodinfoid",
                                       this.MemberProductInfoId)};
             var res = RevenueDAL.DeleteUnclosedRevenue(paramColl, this.Tran);
         }

@@ -213,9 +213,9 @@ END$$
 
 DROP PROCEDURE IF EXISTS Proc_DeleteUnclosedRevenue$$
 -- The membership's revenue months that are not closed (rebuilt by the caller).
-CREATE PROCEDURE Proc_DeleteUnclosedRevenue(IN P_MemberProductInfoId INT)
+CREATE PROCEDURE Proc_DeleteUnclosedRevenue(IN p_memberprodinfoid INT)
 BEGIN
-  DELETE r FROM revenue_recognition r WHERE r.MemberProductInfoId = P_MemberProductInfoId
+  DELETE r FROM revenue_recognition r WHERE r.MemberProductInfoId = p_memberprodinfoid
     AND NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year);
   SELECT ROW_COUNT();
 END$$
@@ -494,6 +494,21 @@ BEGIN
   SELECT MIN(k) MOD 12 + 1 AS MinMonth, MIN(k) DIV 12 AS MinYear, MAX(k) MOD 12 + 1 AS MaxMonth, MAX(k) DIV 12 AS MaxYear
   FROM (SELECT r.Year * 12 + r.Month - 1 AS k FROM revenue_recognition r WHERE r.TenantId = p_tenantid
           AND NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year)) o;
+END$$
+
+-- ---------------------------------------------------------------- expiry date change (ExpiryDateChangeRevenue, ExpiryDateChange)
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_ForceExpiry$$
+-- A session membership that has expired: its months after the expiry go and the sessions not used
+-- are recognised in the expiry month.
+CREATE PROCEDURE Proc_Delete_Update_Rev_ForceExpiry(IN p_month INT, IN p_year INT, IN p_memberproductinfoid INT, IN p_expirydate DATETIME,
+  IN p_expiryrecognition INT, IN p_ForceExpiredBy INT, IN p_pagename VARCHAR(100))
+BEGIN
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberproductinfoid AND Year * 12 + Month > p_year * 12 + p_month;
+  UPDATE revenue_recognition SET ActiveDays = ActiveDays + p_expiryrecognition, RecognizedValue = ROUND((ActiveDays + p_expiryrecognition) * PerDayValue, 2),
+    CreatedBy = p_ForceExpiredBy, CreatedDate = NOW()
+  WHERE MemberProductInfoId = p_memberproductinfoid AND Year = p_year AND Month = p_month;
+  SELECT ROW_COUNT();
 END$$
 
 DELIMITER ;

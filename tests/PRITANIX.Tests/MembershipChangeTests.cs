@@ -200,6 +200,41 @@ namespace PRITANIX.Tests
         }
     }
 
+    /// <summary>Changing a membership's expiry date (ExpiryDateChangeRevenue, ExpiryDateChange).</summary>
+    public class ExpiryDateChangeTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>
+        /// With March closed, the expiry moves from 29 May to 27 July: March keeps its 310, and the
+        /// 590 of the open months is spread over the 118 days left (5 a day), April to July; moved
+        /// back to 29 May (ExpiryDateChange), the 590 goes back over April and May.
+        /// </summary>
+        [Fact]
+        public void ExpiryDateChange_SpreadsOpenValueOverTheNewDays()
+        {
+            DateTime oldExpiry = Membership.Activation.AddDays(89), newExpiry = new DateTime(2027, 7, 27);
+            CloseAccountingPerioud.CloseOpenRevenue(3, 2027, m.Tenant.ToString(), 7, DateTime.Now);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            FreezeBLL.FreezedProductInfo_update(m.Mepi.ToString(), m.Tenant, 0, newExpiry, tran);
+            ExpiryDateChangeRevenue.ProcesRev(Membership.Activation, oldExpiry, newExpiry, m.Mepi, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:30 5:31 6:30 7:27", m.Months());
+            Assert.Equal(5m, Membership.Scalar("SELECT PerDayValue FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 7", m.Mepi));
+            Assert.Equal(900m, m.Recognized());
+
+            tran = DataProvider.GetTransaction();
+            FreezeBLL.FreezedProductInfo_update(m.Mepi.ToString(), m.Tenant, 0, oldExpiry, tran);
+            ExpiryDateChange.ProcesRev(Membership.Activation, newExpiry, oldExpiry, m.Mepi, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:30 5:29", m.Months());
+            Assert.Equal(900m, m.Recognized());
+        }
+    }
+
     /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
     public class FreezeTests
     {
