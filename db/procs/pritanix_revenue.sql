@@ -511,4 +511,41 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- refund (RefundRevenue)
+
+DROP PROCEDURE IF EXISTS proc_get_posrevenue_details_new$$
+-- The revenue row of an extra charge (POS product) of the bill.
+CREATE PROCEDURE proc_get_posrevenue_details_new(IN p_billid INT, IN p_additionalpaymentid INT)
+BEGIN
+  SELECT r.AdditionalPaymentId AS additionalPaymentId, r.Amount, IFNULL(r.DiscountAmount, 0) AS DiscountAmount, r.RecognizedDate
+  FROM revenue_recognition_pos r WHERE r.BillNo = p_billid AND r.AdditionalPaymentId = p_additionalpaymentid;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_Refund$$
+-- A membership refunded: the refund month keeps p_ActiveDays at p_perdayvalue (what is still
+-- earned), with the refund and the expense beyond the unearned value; the later months go.
+CREATE PROCEDURE Proc_Delete_Update_Rev_Refund(IN p_month INT, IN p_memberprodinfoid INT, IN p_refundamount DECIMAL(18,2), IN p_expance DECIMAL(18,2),
+  IN p_ActiveDays INT, IN p_perdayvalue DECIMAL(18,6), IN p_DiscountPerDayValue DECIMAL(18,6), IN p_oldActiveDays INT, IN p_refundrecognized DECIMAL(18,2),
+  IN p_refundby INT, IN p_refunddate DATETIME, IN p_activationdate DATE, IN p_expirydate DATE)
+BEGIN
+  DECLARE y INT DEFAULT YEAR(p_refunddate);
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberprodinfoid AND Year * 12 + Month > y * 12 + p_month;
+  UPDATE revenue_recognition SET ActiveDays = p_ActiveDays, PerDayValue = p_perdayvalue, DiscountPerDayValue = p_DiscountPerDayValue,
+    RecognizedValue = ROUND(p_ActiveDays * p_perdayvalue, 2), RefundAmount = p_refundamount, ExpenseAmount = p_expance,
+    CreatedBy = p_refundby, CreatedDate = NOW()
+  WHERE MemberProductInfoId = p_memberprodinfoid AND Year = y AND Month = p_month;
+  SELECT ROW_COUNT();
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_Refund_Pos$$
+-- An extra charge refunded before it was recognised: what stays recognised, the refund and the expense.
+CREATE PROCEDURE Proc_Delete_Update_Rev_Refund_Pos(IN p_billid INT, IN p_additionalpaymentid INT, IN p_refundamount DECIMAL(18,2), IN p_expance DECIMAL(18,2),
+  IN p_refundrecognized DECIMAL(18,2), IN p_refundDate DATETIME, IN p_recognizedDate DATETIME, IN p_refundby INT)
+BEGIN
+  UPDATE revenue_recognition_pos SET Amount = p_refundrecognized, RefundAmount = p_refundamount, ExpenseAmount = p_expance,
+    CreatedBy = p_refundby, CreatedDate = NOW()
+  WHERE BillNo = p_billid AND AdditionalPaymentId = p_additionalpaymentid;
+  SELECT ROW_COUNT();
+END$$
+
 DELIMITER ;

@@ -45,3 +45,9 @@ CREATE TABLE IF NOT EXISTS member_terminatehistory (
 
 -- Who closed an accounting month.
 ALTER TABLE revenue_closedperiod ADD COLUMN IF NOT EXISTS rcp_ClosedBy INT NULL;
+
+-- A refund in a month: what went back to the member and what was lost beyond the unearned value.
+ALTER TABLE revenue_recognition ADD COLUMN IF NOT EXISTS RefundAmount DECIMAL(18,2) NULL;
+ALTER TABLE revenue_recognition ADD COLUMN IF NOT EXISTS ExpenseAmount DECIMAL(18,2) NULL;
+ALTER TABLE revenue_recognition_pos ADD COLUMN IF NOT EXISTS RefundAmount DECIMAL(18,2) NULL;
+ALTER TABLE revenue_recognition_pos ADD COLUMN IF NOT EXISTS ExpenseAmount DECIMAL(18,2) NULL;

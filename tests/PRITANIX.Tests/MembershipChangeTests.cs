@@ -235,6 +235,48 @@ namespace PRITANIX.Tests
         }
     }
 
+    /// <summary>Refunding memberships and extra charges of a bill (RefundRevenue).</summary>
+    public class RefundTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>
+        /// On 11 April 300 of the membership's unearned 490 and the whole 100 of an extra charge due
+        /// in May go back: April recognises its ten days plus the 190 kept (290) with the refund
+        /// beside it, May goes, and the extra charge keeps nothing.
+        /// </summary>
+        [Fact]
+        public void Refund_MembershipAndExtraCharge()
+        {
+            DateTime day = new DateTime(2027, 4, 11);
+            object charge = Membership.Scalar("INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_MemberId, adpy_Amount, adpy_PurchaseDate) VALUES (@p0, @p1, @p2, 100, @p3); SELECT LAST_INSERT_ID()", m.Tenant, m.Bill, m.Member, Membership.Activation);
+            Membership.Scalar("INSERT INTO revenue_recognition_pos (AdditionalPaymentId, Month, Year, Amount, RecognizedDate, TenantId, MemberId, BillNo) VALUES (@p0, 5, 2027, 100, '2027-05-01', @p1, @p2, @p3)", charge, m.Tenant, m.Member, m.Bill);
+            RefundRevenue membership = new RefundRevenue(m.Mepi, 0, m.Bill, false, day);
+            RefundRevenue pos = new RefundRevenue(0, Convert.ToInt32(charge), m.Bill, true, day);
+            Assert.Equal(490m, membership.DefferedValue);
+            Assert.Equal(100m, pos.DefferedValue);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            RefundRevenue.ProcessRevMultileMembreshipsAndPosProd(7, tran, new[]
+            {
+                new CylaRio.Refund_Membership_Pos { MemberProductinfoid = m.Mepi.ToString(), additionalpaymentid = "0", isPosprod = "0", Refund = "300",
+                    Deffered = membership.DefferedValue.ToString(), CurrentMonthRecognized = membership.CurrentMonthRecognized.ToString(),
+                    CurrentRecognizedDays = membership.CurrentRecognizedDays.ToString(), NonRecognizedDays = membership.NonRecognizedDays.ToString(),
+                    BillId = m.Bill.ToString(), RefundDate = day, ActivationDate = "2027-03-01", ExpiryDate = "2027-05-29" },
+                new CylaRio.Refund_Membership_Pos { MemberProductinfoid = "0", additionalpaymentid = charge.ToString(), isPosprod = "1", Refund = "100",
+                    Deffered = pos.DefferedValue.ToString(), CurrentMonthRecognized = "0", CurrentRecognizedDays = "0", NonRecognizedDays = "0",
+                    BillId = m.Bill.ToString(), RefundDate = day, PosRecognizedDate = new DateTime(2027, 5, 1) }
+            });
+            tran.Commit();
+
+            Assert.Equal("3:31 4:10", m.Months());
+            Assert.Equal(290m, Membership.Scalar("SELECT RecognizedValue FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
+            Assert.Equal(300m, Membership.Scalar("SELECT RefundAmount FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
+            Assert.Equal(600m, m.Recognized());
+            Assert.Equal(0m, Membership.Scalar("SELECT Amount FROM revenue_recognition_pos WHERE AdditionalPaymentId = @p0", charge));
+        }
+    }
+
     /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
     public class FreezeTests
     {
