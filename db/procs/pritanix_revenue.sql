@@ -548,4 +548,61 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- overlapping memberships (OverLappingChecker)
+
+DROP PROCEDURE IF EXISTS PROC_CHECKDUPLICATEFORPRODUCT_BULK$$
+-- For the memberships being sold (JSON rows of MemberProductinfoid, Mepi_ActivationDate,
+-- Mepi_ExpiryDate, mepi_prodtype, Mepi_tenantid, Mepi_MemberId; their ids, when saved, in
+-- p_memberproductinfoids): the member's other memberships of the type that overlap them, the ones
+-- sold, the member's memberships of the type that may have to move (in date order), and the
+-- bookings and freezes of those.
+CREATE PROCEDURE PROC_CHECKDUPLICATEFORPRODUCT_BULK(IN p_json LONGTEXT, IN p_memberproductinfoids LONGTEXT)
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS tmp_sold;
+  CREATE TEMPORARY TABLE tmp_sold AS
+    SELECT DATE(j.act) AS act, DATE(j.expi) AS expi, j.prodtype, j.memberid
+    FROM JSON_TABLE(p_json, '$[*]' COLUMNS (act DATETIME PATH '$.Mepi_ActivationDate', expi DATETIME PATH '$.Mepi_ExpiryDate',
+      prodtype INT PATH '$.mepi_prodtype', memberid INT PATH '$.Mepi_MemberId')) j;
+  DROP TEMPORARY TABLE IF EXISTS tmp_held;
+  CREATE TEMPORARY TABLE tmp_held AS
+    SELECT m.Mepi_MemberProductInfoId AS mepi_memberproductinfoid, m.Mepi_MemberProductInfoId AS MemberProductinfoid, m.Mepi_ProdType AS mepi_prodtype,
+      m.Mepi_ActivationDate AS mepi_activationdate, m.Mepi_ExpiryDate AS mepi_expirydate, m.Mepi_Status AS mepi_status,
+      IFNULL(m.Mepi_ProdValidDays, DATEDIFF(m.Mepi_ExpiryDate, m.Mepi_ActivationDate) + 1) AS validdays
+    FROM gym_memberproductinfo m
+    WHERE m.Mepi_Status <> 0 AND FIND_IN_SET(m.Mepi_MemberProductInfoId, IFNULL(p_memberproductinfoids, '')) = 0
+      AND EXISTS (SELECT 1 FROM tmp_sold s WHERE s.memberid = m.Mepi_MemberId AND s.prodtype = m.Mepi_ProdType AND DATE(m.Mepi_ExpiryDate) >= s.act);
+  SELECT h.mepi_memberproductinfoid, p.prod_name, h.mepi_activationdate, h.mepi_expirydate, h.mepi_status
+  FROM tmp_held h JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = h.mepi_memberproductinfoid LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE EXISTS (SELECT 1 FROM tmp_sold s WHERE s.prodtype = h.mepi_prodtype AND DATE(h.mepi_activationdate) <= s.expi AND DATE(h.mepi_expirydate) >= s.act);
+  SELECT s.prodtype AS mepi_prodtype, s.act AS mepi_activationdate, s.expi AS mepi_expirydate, DATEDIFF(s.expi, s.act) + 1 AS validdays FROM tmp_sold s;
+  SELECT * FROM tmp_held ORDER BY mepi_activationdate;
+  SELECT x.MemberProductInfoId AS memberproductinfoid, x.StartDate AS startdate FROM ScheduleXref_Members x
+  WHERE x.MemberProductInfoId IN (SELECT h.mepi_memberproductinfoid FROM tmp_held h) AND IFNULL(x.StatusId, 0) <> 3;
+  SELECT f.MemberProductInfoId AS prfr_memberproductinfoid, f.FreezFromDate AS prfr_freezfromdate, f.FreezToDate AS prfr_freeztodate
+  FROM Ac_MemberProduct_Freeze f
+  WHERE f.MemberProductInfoId IN (SELECT h.mepi_memberproductinfoid FROM tmp_held h) AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled');
+  DROP TEMPORARY TABLE tmp_held;
+  DROP TEMPORARY TABLE tmp_sold;
+END$$
+
+DROP PROCEDURE IF EXISTS Overlappingproduct_update$$
+-- Memberships moved out of the way of a new one (JSON rows of MemberProductinfoid,
+-- Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_CreatedBy): new dates, and their open revenue goes
+-- (the caller recognises it again over the new dates).
+CREATE PROCEDURE Overlappingproduct_update(IN p_param LONGTEXT)
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS tmp_moved;
+  CREATE TEMPORARY TABLE tmp_moved AS
+    SELECT j.id, IF(j.act LIKE '____-%', STR_TO_DATE(LEFT(j.act, 19), '%Y-%m-%dT%H:%i:%s'), STR_TO_DATE(j.act, '%m/%d/%Y %H:%i:%s')) AS act,
+      IF(j.expi LIKE '____-%', STR_TO_DATE(LEFT(j.expi, 19), '%Y-%m-%dT%H:%i:%s'), STR_TO_DATE(j.expi, '%m/%d/%Y %H:%i:%s')) AS expi, j.createdby
+    FROM JSON_TABLE(p_param, '$[*]' COLUMNS (id INT PATH '$.MemberProductinfoid', act VARCHAR(40) PATH '$.Mepi_ActivationDate',
+      expi VARCHAR(40) PATH '$.Mepi_ExpiryDate', createdby INT PATH '$.Mepi_CreatedBy')) j;
+  UPDATE gym_memberproductinfo m JOIN tmp_moved t ON t.id = m.Mepi_MemberProductInfoId
+  SET m.Mepi_ActivationDate = t.act, m.Mepi_ExpiryDate = t.expi, m.Mepi_UpdatedBy = t.createdby, m.Mepi_UpdatedDate = NOW();
+  DELETE r FROM revenue_recognition r JOIN tmp_moved t ON t.id = r.MemberProductInfoId
+  WHERE NOT EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year);
+  SELECT COUNT(*) FROM tmp_moved;
+  DROP TEMPORARY TABLE tmp_moved;
+END$$
+
 DELIMITER ;

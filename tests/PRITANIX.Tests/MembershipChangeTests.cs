@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using MySql.Data.MySqlClient;
@@ -274,6 +275,58 @@ namespace PRITANIX.Tests
             Assert.Equal(300m, Membership.Scalar("SELECT RefundAmount FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
             Assert.Equal(600m, m.Recognized());
             Assert.Equal(0m, Membership.Scalar("SELECT Amount FROM revenue_recognition_pos WHERE AdditionalPaymentId = @p0", charge));
+        }
+    }
+
+    /// <summary>Memberships moved out of the way of one sold over them (OverLappingChecker).</summary>
+    public class OverlapTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>A membership of the same type sold from 1 February to 31 March 2027, over the held one (not started yet).</summary>
+        private OverLappingChecker Checker(MySqlTransaction tran)
+        {
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_Status = 2 WHERE Mepi_MemberProductInfoId = @p0", m.Mepi);
+            var sold = new List<AldeRix.CylaRio.ClsCheckOverlappingProducts> { new AldeRix.CylaRio.ClsCheckOverlappingProducts
+                { MemberProductinfoid = "0", Mepi_ActivationDate = "2027-02-01", Mepi_ExpiryDate = "2027-03-31", mepi_prodtype = 1, Mepi_tenantid = m.Tenant, Mepi_MemberId = m.Member } };
+            return new OverLappingChecker(sold, "", 7) { tran = tran };
+        }
+
+        /// <summary>
+        /// The held membership is found overlapping, then moved to start the day after the new one
+        /// ends (1 April, its 90 days to 30 June), its revenue recognised again over April to June.
+        /// </summary>
+        [Fact]
+        public void AdjustOverlappingMembership_MovesTheHeldOneAfterTheNew()
+        {
+            bool ok = false; string msg = "";
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            DataTable found = Checker(tran).AdjustOverlappingMembership(false, ref ok, ref msg);
+            Assert.Equal(m.Mepi, found.Rows[0]["mepi_memberproductinfoid"]);
+
+            Checker(tran).AdjustOverlappingMembership(true, ref ok, ref msg);
+            tran.Commit();
+
+            Assert.True(ok, msg);
+            Assert.Equal(new DateTime(2027, 4, 1), Membership.Scalar("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal(new DateTime(2027, 6, 30), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("4:30 5:31 6:30", m.Months());
+            Assert.InRange(m.Recognized(), 899.95m, 900.05m);
+        }
+
+        /// <summary>A booking of the held membership on 10 March would fall outside its new dates: refused, nothing moved.</summary>
+        [Fact]
+        public void AdjustOverlappingMembership_RefusesWhenABookingFallsOutside()
+        {
+            Membership.Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, TenantId, StatusId, MemberProductInfoId) VALUES (@p0, @p0, @p1, @p2, @p2, @p0, 1, @p3)", m.Tenant, m.Member, new DateTime(2027, 3, 10, 9, 0, 0), m.Mepi);
+            bool ok = true; string msg = "";
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            Checker(tran).AdjustOverlappingMembership(true, ref ok, ref msg);
+            tran.Commit();
+
+            Assert.False(ok);
+            Assert.Equal("One of the overlapping product has appointment which does not lie between new activation and expiry date", msg);
+            Assert.Equal(Membership.Activation, Membership.Scalar("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
         }
     }
 
