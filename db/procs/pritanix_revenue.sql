@@ -605,4 +605,68 @@ BEGIN
   DROP TEMPORARY TABLE tmp_moved;
 END$$
 
+-- ---------------------------------------------------------------- membership details (MembershipDetailsBLL)
+
+DROP PROCEDURE IF EXISTS proc_SessionOwnerNew_GetAll$$
+-- The users of the club who may own sessions.
+CREATE PROCEDURE proc_SessionOwnerNew_GetAll(IN tenantId INT, IN club VARCHAR(50))
+BEGIN
+  SELECT u.UserId AS user_userid, IFNULL(u.UserName, CONCAT_WS(' ', u.user_FirstName, u.user_lastName)) AS usreName
+  FROM Users u JOIN UserAccessTemplate a ON a.UserId = u.UserId WHERE a.TenantId = IFNULL(club, tenantId) ORDER BY usreName;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_SessionOwner_update$$
+-- A new session owner of the membership, the change kept in its history.
+CREATE PROCEDURE Proc_SessionOwner_update(IN tenantid INT, IN memberproductinfoid INT, IN sessionOwner INT, IN UpdatedDate DATETIME, IN updatedBy INT)
+BEGIN
+  INSERT INTO gym_sessionownerhistory (soh_MemberProductInfoId, soh_OldOwner, soh_NewOwner, soh_UpdatedBy, soh_UpdatedDate)
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_SessionOwner, sessionOwner, updatedBy, UpdatedDate FROM gym_memberproductinfo m
+  WHERE m.Mepi_MemberProductInfoId = memberproductinfoid AND m.Mepi_tenantId = tenantid;
+  UPDATE gym_memberproductinfo SET Mepi_SessionOwner = sessionOwner WHERE Mepi_MemberProductInfoId = memberproductinfoid AND Mepi_tenantId = tenantid;
+  SELECT ROW_COUNT() AS Updated;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_SessionDetails$$
+CREATE PROCEDURE Proc_SessionDetails(IN MemberProductInfoId INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_SessionOwner AS SessionOwnerId, u.UserName AS SessionOwnerName
+  FROM gym_memberproductinfo m LEFT JOIN Users u ON u.UserId = m.Mepi_SessionOwner WHERE m.Mepi_MemberProductInfoId = MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_SessionHistory$$
+CREATE PROCEDURE Proc_SessionHistory(IN MemberProductInfoId INT)
+BEGIN
+  SELECT h.soh_Id, o.UserName AS OldOwner, n.UserName AS NewOwner, b.UserName AS UpdatedBy, h.soh_UpdatedDate AS UpdatedDate
+  FROM gym_sessionownerhistory h LEFT JOIN Users o ON o.UserId = h.soh_OldOwner LEFT JOIN Users n ON n.UserId = h.soh_NewOwner
+  LEFT JOIN Users b ON b.UserId = h.soh_UpdatedBy
+  WHERE h.soh_MemberProductInfoId = MemberProductInfoId ORDER BY h.soh_Id;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_ClientRep_GetAll$$
+-- The users of the club who may be a member's client representative.
+CREATE PROCEDURE proc_ClientRep_GetAll(IN tenantId INT)
+BEGIN
+  SELECT u.UserId AS user_userid, IFNULL(u.UserName, CONCAT_WS(' ', u.user_FirstName, u.user_lastName)) AS usreName
+  FROM Users u JOIN UserAccessTemplate a ON a.UserId = u.UserId WHERE a.TenantId = tenantId ORDER BY usreName;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_ClientRep_Update$$
+-- A new client representative of the member, the change kept in its history.
+CREATE PROCEDURE Proc_ClientRep_Update(IN tenantId INT, IN MemberId INT, IN userid INT, IN NewHostUserId INT, IN CreatedDate DATETIME)
+BEGIN
+  INSERT INTO gym_clientrephistory (crh_TenantId, crh_MemberId, crh_OldRep, crh_NewRep, crh_ChangedBy, crh_CreatedDate)
+  SELECT tenantId, c.meco_Commonid, c.meco_HostuserID, NewHostUserId, userid, CreatedDate FROM gym_memberCommon c WHERE c.meco_Commonid = MemberId;
+  UPDATE gym_memberCommon SET meco_HostuserID = NewHostUserId, meco_UpdatedBy = userid, meco_UpdatedDate = CreatedDate WHERE meco_Commonid = MemberId;
+  SELECT ROW_COUNT() AS Updated;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_ClientRep_History$$
+CREATE PROCEDURE Proc_ClientRep_History(IN MemberId INT)
+BEGIN
+  SELECT h.crh_Id, o.UserName AS OldClientRep, n.UserName AS NewClientRep, b.UserName AS ChangedBy, h.crh_CreatedDate AS CreatedDate
+  FROM gym_clientrephistory h LEFT JOIN Users o ON o.UserId = h.crh_OldRep LEFT JOIN Users n ON n.UserId = h.crh_NewRep
+  LEFT JOIN Users b ON b.UserId = h.crh_ChangedBy
+  WHERE h.crh_MemberId = MemberId ORDER BY h.crh_Id;
+END$$
+
 DELIMITER ;

@@ -51,3 +51,24 @@ ALTER TABLE revenue_recognition ADD COLUMN IF NOT EXISTS RefundAmount DECIMAL(18
 ALTER TABLE revenue_recognition ADD COLUMN IF NOT EXISTS ExpenseAmount DECIMAL(18,2) NULL;
 ALTER TABLE revenue_recognition_pos ADD COLUMN IF NOT EXISTS RefundAmount DECIMAL(18,2) NULL;
 ALTER TABLE revenue_recognition_pos ADD COLUMN IF NOT EXISTS ExpenseAmount DECIMAL(18,2) NULL;
+
+-- The trainer who owns a membership's sessions, and the history of its changes and of a member's
+-- client representative (meco_HostuserID).
+ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_SessionOwner INT NULL;
+CREATE TABLE IF NOT EXISTS gym_sessionownerhistory (
+  soh_Id INT AUTO_INCREMENT PRIMARY KEY,
+  soh_MemberProductInfoId INT NOT NULL,
+  soh_OldOwner INT NULL,
+  soh_NewOwner INT NULL,
+  soh_UpdatedBy INT NULL,
+  soh_UpdatedDate DATETIME NULL
+);
+CREATE TABLE IF NOT EXISTS gym_clientrephistory (
+  crh_Id INT AUTO_INCREMENT PRIMARY KEY,
+  crh_TenantId INT NULL,
+  crh_MemberId INT NOT NULL,
+  crh_OldRep INT NULL,
+  crh_NewRep INT NULL,
+  crh_ChangedBy INT NULL,
+  crh_CreatedDate DATETIME NULL
+);

@@ -330,6 +330,45 @@ namespace PRITANIX.Tests
         }
     }
 
+    /// <summary>The membership page's details (MembershipDetailsBLL).</summary>
+    public class MembershipDetailsTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>
+        /// Two trainers of the club: the membership's sessions go to one and then the other, and the
+        /// member's client representative changes, each change kept in its history.
+        /// </summary>
+        [Fact]
+        public void SessionOwnerAndClientRep_ChangeWithHistory()
+        {
+            int asha = m.Tenant + 1, ravi = -(m.Tenant + 1);
+            foreach (object[] u in new[] { new object[] { asha, "Asha K" }, new object[] { ravi, "Ravi M" } })
+            {
+                Membership.Scalar("INSERT INTO Users (UserId, UserName) VALUES (@p0, @p1)", u[0], u[1]);
+                Membership.Scalar("INSERT INTO UserAccessTemplate (UserId, TenantId) VALUES (@p0, @p1)", u[0], m.Tenant);
+            }
+            var page = new MembershipDetailsBLL { TenantId = m.Tenant, tenantid = m.Tenant, ClubId = m.Tenant.ToString(), MemberProductInfoId = m.Mepi, Memberid = m.Member,
+                CreatedBy = asha, userid = asha, UpdatedDate = DateTimeOffset.Now, CreatedDate = DateTime.Now };
+            Assert.Equal(2, page.fillBillOwnerDropdown().Rows.Count);
+            Assert.Equal(2, page.ClientRepGetAll().Tables[0].Rows.Count);
+
+            page.SessionOwner = asha;
+            page.SessionOwner_Update();
+            page.SessionOwner = ravi;
+            page.SessionOwner_Update();
+            page.NewHostUserId = ravi;
+            page.ClientRep_Update();
+
+            Assert.Equal("Ravi M", page.CurrentSessionOwnerDetails().Rows[0]["SessionOwnerName"]);
+            DataTable owners = page.SessionOwnerHistory();
+            Assert.Equal(2, owners.Rows.Count);
+            Assert.Equal("Asha K", owners.Rows[1]["OldOwner"]);
+            Assert.Equal("Ravi M", page.ClientRepHistoryGetAll().Rows[0]["NewClientRep"]);
+            Assert.Equal(ravi, Convert.ToInt32(Membership.Scalar("SELECT meco_HostuserID FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member)));
+        }
+    }
+
     /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
     public class FreezeTests
     {
