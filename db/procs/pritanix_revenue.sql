@@ -669,4 +669,43 @@ BEGIN
   WHERE h.crh_MemberId = MemberId ORDER BY h.crh_Id;
 END$$
 
+DROP FUNCTION IF EXISTS fn_mepi_prodstatus$$
+-- What the membership page calls a membership's state today.
+CREATE FUNCTION fn_mepi_prodstatus(p_mepiid INT) RETURNS VARCHAR(20) READS SQL DATA
+BEGIN
+  RETURN (SELECT CASE
+      WHEN m.Mepi_TerminatedDate IS NOT NULL THEN 'Cancelled'
+      WHEN EXISTS (SELECT 1 FROM gym_upgrade u WHERE u.updg_MemberProductInfoFrom = m.Mepi_MemberProductInfoId) THEN 'Upgraded'
+      WHEN EXISTS (SELECT 1 FROM gym_transferhistory t WHERE t.From_MemberProductInfoID = m.Mepi_MemberProductInfoId) THEN 'Transfered'
+      WHEN m.Mepi_Status = 0 THEN 'Cancelled'
+      WHEN DATE(m.Mepi_ExpiryDate) < CURDATE() THEN 'Expired'
+      WHEN EXISTS (SELECT 1 FROM Ac_MemberProduct_Freeze f WHERE f.MemberProductInfoId = m.Mepi_MemberProductInfoId
+          AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled') AND CURDATE() BETWEEN DATE(f.FreezFromDate) AND DATE(f.FreezToDate)) THEN 'Freezed'
+      WHEN DATE(m.Mepi_ActivationDate) > CURDATE() OR m.Mepi_Status = 2 THEN 'In-Active'
+      ELSE 'Active' END
+    FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = p_mepiid);
+END$$
+
+DROP PROCEDURE IF EXISTS gym_getMemberPackageDetails_new$$
+-- The member's memberships at the club with their state.
+CREATE PROCEDURE gym_getMemberPackageDetails_new(IN p_tenantid INT, IN p_Bill_MemberCommonID INT)
+BEGIN
+  SELECT m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_packageId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_ActualAmount,
+    m.Mepi_SessionOwner, fn_mepi_prodstatus(m.Mepi_MemberProductInfoId) AS prodstatus,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillId
+  FROM gym_memberproductinfo m LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE m.Mepi_tenantId = p_tenantid AND m.Mepi_MemberId = p_Bill_MemberCommonID ORDER BY m.Mepi_ActivationDate DESC;
+END$$
+
+DROP PROCEDURE IF EXISTS GetMembershipStatus_FromBillId$$
+-- The memberships of a bill (or of the member) with their state.
+CREATE PROCEDURE GetMembershipStatus_FromBillId(IN tenantId INT, IN billid INT, IN memberid INT)
+BEGIN
+  SELECT l.Libi_BillingId AS BillId, m.Mepi_MemberProductInfoId, p.prod_name, m.Mepi_ActivationDate, m.Mepi_ExpiryDate,
+    fn_mepi_prodstatus(m.Mepi_MemberProductInfoId) AS prodstatus
+  FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE (tenantId IS NULL OR m.Mepi_tenantId = tenantId) AND (billid IS NULL OR l.Libi_BillingId = billid) AND (memberid IS NULL OR m.Mepi_MemberId = memberid);
+END$$
+
 DELIMITER ;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Linq;
 using System.Data;
 using MySql.Data.MySqlClient;
 using NORROFEN;
@@ -366,6 +367,25 @@ namespace PRITANIX.Tests
             Assert.Equal("Asha K", owners.Rows[1]["OldOwner"]);
             Assert.Equal("Ravi M", page.ClientRepHistoryGetAll().Rows[0]["NewClientRep"]);
             Assert.Equal(ravi, Convert.ToInt32(Membership.Scalar("SELECT meco_HostuserID FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member)));
+        }
+
+        /// <summary>
+        /// The member's memberships by state: the one of the bill not started yet (blue), one expired
+        /// in 2025 and one upgraded (red).
+        /// </summary>
+        [Fact]
+        public void MembershipStatus_CountsEachState()
+        {
+            foreach (int year in new[] { 2025, 2026 })
+                Membership.Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType) VALUES (@p0, @p1, @p2, 1, @p3, @p4, 1)",
+                    m.Tenant, m.Member, m.Product, new DateTime(year, 1, 1), new DateTime(year, 3, 31));
+            Membership.Scalar("INSERT INTO gym_upgrade (upgd_TenantId, updg_MemberProductInfoFrom, updg_MemberProductInfoTo) SELECT @p0, MAX(Mepi_MemberProductInfoId), @p1 FROM gym_memberproductinfo WHERE Mepi_MemberId = @p2", m.Tenant, m.Mepi, m.Member);
+
+            string json = new MembershipDetailsBLL().GetMembershipDetails(m.Tenant, 1, 7, m.Member);
+
+            DataTable counts = Newtonsoft.Json.JsonConvert.DeserializeObject<DataSet>(json).Tables[1];
+            Assert.Equal("all:3 grey:0 red:2 blue:1 green:0", string.Join(" ", counts.Rows.Cast<DataRow>().Select(r => r["prodstatus"] + ":" + r["Total"])));
+            Assert.Equal("In-Active", MembershipDetailsBLL.getMembershipStatus(m.Bill.ToString(), m.Tenant.ToString(), "", DataProvider.GetConnection()).Rows[0]["prodstatus"]);
         }
     }
 
