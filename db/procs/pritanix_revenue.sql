@@ -708,4 +708,47 @@ BEGIN
   WHERE (tenantId IS NULL OR m.Mepi_tenantId = tenantId) AND (billid IS NULL OR l.Libi_BillingId = billid) AND (memberid IS NULL OR m.Mepi_MemberId = memberid);
 END$$
 
+-- ---------------------------------------------------------------- transfer (TransferRevenue)
+
+DROP PROCEDURE IF EXISTS Proc_GetTransferToDetails_new$$
+-- A membership handed from one member to another (each found by member and group payment id):
+-- the revenue months of the one given, the one received, and the freezes and sessions of the one given.
+CREATE PROCEDURE Proc_GetTransferToDetails_new(IN p_transferfrom INT, IN p_tranferto INT, IN p_transferfromguid VARCHAR(100), IN p_transfertoguid VARCHAR(100),
+  IN p_transferfromgrouppaymentid VARCHAR(50), IN p_transfertogrouppaymentid VARCHAR(50), IN p_tranferdate DATE)
+BEGIN
+  DECLARE fromid INT;
+  DECLARE toid INT;
+  SELECT MAX(Mepi_MemberProductInfoId) INTO fromid FROM gym_memberproductinfo WHERE Mepi_MemberId = p_transferfrom AND Mepi_GroupPaymentId = p_transferfromgrouppaymentid;
+  SELECT MAX(Mepi_MemberProductInfoId) INTO toid FROM gym_memberproductinfo WHERE Mepi_MemberId = p_tranferto AND Mepi_GroupPaymentId = p_transfertogrouppaymentid;
+  SELECT r.MemberProductInfoId, r.Month, r.Year, r.Days, r.ValidDays, r.ActiveDays, r.PerDayValue, r.DiscountPerDayValue, r.RecognizedValue,
+    IFNULL(r.IsSessionBased, 0) AS IsSessionBased, IFNULL(r.NoofSessions, 0) AS NoofSessions, r.TenantId, r.MemberId, r.BillNo,
+    m.Mepi_ActivationDate AS ActivationDate, m.Mepi_ExpiryDate AS ExpiryDate, m.Mepi_ProductID AS ProductID, IFNULL(m.Mepi_ProdType, 0) AS ProductType,
+    EXISTS (SELECT 1 FROM revenue_closedperiod c WHERE c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year) AS IsRevenueClosed
+  FROM revenue_recognition r JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = r.MemberProductInfoId
+  WHERE r.MemberProductInfoId = fromid ORDER BY r.Year, r.Month;
+  SELECT m.Mepi_MemberProductInfoId, IFNULL(m.Mepi_NoOfSession, 0) AS mepi_noofsession, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_ProductID,
+    IFNULL(m.Mepi_ProdType, 0) AS Mepi_ProdType, IFNULL(m.Mepi_ActualAmount, 0) AS Mepi_ActualAmount, m.Mepi_tenantId AS TenantId, m.Mepi_MemberId AS MemberId,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillNo
+  FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = toid;
+  SELECT f.Id AS prfr_Id, f.FreezFromDate AS prfr_FreezFromDate, f.FreezToDate AS prfr_FreezToDate FROM Ac_MemberProduct_Freeze f
+  WHERE f.MemberProductInfoId = fromid AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled');
+  SELECT MONTH(x.StartDate) AS Month, YEAR(x.StartDate) AS Year, x.MemberProductInfoId AS memberproductinfoid, COUNT(*) AS TotalUsed
+  FROM ScheduleXref_Members x WHERE x.MemberProductInfoId = fromid AND IFNULL(x.Used, 0) = 1
+  GROUP BY MONTH(x.StartDate), YEAR(x.StartDate), x.MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_Delete_Update_Rev_Transfer$$
+-- The membership given keeps the days earned in the transfer month and loses the months after it
+-- (their value goes to the one received).
+CREATE PROCEDURE Proc_Delete_Update_Rev_Transfer(IN p_month INT, IN p_memberprodinfoid INT, IN p_ActiveDays INT, IN p_transferdeffered DECIMAL(18,2),
+  IN p_transferdeffereddiscount DECIMAL(18,2), IN p_TransferFrom INT, IN p_TransferTo INT, IN p_transferDate DATETIME, IN p_TransferToBillno INT,
+  IN p_activationdate DATE)
+BEGIN
+  DECLARE y INT DEFAULT YEAR(p_transferDate);
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberprodinfoid AND Year * 12 + Month > y * 12 + p_month;
+  UPDATE revenue_recognition SET ActiveDays = p_ActiveDays, RecognizedValue = ROUND(p_ActiveDays * PerDayValue, 2)
+  WHERE MemberProductInfoId = p_memberprodinfoid AND Year = y AND Month = p_month;
+  SELECT ROW_COUNT();
+END$$
+
 DELIMITER ;

@@ -389,6 +389,35 @@ namespace PRITANIX.Tests
         }
     }
 
+    /// <summary>A membership handed to another member (TransferRevenue).</summary>
+    public class TransferTests
+    {
+        private readonly Membership m = new Membership();
+
+        /// <summary>
+        /// Handed on 11 April to another member, whose membership runs from the 12th to 29 May: the giver
+        /// keeps March and April to the 11th (420), the 480 not yet earned goes to the receiver, 10 a day.
+        /// </summary>
+        [Fact]
+        public void Transfer_MovesUnearnedValueToTheReceiver()
+        {
+            DateTime day = new DateTime(2027, 4, 11);
+            int receiver = m.Member + 1;
+            Membership.Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName) VALUES (@p0, @p1, 'Ravi', 'Menon')", receiver, m.Tenant);
+            int received = Convert.ToInt32(Membership.Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_GroupPaymentId, Mepi_ActualAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession, Mepi_ProdValidDays) VALUES (@p0, @p1, @p2, 'g2', 0, 1, @p3, @p4, 1, 0, 48); SELECT LAST_INSERT_ID()",
+                m.Tenant, receiver, m.Product, day.AddDays(1), new DateTime(2027, 5, 29)));
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            TransferRevenue.ProcessRev(day, m.Member, receiver, "", "", "g1", "g2", 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:11", m.Months());
+            Assert.Equal(420m, m.Recognized());
+            Assert.Equal("4:19 5:29", m.Months(received));
+            Assert.Equal(480m, m.Recognized(received));
+        }
+    }
+
     /// <summary>Freezing a membership (FreezeBLL, FreezeRevenue, FreezRev) as the membership page does it.</summary>
     public class FreezeTests
     {
