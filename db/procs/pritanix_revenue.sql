@@ -303,6 +303,55 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+DROP PROCEDURE IF EXISTS proc_Upgrade_existing_memberPackage_Rev$$
+-- The member's memberships bought in a package (those of the ids given, comma separated, when
+-- given), with what an upgrade weighs, as proc_Upgrade_existing_memberProduct_Rev gives them.
+CREATE PROCEDURE proc_Upgrade_existing_memberPackage_Rev(IN p_mepi_memberId INT, IN p_mepi_tenantId INT, IN p_MemberProductInfoids LONGTEXT)
+BEGIN
+  SELECT m.Mepi_tenantId, m.Mepi_MemberProductInfoId AS Mepi_memberProductInfoId, m.Mepi_packageId AS mepi_packageid,
+    m.Mepi_CampaignID AS mepi_campaignid, m.Mepi_ProductID AS mepi_productId, m.Mepi_MemberId AS mepi_memberId,
+    m.Mepi_ActivationDate AS mepi_ActivationDate, m.Mepi_ExpiryDate AS mepi_expiryDate, m.Mepi_GroupTypeId AS mepi_grouptypeId,
+    IFNULL(m.Mepi_ProdType, p.prod_type) AS Prod_Type, IFNULL(m.Mepi_ActualAmount, 0) AS mepi_actualamount,
+    IF(IFNULL(m.Mepi_NoOfSession, 0) > 0, 'Yes', 'No') AS issessionbased,
+    (SELECT SUM(s.TotalUsed) FROM ServiceSeanceAllocation s WHERE s.MemberProductInfoId = m.Mepi_MemberProductInfoId) AS sessionused,
+    IFNULL(m.Mepi_BaseCost, 0) AS Mepi_BaseCost, m.Mepi_NoOfSession AS mepi_noofsession, p.prod_name,
+    p.prod_upgradelockingdays AS Prod_UpgradeLockingDays, m.Mepi_ProdValidDays AS mepi_prodvaliddays, m.Mepi_GroupPaymentId AS mepi_guid,
+    k.pack_name, t.prty_name, IFNULL(m.Mepi_CreatedDate, m.Mepi_ActivationDate) AS mepi_column7,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS Bill_billingid
+  FROM gym_memberproductinfo m
+  LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  LEFT JOIN gym_producttype t ON t.prty_Id = IFNULL(m.Mepi_ProdType, p.prod_type)
+  LEFT JOIN gym_package k ON k.pack_packageid = m.Mepi_packageId
+  WHERE m.Mepi_MemberId = p_mepi_memberId AND m.Mepi_tenantId = p_mepi_tenantId AND IFNULL(m.Mepi_packageId, 0) > 0
+    AND (p_MemberProductInfoids IS NULL OR FIND_IN_SET(m.Mepi_MemberProductInfoId, TRIM(BOTH ',' FROM p_MemberProductInfoids)) > 0)
+  ORDER BY m.Mepi_packageId, m.Mepi_MemberProductInfoId;
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetPackageForUpgrade$$
+-- Packages of the tenant to upgrade to, one row per product in them: the one asked for, or those
+-- that cost more than the amount, other than the package held.
+CREATE PROCEDURE Proc_GetPackageForUpgrade(IN par_tenantid INT, IN par_productid INT, IN par_productamount DECIMAL(18,2),
+  IN par_SingleProductId INT, IN Par_SingleCampaignID INT, IN Par_UpgradeDate DATETIME)
+BEGIN
+  SELECT p.prod_Id AS prod_productid, p.prod_name, p.prod_basecost, IFNULL(p.prod_ValidDays, 0) AS prod_validdays,
+    p.prod_usabledays, p.prod_noofsessions AS prod_sessions, p.prod_status, '' AS prod_description, p.prod_type, 0 AS prod_createdby,
+    0 AS prod_updatedby, '' AS prod_createddate, '' AS prod_updateddate, 0 AS prod_max_freezing_day, 0 AS prod_min_freezing_day,
+    0 AS prod_transferable, '' AS prod_oldproductid, 0 AS prod_reciprocitydays, '' AS prod_category, 0 AS prod_sessionduration,
+    '' AS prod_unchargablenoshows, 0 AS prod_standalone, p.prod_showonwebsite, p.prod_paymenttype, p.prod_noofinstallment,
+    '' AS prod_checkin_appt, '' AS prod_session_days, '' AS prod_recurringproduct, '' AS prod_tally_ledger,
+    0 AS prod_canbepurchaseasnonmember, '' AS prod_copyid, 0 AS contracttype, 0 AS eventid, '' AS prod_bgcolor, '' AS prod_icon,
+    '' AS prod_productmonth, '' AS prod_commissionvalue, '' AS prod_commissioncalculationtype, '' AS prod_freezingvalue,
+    '' AS prod_freezingoption, '' AS prod_fromamount, '' AS prod_freezingcycle, 0 AS prod_standalone_info, t.prty_name, '' AS icon,
+    p.prod_upgradelockingdays, IFNULL(p.prod_taxdata, '[]') AS taxdata, '' AS camp_name, 0 AS camp_campaignid,
+    k.pack_name, k.pack_packageid, k.pack_packageid AS PackagelinkId
+  FROM gym_package k JOIN gym_packageproduct x ON x.pack_packageid = k.pack_packageid JOIN gym_product p ON p.prod_Id = x.prod_Id
+  LEFT JOIN gym_producttype t ON t.prty_Id = p.prod_type
+  WHERE k.pack_tenantid = par_tenantid
+    AND IF(par_SingleProductId IS NOT NULL, k.pack_packageid = par_SingleProductId,
+      IFNULL(k.pack_Total, 0) > par_productamount AND (par_productid IS NULL OR k.pack_packageid <> par_productid))
+  ORDER BY k.pack_packageid, p.prod_Id;
+END$$
+
 DROP PROCEDURE IF EXISTS proc_get_all_used_dyas_upgradedfrom_membership$$
 -- The revenue months of the memberships that were upgraded into the one now upgraded from (an
 -- earlier upgrade in the chain that ends in p_newmepiid).

@@ -107,6 +107,23 @@ namespace PRITANIX.Tests
             Assert.Equal(900m, m.Recognized(newMepi));
         }
 
+        /// <summary>The membership held in a package, and a dearer package of two products offered to upgrade to.</summary>
+        [Fact]
+        public void Packages_HeldAndOffered()
+        {
+            int platinum = m.Product + 1;
+            Membership.Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays) VALUES (@p0, 'Platinum', 1, @p1, 1300, 90)", platinum, m.Tenant);
+            Membership.Scalar("INSERT INTO gym_package (pack_packageid, pack_name, pack_tenantid, pack_Total) VALUES (@p0, 'Gold pack', @p1, 900), (@p2, 'Family pack', @p1, 2200)", m.Tenant, m.Tenant, m.Tenant + 1);
+            Membership.Scalar("INSERT INTO gym_packageproduct (pack_packageid, prod_Id) VALUES (@p0, @p1), (@p2, @p1), (@p2, @p3)", m.Tenant, m.Product, m.Tenant + 1, platinum);
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_packageId = @p0 WHERE Mepi_MemberProductInfoId = @p1", m.Tenant, m.Mepi);
+
+            var held = UpgradeBLL.GetMemberPackage(m.Member, m.Tenant);
+            Assert.Equal(m.Tenant, held.Single().PackageId);
+            Assert.Equal(m.Mepi, held.Single().Packageproducts.Single().Mepi_memberProductInfoId);
+            var offered = UpgradeBLL.GetUpgradeToPackage(m.Tenant, Day).Single(p => p.PackageId == m.Tenant + 1);
+            Assert.Equal(2, offered.Packageproducts.Count);
+        }
+
         /// <summary>Refused: another running membership of the type in the new window, and a freeze not yet over.</summary>
         [Fact]
         public void Checks_FindOverlapAndFutureFreeze()
