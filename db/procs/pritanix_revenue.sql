@@ -202,7 +202,8 @@ BEGIN
     '' AS Mepi_Column33, IFNULL(m.Mepi_NoOfSession, 0) AS mepi_noofsession, IFNULL(m.Mepi_ActualAmount, 0) AS Mepi_ActualAmount,
     IFNULL(m.Mepi_DiscountAmount, 0) AS Mepi_DiscountAmount, IFNULL(m.Mepi_BaseCost, 0) AS Mepi_BaseCost, m.Mepi_tenantId AS TenantId,
     m.Mepi_MemberId AS MemberId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_GroupPaymentId, m.Mepi_Status,
-    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillNo
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillNo,
+    IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS BillId
   FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = p_newmepiid;
   SELECT f.Id AS prfr_Id, f.FreezFromDate AS prfr_FreezFromDate, f.FreezToDate AS prfr_FreezToDate FROM Ac_MemberProduct_Freeze f
   WHERE f.MemberProductInfoId = p_newmepiid AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled');

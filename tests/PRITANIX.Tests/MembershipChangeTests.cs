@@ -107,6 +107,25 @@ namespace PRITANIX.Tests
             Assert.Equal(900m, m.Recognized(newMepi));
         }
 
+        /// <summary>
+        /// A standard upgrade (UpgradeRev) on 11 April: the new membership runs from then to the old
+        /// expiry, 29 May, and earns the 490 not yet earned with the 410 paid over those 49 days.
+        /// </summary>
+        [Fact]
+        public void UpgradeRev_StandardUpgradeRunsToTheOldExpiry()
+        {
+            int newMepi = NewMembership(m.Product, Day);
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_ExpiryDate = '2027-05-29' WHERE Mepi_MemberProductInfoId = @p0", newMepi);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            UpgradeRev.ProcessRev(Day, m.Mepi, newMepi, Membership.Activation, true, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:10", m.Months());
+            Assert.Equal("4:20 5:29", m.Months(newMepi));
+            Assert.Equal(900m, m.Recognized(newMepi));
+        }
+
         /// <summary>The membership held in a package, and a dearer package of two products offered to upgrade to.</summary>
         [Fact]
         public void Packages_HeldAndOffered()
