@@ -801,4 +801,38 @@ BEGIN
   SELECT ROW_COUNT();
 END$$
 
+-- ---------------------------------------------------------------- revenue reads (RevenueCommon, RevenueForecastReportBLL)
+
+DROP PROCEDURE IF EXISTS proc_getmemberproductinfofromandtodetails$$
+-- The upgrades a membership was made by or went into, with the dates of both memberships.
+CREATE PROCEDURE proc_getmemberproductinfofromandtodetails(IN p_memberproductinfoid INT)
+BEGIN
+  SELECT u.updg_MemberProductInfoFrom AS MemberProductInfoFrom, u.updg_MemberProductInfoTo AS MemberProductInfoTo, u.updg_UpgradeDate AS UpgradeDate,
+    u.updg_upgradetype AS UpgradeType, f.Mepi_ActivationDate AS FromActivationDate, f.Mepi_ExpiryDate AS FromExpiryDate,
+    t.Mepi_ActivationDate AS ToActivationDate, t.Mepi_ExpiryDate AS ToExpiryDate
+  FROM gym_upgrade u JOIN gym_memberproductinfo f ON f.Mepi_MemberProductInfoId = u.updg_MemberProductInfoFrom
+  JOIN gym_memberproductinfo t ON t.Mepi_MemberProductInfoId = u.updg_MemberProductInfoTo
+  WHERE p_memberproductinfoid IN (u.updg_MemberProductInfoFrom, u.updg_MemberProductInfoTo);
+END$$
+
+DROP PROCEDURE IF EXISTS Proc_GetProductType_CompanyLevel$$
+-- The product types (kept for all companies alike).
+CREATE PROCEDURE Proc_GetProductType_CompanyLevel(IN p_companyid INT)
+BEGIN
+  SELECT t.prty_Id, t.prty_name FROM gym_producttype t ORDER BY t.prty_name;
+END$$
+
+DROP PROCEDURE IF EXISTS proc_revenuerecognitionforecastedreportmonth$$
+-- The club's revenue month by month and product type between the dates (a type, when given).
+CREATE PROCEDURE proc_revenuerecognitionforecastedreportmonth(IN tenantid VARCHAR(20), IN producttypeid VARCHAR(20), IN fromdate VARCHAR(30), IN todate VARCHAR(30))
+BEGIN
+  SELECT r.Year, r.Month, IFNULL(m.Mepi_ProdType, 0) AS ProductTypeId, t.prty_name AS ProductType, SUM(r.ActiveDays) AS ActiveDays,
+    SUM(r.RecognizedValue) AS Revenue
+  FROM revenue_recognition r JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = r.MemberProductInfoId
+  LEFT JOIN gym_producttype t ON t.prty_Id = m.Mepi_ProdType
+  WHERE r.TenantId = tenantid AND (IFNULL(producttypeid, '') = '' OR m.Mepi_ProdType = producttypeid)
+    AND r.Year * 12 + r.Month BETWEEN YEAR(fromdate) * 12 + MONTH(fromdate) AND YEAR(todate) * 12 + MONTH(todate)
+  GROUP BY r.Year, r.Month, m.Mepi_ProdType, t.prty_name ORDER BY r.Year, r.Month, t.prty_name;
+END$$
+
 DELIMITER ;

@@ -105,6 +105,7 @@ namespace PRITANIX.Tests
             Assert.Equal(410m, m.Recognized());
             Assert.Equal("4:20 5:31 6:30 7:9", m.Months(newMepi));
             Assert.Equal(900m, m.Recognized(newMepi));
+            Assert.Equal(m.Mepi, RevenueCommon.GetUpgradeMemberProductinfoFromAndToDetails(newMepi).Rows[0]["MemberProductInfoFrom"]);
         }
 
         /// <summary>
@@ -451,6 +452,19 @@ namespace PRITANIX.Tests
             Assert.Equal(420m, m.Recognized());
             Assert.Equal("4:19 5:29", m.Months(received));
             Assert.Equal(480m, m.Recognized(received));
+        }
+    }
+
+    /// <summary>The revenue forecast report (RevenueForecastReportBLL).</summary>
+    public class RevenueForecastTests
+    {
+        /// <summary>The club's membership revenue month by month: 310 in March, 300 in April, 290 in May.</summary>
+        [Fact]
+        public void Forecast_GivesTheRevenueOfEachMonth()
+        {
+            Membership m = new Membership();
+            DataTable months = RevenueForecastReportBLL.ProductTypeSalesCommissionGetAll(m.Tenant.ToString(), "1", "2027-01-01", "2027-12-31").Tables[0];
+            Assert.Equal("3:310.00 4:300.00 5:290.00", string.Join(" ", months.Rows.Cast<DataRow>().Select(r => r["Month"] + ":" + r["Revenue"])));
         }
     }
 
