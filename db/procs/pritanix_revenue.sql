@@ -69,7 +69,7 @@ CREATE PROCEDURE MemberProduct_Freeze_Insert(IN prfr_CustomerId INT, IN prfr_Pro
   IN prfr_GroupPaymentId VARCHAR(50), IN prfr_Billid INT)
 BEGIN
   DECLARE newid INT;
-  SELECT IFNULL(MAX(Id), 0) + 1 INTO newid FROM Ac_MemberProduct_Freeze;
+  SELECT IFNULL(MAX(Id), 0) + 1 INTO newid FROM Ac_MemberProduct_Freeze FOR UPDATE;
   INSERT INTO Ac_MemberProduct_Freeze (Id, CustomerId, ProductId, FreezFromDate, FreezToDate, CreatedBy, CreatedDate, UpdatedBy, Updateddate,
     PackageId, CampaginId, tenantId, Status, Comments, MemberProductInfoId, GroupPaymentId, Billid, EventId)
   VALUES (newid, prfr_CustomerId, prfr_ProductId, prfr_FreezFromDate, prfr_FreezToDate, prfr_CreatedBy, prfr_CreatedDate, prfr_UpdatedBy,
