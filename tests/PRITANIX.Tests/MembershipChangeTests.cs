@@ -526,13 +526,16 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
-        /// Cancelling the freeze gives the expiry back, records it in the freeze's history, and
+        /// Cancelling the freeze, which the club allows, gives the expiry back, records it in the freeze's history, and
         /// FreezRev rebuilds April on: 30 days in April, May to 29 days, no June.
         /// </summary>
         [Fact]
         public void CancelFreeze_RestoresExpiryAndRevenue()
         {
             int id = Freeze();
+            Membership.Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('cancel freeze', 'Yes', 'active', @p0)", m.Tenant);
+            Assert.True(FreezeBLL.CancreateFreez(m.Tenant));
+            Assert.Equal(From, FreezeBLL.getFreez_freezid(id).Rows[0]["prfr_FreezFromDate"]);
 
             MySqlTransaction tran = DataProvider.GetTransaction();
             FreezeBLL.MemberProduct_Freeze_Status_update(tran, id, m.Tenant, "Cancelled", "back early", Tuple.Create(From, To));
