@@ -527,6 +527,47 @@ BEGIN
   SELECT n + ROW_COUNT();
 END$$
 
+DROP PROCEDURE IF EXISTS proc_Insert_Delete_Transfer_Upgrade_Rev$$
+-- The bill of an upgrade (p_istransfer 0) or a transfer (1) is cancelled: the membership it gave
+-- loses its revenue, and the one it came from is running again, its months from the upgrade or
+-- transfer month to its expiry recognised again at its own day value (less its frozen days).
+CREATE PROCEDURE proc_Insert_Delete_Transfer_Upgrade_Rev(IN p_memberproductinfoidfrom INT, IN p_memberproductinfoidto INT, IN p_istransfer INT)
+BEGIN
+  DECLARE d DATE;
+  DECLARE act DATE;
+  DECLARE expi DATE;
+  IF p_istransfer = 1 THEN
+    SELECT DATE(MAX(TransferDate)) INTO d FROM gym_transferhistory WHERE From_MemberProductInfoID = p_memberproductinfoidfrom AND To_MemberProductInfoID = p_memberproductinfoidto;
+  ELSE
+    SELECT DATE(MAX(updg_UpgradeDate)) INTO d FROM gym_upgrade WHERE updg_MemberProductInfoFrom = p_memberproductinfoidfrom AND updg_MemberProductInfoTo = p_memberproductinfoidto;
+  END IF;
+  SELECT DATE(Mepi_ActivationDate), DATE(Mepi_ExpiryDate) INTO act, expi FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = p_memberproductinfoidfrom;
+  DROP TEMPORARY TABLE IF EXISTS tmp_rate;
+  CREATE TEMPORARY TABLE tmp_rate AS SELECT r.* FROM revenue_recognition r WHERE r.MemberProductInfoId = p_memberproductinfoidfrom ORDER BY r.Year, r.Month LIMIT 1;
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberproductinfoidto;
+  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberproductinfoidfrom AND Year * 12 + Month >= YEAR(d) * 12 + MONTH(d);
+  INSERT INTO revenue_recognition (MemberProductInfoId, Month, Year, Days, ValidDays, ActiveDays, PerDayValue, DiscountPerDayValue, RecognizedValue,
+    IsSessionBased, NoofSessions, TenantId, MemberId, BillNo, CreatedDate)
+  SELECT p_memberproductinfoidfrom, MONTH(x.m), YEAR(x.m), DAY(LAST_DAY(x.m)), t.ValidDays, x.days, t.PerDayValue, t.DiscountPerDayValue,
+    ROUND(x.days * t.PerDayValue, 2), t.IsSessionBased, t.NoofSessions, t.TenantId, t.MemberId, t.BillNo, NOW()
+  FROM (WITH RECURSIVE mon AS (SELECT CAST(DATE_FORMAT(GREATEST(d, act), '%Y-%m-01') AS DATE) AS m
+                               UNION ALL SELECT m + INTERVAL 1 MONTH FROM mon WHERE m + INTERVAL 1 MONTH <= expi)
+        SELECT mon.m, DATEDIFF(LEAST(LAST_DAY(mon.m), expi), GREATEST(mon.m, act)) + 1
+          - (SELECT IFNULL(SUM(GREATEST(0, DATEDIFF(LEAST(DATE(f.FreezToDate), LAST_DAY(mon.m), expi), GREATEST(DATE(f.FreezFromDate), mon.m, act)) + 1)), 0)
+             FROM Ac_MemberProduct_Freeze f WHERE f.MemberProductInfoId = p_memberproductinfoidfrom AND IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled')) AS days
+        FROM mon) x
+  JOIN tmp_rate t
+  WHERE d IS NOT NULL;
+  DROP TEMPORARY TABLE tmp_rate;
+  UPDATE gym_memberproductinfo SET Mepi_Status = 1 WHERE Mepi_MemberProductInfoId = p_memberproductinfoidfrom AND d IS NOT NULL;
+  IF p_istransfer = 1 THEN
+    DELETE FROM gym_transferhistory WHERE From_MemberProductInfoID = p_memberproductinfoidfrom AND To_MemberProductInfoID = p_memberproductinfoidto;
+  ELSE
+    DELETE FROM gym_upgrade WHERE updg_MemberProductInfoFrom = p_memberproductinfoidfrom AND updg_MemberProductInfoTo = p_memberproductinfoidto;
+  END IF;
+  SELECT ROW_COUNT();
+END$$
+
 DROP PROCEDURE IF EXISTS proc_close_revenue_accountingperioud$$
 -- Closes the tenant's month (once); 1 when it was closed now.
 CREATE PROCEDURE proc_close_revenue_accountingperioud(IN p_month INT, IN p_year INT, IN p_tenantid INT, IN p_userid INT, IN p_closeDate DATETIME)

@@ -74,6 +74,17 @@ namespace PRITANIX.Tests
                 m.Tenant, m.Member, product, from, from.AddDays(89)));
         }
 
+        private void Upgrade(int newMepi)
+        {
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            UpgradeDAL.updateMemberProductinfobyID(tran, new[] { m.Mepi }, 7, Day);
+            UpgradeBLL.SaveUpgrade(tran, m.Tenant, new[] { m.Mepi.ToString() }, new[] { newMepi.ToString() }, Day, DateTime.Now, 7, m.Member, false, m.Tenant);
+            UpgradeBLL.SaveAppointmentUpdate(tran, m.Mepi, newMepi, 7, Day);
+            UpgradeBLL.UpdateMepiReviseActualAmount(tran, newMepi, 900);
+            UpgradeRevenue.ProcessRev(Day, m.Mepi, newMepi, Membership.Activation, false, 7, tran);
+            tran.Commit();
+        }
+
         /// <summary>
         /// An adjustment upgrade on 11 April to a dearer product: the old membership ends, keeps March
         /// and ten days of April (410); its 490 not yet earned goes with the 410 paid into the new
@@ -90,13 +101,7 @@ namespace PRITANIX.Tests
             Assert.Equal(0, UpgradeBLL.CheckFutureDatedfreez(m.Member, m.Mepi, Day).Rows.Count);
             int newMepi = NewMembership(platinum, Day);
 
-            MySqlTransaction tran = DataProvider.GetTransaction();
-            UpgradeDAL.updateMemberProductinfobyID(tran, new[] { m.Mepi }, 7, Day);
-            UpgradeBLL.SaveUpgrade(tran, m.Tenant, new[] { m.Mepi.ToString() }, new[] { newMepi.ToString() }, Day, DateTime.Now, 7, m.Member, false, m.Tenant);
-            UpgradeBLL.SaveAppointmentUpdate(tran, m.Mepi, newMepi, 7, Day);
-            UpgradeBLL.UpdateMepiReviseActualAmount(tran, newMepi, 900);
-            UpgradeRevenue.ProcessRev(Day, m.Mepi, newMepi, Membership.Activation, false, 7, tran);
-            tran.Commit();
+            Upgrade(newMepi);
 
             Assert.Equal("adjustment", Membership.Scalar("SELECT updg_upgradetype FROM gym_upgrade WHERE updg_MemberProductInfoFrom = @p0 AND updg_MemberProductInfoTo = @p1", m.Mepi, newMepi));
             Assert.Equal(0, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
@@ -106,6 +111,28 @@ namespace PRITANIX.Tests
             Assert.Equal("4:20 5:31 6:30 7:9", m.Months(newMepi));
             Assert.Equal(900m, m.Recognized(newMepi));
             Assert.Equal(m.Mepi, RevenueCommon.GetUpgradeMemberProductinfoFromAndToDetails(newMepi).Rows[0]["MemberProductInfoFrom"]);
+        }
+
+        /// <summary>
+        /// The upgrade's bill cancelled (BillCancelledRevenue): the new membership loses its revenue, and
+        /// the old one runs again with April and May recognised as before.
+        /// </summary>
+        [Fact]
+        public void BillCancelled_UndoesTheUpgrade()
+        {
+            int newMepi = NewMembership(m.Product, Day);
+            int bill = Convert.ToInt32(Membership.Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_CreatedDate, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No) VALUES (@p0, @p1, @p2, 410, 0, 0, 2); SELECT LAST_INSERT_ID()", m.Tenant, m.Member, Day));
+            Membership.Scalar("INSERT INTO gym_billinglink (Libi_TenantId, Libi_memberProductInfoId, Libi_BillingId) VALUES (@p0, @p1, @p2)", m.Tenant, newMepi, bill);
+            Upgrade(newMepi);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            BillCancelledRevenue.ProcessRev(bill, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("", m.Months(newMepi));
+            Assert.Equal("3:31 4:30 5:29", m.Months());
+            Assert.Equal(900m, m.Recognized());
+            Assert.Equal(1, Membership.Scalar("SELECT Mepi_Status FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
         }
 
         /// <summary>
