@@ -876,4 +876,22 @@ BEGIN
   GROUP BY r.Year, r.Month, m.Mepi_ProdType, t.prty_name ORDER BY r.Year, r.Month, t.prty_name;
 END$$
 
+DROP PROCEDURE IF EXISTS demo_apiproc_getproductbyid$$
+-- A company product (as club 0) and its copies at the clubs with their prices, the clubs, and the
+-- times of day it may be used. Attributes not kept come as 0 / ''.
+CREATE PROCEDURE demo_apiproc_getproductbyid(IN companyproductid INT, IN productid INT)
+BEGIN
+  SELECT IF(p.prod_Id = companyproductid, 0, p.prod_tenantid) AS prod_tenantid, p.prod_Id AS prod_productid, p.prod_name,
+    p.prod_basecost AS memberprice, IFNULL(p.prod_nonmemberprice, p.prod_basecost) AS nonmemberprice, '' AS prod_description,
+    IFNULL(p.prod_ValidDays, 0) AS prod_validdays, IFNULL(p.prod_type, 0) AS prod_type, 0 AS prod_reciprocitydays, '' AS prod_transferable,
+    '' AS prod_unchargablenoshows, '' AS prod_standalone, '' AS prod_canbepurchaseasnonmember, p.prod_showonwebsite,
+    IFNULL(p.prod_upgradelockingdays, 0) AS prod_upgradelockingdays, 0 AS Prod_Groupid, p.prod_max_freezing_day AS prod_FreezeAttempt,
+    '' AS prod_FreezeType, '' AS prod_checkin_appt, '' AS prod_session_days, p.prod_noofsessions AS prod_sessions, 0 AS prod_sessionduration,
+    '' AS type, '' AS amounttype, 0 AS amount, 0 AS maxcycle, p.prod_paymenttype, IFNULL(p.prod_noofinstallment, 0) AS prod_noofinstallment,
+    IFNULL((SELECT t.tent_Timezone FROM tenant t WHERE t.tent_tenantId = p.prod_tenantid), 'UTC') AS tent_timezone
+  FROM gym_product p WHERE p.prod_Id = companyproductid OR p.prod_copyid = companyproductid ORDER BY IF(p.prod_Id = companyproductid, 0, 1), p.prod_tenantid;
+  SELECT p.prod_tenantid AS tenantid FROM gym_product p WHERE p.prod_copyid = companyproductid ORDER BY p.prod_tenantid;
+  SELECT u.prut_starttime, u.prut_endtime FROM gym_productusagetiming u WHERE u.prut_productid = companyproductid ORDER BY u.prut_starttime;
+END$$
+
 DELIMITER ;

@@ -72,3 +72,14 @@ CREATE TABLE IF NOT EXISTS gym_clientrephistory (
   crh_ChangedBy INT NULL,
   crh_CreatedDate DATETIME NULL
 );
+
+-- A company product and its copies at the clubs (prod_copyid = the company product), their prices,
+-- and the times of day a product may be used.
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_copyid INT NULL;
+ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_nonmemberprice DECIMAL(18,2) NULL;
+CREATE TABLE IF NOT EXISTS gym_productusagetiming (
+  prut_Id INT AUTO_INCREMENT PRIMARY KEY,
+  prut_productid INT NOT NULL,
+  prut_starttime VARCHAR(10) NOT NULL,
+  prut_endtime VARCHAR(10) NOT NULL
+);

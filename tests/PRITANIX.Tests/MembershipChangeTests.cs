@@ -433,6 +433,22 @@ namespace PRITANIX.Tests
             Assert.Equal(ravi, Convert.ToInt32(Membership.Scalar("SELECT meco_HostuserID FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member)));
         }
 
+        /// <summary>A company product with its copy at the club, its prices and the two times of day it may be used.</summary>
+        [Fact]
+        public void CompanyProduct_WithCentresAndTimings()
+        {
+            int copy = m.Product + 1;
+            Membership.Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_nonmemberprice, prod_ValidDays, prod_copyid) VALUES (@p0, 'Gold 3 months', 1, @p1, 950, 1100, 90, @p2)", copy, m.Tenant, m.Product);
+            Membership.Scalar("INSERT INTO gym_productusagetiming (prut_productid, prut_starttime, prut_endtime) VALUES (@p0, '06:00', '10:00'), (@p0, '17:00', '21:00')", m.Product);
+
+            var product = new MembershipDetailsBLL().Get_CompanyProductsById(m.Product);
+
+            Assert.Equal(90, product.validdays);
+            Assert.Equal(new[] { m.Tenant }, product.accessiblecenters);
+            Assert.Equal(1100m, product.centers.Single(c => c.id == m.Tenant).nonmemberprice);
+            Assert.Equal("06:00-10:00 17:00-21:00", string.Join(" ", product.timings.Select(t => t.start + "-" + t.end)));
+        }
+
         /// <summary>
         /// The member's memberships by state: the one of the bill not started yet (blue), one expired
         /// in 2025 and one upgraded (red).
