@@ -88,7 +88,7 @@ namespace PRITANIX
             {
                 mySqlParameters = new MySqlParameter[5];
                 mySqlParameters[0] = new MySqlParameter("p_freezchargebillid", freezCharegeBillid);
-                mySqlParameters[1] = new MySqlParameter("p_freezchargerecognizeddate", freezChargeRecognizedDate.ToString("yyyy- MM-dd"));
+                mySqlParameters[1] = new MySqlParameter("p_freezchargerecognizeddate", freezChargeRecognizedDate.ToString("yyyy-MM-dd"));
                 mySqlParameters[2] = new MySqlParameter("p_freezchargemonth", freezChargeRecognizedDate.Month);
                 mySqlParameters[3] = new MySqlParameter("p_freezchargeyear", freezChargeRecognizedDate.Year);
                 mySqlParameters[4] = new MySqlParameter("p_updatedby", userID);

@@ -231,10 +231,10 @@ END$$
 
 DROP PROCEDURE IF EXISTS Proc_UpdateFreezCharegeRecognizedDate$$
 -- The freeze charge (the extra charge of its bill) is recognised in the month given.
-CREATE PROCEDURE Proc_UpdateFreezCharegeRecognizedDate(IN p_freezchargebillid INT, IN p_freezchargerecognizeddate VARCHAR(20), IN p_freezchargemonth INT,
+CREATE PROCEDURE Proc_UpdateFreezCharegeRecognizedDate(IN p_freezchargebillid INT, IN p_freezchargerecognizeddate DATE, IN p_freezchargemonth INT,
   IN p_freezchargeyear INT, IN p_updatedby INT)
 BEGIN
-  UPDATE revenue_recognition_pos SET RecognizedDate = STR_TO_DATE(REPLACE(p_freezchargerecognizeddate, ' ', ''), '%Y-%m-%d'),
+  UPDATE revenue_recognition_pos SET RecognizedDate = p_freezchargerecognizeddate,
     Month = p_freezchargemonth, Year = p_freezchargeyear
   WHERE BillNo = p_freezchargebillid;
   SELECT ROW_COUNT();

@@ -517,19 +517,25 @@ namespace PRITANIX.Tests
         private readonly Membership m = new Membership();
         private static readonly DateTime From = new DateTime(2027, 4, 10), To = new DateTime(2027, 4, 19);
 
+        private int chargeBill;
+
+        /// <summary>The freeze with its charge of 50, billed on 1 March and recognised when the freeze starts.</summary>
         private int Freeze()
         {
+            chargeBill = Convert.ToInt32(Membership.Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_CreatedDate, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No) VALUES (@p0, @p1, @p2, 0, 50, 0, 3); SELECT LAST_INSERT_ID()", m.Tenant, m.Member, Membership.Activation));
+            Membership.Scalar("INSERT INTO revenue_recognition_pos (AdditionalPaymentId, Month, Year, Amount, RecognizedDate, TenantId, MemberId, BillNo) VALUES (1, 3, 2027, 50, '2027-03-01', @p0, @p1, @p2)", m.Tenant, m.Member, chargeBill);
             MySqlTransaction tran = DataProvider.GetTransaction();
-            int id = FreezeBLL.SaveFreeze(m.Mepi.ToString(), m.Member, "g1", 10, From, To, 7, 0, m.Tenant, "travel", "scheduled", m.Product, 0, 0, DateTime.Today, tran);
+            int id = FreezeBLL.SaveFreeze(m.Mepi.ToString(), m.Member, "g1", 10, From, To, 7, chargeBill, m.Tenant, "travel", "scheduled", m.Product, 0, 0, DateTime.Today, tran);
             FreezeBLL.FreezedProductInfo_update(m.Mepi.ToString(), m.Tenant, 0, new DateTime(2027, 6, 8), tran);
-            FreezeRevenue.ProcessRev(From, To, new DateTime(2027, 6, 8), true, false, From, 0, m.Mepi, 7, tran);
+            FreezeRevenue.ProcessRev(From, To, new DateTime(2027, 6, 8), true, false, From, chargeBill, m.Mepi, 7, tran);
             tran.Commit();
             return id;
         }
 
         /// <summary>
         /// Ten days frozen in April: the expiry moves to 8 June, and April keeps 20 days of revenue
-        /// while 8 days go to June, the 900 staying whole; the freeze shows in the history.
+        /// while 8 days go to June, the 900 staying whole; the freeze charge is recognised in April; the
+        /// freeze shows in the history.
         /// </summary>
         [Fact]
         public void SaveFreeze_MovesExpiryAndSplitsRevenue()
@@ -544,6 +550,7 @@ namespace PRITANIX.Tests
             Assert.Equal(new DateTime(2027, 6, 8), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
             Assert.Equal("3:31 4:20 5:31 6:8", m.Months());
             Assert.Equal(900m, m.Recognized());
+            Assert.Equal(4, Membership.Scalar("SELECT Month FROM revenue_recognition_pos WHERE BillNo = @p0", chargeBill));
             Assert.Contains("travel", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
         }
 
