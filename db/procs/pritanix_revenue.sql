@@ -894,4 +894,17 @@ BEGIN
   SELECT u.prut_starttime, u.prut_endtime FROM gym_productusagetiming u WHERE u.prut_productid = companyproductid ORDER BY u.prut_starttime;
 END$$
 
+DROP PROCEDURE IF EXISTS schedule_sessionGetAllByMemberId_forMembershipPage$$
+-- A session membership's sessions: how many it has, how many are booked (not cancelled, not yet
+-- used) and how many used.
+CREATE PROCEDURE schedule_sessionGetAllByMemberId_forMembershipPage(IN memberId INT, IN tenantId INT, IN memberproductinfoId INT)
+BEGIN
+  SELECT IFNULL(m.Mepi_NoOfSession, 0) AS Mepi_NoOfSession,
+    (SELECT COUNT(*) FROM ScheduleXref_Members x WHERE x.MemberProductInfoId = m.Mepi_MemberProductInfoId AND x.MemberId = memberId
+       AND IFNULL(x.StatusId, 0) <> 3 AND IFNULL(x.Used, 0) = 0) AS totalBooked,
+    (SELECT COUNT(*) FROM ScheduleXref_Members x WHERE x.MemberProductInfoId = m.Mepi_MemberProductInfoId AND x.MemberId = memberId
+       AND IFNULL(x.Used, 0) = 1) AS totalUsed
+  FROM gym_memberproductinfo m WHERE m.Mepi_MemberProductInfoId = memberproductinfoId AND m.Mepi_tenantId = tenantId;
+END$$
+
 DELIMITER ;

@@ -433,6 +433,20 @@ namespace PRITANIX.Tests
             Assert.Equal(ravi, Convert.ToInt32(Membership.Scalar("SELECT meco_HostuserID FROM gym_memberCommon WHERE meco_Commonid = @p0", m.Member)));
         }
 
+        /// <summary>Ten sessions: one booked, one used and one booking cancelled leave nine available, eight not booked.</summary>
+        [Fact]
+        public void SessionCounts()
+        {
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_NoOfSession = 10 WHERE Mepi_MemberProductInfoId = @p0", m.Mepi);
+            foreach (int[] b in new[] { new[] { 1, 0 }, new[] { 1, 1 }, new[] { 3, 0 } })
+                Membership.Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, TenantId, StatusId, MemberProductInfoId, Used) VALUES (@p0, @p0, @p1, @p2, @p2, @p0, @p3, @p4, @p5)",
+                    m.Tenant, m.Member, new DateTime(2027, 3, 10), b[0], m.Mepi, b[1]);
+
+            var sessions = MembershipDetailsBLL.Get_sessionDetails(m.Member, m.Tenant, m.Mepi);
+
+            Assert.Equal("9 1 8 1", sessions.available + " " + sessions.booked + " " + sessions.unbooked + " " + sessions.used);
+        }
+
         /// <summary>A company product with its copy at the club, its prices and the two times of day it may be used.</summary>
         [Fact]
         public void CompanyProduct_WithCentresAndTimings()
