@@ -710,8 +710,8 @@ DROP PROCEDURE IF EXISTS Proc_SessionOwner_update$$
 -- A new session owner of the membership, the change kept in its history.
 CREATE PROCEDURE Proc_SessionOwner_update(IN tenantid INT, IN memberproductinfoid INT, IN sessionOwner INT, IN UpdatedDate DATETIME, IN updatedBy INT)
 BEGIN
-  INSERT INTO gym_sessionownerhistory (soh_MemberProductInfoId, soh_OldOwner, soh_NewOwner, soh_UpdatedBy, soh_UpdatedDate)
-  SELECT m.Mepi_MemberProductInfoId, m.Mepi_SessionOwner, sessionOwner, updatedBy, UpdatedDate FROM gym_memberproductinfo m
+  INSERT INTO gym_sessionownerhistory (TenantId, MemberProductInfoId, OldSessionOwner, NewSessionOwner, CreatedBy, CreatedDate)
+  SELECT tenantid, m.Mepi_MemberProductInfoId, m.Mepi_SessionOwner, sessionOwner, updatedBy, UpdatedDate FROM gym_memberproductinfo m
   WHERE m.Mepi_MemberProductInfoId = memberproductinfoid AND m.Mepi_tenantId = tenantid;
   UPDATE gym_memberproductinfo SET Mepi_SessionOwner = sessionOwner WHERE Mepi_MemberProductInfoId = memberproductinfoid AND Mepi_tenantId = tenantid;
   SELECT ROW_COUNT() AS Updated;
@@ -727,10 +727,10 @@ END$$
 DROP PROCEDURE IF EXISTS Proc_SessionHistory$$
 CREATE PROCEDURE Proc_SessionHistory(IN MemberProductInfoId INT)
 BEGIN
-  SELECT h.soh_Id, o.UserName AS OldOwner, n.UserName AS NewOwner, b.UserName AS UpdatedBy, h.soh_UpdatedDate AS UpdatedDate
-  FROM gym_sessionownerhistory h LEFT JOIN Users o ON o.UserId = h.soh_OldOwner LEFT JOIN Users n ON n.UserId = h.soh_NewOwner
-  LEFT JOIN Users b ON b.UserId = h.soh_UpdatedBy
-  WHERE h.soh_MemberProductInfoId = MemberProductInfoId ORDER BY h.soh_Id;
+  SELECT h.Id, o.UserName AS OldOwner, n.UserName AS NewOwner, b.UserName AS UpdatedBy, h.CreatedDate AS UpdatedDate
+  FROM gym_sessionownerhistory h LEFT JOIN Users o ON o.UserId = h.OldSessionOwner LEFT JOIN Users n ON n.UserId = h.NewSessionOwner
+  LEFT JOIN Users b ON b.UserId = h.CreatedBy
+  WHERE h.MemberProductInfoId = MemberProductInfoId ORDER BY h.Id;
 END$$
 
 DROP PROCEDURE IF EXISTS proc_ClientRep_GetAll$$
@@ -745,7 +745,7 @@ DROP PROCEDURE IF EXISTS Proc_ClientRep_Update$$
 -- A new client representative of the member, the change kept in its history.
 CREATE PROCEDURE Proc_ClientRep_Update(IN tenantId INT, IN MemberId INT, IN userid INT, IN NewHostUserId INT, IN CreatedDate DATETIME)
 BEGIN
-  INSERT INTO gym_clientrephistory (crh_TenantId, crh_MemberId, crh_OldRep, crh_NewRep, crh_ChangedBy, crh_CreatedDate)
+  INSERT INTO gym_clientrephistory (TenantId, MemberId, OldHostUserId, NewHostUserId, CreatedBy, CreatedDate)
   SELECT tenantId, c.meco_Commonid, c.meco_HostuserID, NewHostUserId, userid, CreatedDate FROM gym_memberCommon c WHERE c.meco_Commonid = MemberId;
   UPDATE gym_memberCommon SET meco_HostuserID = NewHostUserId, meco_UpdatedBy = userid, meco_UpdatedDate = CreatedDate WHERE meco_Commonid = MemberId;
   SELECT ROW_COUNT() AS Updated;
@@ -754,10 +754,10 @@ END$$
 DROP PROCEDURE IF EXISTS Proc_ClientRep_History$$
 CREATE PROCEDURE Proc_ClientRep_History(IN MemberId INT)
 BEGIN
-  SELECT h.crh_Id, o.UserName AS OldClientRep, n.UserName AS NewClientRep, b.UserName AS ChangedBy, h.crh_CreatedDate AS CreatedDate
-  FROM gym_clientrephistory h LEFT JOIN Users o ON o.UserId = h.crh_OldRep LEFT JOIN Users n ON n.UserId = h.crh_NewRep
-  LEFT JOIN Users b ON b.UserId = h.crh_ChangedBy
-  WHERE h.crh_MemberId = MemberId ORDER BY h.crh_Id;
+  SELECT h.Id, o.UserName AS OldClientRep, n.UserName AS NewClientRep, b.UserName AS ChangedBy, h.CreatedDate
+  FROM gym_clientrephistory h LEFT JOIN Users o ON o.UserId = h.OldHostUserId LEFT JOIN Users n ON n.UserId = h.NewHostUserId
+  LEFT JOIN Users b ON b.UserId = h.CreatedBy
+  WHERE h.MemberId = MemberId ORDER BY h.Id;
 END$$
 
 DROP FUNCTION IF EXISTS fn_mepi_prodstatus$$
@@ -789,14 +789,15 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS GetMembershipStatus_FromBillId$$
--- The memberships of a bill (or of the member) with their state.
+-- The memberships of a bill (or of the member) with their state and the bill's (BillingBLL reads it too).
 CREATE PROCEDURE GetMembershipStatus_FromBillId(IN tenantId INT, IN billid INT, IN memberid INT)
 BEGIN
-  SELECT l.Libi_BillingId AS BillId, m.Mepi_MemberProductInfoId, p.prod_name, m.Mepi_ActivationDate, m.Mepi_ExpiryDate,
-    fn_mepi_prodstatus(m.Mepi_MemberProductInfoId) AS prodstatus
+  SELECT l.Libi_BillingId AS BillId, m.Mepi_MemberProductInfoId, m.Mepi_ProductID, p.prod_name, m.Mepi_Status, m.Mepi_ActivationDate, m.Mepi_ExpiryDate,
+    b.Bill_Status AS BillStatus, fn_mepi_prodstatus(m.Mepi_MemberProductInfoId) AS prodstatus
   FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
-  LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
-  WHERE (tenantId IS NULL OR m.Mepi_tenantId = tenantId) AND (billid IS NULL OR l.Libi_BillingId = billid) AND (memberid IS NULL OR m.Mepi_MemberId = memberid);
+  JOIN gym_billing b ON b.Bill_BillingID = l.Libi_BillingId LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
+  WHERE (tenantId IS NULL OR m.Mepi_tenantId = tenantId) AND (billid IS NULL OR l.Libi_BillingId = billid) AND (memberid IS NULL OR m.Mepi_MemberId = memberid)
+  ORDER BY m.Mepi_MemberProductInfoId;
 END$$
 
 -- ---------------------------------------------------------------- transfer (TransferRevenue)

@@ -55,22 +55,25 @@ ALTER TABLE revenue_recognition_pos ADD COLUMN IF NOT EXISTS ExpenseAmount DECIM
 -- The trainer who owns a membership's sessions, and the history of its changes and of a member's
 -- client representative (meco_HostuserID).
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_SessionOwner INT NULL;
-CREATE TABLE IF NOT EXISTS gym_sessionownerhistory (
-  soh_Id INT AUTO_INCREMENT PRIMARY KEY,
-  soh_MemberProductInfoId INT NOT NULL,
-  soh_OldOwner INT NULL,
-  soh_NewOwner INT NULL,
-  soh_UpdatedBy INT NULL,
-  soh_UpdatedDate DATETIME NULL
-);
 CREATE TABLE IF NOT EXISTS gym_clientrephistory (
-  crh_Id INT AUTO_INCREMENT PRIMARY KEY,
-  crh_TenantId INT NULL,
-  crh_MemberId INT NOT NULL,
-  crh_OldRep INT NULL,
-  crh_NewRep INT NULL,
-  crh_ChangedBy INT NULL,
-  crh_CreatedDate DATETIME NULL
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  TenantId INT NULL,
+  MemberId INT NOT NULL,
+  OldHostUserId INT NULL,
+  NewHostUserId INT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL,
+  KEY ix_crh_member (MemberId)
+);
+CREATE TABLE IF NOT EXISTS gym_sessionownerhistory (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  TenantId INT NULL,
+  MemberProductInfoId INT NOT NULL,
+  OldSessionOwner INT NULL,
+  NewSessionOwner INT NULL,
+  CreatedBy INT NULL,
+  CreatedDate DATETIME NULL,
+  KEY ix_soh_mepi (MemberProductInfoId)
 );
 
 -- A company product and its copies at the clubs (prod_copyid = the company product), their prices,
