@@ -541,6 +541,7 @@ namespace PRITANIX.Tests
             MySqlTransaction tran = DataProvider.GetTransaction();
             int id = FreezeBLL.SaveFreeze(m.Mepi.ToString(), m.Member, "g1", 10, From, To, 7, chargeBill, m.Tenant, "travel", "scheduled", m.Product, 0, 0, DateTime.Today, tran);
             FreezeBLL.FreezedProductInfo_update(m.Mepi.ToString(), m.Tenant, 0, new DateTime(2027, 6, 8), tran);
+            FreezeBLL.cancelAppoinment(m.Member.ToString(), m.Mepi.ToString(), From.ToString("yyyy-MM-dd"), To.ToString("yyyy-MM-dd"), 3, tran);
             FreezeRevenue.ProcessRev(From, To, new DateTime(2027, 6, 8), true, false, From, chargeBill, m.Mepi, 7, tran);
             tran.Commit();
             return id;
@@ -549,7 +550,7 @@ namespace PRITANIX.Tests
         /// <summary>
         /// Ten days frozen in April: the expiry moves to 8 June, and April keeps 20 days of revenue
         /// while 8 days go to June, the 900 staying whole; the freeze charge is recognised in April; the
-        /// freeze shows in the history.
+        /// booking in the freeze is cancelled; the freeze shows in the history.
         /// </summary>
         [Fact]
         public void SaveFreeze_MovesExpiryAndSplitsRevenue()
@@ -557,6 +558,7 @@ namespace PRITANIX.Tests
             Assert.Contains("Gold 3 months", FreezeBLL.GetMemberProducts(m.Member, m.Tenant, m.Mepi.ToString()));
             DataTable check = FreezeBLL.GetMemberProductInfo_ForFreeze_validation(m.Member, m.Tenant, m.Mepi.ToString(), 7, From, To, 0);
             Assert.Equal("", check.Rows[0]["Message"]);
+            Membership.Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, ScheduleId, MemberId, StartDate, EndDate, TenantId, StatusId, MemberProductInfoId) VALUES (@p0, @p0, @p1, @p2, @p2, @p0, 1, @p3)", m.Tenant, m.Member, From.AddDays(2).AddHours(9), m.Mepi);
 
             int id = Freeze();
 
@@ -565,6 +567,7 @@ namespace PRITANIX.Tests
             Assert.Equal("3:31 4:20 5:31 6:8", m.Months());
             Assert.Equal(900m, m.Recognized());
             Assert.Equal(4, Membership.Scalar("SELECT Month FROM revenue_recognition_pos WHERE BillNo = @p0", chargeBill));
+            Assert.Equal(3, Convert.ToInt32(Membership.Scalar("SELECT StatusId FROM ScheduleXref_Members WHERE MemberId = @p0", m.Member)));
             Assert.Contains("travel", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
         }
 
