@@ -1,5 +1,6 @@
--- Membership changes after the bill and their revenue (004 PRITANIX: FreezeBLL, FreezeRevenue /
--- FreezRev, UpgradeRevenue, MembershipCancelledRevenue, BillCancelledRev, CloseAccountingPerioud).
+-- Membership changes after the bill and their revenue (004 PRITANIX: freeze, upgrade, transfer,
+-- termination, bill cancellation, expiry change, refund, accounting-period close, overlaps, and the
+-- membership page's details). The revenue itself is revenue_recognition (004_billing.sql).
 
 -- A freeze is the row the kiosks already sync (Ac_MemberProduct_Freeze); the back office adds who
 -- made it, when, and the bill of its charge.
@@ -22,7 +23,6 @@ CREATE TABLE IF NOT EXISTS memberproductinfo_freeze_history (
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_min_freezing_day INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_product ADD COLUMN IF NOT EXISTS prod_max_freezing_day INT NOT NULL DEFAULT 0;
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_FreezeAttempt INT NOT NULL DEFAULT 0;
-
 
 -- What the member pays for the membership an upgrade gives, once the old one's unearned value is
 -- counted in (UpgradeBLL.UpdateMepiReviseActualAmount), and who last changed the membership.
