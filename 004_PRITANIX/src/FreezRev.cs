@@ -46,7 +46,7 @@ namespace PRITANIX
             MySqlParameter[] mySqlParameters = new MySqlParameter[2];
             FreezRev freeze = new FreezRev();
             freeze.FreezEndDate = freezEnd;
-            mySqlParameters[0] = new MySqlParameter("p_memberprodinfoid", memberProductInfoId);
+            mySqlParameters[0] = new MySqlParameter("p_oldmepiid", memberProductInfoId);
             mySqlParameters[1] = new MySqlParameter("p_newmepiid", memberProductInfoId);
             ds = SqlHelper.ExecuteDataset(tran, Proc_GetRevDetails, mySqlParameters);
             if (ds.Tables.Count > 0)
@@ -88,7 +88,7 @@ namespace PRITANIX
             {
                 mySqlParameters = new MySqlParameter[5];
                 mySqlParameters[0] = new MySqlParameter("p_freezchargebillid", freezCharegeBillid);
-                mySqlParameters[1] = new MySqlParameter("p_freezchargerecognizeddate", freezChargeRecognizedDate.ToString("yyyy- MM-dd"));
+                mySqlParameters[1] = new MySqlParameter("p_freezchargerecognizeddate", freezChargeRecognizedDate.ToString("yyyy-MM-dd"));
                 mySqlParameters[2] = new MySqlParameter("p_freezchargemonth", freezChargeRecognizedDate.Month);
                 mySqlParameters[3] = new MySqlParameter("p_freezchargeyear", freezChargeRecognizedDate.Year);
                 mySqlParameters[4] = new MySqlParameter("p_updatedby", userID);
