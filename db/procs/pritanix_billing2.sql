@@ -153,18 +153,6 @@ BEGIN
   FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = billingId AND a.adpy_tenantid = tenantId ORDER BY a.Adpy_Id;
 END$$
 
-DROP PROCEDURE IF EXISTS GetMembershipStatus_FromBillId$$
--- The memberships of a bill (of the member, when given) with their status.
-CREATE PROCEDURE GetMembershipStatus_FromBillId(IN tenantId INT, IN billid INT, IN memberid INT)
-BEGIN
-  SELECT p.Mepi_MemberProductInfoId, p.Mepi_ProductID, p.Mepi_Status, p.Mepi_ActivationDate, p.Mepi_ExpiryDate, b.Bill_Status AS BillStatus
-  FROM gym_billinglink l
-  JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
-  JOIN gym_billing b ON b.Bill_BillingID = l.Libi_BillingId
-  WHERE l.Libi_BillingId = billid AND (tenantId IS NULL OR l.Libi_TenantId = tenantId) AND (memberid IS NULL OR p.Mepi_MemberId = memberid)
-  ORDER BY p.Mepi_MemberProductInfoId;
-END$$
-
 DROP PROCEDURE IF EXISTS proc_get_membership_by_billid$$
 CREATE PROCEDURE proc_get_membership_by_billid(IN billingId INT, IN tenantid INT)
 BEGIN
@@ -479,43 +467,6 @@ BEGIN
   WHERE p.Bipy_tenantId = tenantid AND b.Bill_CreatedDate >= fromdate AND b.Bill_CreatedDate < todate;
 END$$
 
-DROP PROCEDURE IF EXISTS purchase_GetMemberships$$
--- What the purchase page offers a member: the club's products (of the product types listed, all when
--- none; only those shown on the website when ShowOnWebsite says so), its packages with their
--- products, and the member's eligible campaigns (ElligibleCamp: JSON rows with Camp_CampaignId) with theirs.
-CREATE PROCEDURE purchase_GetMemberships(IN TenantID INT, IN ProductTypeID VARCHAR(200), IN ElligibleCamp LONGTEXT, IN MemberID INT, IN IsAgreement TINYINT,
-  IN `Now` VARCHAR(30), IN AgreementGraceDays INT, IN ShowOnWebsite VARCHAR(10))
-BEGIN
-  SELECT p.prod_Id, p.prod_name, p.prod_type, p.prod_basecost, p.prod_ValidDays, p.prod_noofsessions, p.prod_paymenttype, p.prod_taxdata
-  FROM gym_product p
-  WHERE p.prod_tenantid = TenantID AND (IFNULL(ProductTypeID, '') = '' OR FIND_IN_SET(p.prod_type, ProductTypeID) > 0)
-    AND LOWER(IFNULL(p.prod_status, 'active')) <> 'inactive'
-    AND (LOWER(IFNULL(ShowOnWebsite, '')) NOT IN ('yes', '1', 'true') OR p.prod_showonwebsite = 1)
-  ORDER BY p.prod_name;
-  SELECT k.pack_packageid, k.pack_name, k.pack_Total, pp.prod_Id, p.prod_name, pp.Price
-  FROM gym_package k JOIN gym_packageproduct pp ON pp.pack_packageid = k.pack_packageid JOIN gym_product p ON p.prod_Id = pp.prod_Id
-  WHERE k.pack_tenantid = TenantID ORDER BY k.pack_packageid, pp.prod_Id;
-  SELECT c.Camp_CampaignId, c.Camp_Name, cp.cp_PackageId, cp.cp_ProductId, p.prod_name, cp.cp_Price
-  FROM gym_campaign c JOIN gym_campaignproduct cp ON cp.cp_CampaignId = c.Camp_CampaignId JOIN gym_product p ON p.prod_Id = cp.cp_ProductId
-  WHERE c.Camp_CampaignId IN (SELECT j.id FROM JSON_TABLE(IFNULL(ElligibleCamp, '[]'), '$[*]' COLUMNS (id INT PATH '$.Camp_CampaignId')) j)
-  ORDER BY c.Camp_CampaignId, cp.cp_ProductId;
-END$$
-
-DROP PROCEDURE IF EXISTS purchase_GetMemberships_Offline$$
--- The club's products for the offline till (of the product types listed, all when none).
-CREATE PROCEDURE purchase_GetMemberships_Offline(IN TenantID INT, IN ProductTypeID VARCHAR(200))
-BEGIN
-  CALL purchase_GetMemberships(TenantID, ProductTypeID, NULL, NULL, 0, NULL, 0, NULL);
-END$$
-
-DROP PROCEDURE IF EXISTS purchase_GetTaxDetails$$
-CREATE PROCEDURE purchase_GetTaxDetails(IN p_companyid INT, IN p_tenantid INT)
-BEGIN
-  SELECT t.tax_Id, t.tax_Name, t.tax_Percent FROM gym_taxmaster t
-  WHERE t.tax_TenantId = p_tenantid AND (p_companyid IS NULL OR t.tax_CompanyId IS NULL OR t.tax_CompanyId = p_companyid) AND t.tax_Status = 1
-  ORDER BY t.tax_Id;
-END$$
-
 DROP PROCEDURE IF EXISTS UpdateGroupInfoContract$$
 -- Records the contract group a bill's contract was sold to.
 CREATE PROCEDURE UpdateGroupInfoContract(IN BillingId INT, IN GroupName VARCHAR(200), IN GroupGuid VARCHAR(100), IN MemberIds VARCHAR(1000), IN ContractId INT,
@@ -532,15 +483,6 @@ BEGIN
   SELECT COUNT(*) FROM gym_contractgroup g
   WHERE g.TenantId = CenterID AND (g.GroupName = ContractGroupName OR (LEFT(g.GroupName, CHAR_LENGTH(ContractGroupName)) = ContractGroupName
     AND SUBSTRING(g.GroupName, CHAR_LENGTH(ContractGroupName) + 1) REGEXP '^[0-9]+$'));
-END$$
-
-DROP PROCEDURE IF EXISTS FunGetStockByKeyFobID$$
--- The stock movements of the club recorded under the key fob (its barcode), with what is still out.
-CREATE PROCEDURE FunGetStockByKeyFobID(IN GetDate VARCHAR(30), IN bpap_tenantId INT, IN KeyfobID VARCHAR(100))
-BEGIN
-  SELECT s.StockRecordId, s.StockId, s.StockName, s.BarcodeNo, s.MemberId, s.RecordType, s.StockStatus, s.GivenStock, s.ReturnStock,
-    IFNULL(s.GivenStock, 0) - IFNULL(s.ReturnStock, 0) AS BalanceStock, s.CreatedDate
-  FROM Stock_Record_Details s WHERE s.CenterId = bpap_tenantId AND s.BarcodeNo = KeyfobID ORDER BY s.StockRecordId;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_ErrorLog_Insert_New$$

@@ -164,17 +164,6 @@ BEGIN
   SELECT t.tent_tenantId, t.tent_Name, t.tent_CompanyId, t.tent_emailid, t.tent_phone1, t.tent_Address, t.tent_Status FROM tenant t WHERE t.tent_tenantId = tenantid;
 END$$
 
-DROP PROCEDURE IF EXISTS Proc_Billing_ClubAccess$$
--- Whether the user may work on the bill (first column: 1 when the bill is of the user's club or the
--- user has an access template at the bill's club) and whether that club is open (second: 1).
-CREATE PROCEDURE Proc_Billing_ClubAccess(IN billind INT, IN Tenantid INT, IN Userid INT)
-BEGIN
-  SELECT IF(b.Bill_TenantId = Tenantid OR EXISTS (SELECT 1 FROM UserAccessTemplate u WHERE u.UserId = Userid AND u.TenantId = b.Bill_TenantId), 1, 0) AS HasAccess,
-    IF(t.tent_tenantId IS NULL, 0, 1) AS IsActive
-  FROM gym_billing b LEFT JOIN tenant t ON t.tent_tenantId = b.Bill_TenantId
-  WHERE b.Bill_BillingID = billind;
-END$$
-
 DROP PROCEDURE IF EXISTS Proc_GetCLubName$$
 -- The names of the clubs in a comma list of ids.
 CREATE PROCEDURE Proc_GetCLubName(IN strClub VARCHAR(4000))

@@ -159,18 +159,6 @@ BEGIN
 END$$
 DELIMITER ;
 
--- OfflineBillingBLL.Log_SyncError (WebTransactionBLL.Log_Error): the same error log as ErrorLog_Insert.
-DROP PROCEDURE IF EXISTS Proc_ErrorLog_Insert_New;
-DELIMITER $$
-CREATE PROCEDURE Proc_ErrorLog_Insert_New(IN ErrorExeption LONGTEXT, IN ErrorURL VARCHAR(1000), IN ErrorDate DATETIME, IN TenantId VARCHAR(50),
-  IN Utility VARCHAR(500), IN TenantIdName VARCHAR(200), IN CreatedBy VARCHAR(50), IN CreatedByName VARCHAR(200),
-  IN CompanyId VARCHAR(50), IN CompanyName VARCHAR(200), IN CenterDate VARCHAR(50), IN DataDetails LONGTEXT)
-BEGIN
-  CALL ErrorLog_Insert(ErrorExeption, ErrorURL, ErrorDate, TenantId, Utility, TenantIdName, CreatedBy, CreatedByName,
-    CompanyId, CompanyName, CenterDate, DataDetails);
-END$$
-DELIMITER ;
-
 -- ---------------------------------------------------------------- payment gateway of contracts
 DROP PROCEDURE IF EXISTS Proc_GetBankfilesettingdetails;
 DELIMITER $$

@@ -346,17 +346,6 @@ BEGIN
 END$$
 DELIMITER ;
 
--- How many contract groups of the center already carry the name (as it is, or numbered after it).
-DROP PROCEDURE IF EXISTS CheckDuplicateContractGroupName;
-DELIMITER $$
-CREATE PROCEDURE CheckDuplicateContractGroupName(IN CenterID INT, IN ContractGroupName VARCHAR(200))
-BEGIN
-  SELECT COUNT(*) FROM gym_contractgroup g WHERE g.cg_tenantid = CenterID
-    AND (g.cg_name = ContractGroupName OR (LEFT(g.cg_name, CHAR_LENGTH(ContractGroupName)) = ContractGroupName
-      AND SUBSTRING(g.cg_name, CHAR_LENGTH(ContractGroupName) + 1) REGEXP '^[0-9]+$'));
-END$$
-DELIMITER ;
-
 -- The stock of a key fob item (an additional payment master kept in stock) at the center up to
 -- the date: assigned less given plus returned.
 DROP PROCEDURE IF EXISTS FunGetStockByKeyFobID;
@@ -452,32 +441,6 @@ END$$
 DELIMITER ;
 
 -- ---------------------------------------------------------------- prepaid (ClsMemberBilling)
-
--- A credit or debit of the member's prepaid money.
-DROP PROCEDURE IF EXISTS gym_prepaiddeposittransaction_insert;
-DELIMITER $$
-CREATE PROCEDURE gym_prepaiddeposittransaction_insert(IN TenantId INT, IN MemberId INT, IN Amount DECIMAL(18,2), IN ReceiptId INT,
-  IN PaymentId INT, IN PaymentType VARCHAR(50), IN Status VARCHAR(20), IN TransactionType VARCHAR(20), IN BillingId INT,
-  IN CompanyId INT, IN CreatedDate DATETIME, IN Comments VARCHAR(500), IN MemberContractId INT)
-BEGIN
-  INSERT INTO gym_prepaiddeposittransaction (TenantId, MemberId, Amount, ReceiptId, PaymentId, PaymentType, Status, TransactionType,
-    BillingId, CompanyId, CreatedDate, Comments, MemberContractId)
-  VALUES (TenantId, MemberId, Amount, ReceiptId, PaymentId, PaymentType, Status, TransactionType, BillingId, CompanyId, CreatedDate,
-    Comments, NULLIF(MemberContractId, 0));
-END$$
-DELIMITER ;
-
--- Credits ('credit') or debits ('debit') the member's prepaid money; returns what is left.
-DROP PROCEDURE IF EXISTS proc_update_gym_membercommon_balance;
-DELIMITER $$
-CREATE PROCEDURE proc_update_gym_membercommon_balance(IN meco_commonid INT, IN tenantid INT, IN tran_type VARCHAR(20), IN amount DECIMAL(18,2))
-BEGIN
-  UPDATE gym_memberCommon m
-  SET m.meco_PrepaidBalance = m.meco_PrepaidBalance + IF(LOWER(tran_type) = 'debit', -amount, amount)
-  WHERE m.meco_Commonid = meco_commonid;
-  SELECT m.meco_PrepaidBalance FROM gym_memberCommon m WHERE m.meco_Commonid = meco_commonid;
-END$$
-DELIMITER ;
 
 -- ---------------------------------------------------------------- free membership from a campaign offer (ClsMemberBilling)
 

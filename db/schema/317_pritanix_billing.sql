@@ -66,16 +66,6 @@ CREATE TABLE IF NOT EXISTS All_billingReceipt_WriteOff (
   KEY ix_writeoff_bill (Billingid)
 );
 
--- Taxes a club charges (purchase.GetTaxDetails).
-CREATE TABLE IF NOT EXISTS gym_taxmaster (
-  tax_Id INT AUTO_INCREMENT PRIMARY KEY,
-  tax_CompanyId INT NULL,
-  tax_TenantId INT NOT NULL,
-  tax_Name VARCHAR(100) NOT NULL,
-  tax_Percent DECIMAL(9,4) NOT NULL DEFAULT 0,
-  tax_Status TINYINT NOT NULL DEFAULT 1
-);
-
 -- Groups of members sharing one contract (a family or corporate contract), named per club.
 CREATE TABLE IF NOT EXISTS gym_contractgroup (
   cg_Id INT AUTO_INCREMENT PRIMARY KEY,

@@ -126,12 +126,7 @@ ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS taxtype VARCHAR(20) NULL;
 ALTER TABLE gym_tax ADD COLUMN IF NOT EXISTS status TINYINT(1) NOT NULL DEFAULT 1;
 
 -- Named groups of members sharing a contract (ClsGroupMembersForContract).
-CREATE TABLE IF NOT EXISTS gym_contractgroup (
-  cg_id INT AUTO_INCREMENT PRIMARY KEY
-);
-ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_tenantid INT NULL;
-ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_name VARCHAR(200) NULL;
-ALTER TABLE gym_contractgroup ADD COLUMN IF NOT EXISTS cg_guid VARCHAR(100) NULL;
+-- gym_contractgroup: 317_pritanix_billing.sql.
 
 -- ---------------------------------------------------------------- offline till sync (pull side)
 -- A till pulls the rows of its tenant changed since the last event it saw. As the kiosk tables
@@ -269,22 +264,7 @@ ALTER TABLE gym_recurringdownload ADD COLUMN IF NOT EXISTS ResponseCode VARCHAR(
 -- The member's prepaid (digital wallet) money, apart from the balance due on bills (meco_Balance).
 ALTER TABLE gym_memberCommon ADD COLUMN IF NOT EXISTS meco_PrepaidBalance DECIMAL(18,2) NOT NULL DEFAULT 0;
 -- Each credit (deposit) and debit (spend) of a member's prepaid money.
-CREATE TABLE IF NOT EXISTS gym_prepaiddeposittransaction (
-  pdt_id INT AUTO_INCREMENT PRIMARY KEY
-);
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS TenantId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS MemberId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Amount DECIMAL(18,2) NOT NULL DEFAULT 0;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS ReceiptId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS PaymentId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS PaymentType VARCHAR(50) NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Status VARCHAR(20) NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS TransactionType VARCHAR(20) NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS BillingId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CompanyId INT NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS CreatedDate DATETIME NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS Comments VARCHAR(500) NULL;
-ALTER TABLE gym_prepaiddeposittransaction ADD COLUMN IF NOT EXISTS MemberContractId INT NULL;
+-- gym_prepaiddeposittransaction: 317_pritanix_billing.sql.
 
 -- ---------------------------------------------------------------- free membership from a campaign offer
 -- What a campaign's package or product sold at a center of the offer (appSetting Temp_Centerids)

@@ -102,7 +102,7 @@ namespace QuavoLin.Tests
             string result = AldeRix.QuavoLin.purchase.SaveBill(Bill(900m));
             Assert.True(result.Contains("\"success\":\"true\""), result);
             Assert.Equal(100m, Sql("SELECT meco_PrepaidBalance FROM gym_memberCommon WHERE meco_Commonid = @t"));
-            Assert.Equal(900m, Sql("SELECT Amount FROM gym_prepaiddeposittransaction WHERE TenantId = @t AND TransactionType = 'debit'"));
+            Assert.Equal(900m, Sql("SELECT Debit FROM gym_prepaiddeposittransaction WHERE TenantId = @t AND TranType = 'debit'"));
 
             Assert.Contains("Your prepaid balance is low.", AldeRix.QuavoLin.purchase.SaveBill(Bill(300m)));
             Assert.Equal(100m, Sql("SELECT meco_PrepaidBalance FROM gym_memberCommon WHERE meco_Commonid = @t"));

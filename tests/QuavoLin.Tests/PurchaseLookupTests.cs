@@ -31,7 +31,7 @@ namespace QuavoLin.Tests
             foreach (string del in new[] {
                 "DELETE FROM gym_packageproduct WHERE pack_packageid = @t", "DELETE FROM gym_package WHERE pack_tenantid = @t",
                 "DELETE FROM gym_product WHERE prod_tenantid = @t", "DELETE FROM gym_producttype WHERE prty_Id = @t",
-                "DELETE FROM gym_tax WHERE companyid = @t", "DELETE FROM gym_contractgroup WHERE cg_tenantid = @t",
+                "DELETE FROM gym_tax WHERE companyid = @t",
                 "DELETE FROM Stock_Record_Details WHERE CenterId = @t", "DELETE FROM gym_billingproductadditionalpayment WHERE bpap_tenantId = @t" })
                 Sql(del);
         }
@@ -50,15 +50,11 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
-        public void Taxes_GroupName_AndKeyFobStock()
+        public void Taxes_AndKeyFobStock()
         {
             Sql("INSERT INTO gym_tax (companyid, tenantid, name, percent, taxtype) VALUES (@t, NULL, 'CGST', 9, 'CGST'), (@t, @t, 'SGST', 9, 'SGST'), (@t, @t + 1, 'X', 1, 'X')");
             DataTable taxes = purchase.GetTaxDetails(tenant, tenant).Tables[0];
             Assert.Equal(new[] { "CGST", "SGST" }, taxes.Rows.Cast<DataRow>().Select(r => (string)r["name"]).ToArray());
-
-            Assert.Equal(0, purchase.CheckDuplicateContractGroupName(tenant, "Gold"));
-            Sql("INSERT INTO gym_contractgroup (cg_tenantid, cg_name) VALUES (@t, 'Gold'), (@t, 'Gold2'), (@t, 'Golden'), (@t + 1, 'Gold')");
-            Assert.Equal(2, purchase.CheckDuplicateContractGroupName(tenant, "Gold"));
 
             int fob = Convert.ToInt32(Sql("INSERT INTO gym_billingproductadditionalpayment (bpap_tenantId, bpap_name) VALUES (@t, 'Key fob'); SELECT LAST_INSERT_ID()"));
             Sql(@"INSERT INTO Stock_Record_Details (CenterId, RecordType, StockId, AssignedStock, GivenStock, ReturnStock, CreatedDate) VALUES
