@@ -107,28 +107,8 @@ CREATE TABLE IF NOT EXISTS gym_couponbrandcenter (
 
 -- Owners: a member's client rep is meco_HostuserID, a membership's session owner Mepi_SessionOwner, a
 -- bill's owner BillOwner (004_billing.sql); each change is kept in a history.
-ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_SessionOwner INT NULL;
+-- Mepi_SessionOwner, gym_clientrephistory and gym_sessionownerhistory: 318_revenue.sql.
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_status TINYINT NOT NULL DEFAULT 1;
-CREATE TABLE IF NOT EXISTS gym_clientrephistory (
-  Id INT AUTO_INCREMENT PRIMARY KEY,
-  TenantId INT NULL,
-  MemberId INT NOT NULL,
-  OldHostUserId INT NULL,
-  NewHostUserId INT NULL,
-  CreatedBy INT NULL,
-  CreatedDate DATETIME NULL,
-  KEY ix_crh_member (MemberId)
-);
-CREATE TABLE IF NOT EXISTS gym_sessionownerhistory (
-  Id INT AUTO_INCREMENT PRIMARY KEY,
-  TenantId INT NULL,
-  MemberProductInfoId INT NOT NULL,
-  OldSessionOwner INT NULL,
-  NewSessionOwner INT NULL,
-  CreatedBy INT NULL,
-  CreatedDate DATETIME NULL,
-  KEY ix_soh_mepi (MemberProductInfoId)
-);
 CREATE TABLE IF NOT EXISTS gym_billownerhistory (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   BillId INT NOT NULL,
