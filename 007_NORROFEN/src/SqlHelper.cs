@@ -243,6 +243,11 @@ namespace Microsoft.ApplicationBlocks.Data
                     if (p == null) continue;
                     cmd.Parameters.Add(ToMySql(p));
                 }
+                // A procedure's parameters that the call leaves out get NULL, as a T-SQL default would.
+                if (commandType == CommandType.StoredProcedure)
+                    foreach (MySqlParameter p in GetSpParameterSet(connection, commandText))
+                        if (!Array.Exists(commandParameters, g => g != null && string.Equals(g.ParameterName.TrimStart('@', '?'), p.ParameterName.TrimStart('@', '?'), StringComparison.OrdinalIgnoreCase)))
+                            cmd.Parameters.Add(p).Value = DBNull.Value;
             }
             return cmd;
         }

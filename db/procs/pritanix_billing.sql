@@ -330,15 +330,28 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_GetMemberProductInfo$$
--- The memberships of a bill (or the one given) with what their revenue schedule needs.
-CREATE PROCEDURE Proc_GetMemberProductInfo(IN p_billid INT, IN p_memberproductinfoid INT)
+-- The memberships of a bill (or the one given; a NULL or 0 membership is all of the bill's, a NULL
+-- bill the membership alone) with what their revenue schedule needs, then their freezes and their
+-- sessions used by month. The older callers (RevenueCommon.GetTotalDeferred, MembershipCancelledRev,
+-- RefundRev) send the bill as p_RevRecog.
+CREATE PROCEDURE Proc_GetMemberProductInfo(IN p_billid INT, IN p_memberproductinfoid INT, IN p_RevRecog INT)
 BEGIN
+  SET p_billid = IFNULL(p_billid, p_RevRecog);
+  DROP TEMPORARY TABLE IF EXISTS tmp_bill_mepi;
+  CREATE TEMPORARY TABLE tmp_bill_mepi AS SELECT m.Mepi_MemberProductInfoId AS id FROM gym_memberproductinfo m
+  WHERE (p_billid IS NULL OR EXISTS (SELECT 1 FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid AND l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId))
+    AND (IFNULL(p_memberproductinfoid, 0) = 0 OR m.Mepi_MemberProductInfoId = p_memberproductinfoid);
   SELECT m.Mepi_MemberProductInfoId, m.Mepi_ActivationDate, m.Mepi_ExpiryDate, m.Mepi_ProductID, m.Mepi_ProdType,
     IFNULL(m.Mepi_NoOfSession, 0) AS mepi_noofsession, IF(IFNULL(m.Mepi_NoOfSession, 0) > 0, 1, 0) AS IsSessionBased,
-    IFNULL(m.Mepi_ActualAmount, 0) AS Amount, IFNULL(m.Mepi_DiscountAmount, 0) AS DiscountAmount,
-    m.Mepi_tenantId AS TenantId, m.Mepi_MemberId AS MemberId, l.Libi_BillingId AS BillNo
-  FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
-  WHERE l.Libi_BillingId = p_billid AND (p_memberproductinfoid = 0 OR m.Mepi_MemberProductInfoId = p_memberproductinfoid);
+    IFNULL(m.Mepi_ActualAmount, 0) AS Amount, IFNULL(m.Mepi_DiscountAmount, 0) AS DiscountAmount, m.Mepi_ActualAmount, '' AS Mepi_Column33,
+    m.Mepi_tenantId AS TenantId, m.Mepi_MemberId AS MemberId,
+    IFNULL(p_billid, (SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId)) AS BillNo
+  FROM gym_memberproductinfo m JOIN tmp_bill_mepi t ON t.id = m.Mepi_MemberProductInfoId;
+  SELECT f.MemberProductInfoId AS prfr_MemberProductInfoId, f.FreezFromDate AS prfr_FreezFromDate, f.FreezToDate AS prfr_FreezToDate
+  FROM Ac_MemberProduct_Freeze f JOIN tmp_bill_mepi t ON t.id = f.MemberProductInfoId WHERE IFNULL(f.Status, '') NOT IN ('Cancelled', 'Freeze Cancelled');
+  SELECT MONTH(x.StartDate) AS Month, YEAR(x.StartDate) AS Year, x.MemberProductInfoId AS memberproductinfoid, COUNT(*) AS TotalUsed
+  FROM ScheduleXref_Members x JOIN tmp_bill_mepi t ON t.id = x.MemberProductInfoId WHERE IFNULL(x.Used, 0) = 1
+  GROUP BY MONTH(x.StartDate), YEAR(x.StartDate), x.MemberProductInfoId;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_GetMemberProductInfo_Bulk$$

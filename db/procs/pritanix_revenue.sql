@@ -483,6 +483,8 @@ DROP PROCEDURE IF EXISTS Proc_GetRevDetails_BillCancelled$$
 -- the details of those it came from.
 CREATE PROCEDURE Proc_GetRevDetails_BillCancelled(IN p_billid INT, IN p_memberproductinfoid INT)
 BEGIN
+  -- BillCancelledRev sends the bill alone: the membership is the bill's.
+  SET p_memberproductinfoid = IFNULL(p_memberproductinfoid, (SELECT MAX(l.Libi_memberProductInfoId) FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid));
   SELECT EXISTS (SELECT 1 FROM gym_billingadditionalpayment a WHERE a.adpy_fkBillId = p_billid) AS IsPosBill,
     EXISTS (SELECT 1 FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid) AS IsMemberShipBill,
     EXISTS (SELECT 1 FROM gym_transferhistory t WHERE t.To_MemberProductInfoID = p_memberproductinfoid) AS IsBillCreatedFromTransfer,
@@ -507,23 +509,34 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership$$
--- How many revenue months of the membership (or of the extra charge) of the bill are closed.
+-- How many revenue months of the membership (or of the extra charge) of the bill are closed; with
+-- neither given (BillCancelledRev), of all the bill's memberships and extra charges.
 CREATE PROCEDURE Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership(IN p_billid INT, IN p_memberproductinfoid INT, IN p_additionalpaymentid INT)
 BEGIN
+  IF p_memberproductinfoid IS NULL AND p_additionalpaymentid IS NULL THEN
+    SELECT (SELECT COUNT(*) FROM revenue_recognition r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
+            WHERE r.MemberProductInfoId IN (SELECT l.Libi_memberProductInfoId FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid))
+         + (SELECT COUNT(*) FROM revenue_recognition_pos r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
+            WHERE r.BillNo = p_billid) AS `Count`;
+  ELSE
   SELECT (SELECT COUNT(*) FROM revenue_recognition r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
           WHERE r.MemberProductInfoId = p_memberproductinfoid AND p_memberproductinfoid > 0)
        + (SELECT COUNT(*) FROM revenue_recognition_pos r JOIN revenue_closedperiod c ON c.rcp_TenantId = r.TenantId AND c.rcp_Month = r.Month AND c.rcp_Year = r.Year
           WHERE r.AdditionalPaymentId = p_additionalpaymentid AND r.BillNo = p_billid AND p_additionalpaymentid > 0) AS `Count`;
+  END IF;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_DeleteRevenue_AdditionalPayment_Membership$$
--- A cancelled bill's revenue goes: the membership's months or the extra charge's.
+-- A cancelled bill's revenue goes: the membership's months or the extra charge's; with neither
+-- given (BillCancelledRev), all of the bill's.
 CREATE PROCEDURE Proc_DeleteRevenue_AdditionalPayment_Membership(IN p_billid INT, IN p_memberproductinfoid INT, IN p_additionalpaymentid INT)
 BEGIN
   DECLARE n INT;
-  DELETE FROM revenue_recognition WHERE MemberProductInfoId = p_memberproductinfoid AND p_memberproductinfoid > 0;
+  DECLARE whole INT DEFAULT p_memberproductinfoid IS NULL AND p_additionalpaymentid IS NULL;
+  DELETE FROM revenue_recognition WHERE (MemberProductInfoId = p_memberproductinfoid AND p_memberproductinfoid > 0)
+    OR (whole AND MemberProductInfoId IN (SELECT l.Libi_memberProductInfoId FROM gym_billinglink l WHERE l.Libi_BillingId = p_billid));
   SET n = ROW_COUNT();
-  DELETE FROM revenue_recognition_pos WHERE AdditionalPaymentId = p_additionalpaymentid AND BillNo = p_billid AND p_additionalpaymentid > 0;
+  DELETE FROM revenue_recognition_pos WHERE (AdditionalPaymentId = p_additionalpaymentid OR whole) AND BillNo = p_billid AND (p_additionalpaymentid > 0 OR whole);
   SELECT n + ROW_COUNT();
 END$$
 

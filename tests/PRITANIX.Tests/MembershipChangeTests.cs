@@ -32,9 +32,11 @@ namespace PRITANIX.Tests
             }
         }
 
-        public Membership()
+        public Membership() : this(new Random().Next(9000000, 9249999) * 2) { }
+
+        public Membership(int tenant)
         {
-            Tenant = new Random().Next(9000000, 9499999) * 2;
+            Tenant = tenant;
             Member = Tenant * 10;
             Product = Tenant;
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", Tenant);

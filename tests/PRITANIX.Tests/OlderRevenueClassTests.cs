@@ -1,0 +1,84 @@
+using System;
+using MySql.Data.MySqlClient;
+using NORROFEN;
+using PRITANIX.RevenueRecgnition;
+using Xunit;
+
+namespace PRITANIX.Tests
+{
+    /// <summary>
+    /// The older revenue classes (BillCancelledRev, MembershipCancelledRev, RefundRev), RevenueCommon.GetTotalDeferred
+    /// and FreezeBLL.GetMember_Products, which send fewer parameters than the procedures take.
+    /// </summary>
+    public class OlderRevenueClassTests
+    {
+        private readonly Membership m = new Membership(new Random().Next(18500000, 18999999));
+        private static readonly DateTime Day = new DateTime(2027, 4, 11);
+
+        /// <summary>Cancelling the bill removes the revenue of its membership and of its extra charge.</summary>
+        [Fact]
+        public void BillCancelledRev_RemovesTheBillsRevenue()
+        {
+            object charge = Membership.Scalar("INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_MemberId, adpy_Amount, adpy_PurchaseDate) VALUES (@p0, @p1, @p2, 100, @p3); SELECT LAST_INSERT_ID()", m.Tenant, m.Bill, m.Member, Membership.Activation);
+            Membership.Scalar("INSERT INTO revenue_recognition_pos (AdditionalPaymentId, Month, Year, Amount, TenantId, MemberId, BillNo) VALUES (@p0, 3, 2027, 100, @p1, @p2, @p3)", charge, m.Tenant, m.Member, m.Bill);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            BillCancelledRev.ProcessRev(m.Bill, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("", m.Months());
+            Assert.Equal(0L, Membership.Scalar("SELECT COUNT(*) FROM revenue_recognition_pos WHERE BillNo = @p0", m.Bill));
+        }
+
+        /// <summary>
+        /// Cancelled on 11 April: the 590 left (April's ten days and the 49 not yet earned) is recognised in
+        /// April over those 59 days at 10 a day, May goes, the 900 stays whole.
+        /// </summary>
+        [Fact]
+        public void MembershipCancelledRev_RecognisesTheRestInTheCancelledMonth()
+        {
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            MembershipCancelledRev.ProcessRev(m.Bill, 7, Day, m.Mepi, "cancel", tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:59", m.Months());
+            Assert.Equal(900m, m.Recognized());
+        }
+
+        /// <summary>On 11 April 300 of the unearned 490 goes back: April keeps its ten days' 100 and the 190 kept over its 59 days, May goes.</summary>
+        [Fact]
+        public void RefundRev_SplitsTheRefundedMonth()
+        {
+            RefundRev rev = new RefundRev(m.Mepi, 0, m.Bill, false, Day);
+            Assert.Equal(490m, rev.DefferedValue);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            RefundRev.ProcessRevMultileMembreshipsAndPosProd(7, tran, new[]
+            {
+                new CylaRio.Refund_Membership_Pos { MemberProductinfoid = m.Mepi.ToString(), additionalpaymentid = "0", isPosprod = "0", Refund = "300",
+                    Deffered = rev.DefferedValue.ToString(), CurrentMonthRecognized = rev.CurrentMonthRecognized.ToString(),
+                    CurrentRecognizedDays = rev.CurrentRecognizedDays.ToString(), NonRecognizedDays = rev.NonRecognizedDays.ToString(),
+                    BillId = m.Bill.ToString(), RefundDate = Day }
+            });
+            tran.Commit();
+
+            Assert.Equal("3:31 4:59", m.Months());
+            Assert.Equal(290m, Membership.Scalar("SELECT RecognizedValue FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
+            Assert.Equal(300m, Membership.Scalar("SELECT RefundAmount FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month = 4", m.Mepi));
+            Assert.Equal(600m, m.Recognized());
+        }
+
+        /// <summary>
+        /// With ten days frozen in late April the 900 is spread over 80 days (11.25 a day), and 39 unfrozen
+        /// days from 11 April on are not yet earned; the membership is one the member may freeze.
+        /// </summary>
+        [Fact]
+        public void TotalDeferred_AndProductsForFreeze()
+        {
+            Membership.Scalar("INSERT INTO Ac_MemberProduct_Freeze (Id, MemberProductInfoId, FreezFromDate, FreezToDate, tenantId, Status) VALUES (@p0, @p1, '2027-04-20', '2027-04-29', @p0, 'scheduled')", m.Tenant, m.Mepi);
+            using (MySqlConnection con = DataProvider.GetConnection())
+                Assert.Equal(438.75m, RevenueCommon.GetTotalDeferred(m.Bill, m.Mepi.ToString(), con, Day));
+            Assert.Equal(m.Mepi, FreezeBLL.GetMember_Products(m.Member, m.Tenant).Rows[0]["Mepi_MemberProductInfoId"]);
+        }
+    }
+}
