@@ -352,7 +352,7 @@ namespace PRITANIX
             prm[14] = new MySqlParameter("@tenantId", tenantid);
             prm[15] = new MySqlParameter("@CreatedById", userid);
             prm[16] = new MySqlParameter("@CreatedByName", username);
-            return Helper.LogEmail(prm);
+            return Convert.ToInt64(SqlHelper.ExecuteScalar(DataProvider.GetConnectionString(), "proc_member_Queueemail_forsendingEmail_Single", prm));
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS proc_member_Queueemail_forsendingEmail_Single$$
--- The log of one mail sent over SMTP (HelperBLL.LogEmail); CreatedDate comes as the caller's text of the club's time.
+-- The log of one mail sent over SMTP (HelperBLL.LogEmail; its id for Common.LogEmail); CreatedDate comes as the caller's text of the club's time.
 CREATE PROCEDURE proc_member_Queueemail_forsendingEmail_Single(IN list INT, IN Emailtype VARCHAR(20), IN EmailFor VARCHAR(20), IN pagename VARCHAR(200),
   IN TemplateId INT, IN CreatedDate VARCHAR(40), IN Variables TEXT, IN TemplateText LONGTEXT, IN Subject VARCHAR(1000), IN HeaderFooterRequired TINYINT(1),
   IN EMailHeader TEXT, IN EMailFooter TEXT, IN FileName VARCHAR(500), IN FilePath TEXT, IN tenantId INT, IN CreatedById INT, IN CreatedByName VARCHAR(200))
@@ -73,6 +73,7 @@ BEGIN
     emqu_Subject, emqu_HeaderFooterRequired, emqu_EmailHeader, emqu_EmailFooter, emqu_FileName, emqu_FilePath, emqu_TenantId, emqu_CreatedById, emqu_CreatedByName, emqu_Status)
   VALUES (list, Emailtype, EmailFor, pagename, NULLIF(TemplateId, 0), IF(CreatedDate REGEXP '^[0-9]{4}-[0-9]{2}-[0-9]{2}', CreatedDate, NOW()), Variables, TemplateText,
     Subject, HeaderFooterRequired, EMailHeader, EMailFooter, FileName, FilePath, tenantId, CreatedById, CreatedByName, 'queued');
+  SELECT LAST_INSERT_ID() AS emqu_Id;
 END$$
 
 DELIMITER ;
