@@ -101,6 +101,12 @@ namespace PRITANIX.Tests
             Assert.Equal(new[] { "asha@example.com" }, receipt.To);
             Assert.Equal("club@example.com", Smtp.Mails.Single(m => m.Data.Contains("Reminder " + tenant)).From);
             Assert.Equal("Desk", Scalar("SELECT emqu_CreatedByName FROM gym_emailqueue WHERE emqu_TenantId = @p0 AND emqu_Subject = @p1", tenant, "Receipt " + tenant));
+
+            // A club whose mail server does not answer: the send fails and its error is logged.
+            Scalar("UPDATE gym_Parameters SET PRM_Value = '19209' WHERE PRM_TenantID = @p0 AND PRM_TEXT = 'mailportno'", tenant);
+            long logged = (long)Scalar("SELECT COUNT(*) FROM ErrorLog WHERE ErrorExeption LIKE 'System.Net.Mail.SmtpException%'");
+            HelperBLL.SendMailWithAnyMailId("desk@example.com", "asha@example.com", "<b>Receipt</b>", "Unsent " + tenant, tenant.ToString());
+            Assert.Equal(logged + 1, Scalar("SELECT COUNT(*) FROM ErrorLog WHERE ErrorExeption LIKE 'System.Net.Mail.SmtpException%'"));
         }
     }
 }
