@@ -20,13 +20,7 @@ namespace PRITANIX.Tests
         /// <summary>The web front end's request and session (user 7), which the billing code reads.</summary>
         public AccessControlBLLTests()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/purchase.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            HttpContext.Current.Session["UserID"] = 7;
-            HttpContext.Current.Session["Centralized"] = "false";
+            BillingTestDb.Session();
         }
 
         /// <summary>

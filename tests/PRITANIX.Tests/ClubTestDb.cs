@@ -14,14 +14,7 @@ namespace PRITANIX.Tests
 
         public static object Scalar(string sql, params object[] values)
         {
-            using (MySqlConnection con = new MySqlConnection(ConfigurationManager.AppSettings["ConnectionInfo"]))
-            {
-                con.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, con);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
+            return BillingTestDb.Scalar(sql, values);
         }
 
         /// <summary>Runs the calls in one transaction, committed, as the pages do.</summary>

@@ -19,14 +19,7 @@ namespace PRITANIX.Tests
 
         static object Scalar(string sql, params object[] values)
         {
-            using (MySqlConnection con = new MySqlConnection(Conn))
-            {
-                con.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, con);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
+            return BillingTestDb.Scalar(sql, values);
         }
 
         [Fact]

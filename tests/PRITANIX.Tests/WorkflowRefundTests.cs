@@ -20,14 +20,7 @@ namespace PRITANIX.Tests
 
         public static object Scalar(string sql, params object[] values)
         {
-            using (MySqlConnection con = new MySqlConnection(ConfigurationManager.AppSettings["ConnectionInfo"]))
-            {
-                con.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, con);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                return cmd.ExecuteScalar();
-            }
+            return BillingTestDb.Scalar(sql, values);
         }
 
         /// <summary>A tenant id of this helper's range (19000000-19999999) with its tenant row.</summary>

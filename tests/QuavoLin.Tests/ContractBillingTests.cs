@@ -25,11 +25,7 @@ namespace QuavoLin.Tests
 
         public ContractBillingTests()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/purchase.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            TestDb.WebRequest("http://127.0.0.1/purchase.aspx");
             HttpContext.Current.Session["UserID"] = 7;
             HttpContext.Current.Session["Centralized"] = "false";
 

@@ -25,11 +25,7 @@ namespace QuavoLin.Tests
         public MemberScreensTests()
         {
             Dispose();
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/MemberCommon_ff.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            TestDb.WebRequest("http://127.0.0.1/MemberCommon_ff.aspx");
             HttpContext.Current.Session["UserID"] = user;
             HttpContext.Current.Session["CompanyID"] = tenant;
             Sql("INSERT INTO Company (comp_CompanyId, comp_Name) VALUES (@t, 'Fit Co')");

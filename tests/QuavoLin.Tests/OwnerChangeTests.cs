@@ -160,11 +160,7 @@ namespace QuavoLin.Tests
             Assert.Equal("1000.00,500.00", Column(BillingBLL.GetBillingPaymentByBillid(bill, tenant), "Bipy_AmountPaid"));
             Assert.Equal(p[0] + "," + p[1], Column(BillingBLL.GetMemberProductInfoByBillid(bill), "Mepi_MemberProductInfoId"));
 
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/makepayment.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            TestDb.WebRequest("http://127.0.0.1/makepayment.aspx");
             HttpContext.Current.Session["UserID"] = 7;
             try
             {

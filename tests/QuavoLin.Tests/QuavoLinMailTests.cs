@@ -52,11 +52,7 @@ namespace QuavoLin.Tests
         /// <summary>The page the web front end runs in: the request's address and the user's session.</summary>
         static void Page(int user)
         {
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/member/verify.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            TestDb.WebRequest("http://127.0.0.1/member/verify.aspx");
             HttpContext.Current.Session["UserID"] = user;
             HttpContext.Current.Session["UserName"] = "Ravi";
         }

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 
@@ -20,6 +24,19 @@ namespace QuavoLin.Tests
                 for (int i = 0; values != null && i < values.Count; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
                 return cmd.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// The web front end's request for the page, with an empty session for the test to fill. Under
+        /// Mono the web configuration needs the application's path to fall back to this host's App.config.
+        /// </summary>
+        public static void WebRequest(string url)
+        {
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", url, ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         }
     }
 }

@@ -22,11 +22,7 @@ namespace QuavoLin.Tests
         public void UserOtpBySms_ReachesTheUserWithItsConfirmLinkAndVerifiesOnce()
         {
             int company = 25000000 + new Random().Next(100000);
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/user/otp.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            TestDb.WebRequest("http://127.0.0.1/user/otp.aspx");
             HttpContext.Current.Session["UserID"] = company;
             HttpContext.Current.Session["UserName"] = "Ravi";
             HttpContext.Current.Session["TimeZone"] = "UTC";
