@@ -1,5 +1,7 @@
 // Stand-in for the outside SMS gateways that 008_RaltaLinSMS (GripSMS) sends to: the HTTP GET
-// send URLs of the provider classes and the "omantel" IBulkSMS SOAP service (PushMessage).
+// send URLs of the provider classes and the "omantel" IBulkSMS SOAP service (PushMessage); with
+// SmsApi.cs the JSON SMS API and with Telephony.cs the click-to-call API; with Relay.cs HTTPS on a
+// second port and requests sent to it as a proxy for any host.
 // Listens on 127.0.0.1, records every request it gets and answers as a gateway does.
 using System;
 using System.Collections.Generic;
@@ -20,6 +22,8 @@ namespace SmsGateway
         public string Method { get; set; }
         public string Path { get; set; }
         public string RawUrl { get; set; }
+        /// <summary>The host the caller named (through the proxy or HTTPS port), else 127.0.0.1.</summary>
+        public string Host { get; set; }
         public NameValueCollection Query { get; set; }
         public string SoapAction { get; set; }
         public string Body { get; set; }
@@ -27,7 +31,7 @@ namespace SmsGateway
         public Dictionary<string, List<string>> SoapFields { get; set; }
     }
 
-    public class Gateway : IDisposable
+    public partial class Gateway : IDisposable
     {
         readonly HttpListener _listener = new HttpListener();
         readonly List<GatewayRequest> _requests = new List<GatewayRequest>();
@@ -52,11 +56,13 @@ namespace SmsGateway
             _listener.Start();
             _thread = new Thread(Listen) { IsBackground = true };
             _thread.Start();
+            StartRelays();
         }
 
         public void Dispose()
         {
             _listener.Close();
+            StopRelays();
         }
 
         void Listen()
@@ -80,6 +86,7 @@ namespace SmsGateway
                 RawUrl = context.Request.RawUrl,
                 Query = HttpUtility.ParseQueryString(context.Request.Url.Query),
                 SoapAction = context.Request.Headers["SOAPAction"],
+                Host = context.Request.Headers["X-Forwarded-Host"] ?? context.Request.Url.Host,
             };
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 request.Body = reader.ReadToEnd();
@@ -91,7 +98,17 @@ namespace SmsGateway
 
             string answer;
             string contentType = "text/plain; charset=utf-8";
-            if (request.SoapAction != null)
+            if (request.Path.StartsWith("/Developer/api/"))
+            {
+                answer = SmsApi(request);
+                contentType = "application/json; charset=utf-8";
+            }
+            else if (request.Path.StartsWith("/v1/Accounts/"))
+            {
+                answer = Telephony(request, context);
+                contentType = "application/xml; charset=utf-8";
+            }
+            else if (request.SoapAction != null)
             {
                 // SOAP call: the first element of the Body is the operation with its fields.
                 XElement operation = XDocument.Parse(request.Body).Descendants()

@@ -54,7 +54,7 @@ public class Exotel
 	public static string Connecttocall(string PriCallData, string Exusername, string expasssword)
 	{
 		string response = string.Empty;
-		string url = "https://twilix.exotel.in/v1/Accounts/" + Exusername + "/Calls/connect";
+		string url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + Exusername + "/Calls/connect";
 		response = Exotel.makehttprequest("POST", Exusername, expasssword, PriCallData, url);
 		return response;
 	}
@@ -75,7 +75,7 @@ public class Exotel
 		string numberType = string.Empty;
 		if (!string.IsNullOrEmpty(clientno))
 		{
-			url = "https://twilix.exotel.in/v1/Accounts/" + dndusername + "/Numbers/" + clientno + "";
+			url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + dndusername + "/Numbers/" + clientno + "";
 			response = Exotel.makehttprequest("GET", dndusername, dndPriPassword, null, url);
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.LoadXml(response);
@@ -150,7 +150,7 @@ public class Exotel
 		}
 		if (!string.IsNullOrEmpty(staffno))
 		{
-			url = "https://twilix.exotel.in/v1/Accounts/" + dndusername + "/Numbers/" + staffno + "";
+			url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + dndusername + "/Numbers/" + staffno + "";
 			response = Exotel.makehttprequest("GET", dndusername, dndPriPassword, null, url);
 			XmlDocument xmlDocument3 = new XmlDocument();
 			xmlDocument3.LoadXml(response);
@@ -249,7 +249,7 @@ public class Exotel
 
 	public static string Makewhitlistforcall(string username, string password, string clientno, string callerid)
 	{
-		string url = "https://twilix.exotel.in/v1/Accounts/" + username + "/CustomerWhitelist/";
+		string url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + username + "/CustomerWhitelist/";
 		// Unlike ConnectCustomertoAgent, the caller ID and number are concatenated without URL
 		// encoding, so a leading '+' would reach the service as a space.
 		string poststring = "VirtualNumber=" + callerid + "&Number[]=" + clientno + "";
@@ -269,7 +269,7 @@ public class Exotel
 	public static string checkwhitelistnumber(string username, string password, string Contactnumber)
 	{
 		string status = "";
-		string url = "https://twilix.exotel.in/v1/Accounts/" + username + "/CustomerWhitelist/" + Contactnumber + "";
+		string url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + username + "/CustomerWhitelist/" + Contactnumber + "";
 		string response = "";
 		try
 		{

@@ -68,7 +68,7 @@ namespace AldeRix.QuavoLin
                     stringpost = JsonConvert.SerializeObject(many, Newtonsoft.Json.Formatting.Indented);
                     // Credentials travel in the query string and are not URL-encoded, so
                     // characters such as & or # in them change the request.
-                    providerurl = "https://ep.securebulksms.com/Developer/api/SendSMS/CustomSMS?Username=" + username + "&Password=" + password + "";
+                    providerurl = (System.Configuration.ConfigurationManager.AppSettings["SecureBulkSmsUrl"] ?? "https://ep.securebulksms.com") + "/Developer/api/SendSMS/CustomSMS?Username=" + username + "&Password=" + password + "";
                     stringresult = makehttprequestgetresponser(stringpost);
 
                     Resposemessgage = GetSmsStatusIdmanytomany(stringresult);
@@ -81,7 +81,7 @@ namespace AldeRix.QuavoLin
                     single.SenderName = SenderName;
                     stringpost = JsonConvert.SerializeObject(single, Newtonsoft.Json.Formatting.Indented);
 
-                    providerurl = "https://ep.securebulksms.com/Developer/api/SendSMS/SingleSMS?Username=" + username + "&Password=" + password + "";
+                    providerurl = (System.Configuration.ConfigurationManager.AppSettings["SecureBulkSmsUrl"] ?? "https://ep.securebulksms.com") + "/Developer/api/SendSMS/SingleSMS?Username=" + username + "&Password=" + password + "";
                     stringresult = makehttprequestgetresponser(stringpost);
                     Resposemessgage = GetSmsStatusIdonetoone(stringresult);
                 }
@@ -107,7 +107,7 @@ namespace AldeRix.QuavoLin
             try
             {
                 string stringpost = "";
-                providerurl = "https://ep.securebulksms.com/Developer/api/Credits/GetBalance?Username=" + resellarusername + "&Password=" + resellarpassword + "&SubAccountUserName=" + username + "";
+                providerurl = (System.Configuration.ConfigurationManager.AppSettings["SecureBulkSmsUrl"] ?? "https://ep.securebulksms.com") + "/Developer/api/Credits/GetBalance?Username=" + resellarusername + "&Password=" + resellarpassword + "&SubAccountUserName=" + username + "";
                 Method = "GET";
 
                 // GET sends no body, so the empty payload is ignored.
@@ -367,7 +367,7 @@ namespace AldeRix.QuavoLin
             try
             {
                 string stringpost = "";
-                providerurl = "https://ep.securebulksms.com/Developer/api/Credits/Transfer?Username=" + resellarusername + "&Password=" + resellarpassword + "";
+                providerurl = (System.Configuration.ConfigurationManager.AppSettings["SecureBulkSmsUrl"] ?? "https://ep.securebulksms.com") + "/Developer/api/Credits/Transfer?Username=" + resellarusername + "&Password=" + resellarpassword + "";
                 Method = "POST";
                 addcredit single = new addcredit();
                 single.UserName = username;
