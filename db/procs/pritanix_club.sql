@@ -310,11 +310,13 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_GlobalParameters_GetAll$$
--- The club's active parameters a page uses (prm_Ed1 names the page; all pages when none is given).
-CREATE PROCEDURE Proc_GlobalParameters_GetAll(IN p_tenantid INT, IN p_Page_Name VARCHAR(100))
+-- The club's active parameters a page uses (prm_Ed1 names the page; all pages when none is given);
+-- 006 sends tenantid and PRM_Class, a comma list of the parameter classes it wants.
+CREATE PROCEDURE Proc_GlobalParameters_GetAll(IN p_tenantid INT, IN p_Page_Name VARCHAR(100), IN tenantid INT, IN PRM_Class VARCHAR(2000))
 BEGIN
   SELECT p.PRM_Id, p.PRM_Class, p.PRM_Value AS prm_value, p.PRM_TEXT FROM gym_Parameters p
-  WHERE p.PRM_TenantID = p_tenantid AND p.prm_Status = 'Active' AND (IFNULL(p_Page_Name, '') = '' OR p.prm_Ed1 = p_Page_Name) ORDER BY p.PRM_Class, p.PRM_Id;
+  WHERE p.PRM_TenantID = IFNULL(p_tenantid, tenantid) AND p.prm_Status = 'Active' AND (IFNULL(p_Page_Name, '') = '' OR p.prm_Ed1 = p_Page_Name)
+    AND (PRM_Class IS NULL OR FIND_IN_SET(p.PRM_Class, REPLACE(PRM_Class, ' ', ''))) ORDER BY p.PRM_Class, p.PRM_Id;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_MemberCommon_Fields$$

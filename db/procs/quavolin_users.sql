@@ -9,7 +9,7 @@ BEGIN
   SELECT u.UserId AS user_userId, u.User_Logon AS user_logon, u.CompanyId AS user_companyId, u.user_password,
     u.user_status, u.user_ipSetting, u.user_FirstName, u.user_lastName, c.comp_Name AS Comp_Name
   FROM Users u LEFT JOIN Company c ON c.comp_CompanyId = u.CompanyId
-  WHERE u.User_Logon = username AND u.CompanyId = companyid AND u.user_password = password;
+  WHERE u.User_Logon = username AND u.CompanyId = companyid AND u.user_password = BINARY password;
 END$$
 DELIMITER ;
 

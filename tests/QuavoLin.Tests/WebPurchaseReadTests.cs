@@ -90,7 +90,7 @@ namespace QuavoLin.Tests
             Assert.Contains("amt='100.00'", list);
             Assert.DoesNotContain("Yearly", list);
             Assert.Equal("<option value='0'>Select</option><option value='" + tenant + "'>Gym</option>", WebPurchase.WebPurchase_GetProductType(Tenant()));
-            Assert.Equal("", WebPurchase.WebPurchase_TermsCondition(Tenant()));
+            Assert.Equal("No refunds", WebPurchase.WebPurchase_TermsCondition(Tenant()));
             Assert.Equal("Innovate", ((DataRow)Assert.Single(WebPurchase.Get_PaymentGateway_Details(Tenant()).Rows))["pg_name"]);
 
             Hashtable lists = WebPurchase.WebPurchase_FillDropDown(new[] { new MySqlParameter("@CompanyId", tenant) });

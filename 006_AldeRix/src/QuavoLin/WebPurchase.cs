@@ -110,9 +110,8 @@ namespace QuavoLin
         {
             MySqlDataReader getResult = null;
 
-            getResult = Util_WebPurchaseDAL.WebPurchase_GetTerms_Condition(param);
-
-            return "";
+            using (getResult = Util_WebPurchaseDAL.WebPurchase_GetTerms_Condition(param))
+                return getResult.Read() ? Convert.ToString(getResult[0]) : "";
         }
 
         public static string WebPurchase_MemberDetails(int Memberid, int tenantid, string userid)
