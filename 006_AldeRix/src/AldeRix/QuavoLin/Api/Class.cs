@@ -248,7 +248,7 @@ namespace AldeRix.QuavoLin.Api
 
                         foreach (AldeRix.CylaRio.Api.ClassMembers classmem in objClass.classmembers)
                         {
-                            int i_index = Array.IndexOf(memberids, classmem.memberid);
+                            int i_index = Array.IndexOf(memberids, Convert.ToString(classmem.memberid));
 
                             if (i_index != -1)
                             {
@@ -533,7 +533,8 @@ namespace AldeRix.QuavoLin.Api
                     // This step builds OldSelectedMemberIDs, the comma-separated member list saved
                     // for the session. Existing ids come first, and then ids from the request are
                     // appended. The Trim(',') afterwards removes the leading comma that appears
-                    // when the list started empty.
+                    // when the list started empty. iAdded counts the appended ids, one status each.
+                    int iAdded = 0;
                     if (!string.IsNullOrEmpty(Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Memberids"])))
                     {
                         OldSelectedMemberIDs = Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Memberids"]);
@@ -541,10 +542,11 @@ namespace AldeRix.QuavoLin.Api
                         {
                             foreach (AldeRix.CylaRio.Api.ClassMembers classmem in objClass.classmembers)
                             {
-                                int i_index = Array.IndexOf(OldSelectedMemberIDs.Split(','), classmem.memberid);
-                                if (i_index != -1)
+                                int i_index = Array.IndexOf(OldSelectedMemberIDs.Split(','), Convert.ToString(classmem.memberid));
+                                if (i_index == -1)
                                 {
                                     OldSelectedMemberIDs = OldSelectedMemberIDs + "," + Convert.ToString(classmem.memberid);
+                                    iAdded++;
                                 }
                             }
                         }
@@ -559,6 +561,7 @@ namespace AldeRix.QuavoLin.Api
                             foreach (AldeRix.CylaRio.Api.ClassMembers classmem in objClass.classmembers)
                             {
                                 OldSelectedMemberIDs = OldSelectedMemberIDs + "," + Convert.ToString(classmem.memberid);
+                                iAdded++;
                             }
                         }
 
@@ -583,22 +586,22 @@ namespace AldeRix.QuavoLin.Api
                     {
                         if (!string.IsNullOrEmpty(Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"])))
                         {
-                            SelectedMemberStatuses = Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"]) + ",1";
+                            SelectedMemberStatuses = Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"]) + string.Concat(Enumerable.Repeat(",1", iAdded));
                         }
                         else
                         {
-                            SelectedMemberStatuses = "1";
+                            SelectedMemberStatuses = string.Join(",", Enumerable.Repeat("1", iAdded));
                         }
                     }
                     else
                     {
                         if (!string.IsNullOrEmpty(Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"])))
                         {
-                            SelectedMemberStatuses = Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"]) + ",6";
+                            SelectedMemberStatuses = Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"]) + string.Concat(Enumerable.Repeat(",6", iAdded));
                         }
                         else
                         {
-                            SelectedMemberStatuses = "6";
+                            SelectedMemberStatuses = string.Join(",", Enumerable.Repeat("6", iAdded));
                         }
                     }
 

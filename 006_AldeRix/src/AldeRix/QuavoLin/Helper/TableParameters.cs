@@ -448,10 +448,11 @@ namespace AldeRix.QuavoLin.Helper
             else
                 _arrMySqlParameter[10] = new MySqlParameter("@tent_Country", Convert.ToInt32(this.CentCountry));
 
-            if (Convert.ToInt32(this.CentCity) == -1)
+            // The city is a name, compared as text like the location.
+            if (Convert.ToString(this.CentCity) == "-1")
                 _arrMySqlParameter[11] = new MySqlParameter("@tent_City", DBNull.Value);
             else
-                _arrMySqlParameter[11] = new MySqlParameter("@tent_City", Convert.ToInt32(this.CentCity));
+                _arrMySqlParameter[11] = new MySqlParameter("@tent_City", this.CentCity);
 
             // The location is compared as text, so only the exact string "-1" means no filter.
             if (Convert.ToString(this.Location) == "-1")
@@ -482,7 +483,7 @@ namespace AldeRix.QuavoLin.Helper
             _arrMySqlParameter[8] = new MySqlParameter("@tent_tenantid", (Convert.ToInt32(this.tenantId) == -1) ? null : Convert.ToString(this.tenantId));
             _arrMySqlParameter[9] = new MySqlParameter("@tent_AccountManager", Convert.ToInt32(this.CentAccountManager) == -1 ? null : this.CentAccountManager);
             _arrMySqlParameter[10] = new MySqlParameter("@tent_Country", Convert.ToInt32(this.CentCountry) == -1 ? null : this.CentCountry);
-            _arrMySqlParameter[11] = new MySqlParameter("@tent_City", Convert.ToInt32(this.CentCity) == -1 ? null : this.CentCity);
+            _arrMySqlParameter[11] = new MySqlParameter("@tent_City", this.CentCity == "-1" ? null : this.CentCity);
             _arrMySqlParameter[12] = new MySqlParameter("@tent_location", this.Location == "-1" ? null : this.Location);
 
             return _arrMySqlParameter;
@@ -507,7 +508,7 @@ namespace AldeRix.QuavoLin.Helper
             _arrMySqlParameter[4] = new MySqlParameter("@purpose", this.Purpose);
             _arrMySqlParameter[5] = new MySqlParameter("@tent_AccountManager", Convert.ToInt32(this.CentAccountManager) == -1 ? null : this.CentAccountManager);
             _arrMySqlParameter[6] = new MySqlParameter("@tent_Country", Convert.ToInt32(this.CentCountry) == -1 ? null : this.CentCountry);
-            _arrMySqlParameter[7] = new MySqlParameter("@tent_City", Convert.ToInt32(this.CentCity) == -1 ? null : this.CentCity);
+            _arrMySqlParameter[7] = new MySqlParameter("@tent_City", this.CentCity == "-1" ? null : this.CentCity);
             _arrMySqlParameter[8] = new MySqlParameter("@tent_location", this.Location == "-1" ? null : this.Location);
 
             return _arrMySqlParameter;
