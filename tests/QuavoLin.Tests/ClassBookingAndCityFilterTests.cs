@@ -77,7 +77,7 @@ namespace QuavoLin.Tests
         string Booked(long xref) { return Convert.ToString(Sql("SELECT GROUP_CONCAT(CONCAT(MemberId, ':', StatusId) ORDER BY MemberId) FROM ScheduleXref_Members WHERE Xref_ScheduleId = " + xref)); }
 
         [Fact]
-        public void ClassUpdate_BooksEachAddedMember_OnceEach()
+        public void ClassUpdate_BooksEachAddedMember_AndChangesAnExistingMembersStatus()
         {
             DateTime start = DateTime.UtcNow.Date.AddDays(3).AddHours(9);
             long xref = CreateClass(start);
@@ -90,6 +90,14 @@ namespace QuavoLin.Tests
             r = ApiClass.AddMemberToClass(Join(xref, start, 1, member + 1));
             Assert.True(r.success, r.message);
             Assert.Equal(member + ":1," + (member + 1) + ":1," + (member + 2) + ":1", Booked(xref));
+
+            // Paid bookings (no delayed payment to settle first); the request changes the first member's status.
+            Sql("UPDATE ScheduleXref_Members SET MemberProductInfoId = 1 WHERE Xref_ScheduleId = " + xref);
+            ClassModel change = Join(xref, start, 5, member);
+            change.classstatus = "";
+            r = ApiClass.AddMemberToClass(change);
+            Assert.True(r.success, r.message);
+            Assert.Equal(member + ":5," + (member + 1) + ":1," + (member + 2) + ":1", Booked(xref));
         }
 
         [Fact]
