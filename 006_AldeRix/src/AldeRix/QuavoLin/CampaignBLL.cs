@@ -1539,8 +1539,8 @@ namespace AldeRix.QuavoLin
             MySqlParameter[] param = new MySqlParameter[]
             {
                 new MySqlParameter("@TenantID", Tenantd),
-                new MySqlParameter("@TenantID", MemberID),
-                new MySqlParameter("@TenantID", CampaignId),
+                new MySqlParameter("@MemberID", MemberID),
+                new MySqlParameter("@CampaignID", CampaignId),
                 new MySqlParameter("@PageName", pageName)
             };
             DataSet ds = new DataSet();            
