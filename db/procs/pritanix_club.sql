@@ -357,7 +357,7 @@ DROP PROCEDURE IF EXISTS getMemberSurvey_forMemberSummary$$
 -- The answers of one filled form of the member, in the form's order.
 CREATE PROCEDURE getMemberSurvey_forMemberSummary(IN memberCommonId INT, IN guid VARCHAR(100))
 BEGIN
-  SELECT s.SURVEY_NM, q.QUESTION_VALUE, IFNULL(r.QR_AnswerName, r.QR_Text) AS Answer
+  SELECT s.SURVEY_NM, q.QUESTION_VALUE, IFNULL(NULLIF(r.QR_AnswerName, ''), r.QR_Text) AS Answer
   FROM gym_QUESTION_RESPONSE r
   JOIN gym_SURVEY s ON s.SURVEY_ID = r.QR_SURVEY_ID
   JOIN gym_QUESTION q ON q.QUESTION_ID = r.QR_QUESTION_ID

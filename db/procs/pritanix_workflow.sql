@@ -80,13 +80,15 @@ BEGIN
 END$$
 DELIMITER ;
 
--- One approver's decision (006 and 004 purchase.SaveBill); returns the request.
+-- One approver's decision (006 and 004 purchase.SaveBill); returns the request. A rejection (2) closes it as rejected.
 DROP PROCEDURE IF EXISTS FunApproveWorkflowRequest;
 DELIMITER $$
 CREATE PROCEDURE FunApproveWorkflowRequest(IN ID BIGINT, IN Status SMALLINT, IN Reason VARCHAR(2000), IN ApprovalDate DATETIME)
 BEGIN
   UPDATE tblworkflowrequestlink k SET k.Status = Status, k.Reason = Reason, k.ApprovalDate = ApprovalDate
    WHERE k.RequestlinkId = ID;
+  UPDATE TblWorkflowRequests r JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID SET r.RequestStatus = 'rejected', r.ApprovalDate = ApprovalDate
+   WHERE k.RequestlinkId = ID AND Status = 2;
   SELECT r.* FROM TblWorkflowRequests r JOIN tblworkflowrequestlink k ON k.RequestID = r.RequestID WHERE k.RequestlinkId = ID;
 END$$
 DELIMITER ;

@@ -192,7 +192,7 @@ BEGIN
   UPDATE API_TenantConfiguration c SET c.Status = v_on, c.UpdateDate = UpdatedDate, c.Updateby = UpdateBy
    WHERE c.ID = tentapiintegerationID AND c.Tenantid = TenantID AND c.IntegerationTypeID = IntegerationID;
   UPDATE API_Fitternity f SET f.Status = v_on, f.UpdatedDate = UpdatedDate, f.Updateby = UpdateBy
-   WHERE f.ID = apiintegerationvendorid AND f.API_TenantConfigurationID = tentapiintegerationID;
+   WHERE f.ID = apiintegerationvendorid AND f.API_TenantConfigurationID = tentapiintegerationID AND f.Tenantid = TenantID;
 END$$
 DELIMITER ;
 

@@ -91,7 +91,7 @@ namespace QuavoLin.Tests
             Assert.Contains("<td>" + quiet + "</td><td>Quiet club</td><td>0.00</td><td>0.00</td><td>0.00</td>", average);
 
             string missed = Alerts.GET_FOLLOWUPMISSEDPERCENTAGE(Period(company, 7, 0));
-            Assert.Contains("<td>" + busy + "</td><td>Busy club</td><td>66.67</td><td>2</td><td>3</td>", missed);
+            Assert.Contains("<td>" + busy + "</td><td>Busy club</td><td>66.67</td><td>3</td><td>2</td>", missed);
             Assert.Contains("<td>" + quiet + "</td><td>Quiet club</td><td>0.00</td><td>0</td><td>0</td>", missed);
         }
     }

@@ -155,9 +155,8 @@ namespace QuavoLin.Tests
             Assert.Contains("title='Approved on " + DateTime.Today.ToString("dd-MMM-yyyy") + "'", html);
 
             Decide(secondLink, 2, "Not within policy");
-            html = WorkflowBLL.bindworkflowapprovalsBLL(first, 0, tenant, false, null);
-            Assert.Contains("Rejected Reason of Ben Manager", html);
-            Assert.Contains("Not within policy", html);
+            // The rejection closes the request: it leaves the approvers' lists.
+            Assert.DoesNotContain("requestid='" + request + "'", WorkflowBLL.bindworkflowapprovalsBLL(first, 0, tenant, false, null));
             Assert.Empty(WorkflowBLL.GetPendingApprovals(Who(second, tenant)).Tables[0].Rows);
         }
     }

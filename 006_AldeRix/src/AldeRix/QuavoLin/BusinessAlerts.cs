@@ -259,8 +259,8 @@ namespace AldeRix.QuavoLin
                         innerHtmlTableMissedPercentage.Append("<td>" + HttpUtility.HtmlEncode(Convert.ToString(Drow["TenantID"])) + "</td>");
                         innerHtmlTableMissedPercentage.Append("<td>" + HttpUtility.HtmlEncode(Convert.ToString(Drow["TenantName"])) + "</td>");
                         innerHtmlTableMissedPercentage.Append("<td>" + Convert.ToString(Drow["Missed Percentage"]) + "</td>");
-                        innerHtmlTableMissedPercentage.Append("<td>" + Convert.ToString(Drow["Total Missed"]) + "</td>");
                         innerHtmlTableMissedPercentage.Append("<td>" + Convert.ToString(Drow["Total Count"]) + "</td>");
+                        innerHtmlTableMissedPercentage.Append("<td>" + Convert.ToString(Drow["Total Missed"]) + "</td>");
                         innerHtmlTableMissedPercentage.Append("<td>");
                         innerHtmlTableMissedPercentage.Append("<a href='http://" + HttpUtility.HtmlAttributeEncode(Convert.ToString(Drow["Company Url"])) + "'  target='_blank'>" + HttpUtility.HtmlEncode(Convert.ToString(Drow["Company Url"])) + "</a>");
                         innerHtmlTableMissedPercentage.Append("</td>");
