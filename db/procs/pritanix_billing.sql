@@ -367,9 +367,12 @@ END$$
 
 DROP PROCEDURE IF EXISTS Proc_Insert_RevenueRecognition$$
 -- A membership's monthly schedule (JSON rows of RevenueCommon.GetRevenueRecognitionStructure): the
--- value of a month is its active days (or the sessions) times the value per day.
+-- value of a month is its active days (or the sessions) times the value per day. A month written
+-- again (an upgrade recognising the membership its bill already did) replaces the earlier row.
 CREATE PROCEDURE Proc_Insert_RevenueRecognition(IN p_RevRecog LONGTEXT)
 BEGIN
+  DELETE r FROM revenue_recognition r JOIN JSON_TABLE(p_RevRecog, '$[*]' COLUMNS (mepi INT PATH '$.MemberProductInfoId', mon INT PATH '$.Month', yr INT PATH '$.year')) j
+    ON r.MemberProductInfoId = j.mepi AND r.Month = j.mon AND r.Year = j.yr;
   INSERT INTO revenue_recognition (MemberProductInfoId, Month, Year, Days, ValidDays, ActiveDays, PerDayValue, DiscountPerDayValue, RecognizedValue,
     IsSessionBased, NoofSessions, TenantId, MemberId, BillNo, CreatedBy, CreatedDate)
   SELECT j.mepi, j.mon, j.yr, j.days, j.validdays, j.activedays, j.perday, j.discperday,
