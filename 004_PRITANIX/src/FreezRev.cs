@@ -254,7 +254,7 @@ namespace PRITANIX
         {
             MySqlParameter[] mySqlParameters = new MySqlParameter[2];
             mySqlParameters[0] = new MySqlParameter("p_memberprodinfoid", MemberProdinfoId);
-            mySqlParameters[1] = new MySqlParameter("p_memberprodinfoid", _MinFreezDate.Month);
+            mySqlParameters[1] = new MySqlParameter("p_month", _MinFreezDate.Month);
             int res = Convert.ToInt32(SqlHelper.ExecuteScalar(_tran, "Proc_DeleteRevenue", mySqlParameters));
         }
         public decimal GetUnclosedRevAmount(string valueType)
