@@ -38,21 +38,44 @@ namespace PRITANIX.Tests
             Assert.Equal("This GV is already used~@@~error", Payment.getgiftvoucher(gv, "100", m.Tenant, "UTC"));
         }
 
+        private static readonly Vouchagram.VoucherService Service = new Vouchagram.VoucherService(23402);
+
+        /// <summary>The club's account with the outside voucher service (credit bought, 300 redeemed) and its SMTP account.</summary>
+        private void OutsideVoucherClub(decimal credit)
+        {
+            Membership.Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_TEXT, PRM_Value, PRM_TenantID, prm_Status) VALUES ('Vouchagram', 'http://127.0.0.1:23402/Consume?key=k', '1', @p0, 'Active'), ('vouchagram notification', '', @p1, @p0, 'Active'), ('MailParam', 'mailfrom', 'club@example.com', @p0, 'Active'), ('MailParam', 'mailsmtpserver', '127.0.0.1', @p0, 'Active'), ('MailParam', 'mailportno', '23401', @p0, 'Active'), ('MailParam', 'isssl', 'no', @p0, 'Active')",
+                m.Tenant, "desk" + m.Tenant + "@example.com");
+            Membership.Scalar("INSERT INTO gym_vouchagramcredit (vgc_TenantId, vgc_Amount) VALUES (@p0, @p1)", m.Tenant, credit);
+            Membership.Scalar("INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType) VALUES (@p0, @p1, 300, 'Vouchagram')", m.Tenant, m.Bill);
+        }
+
         /// <summary>
-        /// A voucher of the outside voucher service while the club's credit with it is used up (300
-        /// bought, 300 redeemed): refused before the service is asked, and the addresses to notify get
-        /// the alert over the club's SMTP account.
+        /// A voucher of the outside voucher service while the club's credit with it is used up: refused
+        /// before the service is asked, and the addresses to notify get the alert over SMTP.
         /// </summary>
         [Fact]
         public void OutsideVoucher_CreditUsedUp_RefusedAndNotified()
         {
-            Membership.Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_TEXT, PRM_Value, PRM_TenantID, prm_Status) VALUES ('Vouchagram', 'http://127.0.0.1:23402/Consume?x=1', '1', @p0, 'Active'), ('vouchagram notification', '', @p1, @p0, 'Active'), ('MailParam', 'mailfrom', 'club@example.com', @p0, 'Active'), ('MailParam', 'mailsmtpserver', '127.0.0.1', @p0, 'Active'), ('MailParam', 'mailportno', '23401', @p0, 'Active'), ('MailParam', 'isssl', 'no', @p0, 'Active')",
-                m.Tenant, "desk" + m.Tenant + "@example.com");
-            Membership.Scalar("INSERT INTO gym_vouchagramcredit (vgc_TenantId, vgc_Amount) VALUES (@p0, 300)", m.Tenant);
-            Membership.Scalar("INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType) VALUES (@p0, @p1, 300, 'Vouchagram')", m.Tenant, m.Bill);
-
+            OutsideVoucherClub(300);
             Assert.StartsWith("The credit limit for redeeming Vouchgram vouchers has been crossed", Payment.getgiftvoucher("VG123", "100", m.Tenant, "UTC"));
             Assert.Contains(Smtp.Mails, mail => mail.To.Contains("desk" + m.Tenant + "@example.com"));
+        }
+
+        /// <summary>
+        /// With credit left: a valid outside voucher is consumed for its value with the service's
+        /// authorisation; once recorded here it is refused as consumed; an unknown one as invalid.
+        /// </summary>
+        [Fact]
+        public void OutsideVoucher_ConsumedOnceThenRefused()
+        {
+            OutsideVoucherClub(1000);
+            string vg = "VG" + m.Tenant;
+            Service.Issue(vg, 500);
+            Assert.StartsWith(" ~@@~success~@@~500~@@~AUTH", Payment.getgiftvoucher(vg, "400", m.Tenant, "UTC"));
+            Assert.Contains(Service.Requests, r => r.StartsWith("/Consume?key=k&shopcode=" + m.Tenant + "&voucherNumber=" + vg));
+            Membership.Scalar("INSERT INTO gym_giftvoucher (gv_Number, gv_TenantId, gv_Amount, gv_Used) VALUES (@p0, @p1, 500, 1)", vg, m.Tenant);
+            Assert.Equal("This voucher is already consumed.~@@~error", Payment.getgiftvoucher(vg, "400", m.Tenant, "UTC"));
+            Assert.Equal("This voucher is invalid.~@@~error", Payment.getgiftvoucher("VG9" + m.Tenant, "400", m.Tenant, "UTC"));
         }
 
         /// <summary>
