@@ -234,8 +234,8 @@ namespace PRITANIX
             {
                    new MySql.Data.MySqlClient.MySqlParameter("@comp_companyid",User_ValidateLogin_strcompanyid) 
                     ,new MySql.Data.MySqlClient.MySqlParameter("@comp_UserID",TimeStamp_userId)
-                    ,new MySql.Data.MySqlClient.MySqlParameter("@comp_status",Tenant_Status)
-                    ,new MySql.Data.MySqlClient.MySqlParameter("@tent_status",Company_Status)
+                    ,new MySql.Data.MySqlClient.MySqlParameter("@comp_status",Company_Status)
+                    ,new MySql.Data.MySqlClient.MySqlParameter("@tent_status",Tenant_Status)
             };
             return objSqlParams1;
         }

@@ -37,7 +37,7 @@ namespace PRITANIX.Tests
 
         static string[] Col(DataTable dt, string col) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[col])).ToArray(); }
 
-        /// <summary>The login finds the user by company and password (a wrong password finds none); his clubs follow.</summary>
+        /// <summary>The login finds the user by company and password (a wrong password finds none); his active clubs follow.</summary>
         [Fact]
         public void Login_ValidatedByPassword_ThenTheUsersClubs()
         {
@@ -46,7 +46,7 @@ namespace PRITANIX.Tests
             login.User_ValidateLogin_password = "wrong";
             Assert.Empty(AldeRix.VelneVik.Users.Users_GetByCompany(login.User_ValidateLogin()).Rows);
 
-            TableParameters list = new TableParameters { User_ValidateLogin_strcompanyid = tenant.ToString(), TimeStamp_userId = user, Tenant_Status = "", Company_Status = "1" };
+            TableParameters list = new TableParameters { User_ValidateLogin_strcompanyid = tenant.ToString(), TimeStamp_userId = user, Tenant_Status = "1", Company_Status = "" };
             Assert.Equal(new[] { "Alpha Club" }, Col(FFDataLayer.Company.Company_GetALLTenantUsersWise(list.User_tenantList()), "tent_TenantName"));
         }
 
