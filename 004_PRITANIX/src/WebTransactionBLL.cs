@@ -234,6 +234,8 @@ namespace PRITANIX
                         datadetails = "WorkflowRequestLogID : " + requestLogid + ", SMS_SrNo : " + SMS_SrNo + ", Mail_SrNo : " + Mail_SrNo;
                         Log_Error(ex.ToString(), MethodBase.GetCurrentMethod().DeclaringType.Name + "_" + MethodBase.GetCurrentMethod().Name, datadetails, TenantID);
                     }
+                    ret.isSuccess = true;
+                    ret.message = Common.GetLocalResourceObject(VirtualUrl_SmsPurchase, "Link sent successfully");
                 }
             }
             catch (Exception ex)
