@@ -649,13 +649,14 @@ namespace QuavoLin.OTP
         public void QueuedEmailStatus_Insert(DataTable dt, int templateid, int tenantid, string list, int flag)
         {
             MySqlCommand command = new MySqlCommand();
-            command.Transaction = GetTransaction();
-            command.Connection = command.Transaction.Connection;
+            MySqlTransaction tran = GetTransaction();
+            command.Connection = tran.Connection;
+            command.Transaction = tran;
             command.CommandType = CommandType.StoredProcedure;
             command.CommandText = "proc_member_Queue_forsending_automated_email";
             MySqlParameter tvpParam = null;
 
-            tvpParam = new MySqlParameter("@tvp_QueueEmail", dt);
+            tvpParam = new MySqlParameter("@tvp_QueueEmail", Newtonsoft.Json.JsonConvert.SerializeObject(dt));
 
             command.Parameters.Add(new MySqlParameter("@list", list));
             command.Parameters.Add(new MySqlParameter("@templateId", templateid));
