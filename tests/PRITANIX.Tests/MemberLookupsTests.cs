@@ -81,7 +81,7 @@ namespace PRITANIX.Tests
             Scalar("INSERT INTO gym_producttype (prty_Id, prty_name) VALUES (@p0, 'Gym'), (@p0 + 1, 'Swim')", tenant);
             object mepi = Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_Status, Mepi_ProdType, Mepi_ExpiryDate) VALUES " +
                 "(@p0, @p0, @p0, 1, @p0 + 1, '2020-01-31'), (@p0, @p0, @p0, 1, @p0, @p1); SELECT LAST_INSERT_ID()", tenant, DateTime.Today.AddMonths(1));
-            Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, MemberId, MemberProductInfoId, StatusId) VALUES (1, @p0, @p1, 1)", tenant, mepi);
+            Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, MemberId, MemberProductInfoId, StatusId) VALUES (@p0, @p0, @p1, 1)", tenant, mepi);
             Scalar("INSERT INTO Ac_MemberTimeStamp (MemberID, MemberTenantId, TimeStampTenantid, AccessStatus, `TimeStamp`) VALUES (@p0, @p0, @p0, 1, @p1), (@p0, @p0, @p0, 1, '2020-01-01'), (@p0, @p0, @p0, 0, @p1)",
                 tenant, DateTime.Now.AddDays(-2).Date);
             Scalar("INSERT INTO Member_DeviceDetails (memberid, tenantid, device, osversion) VALUES (@p0, @p0, 'android', '14')", tenant);
