@@ -1028,14 +1028,21 @@ BEGIN
 END$$
 DELIMITER ;
 
--- Members booked without a product (delayed payment) and the recording of the product they bought since.
+-- A class with members booked without a product (delayed payment): one row, the class and all its members
+-- and statuses as comma lists (the caller saves the class's member rows anew from them); then the recording
+-- of the product they bought since.
 DROP PROCEDURE IF EXISTS DelaiedPaymentMemberList_GetAll;
 DELIMITER $$
 CREATE PROCEDURE DelaiedPaymentMemberList_GetAll(IN XREF_ScheduleId BIGINT)
 BEGIN
-  SELECT m.MemberId, m.StatusId, s.PurposeId, s.StartDate FROM ScheduleXref_Members m
-  JOIN Schedule s ON s.Xref_ScheduleId = m.Xref_ScheduleId
-  WHERE m.Xref_ScheduleId = XREF_ScheduleId AND IFNULL(m.MemberProductInfoId, 0) <= 0;
+  SELECT GROUP_CONCAT(m.MemberId ORDER BY m.ScheduleXref_MemberId) AS MemberIds,
+    GROUP_CONCAT(m.StatusId ORDER BY m.ScheduleXref_MemberId) AS StatusIds, s.Xref_ScheduleId AS XREF_ScheduleId,
+    s.ScheduleId, s.PurposeId, s.PurposeName, s.TenantId, s.TenantName, s.StartDate, s.EndDate, s.ClassSubtype,
+    IFNULL(s.ClassSubId, 0) AS ClassSubId, s.Description, s.vGuid, IFNULL(s.MAXCapacity, 0) AS MAXCapacity,
+    IFNULL(s.MAXWaitList, 0) AS MAXWaitList, s.RecordType, IFNULL(s.IsRecurring, 0) AS IsRecurring, s.SessionNature, s.ClassStatus
+  FROM Schedule s JOIN ScheduleXref_Members m ON m.Xref_ScheduleId = s.Xref_ScheduleId
+  WHERE s.Xref_ScheduleId = XREF_ScheduleId
+  GROUP BY s.Xref_ScheduleId HAVING SUM(IFNULL(m.MemberProductInfoId, 0) <= 0) > 0;
 END$$
 DELIMITER ;
 
@@ -1068,7 +1075,7 @@ END$$
 DELIMITER ;
 
 -- Moves waitlisted members (6) into places left free in the class (joined members are 2, as member_join_class
--- books them), in booking order; the ones moved come back.
+-- books them), in booking order; the ones moved come back with their new status.
 DROP PROCEDURE IF EXISTS Automated_WaitList_Upgrade;
 DELIMITER $$
 CREATE PROCEDURE Automated_WaitList_Upgrade(IN XREF_ScheduleId BIGINT)
@@ -1085,7 +1092,7 @@ BEGIN
       WHERE m.Xref_ScheduleId = XREF_ScheduleId AND m.StatusId = 6 ORDER BY m.ScheduleXref_MemberId LIMIT free;
     UPDATE ScheduleXref_Members m JOIN tmp_waitlist_up w ON w.ScheduleXref_MemberId = m.ScheduleXref_MemberId SET m.StatusId = 2;
   END IF;
-  SELECT w.MemberId, w.PurposeName FROM tmp_waitlist_up w;
+  SELECT w.MemberId, w.PurposeName, st.StatusName AS Status, st.StatusId FROM tmp_waitlist_up w JOIN Schedule_Status st ON st.StatusId = 2;
 END$$
 DELIMITER ;
 

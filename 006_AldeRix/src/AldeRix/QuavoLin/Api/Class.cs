@@ -1026,6 +1026,10 @@ namespace AldeRix.QuavoLin.Api
                             string waitliststatus = "";
                             int waitliststatusid = 0;
                             DataTable dt_Whichmovetoclass = new DataTable();
+                            // The commit comes before the upgrade (it runs on its own connection and
+                            // must see the freed place) and before the SMS so that the message
+                            // reflects saved data.
+                            sch.tran.Commit();
                             // Moving a member from status 1 or 5 to status 3 frees a place. The
                             // first waitlisted member promoted by the upgrade is reported back in
                             // the response.
@@ -1039,9 +1043,6 @@ namespace AldeRix.QuavoLin.Api
                                     waitliststatusid = Convert.ToInt32(dt_Whichmovetoclass.Rows[0]["StatusId"]);
                                 }
                             }
-                            // The commit comes before the SMS so that the message reflects saved
-                            // data.
-                            sch.tran.Commit();
                             //sendmobiletext
                             AldeRix.QuavoLin.Common.SendAppointmentSMS("CLASS STATUS UPDATE", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                             r = new AldeRix.CylaRio.Api.Response();
@@ -1132,7 +1133,7 @@ namespace AldeRix.QuavoLin.Api
 
         /// <summary>
         /// This rebuilds the class's member rows from the delayed-payment list. Each member's pass
-        /// is checked, the rows are saved, and the booked info is updated, all in one transaction.
+        /// is checked and the rows are saved in one transaction; the booked info is updated after it.
         /// If the list is empty, nothing is written and an empty response is returned.
         /// </summary>
         private static AldeRix.CylaRio.Api.Response UpdateSchedule_DelayPayment(AldeRix.CylaRio.Api.Class objClass)
@@ -1168,7 +1169,9 @@ namespace AldeRix.QuavoLin.Api
 
                         Tran = DataProvider.GetTransaction();
                         sch.tran = Tran;
-                        Int64 Xref_ScheduleId = sch.Schedule_Update();
+                        // Only the class's id is set on sch here: its row is kept as it is (saving sch
+                        // would blank every other field of the class).
+                        Int64 Xref_ScheduleId = sch.XREF_ScheduleId;
 
                         Int32 Results = 0;
 
@@ -1190,8 +1193,8 @@ namespace AldeRix.QuavoLin.Api
                                 objXrefMembers[ictr].PurposeName = dt.Rows[0]["PurposeName"].ToString();
                                 objXrefMembers[ictr].TenantId = Convert.ToInt32(dt.Rows[0]["TenantId"]);
                                 objXrefMembers[ictr].TenantName = dt.Rows[0]["TenantName"].ToString();
-                                objXrefMembers[ictr].StartDate = (System.DateTimeOffset)dt.Rows[0]["StartDate"];
-                                objXrefMembers[ictr].EndDate = (System.DateTimeOffset)dt.Rows[0]["EndDate"];
+                                objXrefMembers[ictr].StartDate = (System.DateTime)dt.Rows[0]["StartDate"];
+                                objXrefMembers[ictr].EndDate = (System.DateTime)dt.Rows[0]["EndDate"];
                                 if (string.IsNullOrEmpty(sStatus))
                                 {
                                     if (string.IsNullOrEmpty(statuses[ictr]))
@@ -1214,8 +1217,8 @@ namespace AldeRix.QuavoLin.Api
                                 objXrefMembers[ictr].Reason = "";
                                 sch.TenantId = Convert.ToInt32(dt.Rows[0]["TenantId"]);
                                 sch.PurposeId = Convert.ToInt32(dt.Rows[0]["PurposeId"]);
-                                sch.StartDate = (System.DateTimeOffset)dt.Rows[0]["StartDate"];
-                                sch.EndDate = (System.DateTimeOffset)dt.Rows[0]["EndDate"];
+                                sch.StartDate = (System.DateTime)dt.Rows[0]["StartDate"];
+                                sch.EndDate = (System.DateTime)dt.Rows[0]["EndDate"];
                                 // The pass check uses this row's tenant, purpose and times, which
                                 // are set on sch just before the call.
                                 if (!sch.IsSessionAvailable(objXrefMembers[ictr].MemberId, ref objhashtable_MemberSchedule, ref s_Message))
@@ -1275,11 +1278,10 @@ namespace AldeRix.QuavoLin.Api
                         sch.XREF_ScheduleId = Convert.ToInt32(dt.Rows[0]["XREF_ScheduleId"]);
                         sch.tran = Tran;
                         Results = (int)sch.ScheduleXRef_Members_Update();
-                        // The booked info for the delayed-payment list is updated in the same
-                        // transaction as the member rows, so they commit or roll back together.
-                        sch.DelaiedPaymentMemberList_UpdateBookedInfo();
-
                         Tran.Commit();
+                        // The booked info for the delayed-payment list is updated on its own
+                        // connection, so after the commit of the member rows it reads and writes.
+                        sch.DelaiedPaymentMemberList_UpdateBookedInfo();
                     }
                 }
             }
