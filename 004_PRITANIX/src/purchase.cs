@@ -197,7 +197,9 @@ namespace PRITANIX
                 {
                     if (tran != null)
                     {
-                        if (tran.Connection != null)
+                        // A contract sale's transaction is ended by CreateMembershipBill_Contract;
+                        // one it leaves open is rolled back by Dispose in finally.
+                        if (tran.Connection != null && ObjBill.ClsContractData == null)
                         {
                             // Commit and Rollback are called only while the connection is still
                             // open. A closed connection leaves the transaction untouched.
@@ -221,7 +223,7 @@ namespace PRITANIX
                 {
                     if (tran != null)
                     {
-                        if (tran.Connection != null)
+                        if (tran.Connection != null && ObjBill.ClsContractData == null)
                         {
                             if (tran.Connection.State != ConnectionState.Closed)
                                 tran.Rollback();
@@ -237,7 +239,7 @@ namespace PRITANIX
             {
                 if (tran != null)
                 {
-                    if (tran.Connection != null)
+                    if (tran.Connection != null && ObjBill.ClsContractData == null)
                     {
                         if (tran.Connection.State != ConnectionState.Closed)
                             tran.Rollback();

@@ -124,15 +124,16 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS gym_billing_insert$$
--- One bill (bill_col1 date text, bill_col2 amount, bill_col3 extra charges with tax, bill_col11/12 numbers); returns its id.
+-- One bill (Bill_CreatedDate as yyyy-MM-dd HH:mm:ss or, from a POS bill, dd-MMM-yyyy HH:mm; bill_col1 date text, bill_col2 amount,
+-- bill_col3 extra charges with tax, bill_col11/12 numbers); returns its id.
 CREATE PROCEDURE gym_billing_insert(IN Bill_TenantId INT, IN Bill_BillMemberName VARCHAR(200), IN Bill_MemberCommonID INT, IN Bill_Notes VARCHAR(1000),
-  IN Bill_Status VARCHAR(20), IN Bill_GroupId VARCHAR(50), IN Bill_CreatedBy INT, IN Bill_CreatedDate DATETIME, IN bill_col1 VARCHAR(20),
+  IN Bill_Status VARCHAR(20), IN Bill_GroupId VARCHAR(50), IN Bill_CreatedBy INT, IN Bill_CreatedDate VARCHAR(30), IN bill_col1 VARCHAR(20),
   IN bill_col2 DECIMAL(18,2), IN bill_col3 DECIMAL(18,2), IN bill_col11 VARCHAR(50), IN bill_col12 VARCHAR(50), IN bill_col20 VARCHAR(50), IN BillOwner VARCHAR(100))
 BEGIN
   INSERT INTO gym_billing (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy, Bill_CreatedDate,
     Bill_Date, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No, Bill_GeneratedNo, Bill_ExternalNo, BillOwner)
-  VALUES (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy, Bill_CreatedDate,
-    bill_col1, IFNULL(bill_col2, 0), IFNULL(bill_col3, 0), IFNULL(bill_col2, 0) + IFNULL(bill_col3, 0), bill_col11, bill_col12, bill_col20, BillOwner);
+  VALUES (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy,
+    CASE WHEN Bill_CreatedDate LIKE '__-___-%' THEN STR_TO_DATE(Bill_CreatedDate, '%d-%b-%Y %H:%i') ELSE Bill_CreatedDate END, bill_col1, IFNULL(bill_col2, 0), IFNULL(bill_col3, 0), IFNULL(bill_col2, 0) + IFNULL(bill_col3, 0), bill_col11, bill_col12, bill_col20, BillOwner);
   SELECT LAST_INSERT_ID();
 END$$
 
