@@ -648,19 +648,21 @@ END$$
 
 DROP PROCEDURE IF EXISTS Proc_MemberContract_Insert_New$$
 -- The member's new contract of a contract master (active; CreatedDate as dd-MMM-yyyy HH:mm:ss) with the
--- master's instalment settings.
+-- master's price, instalment count and terms; returns it with the master's instalment settings.
 CREATE PROCEDURE Proc_MemberContract_Insert_New(IN Contractid INT, IN MemberId INT, IN ContractStartDate DATETIME, IN ContractEndDate DATETIME,
   IN CreatedBy INT, IN CreatedDate VARCHAR(30), IN Member_TokenId INT, IN NextInstallmentDate DATETIME)
 BEGIN
   DECLARE id INT;
   INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, Status, ContractStartDate, ContractEndDate, Member_TokenId, NextInstallmentDate,
-    CreatedBy, CreatedDate)
+    CreatedBy, CreatedDate, TotalOccurance, ContractPrice, AfterContractOption, RenewalMasterContractId, AdjusementType, AdjustPriceOption,
+    AdjustPriceValue, TerminateOnline, ProductType)
   SELECT Contractid, m.meco_tenantId, MemberId, 'active', ContractStartDate, ContractEndDate, Member_TokenId, NextInstallmentDate, CreatedBy,
-    STR_TO_DATE(CreatedDate, '%d-%b-%Y %H:%i:%s')
-  FROM gym_memberCommon m WHERE m.meco_Commonid = MemberId;
+    STR_TO_DATE(CreatedDate, '%d-%b-%Y %H:%i:%s'), c.Occurance, c.ContractPrice, c.AfterContractOption, c.RenewalContractId, c.AdjusementType,
+    c.AdjustPriceOption, c.AdjustPriceValue, c.TerminateOnline, c.TenantProductTypeID
+  FROM gym_memberCommon m LEFT JOIN gym_contractmaster c ON c.ContractID = Contractid WHERE m.meco_Commonid = MemberId;
   SET id = LAST_INSERT_ID();
   SELECT id AS MemberContractId, IFNULL(c.Min_Installment_No, 1) AS Min_Installment_No, IFNULL(c.PercentageOf_Days_ForInstallment, 0) AS PercentageOf_Days_ForInstallment
-  FROM (SELECT 1) x LEFT JOIN gym_contract c ON c.ContractId = Contractid;
+  FROM (SELECT 1) x LEFT JOIN gym_contractmaster c ON c.ContractID = Contractid;
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_MemberContract_Insert$$

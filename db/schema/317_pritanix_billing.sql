@@ -105,15 +105,7 @@ CREATE TABLE IF NOT EXISTS gym_recurringbillingmembers (
 -- 'declined' when the instalment's payment failed, 'success' once it is paid.
 ALTER TABLE gym_recurringbillingmembers ADD COLUMN IF NOT EXISTS PaymentStatus VARCHAR(20) NULL;
 
--- Contract masters a club sells (instalments to deposit up front, the start-day threshold for one bill)
--- and a membership's monthly price under its contract.
-CREATE TABLE IF NOT EXISTS gym_contract (
-  ContractId INT PRIMARY KEY,
-  TenantId INT NULL,
-  ContractName VARCHAR(200) NULL,
-  Min_Installment_No INT NOT NULL DEFAULT 1,
-  PercentageOf_Days_ForInstallment INT NOT NULL DEFAULT 0
-);
+-- A membership's monthly price under its contract.
 ALTER TABLE gym_memberproductinfo ADD COLUMN IF NOT EXISTS Mepi_RecurringPrice DECIMAL(18,2) NULL;
 ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS AfterContractOption VARCHAR(50) NULL;
 ALTER TABLE gym_membercontract ADD COLUMN IF NOT EXISTS RenewalContractId INT NULL;

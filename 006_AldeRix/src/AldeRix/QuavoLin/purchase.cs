@@ -404,8 +404,10 @@ namespace AldeRix.QuavoLin
                             if (trans.Connection.State != ConnectionState.Closed)
                             {
                                 // The search index is updated only after commit. A failure there
-                                // is logged and does not change the success result.
-                                trans.Commit();
+                                // is logged and does not change the success result. A contract
+                                // sale's transaction is ended by CreateMembershipBill_Contract.
+                                if (ObjBill.ClsContractData == null)
+                                    trans.Commit();
 
                                 try
                                 {
