@@ -72,18 +72,18 @@ DELIMITER ;
 DELIMITER $$
 
 DROP PROCEDURE IF EXISTS gym_memberproductinfo_insert$$
--- One membership of a bill; returns its id.
+-- One membership of a bill (mepi_column7 its purchase date, dd-MMM-yyyy); returns its id.
 CREATE PROCEDURE gym_memberproductinfo_insert(IN Mepi_tenantId INT, IN Mepi_ProductID INT, IN Mepi_packageId INT, IN Mepi_CampaignID INT,
   IN Mepi_MemberId INT, IN Mepi_GroupTypeId INT, IN Mepi_GroupPaymentID VARCHAR(50), IN Mepi_BaseCost DECIMAL(18,2), IN Mepi_DiscountAmount DECIMAL(18,2),
   IN Mepi_ActualAmount DECIMAL(18,2), IN Mepi_BalanceAmount DECIMAL(18,2), IN Mepi_Status INT, IN Mepi_ActivationDate DATETIME, IN Mepi_ExpiryDate DATETIME,
-  IN Mepi_ProdType INT, IN Mepi_NoOfSession INT, IN Mepi_ProdValidDays INT, IN Mepi_CreatedBy INT, IN Mepi_CreatedDate DATETIME)
+  IN Mepi_ProdType INT, IN Mepi_NoOfSession INT, IN Mepi_ProdValidDays INT, IN Mepi_CreatedBy INT, IN Mepi_CreatedDate DATETIME, IN mepi_column7 VARCHAR(20))
 BEGIN
   INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_MemberId, Mepi_GroupTypeId, Mepi_GroupPaymentId,
     Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType,
-    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, Mepi_CreatedDate)
+    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, Mepi_CreatedDate, Mepi_Column7)
   VALUES (Mepi_tenantId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_MemberId, Mepi_GroupTypeId, Mepi_GroupPaymentID,
     Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType,
-    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, IFNULL(Mepi_CreatedDate, NOW()));
+    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, IFNULL(Mepi_CreatedDate, NOW()), mepi_column7);
   SELECT LAST_INSERT_ID();
 END$$
 
@@ -320,8 +320,11 @@ DROP PROCEDURE IF EXISTS FunUpdateMemberStatus$$
 -- Active while one of the member's products runs today, else Inactive.
 CREATE PROCEDURE FunUpdateMemberStatus(IN MemberId INT)
 BEGIN
-  -- 'Active' while the member has a membership or product in force or a booking to come (004 and 006 call it).
-  UPDATE gym_memberCommon m SET m.meco_Status = IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid
+  -- 'Active' while the member has a membership or product in force or a booking to come (004 and 006 call it);
+  -- a member's first bill gives the enrolment date (the day of his first membership), which 006's upgrade reads.
+  UPDATE gym_memberCommon m SET m.meco_EnrollmentDate = IFNULL(m.meco_EnrollmentDate,
+      (SELECT DATE(MIN(p.Mepi_CreatedDate)) FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid)),
+    m.meco_Status = IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid
       AND p.Mepi_Status = 1 AND CURDATE() BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate))
     OR EXISTS (SELECT 1 FROM ServiceSeanceAllocation a WHERE a.MemberId = m.meco_Commonid AND a.ProductStatus = 1
       AND (a.ExpiryDate IS NULL OR a.ExpiryDate >= CURDATE()))

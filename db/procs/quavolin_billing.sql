@@ -13,10 +13,10 @@ BEGIN
   INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_MemberId, Mepi_GroupTypeId,
     Mepi_GroupPaymentId, Mepi_BaseCost, Mepi_DiscountAmount, Mepi_DiscountPercent, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status,
     Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_Comments, Mepi_CreatedBy,
-    Mepi_CreatedDate, Mepi_BilledAtCenter, Mepi_Column34)
+    Mepi_CreatedDate, Mepi_BilledAtCenter, Mepi_Column34, Mepi_Column7)
   SELECT j.tenant, j.product, j.package, j.campaign, j.member, j.grouptype, j.grouppayment, j.basecost, j.discount, j.discountpct,
     j.actual, j.balance, IFNULL(j.status, 0), j.actdate, j.expdate, j.prodtype, j.sessions, j.validdays, j.comments, j.createdby,
-    IFNULL(j.createddate, NOW()), j.billedat, j.rowkey
+    IFNULL(j.createddate, NOW()), j.billedat, j.rowkey, j.purchasedate
   FROM JSON_TABLE(p_param, '$[*]' COLUMNS (
     tenant INT PATH '$.tenantId', product INT PATH '$.ProductID', package INT PATH '$.packageId', campaign INT PATH '$.CampaignID',
     member INT PATH '$.MemberId', grouptype INT PATH '$.GroupTypeId', grouppayment VARCHAR(50) PATH '$.GroupPaymentID',
@@ -25,7 +25,7 @@ BEGIN
     actdate DATETIME PATH '$.ActivationDate', expdate DATETIME PATH '$.ExpiryDate', prodtype INT PATH '$.ProdType',
     sessions INT PATH '$.NoOfSession', validdays INT PATH '$.ProdValidDays', comments VARCHAR(1000) PATH '$.Comments',
     createdby INT PATH '$.CreatedBy', createddate DATETIME PATH '$.CreatedDate', billedat INT PATH '$.billed_at_center',
-    rowkey INT PATH '$.column34')) j;
+    rowkey INT PATH '$.column34', purchasedate VARCHAR(20) PATH '$.Column7')) j;
   SET n = ROW_COUNT();
   SET firstid = LAST_INSERT_ID();
   SELECT Mepi_MemberProductInfoId AS mepi_memberproductinfoid, Mepi_Column34 AS column34
