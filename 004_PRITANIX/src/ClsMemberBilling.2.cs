@@ -424,7 +424,7 @@ namespace PRITANIX
             MySqlParameter[] mparam = new MySqlParameter[6];
             mparam[0] = (new MySqlParameter("@Tenantid", Tenantid));
             mparam[1] = (new MySqlParameter("@AllTenantId", System.Configuration.ConfigurationManager.AppSettings["Temp_Centerids"]));
-            mparam[2] = (new MySqlParameter("@productName", System.Configuration.ConfigurationManager.AppSettings["Temp_productname_new"]));
+            mparam[2] = (new MySqlParameter("@productName_new", System.Configuration.ConfigurationManager.AppSettings["Temp_productname_new"]));
             mparam[3] = (new MySqlParameter("@PackageName", System.Configuration.ConfigurationManager.AppSettings["Temp_PackageName"]));
             mparam[4] = (new MySqlParameter("@CampaignName", System.Configuration.ConfigurationManager.AppSettings["Temp_CampaignName"]));
             mparam[5] = new MySqlParameter("@ProductName", System.Configuration.ConfigurationManager.AppSettings["Temp_ProductName"]);

@@ -154,9 +154,9 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS gym_billingpayment_insert$$
--- One payment of a bill (Bipy_col1 receipt number, Bipy_col10 date it applies from); returns its id.
+-- One payment of a bill (Bipy_col1 receipt number, or a gift voucher's two GUIDs; Bipy_col10 date it applies from); returns its id.
 CREATE PROCEDURE gym_billingpayment_insert(IN Bipy_tenantId INT, IN Bipy_BillNo INT, IN Bipy_AmountPaid DECIMAL(18,2), IN Bipy_PaymentType VARCHAR(50),
-  IN Bipy_bankName VARCHAR(100), IN Bipy_ChequeNo VARCHAR(50), IN Bipy_ChequeDate VARCHAR(30), IN Bipy_ChequeStatus VARCHAR(20), IN Bipy_col1 VARCHAR(50), IN Bipy_col10 DATETIME)
+  IN Bipy_bankName VARCHAR(100), IN Bipy_ChequeNo VARCHAR(50), IN Bipy_ChequeDate VARCHAR(30), IN Bipy_ChequeStatus VARCHAR(20), IN Bipy_col1 VARCHAR(100), IN Bipy_col10 DATETIME)
 BEGIN
   INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_bankName, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
   VALUES (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_bankName, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_col1, Bipy_col10);

@@ -71,5 +71,79 @@ namespace PRITANIX.Tests
             Assert.Equal(today.AddHours(10.5), Scalar("SELECT Bill_CreatedDate FROM gym_billing WHERE Bill_BillingID = @p0", bill));
             Assert.Equal(200m, Scalar("SELECT SUM(Bipy_AmountPaid) FROM gym_billingpayment WHERE Bipy_BillNo = @p0", bill));
         }
+
+        /// <summary>
+        /// A bill of 500 paid by a cheque of 300 dated tomorrow and a gift voucher of 200: the cheque is kept as
+        /// post-dated (SavePDCDetails) and the voucher's use is recorded (proc_gvUsage_Insert).
+        /// </summary>
+        [Fact]
+        public void PostDatedChequeAndGiftVoucher_AreRecordedWithTheBill()
+        {
+            BillingModel model = MembershipBill(tenant, 500m, 500m);
+            model.ClsPaymentData = new[] {
+                new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = "300", Bipy_PaymentType = "cheque", Bipy_ChequeNo = "123456",
+                    Bipy_ChequeDate = today.AddDays(1).ToString("dd-MMM-yyyy"), Bipy_bankName = "City bank", Bipy_ChequeStatus = "pending" },
+                new ClsPaymentData { Bipy_tenantId = tenant.ToString(), Bipy_AmountPaid = "200", Bipy_PaymentType = "gift voucher", Bipy_ChequeNo = "GV-" + tenant, Bipy_ChequeStatus = "cleared" } };
+
+            int bill = SaveBill(tenant, model);
+
+            Assert.Equal(300m, Scalar("SELECT Amount FROM gym_pdcdetails WHERE BillingId = @p0 AND ChequeNo = '123456' AND Status = 'pending'", bill));
+            Assert.Equal(200m, Scalar("SELECT UsedAmount FROM gym_gvusage WHERE BillId = @p0 AND GVID = @p1", bill, "GV-" + tenant));
+        }
+
+        /// <summary>
+        /// With the club's rule on, a product sold only with its base membership is refused while the member holds none
+        /// (plain and centralized look-ups), and allowed once the base product is bought with it.
+        /// </summary>
+        [Fact]
+        public void BaseMembershipCheck_RefusesAProductWithoutItsBase()
+        {
+            Scalar("INSERT INTO gym_Parameters (PRM_TenantID, PRM_Class, PRM_Value, prm_Status) VALUES (@p0, 'sold_when_basemembership_available', 'yes', 'Active')", tenant);
+            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type) VALUES (@p0 + 1, 'Pool add-on', 2)", tenant);
+            Scalar("INSERT INTO gym_productbasemembership (ProductId, BaseProductId) VALUES (@p0 + 1, @p0)", tenant);
+            string addon = (tenant + 1).ToString();
+
+            Assert.Equal("Member dont have base membership for products : Pool add-on", ClsMemberBilling.CheckBaseMemberShipAvailable(tenant, tenant, addon));
+            System.Web.HttpContext.Current.Session["Centralized"] = "true";
+            Assert.Contains("Pool add-on", ClsMemberBilling.CheckBaseMemberShipAvailable(tenant, tenant, addon));
+            Assert.Equal("", ClsMemberBilling.CheckBaseMemberShipAvailable(tenant, tenant, tenant + "," + addon));
+        }
+
+        /// <summary>
+        /// A membership of the same type over the dates asked is reported as overlapping (CheckDuplicate_ForProduct);
+        /// dates after it are not.
+        /// </summary>
+        [Fact]
+        public void DuplicateProductCheck_ReportsAnOverlappingMembership()
+        {
+            SaveBill(tenant, 500m, 500m);
+            string from = today.AddDays(10).ToString("dd-MMM-yyyy"), to = today.AddMonths(6).ToString("dd-MMM-yyyy");
+
+            Assert.Contains("Gold monthly", ClsMemberBilling.CheckOverLappingProducts(tenant.ToString(), tenant.ToString(), "1", from, to));
+            Assert.Equal("", ClsMemberBilling.CheckOverLappingProducts(tenant.ToString(), tenant.ToString(), "1", today.AddMonths(4).ToString("dd-MMM-yyyy"), to));
+        }
+
+        /// <summary>
+        /// The club's campaign and package of the free membership (named by the settings Temp_CampaignName, Temp_PackageName)
+        /// are found by GetFreePackage_campaignId; a bill's agreement is kept (FunUpdateBillingAgreement).
+        /// </summary>
+        [Fact]
+        public void FreeMembershipCampaign_IsFoundByName()
+        {
+            Scalar("INSERT INTO gym_campaign (Camp_CampaignId, Camp_TenantId, Camp_Name) VALUES (@p0, @p0, 'Bring a friend')", tenant);
+            Scalar("INSERT INTO gym_package (pack_packageid, pack_name, pack_tenantid) VALUES (@p0, 'Free month', @p0)", tenant);
+            string package = "", campaign = "", product = "", free = "", items = "";
+
+            new ClsMemberBilling { Tenantid = tenant }.GetFreePackage_campaignId(ref package, ref campaign, ref product, ref free, ref items);
+
+            Assert.Equal(tenant.ToString(), campaign);
+            Assert.Equal(tenant.ToString(), package);
+            using (MySql.Data.MySqlClient.MySqlTransaction tran = NORROFEN.DataProvider.GetTransaction())
+            {
+                Common.FunUpdateBillingAgreement(tran, tenant, tenant, tenant, tenant, 2, 7);
+                tran.Commit();
+            }
+            Assert.Equal(2, Scalar("SELECT Agreement FROM gym_billingagreement WHERE BillingId = @p0", tenant));
+        }
     }
 }

@@ -647,7 +647,7 @@ namespace AldeRix.QuavoLin
             MySqlParameter[] param = new MySqlParameter[6];
             param[0] = new MySqlParameter("@Tenantid", Tenantid);
             param[1] = new MySqlParameter("@AllTenantId", ConfigurationManager.AppSettings["Temp_Centerids"]);
-            param[2] = new MySqlParameter("@productName", ConfigurationManager.AppSettings["Temp_productname_new"]);
+            param[2] = new MySqlParameter("@productName_new", ConfigurationManager.AppSettings["Temp_productname_new"]);
             param[3] = new MySqlParameter("@PackageName", ConfigurationManager.AppSettings["Temp_PackageName"]);
             param[4] = new MySqlParameter("@CampaignName", ConfigurationManager.AppSettings["Temp_CampaignName"]);
             param[5] = new MySqlParameter("@ProductName", ConfigurationManager.AppSettings["Temp_ProductName"]);
