@@ -55,3 +55,8 @@ ALTER TABLE gym_billingagreement ADD COLUMN IF NOT EXISTS CreatedDate DATETIME N
 
 -- A gift voucher payment's receipt number is the code's two GUIDs joined by "--".
 ALTER TABLE gym_billingpayment MODIFY COLUMN Bipy_ReceiptNo VARCHAR(100) NULL;
+
+-- A bill's extra charge kept on the contract's later bills (a fixed amount or a percentage).
+ALTER TABLE gym_billingadditionalpayment ADD COLUMN IF NOT EXISTS IsRecurring TINYINT(1) NOT NULL DEFAULT 0;
+ALTER TABLE gym_billingadditionalpayment ADD COLUMN IF NOT EXISTS RecurringAmount DECIMAL(18,2) NULL;
+ALTER TABLE gym_billingadditionalpayment ADD COLUMN IF NOT EXISTS RecurringPercentage DECIMAL(18,2) NULL;

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using AldeRix.CylaRio;
 using Xunit;
 using static PRITANIX.Tests.BillingTestDb;
@@ -144,6 +145,46 @@ namespace PRITANIX.Tests
                 tran.Commit();
             }
             Assert.Equal(2, Scalar("SELECT Agreement FROM gym_billingagreement WHERE BillingId = @p0", tenant));
+        }
+
+        /// <summary>
+        /// Recurring contract updates: the club's contract list (Contract_GetAll), a bill's extra charge made recurring
+        /// (UpdateAdditionalPayment), an instalment of the run cancelled (RecurringBillingMembers_Cancel) and a free month
+        /// given on the contract (saveadvancepaymentforcontract): its membership runs over the month, the next instalment follows it.
+        /// </summary>
+        [Fact]
+        public void RecurringContractUpdates_ListMarkCancelAndGiveAFreeMonth()
+        {
+            DateTime to = today.AddMonths(1).AddDays(-1);
+            Scalar("INSERT INTO gym_contractmaster (ContractID, Tenantid, ContractName, Status, Billing_Cycle) VALUES (@p0, @p0, 'Monthly', 1, 5)", tenant);
+            Assert.Equal(tenant, ((DataRow)Assert.Single(new ClsMemberBilling { Tenantid = tenant, BillingcycleDays = 5 }.Contract_GetAll().Rows))["ContractID"]);
+            Scalar("INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, Status, NextInstallmentDate) VALUES (@p0, @p0, @p0, 'active', @p1)", tenant, today);
+            int mc = Convert.ToInt32(Scalar("SELECT MemberContractid FROM gym_membercontract WHERE MemberId = @p0", tenant));
+            int bill = SaveBill(tenant, 500m, 500m);
+            Scalar("UPDATE gym_memberproductinfo SET Mepi_Status = 0 WHERE Mepi_MemberId = @p0", tenant);
+            Scalar("INSERT INTO gym_billingadditionalpayment (adpy_tenantid, adpy_fkBillId, adpy_Name, adpy_Amount) VALUES (@p0, @p1, 'Locker', 100)", tenant, bill);
+            int charge = Convert.ToInt32(Scalar("SELECT Adpy_Id FROM gym_billingadditionalpayment WHERE adpy_fkBillId = @p0", bill));
+            Scalar("INSERT INTO gym_recurringbillingmembers (TenantId, MemberContractId, MemberId, BillCreated) VALUES (@p0, @p1, @p0, 0)", tenant, mc);
+            DataTable run = new DataTable();
+            run.Columns.Add("rbm_Id");
+            run.Rows.Add(Scalar("SELECT rbm_Id FROM gym_recurringbillingmembers WHERE MemberContractId = @p0", mc));
+
+            using (MySql.Data.MySqlClient.MySqlTransaction tran = NORROFEN.DataProvider.GetTransaction())
+            {
+                ClsMemberBilling billing = new ClsMemberBilling { tran = tran, Tenantid = tenant, Memberid = tenant, Userid = 7, CurrentDateTime = DateTime.Now,
+                    MemberContractId = mc, AdvanceFreeFrom = today, AdvanceFreeTo = to, Ins_BillingId = bill, AddAdditionalpaymentamt = true,
+                    EntAdditionalPayments = new[] { new ClsAdditionalPaymentData { adpy_Name = "Locker", IsRecurring = true, RecurringAmount = 100 } },
+                    objectpaymenttype = "{\"Bipy_PaymentType\":\"cash\"}" };
+                Assert.True(billing.UpdateAdditionalPayment(new[] { charge }));
+                Assert.True(billing.RecurringBillingMembers_Cancel(run));
+                Assert.Equal(bill, billing.saveadvancepaymentforcontract(bill, 0, 0, DateTime.Now, 7, "2", 0));
+                tran.Commit();
+            }
+
+            Assert.Equal(100m, Scalar("SELECT RecurringAmount FROM gym_billingadditionalpayment WHERE Adpy_Id = @p0 AND IsRecurring = 1", charge));
+            Assert.Equal("cancelled", Scalar("SELECT PaymentStatus FROM gym_recurringbillingmembers WHERE MemberContractId = @p0", mc));
+            Assert.Equal(to, Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberId = @p0 AND Mepi_Status = 1", tenant));
+            Assert.Equal(to.AddDays(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", mc));
         }
     }
 }
