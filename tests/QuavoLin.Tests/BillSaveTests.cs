@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using AldeRix.CylaRio;
 using AldeRix.QuavoLin;
+using AldeRix.VelneVik;
 using CylaRio;
 using Xunit;
 
@@ -102,6 +103,63 @@ namespace QuavoLin.Tests
                 Payment = new UC_Payment { amount = 300, paymenttype = "cash" } }.Upgrade();
 
             Assert.Equal(300m, Sql("SELECT Bill_Amount FROM gym_billing WHERE Bill_BillingID = @p0", res.billno));
+        }
+
+        /// <summary>
+        /// An offer of two bills (the purchase page's call in its transaction): the first makes the offer's group and answers
+        /// its id (proc_FamilyOrCorpMembership_Insert), the second bill is linked to it (proc_UpdateGroupMembership_Details).
+        /// </summary>
+        [Fact]
+        public void OfferBills_AreKeptInOneGroup()
+        {
+            BillingresPonse first = null;
+            for (int i = 0; i < 2; i++)
+            {
+                BillingModel model = Bill(today);
+                model.offerbilltype = 1; model.offerbillcount = 2; model.offercurrentbillcount = i;
+                model.ClsBillingData.offerid = "9"; model.ClsBillingData.offername = "Family of two";
+                model.ClsBillingData.groupMembershipID = i == 0 ? 0 : Convert.ToInt32(first.GroupMembershipID);
+                model.ClsMembershipData[0].Mepi_ProductID = model.ClsMembershipData[0].Productid = (i == 0 ? tenant : tenant * 10).ToString();
+                using (MySql.Data.MySqlClient.MySqlTransaction tran = DataProvider.GetTransaction())
+                {
+                    string result = AldeRix.QuavoLin.purchase.SaveBill(model, tran);
+                    if (i == 0) first = Newtonsoft.Json.JsonConvert.DeserializeObject<BillingresPonse>(result);
+                    tran.Commit();
+                }
+            }
+
+            Assert.Equal("Family of two", Sql("SELECT GroupName FROM gym_groupmembership WHERE GroupMembershipID = @p0", first.GroupMembershipID));
+            Assert.Equal(2L, Sql("SELECT COUNT(*) FROM gym_groupmembershipdetails WHERE GroupMembershipID = @p0 AND MemberID = @t", first.GroupMembershipID));
+            Assert.Equal(first.billno, Convert.ToString(Sql("SELECT BillNo FROM gym_groupmembershipdetails WHERE GroupMembershipID = @p0 AND IsMaster = 1", first.GroupMembershipID)));
+        }
+
+        /// <summary>
+        /// A bill with a key fob at a club that issues them (savekeyfobs: the member's card issued), a loyalty card linked and two
+        /// loyalty transactions redeemed against its receipt (LoyaltyProgram), then its membership cancelled (UpdateMemberProductStatus).
+        /// </summary>
+        [Fact]
+        public void KeyFobLoyaltyAndStatus_OfABill()
+        {
+            Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('keyfobstock', 'Yes', 'Active', @t)");
+            BillingModel model = Bill(today);
+            model.ClsBillingData.ac_CardNo = "4712";
+            Newtonsoft.Json.Linq.JObject bill = Newtonsoft.Json.Linq.JObject.Parse(AldeRix.QuavoLin.purchase.SaveBill(model));
+            Assert.Equal((short)1, Sql("SELECT meco_accesscardissued FROM gym_memberCommon WHERE meco_Commonid = @t"));
+            Sql("INSERT INTO gym_loyaltytransaction (MemberID, Points) VALUES (@t, 10), (@t, 20)");
+            string ids = Convert.ToString(Sql("SELECT GROUP_CONCAT(LoyaltyTransactionID) FROM gym_loyaltytransaction WHERE MemberID = @t"));
+
+            using (MySql.Data.MySqlClient.MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                Assert.Equal(1, AldeRix.QuavoLin.LoyaltyProgram.FunLinkLoyaltyCard(tran, new LoyaltyProgramInfo { LoyaltyProgramCode = 3, LoyaltyProgramCardNo = "LC-1", TenantID = tenant,
+                    MemberID = tenant, MobileNo = "9876543210", Status = 1, CreatedBy = 7, CreatedDate = DateTime.Now }));
+                Assert.Equal(2, AldeRix.QuavoLin.LoyaltyProgram.FunUpdateRedemtionDetails(tran, ids, (string)bill["receiptid"]));
+                tran.Commit();
+            }
+            Assert.Equal(1, ClsMemberBilling.UpdateMemberProductStatus((int)bill["billno"], tenant, "cancelled at the desk", 7, DateTime.Now, "Billing", "Cancelled", 2, today.ToString("dd-MMM-yyyy")));
+
+            Assert.Equal("LC-1", Sql("SELECT LoyaltyProgramCardNo FROM gym_loyaltycard WHERE MemberID = @t"));
+            Assert.Equal(2L, Sql("SELECT COUNT(*) FROM gym_loyaltytransaction WHERE MemberID = @t AND IsRedeemed = 1 AND ReceiptID = @p0", (string)bill["receiptid"]));
+            Assert.Equal(2, Sql("SELECT m.Mepi_Status FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", (string)bill["billno"]));
         }
     }
 }
