@@ -85,4 +85,19 @@ BEGIN
   SELECT n;
 END$$
 
+DROP PROCEDURE IF EXISTS GetMemberDetails_WithHostUserid$$
+-- The memberships (ids comma separated) with their member and the member's session owner (host user) to tell.
+CREATE PROCEDURE GetMemberDetails_WithHostUserid(IN MemberProductInfoIds VARCHAR(4000))
+BEGIN
+  SELECT m.meco_Commonid AS MemberId, CONCAT(IFNULL(m.meco_FirstName, ''), ' ', IFNULL(m.meco_LastName, '')) AS MemberName,
+    IFNULL(t.prty_name, pr.prod_name) AS ProductTypeName, p.Mepi_ActivationDate AS ActivationDate, p.Mepi_ExpiryDate AS ExpiryDate,
+    p.Mepi_ActualAmount AS ProductAmount, u.user_MobileNo AS UserMobileNo, u.CompanyId, p.Mepi_tenantId AS TenantId,
+    m.meco_HostuserID AS HostUserId, u.user_FirstName AS UserFirstname, u.user_lastName AS UserLastName
+  FROM gym_memberproductinfo p JOIN gym_memberCommon m ON m.meco_Commonid = p.Mepi_MemberId
+  JOIN Users u ON u.UserId = m.meco_HostuserID
+  LEFT JOIN gym_product pr ON pr.prod_Id = p.Mepi_ProductID
+  LEFT JOIN gym_producttype t ON t.prty_Id = p.Mepi_ProdType
+  WHERE FIND_IN_SET(p.Mepi_MemberProductInfoId, REPLACE(MemberProductInfoIds, ' ', ''));
+END$$
+
 DELIMITER ;

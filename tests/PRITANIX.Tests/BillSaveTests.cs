@@ -186,5 +186,30 @@ namespace PRITANIX.Tests
             Assert.Equal(to, Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberId = @p0 AND Mepi_Status = 1", tenant));
             Assert.Equal(to.AddDays(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", mc));
         }
+
+        /// <summary>
+        /// At a club that tells session owners of their members' purchases (SendSmsToSessionOwner), a membership bill sends
+        /// its owner an SMS through the club's gateway (getSessionOwnerDetails over GetMemberDetails_WithHostUserid).
+        /// </summary>
+        [Fact]
+        public void MembershipBill_TellsTheSessionOwnerBySms()
+        {
+            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
+                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+            Scalar("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('SendSmsToSessionOwner', 'yes', 'Active', @p0)", tenant);
+            Scalar("INSERT INTO Users (UserId, UserName, CompanyId, user_FirstName, user_lastName, user_MobileNo) VALUES (@p0, 'ravi', 1, 'Ravi', 'K', '9123456780')", tenant);
+            Scalar("UPDATE gym_memberCommon SET meco_HostuserID = @p0 WHERE meco_Commonid = @p0", tenant);
+            Scalar("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@p0, 'SmsCountry', 'gymuser', 'secret', '127.0.0.1:23200', 'GYM', '/send.aspx?')", tenant);
+            using (SmsGateway.Gateway gateway = new SmsGateway.Gateway(23200))
+            {
+                gateway.Start();
+
+                SaveBill(tenant, 500m, 500m);
+
+                SmsGateway.GatewayRequest sms = Assert.Single(gateway.Requests);
+                Assert.Equal("9123456780", sms.Query["mobilenumber"]);
+                Assert.StartsWith("Asha Rao has purchased ", sms.Query["message"]);
+            }
+        }
     }
 }
