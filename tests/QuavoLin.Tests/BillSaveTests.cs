@@ -161,5 +161,28 @@ namespace QuavoLin.Tests
             Assert.Equal(2L, Sql("SELECT COUNT(*) FROM gym_loyaltytransaction WHERE MemberID = @t AND IsRedeemed = 1 AND ReceiptID = @p0", (string)bill["receiptid"]));
             Assert.Equal(2, Sql("SELECT m.Mepi_Status FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0", (string)bill["billno"]));
         }
+
+        /// <summary>
+        /// A package of Silver upgraded to the Gold package (UpgradeMembership.Upgrade, package to package) while the member also
+        /// holds a Silver membership of his own to day 5: Gold starts on day 6 (proc_Get_Activation_Expiry_Dates_OverlappingProduct).
+        /// </summary>
+        [Fact]
+        public void PackageUpgrade_StartsAfterTheMembersOverlappingMembership()
+        {
+            Sql("INSERT INTO gym_package (pack_packageid, pack_name, pack_tenantid, pack_Total) VALUES (@t, 'Silver pack', @t, 500), (@t * 10, 'Gold pack', @t, 800)");
+            Sql("INSERT INTO gym_packageproduct (pack_packageid, prod_Id, Price) VALUES (@t, @t, 500), (@t * 10, @t * 10, 800)");
+            Sql("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_BaseCost, Mepi_ActualAmount, Mepi_Status, " +
+                "Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_ProdValidDays, Mepi_CreatedDate) VALUES " +
+                "(@t, @t, @t, 0, 500, 500, 1, @p0, @p1, @t, 30, @p0), (@t, @t, @t, @t, 500, 500, 1, @p2, @p3, @t, 30, @p2)",
+                today.AddDays(-20), today.AddDays(5), today.AddDays(-10), today.AddDays(19));
+            int mepi = Convert.ToInt32(Sql("SELECT MAX(Mepi_MemberProductInfoId) FROM gym_memberproductinfo WHERE Mepi_MemberId = @t"));
+            Sql("UPDATE gym_memberCommon SET meco_EnrollmentDate = @p0 WHERE meco_Commonid = @t", today.AddDays(-20));
+
+            BillingresPonse res = new UpgradeMembership { MemberID = tenant, TenantID = tenant, Bill_ForTenantID = tenant, Bill_AtTenantID = tenant, Companyid = 1, Userid = 7,
+                PackageId_To = tenant * 10, Mepi_packageid = tenant, UpgradeType = Upgrade_Type.STANDARD, UpgradeDate = today, MemberproductIndoId_From = new List<int> { mepi },
+                Payment = new UC_Payment { amount = 300, paymenttype = "cash" } }.Upgrade();
+
+            Assert.Equal(today.AddDays(6), Sql("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", res.Insmembershipids[0]));
+        }
     }
 }
