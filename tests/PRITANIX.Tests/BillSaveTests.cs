@@ -211,5 +211,32 @@ namespace PRITANIX.Tests
                 Assert.StartsWith("Asha Rao has purchased ", sms.Query["message"]);
             }
         }
+
+        /// <summary>
+        /// A new 30-day membership of type 1 from today (OverLappingChecker.SetActivationExpiryDate_Membership): the member's own
+        /// later one of that type (days 10-39) is moved to start the day after it; with an appointment on day 12 it is refused.
+        /// </summary>
+        [Fact]
+        public void OverlapCheck_MovesTheMembersLaterMembershipAfterTheNewOne()
+        {
+            Scalar("INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType) " +
+                "VALUES (@p0, @p0, @p0, 0, @p1, @p2, 1)", tenant, today.AddDays(10), today.AddDays(39));
+            int later = Convert.ToInt32(Scalar("SELECT MAX(Mepi_MemberProductInfoId) FROM gym_memberproductinfo WHERE Mepi_MemberId = @p0", tenant));
+            DataTable added = new DataTable();
+            foreach (string c in new[] { "guid", "id", "memberproductinfoid", "mepi_productid", "mepi_prodtype", "validdays", "Mepi_ActivationDate", "mepi_expirydate" })
+                added.Columns.Add(c);
+            added.Rows.Add("g1", 1, 0, tenant, 1, 30, today.ToString("yyyy-MM-dd"), today.AddDays(29).ToString("yyyy-MM-dd"));
+            string msg = "";
+
+            DataSet ds = new OverLappingChecker().SetActivationExpiryDate_Membership(added, tenant, "", ref msg);
+
+            Assert.Equal("", msg);
+            DataRow moved = (DataRow)Assert.Single(ds.Tables[1].Rows);
+            Assert.Equal(later, Convert.ToInt32(moved["mepi_memberproductinfoid"]));
+            Assert.Equal(today.AddDays(30), moved["mepi_activationdate"]);
+            Scalar("INSERT INTO ScheduleXref_Members (Xref_ScheduleId, TenantId, MemberId, MemberProductInfoId, StartDate, StatusId) VALUES (@p0, @p0, @p0, @p1, @p2, 1)", tenant, later, today.AddDays(12));
+            new OverLappingChecker().SetActivationExpiryDate_Membership(added, tenant, "", ref msg);
+            Assert.StartsWith("One of the overlapping product has appointment", msg);
+        }
     }
 }
