@@ -73,11 +73,15 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS proc_getAdvanceandfreeperiodforcontract$$
--- The member contract's next instalment date, from which an advance or free period starts.
+-- The member contract's next instalment date with the periods already billed (paid in advance or free) from it on,
+-- by the day each starts.
 CREATE PROCEDURE proc_getAdvanceandfreeperiodforcontract(IN membercontractid INT, IN memberid INT, IN tenantid INT)
 BEGIN
-  SELECT c.NextInstallmentDate AS nextinstallmentDate, c.NextInstallmentDate AS FromDate
-  FROM gym_membercontract c WHERE c.MemberContractid = membercontractid AND c.MemberId = memberid;
+  SELECT c.NextInstallmentDate AS nextinstallmentDate, p.Mepi_ActivationDate AS FromDate
+  FROM gym_membercontract c JOIN gym_billing b ON b.Bill_ContractID = c.MemberContractid
+  JOIN gym_billinglink l ON l.Libi_BillingId = b.Bill_BillingID JOIN gym_memberproductinfo p ON p.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId
+  WHERE c.MemberContractid = membercontractid AND c.MemberId = memberid AND p.Mepi_ActivationDate >= c.NextInstallmentDate
+  ORDER BY p.Mepi_ActivationDate;
 END$$
 
 DELIMITER ;

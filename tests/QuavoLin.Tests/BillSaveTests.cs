@@ -184,5 +184,22 @@ namespace QuavoLin.Tests
 
             Assert.Equal(today.AddDays(6), Sql("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", res.Insmembershipids[0]));
         }
+
+        /// <summary>
+        /// A contract whose instalment due today was already billed in advance for a month (getnextinstallmentdateforcontract_old
+        /// over proc_getAdvanceandfreeperiodforcontract): the next instalment falls a month on.
+        /// </summary>
+        [Fact]
+        public void AdvancePeriod_PutsTheNextInstalmentAMonthOn()
+        {
+            Sql("INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, Status, NextInstallmentDate) VALUES (@t, @t, @t, 'active', @p0)", today);
+            int mc = Convert.ToInt32(Sql("SELECT MemberContractid FROM gym_membercontract WHERE MemberId = @t"));
+            Assert.Contains("\"success\":\"true\"", AldeRix.QuavoLin.purchase.SaveBill(Bill(today)));
+            Sql("UPDATE gym_billing SET Bill_ContractID = @p0 WHERE Bill_MemberCommonID = @t", mc);
+
+            DateTime next = new ClsMemberBilling { MemberContractId = mc, Memberid = tenant, Tenantid = tenant }.getnextinstallmentdateforcontract_old(today, today.AddMonths(1).AddDays(-1));
+
+            Assert.Equal(today.AddDays(1).AddMonths(1).AddDays(-1), next);
+        }
     }
 }
