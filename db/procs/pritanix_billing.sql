@@ -72,18 +72,18 @@ DELIMITER ;
 DELIMITER $$
 
 DROP PROCEDURE IF EXISTS gym_memberproductinfo_insert$$
--- One membership of a bill; returns its id.
+-- One membership of a bill (mepi_column7 its purchase date, dd-MMM-yyyy); returns its id.
 CREATE PROCEDURE gym_memberproductinfo_insert(IN Mepi_tenantId INT, IN Mepi_ProductID INT, IN Mepi_packageId INT, IN Mepi_CampaignID INT,
   IN Mepi_MemberId INT, IN Mepi_GroupTypeId INT, IN Mepi_GroupPaymentID VARCHAR(50), IN Mepi_BaseCost DECIMAL(18,2), IN Mepi_DiscountAmount DECIMAL(18,2),
   IN Mepi_ActualAmount DECIMAL(18,2), IN Mepi_BalanceAmount DECIMAL(18,2), IN Mepi_Status INT, IN Mepi_ActivationDate DATETIME, IN Mepi_ExpiryDate DATETIME,
-  IN Mepi_ProdType INT, IN Mepi_NoOfSession INT, IN Mepi_ProdValidDays INT, IN Mepi_CreatedBy INT, IN Mepi_CreatedDate DATETIME)
+  IN Mepi_ProdType INT, IN Mepi_NoOfSession INT, IN Mepi_ProdValidDays INT, IN Mepi_CreatedBy INT, IN Mepi_CreatedDate DATETIME, IN mepi_column7 VARCHAR(20))
 BEGIN
   INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_MemberId, Mepi_GroupTypeId, Mepi_GroupPaymentId,
     Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType,
-    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, Mepi_CreatedDate)
+    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, Mepi_CreatedDate, Mepi_Column7)
   VALUES (Mepi_tenantId, Mepi_ProductID, Mepi_packageId, Mepi_CampaignID, Mepi_MemberId, Mepi_GroupTypeId, Mepi_GroupPaymentID,
     Mepi_BaseCost, Mepi_DiscountAmount, Mepi_ActualAmount, Mepi_BalanceAmount, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType,
-    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, IFNULL(Mepi_CreatedDate, NOW()));
+    Mepi_NoOfSession, Mepi_ProdValidDays, Mepi_CreatedBy, IFNULL(Mepi_CreatedDate, NOW()), mepi_column7);
   SELECT LAST_INSERT_ID();
 END$$
 
@@ -124,15 +124,16 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS gym_billing_insert$$
--- One bill (bill_col1 date text, bill_col2 amount, bill_col3 extra charges with tax, bill_col11/12 numbers); returns its id.
+-- One bill (Bill_CreatedDate as yyyy-MM-dd HH:mm:ss or, from a POS bill, dd-MMM-yyyy HH:mm; bill_col1 date text, bill_col2 amount,
+-- bill_col3 extra charges with tax, bill_col11/12 numbers); returns its id.
 CREATE PROCEDURE gym_billing_insert(IN Bill_TenantId INT, IN Bill_BillMemberName VARCHAR(200), IN Bill_MemberCommonID INT, IN Bill_Notes VARCHAR(1000),
-  IN Bill_Status VARCHAR(20), IN Bill_GroupId VARCHAR(50), IN Bill_CreatedBy INT, IN Bill_CreatedDate DATETIME, IN bill_col1 VARCHAR(20),
+  IN Bill_Status VARCHAR(20), IN Bill_GroupId VARCHAR(50), IN Bill_CreatedBy INT, IN Bill_CreatedDate VARCHAR(30), IN bill_col1 VARCHAR(20),
   IN bill_col2 DECIMAL(18,2), IN bill_col3 DECIMAL(18,2), IN bill_col11 VARCHAR(50), IN bill_col12 VARCHAR(50), IN bill_col20 VARCHAR(50), IN BillOwner VARCHAR(100))
 BEGIN
   INSERT INTO gym_billing (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy, Bill_CreatedDate,
     Bill_Date, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No, Bill_GeneratedNo, Bill_ExternalNo, BillOwner)
-  VALUES (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy, Bill_CreatedDate,
-    bill_col1, IFNULL(bill_col2, 0), IFNULL(bill_col3, 0), IFNULL(bill_col2, 0) + IFNULL(bill_col3, 0), bill_col11, bill_col12, bill_col20, BillOwner);
+  VALUES (Bill_TenantId, Bill_BillMemberName, Bill_MemberCommonID, Bill_Notes, Bill_Status, Bill_GroupId, Bill_CreatedBy,
+    CASE WHEN Bill_CreatedDate LIKE '__-___-%' THEN STR_TO_DATE(Bill_CreatedDate, '%d-%b-%Y %H:%i') ELSE Bill_CreatedDate END, bill_col1, IFNULL(bill_col2, 0), IFNULL(bill_col3, 0), IFNULL(bill_col2, 0) + IFNULL(bill_col3, 0), bill_col11, bill_col12, bill_col20, BillOwner);
   SELECT LAST_INSERT_ID();
 END$$
 
@@ -153,9 +154,9 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS gym_billingpayment_insert$$
--- One payment of a bill (Bipy_col1 receipt number, Bipy_col10 date it applies from); returns its id.
+-- One payment of a bill (Bipy_col1 receipt number, or a gift voucher's two GUIDs; Bipy_col10 date it applies from); returns its id.
 CREATE PROCEDURE gym_billingpayment_insert(IN Bipy_tenantId INT, IN Bipy_BillNo INT, IN Bipy_AmountPaid DECIMAL(18,2), IN Bipy_PaymentType VARCHAR(50),
-  IN Bipy_bankName VARCHAR(100), IN Bipy_ChequeNo VARCHAR(50), IN Bipy_ChequeDate VARCHAR(30), IN Bipy_ChequeStatus VARCHAR(20), IN Bipy_col1 VARCHAR(50), IN Bipy_col10 DATETIME)
+  IN Bipy_bankName VARCHAR(100), IN Bipy_ChequeNo VARCHAR(50), IN Bipy_ChequeDate VARCHAR(30), IN Bipy_ChequeStatus VARCHAR(20), IN Bipy_col1 VARCHAR(100), IN Bipy_col10 DATETIME)
 BEGIN
   INSERT INTO gym_billingpayment (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_bankName, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_ReceiptNo, Bipy_AppliedDate)
   VALUES (Bipy_tenantId, Bipy_BillNo, Bipy_AmountPaid, Bipy_PaymentType, Bipy_bankName, Bipy_ChequeNo, Bipy_ChequeDate, Bipy_ChequeStatus, Bipy_col1, Bipy_col10);
@@ -319,8 +320,11 @@ DROP PROCEDURE IF EXISTS FunUpdateMemberStatus$$
 -- Active while one of the member's products runs today, else Inactive.
 CREATE PROCEDURE FunUpdateMemberStatus(IN MemberId INT)
 BEGIN
-  -- 'Active' while the member has a membership or product in force or a booking to come (004 and 006 call it).
-  UPDATE gym_memberCommon m SET m.meco_Status = IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid
+  -- 'Active' while the member has a membership or product in force or a booking to come (004 and 006 call it);
+  -- a member's first bill gives the enrolment date (the day of his first membership), which 006's upgrade reads.
+  UPDATE gym_memberCommon m SET m.meco_EnrollmentDate = IFNULL(m.meco_EnrollmentDate,
+      (SELECT DATE(MIN(p.Mepi_CreatedDate)) FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid)),
+    m.meco_Status = IF(EXISTS (SELECT 1 FROM gym_memberproductinfo p WHERE p.Mepi_MemberId = m.meco_Commonid
       AND p.Mepi_Status = 1 AND CURDATE() BETWEEN DATE(p.Mepi_ActivationDate) AND DATE(p.Mepi_ExpiryDate))
     OR EXISTS (SELECT 1 FROM ServiceSeanceAllocation a WHERE a.MemberId = m.meco_Commonid AND a.ProductStatus = 1
       AND (a.ExpiryDate IS NULL OR a.ExpiryDate >= CURDATE()))
