@@ -317,7 +317,7 @@ BEGIN
     (SELECT SUM(s.TotalUsed) FROM ServiceSeanceAllocation s WHERE s.MemberProductInfoId = m.Mepi_MemberProductInfoId) AS sessionused,
     IFNULL(m.Mepi_BaseCost, 0) AS Mepi_BaseCost, m.Mepi_NoOfSession AS mepi_noofsession, p.prod_name,
     p.prod_upgradelockingdays AS Prod_UpgradeLockingDays, m.Mepi_ProdValidDays AS mepi_prodvaliddays, m.Mepi_GroupPaymentId AS mepi_guid,
-    k.pack_name, t.prty_name, IFNULL(m.Mepi_CreatedDate, m.Mepi_ActivationDate) AS mepi_column7,
+    k.pack_name, t.prty_name, IFNULL(STR_TO_DATE(m.Mepi_Column7, '%d-%b-%Y'), IFNULL(m.Mepi_CreatedDate, m.Mepi_ActivationDate)) AS mepi_column7,
     IFNULL((SELECT MAX(l.Libi_BillingId) FROM gym_billinglink l WHERE l.Libi_memberProductInfoId = m.Mepi_MemberProductInfoId), 0) AS Bill_billingid
   FROM gym_memberproductinfo m
   LEFT JOIN gym_product p ON p.prod_Id = m.Mepi_ProductID
