@@ -31,8 +31,8 @@ BEGIN
 END$$
 
 DROP PROCEDURE IF EXISTS Proc_updateFullRecurringpayment$$
--- A contract's period paid in advance (bill, receipt and payment already saved): the bill belongs to the contract, its
--- memberships run over the period and the next instalment moves; returns the bill id.
+-- A contract's period paid in advance (bill, receipt and payment already saved): the payment is the one given, the bill belongs
+-- to the contract, its memberships run over the period and the next instalment moves; returns the bill id.
 CREATE PROCEDURE Proc_updateFullRecurringpayment(IN Memberid INT, IN Tenantid INT, IN billid INT, IN receiptid INT, IN paymentid INT,
   IN createddate DATETIME, IN createdby INT, IN Bipy_PaymentType VARCHAR(50), IN Bipy_amount DECIMAL(18,2), IN Bipy_bankName VARCHAR(100),
   IN Bipy_branchName VARCHAR(100), IN Bipy_CreditCardType VARCHAR(50), IN Bipy_CreditCardNo VARCHAR(500), IN Bipy_AuthenticNo VARCHAR(100),
@@ -40,6 +40,9 @@ CREATE PROCEDURE Proc_updateFullRecurringpayment(IN Memberid INT, IN Tenantid IN
   IN Bipy_ChequeStatus VARCHAR(20), IN Bipy_ChequeDate VARCHAR(30), IN Bipy_BillComments VARCHAR(1000), IN membercontracitd INT,
   IN FromDate DATETIME, IN ToDate DATETIME, IN nextinstallmentdate DATETIME, IN BillAtId INT)
 BEGIN
+  UPDATE gym_billingpayment p SET p.Bipy_PaymentType = Bipy_PaymentType, p.Bipy_AmountPaid = Bipy_amount, p.Bipy_bankName = Bipy_bankName,
+    p.Bipy_ChequeNo = Bipy_ChequeNo, p.Bipy_ChequeDate = Bipy_ChequeDate, p.Bipy_ChequeStatus = IFNULL(Bipy_ChequeStatus, p.Bipy_ChequeStatus)
+  WHERE p.Bipy_PaymentId = paymentid;
   CALL Proc_updateFullRecurringpayment_multiplepayment(Memberid, Tenantid, billid, receiptid, createddate, createdby, membercontracitd,
     FromDate, ToDate, nextinstallmentdate, BillAtId, Bipy_BillComments, 1);
   SELECT billid;

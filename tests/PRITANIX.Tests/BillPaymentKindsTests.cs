@@ -75,5 +75,24 @@ namespace PRITANIX.Tests
             using (run.tran = DataProvider.GetTransaction())
                 Assert.Equal("Your prepaid balance is low.", Assert.Throws<Exception>(() => run.CreateRecurringBillWithMultiplePaymentMode()).Message);
         }
+
+        /// <summary>
+        /// The instalment paid in advance by a cheque of 500 in the run (CreateRecurringBill, isadvancepaymentforcontract; saveadvancepaymentforcontract
+        /// over Proc_updateFullRecurringpayment): the bill's payment is the cheque, the membership runs over the month, the next instalment follows it.
+        /// </summary>
+        [Fact]
+        public void AdvanceByCheque_BillsThePeriodWithTheCheque()
+        {
+            ClsMemberBilling run = AdvanceRun(new ClsPaymentData());
+            run.isadvancepaymentforcontract = true;
+            run.objectpaymenttype = "{\"Bipy_PaymentType\":\"cheque\",\"Bipy_AmountPaid\":\"500\",\"Bipy_ChequeNo\":\"445566\",\"Bipy_bankName\":\"City bank\",\"Bipy_ChequeStatus\":\"Pending\",\"Bipy_Createdby\":\"7\"}";
+
+            run.CreateRecurringBill();
+
+            object bill = Scalar("SELECT Bill_BillingID FROM gym_billing WHERE Bill_ContractID = @p0", contract);
+            Assert.Equal("cheque/500.00/445566", Scalar("SELECT CONCAT(Bipy_PaymentType, '/', Bipy_AmountPaid, '/', Bipy_ChequeNo) FROM gym_billingpayment WHERE Bipy_BillNo = @p0", bill));
+            Assert.Equal(today.AddMonths(1).AddDays(-1), Scalar("SELECT m.Mepi_ExpiryDate FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0 AND m.Mepi_Status = 1", bill));
+            Assert.Equal(today.AddMonths(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", contract));
+        }
     }
 }
