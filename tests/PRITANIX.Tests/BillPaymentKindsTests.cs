@@ -94,5 +94,32 @@ namespace PRITANIX.Tests
             Assert.Equal(today.AddMonths(1).AddDays(-1), Scalar("SELECT m.Mepi_ExpiryDate FROM gym_billinglink l JOIN gym_memberproductinfo m ON m.Mepi_MemberProductInfoId = l.Libi_memberProductInfoId WHERE l.Libi_BillingId = @p0 AND m.Mepi_Status = 1", bill));
             Assert.Equal(today.AddMonths(1), Scalar("SELECT NextInstallmentDate FROM gym_membercontract WHERE MemberContractid = @p0", contract));
         }
+
+        /// <summary>
+        /// A campaign's free membership given with a bill (FreeMembership, at the offer center 32999999 that the tests' App.config names in
+        /// Temp_Centerids): the bill records the campaign, package, member and product it gives (Proc_Billing_LiveBalance_Free, then
+        /// Proc_UpdateBilling_forDalmetra); a cancelled bill gives nothing.
+        /// </summary>
+        [Fact]
+        public void FreeMembership_IsRecordedOnTheBill_UnlessItIsCancelled()
+        {
+            const int center = 32999999;
+            foreach (string status in new[] { "Billed", "Cancelled" })
+                Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Status, Bill_CreatedDate, Bill_Amount) VALUES (@p0, @p1, @p2, @p3, 900)", center, tenant, status, today);
+            object bill = Scalar("SELECT MIN(Bill_BillingID) FROM gym_billing WHERE Bill_MemberCommonID = @p0", tenant);
+            object cancelled = Scalar("SELECT MAX(Bill_BillingID) FROM gym_billing WHERE Bill_MemberCommonID = @p0", tenant);
+
+            using (MySql.Data.MySqlClient.MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                ClsMemberBilling billing = new ClsMemberBilling { tran = tran, Tenantid = center, Free_Memberid = tenant.ToString(), BlnCreateDynamic_FreeBill = true,
+                    Free_CampaignId = 5, Free_PackageId = 6, Free_Productid = "12" };
+                billing.FreeMembership(bill.ToString());
+                billing.FreeMembership(cancelled.ToString());
+                tran.Commit();
+            }
+
+            Assert.Equal("5/6/" + tenant + "/12", Scalar("SELECT CONCAT(Bill_FromCampaignId, '/', Bill_FromPackageId, '/', Bill_FreeToMemberId, '/', Bill_FreeToProductId) FROM gym_billing WHERE Bill_BillingID = @p0", bill));
+            Assert.Null(Scalar("SELECT Bill_FromCampaignId FROM gym_billing WHERE Bill_BillingID = @p0", cancelled) as int?);
+        }
     }
 }
