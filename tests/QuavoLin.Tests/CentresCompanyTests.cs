@@ -5,6 +5,7 @@ using System.Linq;
 using AldeRix.QuavoLin;
 using AldeRix.QuavoLin.Helper;
 using Xunit;
+using static QuavoLin.Tests.TestDb;
 
 namespace QuavoLin.Tests
 {
@@ -41,8 +42,6 @@ namespace QuavoLin.Tests
         }
 
         static void Sql(string sql) { TestDb.Scalar(sql, null, "@t", tenant); }
-
-        static string[] Col(DataTable dt, string col) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[col])).ToArray(); }
 
         [Fact]
         public void QuickSearch_FindsTheUsersMembersByNameOrMobile_SortedAndPaged()

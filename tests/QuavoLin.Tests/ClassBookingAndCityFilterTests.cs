@@ -53,26 +53,7 @@ namespace QuavoLin.Tests
                 tenantadmin = new TenantAdmin { adminid = admin, adminlogon = "ann", tenantid = tenant, tenantname = "Alpha Club", tenanttimezone = "UTC", companyid = tenant } };
         }
 
-        long CreateClass(DateTime start)
-        {
-            ScheduleBLL b = new ScheduleBLL();
-            b.TenantId = tenant; b.TenantName = "Alpha Club"; b.CompanyId = tenant; b.LoggedInUser = admin; b.LoggedInUserName = "ann";
-            b.isapirequest = true; b.UserLanguage = "en-US"; b.TrackMode = "web";
-            b.ScheduleId = -1; b.HostUserId = admin; b.PurposeId = purpose; b.PurposeName = "Yoga";
-            b.StartDate = start; b.EndDate = start.AddMinutes(45); b.IsSchedule = true; b.IsAllDay = false; b.IsMember = true;
-            b.CreatedBy = admin; b.CreatedDate = DateTime.Now; b.RecordType = "Class"; b.MAXCapacity = 5; b.MAXWaitList = 0; b.ClassStatus = "";
-            b.vGuid = Guid.NewGuid().ToString(); b.CommisionCalculationMode = "fixed";
-            using (b.tran = DataProvider.GetTransaction())
-            {
-                long xref = b.Schedule_Insert();
-                b.ScheduleUsers = new[] { new ScheduleXRef_Users { Xref_ScheduleId = xref, ScheduleId = b.ScheduleId, UserId = admin, StatusId = 1,
-                    PurposeId = purpose, PurposeName = "Yoga", TenantId = tenant, TenantName = "Alpha Club", StartDate = b.StartDate, EndDate = b.EndDate,
-                    UpdatedBy = admin, UpdatedDate = DateTime.Now, vGuid = b.vGuid, MAXCapacity = 5, MAXWaitList = 0, RecordType = "Class", ClassStatus = "" } };
-                b.ScheduleXRef_Users_Insert();
-                b.tran.Commit();
-                return xref;
-            }
-        }
+        long CreateClass(DateTime start) { return TestDb.CreateClass(tenant, admin, purpose, start, 5); }
 
         string Booked(long xref) { return Convert.ToString(Sql("SELECT GROUP_CONCAT(CONCAT(MemberId, ':', StatusId) ORDER BY MemberId) FROM ScheduleXref_Members WHERE Xref_ScheduleId = " + xref)); }
 

@@ -9,6 +9,7 @@ using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using QuavoLin;
 using Xunit;
+using static QuavoLin.Tests.TestDb;
 using Users = AldeRix.QuavoLin.Users;
 
 namespace QuavoLin.Tests
@@ -67,13 +68,6 @@ namespace QuavoLin.Tests
         static object Scalar(string sql) { return TestDb.Scalar(sql, null, "@t", tenant); }
 
         static void Sql(string sql) { Scalar(sql); }
-
-        static MySqlParameter[] P(params object[] nameValue)
-        {
-            var p = new MySqlParameter[nameValue.Length / 2];
-            for (int i = 0; i < p.Length; i++) p[i] = new MySqlParameter((string)nameValue[2 * i], nameValue[2 * i + 1]);
-            return p;
-        }
 
         [Fact]
         public void CheckIn_ListsTheRunningMembershipsAndRecordsTheCheckIn()

@@ -7,6 +7,7 @@ using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using Xunit;
+using static QuavoLin.Tests.TestDb;
 using ApiCatalog = QuavoLin.BLL_API.Catalog;
 
 namespace QuavoLin.Tests
@@ -47,15 +48,6 @@ namespace QuavoLin.Tests
         }
 
         static object Sql(string sql) { return TestDb.Scalar(sql, null, "@t", tenant); }
-
-        static MySqlParameter[] P(params object[] nameValue)
-        {
-            var p = new MySqlParameter[nameValue.Length / 2];
-            for (int i = 0; i < p.Length; i++) p[i] = new MySqlParameter((string)nameValue[2 * i], nameValue[2 * i + 1]);
-            return p;
-        }
-
-        static string[] Col(DataTable dt, string col) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[col])).ToArray(); }
 
         [Fact]
         public void OfflinePull_TenantPackagesCampaigns_TheUsersClubAddresses_AndTheTillsKey()

@@ -8,6 +8,7 @@ using AldeRix.QuavoLin;
 using AldeRix.VelneVik;
 using MySql.Data.MySqlClient;
 using Xunit;
+using static QuavoLin.Tests.TestDb;
 using Common = AldeRix.QuavoLin.Common;
 using Users = AldeRix.QuavoLin.Users;
 
@@ -49,15 +50,6 @@ namespace QuavoLin.Tests
         }
 
         static object Sql(string sql) { return TestDb.Scalar(sql, null, "@t", tenant); }
-
-        static MySqlParameter[] P(params object[] nameValue)
-        {
-            var p = new MySqlParameter[nameValue.Length / 2];
-            for (int i = 0; i < p.Length; i++) p[i] = new MySqlParameter((string)nameValue[2 * i], nameValue[2 * i + 1]);
-            return p;
-        }
-
-        static string[] Col(DataTable dt, string col) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[col])).ToArray(); }
 
         [Fact]
         public void ForgotPassword_PostKey_AndMasterLog()
