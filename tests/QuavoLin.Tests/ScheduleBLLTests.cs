@@ -201,7 +201,8 @@ namespace QuavoLin.Tests
         [Fact]
         public void StatusUpdate_MarksTodaysAppointmentAttended()
         {
-            long xref = Create("Appointment", DateTime.UtcNow.AddMinutes(-30), 60, member);
+            // Half an hour ago, or today's start when that is yesterday (a backdated appointment is refused).
+            long xref = Create("Appointment", new DateTime(Math.Max(DateTime.UtcNow.AddMinutes(-30).Ticks, DateTime.UtcNow.Date.Ticks)), 60, member);
 
             string msg = "";
             long rows = SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.ATTENDED, ref msg);
