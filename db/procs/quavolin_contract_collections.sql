@@ -5,16 +5,17 @@
 
 -- ---------------------------------------------------------------- recurring collections
 
--- Stores one RCC (card) record of a returned file with the bank's answer.
+-- Stores one RCC (card) record of a returned file with the bank's answer (ExpirationDate as getfilterData's text, MM/dd/yyyy HH:mm:ss).
 DROP PROCEDURE IF EXISTS InsertRccRecordsField;
 DELIMITER $$
 CREATE PROCEDURE InsertRccRecordsField(IN TenantID INT, IN CustomerID VARCHAR(50), IN BillID VARCHAR(50), IN ResponseCode VARCHAR(20),
-  IN ResponseReason VARCHAR(500), IN CreditCardNo VARCHAR(500), IN ExpirationDate DATETIME, IN Uniquetokenset VARCHAR(20),
+  IN ResponseReason VARCHAR(500), IN CreditCardNo VARCHAR(500), IN ExpirationDate VARCHAR(30), IN Uniquetokenset VARCHAR(20),
   IN CreatedBy INT, IN CreatedDate DATETIME)
 BEGIN
   INSERT INTO gym_bankfileresponse (FileType, TenantID, CustomerID, BillID, ResponseCode, ResponseReason, CreditCardNo, ExpirationDate,
     Uniquetokenset, CreatedBy, CreatedDate)
-  VALUES ('RCC', TenantID, CustomerID, BillID, ResponseCode, ResponseReason, CreditCardNo, ExpirationDate, Uniquetokenset, CreatedBy, CreatedDate);
+  VALUES ('RCC', TenantID, CustomerID, BillID, ResponseCode, ResponseReason, CreditCardNo,
+    CASE WHEN ExpirationDate LIKE '%/%' THEN STR_TO_DATE(ExpirationDate, '%m/%d/%Y %H:%i:%s') ELSE ExpirationDate END, Uniquetokenset, CreatedBy, CreatedDate);
 END$$
 DELIMITER ;
 

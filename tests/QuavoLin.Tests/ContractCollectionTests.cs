@@ -113,6 +113,18 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void RccAnswerFile_RowsFromGetfilterData_AreStored()
+        {
+            DataTable file = new DataTable();
+            foreach (string c in new[] { "CustomerID", "ResponseCode", "CreditCardNo", "ExpirationDate" }) file.Columns.Add(c);
+            file.Rows.Add("101_7", "AP", "4111111111111111", "2812");
+            foreach (DataRow r in ContractManagementBLL.getfilterData(file).Rows)
+                Assert.Equal(1, ContractManagementBLL.InsertRccRecordsFieldBLL(TestDb.P("@TenantID", tenant, "@CustomerID", r["CustomerID"], "@BillID", r["BillID"],
+                    "@ResponseCode", r["ResponseCode"], "@CreditCardNo", r["CreditCardNo"], "@ExpirationDate", r["ExpirationDate"], "@CreatedDate", DateTime.Now)));
+            Assert.Equal(new DateTime(2028, 12, 31), Sql("SELECT ExpirationDate FROM gym_bankfileresponse WHERE TenantID = @t AND BillID = '7'"));
+        }
+
+        [Fact]
         public void RccRecords_AndTheFinalDownload_AreStored()
         {
             Assert.Equal(1, ContractManagementBLL.InsertRccRecordsFieldBLL(new[] {
