@@ -84,6 +84,6 @@ DELIMITER $$
 CREATE PROCEDURE Malderix_Login(IN username VARCHAR(100), IN companyid INT, IN password VARCHAR(200))
 BEGIN
   SELECT u.UserId, u.UserName, u.CompanyId FROM Users u
-  WHERE u.User_Logon = username AND u.CompanyId = companyid AND u.user_password = password AND u.user_status = 1;
+  WHERE u.User_Logon = username AND u.CompanyId = companyid AND u.user_password = BINARY password AND u.user_status = 1;
 END$$
 DELIMITER ;

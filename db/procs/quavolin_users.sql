@@ -106,7 +106,7 @@ DELIMITER $$
 CREATE PROCEDURE UserPassword_Update(IN Password VARCHAR(200), IN UserId INT, IN Date DATETIME, IN OldPassword VARCHAR(200))
 BEGIN
   UPDATE Users u SET u.user_password = Password, u.user_PasswordUpdatedDate = Date
-  WHERE u.UserId = UserId AND u.user_password = OldPassword;
+  WHERE u.UserId = UserId AND u.user_password = BINARY OldPassword;
 END$$
 DELIMITER ;
 

@@ -138,6 +138,15 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void MobileLoginAndPasswordChange_RefuseThePasswordInAnotherCase()
+        {
+            Assert.False(Malderix.MLoginBLL(TestDb.P("@username", "ann", "@companyid", tenant, "@password", "PW1")));
+            Users u = new Users();
+            u.user_userId = active; u.user_password = "new"; u.user_oldpassword = "PW1"; u.user_PasswordUpdatedDate = DateTimeOffset.Now;
+            Assert.Equal(0, u.UserPassword_Update());
+        }
+
+        [Fact]
         public void UserReads_GiveTheUserByIdCompanyAndFilters()
         {
             Users u = new Users { utal_tenantId = tenant };
