@@ -150,6 +150,9 @@ BEGIN
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
    WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
      AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
+     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
+     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
+     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
@@ -172,6 +175,9 @@ BEGIN
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
    WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
      AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
+     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
+     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
+     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
@@ -197,6 +203,9 @@ BEGIN
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
    WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
      AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
+     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
+     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
+     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
      AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
      AND (p_followupdate_to IS NULL OR f.fol_Date < DATE(p_followupdate_to) + INTERVAL 1 DAY)

@@ -65,6 +65,20 @@ namespace QuavoLin.Tests
             Assert.Equal("Carl Clerk:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
         }
 
+        /// <summary>Filtered by status "Closed", each statistic counts only the closed follow-ups (Rita's; Carl's is open).</summary>
+        [Fact]
+        public void Statistics_ApplyTheStatusFilter()
+        {
+            Followup(tenant, rep, -4, -3);
+            Followup(tenant + 3, clerk, -4, -3);
+            Sql("UPDATE gym_followup SET fol_Status = 'Closed' WHERE fol_TenantId = @t AND fol_CreatedBy = @t + 1");
+            FollowUpBLL bll = new FollowUpBLL { tenantid = tenant.ToString(), followupstatus = "Closed" };
+
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsMissed(), "Missed"));
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsDone(), "Done"));
+        }
+
         [Fact]
         public void AccessRightAndTemplatePreview()
         {
