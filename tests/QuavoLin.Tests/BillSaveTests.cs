@@ -163,6 +163,31 @@ namespace QuavoLin.Tests
         }
 
         /// <summary>
+        /// At a club that tells session owners of their members' purchases (SendSmsToSessionOwner), the bill saved by the
+        /// one-argument SaveBill sends the member's owner an SMS through the club's gateway (getSessionOwnerDetails).
+        /// </summary>
+        [Fact]
+        public void MembershipBill_TellsTheSessionOwnerBySms()
+        {
+            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
+                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+            Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('SendSmsToSessionOwner', 'yes', 'Active', @t)");
+            Sql("INSERT INTO Users (UserId, UserName, CompanyId, user_FirstName, user_lastName, user_MobileNo) VALUES (@t, 'ravi', 1, 'Ravi', 'K', '9123456780')");
+            Sql("UPDATE gym_memberCommon SET meco_HostuserID = @t WHERE meco_Commonid = @t");
+            Sql("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'SmsCountry', 'gymuser', 'secret', '127.0.0.1:23850', 'GYM', '/send.aspx?')");
+            using (SmsGateway.Gateway gateway = new SmsGateway.Gateway(23850))
+            {
+                gateway.Start();
+
+                Assert.Contains("\"success\":\"true\"", AldeRix.QuavoLin.purchase.SaveBill(Bill(today)));
+
+                SmsGateway.GatewayRequest sms = Assert.Single(gateway.Requests);
+                Assert.Equal("9123456780", sms.Query["mobilenumber"]);
+                Assert.StartsWith("Asha Rao has purchased Membership", sms.Query["message"]);
+            }
+        }
+
+        /// <summary>
         /// A package of Silver upgraded to the Gold package (UpgradeMembership.Upgrade, package to package) while the member also
         /// holds a Silver membership of his own to day 5: Gold starts on day 6 (proc_Get_Activation_Expiry_Dates_OverlappingProduct).
         /// </summary>

@@ -452,7 +452,7 @@ namespace AldeRix.QuavoLin
 
                         sw = Stopwatch.StartNew();
 
-                        ClsMemberBilling objSO = new ClsMemberBilling();
+                        ClsMemberBilling objSO = new ClsMemberBilling() { IsSendSmsToSessionOwner = objMemBilling.IsSendSmsToSessionOwner };
                         objSO.getSessionOwnerDetails(insMPIids, objMemBilling.Tenantid, Convert.ToString(objMemBilling.Userid));
 
                         sw.Stop();
@@ -1063,7 +1063,7 @@ namespace AldeRix.QuavoLin
                                     {
                                         string[] insMPIids = objMemBilling.Ins_MemberProductInfoids.Select(o => o.ToString()).ToArray();
 
-                                        ClsMemberBilling objSO = new ClsMemberBilling();
+                                        ClsMemberBilling objSO = new ClsMemberBilling() { IsSendSmsToSessionOwner = objMemBilling.IsSendSmsToSessionOwner };
                                         objSO.getSessionOwnerDetails(insMPIids, objMemBilling.Tenantid, Convert.ToString(objMemBilling.Userid));
                                     }
 
