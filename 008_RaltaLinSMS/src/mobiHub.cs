@@ -17,6 +17,7 @@ namespace RaltaLin.SMS
         private string _result = ""; //response String from the provider
         private bool _isbulksms = false;
         private bool _isSent = false;
+        private string _parameterOrder = "";
         public mobiHub() { }
         #endregion
         #region IBSMessaging Members
@@ -163,11 +164,11 @@ namespace RaltaLin.SMS
         {
             get
             {
-                throw new System.NotImplementedException();
+                return _parameterOrder;
             }
             set
             {
-                throw new System.NotImplementedException();
+                _parameterOrder = value;
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Linq;
+using System.Net;
 using SmsGateway;
 using Xunit;
 
@@ -37,6 +39,29 @@ namespace QuavoLin.Tests
                 Assert.Equal("9000000001,9000000002", gateway.Requests[0].Query["mobilenumber"]);
                 Assert.Equal(2L, TestDb.Scalar("SELECT COUNT(*) FROM smslogs WHERE tenanatid = @t AND msgStatus LIKE 'OK%' AND smsTemplateId = '0'", null, "@t", tenant));
                 Assert.Equal("9000000003", TestDb.Scalar("SELECT mobileno FROM smslogs WHERE tenanatid = @t ORDER BY srno DESC LIMIT 1", null, "@t", tenant));
+            }
+        }
+
+        [Fact]
+        public void SendSMS_ReachesAVectramindProvider()
+        {
+            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
+                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+            int tenant = 40000000 + new Random().Next(1000000);
+            TestDb.Scalar("INSERT INTO tenant (tent_tenantId, tent_Timezone) VALUES (@t, 'UTC')", null, "@t", tenant);
+            TestDb.Scalar("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'Vectramind', 'gymuser', 'secret', '127.0.0.1:24001', 'GYM', '/api/send?')", null, "@t", tenant);
+            DataTable members = new DataTable();
+            members.Columns.Add("Mobileno");
+            members.Rows.Add("9000000001");
+            using (Gateway gateway = new Gateway(24000) { HttpsPort = 24001 })
+            {
+                gateway.Start();
+                ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == gateway.Certificate.GetCertHashString();
+                try { new QuavoLin.OTP.SMSMEMBERWrapper { MemberList = "1", MemberData = members, _Message = "Gym closed", Tenantid = tenant.ToString(), UserId = "7", TemplateID = "" }.SendSMS(); }
+                finally { ServicePointManager.ServerCertificateValidationCallback = null; }
+
+                Assert.Equal("127.0.0.1:24001 9000000001", gateway.Requests.Select(r => r.Host + " " + r.Query["mobile"]).SingleOrDefault());
+                Assert.Equal("OK 1", TestDb.Scalar("SELECT msgStatus FROM smslogs WHERE tenanatid = @t", null, "@t", tenant));
             }
         }
     }
