@@ -73,7 +73,13 @@ namespace SmsGateway
                 try { context = _listener.GetContext(); }
                 catch (Exception) { return; }
                 try { Answer(context); }
-                catch (Exception ex) { Console.Error.WriteLine(ex); }
+                catch (Exception ex)
+                {
+                    // A request it cannot read is answered with an error, not left waiting.
+                    Console.Error.WriteLine(ex);
+                    try { byte[] error = Encoding.UTF8.GetBytes(Json.Serialize(Error(ex.Message))); context.Response.OutputStream.Write(error, 0, error.Length); context.Response.Close(); }
+                    catch (Exception) { }
+                }
             }
         }
 
