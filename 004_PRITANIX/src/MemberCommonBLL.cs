@@ -401,9 +401,8 @@ namespace PRITANIX
         }
 
         /// <summary>
-        /// Returns null when no row matches. Otherwise it maps the first row. DBNull in the numeric
-        /// columns, such as city, state, country, pincode, clientrep_id or walletcredit_amount,
-        /// makes Convert throw, and the catch rethrows it.
+        /// Returns null when no row matches. Otherwise it maps the first row; the procedure gives 0
+        /// for the numeric columns a member has none of (city, state, country, pincode, clientrep_id).
         /// </summary>
         public Member Get_MemberById(int memberid, Nullable<int> tenantid)
         {

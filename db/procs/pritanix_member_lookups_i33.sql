@@ -149,7 +149,7 @@ END$$
 
 DROP PROCEDURE IF EXISTS demo_apiproc_getmemberbyid$$
 -- A member for the API (v2 member model): home club, address with its city, state and country names,
--- client rep, wallet and the club and time of his last granted entry.
+-- client rep, wallet and the club and time of his last granted entry; 0 for the codes, pincode and rep he has none of.
 CREATE PROCEDURE demo_apiproc_getmemberbyid(IN meco_commonid INT, IN meco_tenantid INT)
 BEGIN
   SELECT m.meco_Commonid, m.meco_tenantId AS meco_tenantid, m.meco_tenantId AS meco_homeclubtenantid, h.tent_Name AS meco_homeclub,
@@ -157,9 +157,9 @@ BEGIN
     m.meco_SecondMobileNo, m.meco_EmailAddress AS meco_Emailaddress, m.meco_Status, m.meco_EnrollmentDate, h.tent_Timezone AS tent_timezone,
     m.meco_Balance AS Balance, CONCAT(m.meco_Commonid, m.meco_ImageExtension) AS meco_photo, m.meco_addrFlatno, m.meco_addrResi_building,
     m.meco_addrlandMark, m.meco_addrRoad, m.meco_addressline1, m.meco_addressline2, m.meco_addressline3, m.meco_addrLocatoin AS meco_addrlocatoin,
-    m.meco_addrCity AS meco_addrcity, ci.Cima_CityName AS meco_city, m.meco_addrState AS meco_addrstate, st.Stma_StateName AS meco_state,
-    m.meco_addrCountry AS meco_addrcountry, co.Coma_Name AS meco_country, m.meco_addrPinCode AS meco_addrpincode,
-    m.meco_HostuserID AS clientrep_id, u.user_FirstName AS clientrep_firstname, u.user_lastName AS clientrep_lastname, m.meco_nationalIn AS meco_NationalIn,
+    IFNULL(m.meco_addrCity, 0) AS meco_addrcity, ci.Cima_CityName AS meco_city, IFNULL(m.meco_addrState, 0) AS meco_addrstate, st.Stma_StateName AS meco_state,
+    IFNULL(m.meco_addrCountry, 0) AS meco_addrcountry, co.Coma_Name AS meco_country, IFNULL(m.meco_addrPinCode, 0) AS meco_addrpincode,
+    IFNULL(m.meco_HostuserID, 0) AS clientrep_id, u.user_FirstName AS clientrep_firstname, u.user_lastName AS clientrep_lastname, m.meco_nationalIn AS meco_NationalIn,
     h.tent_Currency AS walletcredit_currency, m.meco_PrepaidBalance AS walletcredit_amount,
     (SELECT a.tent_Name FROM Ac_MemberTimeStamp t JOIN tenant a ON a.tent_tenantId = t.TimeStampTenantid
      WHERE t.MemberID = m.meco_Commonid AND t.AccessStatus = 1 ORDER BY t.`TimeStamp` DESC LIMIT 1) AS lastattendedat,

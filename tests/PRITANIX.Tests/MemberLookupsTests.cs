@@ -127,6 +127,20 @@ namespace PRITANIX.Tests
             Assert.Null(new MemberCommonBLL().Get_MemberById(tenant, tenant + 9));
         }
 
+        /// <summary>A member without an address or client rep (tenant 39000000-39299999) answers 0 for their codes and pincode.</summary>
+        [Fact]
+        public void MemberById_WithoutAddressOrClientRep()
+        {
+            int tenant;
+            lock (rnd) tenant = rnd.Next(39000000, 39300000);
+            Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone) VALUES (@p0, 'Hill club', 'UTC'); INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName) VALUES (@p0, @p0, 'Ravi')", tenant);
+
+            Member member = new MemberCommonBLL().Get_MemberById(tenant, tenant);
+
+            Assert.Equal(new object[] { "Ravi", 0, 0, 0, 0UL, 0L }, new object[] { member.firstname, member.address.city_code, member.address.state_code,
+                member.address.country_code, member.address.pincode, member.clientrep.id });
+        }
+
         /// <summary>The serial number of a mail logged under the mail API's job id; an unknown job has 0.</summary>
         [Fact]
         public void MailSerialNumber_ByJobId()
