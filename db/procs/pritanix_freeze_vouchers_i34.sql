@@ -165,10 +165,10 @@ END$$
 -- ---------------------------------------------------------------- gift vouchers, payment modes
 
 DROP PROCEDURE IF EXISTS proc_getgiftvoucher_bygiftvoucherId$$
--- The club's gift voucher of that number and status.
+-- The club's gift voucher of that number and status; used once a bill has used it (gym_gvusage).
 CREATE PROCEDURE proc_getgiftvoucher_bygiftvoucherId(IN par_giftvoucherId VARCHAR(50), IN par_Status VARCHAR(10), IN par_Tenantid INT)
 BEGIN
-  SELECT g.gv_Number, g.gv_Used AS Used, g.gv_ExpiryDate AS GVExpiryDate, g.gv_Amount AS Amount FROM gym_giftvoucher g
+  SELECT g.gv_Number, g.gv_Used OR EXISTS (SELECT 1 FROM gym_gvusage u WHERE u.GVID = g.gv_Number AND u.TenantId = g.gv_TenantId) AS Used, g.gv_ExpiryDate AS GVExpiryDate, g.gv_Amount AS Amount FROM gym_giftvoucher g
   WHERE g.gv_Number = par_giftvoucherId AND g.gv_Status = par_Status AND g.gv_TenantId = par_Tenantid;
 END$$
 

@@ -41,11 +41,10 @@ namespace PRITANIX.Tests
             }
         }
 
-        /// <summary>A club with the member (id = tenant) and the product (id = tenant) "Gold 3 months".</summary>
-        public static int NewTenant()
+        /// <summary>A club (the tenant given, or one picked) with the member (id = tenant) and the product (id = tenant) "Gold 3 months".</summary>
+        public static int NewTenant(int tenant = 0)
         {
-            int tenant;
-            lock (rnd) tenant = rnd.Next(17100000, 17999999);
+            if (tenant == 0) lock (rnd) tenant = rnd.Next(17100000, 17999999);
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", tenant);
             foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
                 Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, @p2, 0, 1)",

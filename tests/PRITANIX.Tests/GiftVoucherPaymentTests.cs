@@ -38,6 +38,19 @@ namespace PRITANIX.Tests
             Assert.Equal("This GV is already used~@@~error", Payment.getgiftvoucher(gv, "100", m.Tenant, "UTC"));
         }
 
+        /// <summary>A voucher of 500 of which 400 paid a bill (purchase.SaveBill; tenant 39300000-39599999) is reported as used.</summary>
+        [Fact]
+        public void Voucher_UsedOnABill_ReportedUsed()
+        {
+            BillingTestDb.Session();
+            int tenant = BillingTestDb.NewTenant(new Random().Next(39300000, 39600000));
+            Membership.Scalar("INSERT INTO gym_giftvoucher (gv_Number, gv_TenantId, gv_Amount) VALUES (@p0, @p0, 500)", tenant);
+            AldeRix.CylaRio.BillingModel bill = BillingTestDb.MembershipBill(tenant, 400m, 400m, "gift voucher");
+            bill.ClsPaymentData[0].Bipy_ChequeNo = tenant.ToString();
+            BillingTestDb.SaveBill(tenant, bill);
+            Assert.Equal("This GV is already used~@@~error", Payment.getgiftvoucher(tenant.ToString(), "100", tenant, "UTC"));
+        }
+
         private static readonly Vouchagram.VoucherService Service = new Vouchagram.VoucherService(23402);
 
         /// <summary>The club's account with the outside voucher service (credit bought, 300 redeemed) and its SMTP account.</summary>
