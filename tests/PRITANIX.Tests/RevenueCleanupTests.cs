@@ -30,6 +30,19 @@ namespace PRITANIX.Tests
             tran.Commit();
         }
 
+        /// <summary>A POS bill (a locker sale of 120, tenant 39600000-39999999) refunded in full by ProcessRev: its revenue row keeps the refund.</summary>
+        [Fact]
+        public void RefundRev_ProcessRev_PosBill_RecordsTheRefund()
+        {
+            int tenant = new Random().Next(39600000, 40000000);
+            object bill = Membership.Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_AdditionalAmount) VALUES (@p0, @p0, 120); SELECT LAST_INSERT_ID()", tenant);
+            Membership.Scalar("INSERT INTO revenue_recognition_pos (AdditionalPaymentId, Month, Year, Amount, DiscountAmount, RecognizedDate, TenantId, BillNo) VALUES (1, 1, 2020, 120, 0, @p0, @p1, @p2)", DateTime.Today.AddDays(5), tenant, bill);
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            RefundRev.ProcessRev(Convert.ToInt32(bill), 120m, 7, tran);
+            tran.Commit();
+            Assert.Equal("0.00 120.00", Membership.Scalar("SELECT CONCAT(Amount, ' ', RefundAmount) FROM revenue_recognition_pos WHERE BillNo = @p0", bill));
+        }
+
         /// <summary>
         /// The freeze's revenue delete (FreezRev.DeleteRevenue, set up as ProcessRevenueForFreez sets it)
         /// from April on: March stays. Its two parameters were both named p_memberprodinfoid before.

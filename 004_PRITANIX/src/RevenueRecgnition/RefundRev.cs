@@ -118,7 +118,7 @@ namespace PRITANIX.RevenueRecgnition
             }
             else
             {
-                isPosbill = false;
+                isPosbill = true;
                 arParams = new MySqlParameter[1];
                 arParams[0] = new MySqlParameter("p_billid", billid);
                 DataTable dtt = SqlHelper.ExecuteDataset(tran, proc_get_posrevenue_details, arParams).Tables[0];
