@@ -172,6 +172,7 @@ BEGIN
      AND (p_nextfollowupdate IS NULL OR f.fol_NextDate >= p_nextfollowupdate)
      AND (p_nextfollowupdate_to IS NULL OR f.fol_NextDate <= p_nextfollowupdate_to)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
+     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
    ORDER BY f.fol_Date DESC, f.fol_Id DESC
    LIMIT v_start, v_rows;
 END$$

@@ -154,6 +154,7 @@ BEGIN
      AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
      AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
+     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
    GROUP BY f.fol_CreatedBy, u.UserName ORDER BY u.UserName;
@@ -179,6 +180,7 @@ BEGIN
      AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
      AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
+     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
      AND f.fol_NextDate < CURDATE() AND NOT EXISTS (SELECT 1 FROM gym_followup n WHERE n.fol_TenantId = f.fol_TenantId
@@ -207,6 +209,7 @@ BEGIN
      AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
      AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
+     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
      AND (p_followupdate_to IS NULL OR f.fol_Date < DATE(p_followupdate_to) + INTERVAL 1 DAY)
    GROUP BY f.fol_CreatedBy, u.UserName ORDER BY u.UserName;

@@ -79,6 +79,24 @@ namespace QuavoLin.Tests
             Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsDone(), "Done"));
         }
 
+        /// <summary>Filtered by the member's source, the statistics and the listing take only Ann's follow-up (Bob came from the website).</summary>
+        [Fact]
+        public void StatisticsAndListing_ApplyTheMemberSourceFilter()
+        {
+            Followup(tenant, rep, -4, -3);
+            Followup(tenant + 3, clerk, -4, -3);
+            Sql("UPDATE gym_memberCommon SET meco_Source = IF(meco_Commonid = @t, 'Walk-in', 'Website') WHERE meco_tenantId = @t");
+            FollowUpBLL bll = new FollowUpBLL { tenantid = tenant.ToString(), meco_Source = "Walk-in" };
+
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsMissed(), "Missed"));
+            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsDone(), "Done"));
+            string names = "";
+            using (MySqlDataReader dr = bll.Followup_GetAll())
+                while (dr.Read()) names += dr["meco_FirstName"] + ";";
+            Assert.Equal("Ann;", names);
+        }
+
         [Fact]
         public void AccessRightAndTemplatePreview()
         {
