@@ -148,13 +148,9 @@ CREATE PROCEDURE FollowupStatistics_Expected(IN p_membertype VARCHAR(50), IN p_f
 BEGIN
   SELECT f.fol_CreatedBy AS UserID, u.UserName, COUNT(*) AS Expected
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
-   WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
-     AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
-     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
-     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
-     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
-     AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
-     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
+   WHERE f.fol_TenantId = p_tenantId
+     AND Followup_Matches(f.fol_Id, p_membertype, p_followuptype, p_followupstatus, p_callresponse, p_callconvertibility, p_CommentAddedBy,
+       p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
    GROUP BY f.fol_CreatedBy, u.UserName ORDER BY u.UserName;
@@ -174,13 +170,9 @@ CREATE PROCEDURE FollowupStatistics_Missed(IN p_membertype VARCHAR(50), IN p_fol
 BEGIN
   SELECT f.fol_CreatedBy AS UserID, u.UserName, COUNT(*) AS Missed
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
-   WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
-     AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
-     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
-     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
-     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
-     AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
-     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
+   WHERE f.fol_TenantId = p_tenantId
+     AND Followup_Matches(f.fol_Id, p_membertype, p_followuptype, p_followupstatus, p_callresponse, p_callconvertibility, p_CommentAddedBy,
+       p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_expecteddate IS NULL OR f.fol_NextDate >= p_expecteddate)
      AND (p_expecteddate_to IS NULL OR f.fol_NextDate < DATE(p_expecteddate_to) + INTERVAL 1 DAY)
      AND f.fol_NextDate < CURDATE() AND NOT EXISTS (SELECT 1 FROM gym_followup n WHERE n.fol_TenantId = f.fol_TenantId
@@ -203,13 +195,9 @@ CREATE PROCEDURE FollowupStatistics_Done(IN p_membertype VARCHAR(50), IN p_follo
 BEGIN
   SELECT f.fol_CreatedBy AS UserID, u.UserName, COUNT(*) AS Done
     FROM gym_followup f LEFT JOIN Users u ON u.UserId = f.fol_CreatedBy
-   WHERE f.fol_TenantId = p_tenantId AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
-     AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
-     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
-     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
-     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
-     AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
-     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
+   WHERE f.fol_TenantId = p_tenantId
+     AND Followup_Matches(f.fol_Id, p_membertype, p_followuptype, p_followupstatus, p_callresponse, p_callconvertibility, p_CommentAddedBy,
+       p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
      AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
      AND (p_followupdate_to IS NULL OR f.fol_Date < DATE(p_followupdate_to) + INTERVAL 1 DAY)
    GROUP BY f.fol_CreatedBy, u.UserName ORDER BY u.UserName;

@@ -85,17 +85,12 @@ BEGIN
    WHERE f.fol_TenantId = p_tenantId
      AND NOT EXISTS (SELECT 1 FROM gym_followup n WHERE n.fol_TenantId = f.fol_TenantId AND n.fol_MemberId = f.fol_MemberId
                      AND (n.fol_Date > f.fol_Date OR (n.fol_Date = f.fol_Date AND n.fol_Id > f.fol_Id)))
-     AND (IFNULL(p_membertype, '') = '' OR f.fol_MemberType = p_membertype)
-     AND (IFNULL(p_followuptype, '') = '' OR f.fol_Type = p_followuptype)
-     AND (IFNULL(p_followupstatus, '') = '' OR f.fol_Status = p_followupstatus)
-     AND (IFNULL(p_callresponse, '') = '' OR f.fol_CallResponse = p_callresponse)
-     AND (IFNULL(p_callconvertibility, '') = '' OR f.fol_Convertibility = p_callconvertibility)
      AND (p_followupdate IS NULL OR f.fol_Date >= p_followupdate)
      AND (p_followupdate_to IS NULL OR f.fol_Date <= p_followupdate_to)
      AND (p_nextfollowupdate IS NULL OR f.fol_NextDate >= p_nextfollowupdate)
      AND (p_nextfollowupdate_to IS NULL OR f.fol_NextDate <= p_nextfollowupdate_to)
-     AND (IFNULL(p_CommentAddedBy, '') = '' OR f.fol_CreatedBy = p_CommentAddedBy)
-     AND Followup_Matches(f.fol_Id, p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
+     AND Followup_Matches(f.fol_Id, p_membertype, p_followuptype, p_followupstatus, p_callresponse, p_callconvertibility, p_CommentAddedBy,
+       p_enquiryDate, p_enquiryDate_To, p_meco_HostUserId, p_meco_Source, p_meco_preferred_language, p_location, p_ClientStatus, p_ServiceInterested, p_AssignedTo)
    ORDER BY f.fol_Date DESC, f.fol_Id DESC
    LIMIT v_start, v_rows;
 END$$

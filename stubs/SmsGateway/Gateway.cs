@@ -77,7 +77,7 @@ namespace SmsGateway
                 {
                     // A request it cannot read is answered with an error, not left waiting.
                     Console.Error.WriteLine(ex);
-                    try { byte[] error = Encoding.UTF8.GetBytes(Json.Serialize(Error(ex.Message))); context.Response.OutputStream.Write(error, 0, error.Length); context.Response.Close(); }
+                    try { Reply(context, Json.Serialize(Error(ex.Message)), "application/json; charset=utf-8"); }
                     catch (Exception) { }
                 }
             }
@@ -146,6 +146,11 @@ namespace SmsGateway
             Action<GatewayRequest> received = Received;
             if (received != null) received(request);
 
+            Reply(context, answer, contentType);
+        }
+
+        static void Reply(HttpListenerContext context, string answer, string contentType)
+        {
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;

@@ -21,11 +21,8 @@ namespace PRITANIX.Tests
         {
             Session();
             lock (rnd) tenant = rnd.Next(32500000, 32999999);
-            Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", tenant);
-            foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
-                Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, MAKEDATE(YEAR(CURDATE()), 1), 0, 1)", tenant, kind);
-            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_PrepaidBalance) VALUES (@p0, @p0, 'Asha', 'Rao', 1000)", tenant);
-            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type) VALUES (@p0, 'Gold monthly', 1)", tenant);
+            NewTenant(tenant, "Gold monthly");
+            Scalar("UPDATE gym_memberCommon SET meco_PrepaidBalance = 1000 WHERE meco_Commonid = @p0", tenant);
             Scalar("INSERT INTO gym_membercontract (Contractid, Tenantid, MemberId, ProductId, Status, ContractStartDate, ContractEndDate, NextInstallmentDate, NextInstallmentAmt, Member_TokenId) " +
                 "VALUES (3, @p0, @p0, @p0, 'active', @p1, @p2, @p3, 500, 991)", tenant, today.AddMonths(-1), today.AddMonths(11), today);
             contract = Convert.ToInt32(Scalar("SELECT MAX(MemberContractid) FROM gym_membercontract WHERE Tenantid = @p0", tenant));

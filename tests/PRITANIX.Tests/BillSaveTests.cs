@@ -20,11 +20,7 @@ namespace PRITANIX.Tests
         {
             Session();
             lock (rnd) tenant = rnd.Next(32000000, 32499999);
-            Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", tenant);
-            foreach (string kind in new[] { "bill", "receipt", "receiptgroup" })
-                Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, MAKEDATE(YEAR(CURDATE()), 1), 0, 1)", tenant, kind);
-            Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo) VALUES (@p0, @p0, 'Asha', 'Rao', '9876543210')", tenant);
-            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type) VALUES (@p0, 'Gold monthly', 1)", tenant);
+            NewTenant(tenant, "Gold monthly");
         }
 
         /// <summary>

@@ -41,8 +41,8 @@ namespace PRITANIX.Tests
             }
         }
 
-        /// <summary>A club (the tenant given, or one picked) with the member (id = tenant) and the product (id = tenant) "Gold 3 months".</summary>
-        public static int NewTenant(int tenant = 0)
+        /// <summary>A club (the tenant given, or one picked) with the member (id = tenant) and the product (id = tenant), "Gold 3 months" unless named.</summary>
+        public static int NewTenant(int tenant = 0, string product = "Gold 3 months")
         {
             if (tenant == 0) lock (rnd) tenant = rnd.Next(17100000, 17999999);
             Scalar("INSERT INTO tenant (tent_tenantId, tent_Name, tent_Timezone, tent_Currency) VALUES (@p0, 'Test club', 'UTC', 'INR')", tenant);
@@ -50,7 +50,7 @@ namespace PRITANIX.Tests
                 Scalar("INSERT INTO gym_billsandpaymentsformat (bpf_TenantId, bpf_HeaderInfo, FinancialYear, format, NormalFormatStartNumber) VALUES (@p0, @p1, @p2, 0, 1)",
                     tenant, kind, new DateTime(DateTime.Today.Year, 1, 1));
             Scalar("INSERT INTO gym_memberCommon (meco_Commonid, meco_tenantId, meco_FirstName, meco_LastName, meco_MobileNo) VALUES (@p0, @p0, 'Asha', 'Rao', '9876543210')", tenant);
-            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type) VALUES (@p0, 'Gold 3 months', 1)", tenant);
+            Scalar("INSERT INTO gym_product (prod_Id, prod_name, prod_type) VALUES (@p0, @p1, 1)", tenant, product);
             return tenant;
         }
 

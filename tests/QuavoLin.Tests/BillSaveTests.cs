@@ -169,8 +169,7 @@ namespace QuavoLin.Tests
         [Fact]
         public void MembershipBill_TellsTheSessionOwnerBySms()
         {
-            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
-                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+            TestDb.PlugInsInBin();
             Sql("INSERT INTO gym_Parameters (PRM_Class, PRM_Value, prm_Status, PRM_TenantID) VALUES ('SendSmsToSessionOwner', 'yes', 'Active', @t)");
             Sql("INSERT INTO Users (UserId, UserName, CompanyId, user_FirstName, user_lastName, user_MobileNo) VALUES (@t, 'ravi', 1, 'Ravi', 'K', '9123456780')");
             Sql("UPDATE gym_memberCommon SET meco_HostuserID = @t WHERE meco_Commonid = @t");

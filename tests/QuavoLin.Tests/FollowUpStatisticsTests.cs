@@ -65,18 +65,15 @@ namespace QuavoLin.Tests
             Assert.Equal("Carl Clerk:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
         }
 
-        /// <summary>Filtered by status "Closed", each statistic counts only the closed follow-ups (Rita's; Carl's is open).</summary>
+        /// <summary>Filtered by status "Closed", each statistic and the listing take only the closed follow-up (Rita's; Carl's is open).</summary>
         [Fact]
         public void Statistics_ApplyTheStatusFilter()
         {
             Followup(tenant, rep, -4, -3);
             Followup(tenant + 3, clerk, -4, -3);
             Sql("UPDATE gym_followup SET fol_Status = 'Closed' WHERE fol_TenantId = @t AND fol_CreatedBy = @t + 1");
-            FollowUpBLL bll = new FollowUpBLL { tenantid = tenant.ToString(), followupstatus = "Closed" };
 
-            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
-            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsMissed(), "Missed"));
-            Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsDone(), "Done"));
+            OnlyRitasFollowupOfAnn(new FollowUpBLL { tenantid = tenant.ToString(), followupstatus = "Closed" });
         }
 
         /// <summary>Filtered by the member's source, the statistics and the listing take only Ann's follow-up (Bob came from the website).</summary>
@@ -86,8 +83,13 @@ namespace QuavoLin.Tests
             Followup(tenant, rep, -4, -3);
             Followup(tenant + 3, clerk, -4, -3);
             Sql("UPDATE gym_memberCommon SET meco_Source = IF(meco_Commonid = @t, 'Walk-in', 'Website') WHERE meco_tenantId = @t");
-            FollowUpBLL bll = new FollowUpBLL { tenantid = tenant.ToString(), meco_Source = "Walk-in" };
 
+            OnlyRitasFollowupOfAnn(new FollowUpBLL { tenantid = tenant.ToString(), meco_Source = "Walk-in" });
+        }
+
+        /// <summary>Each statistic and the listing take only Rita's follow-up of Ann (each member's is due three days ago).</summary>
+        void OnlyRitasFollowupOfAnn(FollowUpBLL bll)
+        {
             Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsExpected(), "Expected"));
             Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsMissed(), "Missed"));
             Assert.Equal("Rita Rep:1", Rows(bll.FollowupStatisticsDone(), "Done"));

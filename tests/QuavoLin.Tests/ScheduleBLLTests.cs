@@ -20,9 +20,7 @@ namespace QuavoLin.Tests
         public ScheduleBLLTests()
         {
             lock (rnd) tenant = 600000 + rnd.Next(300000);
-            // The web host's part: its bin folder, where the SMS plug-ins are, is the domain's private path.
-            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
-                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+            TestDb.PlugInsInBin();
             trainer = tenant;
             member = tenant;
             Sql("INSERT INTO tenant (tent_tenantId, tent_Timezone, tent_TenantName) VALUES (@t, 'UTC', 'Test club')");

@@ -16,19 +16,25 @@ namespace QuavoLin.Tests
     {
         const int Port = 19261;
 
+        /// <summary>A club whose provider row names the class at the address (bulk count given or none), and the members to send to.</summary>
+        static DataTable Club(int tenant, string className, string address, string url, int? bulk, params string[] mobiles)
+        {
+            TestDb.PlugInsInBin();
+            TestDb.Scalar("INSERT INTO tenant (tent_tenantId, tent_Timezone) VALUES (@t, 'UTC')", null, "@t", tenant);
+            TestDb.Scalar("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL, bulkcount) VALUES (@t, @class, 'gymuser', 'secret', @ip, 'GYM', @url, @bulk)",
+                null, "@t", tenant, "@class", className, "@ip", address, "@url", url, "@bulk", bulk);
+            DataTable members = new DataTable();
+            members.Columns.Add("Mobileno");
+            foreach (string mobile in mobiles)
+                members.Rows.Add(mobile);
+            return members;
+        }
+
         [Fact]
         public void SendSMS_SendsInBatchesAndLogsEachSend()
         {
-            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
-                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
             int tenant = 26100000 + new Random().Next(100000);
-            TestDb.Scalar("INSERT INTO tenant (tent_tenantId, tent_Timezone) VALUES (@t, 'UTC')", null, "@t", tenant);
-            TestDb.Scalar("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL, bulkcount) VALUES (@t, 'SmsCountry', 'gymuser', 'secret', @ip, 'GYM', '/send.aspx?', 2)",
-                null, "@t", tenant, "@ip", "127.0.0.1:" + Port);
-            DataTable members = new DataTable();
-            members.Columns.Add("Mobileno");
-            foreach (string mobile in new[] { "9000000001", "9000000002", "9000000003" })
-                members.Rows.Add(mobile);
+            DataTable members = Club(tenant, "SmsCountry", "127.0.0.1:" + Port, "/send.aspx?", 2, "9000000001", "9000000002", "9000000003");
             using (Gateway gateway = new Gateway(Port))
             {
                 gateway.Start();
@@ -45,14 +51,8 @@ namespace QuavoLin.Tests
         [Fact]
         public void SendSMS_ReachesAVectramindProvider()
         {
-            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
-                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
             int tenant = 40000000 + new Random().Next(1000000);
-            TestDb.Scalar("INSERT INTO tenant (tent_tenantId, tent_Timezone) VALUES (@t, 'UTC')", null, "@t", tenant);
-            TestDb.Scalar("INSERT INTO sms_providersettings (tenantid, ClassName, username, password, providerIPAddress, senderid, AdditionalURL) VALUES (@t, 'Vectramind', 'gymuser', 'secret', '127.0.0.1:24001', 'GYM', '/api/send?')", null, "@t", tenant);
-            DataTable members = new DataTable();
-            members.Columns.Add("Mobileno");
-            members.Rows.Add("9000000001");
+            DataTable members = Club(tenant, "Vectramind", "127.0.0.1:24001", "/api/send?", null, "9000000001");
             using (Gateway gateway = new Gateway(24000) { HttpsPort = 24001 })
             {
                 gateway.Start();

@@ -38,6 +38,13 @@ namespace QuavoLin.Tests
             return p;
         }
 
+        /// <summary>The web host's part: its bin folder, where the SMS plug-ins (GripSMS.dll) are, is the domain's private path.</summary>
+        public static void PlugInsInBin()
+        {
+            if (string.IsNullOrEmpty(AppDomain.CurrentDomain.RelativeSearchPath))
+                AppDomain.CurrentDomain.AppendPrivatePath(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
+        }
+
         /// <summary>One column of a table's rows, as text.</summary>
         public static string[] Col(DataTable dt, string col) { return dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[col])).ToArray(); }
 
