@@ -159,7 +159,7 @@ namespace AccessControl_V2.Controls
                 winMainInactive.IsEnabled = false;
                 // The casts throw if that window is not a WinMaster or its frame content is not a
                 // Page.
-                productcheckinpopup ucproductcheckin = ((System.Windows.Controls.Page)((WinMaster)winMainInactive).frmContent.Content).FindName("ucproductcheckin") as productcheckinpopup;
+                productcheckinpopup ucproductcheckin = ((System.Windows.Controls.Page)((WinMaster)winMainInactive).frmContent.Content).FindName("ucproductcheckinpopup") as productcheckinpopup;
                 if (ucproductcheckin != null)
                     ucproductcheckin.PopUpMessage.IsOpen = true;
             }
