@@ -71,6 +71,11 @@ namespace AccessControl_V2.Controls
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             membershipactivepopup.IsOpen = false;
+            if (winMain != null)
+                winMain.IsEnabled = true;
+            if (winMainInactive != null)
+                winMainInactive.IsEnabled = true;
+            OnUserControlCloseButtonClick();
         }
         public event EventHandler UserControlCloseButtonClicked;
         /// <summary>
