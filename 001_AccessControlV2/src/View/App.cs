@@ -237,9 +237,9 @@ namespace AccessControl_V2.View
                     {
                         string[] time = ac_Obj.GetServerTimeBytimeZone(ApplicationVariables.TenantId, ApplicationVariables.MachineId);
                         ApplicationVariables.ServerConnectedTo = ac_Obj.IP_Host;
-                        // time[1] holds the server time; the array is indexed before its length is
-                        // checked, so an empty array throws and falls into the outer catch.
-                        if (time != null && time[1] != null && time.Length > 0)
+                        // time[1] holds the server time; the length is checked before it is
+                        // indexed.
+                        if (time != null && time.Length > 1 && time[1] != null)
                         {
                             DateTime srverTime = Convert.ToDateTime(time[1]);
                             // Drops the milliseconds so later comparisons and stored values work
