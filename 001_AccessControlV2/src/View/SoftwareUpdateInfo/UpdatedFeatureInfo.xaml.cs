@@ -88,9 +88,10 @@ namespace AccessControl_V2.View.SoftwareUpdateInfo
             ProcessStartInfo pi = new ProcessStartInfo("VersionUpdater.exe");
             pi.WorkingDirectory = dd;
             pi.WindowStyle = ProcessWindowStyle.Normal;
-            // The arguments are joined by a space without quotes, so a path containing spaces
-            // splits into separate arguments.
-            pi.Arguments = appLoc + " " + fileurldownload;
+            // The arguments are quoted and joined by a space, so a path containing spaces
+            // stays a single argument. appLoc ends with a backslash, which is doubled so it does
+            // not escape the closing quote.
+            pi.Arguments = "\"" + appLoc + (appLoc.EndsWith("\\") ? "\\" : "") + "\" \"" + fileurldownload + "\"";
             this.Close();
             CustomMessageBox.CustomMessageBox custommsg = new CustomMessageBox.CustomMessageBox("Application will be closed", "Closing Application");
             // The updater starts only after this dialog is closed, and then the main window
