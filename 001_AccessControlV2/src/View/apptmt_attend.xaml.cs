@@ -350,10 +350,10 @@ namespace AccessControl_V2.View
                                 }
                             }
                         }
-                        // The sensor starts here only when the ID box is collapsed. Keypad modes
+                        // The sensor starts here only when the ID box is hidden. Keypad modes
                         // start it after an ID lookup.
                         if (
-                            this.txtRegistration.Visibility == Visibility.Collapsed)
+                            this.txtRegistration.Visibility == Visibility.Hidden)
                         {
                             if (ApplicationVariables.AuthGroupId != 3
                                 && ApplicationVariables.AuthGroupId != 12
@@ -425,6 +425,7 @@ namespace AccessControl_V2.View
             }
             m_ScannerManager.Uninit();
             m_ScannerManager.ScannerEvent -= ScannerEvent;
+            turnComm.ClosePort();
         }
 
         private void txtRegistration_LostFocus(object sender, RoutedEventArgs e)//Checkno.18
@@ -622,6 +623,8 @@ namespace AccessControl_V2.View
                                 ErrorList.Add("onlynumberallow");
                                 ucSuccessErrorPopUp.SetError(ErrorList);
                                 IsSuccess = false;
+                                txtRegistration.IsEnabled = true;
+                                ucKeypad.IsEnabled = true;
                             }
                             #endregion
 
@@ -1000,6 +1003,8 @@ namespace AccessControl_V2.View
                             AxZKFPEngX1.FPEngineVersion = "9";
                         }
 
+                        AxZKFPEngX1.OnCapture -= new AxZKFPEngXControl.IZKFPEngXEvents_OnCaptureEventHandler(AxZKFPEngX1_OnCapture);
+                        AxZKFPEngX1.OnFingerLeaving -= new EventHandler(AxZKFPEngX1_OnFingerLeaving);
                         AxZKFPEngX1.OnCapture += new AxZKFPEngXControl.IZKFPEngXEvents_OnCaptureEventHandler(AxZKFPEngX1_OnCapture);
                         AxZKFPEngX1.OnFingerLeaving += new EventHandler(AxZKFPEngX1_OnFingerLeaving);
 
