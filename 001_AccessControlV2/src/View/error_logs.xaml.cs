@@ -69,7 +69,7 @@ namespace AccessControl_V2.View
                 oOleDbConnection.Open();
 
                 OleDbCommand oOleDbCommand = new OleDbCommand();
-                oOleDbCommand.CommandText = "SELECT distinct Erlo_ExceptionCategory AS Coma_Name,Erlo_ExceptionCategory AS Coma_Id FROM Ac_ErrorLog Where Erlo_ExceptionCategory <> null Order by 1";
+                oOleDbCommand.CommandText = "SELECT distinct Erlo_ExceptionCategory AS Coma_Name,Erlo_ExceptionCategory AS Coma_Id FROM Ac_ErrorLog Where Erlo_ExceptionCategory IS NOT NULL Order by 1";
                 oOleDbCommand.CommandType = CommandType.Text;
                 oOleDbCommand.Connection = oOleDbConnection;
 
@@ -132,11 +132,11 @@ namespace AccessControl_V2.View
                 {
                     oOleDbCommand.CommandText = "SELECT Ac_ErrorLog.Erlo_Id,Ac_ErrorLog.Erlo_ErrorMessage,Ac_ErrorLog.Erlo_MachineId,Ac_ErrorLog.Erlo_CreatedDate," +
                                     "Ac_ErrorLog.Erlo_TenantId,Ac_ErrorLog.Erlo_SoftwareVersion,Ac_ErrorLog.Erlo_ExceptionCategory,Ac_ErrorLog.Erlo_EventId,Ac_ErrorLog.Erlo_Sync_Type" +
-                                    " FROM Ac_ErrorLog WHERE format(Ac_ErrorLog.Erlo_CreatedDate,'mm/dd/yyyy') Between @fromdate And @todate ORDER BY 1 DESC;";
+                                    " FROM Ac_ErrorLog WHERE format(Ac_ErrorLog.Erlo_CreatedDate,'yyyy-mm-dd') Between @fromdate And @todate ORDER BY 1 DESC;";
                     // OLE DB binds parameters by position, not by name, so they must be added in
                     // the same order as the placeholders in the SQL text.
-                    oOleDbCommand.Parameters.AddWithValue("@fromdate", dtFromDate.SelectedDate.Value.ToString("MM/dd/yyyy"));
-                    oOleDbCommand.Parameters.AddWithValue("@todate", dtToDate.SelectedDate.Value.ToString("MM/dd/yyyy"));
+                    oOleDbCommand.Parameters.AddWithValue("@fromdate", dtFromDate.SelectedDate.Value.ToString("yyyy-MM-dd"));
+                    oOleDbCommand.Parameters.AddWithValue("@todate", dtToDate.SelectedDate.Value.ToString("yyyy-MM-dd"));
                 }
                 else if (exceptionCategory != "---All---" && dtFromDate.Text == "" && dtToDate.Text == "")
                 {
@@ -149,12 +149,12 @@ namespace AccessControl_V2.View
                 {
                     oOleDbCommand.CommandText = "SELECT Ac_ErrorLog.Erlo_Id,Ac_ErrorLog.Erlo_ErrorMessage,Ac_ErrorLog.Erlo_MachineId,Ac_ErrorLog.Erlo_CreatedDate," +
                                     "Ac_ErrorLog.Erlo_TenantId,Ac_ErrorLog.Erlo_SoftwareVersion,Ac_ErrorLog.Erlo_ExceptionCategory,Ac_ErrorLog.Erlo_EventId,Ac_ErrorLog.Erlo_Sync_Type" +
-                                    " FROM Ac_ErrorLog WHERE  Ac_ErrorLog.Erlo_ExceptionCategory = @ExceptionCategory AND format(Ac_ErrorLog.Erlo_CreatedDate,'mm/dd/yyyy') Between @fromdate And @todate ORDER BY 1 DESC;";
+                                    " FROM Ac_ErrorLog WHERE  Ac_ErrorLog.Erlo_ExceptionCategory = @ExceptionCategory AND format(Ac_ErrorLog.Erlo_CreatedDate,'yyyy-mm-dd') Between @fromdate And @todate ORDER BY 1 DESC;";
                     // The category is added first because @ExceptionCategory comes before
                     // @fromdate and @todate in the WHERE clause.
                     oOleDbCommand.Parameters.AddWithValue("@ExceptionCategory", exceptionCategory);
-                    oOleDbCommand.Parameters.AddWithValue("@fromdate", dtFromDate.SelectedDate.Value.ToString("MM/dd/yyyy"));
-                    oOleDbCommand.Parameters.AddWithValue("@todate", dtToDate.SelectedDate.Value.ToString("MM/dd/yyyy"));
+                    oOleDbCommand.Parameters.AddWithValue("@fromdate", dtFromDate.SelectedDate.Value.ToString("yyyy-MM-dd"));
+                    oOleDbCommand.Parameters.AddWithValue("@todate", dtToDate.SelectedDate.Value.ToString("yyyy-MM-dd"));
                 }
 
                 oOleDbCommand.CommandType = CommandType.Text;
