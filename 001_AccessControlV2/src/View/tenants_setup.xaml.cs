@@ -75,10 +75,17 @@ namespace AccessControl_V2.View
             {
                 disableControls();
                 pstatus.Loadingcomponent = "Connecting to server...";
-                // This throws FormatException when the text is not a whole number and
-                // OverflowException when it is outside the Int32 range. The controls have already
-                // been disabled by this point.
-                int centerid = Convert.ToInt32(txtCenterID.Text);
+                // Text that is not a whole number within the Int32 range shows an error,
+                // re-enables the controls and stops here.
+                int centerid;
+                if (!int.TryParse(txtCenterID.Text, out centerid))
+                {
+                    errorList.Clear();
+                    errorList.Add("onlynumberallow");
+                    ucSuccessErrorPopUp.SetError(errorList);
+                    enableControls();
+                    return;
+                }
                 string machinekeystr = Convert.ToString(txtMachineKey.Text);
                 
                 Thread thrd = new Thread(delegate()
@@ -237,6 +244,8 @@ namespace AccessControl_V2.View
             }
             catch (Exception ex)
             {
+                enableControls();
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
         /// <summary>
