@@ -35,7 +35,7 @@ namespace AccessControl_V2_Controller
                         if (oList != null)
                         {
                             oCmd_Del.Parameters.Clear();
-                            oCmd_Del.CommandText = "Delete from Ac_MemberTimeStamp where sync_type = 'Sync' And TimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy") + "#";
+                            oCmd_Del.CommandText = "Delete from Ac_MemberTimeStamp where sync_type = 'Sync' And TimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
                             oCmd_Del.Connection = oConn;
                             oCmd_Del.Transaction = oTrans;
                             oCmd_Del.ExecuteNonQuery();
@@ -132,7 +132,7 @@ namespace AccessControl_V2_Controller
                     using (System.Data.OleDb.OleDbTransaction oTrans = oConn.BeginTransaction())
                     {
                         oCmd_Del.Parameters.Clear();
-                        oCmd_Del.CommandText = "Delete from Ac_UserTimeStamp where sync_type = 'Sync' And TimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy") + "#";
+                        oCmd_Del.CommandText = "Delete from Ac_UserTimeStamp where sync_type = 'Sync' And TimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
                         oCmd_Del.Connection = oConn;
                         oCmd_Del.Transaction = oTrans;
                         oCmd_Del.ExecuteNonQuery();
@@ -169,7 +169,7 @@ namespace AccessControl_V2_Controller
                                     {
                                         DateTime dtTimestamp = Convert.ToDateTime(oObj.TimeStamp);
                                         sTimestamp = dtTimestamp.ToString("dd-MMM-yyyy HH: mm");
-                                        oCmd.Parameters.AddWithValue("@TimeStamp", sTimestamp);
+                                        oCmd.Parameters.AddWithValue("@TimeStamp", dtTimestamp);
                                     }
                                     oCmd.Parameters.AddWithValue("@In", oObj.In);
                                     oCmd.Parameters.AddWithValue("@Out", oObj.Out);
@@ -226,7 +226,7 @@ namespace AccessControl_V2_Controller
                     using (System.Data.OleDb.OleDbTransaction oTrans = oConn.BeginTransaction())
                     {
                         oCmd_Del.Parameters.Clear();
-                        oCmd_Del.CommandText = "Delete from Ac_UserShift where sync_type = 'Sync' And userShiftDate < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy") + "#";
+                        oCmd_Del.CommandText = "Delete from Ac_UserShift where sync_type = 'Sync' And userShiftDate < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
                         oCmd_Del.Connection = oConn;
                         oCmd_Del.Transaction = oTrans;
                         oCmd_Del.ExecuteNonQuery();
@@ -253,7 +253,7 @@ namespace AccessControl_V2_Controller
                                     oCmd.Parameters.AddWithValue("@userShiftDate", oObj.userShiftDate);
                                     oCmd.Parameters.AddWithValue("@userID", oObj.userID);
                                     oCmd.Parameters.AddWithValue("@type", oObj.type);
-                                    oCmd.Parameters.AddWithValue("@Comments", Convert.ToString(oObj.comments).Replace("'", "''"));
+                                    oCmd.Parameters.AddWithValue("@Comments", Convert.ToString((object)oObj.comments));
                                     oCmd.Parameters.AddWithValue("@CenterId", oObj.centerid);
                                     oCmd.Parameters.AddWithValue("@MachineId", oObj.MachineId);
                                     oCmd.Parameters.AddWithValue("@EventId", oObj.EventId);
@@ -306,7 +306,7 @@ namespace AccessControl_V2_Controller
                     using (System.Data.OleDb.OleDbTransaction oTrans = oConn.BeginTransaction())
                     {
                         oCmd_Del.Parameters.Clear();
-                        oCmd_Del.CommandText = "Delete from Ac_UserShiftTimeStamp where sync_type = 'Sync' And UserShiftTimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy") + "#";
+                        oCmd_Del.CommandText = "Delete from Ac_UserShiftTimeStamp where sync_type = 'Sync' And UserShiftTimeStamp < #" + System.DateTime.Today.AddDays(-3).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
                         oCmd_Del.Connection = oConn;
                         oCmd_Del.Transaction = oTrans;
                         oCmd_Del.ExecuteNonQuery();
@@ -334,10 +334,10 @@ namespace AccessControl_V2_Controller
                                     oCmd.Parameters.AddWithValue("@subShiftName", oObj.subShiftName);
                                     oCmd.Parameters.AddWithValue("@UserShiftTimeStamp", oObj.UserShiftTimeStamp);
                                     oCmd.Parameters.AddWithValue("@timeInOut", oObj.timeInOut);
-                                    oCmd.Parameters.AddWithValue("@LateReason", Convert.ToString(oObj.LateReason).Replace("'", "''"));
-                                    oCmd.Parameters.AddWithValue("@LateComments", Convert.ToString(oObj.LateComments).Replace("'", "''"));
+                                    oCmd.Parameters.AddWithValue("@LateReason", Convert.ToString((object)oObj.LateReason));
+                                    oCmd.Parameters.AddWithValue("@LateComments", Convert.ToString((object)oObj.LateComments));
                                     oCmd.Parameters.AddWithValue("@CenterId", oObj.CenterId);
-                                    oCmd.Parameters.AddWithValue("@CenterName", Convert.ToString(oObj.CenterName).Replace("'", "''"));
+                                    oCmd.Parameters.AddWithValue("@CenterName", Convert.ToString((object)oObj.CenterName));
                                     oCmd.Parameters.AddWithValue("@EventId", oObj.EventId);
                                     oCmd.Parameters.AddWithValue("@MachineId", oObj.MachineId);
                                     oCmd.Parameters.AddWithValue("@Sync_Type", oObj.Sync_Type);
@@ -351,8 +351,8 @@ namespace AccessControl_V2_Controller
                                         oCmd.Parameters.AddWithValue("@UserShiftDate", oObj.UserShiftDate);
                                     }
                                     oCmd.Parameters.AddWithValue("@UserId", oObj.UserId);
-                                    oCmd.Parameters.AddWithValue("@EarlyReason", Convert.ToString(oObj.EarlyReason).Replace("'", "''"));
-                                    oCmd.Parameters.AddWithValue("@EarlyComments", Convert.ToString(oObj.EarlyComments).Replace("'", "''"));
+                                    oCmd.Parameters.AddWithValue("@EarlyReason", Convert.ToString((object)oObj.EarlyReason));
+                                    oCmd.Parameters.AddWithValue("@EarlyComments", Convert.ToString((object)oObj.EarlyComments));
                                     dr.Close();
                                     oCmd.CommandType = CommandType.Text;
                                     oCmd.ExecuteNonQuery();
