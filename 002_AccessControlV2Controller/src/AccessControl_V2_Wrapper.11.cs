@@ -105,9 +105,9 @@ namespace AccessControl_V2_Controller
 
                                         Cmd.Parameters.AddWithValue("@Tenantid", objAc_Access.Tenantid);
                                         Cmd.Parameters.AddWithValue("@CompanyId", objAc_Access.CompanyId);
-                                        Cmd.Parameters.AddWithValue("@MemberName", Convert.ToString(objAc_Access.MemberName).Replace("'", "''"));
+                                        Cmd.Parameters.AddWithValue("@MemberName", Convert.ToString(objAc_Access.MemberName));
                                         Cmd.Parameters.AddWithValue("@ProductId", objAc_Access.ProductId);
-                                        Cmd.Parameters.AddWithValue("@ProductName", Convert.ToString(objAc_Access.ProductName).Replace("'", "''"));
+                                        Cmd.Parameters.AddWithValue("@ProductName", Convert.ToString(objAc_Access.ProductName));
                                         // A null date is passed as DBNull.Value so the column is
                                         // stored as NULL.
                                         if (objAc_Access.ValidFrom == null) Cmd.Parameters.AddWithValue("@ValidFrom", DBNull.Value); else Cmd.Parameters.AddWithValue("@ValidFrom", objAc_Access.ValidFrom);
@@ -163,9 +163,9 @@ namespace AccessControl_V2_Controller
                                         Cmd.Parameters.AddWithValue("@Tenantid", objAc_Access.Tenantid);
                                         Cmd.Parameters.AddWithValue("@CompanyId", objAc_Access.CompanyId);
                                         Cmd.Parameters.AddWithValue("@MemberID", objAc_Access.MemberID);
-                                        Cmd.Parameters.AddWithValue("@MemberName", Convert.ToString(objAc_Access.MemberName).Replace("'", "''"));
+                                        Cmd.Parameters.AddWithValue("@MemberName", Convert.ToString(objAc_Access.MemberName));
                                         Cmd.Parameters.AddWithValue("@ProductId", objAc_Access.ProductId);
-                                        Cmd.Parameters.AddWithValue("@ProductName", Convert.ToString(objAc_Access.ProductName).Replace("'", "''"));
+                                        Cmd.Parameters.AddWithValue("@ProductName", Convert.ToString(objAc_Access.ProductName));
                                         if (objAc_Access.ValidFrom == null) Cmd.Parameters.AddWithValue("@ValidFrom", DBNull.Value); else Cmd.Parameters.AddWithValue("@ValidFrom", objAc_Access.ValidFrom);
                                         if (objAc_Access.ValidTo == null) Cmd.Parameters.AddWithValue("@ValidTo", DBNull.Value); else Cmd.Parameters.AddWithValue("@ValidTo", objAc_Access.ValidTo);
                                         Cmd.Parameters.AddWithValue("@ProductType", objAc_Access.ProductType);
@@ -223,6 +223,7 @@ namespace AccessControl_V2_Controller
                                 string lastOperation = insertOrUpdate;
                                 int processedCount = InsertCount;
                                 Ac_AccessVerification lastRecord = ac_Access;
+                                throw;
                             }
                         }
                         // Nothing written in this batch is visible to other connections until this
@@ -281,20 +282,20 @@ namespace AccessControl_V2_Controller
                                 Cmd.Parameters.Clear();
                                 if (dr.HasRows)
                                 {
-                                    // The WHERE clause lists ID before MemberProductInfoId and
-                                    // MemberID. Because binding is positional, the parameters
+                                    // The WHERE clause lists MemberID, MemberProductInfoId and
+                                    // ID in that order. Because binding is positional, the parameters
                                     // below are added in the order MemberID, MemberProductInfoId,
                                     // ID, and positions decide which value goes into which
                                     // placeholder. Keep the SQL text and the AddWithValue order in
                                     // step when changing either.
-                                    Cmd.CommandText = "UPDATE MemberProduct_Freeze SET FreezFromDate = @FreezFromDate, FreezToDate = @FreezToDate, UpdatedDate = @UpdatedDate, Status = @Status  WHERE  ID = @ID AND MemberProductInfoId = @MemberProductInfoId AND MemberID = @MemberID";
+                                    Cmd.CommandText = "UPDATE MemberProduct_Freeze SET FreezFromDate = @FreezFromDate, FreezToDate = @FreezToDate, UpdatedDate = @UpdatedDate, Status = @Status  WHERE  MemberID = @MemberID AND MemberProductInfoId = @MemberProductInfoId AND ID = @ID";
 
                                     if (objListPlanner.FreezFromDate == null) Cmd.Parameters.AddWithValue("@FreezFromDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@FreezFromDate", objListPlanner.FreezFromDate);
                                     if (objListPlanner.FreezToDate == null) Cmd.Parameters.AddWithValue("@FreezToDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@FreezToDate", objListPlanner.FreezToDate);
                                     if (objListPlanner.Updateddate == null) Cmd.Parameters.AddWithValue("@UpdatedDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@UpdatedDate", objListPlanner.Updateddate);
-                                    // Status is converted to a string and has its quotes doubled
+                                    // Status is converted to a string
                                     // on the update path. The insert path binds it unchanged.
-                                    Cmd.Parameters.AddWithValue("@Status", Convert.ToString(objListPlanner.Status).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@Status", Convert.ToString(objListPlanner.Status));
                                     Cmd.Parameters.AddWithValue("@MemberID", objListPlanner.CustomerId);
                                     Cmd.Parameters.AddWithValue("@MemberProductInfoId", objListPlanner.MemberProductInfoId);
                                     Cmd.Parameters.AddWithValue("@ID", objListPlanner.Id);
@@ -389,9 +390,9 @@ namespace AccessControl_V2_Controller
                                     // bound last, after SupportiveProductType.
                                     Cmd.CommandText = "UPDATE AC_ReciprocityTenantGroup SET GroupName = @GroupName,TenantId = @TenantId,TenantName = @TenantName,CompanyId = @CompanyId,[Status] = @Status,CountryId = @CountryId,StateId  = @StateId,CityId = @CityId,CreatedDate = @CreatedDate,UpdatedDate = @UpdatedDate, SupportiveProductType = @SupportiveProductType where ReciprocityId = @ReciprocityId";
 
-                                    Cmd.Parameters.AddWithValue("@GroupName", Convert.ToString(objReci.GroupName).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@GroupName", Convert.ToString(objReci.GroupName));
                                     Cmd.Parameters.AddWithValue("@TenantId", objReci.TenantId);
-                                    Cmd.Parameters.AddWithValue("@TenantName",Convert.ToString(objReci.TenantName).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@TenantName",Convert.ToString(objReci.TenantName));
                                     Cmd.Parameters.AddWithValue("@CompanyId", objReci.CompanyId);
                                     Cmd.Parameters.AddWithValue("@Status", objReci.Status);
                                     Cmd.Parameters.AddWithValue("@CountryId",objReci.CountryId );
@@ -412,9 +413,9 @@ namespace AccessControl_V2_Controller
                                     // bound first here, which differs from the update path.
                                     Cmd.CommandText = "insert into AC_ReciprocityTenantGroup(ReciprocityId,GroupName,TenantId,TenantName,CompanyId,[Status],CountryId,StateId,CityId,CreatedDate,UpdatedDate,SupportiveProductType) values(@ReciprocityId,@GroupName,@TenantId,@TenantName,@CompanyId,@Status,@CountryId,@StateId,@CityId,@CreatedDate,@UpdatedDate,@SupportiveProductType)";
                                     Cmd.Parameters.AddWithValue("@ReciprocityId", objReci.ReciprocityId);
-                                    Cmd.Parameters.AddWithValue("@GroupName", Convert.ToString(objReci.GroupName).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@GroupName", Convert.ToString(objReci.GroupName));
                                     Cmd.Parameters.AddWithValue("@TenantId", objReci.TenantId);
-                                    Cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objReci.TenantName).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objReci.TenantName));
                                     Cmd.Parameters.AddWithValue("@CompanyId", objReci.CompanyId);
                                     Cmd.Parameters.AddWithValue("@Status", objReci.Status);
                                     Cmd.Parameters.AddWithValue("@CountryId", objReci.CountryId);
@@ -490,12 +491,12 @@ namespace AccessControl_V2_Controller
                                     // Sync_Type must stay directly before it.
                                     Cmd.CommandText = "UPDATE CountryMaster SET Coma_Name = @Coma_Name,Coma_Status = @Coma_Status,Coma_StdCode = @Coma_StdCode,Coma_CreatedDate = @Coma_CreatedDate,Coma_UpdatedDate = @Coma_UpdatedDate, Coma_Nationality = @Coma_Nationality, Sync_Type=@Sync_Type  where Coma_Id =@Coma_Id";
                                     
-                                    Cmd.Parameters.AddWithValue("@Coma_Name", Convert.ToString(objCM.Coma_Name).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@Coma_Name", Convert.ToString(objCM.Coma_Name));
                                     Cmd.Parameters.AddWithValue("@Coma_Status", objCM.Coma_Status);
                                     Cmd.Parameters.AddWithValue("@Coma_StdCode", objCM.Coma_StdCode);
                                     if (objCM.Coma_CreatedDate == null) Cmd.Parameters.AddWithValue("@Coma_CreatedDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@Coma_CreatedDate", objCM.Coma_CreatedDate);
                                     if (objCM.Coma_UpdatedDate == null) Cmd.Parameters.AddWithValue("@Coma_UpdatedDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@Coma_UpdatedDate", objCM.Coma_UpdatedDate);
-                                    Cmd.Parameters.AddWithValue("@Coma_Nationality", Convert.ToString(objCM.Coma_Nationality).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@Coma_Nationality", Convert.ToString(objCM.Coma_Nationality));
                                     Cmd.Parameters.AddWithValue("@Sync_Type", objCM.Sync_Type);
                                     Cmd.Parameters.AddWithValue("@Coma_Id", objCM.Coma_Id);
                                 }
@@ -508,13 +509,13 @@ namespace AccessControl_V2_Controller
                                     Cmd.CommandText = "insert into CountryMaster(Coma_Id, coma_name, Coma_Status, Coma_StdCode, Coma_CreatedDate, Coma_UpdatedDate, Coma_Nationality,Sync_Type) values(@Coma_Id, @coma_name, @Coma_Status,@Coma_StdCode, @Coma_CreatedDate, @Coma_UpdatedDate, @Coma_Nationality, @Sync_Type)";
 
                                     Cmd.Parameters.AddWithValue("@Coma_Id", objCM.Coma_Id);
-                                    Cmd.Parameters.AddWithValue("@Coma_Name", Convert.ToString(objCM.Coma_Name).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@Coma_Name", Convert.ToString(objCM.Coma_Name));
                                     
                                     Cmd.Parameters.AddWithValue("@Coma_Status", objCM.Coma_Status);
                                     Cmd.Parameters.AddWithValue("@Coma_StdCode", objCM.Coma_StdCode);
                                     if (objCM.Coma_CreatedDate == null) Cmd.Parameters.AddWithValue("@Coma_CreatedDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@Coma_CreatedDate", objCM.Coma_CreatedDate);
                                     if (objCM.Coma_UpdatedDate == null) Cmd.Parameters.AddWithValue("@Coma_UpdatedDate", DBNull.Value); else Cmd.Parameters.AddWithValue("@Coma_UpdatedDate", objCM.Coma_UpdatedDate);
-                                    Cmd.Parameters.AddWithValue("@Coma_Nationality", Convert.ToString(objCM.Coma_Nationality).Replace("'", "''"));
+                                    Cmd.Parameters.AddWithValue("@Coma_Nationality", Convert.ToString(objCM.Coma_Nationality));
                                     Cmd.Parameters.AddWithValue("@Sync_Type", objCM.Sync_Type);
                                 }
                                 // The reader must be closed before the write on the same
