@@ -63,7 +63,7 @@ namespace AccessControl_V2_Controller
                                     // WHERE clause, but first in the insert. If a column is
                                     // reordered in the SQL, its parameter must move with it.
                                     objCommand.CommandText = @"Update StateMaster SET Stma_StateName=@Stma_StateName, Stma_CountryCode=@Stma_CountryCode, Stma_CreatedDate=@Stma_CreatedDate, Stma_UpdatedDate=@Stma_UpdatedDate, Sync_Type=@Sync_Type WHERE Stma_StateCode=@Stma_StateCode";
-                                    objCommand.Parameters.AddWithValue("@Stma_StateName", Convert.ToString(item.Stma_StateName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@Stma_StateName", Convert.ToString(item.Stma_StateName));
                                     objCommand.Parameters.AddWithValue("@Stma_CountryCode", item.Stma_CountryCode);
 
                                     // A missing date is written as DBNull. Passing the empty
@@ -81,7 +81,7 @@ namespace AccessControl_V2_Controller
                                 {
                                     objCommand.CommandText = @"insert into StateMaster(Stma_StateCode,Stma_StateName,Stma_CountryCode,Stma_CreatedDate,Stma_UpdatedDate, Sync_Type) values(@Stma_StateCode,@Stma_StateName,@Stma_CountryCode,@Stma_CreatedDate,@Stma_UpdatedDate,@Sync_Type)";
                                     objCommand.Parameters.AddWithValue("@Stma_StateCode", item.Stma_StateCode);
-                                    objCommand.Parameters.AddWithValue("@Stma_StateName", Convert.ToString(item.Stma_StateName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@Stma_StateName", Convert.ToString(item.Stma_StateName));
                                     objCommand.Parameters.AddWithValue("@Stma_CountryCode", item.Stma_CountryCode);
 
                                     if (!item.Stma_CreatedDate.HasValue) objCommand.Parameters.AddWithValue("@Stma_CreatedDate", System.DBNull.Value);
@@ -167,7 +167,7 @@ namespace AccessControl_V2_Controller
                                     // The parameter order must follow this SET list with the city
                                     // code last, because OLE DB binds by position.
                                     objCommand.CommandText = @"Update CityMaster SET Cima_CityName=@Cima_CityName,Cima_StateCode=@Cima_StateCode,Cima_CountryCode=@Cima_CountryCode,Cima_City_stdcode=@Cima_City_StdCode,Cima_CreatedDate=@Cima_CreatedDate,Cima_UpdatedDate=@Cima_UpdatedDate, Sync_Type=@Sync_Type WHERE Cima_CityCode = @Cima_CityCode";
-                                    objCommand.Parameters.AddWithValue("@Cima_CityName", Convert.ToString(item.Cima_CityName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@Cima_CityName", Convert.ToString(item.Cima_CityName));
                                     objCommand.Parameters.AddWithValue("@Cima_StateCode", item.Cima_StateCode);
                                     objCommand.Parameters.AddWithValue("@Cima_CountryCode", item.Cima_CountryCode);
                                     objCommand.Parameters.AddWithValue("@Cima_City_StdCode", item.Cima_City_StdCode);
@@ -189,7 +189,7 @@ namespace AccessControl_V2_Controller
                                     // by name.
                                     objCommand.CommandText = @"insert into CityMaster(Cima_CityCode,Cima_CityName,Cima_StateCode,Cima_CountryCode,Cima_City_stdcode,Cima_CreatedDate,Cima_UpdatedDate,Sync_Type) values(@Cima_CityCode,@Cima_CityName,@Cima_StateCode,@Cima_CountryCode,@Cima_City_stdcode,@Cima_CreatedDate,@Cima_UpdatedDate,@Sync_Type)";
                                     objCommand.Parameters.AddWithValue("@Cima_CityCode", item.Cima_CityCode);
-                                    objCommand.Parameters.AddWithValue("@Cima_CityName", Convert.ToString(item.Cima_CityName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@Cima_CityName", Convert.ToString(item.Cima_CityName));
                                     objCommand.Parameters.AddWithValue("@Cima_StateCode", item.Cima_StateCode);
                                     objCommand.Parameters.AddWithValue("@Cima_CountryCode", item.Cima_CountryCode);
                                     objCommand.Parameters.AddWithValue("@Cima_City_StdCode", item.Cima_City_StdCode);
@@ -271,9 +271,9 @@ namespace AccessControl_V2_Controller
                                     objCommand.CommandText = @"Update ShiftMaster SET TenantID=@TenantID,ShiftId=@ShiftId,ShiftName=@ShiftName,SubShiftID=@SubShiftID,SubShiftName=@SubShiftName,StartTime=@StartTime,EndTime=@EndTime,BufferTime=@BufferTime,Status=@Status,Sync_Type=@Sync_Type,IsOpenShift=@IsOpenShift WHERE shiftAutoId = @shiftAutoId";
                                     objCommand.Parameters.AddWithValue("@TenantID", item.TenantID);
                                     objCommand.Parameters.AddWithValue("@ShiftId", item.ShiftId);
-                                    objCommand.Parameters.AddWithValue("@ShiftName", Convert.ToString(item.ShiftName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@ShiftName", Convert.ToString(item.ShiftName));
                                     objCommand.Parameters.AddWithValue("@SubShiftID", item.SubShiftID);
-                                    objCommand.Parameters.AddWithValue("@SubShiftName", Convert.ToString(item.SubShiftName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@SubShiftName", Convert.ToString(item.SubShiftName));
 
                                     // A missing start or end time is stored as DBNull.
                                     if (!item.StartTime.HasValue) objCommand.Parameters.AddWithValue("@StartTime", System.DBNull.Value);
@@ -296,9 +296,9 @@ namespace AccessControl_V2_Controller
                                     objCommand.Parameters.AddWithValue("@shiftAutoId", item.shiftAutoId);
                                     objCommand.Parameters.AddWithValue("@TenantID", item.TenantID);
                                     objCommand.Parameters.AddWithValue("@ShiftId", item.ShiftId);
-                                    objCommand.Parameters.AddWithValue("@ShiftName", Convert.ToString(item.ShiftName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@ShiftName", Convert.ToString(item.ShiftName));
                                     objCommand.Parameters.AddWithValue("@SubShiftID", item.SubShiftID);
-                                    objCommand.Parameters.AddWithValue("@SubShiftName", Convert.ToString(item.SubShiftName).Replace("'", @"''"));
+                                    objCommand.Parameters.AddWithValue("@SubShiftName", Convert.ToString(item.SubShiftName));
 
                                     if (!item.StartTime.HasValue) objCommand.Parameters.AddWithValue("@StartTime", System.DBNull.Value);
                                     else objCommand.Parameters.AddWithValue("@StartTime", item.StartTime);
