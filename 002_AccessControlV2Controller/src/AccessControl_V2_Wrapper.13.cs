@@ -107,15 +107,15 @@ namespace AccessControl_V2_Controller
                                     // placeholder.
                                     cmd.Parameters.AddWithValue("@CompanyId", item.CompanyId);
                                     cmd.Parameters.AddWithValue("@TenantId", item.TenantId);
-                                    cmd.Parameters.AddWithValue("@FirstName", Convert.ToString(item.FirstName).Replace("'", "''"));
-                                    cmd.Parameters.AddWithValue("@LastName", Convert.ToString(item.LastName).Replace("'", "''"));
-                                    cmd.Parameters.AddWithValue("@UserName", Convert.ToString(item.UserName).Replace("'", "''"));
+                                    cmd.Parameters.AddWithValue("@FirstName", Convert.ToString(item.FirstName) ?? string.Empty);
+                                    cmd.Parameters.AddWithValue("@LastName", Convert.ToString(item.LastName) ?? string.Empty);
+                                    cmd.Parameters.AddWithValue("@UserName", Convert.ToString(item.UserName) ?? string.Empty);
                                     cmd.Parameters.AddWithValue("@Logon", item.Logon);
                                     cmd.Parameters.AddWithValue("@EmailId", item.Emailid);
                                     cmd.Parameters.AddWithValue("@Status", item.Status);
                                     cmd.Parameters.AddWithValue("@Role", item.Role);
-                                    cmd.Parameters.AddWithValue("@Department", Convert.ToString(item.Department).Replace("'", "''"));
-                                    cmd.Parameters.AddWithValue("@Designation", Convert.ToString(item.Designation).Replace("'", "''"));
+                                    cmd.Parameters.AddWithValue("@Department", Convert.ToString(item.Department) ?? string.Empty);
+                                    cmd.Parameters.AddWithValue("@Designation", Convert.ToString(item.Designation) ?? string.Empty);
                                     cmd.Parameters.AddWithValue("@MobileNo", item.MobileNo);
                                     cmd.Parameters.AddWithValue("@MobileCountryCode", item.MobileCountryCode);
                                     cmd.Parameters.AddWithValue("@DefaultLanguage", item.DefaultLanguage);
@@ -211,9 +211,9 @@ namespace AccessControl_V2_Controller
                                     cmd.Parameters.AddWithValue("@UserId", item.UserId);
                                     cmd.Parameters.AddWithValue("@CompanyId", item.CompanyId);
                                     cmd.Parameters.AddWithValue("@TenantId", item.TenantId);
-                                    cmd.Parameters.AddWithValue("@FirstName", Convert.ToString(item.FirstName).Replace("'", "''"));
-                                    cmd.Parameters.AddWithValue("@LastName", Convert.ToString(item.LastName).Replace("'", "''"));
-                                    cmd.Parameters.AddWithValue("@UserName", Convert.ToString(item.UserName).Replace("'", "''"));
+                                    cmd.Parameters.AddWithValue("@FirstName", Convert.ToString(item.FirstName) ?? string.Empty);
+                                    cmd.Parameters.AddWithValue("@LastName", Convert.ToString(item.LastName) ?? string.Empty);
+                                    cmd.Parameters.AddWithValue("@UserName", Convert.ToString(item.UserName) ?? string.Empty);
                                     cmd.Parameters.AddWithValue("@Logon", item.Logon);
                                     cmd.Parameters.AddWithValue("@EmailId", item.Emailid);
                                     cmd.Parameters.AddWithValue("@Status", item.Status);
@@ -371,7 +371,7 @@ namespace AccessControl_V2_Controller
                             cmd.Parameters.AddWithValue("@XREF_ScheduleId", item.XREF_ScheduleId);
                             cmd.Parameters.AddWithValue("@HostUserId", item.HostUserId);
                             cmd.Parameters.AddWithValue("@PurposeId", item.PurposeId);
-                            cmd.Parameters.AddWithValue("@PurposeName", Convert.ToString(item.PurposeName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@PurposeName", Convert.ToString(item.PurposeName));
                             // Missing dates are sent as DBNull.Value, which clears the column
                             // rather than keeping an earlier value.
                             if (item.StartDate.HasValue == false)
@@ -399,17 +399,17 @@ namespace AccessControl_V2_Controller
                                 cmd.Parameters.AddWithValue("@IsAllDay", DBNull.Value);
                             else
                                 cmd.Parameters.AddWithValue("@IsAllDay", item.IsAllDay);
-                            cmd.Parameters.AddWithValue("@Comments", Convert.ToString(item.Comments).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Comments", Convert.ToString(item.Comments));
                             cmd.Parameters.AddWithValue("@CompanyId", item.CompanyId);
                             cmd.Parameters.AddWithValue("@IsMember", item.IsMember);
                             cmd.Parameters.AddWithValue("@TenantId", item.TenantId);
-                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(item.TenantName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(item.TenantName));
                             cmd.Parameters.AddWithValue("@ParentId", item.ParentId);
                             cmd.Parameters.AddWithValue("@guid", item.guid);
-                            cmd.Parameters.AddWithValue("@Title", Convert.ToString(item.Title).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Title", Convert.ToString(item.Title));
                             cmd.Parameters.AddWithValue("@CancellationReason", item.CancellationReason);
                             cmd.Parameters.AddWithValue("@Roomid", item.RoomId);
-                            cmd.Parameters.AddWithValue("@RoomName", Convert.ToString(item.RoomName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@RoomName", Convert.ToString(item.RoomName));
                             cmd.Parameters.AddWithValue("@Sync_type", item.Sync_Type);
                             if (item.MachineTime.HasValue == false)
                                 cmd.Parameters.AddWithValue("@MachineTime", DBNull.Value);
@@ -477,15 +477,15 @@ namespace AccessControl_V2_Controller
                                 cmd.Parameters.AddWithValue("@IsAllDay", DBNull.Value);
                             else
                                 cmd.Parameters.AddWithValue("@IsAllDay", item.IsAllDay);
-                            cmd.Parameters.AddWithValue("@Comments", Convert.ToString(item.Comments).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Comments", Convert.ToString(item.Comments));
                             cmd.Parameters.AddWithValue("@CompanyId", item.CompanyId);
                             cmd.Parameters.AddWithValue("@IsMember", item.IsMember);
                             cmd.Parameters.AddWithValue("@TenantId", item.TenantId);
-                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(item.TenantName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(item.TenantName));
                             cmd.Parameters.AddWithValue("@ParentId", item.ParentId);
                             cmd.Parameters.AddWithValue("@guid", item.guid);
-                            cmd.Parameters.AddWithValue("@Title", Convert.ToString(item.Title).Replace("'", "''"));
-                            cmd.Parameters.AddWithValue("@CancellationReason", Convert.ToString(item.CancellationReason).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Title", Convert.ToString(item.Title));
+                            cmd.Parameters.AddWithValue("@CancellationReason", Convert.ToString(item.CancellationReason));
                             cmd.Parameters.AddWithValue("@Roomid", item.RoomId);
                             cmd.Parameters.AddWithValue("@RoomName", item.RoomName);
                             cmd.Parameters.AddWithValue("@Sync_type", item.Sync_Type);
