@@ -70,9 +70,8 @@ namespace AccessControl_V2_Controller
                         cmd.Parameters.AddWithValue("@PurposeId", objScheduleMember.PurposeId);
                         cmd.Parameters.AddWithValue("@PurposeName", objScheduleMember.PurposeName);
                         cmd.Parameters.AddWithValue("@TenantId", objScheduleMember.TenantId);
-                        // Convert.ToString turns a null name into an empty string, so Replace
-                        // never runs on null; single quotes are doubled before the value is bound.
-                        cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objScheduleMember.TenantName).Replace("'", "''"));
+                        // Convert.ToString turns a null name into an empty string.
+                        cmd.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objScheduleMember.TenantName));
                         cmd.Parameters.AddWithValue("@StatusId", objScheduleMember.StatusId);
                         cmd.Parameters.AddWithValue("@UpdatedBy", objScheduleMember.UpdatedBy);
 
@@ -83,7 +82,7 @@ namespace AccessControl_V2_Controller
 
                         // A null Reason is written as an empty string rather than as a database
                         // null.
-                        cmd.Parameters.AddWithValue("@Reason", Convert.ToString(objScheduleMember.Reason).Replace("'", "''"));
+                        cmd.Parameters.AddWithValue("@Reason", Convert.ToString((object)objScheduleMember.Reason));
                         cmd.Parameters.AddWithValue("@MemberProductInfoId", objScheduleMember.MemberProductInfoId);
                         cmd.Parameters.AddWithValue("@UnChargeablenoShow", objScheduleMember.UnChargeablenoShow);
                         cmd.Parameters.AddWithValue("@Used", objScheduleMember.Used);
@@ -145,7 +144,7 @@ namespace AccessControl_V2_Controller
                         cmd.Parameters.AddWithValue("@PurposeId", objScheduleMember.PurposeId);
                         cmd.Parameters.AddWithValue("@PurposeName", objScheduleMember.PurposeName);
                         cmd.Parameters.AddWithValue("@TenantId", objScheduleMember.TenantId);
-                        cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objScheduleMember.TenantName).Replace("'", "''"));
+                        cmd.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objScheduleMember.TenantName));
                         cmd.Parameters.AddWithValue("@StatusId", objScheduleMember.StatusId);
                         cmd.Parameters.AddWithValue("@UpdatedBy", objScheduleMember.UpdatedBy);
 
@@ -154,7 +153,7 @@ namespace AccessControl_V2_Controller
                         else
                             cmd.Parameters.AddWithValue("@UpdatedDate", objScheduleMember.UpdatedDate.Value);
 
-                        cmd.Parameters.AddWithValue("@Reason", Convert.ToString(objScheduleMember.Reason).Replace("'", "''"));
+                        cmd.Parameters.AddWithValue("@Reason", Convert.ToString((object)objScheduleMember.Reason));
                         cmd.Parameters.AddWithValue("@MemberProductInfoId", objScheduleMember.MemberProductInfoId);
                         cmd.Parameters.AddWithValue("@UnChargeablenoShow", objScheduleMember.UnChargeablenoShow);
                         cmd.Parameters.AddWithValue("@Used", objScheduleMember.Used);
@@ -264,7 +263,7 @@ namespace AccessControl_V2_Controller
                             cmd.Parameters.AddWithValue("@PurposeId", objXref_UserId.PurposeId);
                             cmd.Parameters.AddWithValue("@PurposeName", objXref_UserId.PurposeName);
                             cmd.Parameters.AddWithValue("@TenantId", objXref_UserId.TenantId);
-                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objXref_UserId.TenantName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objXref_UserId.TenantName));
                             cmd.Parameters.AddWithValue("@IsSchedule", objXref_UserId.IsSchedule);
                             cmd.Parameters.AddWithValue("@StatusId", objXref_UserId.StatusId);
                             cmd.Parameters.AddWithValue("@UpdatedBy", objXref_UserId.UpdatedBy);
@@ -274,7 +273,7 @@ namespace AccessControl_V2_Controller
                             else
                                 cmd.Parameters.AddWithValue("@UpdatedDate", objXref_UserId.UpdatedDate.Value);
 
-                            cmd.Parameters.AddWithValue("@Reason", Convert.ToString(objXref_UserId.Reason).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Reason", Convert.ToString((object)objXref_UserId.Reason));
                             cmd.Parameters.AddWithValue("@Sync_type", objXref_UserId.Sync_Type);
 
                             if (!objXref_UserId.MachineTime.HasValue)
@@ -321,7 +320,7 @@ namespace AccessControl_V2_Controller
                             cmd.Parameters.AddWithValue("@PurposeId", objXref_UserId.PurposeId);
                             cmd.Parameters.AddWithValue("@PurposeName", objXref_UserId.PurposeName);
                             cmd.Parameters.AddWithValue("@TenantId", objXref_UserId.TenantId);
-                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString(objXref_UserId.TenantName).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objXref_UserId.TenantName));
                             cmd.Parameters.AddWithValue("@IsSchedule", objXref_UserId.IsSchedule);
                             cmd.Parameters.AddWithValue("@StatusId", objXref_UserId.StatusId);
                             cmd.Parameters.AddWithValue("@UpdatedBy", objXref_UserId.UpdatedBy);
@@ -331,7 +330,7 @@ namespace AccessControl_V2_Controller
                             else
                                 cmd.Parameters.AddWithValue("@UpdatedDate", objXref_UserId.UpdatedDate.Value);
 
-                            cmd.Parameters.AddWithValue("@Reason", Convert.ToString(objXref_UserId.Reason).Replace("'", "''"));
+                            cmd.Parameters.AddWithValue("@Reason", Convert.ToString((object)objXref_UserId.Reason));
                             cmd.Parameters.AddWithValue("@Sync_type", objXref_UserId.Sync_Type);
 
                             if (!objXref_UserId.MachineTime.HasValue)
@@ -355,9 +354,9 @@ namespace AccessControl_V2_Controller
                             else
                                 cmd.Parameters.AddWithValue("@VerifiedTime", ApplicationVariables.OfflineVerifiedTime.Value.ToString("dd-MMM-yyyy hh:mm:ss tt"));
 
-                            // VerifiedComments is bound as it stands here, with no conversion of
-                            // null to an empty string.
-                            cmd.Parameters.AddWithValue("@VerifiedComments", objXref_UserId.VerifiedComments);
+                            // As in the schedule methods, a null or empty VerifiedComments is
+                            // stored as an empty string.
+                            cmd.Parameters.AddWithValue("@VerifiedComments", (string.IsNullOrEmpty(objXref_UserId.VerifiedComments) ? string.Empty : objXref_UserId.VerifiedComments));
                             // With more than one client schedule, the link is looked up by the
                             // record's Xref_ScheduleId; a key not found yields the default pair,
                             // so the value written is 0. With zero or one entries, Autoid is used
