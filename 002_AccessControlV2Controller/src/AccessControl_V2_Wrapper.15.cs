@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Windows;
 using System.Security.Cryptography;
 using System.Data.OleDb;
+using System.Globalization;
 using AccessControl_V2_Controller.Common;
 
 
@@ -65,7 +66,7 @@ namespace AccessControl_V2_Controller
                         cmdSelect.Parameters.AddWithValue("@PurposeId", objScheduleUser.PurposeId);
                         cmdSelect.Parameters.AddWithValue("@PurposeName", objScheduleUser.PurposeName);
                         cmdSelect.Parameters.AddWithValue("@TenantId", objScheduleUser.TenantId);
-                        cmdSelect.Parameters.AddWithValue("@TenantName", Convert.ToString(objScheduleUser.TenantName).Replace("'", "''"));
+                        cmdSelect.Parameters.AddWithValue("@TenantName", (Convert.ToString(objScheduleUser.TenantName) ?? string.Empty));
                         cmdSelect.Parameters.AddWithValue("@IsSchedule", objScheduleUser.IsSchedule);
                         cmdSelect.Parameters.AddWithValue("@StatusId", objScheduleUser.StatusId);
                         cmdSelect.Parameters.AddWithValue("@UpdatedBy", objScheduleUser.UpdatedBy);
@@ -76,7 +77,7 @@ namespace AccessControl_V2_Controller
                             cmdSelect.Parameters.AddWithValue("@UpdatedDate", objScheduleUser.UpdatedDate.Value);
 
 
-                        cmdSelect.Parameters.AddWithValue("@Reason", Convert.ToString(objScheduleUser.Reason).Replace("'", "''"));
+                        cmdSelect.Parameters.AddWithValue("@Reason", (Convert.ToString(objScheduleUser.Reason) ?? string.Empty));
                         cmdSelect.Parameters.AddWithValue("@Sync_type", objScheduleUser.Sync_Type);
 
                         if (!objScheduleUser.MachineTime.HasValue)
@@ -117,7 +118,7 @@ namespace AccessControl_V2_Controller
                         cmdSelect.Parameters.AddWithValue("@PurposeId", objScheduleUser.PurposeId);
                         cmdSelect.Parameters.AddWithValue("@PurposeName", objScheduleUser.PurposeName);
                         cmdSelect.Parameters.AddWithValue("@TenantId", objScheduleUser.TenantId);
-                        cmdSelect.Parameters.AddWithValue("@TenantName", Convert.ToString(objScheduleUser.TenantName).Replace("'", "''"));
+                        cmdSelect.Parameters.AddWithValue("@TenantName", (Convert.ToString(objScheduleUser.TenantName) ?? string.Empty));
                         cmdSelect.Parameters.AddWithValue("@IsSchedule", objScheduleUser.IsSchedule);
                         cmdSelect.Parameters.AddWithValue("@StatusId", objScheduleUser.StatusId);
                         cmdSelect.Parameters.AddWithValue("@UpdatedBy", objScheduleUser.UpdatedBy);
@@ -127,7 +128,7 @@ namespace AccessControl_V2_Controller
                         else
                             cmdSelect.Parameters.AddWithValue("@UpdatedDate", objScheduleUser.UpdatedDate.Value);
 
-                        cmdSelect.Parameters.AddWithValue("@Reason", Convert.ToString(objScheduleUser.Reason).Replace("'", "''"));
+                        cmdSelect.Parameters.AddWithValue("@Reason", (Convert.ToString(objScheduleUser.Reason) ?? string.Empty));
                         cmdSelect.Parameters.AddWithValue("@Sync_type", objScheduleUser.Sync_Type);
 
                         if (!objScheduleUser.MachineTime.HasValue)
@@ -205,7 +206,7 @@ namespace AccessControl_V2_Controller
                         // starting before 03/05. The date is built as an MM/dd/yyyy literal
                         // between # marks, because that is the format the Access SQL dialect
                         // expects regardless of the machine's locale.
-                        cmdDelete.CommandText = "Delete FROM Schedule WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy") + "#";
+                        cmdDelete.CommandText = "Delete FROM Schedule WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#";
                         cmdDelete.Connection = conn;
                         cmdDelete.Transaction = tran;
                         cmdDelete.ExecuteNonQuery();
@@ -213,13 +214,13 @@ namespace AccessControl_V2_Controller
                         cmdDelete = new OleDbCommand();
                         // Uses the same retention rule as the Schedule purge, so the parent rows
                         // and their member rows age out together.
-                        cmdDelete.CommandText = "Delete FROM ScheduleXref_Members WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy") + "#";
+                        cmdDelete.CommandText = "Delete FROM ScheduleXref_Members WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#";
                         cmdDelete.Connection = conn;
                         cmdDelete.Transaction = tran;
                         cmdDelete.ExecuteNonQuery();
 
                         cmdDelete = new OleDbCommand();
-                        cmdDelete.CommandText = "Delete FROM ScheduleXref_Users WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy") + "#";
+                        cmdDelete.CommandText = "Delete FROM ScheduleXref_Users WHERE (IIF(ISNULL(StatusMsg),'',StatusMsg) = '' OR StatusMsg = 'Success') And Sync_Type = 'Sync' And StartDate < #" + DateTime.Today.AddDays(-10).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#";
                         cmdDelete.Connection = conn;
                         cmdDelete.Transaction = tran;
                         cmdDelete.ExecuteNonQuery();
@@ -362,14 +363,13 @@ namespace AccessControl_V2_Controller
                                                             "Values(@PurposeId, @PurposeName, @DarkColor, @LightColor, @PurposeDescription, @PurposeStatus,@SessionType, @CreatedBy, @UpdatedBy, @CreatedDate, @UpdatedDate, @Sync_Type)";
 
                                     cmdSelect.Parameters.AddWithValue("@PurposeId", objparent.PurposeId);
-                                    // Single quotes in the name and description are doubled on
-                                    // insert even though the values are bound as parameters, so
-                                    // they are stored doubled. The update branch binds the name
-                                    // and description unchanged.
-                                    cmdSelect.Parameters.AddWithValue("@PurposeName", Convert.ToString(objparent.PurposeName).Replace("'", "''"));
+                                    // A null name or description is stored as an empty string on
+                                    // insert. The update branch binds the name and description
+                                    // unchanged.
+                                    cmdSelect.Parameters.AddWithValue("@PurposeName", Convert.ToString((object)objparent.PurposeName));
                                     cmdSelect.Parameters.AddWithValue("@DarkColor", objparent.DarkColor);
                                     cmdSelect.Parameters.AddWithValue("@LightColor", objparent.LightColor);
-                                    cmdSelect.Parameters.AddWithValue("@PurposeDescription", Convert.ToString(objparent.PurposeDescription).Replace("'", "''"));
+                                    cmdSelect.Parameters.AddWithValue("@PurposeDescription", (Convert.ToString(objparent.PurposeDescription) ?? string.Empty));
                                     cmdSelect.Parameters.AddWithValue("@PurposeStatus", objparent.PurposeStatus);
                                     cmdSelect.Parameters.AddWithValue("@SessionType", objparent.SessionType);
                                     cmdSelect.Parameters.AddWithValue("@CreatedBy", objparent.CreatedBy);
@@ -454,7 +454,7 @@ namespace AccessControl_V2_Controller
                                     cmdSelect.CommandText = "Update Schedule_Room Set TenantId=@TenantId,RoomName=@RoomName,RoomValue=@RoomValue,CreatedDate=@CreatedDate,UpdatedDate=@UpdatedDate,CreatedBy=@CreatedBy,UpdatedBy=@UpdatedBy,Sync_Type=@Sync_Type WHere Id=@Id";
 
                                     cmdSelect.Parameters.AddWithValue("@TenantId", objparent.TenantId);
-                                    cmdSelect.Parameters.AddWithValue("@RoomName", Convert.ToString(objparent.RoomName).Replace("'", "''"));
+                                    cmdSelect.Parameters.AddWithValue("@RoomName", Convert.ToString((object)objparent.RoomName));
                                     cmdSelect.Parameters.AddWithValue("@RoomValue", objparent.RoomValue);
 
                                     if (!objparent.CreatedDate.HasValue)
@@ -479,7 +479,7 @@ namespace AccessControl_V2_Controller
 
                                     cmdSelect.Parameters.AddWithValue("@Id", objparent.Id);
                                     cmdSelect.Parameters.AddWithValue("@TenantId", objparent.TenantId);
-                                    cmdSelect.Parameters.AddWithValue("@RoomName", Convert.ToString(objparent.RoomName).Replace("'", "''"));
+                                    cmdSelect.Parameters.AddWithValue("@RoomName", Convert.ToString((object)objparent.RoomName));
                                     cmdSelect.Parameters.AddWithValue("@RoomValue", objparent.RoomValue);
 
                                     if (!objparent.CreatedDate.HasValue)
@@ -565,8 +565,8 @@ namespace AccessControl_V2_Controller
                                     cmdSelect.CommandText = "Update Schedule_Users Set User_Name=@User_Name,User_Department=@User_Department,User_Designation=@User_Designation,User_Status=@User_Status,Can_Take_Appointment=@Can_Take_Appointment,Sync_Type=@Sync_Type, User_EmployeeEnrollmentKey=@User_EmployeeEnrollmentKey, User_EmployeeEnrollmentKey_new=@User_EmployeeEnrollmentKey_new Where UserId=@UserId";
 
                                     // The object's UserName property is stored in the User_Name
-                                    // column, with single quotes doubled.
-                                    cmdSelect.Parameters.AddWithValue("@User_Name", Convert.ToString(objparent.UserName).Replace("'", "''"));
+                                    // column.
+                                    cmdSelect.Parameters.AddWithValue("@User_Name", Convert.ToString((object)objparent.UserName));
                                     cmdSelect.Parameters.AddWithValue("@User_Department", objparent.User_Department);
                                     cmdSelect.Parameters.AddWithValue("@User_Designation", objparent.User_Designation);
                                     cmdSelect.Parameters.AddWithValue("@User_Status", objparent.User_Status);
@@ -581,7 +581,7 @@ namespace AccessControl_V2_Controller
                                     cmdSelect.CommandText = "Insert Into Schedule_Users(UserId, User_Name, User_Department, User_Designation, User_Status, Can_Take_Appointment, User_EmployeeEnrollmentKey, User_EmployeeEnrollmentKey_new, Sync_Type) Values(@UserId, @User_Name, @User_Department, @User_Designation, @User_Status, @Can_Take_Appointment,@User_EmployeeEnrollmentKey,@User_EmployeeEnrollmentKey_new, @Sync_Type)";
 
                                     cmdSelect.Parameters.AddWithValue("@UserId", objparent.UserId);
-                                    cmdSelect.Parameters.AddWithValue("@User_Name", Convert.ToString(objparent.UserName).Replace("'", "''"));
+                                    cmdSelect.Parameters.AddWithValue("@User_Name", Convert.ToString((object)objparent.UserName));
                                     cmdSelect.Parameters.AddWithValue("@User_Department", objparent.User_Department);
                                     cmdSelect.Parameters.AddWithValue("@User_Designation", objparent.User_Designation);
                                     cmdSelect.Parameters.AddWithValue("@User_Status", objparent.User_Status);
