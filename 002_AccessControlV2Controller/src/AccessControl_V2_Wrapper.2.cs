@@ -234,8 +234,8 @@ namespace AccessControl_V2_Controller
                                 {
 
                                     // timestampStatus is handed back to the caller and always
-                                    // reflects the last row checked. Status keeps the first true
-                                    // result.
+                                    // reflects the last row checked. Status is cleared for each
+                                    // skipped row, so it reflects the row that is written.
                                     timestampStatus = ValidateTime(row, date);
                                     if (!Status)
                                     {
@@ -281,6 +281,7 @@ namespace AccessControl_V2_Controller
                                             // timestamp collection but are not written.
                                             if (DVCheckinResults.Count > 1 && DVCheckinResults.Count != loopcounter)
                                             {
+                                                Status = false;
                                                 continue;
                                             }
                                             Ac_MemberTimeStamp.AccessStatusReason = "Session limit exceeded";
