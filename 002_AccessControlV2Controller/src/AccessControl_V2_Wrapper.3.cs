@@ -154,9 +154,6 @@ namespace AccessControl_V2_Controller
                                                                                     "Not Allowed In This Time-Slot" : GetStatusMessage((Convert.ToInt32(memberrow["StatusId"])),Convert.ToDateTime(memberrow["ValidTo"]).ToString("dd-MMM-yyyy"));
                                                 MemberTimeStampObj.falseMessage = MemberTimeStampObj.AccessStatusReason;
                                                 Ac_MemberTimeStampCollection.Add(MemberTimeStampObj);
-
-                                                MemberTimeStampObj.falseMessage = "Not allowed TimeSlot";
-                                                Ac_MemberTimeStampCollection.Add(MemberTimeStampObj);
                                                 // Sessions are exhausted once UsedDays reaches
                                                 // UseableDays. For example, UseableDays 10 with
                                                 // UsedDays 10 enters this check.
@@ -238,14 +235,17 @@ namespace AccessControl_V2_Controller
                         command.CommandType = CommandType.Text;
                         command.ExecuteNonQuery();
 
+                        sqlTran.Commit();
+
                         // The logged reason shows the new expiry, e.g. "Membership expires on
                         // 12-Mar-2025".
                         acmemb.AccessStatusReason = "Membership expires on " + Convert.ToDateTime(acveri.ValidTo.Value).ToString("dd-MMM-yyyy");
+                        // The update above already counted today's entry, so the insert must not
+                        // count it again.
+                        acmemb.Out = false;
                         // This insert runs on its own connection and transaction, so it commits
                         // independently of the update above.
                         WriteToMemberTimeStamp(acmemb);
-
-                        sqlTran.Commit();
                     }
                     if (connection != null)
                     {
@@ -347,9 +347,12 @@ namespace AccessControl_V2_Controller
                         command.ExecuteNonQuery();
                         command.Parameters.Clear();
 
-                        WriteToMemberTimeStamp(acmemb);
-
                         sqlTran.Commit();
+
+                        // The update above already counted today's entry, so the insert must not
+                        // count it again.
+                        acmemb.Out = false;
+                        WriteToMemberTimeStamp(acmemb);
                     }
                     if (connection != null)
                     {
