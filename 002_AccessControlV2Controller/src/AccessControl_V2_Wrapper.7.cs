@@ -93,7 +93,7 @@ namespace AccessControl_V2_Controller
 
             String strQuery = sbSQL.ToString();
 
-            System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para);
+            using (System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para))
             if (rdr != null && rdr.HasRows)
             {
                 returnStatus = true;
@@ -230,7 +230,7 @@ namespace AccessControl_V2_Controller
 
             String strQuery = sbSQL.ToString();
 
-            System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para);
+            using (System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para))
             if (rdr != null && rdr.HasRows)
             {
                 returnStatus = true;
@@ -282,7 +282,7 @@ namespace AccessControl_V2_Controller
 
             String strQuery = sbSQL.ToString();
 
-            System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para);
+            using (System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para))
             if (rdr != null && rdr.HasRows)
             {
                 returnStatus = true;
@@ -350,7 +350,7 @@ namespace AccessControl_V2_Controller
             }
 
             
-            System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para);
+            using (System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para))
             if (rdr != null && rdr.HasRows)
             {
                 returnStatus = true;
@@ -414,7 +414,7 @@ namespace AccessControl_V2_Controller
             }
 
             
-            System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para);
+            using (System.Data.OleDb.OleDbDataReader rdr = Common.Common.oleDbExecuteReader(strQuery, para))
             if (rdr != null && rdr.HasRows)
             {
                 oStaff.Clear();
