@@ -126,8 +126,8 @@ namespace AccessControl_V2_Controller
                                 command.Parameters.AddWithValue("@AuthGroupId", oData.AuthGroupId);
                                 command.Parameters.AddWithValue("@TenantImagePath", oData.TenantImagePath);
                                 // Convert.ToString turns a null TenantName into an empty string
-                                // for the update. The insert passes TenantName unchanged.
-                                command.Parameters.AddWithValue("@TenantName", Convert.ToString(oData.TenantName));
+                                // for the update, and the insert does the same.
+                                command.Parameters.AddWithValue("@TenantName", Convert.ToString((object)oData.TenantName));
                                 command.Parameters.AddWithValue("@VerificationMode", oData.VerificationMode);
                                 command.Parameters.AddWithValue("@ShowContainer", oData.ShowContainer);
                                 command.Parameters.AddWithValue("@SecurityLevel", oData.SecurityLevel);
@@ -198,7 +198,7 @@ namespace AccessControl_V2_Controller
                                 command.Parameters.AddWithValue("@AuthGroupName", oData.AuthGroupName);
                                 command.Parameters.AddWithValue("@AuthGroupId", oData.AuthGroupId);
                                 command.Parameters.AddWithValue("@TenantImagePath", oData.TenantImagePath);
-                                command.Parameters.AddWithValue("@TenantName", oData.TenantName);
+                                command.Parameters.AddWithValue("@TenantName", Convert.ToString((object)oData.TenantName));
                                 command.Parameters.AddWithValue("@VerificationMode", oData.VerificationMode);
                                 command.Parameters.AddWithValue("@ShowContainer", oData.ShowContainer);
                                 command.Parameters.AddWithValue("@SecurityLevel", oData.SecurityLevel);
