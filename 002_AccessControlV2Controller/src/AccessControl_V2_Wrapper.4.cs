@@ -33,10 +33,9 @@ namespace AccessControl_V2_Controller
                     OleDbCommand cmd = new OleDbCommand();
                     cmd.CommandText = "Insert into Ac_ErrorLog(Erlo_ErrorMessage,Erlo_MachineId,Erlo_CreatedDate,Erlo_TenantId,Erlo_SoftwareVersion,Erlo_ExceptionCategory,Erlo_EventId,Erlo_Sync_Type) values(@Erlo_ErrorMessage,@Erlo_MachineId,@Erlo_CreatedDate,@Erlo_TenantId,@Erlo_SoftwareVersion,@Erlo_ExceptionCategory,@Erlo_EventId,@Erlo_Sync_Type)";
                     cmd.Parameters.Clear();
-                    // The values are bound as parameters, so the quote doubling is not needed for
-                    // the SQL and is stored as-is: an apostrophe is saved as two. Convert.ToString
-                    // turns a null message into an empty string before Replace runs.
-                    cmd.Parameters.AddWithValue("@Erlo_ErrorMessage", Convert.ToString(ErrorMessage).Replace("'", "''"));
+                    // The values are bound as parameters and stored as given. Convert.ToString
+                    // turns a null message into an empty string.
+                    cmd.Parameters.AddWithValue("@Erlo_ErrorMessage", Convert.ToString((object)ErrorMessage));
                     cmd.Parameters.AddWithValue("@Erlo_MachineId", MachineId);
                     // The date is stored as text in a fixed pattern with a 12-hour clock and
                     // AM/PM, for example "05-Mar-2021 02:07:09 PM". The month abbreviation follows
@@ -44,7 +43,7 @@ namespace AccessControl_V2_Controller
                     cmd.Parameters.AddWithValue("@Erlo_CreatedDate", CreatedDate.ToString("dd-MMM-yyyy hh:mm:ss tt"));
                     cmd.Parameters.AddWithValue("@Erlo_TenantId", TenantId);
                     cmd.Parameters.AddWithValue("@Erlo_SoftwareVersion", SoftwareVersion);
-                    cmd.Parameters.AddWithValue("@Erlo_ExceptionCategory", Convert.ToString(ExceptionCategory).Replace("'", "''"));
+                    cmd.Parameters.AddWithValue("@Erlo_ExceptionCategory", Convert.ToString((object)ExceptionCategory));
                     cmd.Parameters.AddWithValue("@Erlo_EventId", EventId);
                     cmd.Parameters.AddWithValue("@Erlo_Sync_Type", Sync_Type);
                     cmd.CommandType = CommandType.Text;

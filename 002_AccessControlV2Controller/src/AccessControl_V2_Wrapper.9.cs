@@ -146,7 +146,7 @@ namespace AccessControl_V2_Controller
                                     // added here in the same order. The four WHERE placeholders
                                     // are added last. Inserting, removing or reordering a column
                                     // means moving its AddWithValue to the matching position.
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.MemberName).Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.MemberName));
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberImagePath", oRec.MemberImagePath);
                                     if (oRec.Template == null)
                                     {
@@ -183,7 +183,7 @@ namespace AccessControl_V2_Controller
                                         cmdAc_MemberEnrollment.Parameters.AddWithValue("@BirthDate", DBNull.Value);
                                     else
                                         cmdAc_MemberEnrollment.Parameters.AddWithValue("@BirthDate", oRec.BirthDate);
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepName", Convert.ToString(oRec.ClientRepName).Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepName", Convert.ToString(oRec.ClientRepName));
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepId", oRec.ClientRepId);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ReferredByName", oRec.ReferredByName);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ReferredById", oRec.ReferredById);
@@ -193,7 +193,7 @@ namespace AccessControl_V2_Controller
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@SecondMobileNo", oRec.SecondMobileNo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@SecondLandLineNo", oRec.SecondLandLineNo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@Email", oRec.Email);
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@PersonalizedMessage", Convert.ToString(oRec.PersonalizedMessage).Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@PersonalizedMessage", Convert.ToString(oRec.PersonalizedMessage));
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@MedicalAlert", oRec.MedicalAlert);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@GeneralInfo", oRec.GeneralInfo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@Gender", oRec.Gender);
@@ -267,7 +267,7 @@ namespace AccessControl_V2_Controller
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberId", oRec.MemberId);
                                     // On this path MemberName is dereferenced directly, so a null
                                     // name throws. The transaction then rolls back.
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberName", oRec.MemberName.Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberName", oRec.MemberName);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@MemberImagePath", oRec.MemberImagePath);
                                     // A record without an auth group is stored with AuthGroupId
                                     // NULL, not 0. The lookup's IS NULL test finds it again on the
@@ -303,7 +303,7 @@ namespace AccessControl_V2_Controller
                                         cmdAc_MemberEnrollment.Parameters.AddWithValue("@BirthDate", DBNull.Value);
                                     else
                                         cmdAc_MemberEnrollment.Parameters.AddWithValue("@BirthDate", oRec.BirthDate);
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepName", Convert.ToString(oRec.ClientRepName).Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepName", Convert.ToString(oRec.ClientRepName));
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ClientRepId", oRec.ClientRepId);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ReferredByName", oRec.ReferredByName);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@ReferredById", oRec.ReferredById);
@@ -313,7 +313,7 @@ namespace AccessControl_V2_Controller
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@SecondMobileNo", oRec.SecondMobileNo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@SecondLandLineNo", oRec.SecondLandLineNo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@Email", oRec.Email);
-                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@PersonalizedMessage", Convert.ToString(oRec.PersonalizedMessage).Replace("'", "''"));
+                                    cmdAc_MemberEnrollment.Parameters.AddWithValue("@PersonalizedMessage", Convert.ToString(oRec.PersonalizedMessage));
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@MedicalAlert", oRec.MedicalAlert);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@GeneralInfo", oRec.GeneralInfo);
                                     cmdAc_MemberEnrollment.Parameters.AddWithValue("@Gender", oRec.Gender);
@@ -382,15 +382,15 @@ namespace AccessControl_V2_Controller
                                 cmdAc_MemberEnrollment.CommandType = CommandType.Text;
                                 cmdAc_MemberEnrollment.ExecuteNonQuery();
 
-                                // Counts records as they are processed. The count is not tied to
-                                // the commit.
+                                // Counts records as they are processed. The count is reset to 0
+                                // if the batch does not commit.
                                 add += 1;
 
                             }
                         }
                         // Nothing is saved until this commit. If an exception occurs first,
-                        // disposing the transaction rolls everything back, yet the method still
-                        // returns the count reached so far.
+                        // disposing the transaction rolls everything back, and the method
+                        // returns 0.
                         transaction.Commit();
                     }
 
@@ -405,11 +405,11 @@ namespace AccessControl_V2_Controller
             catch (Exception ex)
             {
                 // The exception text is shown in a message box only when ScreenOption does not
-                // contain "No". Otherwise the error is dropped silently and the caller receives
-                // the partial count.
+                // contain "No". Otherwise the error is dropped silently. The caller receives 0.
                 if (!AccessControl_V2_Controller.Common.ApplicationVariables.ScreenOption.Contains("No"))
                     MessageBox.Show(ex.ToString());
                 Ac_MemberEnrollment Errorrownumber = oAc_MemberEnrollment_Error;
+                add = 0;
 
             }
             return add;
@@ -514,7 +514,7 @@ namespace AccessControl_V2_Controller
                                             // The parameter name differs in case from the
                                             // placeholder. This has no effect, because OleDb
                                             // matches parameters by position.
-                                            cmdAc_LiveMemberData.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.Membername).Replace("'", "''"));
+                                            cmdAc_LiveMemberData.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.Membername));
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@ValidFrom", oRec.ValidFrom);
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@ValidTo", oRec.ValidTo);
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@TimingFrom1", oRec.TimingFrom1);
@@ -556,7 +556,7 @@ namespace AccessControl_V2_Controller
                                                                           "@DeniedStatus,@StatusId,@ProductTypeid,@ProductTypeName,@MemberProductinfoid,@Productid" +
                                                                           ")";
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@Memberid", oRec.Memberid);
-                                            cmdAc_LiveMemberData.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.Membername).Replace("'", "''"));
+                                            cmdAc_LiveMemberData.Parameters.AddWithValue("@MemberName", Convert.ToString(oRec.Membername));
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@ValidFrom", oRec.ValidFrom);
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@ValidTo", oRec.ValidTo);
                                             cmdAc_LiveMemberData.Parameters.AddWithValue("@TimingFrom1", oRec.TimingFrom1);
@@ -610,10 +610,11 @@ namespace AccessControl_V2_Controller
                         catch (Exception ex)
                         {
                             // The message is shown only when ScreenOption does not contain "No".
-                            // The exception is then swallowed, and the partial count is returned.
+                            // The exception is then swallowed, and 0 is returned.
                             if (!AccessControl_V2_Controller.Common.ApplicationVariables.ScreenOption.Contains("No"))
                                 MessageBox.Show(ex.ToString());
                             Ac_LiveMemberData Errorrownumber = oAc_LiveMemberData_Error;
+                            add = 0;
                         }
                     }
                     finally

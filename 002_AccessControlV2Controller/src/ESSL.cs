@@ -1292,10 +1292,10 @@ namespace AccessControl_V2_Controller
                                 dbCommand.Parameters.AddWithValue("@subShiftName", loacUserShiftTimestamp.subShiftName);
                                 dbCommand.Parameters.AddWithValue("@UserShiftTimeStamp", loacUserShiftTimestamp.UserShiftTimeStamp);
                                 dbCommand.Parameters.AddWithValue("@timeInOut", loacUserShiftTimestamp.timeInOut);
-                                dbCommand.Parameters.AddWithValue("@LateReason", Convert.ToString(loacUserShiftTimestamp.LateReason).Replace("'", "''"));
-                                dbCommand.Parameters.AddWithValue("@LateComments", Convert.ToString(loacUserShiftTimestamp.LateComments).Replace("'", "''"));
+                                dbCommand.Parameters.AddWithValue("@LateReason", Convert.ToString(loacUserShiftTimestamp.LateReason));
+                                dbCommand.Parameters.AddWithValue("@LateComments", Convert.ToString(loacUserShiftTimestamp.LateComments));
                                 dbCommand.Parameters.AddWithValue("@CenterId", loacUserShiftTimestamp.CenterId);
-                                dbCommand.Parameters.AddWithValue("@CenterName", Convert.ToString(loacUserShiftTimestamp.CenterName).Replace("'", "''"));
+                                dbCommand.Parameters.AddWithValue("@CenterName", Convert.ToString(loacUserShiftTimestamp.CenterName));
                                 dbCommand.Parameters.AddWithValue("@MachineID", loacUserShiftTimestamp.MachineId);
                                 dbCommand.Parameters.AddWithValue("@Sync_Type", loacUserShiftTimestamp.Sync_Type);
                                 dbCommand.Parameters.AddWithValue("@ShiftId", loacUserShiftTimestamp.ShiftId);
@@ -1308,8 +1308,8 @@ namespace AccessControl_V2_Controller
                                     dbCommand.Parameters.AddWithValue("@UserShiftDate", loacUserShiftTimestamp.UserShiftDate);
                                 }
                                 dbCommand.Parameters.AddWithValue("@UserId", loacUserShiftTimestamp.UserId);
-                                dbCommand.Parameters.AddWithValue("@EarlyReason", Convert.ToString(loacUserShiftTimestamp.EarlyReason).Replace("'", "''"));
-                                dbCommand.Parameters.AddWithValue("@EarlyComments", Convert.ToString(loacUserShiftTimestamp.EarlyComments).Replace("'", "''"));
+                                dbCommand.Parameters.AddWithValue("@EarlyReason", Convert.ToString(loacUserShiftTimestamp.EarlyReason));
+                                dbCommand.Parameters.AddWithValue("@EarlyComments", Convert.ToString(loacUserShiftTimestamp.EarlyComments));
                                 dbCommand.Parameters.AddWithValue("@MachineTime", DateTime.Now.ToString("dd-MMM-yyyy hh:mm tt"));
                                 dbCommand.Parameters.AddWithValue("@ServerTime", ApplicationVariables.ServerDateTime.ToString("dd-MMM-yyyy hh:mm tt"));
                                 dbCommand.Parameters.AddWithValue("@TimeType", Convert.ToString(ApplicationVariables.IsServerTime ? "Server" : "Machine"));
