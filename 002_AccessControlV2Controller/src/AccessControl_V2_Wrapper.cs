@@ -218,6 +218,7 @@ namespace AccessControl_V2_Controller
             }
             catch (Exception ex)
             {
+                NoOfRecs = 0;
             }
             return NoOfRecs;
         }
@@ -265,6 +266,7 @@ namespace AccessControl_V2_Controller
             }
             catch (Exception ex)
             {
+                NoOfRecs = 0;
             }
             return NoOfRecs;
         }
@@ -311,6 +313,7 @@ namespace AccessControl_V2_Controller
             }
             catch (Exception ex)
             {
+                NoOfRecs = 0;
             }
             return NoOfRecs;
         }
@@ -357,6 +360,7 @@ namespace AccessControl_V2_Controller
             }
             catch (Exception ex)
             {
+                NoOfRecs = 0;
             }
             return NoOfRecs;
         }
