@@ -57,9 +57,9 @@ namespace AccessControl_V2_Controller
                         comm.Parameters.AddWithValue("@XREF_ScheduleId", objSchedule.XREF_ScheduleId);
                         comm.Parameters.AddWithValue("@HostUserId", objSchedule.HostUserId);
                         comm.Parameters.AddWithValue("@PurposeId", objSchedule.PurposeId);
-                        // Convert.ToString turns a null name into an empty string, so Replace
-                        // never runs on null and the column gets "" instead of NULL.
-                        comm.Parameters.AddWithValue("@PurposeName", Convert.ToString(objSchedule.PurposeName).Replace("'", "''"));
+                        // Convert.ToString turns a null name into an empty string, so the
+                        // column gets "" instead of NULL.
+                        comm.Parameters.AddWithValue("@PurposeName", Convert.ToString((object)objSchedule.PurposeName));
                         // Nullable values are sent as DBNull.Value so the column is stored as NULL
                         // rather than the parameter being rejected.
                         if (objSchedule.StartDate == null)
@@ -91,17 +91,17 @@ namespace AccessControl_V2_Controller
                             comm.Parameters.AddWithValue("@IsAllDay", DBNull.Value);
                         else
                             comm.Parameters.AddWithValue("@IsAllDay", objSchedule.IsAllDay);
-                        comm.Parameters.AddWithValue("@Comments", Convert.ToString(objSchedule.Comments).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@Comments", Convert.ToString((object)objSchedule.Comments));
                         comm.Parameters.AddWithValue("@CompanyId", objSchedule.CompanyId);
                         comm.Parameters.AddWithValue("@IsMember", objSchedule.IsMember);
                         comm.Parameters.AddWithValue("@TenantId", objSchedule.TenantId);
-                        comm.Parameters.AddWithValue("@TenantName", Convert.ToString(objSchedule.TenantName).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objSchedule.TenantName));
                         comm.Parameters.AddWithValue("@ParentId", objSchedule.ParentId);
                         comm.Parameters.AddWithValue("@guid", objSchedule.guid);
-                        comm.Parameters.AddWithValue("@Title", Convert.ToString(objSchedule.Title).Replace("'", "''"));
-                        comm.Parameters.AddWithValue("@CancellationReason", objSchedule.CancellationReason);
+                        comm.Parameters.AddWithValue("@Title", Convert.ToString((object)objSchedule.Title));
+                        comm.Parameters.AddWithValue("@CancellationReason", (object)objSchedule.CancellationReason ?? DBNull.Value);
                         comm.Parameters.AddWithValue("@Roomid", objSchedule.RoomId);
-                        comm.Parameters.AddWithValue("@RoomName", Convert.ToString(objSchedule.RoomName).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@RoomName", Convert.ToString((object)objSchedule.RoomName));
                         comm.Parameters.AddWithValue("@Sync_type", objSchedule.Sync_Type);
 
                         if (objSchedule.MachineTime == null)
@@ -171,15 +171,15 @@ namespace AccessControl_V2_Controller
                             comm.Parameters.AddWithValue("@IsAllDay", DBNull.Value);
                         else
                             comm.Parameters.AddWithValue("@IsAllDay", objSchedule.IsAllDay);
-                        comm.Parameters.AddWithValue("@Comments", Convert.ToString(objSchedule.Comments).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@Comments", Convert.ToString((object)objSchedule.Comments));
                         comm.Parameters.AddWithValue("@CompanyId", objSchedule.CompanyId);
                         comm.Parameters.AddWithValue("@IsMember", objSchedule.IsMember);
                         comm.Parameters.AddWithValue("@TenantId", objSchedule.TenantId);
-                        comm.Parameters.AddWithValue("@TenantName", Convert.ToString(objSchedule.TenantName).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objSchedule.TenantName));
                         comm.Parameters.AddWithValue("@ParentId", objSchedule.ParentId);
                         comm.Parameters.AddWithValue("@guid", objSchedule.guid);
-                        comm.Parameters.AddWithValue("@Title", Convert.ToString(objSchedule.Title).Replace("'", "''"));
-                        comm.Parameters.AddWithValue("@CancellationReason", Convert.ToString(objSchedule.CancellationReason).Replace("'", "''"));
+                        comm.Parameters.AddWithValue("@Title", Convert.ToString((object)objSchedule.Title));
+                        comm.Parameters.AddWithValue("@CancellationReason", Convert.ToString((object)objSchedule.CancellationReason));
                         comm.Parameters.AddWithValue("@Roomid", objSchedule.RoomId);
                         comm.Parameters.AddWithValue("@RoomName", objSchedule.RoomName);
                         comm.Parameters.AddWithValue("@Sync_type", objSchedule.Sync_Type);
@@ -290,14 +290,14 @@ namespace AccessControl_V2_Controller
                             comm.Parameters.AddWithValue("@PurposeId", objXref_MemberId.PurposeId);
                             comm.Parameters.AddWithValue("@PurposeName", objXref_MemberId.PurposeName);
                             comm.Parameters.AddWithValue("@TenantId", objXref_MemberId.TenantId);
-                            comm.Parameters.AddWithValue("@TenantName", Convert.ToString(objXref_MemberId.TenantName).Replace("'", "''"));
+                            comm.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objXref_MemberId.TenantName));
                             comm.Parameters.AddWithValue("@StatusId", objXref_MemberId.StatusId);
                             comm.Parameters.AddWithValue("@UpdatedBy", objXref_MemberId.UpdatedBy);
                             if (objXref_MemberId.UpdatedDate == null)
                                 comm.Parameters.AddWithValue("@UpdatedDate", DBNull.Value);
                             else
                                 comm.Parameters.AddWithValue("@UpdatedDate", objXref_MemberId.UpdatedDate);
-                            comm.Parameters.AddWithValue("@Reason", Convert.ToString(objXref_MemberId.Reason).Replace("'", "''"));
+                            comm.Parameters.AddWithValue("@Reason", Convert.ToString((object)objXref_MemberId.Reason));
                             comm.Parameters.AddWithValue("@MemberProductInfoId", objXref_MemberId.MemberProductInfoId);
                             comm.Parameters.AddWithValue("@UnChargeablenoShow", objXref_MemberId.UnChargeablenoShow);
                             comm.Parameters.AddWithValue("@Used", objXref_MemberId.Used);
@@ -319,9 +319,9 @@ namespace AccessControl_V2_Controller
                                 comm.Parameters.AddWithValue("@VerifiedTime", DBNull.Value);
                             else
                                 comm.Parameters.AddWithValue("@VerifiedTime", ((DateTime)ApplicationVariables.OfflineVerifiedTime).ToString("dd-MMM-yyyy hh:mm:ss tt"));
-                            // Unlike the schedule methods, VerifiedComments is passed through as
-                            // given here. A null value is not replaced with an empty string.
-                            comm.Parameters.AddWithValue("@VerifiedComments", objXref_MemberId.VerifiedComments);
+                            // As in the schedule methods, a null or empty VerifiedComments is
+                            // stored as an empty string.
+                            comm.Parameters.AddWithValue("@VerifiedComments", (string.IsNullOrEmpty(objXref_MemberId.VerifiedComments) ? string.Empty : objXref_MemberId.VerifiedComments));
                             comm.Parameters.AddWithValue("@RecordType", objXref_MemberId.RecordType);
                             comm.Parameters.AddWithValue("@ClassStatus", objXref_MemberId.ClassStatus);
                             comm.Parameters.AddWithValue("@ScheduleId", objXref_MemberId.ScheduleId);
@@ -347,14 +347,14 @@ namespace AccessControl_V2_Controller
                             comm.Parameters.AddWithValue("@PurposeId", objXref_MemberId.PurposeId);
                             comm.Parameters.AddWithValue("@PurposeName", objXref_MemberId.PurposeName);
                             comm.Parameters.AddWithValue("@TenantId", objXref_MemberId.TenantId);
-                            comm.Parameters.AddWithValue("@TenantName", Convert.ToString(objXref_MemberId.TenantName).Replace("'", "''"));
+                            comm.Parameters.AddWithValue("@TenantName", Convert.ToString((object)objXref_MemberId.TenantName));
                             comm.Parameters.AddWithValue("@StatusId", objXref_MemberId.StatusId);
                             comm.Parameters.AddWithValue("@UpdatedBy", objXref_MemberId.UpdatedBy);
                             if (objXref_MemberId.UpdatedDate == null)
                                 comm.Parameters.AddWithValue("@UpdatedDate", DBNull.Value);
                             else
                                 comm.Parameters.AddWithValue("@UpdatedDate", objXref_MemberId.UpdatedDate);
-                            comm.Parameters.AddWithValue("@Reason", Convert.ToString(objXref_MemberId.Reason).Replace("'", "''"));
+                            comm.Parameters.AddWithValue("@Reason", Convert.ToString((object)objXref_MemberId.Reason));
                             comm.Parameters.AddWithValue("@MemberProductInfoId", objXref_MemberId.MemberProductInfoId);
                             comm.Parameters.AddWithValue("@UnChargeablenoShow", objXref_MemberId.UnChargeablenoShow);
                             comm.Parameters.AddWithValue("@Used", objXref_MemberId.Used);
@@ -376,7 +376,7 @@ namespace AccessControl_V2_Controller
                                 comm.Parameters.AddWithValue("@VerifiedTime", DBNull.Value);
                             else
                                 comm.Parameters.AddWithValue("@VerifiedTime", ((DateTime)ApplicationVariables.OfflineVerifiedTime).ToString("dd-MMM-yyyy hh:mm:ss tt"));
-                            comm.Parameters.AddWithValue("@VerifiedComments", objXref_MemberId.VerifiedComments);
+                            comm.Parameters.AddWithValue("@VerifiedComments", (string.IsNullOrEmpty(objXref_MemberId.VerifiedComments) ? string.Empty : objXref_MemberId.VerifiedComments));
                             // With more than one schedule in clientschedule, the local number is
                             // looked up by Xref_ScheduleId. A missing key yields the default pair,
                             // so 0 is stored. With zero or one entry, Autoid is used. For example,
