@@ -86,15 +86,16 @@ namespace AccessControl_V2_Controller.DataAccessLayer
                     connection.Open();
 
                     OleDbCommand cmd = new OleDbCommand();
-                    OleDbParameter[] oo = new OleDbParameter[1];
+                    OleDbParameter[] oo = new OleDbParameter[2];
                     StringBuilder stBuilt = new StringBuilder();
                     stBuilt.Append("Select Distinct MemberId ,TenantId,'Member'as RecordType,status as RecordStatus,MemberEnrollmentKey_New as EnrollmentKey " +
-                     " FROM Ac_MemberEnrollment where MemberEnrollmentKey_New in (" + _enrollNumber + ")");
+                     " FROM Ac_MemberEnrollment where MemberEnrollmentKey_New in (?)");
                     stBuilt.Append(" Union ALL ");
                     stBuilt.Append("Select Distinct Userid as  MemberId  ,TenantId,'User'  as RecordType,status as RecordStatus,EmployeeEnrollmentKey_New as EnrollmentKey " +
-                        "from Ac_Users Where EmployeeEnrollmentKey_New in (" + _enrollNumber.ToString().Replace("'", "") + ")");
+                        "from Ac_Users Where EmployeeEnrollmentKey_New in (?)");
 
                     oo[0] = new OleDbParameter("MemberEnrollmentKey_New", _enrollNumber.ToString().Replace("'", ""));
+                    oo[1] = new OleDbParameter("EmployeeEnrollmentKey_New", _enrollNumber.ToString().Replace("'", ""));
                     
                     cmd.CommandType = CommandType.Text;
                     cmd.Connection = connection;
