@@ -271,6 +271,7 @@ namespace AccessControl_V2_Controller
 
                             bool ierEnroll = bioCtrl.SetUserTZStr(1, nEnrollNumber, ss);
                         }
+                        bioCtrl.Disconnect();
                     }
                 }
             }
@@ -711,6 +712,11 @@ namespace AccessControl_V2_Controller
 
                 pstatus.ProgressPercentage = Convert.ToInt16(pstatus.ProgressPercentage.Split('%')[0]) + 2 + " %";
                 pstatus.Loadingcomponent = "Delete invalid data from Machine : " + machineid + " at " + ipaddress + "..";
+                foreach (DataRow drDelete in dtDeleteData.Rows)
+                {
+                    string delid = (Convert.ToString(drDelete["RecordType"]) == "Member" ? "2" : "1") + Convert.ToString(drDelete["memberid"]);
+                    CtrlBioComm.DeleteEnrollData(1, Convert.ToInt32(delid), 1, 12);
+                }
 
                 pstatus.ProgressPercentage = Convert.ToInt16(pstatus.ProgressPercentage.Split('%')[0]) + 2 + " %";
                 pstatus.Loadingcomponent = "Delete invalid data from Machine : " + machineid + " at " + ipaddress + " complete..";
@@ -957,7 +963,7 @@ namespace AccessControl_V2_Controller
 
                             DateTime cDate = new DateTime(idwYear, idwMonth, idwDay, idwHour, idwMinute, 0);
                             string cDateasstr = cDate.ToString("dd- MMM- yyyy HH: mm");
-                            Tuple<string, string> recordTypeObj = DataAccessLayer.DataAccess.GetMemberid(concatmemberid);
+                            Tuple<string, string> recordTypeObj = DataAccessLayer.DataAccess.GetMemberid("'" + ssuserid.ToString() + "'");
                             long tempmemberid = Convert.ToInt32(recordTypeObj.Item1);
                             string temprecordtype = Convert.ToString(recordTypeObj.Item2);
                             bool temptpstatusinmachineanddb = DataAccess.usertpcheckfromdeviceanddatabase(tempmemberid, temprecordtype, cDateasstr);
@@ -1119,6 +1125,8 @@ namespace AccessControl_V2_Controller
                         savecheckin(GetUserTimeStamp(CtrlBioComm));
                 }
                 CtrlBioComm.ClearGLog(1);
+                if (bIsConnected)
+                    CtrlBioComm.Disconnect();
                 pstatus.ProgressPercentage = Convert.ToInt16(pstatus.ProgressPercentage.Split('%')[0]) + 2 + " %";
                 pstatus.Loadingcomponent = "Getting timestamp of Machine : " + machineid + " at " + ipaddress + " complete..";
             }
@@ -1427,9 +1435,9 @@ namespace AccessControl_V2_Controller
             sb.Append(" ) ");
             sb.Append(" And  ");
             sb.Append("( ");
-            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer') ");
+            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer' and machineid = " + machineid + ") ");
             sb.Append("OR ");
-            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment') ");
+            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment' and machineid = " + machineid + ") ");
             sb.Append(") and cardnumber <> '')objactive ");
             sb.Append("group by memberid,membername,aveventid,meeventid ");
 
@@ -1470,9 +1478,9 @@ namespace AccessControl_V2_Controller
             sb.Append(" ) ");
             sb.Append(" And  ");
             sb.Append("( ");
-            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer') ");
+            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer' and machineid = " + machineid + ") ");
             sb.Append("OR ");
-            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment') ");
+            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment' and machineid = " + machineid + ") ");
             sb.Append(") and cardnumber <> '' " +
                 "                )other " +
                 "                Where other.memberid not in " +
@@ -1506,9 +1514,9 @@ namespace AccessControl_V2_Controller
             sb.Append(" ) ");
             sb.Append(" And  ");
             sb.Append("( ");
-            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer') ");
+            sb.Append("ACFINAL.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_accessverificationcustomer' and machineid = " + machineid + ") ");
             sb.Append("OR ");
-            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment') ");
+            sb.Append("me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment' and machineid = " + machineid + ") ");
             sb.Append(") and cardnumber <> '' " +
                 ")objactive " +
                 ")" +
