@@ -217,6 +217,8 @@ namespace AccessControl_V2_Service
                     }
                     // The transaction is opened only after every row is built. A conversion
                     // failure in the loop therefore leaves nothing to roll back.
+                    if (dtTable.Rows.Count == 0)
+                        return result;
                     oTransaction = DataProvider.GetTransaction();
                     // creating table for usecase 1 : insert 
                     string tableName = "temp_data";
@@ -238,11 +240,11 @@ namespace AccessControl_V2_Service
                     sql = sql.Remove(sql.Length-1) + ");";
                     insertVia1 = insertVia1 .Remove(insertVia1 .Length-1) + ")";
                     insertVia1 += " values ";
-                    // Every value is converted to a string, escaped, and single-quoted, including
-                    // ints and database nulls. A null becomes '' rather than NULL. If oData is
-                    // empty, the VALUES list is empty and the statement is not valid SQL.
+                    // Every non-null value is converted to a string, escaped, and single-quoted,
+                    // including ints. A database null is written as NULL. If oData is
+                    // empty, the method returns above before any statement is built.
                     insertVia1 += string.Join(",", dtTable.AsEnumerable()
-                                 .Select(dr => "(" + string.Join(",", dr.ItemArray.Select(i => "'" + MySqlHelper.EscapeString(Convert.ToString(i))+"'")) + ")"));
+                                 .Select(dr => "(" + string.Join(",", dr.ItemArray.Select(i => (i == null || i == DBNull.Value) ? "NULL" : "'" + MySqlHelper.EscapeString(Convert.ToString(i))+"'")) + ")"));
                     // The create, insert and merge statements all run inside oTransaction. Commit
                     // happens only if the merge returns without throwing, and its return value
                     // becomes this method's result.
