@@ -370,6 +370,7 @@ namespace AccessControl_V2_Service
                     {
                         // A failure on one row is swallowed so the remaining rows are still
                         // processed.
+                        MySqlDataReader dr = null;
                         try
                         {
                             MySqlParameter[] oSearchAttendance = new MySqlParameter[5];
@@ -380,7 +381,7 @@ namespace AccessControl_V2_Service
                             oSearchAttendance[2] = new MySqlParameter("@ShiftId", dt.Rows[i]["ShiftId"]);
                             oSearchAttendance[3] = new MySqlParameter("@SubShiftId", dt.Rows[i]["SubShiftId"]);
                             oSearchAttendance[4] = new MySqlParameter("@CenterId", dt.Rows[i]["CenterID"]);
-                            MySqlDataReader dr = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Get(oSearchAttendance);
+                            dr = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Get(oSearchAttendance);
                             // The first result set is the existing attendance record. The second
                             // result set, if present, is the shift definition.
                             if (dr.HasRows)
@@ -429,8 +430,8 @@ namespace AccessControl_V2_Service
                                         else if (shiftFlg == 1 || shiftFlg == 2)
                                         {
                                             Buffertime = Convert.ToInt32(dr["buffertime"]);
-                                            ts = Convert.ToDateTime(dr["starttime"]) - Convert.ToDateTime(dr["endtime"]);
-                                            // For open shifts, this is the start minus the end in
+                                            ts = Convert.ToDateTime(dr["endtime"]) - Convert.ToDateTime(dr["starttime"]);
+                                            // For open shifts, this is the end minus the start in
                                             // minutes, plus the buffer. It is compared against the
                                             // minutes worked below.
                                             LateInTime = Convert.ToInt16(ts.TotalMinutes) + Buffertime;
@@ -485,7 +486,7 @@ namespace AccessControl_V2_Service
                                         // on-time test still compares against EarlyExistTime,
                                         // which is 0 for these flags, so any non-negative duration
                                         // falls into it.
-                                        if (LateInTime < diffMinutes)
+                                        if (diffMinutes < LateInTime)
                                         {
                                             oStaffAttendanceFirstInLastOut[6] = new MySqlParameter("@AttendanceStatus", "Late / Early Exit");
                                         }
@@ -499,7 +500,7 @@ namespace AccessControl_V2_Service
                                 {
                                     if (Convert.ToString(dt.Rows[i]["timeInOut"]) == "OUT")
                                     {
-                                        if (LateInTime < diffMinutes)
+                                        if (diffMinutes < LateInTime)
                                         {
                                             oStaffAttendanceFirstInLastOut[6] = new MySqlParameter("@AttendanceStatus", "Late / Early Exit");
                                         }
@@ -526,6 +527,7 @@ namespace AccessControl_V2_Service
                                 _myTransaction = DataProvider.GetTransaction();
                                 Result = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Update(_myTransaction, oStaffAttendanceFirstInLastOut);
                                 _myTransaction.Commit();
+                                _myTransaction = null;
                             }
                             else
                             {
@@ -592,12 +594,27 @@ namespace AccessControl_V2_Service
                                 _myTransaction = DataProvider.GetTransaction();
                                 Result = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Insert(_myTransaction, oStaffAttendanceFirstInLastOut);
                                 _myTransaction.Commit();
+                                _myTransaction = null;
 
                             }
 
                         }
-                        catch (Exception)
+                        catch (Exception _rowEx)
                         {
+                            if (_myTransaction != null)
+                            {
+                                MySqlTransaction _rowTransaction = _myTransaction;
+                                _myTransaction = null;
+                                _rowTransaction.Rollback();
+                            }
+                            System.Console.Write(_rowEx);
+                        }
+                        finally
+                        {
+                            if (dr != null)
+                            {
+                                dr.Close();
+                            }
                         }
                     }
                 }
