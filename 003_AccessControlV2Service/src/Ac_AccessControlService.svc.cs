@@ -35,6 +35,7 @@ namespace AccessControl_V2_Service
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
+                        MySqlDataReader dr = null;
                         // Each row has its own try, so one bad row is swallowed and the loop
                         // carries on with the next; rows already committed stay committed.
                         try
@@ -52,7 +53,7 @@ namespace AccessControl_V2_Service
                             // The reader is expected to return two result sets: first the existing
                             // attendance row(s) with InTime and OutTime, then the shift definition
                             // read after NextResult.
-                            MySqlDataReader dr = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Get(oMySqlParameter);
+                            dr = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Get(oMySqlParameter);
                             if (dr.HasRows)
                             {
                                 int buffertime = 0;
@@ -102,11 +103,11 @@ namespace AccessControl_V2_Service
                                         if (typeofshift == 1 || typeofshift == 2)
                                         {
                                             buffertime = Convert.ToInt32(dr["buffertime"]);
-                                            // Note the order: start minus end, so for a shift from
-                                            // 09:00 to 17:00 on the same day this span is -480
+                                            // Note the order: end minus start, so for a shift from
+                                            // 09:00 to 17:00 on the same day this span is 480
                                             // minutes, and with a 15-minute buffer
-                                            // check_late_login_time is -465.
-                                            check_early_exit_time = Convert.ToDateTime(dr["starttime"]) - Convert.ToDateTime(dr["endtime"]);
+                                            // check_late_login_time is 495.
+                                            check_early_exit_time = Convert.ToDateTime(dr["endtime"]) - Convert.ToDateTime(dr["starttime"]);
                                             check_late_login_time = Convert.ToInt16(check_early_exit_time.TotalMinutes) + buffertime;
                                         }
                                     }
@@ -166,7 +167,7 @@ namespace AccessControl_V2_Service
                                     // their else branch uses no_of_hours. That value stays 0 for
                                     // these types, so any OutTimeCal of 0 or more lands on
                                     // "OnTime" when the first test fails.
-                                    if (check_late_login_time < OutTimeCal)
+                                    if (OutTimeCal < check_late_login_time)
                                     {
                                         oMySqlParameter1[6] = new MySqlParameter("@AttendanceStatus", "Late / Early Exit");
                                     }
@@ -177,7 +178,7 @@ namespace AccessControl_V2_Service
                                 }
                                 if (typeofshift == 2)
                                 {
-                                    if (check_late_login_time < OutTimeCal)
+                                    if (OutTimeCal < check_late_login_time)
                                     {
                                         oMySqlParameter1[6] = new MySqlParameter("@AttendanceStatus", "Late / Early Exit");
                                     }
@@ -200,6 +201,7 @@ namespace AccessControl_V2_Service
                                 // throws here and drops the row through the per-row catch.
                                 _RowCount = Convert.ToInt32(SqlHelper.ExecuteScalar(DataProvider.GetConnection(), "proc_Ac_StaffAttendanceFirstInLastOut_UpdateFor_Essl", oMySqlParameter1).ToString());
                                 oMySqlTransaction.Commit();
+                                oMySqlTransaction = null;
                             }
                             else
                             {
@@ -268,13 +270,25 @@ namespace AccessControl_V2_Service
                                 oMySqlTransaction = DataProvider.GetTransaction();
                                 _RowCount = AccessControlSQL.Ac_StaffAttendanceFirstInLastOut_Insert(oMySqlTransaction, oMySqlParameter1);
                                 oMySqlTransaction.Commit();
+                                oMySqlTransaction = null;
                             }
                         }
                         catch (Exception Ex)
                         {
-                            // The exception text and row index are built here but never logged or
-                            // rethrown.
+                            // The exception text and row index are written to the console, and the
+                            // row's transaction, if still open, is rolled back.
                             string check = Ex.ToString() + i;
+                            if (oMySqlTransaction != null)
+                            {
+                                oMySqlTransaction.Rollback();
+                                oMySqlTransaction = null;
+                            }
+                            System.Console.Write(check);
+                        }
+                        finally
+                        {
+                            if (dr != null)
+                                dr.Close();
                         }
                     }
                 }
