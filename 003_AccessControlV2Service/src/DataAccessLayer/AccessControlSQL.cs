@@ -121,7 +121,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -158,7 +166,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -199,7 +215,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -233,7 +257,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -266,7 +298,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -300,7 +340,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -333,7 +381,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -543,7 +599,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -577,7 +641,15 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                return cmd.ExecuteReader();
+                try
+                {
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch
+                {
+                    conn.Close();
+                    throw;
+                }
             }
             catch (Exception ex)
             {
@@ -703,7 +775,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
             MySqlParameter[] param = new MySqlParameter[2];
             // Index 0 is the create statement and index 1 is the insert statement, in the order
             // dttoquery joins them.
-            var array = dttoquery(dtErrorLog).Split('|');
+            var array = dttoquery(dtErrorLog).Split(new[] { '|' }, 2);
             param[0] = new MySqlParameter("query1", array[0]);
             param[1] = new MySqlParameter("query2", array[1]);
             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, S_AC_V2_ERRORLOG_MERGE, param));
