@@ -331,7 +331,7 @@ namespace PRITANIX
                             }
                             else if (strPaymentType == "cheque")
                             {
-                                drChequeHis["chequeno"] = EntPayment[iCount].Bipy_CreaditCardNo;
+                                drChequeHis["chequeno"] = EntPayment[iCount].Bipy_ChequeNo;
                             }
                             drChequeHis["updatedby"] = Userid;
                             // The update date is written as text in day-month-abbreviation-year
@@ -660,7 +660,7 @@ namespace PRITANIX
                             }
                             else if (EntPayment[iCount].Bipy_PaymentType == "cheque")
                             {
-                                drChequeHis["chequeno"] = EntPayment[iCount].Bipy_CreaditCardNo;
+                                drChequeHis["chequeno"] = EntPayment[iCount].Bipy_ChequeNo;
                             }
                             drChequeHis["updatedby"] = Userid;
                             // The date is stored as a date value, not the text format used in

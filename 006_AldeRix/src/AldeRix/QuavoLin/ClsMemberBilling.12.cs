@@ -311,7 +311,7 @@ namespace AldeRix.QuavoLin
                             }
                             else if (paymentmode == "cheque")
                             {
-                                dr2["chequeno"] = EntPayment[Index].Bipy_CreaditCardNo;
+                                dr2["chequeno"] = EntPayment[Index].Bipy_ChequeNo;
                             }
 
                             dr2["updatedby"] = Userid;
@@ -345,14 +345,14 @@ namespace AldeRix.QuavoLin
                             // Success leaves the retry loop and moves on to the next entry.
                             break;
                         }
-                        catch (SqlException ex)
+                        catch (MySqlException ex)
                         {
-                            // SqlException number 2627 is SQL Server's unique-constraint
-                            // violation, taken here to mean the receipt number is already used.
+                            // MySqlException number 1062 is MySQL's duplicate-key error,
+                            // taken here to mean the receipt number is already used.
                             // retrycount starts at 1 for each entry, so an entry gets at most four
                             // attempts. After the fourth duplicate the count reaches 5 and the
                             // method throws, quoting the col1 and col2 of the last attempt.
-                            if (ex.Number == 2627)
+                            if (ex.Number == 1062)
                             {
                                 retrycount = retrycount + 1;
                                 if (retrycount < 5)
@@ -631,7 +631,7 @@ namespace AldeRix.QuavoLin
                             }
                             else if (EntPayment[Index].Bipy_PaymentType == "cheque")
                             {
-                                dr2["chequeno"] = EntPayment[Index].Bipy_CreaditCardNo;
+                                dr2["chequeno"] = EntPayment[Index].Bipy_ChequeNo;
                             }
 
                             dr2["updatedby"] = Userid;
@@ -667,9 +667,9 @@ namespace AldeRix.QuavoLin
                             }
                             break;
                         }
-                        catch (SqlException ex)
+                        catch (MySqlException ex)
                         {
-                            if (ex.Number == 2627)
+                            if (ex.Number == 1062)
                             {
                                 retrycount = retrycount + 1;
                                 if (retrycount < 5)
