@@ -27,13 +27,17 @@ namespace PRITANIX
            long result = 0;
            
             MySqlTransaction mstatus = null;
+            MySqlConnection mcon = null;
             DataTable dt = MemberShip_TableStructure();
             DataRow dr = null;
             try
             {
                 for (int memlen = 0; memlen <= EntMemberships.Length - 1; memlen++)
                 {
+                    if (mcon != null)
+                        mcon.Close();
                     mstatus = NORROFEN.DataProvider.GetTransaction();
+                    mcon = mstatus.Connection;
                     if (string.IsNullOrEmpty(EntMemberships[memlen].Actdate) | string.IsNullOrEmpty(EntMemberships[memlen].Expdate))
                     {
                         EntMemberships[memlen].OverlappingMsg = false;
@@ -119,7 +123,9 @@ namespace PRITANIX
             finally
             {
                 if (mstatus != null && mstatus.Connection != null)
-                    mstatus.Rollback();
+                    mstatus.Dispose();
+                if (mcon != null)
+                    mcon.Close();
             }
             return "";
         }
@@ -274,7 +280,7 @@ namespace PRITANIX
         #region Campaign Validation
         private bool ValidateCampaignDiscount()
         {
-            bool result = false;
+            bool result = true;
             DataTable dt = new DataTable();
             DataTable data = new DataTable();
             bool retValue = false;
@@ -542,7 +548,8 @@ namespace PRITANIX
                     Free_CampaignId = Convert.ToInt32(campaignid);
                     Free_Productnew = Convert.ToInt32(productid);
                     Free_Productid = FreeProductid;
-                    Free_PackageItemsCount = Convert.ToInt32(noofItems);
+                    if (!string.IsNullOrEmpty(noofItems))
+                        Free_PackageItemsCount = Convert.ToInt32(noofItems);
                 }
             }
         }
