@@ -119,8 +119,8 @@ namespace PRITANIX
 
                             string message = "";
                             bool _StockStatus;
-                            // The result is not checked. OutwardStock_Insert swallows its own
-                            // errors, so a failed insert still goes on to the update below.
+                            // The result is not checked. OutwardStock_Insert passes its errors
+                            // on, so a failed insert stops before the update below.
                             _StockStatus = OutwardStock_Insert(dt1, ref message,tran);
 
                             MySqlParameter[] objSqlParam = new MySqlParameter[]
@@ -187,6 +187,7 @@ namespace PRITANIX
 
             catch (Exception)
             {
+                throw;
 
             }
 
