@@ -33,7 +33,7 @@ namespace PRITANIX
                 for (int iCount = 0; iCount < EntPayment.Length; iCount++)
                 {
                     iRecursiveCounter = 1;
-                    // This loop exists only for retries. A MySqlException numbered 2627 is handled
+                    // This loop exists only for retries. A MySqlException numbered 1062 is handled
                     // as a duplicate key from the receipt numbering, and the body is run again to
                     // get a fresh number.
                     while (true)
@@ -363,7 +363,7 @@ namespace PRITANIX
                         catch (MySqlException exMy)
                         {
                             // duplicate enter exception handling 
-                            if (exMy.Number == 2627)
+                            if (exMy.Number == 1062)
                             {
                                 // Each retry re-runs the whole try body for the same payment, so
                                 // GenerateNumbering produces a new receipt number before the
@@ -696,7 +696,7 @@ namespace PRITANIX
                         catch (MySqlException exMy)
                         {
                             // duplicate enter exception handling 
-                            if (exMy.Number == 2627)
+                            if (exMy.Number == 1062)
                             {
                                 // Same retry rule as SavePayment: the same entry is retried with a
                                 // fresh receipt number, with up to four attempts in all.

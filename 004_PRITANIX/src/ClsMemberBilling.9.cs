@@ -116,9 +116,8 @@ namespace PRITANIX
 
 
                     // ActivationDate is declared outside the loop. If an entry has no Actdate,
-                    // this branch does not assign it, so the value written to mepi_activationdate
-                    // is the previous membership's activation date, or "" for the first
-                    // membership.
+                    // the else branch resets it to "", so no earlier membership's activation date
+                    // is written to mepi_activationdate.
                     if (!string.IsNullOrEmpty(EntMemberships[i].Actdate))
                     {
 
@@ -128,6 +127,7 @@ namespace PRITANIX
                     else
                     {
                         EntMemberships[i].Mepi_ActivationDate = null;
+                        ActivationDate = "";
                         arr[i, 1] = Local_Conversion.DateOut(EntMemberships[i].Actdate);
                     }
 
@@ -275,7 +275,7 @@ namespace PRITANIX
 
                     // Unlike SaveMembership, an empty amount becomes null here, and the column is
                     // then stored as NULL. Convert.ToDecimal(null) gives 0 for the tax base.
-                    string Mepi_actualamount = string.IsNullOrEmpty(EntMemberships[i].Mepi_ActualAmount) ? null : Convert.ToString(Math.Round(Convert.ToDecimal(EntMemberships[i].Mepi_ActualAmount), posdecimal));
+                    string Mepi_actualamount = string.IsNullOrEmpty(EntMembershipsOrg[i].Mepi_ActualAmount) ? null : Convert.ToString(Math.Round(Convert.ToDecimal(EntMembershipsOrg[i].Mepi_ActualAmount), posdecimal));
                     dr["Mepi_tenantId"] = EntMembershipsOrg[i].Mepi_tenantId;
                     dr["Mepi_ProductID"] = EntMembershipsOrg[i].Mepi_ProductID;
                     dr["Mepi_packageId"] = string.IsNullOrEmpty(EntMembershipsOrg[i].Mepi_packageId) ? (object)DBNull.Value : EntMembershipsOrg[i].Mepi_packageId;
@@ -333,6 +333,7 @@ namespace PRITANIX
                     else
                     {
                         EntMembershipsOrg[i].Mepi_ActivationDate = null;
+                        ActivationDate = "";
                         arr[i, 1] = Local_Conversion.DateOut(EntMembershipsOrg[i].Actdate);
                     }
 
@@ -389,9 +390,9 @@ namespace PRITANIX
 
 
 
-                    if (EntMemberships[i].taxdetails != null)
+                    if (EntMembershipsOrg[i].taxdetails != null)
                     {
-                        foreach (TaxDetails t in EntMemberships[i].taxdetails)
+                        foreach (TaxDetails t in EntMembershipsOrg[i].taxdetails)
                         {
                             DataRow newRow = _dtMembershipTaxTable.NewRow();
 
@@ -440,7 +441,7 @@ namespace PRITANIX
 
         /// <summary>
         /// Builds the bill row from the POS source or the standard source and saves it on tran. On
-        /// a MySqlException numbered 2627, it rebuilds the bill data and tries again. The fifth
+        /// a MySqlException numbered 1062, it rebuilds the bill data and tries again. The fifth
         /// such failure is rethrown to the caller, and any other error is rethrown at once.
         /// </summary>
         private int SaveBill()
@@ -467,7 +468,7 @@ namespace PRITANIX
                 }
                 catch (MySqlException ex)
                 {
-                    if (ex.Number == 2627) //For duplicate key exception re-trying a max of 5 times.
+                    if (ex.Number == 1062) //For duplicate key exception re-trying a max of 5 times.
                     {
                         ExecBill++;
                         if (ExecBill < 5)

@@ -42,7 +42,7 @@ namespace AldeRix.QuavoLin
 
                     // Unlike SaveMembership, an empty amount becomes null here, and the column is
                     // then stored as NULL. Convert.ToDecimal(null) gives 0 for the tax base.
-                    string Mepi_actualamount = string.IsNullOrEmpty(EntMemberships[i].Mepi_ActualAmount) ? null : Convert.ToString(Math.Round(Convert.ToDecimal(EntMemberships[i].Mepi_ActualAmount), posdecimal));
+                    string Mepi_actualamount = string.IsNullOrEmpty(EntMembershipsOrg[i].Mepi_ActualAmount) ? null : Convert.ToString(Math.Round(Convert.ToDecimal(EntMembershipsOrg[i].Mepi_ActualAmount), posdecimal));
                     dr["Mepi_tenantId"] = EntMembershipsOrg[i].Mepi_tenantId;
                     dr["Mepi_ProductID"] = EntMembershipsOrg[i].Mepi_ProductID;
                     dr["Mepi_packageId"] = string.IsNullOrEmpty(EntMembershipsOrg[i].Mepi_packageId) ? (object)DBNull.Value : EntMembershipsOrg[i].Mepi_packageId;
@@ -156,9 +156,9 @@ namespace AldeRix.QuavoLin
 
 
 
-                    if (EntMemberships[i].taxdetails != null)
+                    if (EntMembershipsOrg[i].taxdetails != null)
                     {
-                        foreach (TaxDetails t in EntMemberships[i].taxdetails)
+                        foreach (TaxDetails t in EntMembershipsOrg[i].taxdetails)
                         {
                             DataRow newRow = _dtMembershipTaxTable.NewRow();
 
@@ -207,7 +207,7 @@ namespace AldeRix.QuavoLin
 
         /// <summary>
         /// Builds the bill row from the POS source or the standard source and saves it on tran. On
-        /// a MySqlException numbered 2627, it rebuilds the bill data and tries again. The fifth
+        /// a MySqlException numbered 1062, it rebuilds the bill data and tries again. The fifth
         /// such failure is rethrown to the caller, and any other error is rethrown at once.
         /// </summary>
         private int SaveBill()
@@ -234,7 +234,7 @@ namespace AldeRix.QuavoLin
                 }
                 catch (MySqlException ex)
                 {
-                    if (ex.Number == 2627) //For duplicate key exception re-trying a max of 5 times.
+                    if (ex.Number == 1062) //For duplicate key exception re-trying a max of 5 times.
                     {
                         ExecBill++;
                         if (ExecBill < 5)
