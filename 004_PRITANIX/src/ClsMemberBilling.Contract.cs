@@ -110,7 +110,7 @@ namespace PRITANIX
                                     // The loop runs once, with mon equal to 0. Each period
                                     // therefore starts on BillingCycleDate and ends one product
                                     // period later, less a day.
-                                    for (int mon = 0; mon < 1; mon++)
+                                    for (int mon = 0; r > 0 && mon < 1; mon++)
                                     {
                                         tran = DataProvider.GetTransaction();
 
@@ -156,6 +156,10 @@ namespace PRITANIX
                                         OrgMemb = false;
 
                                     }
+                                }
+                                else
+                                {
+                                    r = 0;
                                 }
                                 // The deposit is recorded only when the last bill call returned a
                                 // positive result.
