@@ -219,10 +219,10 @@ namespace PRITANIX
                 case bool _ when (DateTime.Compare(FromDate, d1) > 0):
                     status = ("scheduled");
                     break;
-                // After the two earlier cases, this case matches only when the current date equals
-                // FromDate. Then freezedays is 0, so a non-negative minfreezedays gives
+                // After the two earlier cases, this case matches when the current date is on or
+                // after FromDate and before ToDate. Elapsed days up to minfreezedays give
                 // "Underway".
-                case bool _ when (DateTime.Compare(d1, FromDate) <= 0):
+                case bool _ when (DateTime.Compare(d1, FromDate) >= 0):
                     freezedays = (d1 - FromDate).Days;
                     // Example: with minfreezedays 3 and freezedays 0, the status is "Underway".
                     if (minfreezedays >= freezedays)
@@ -235,8 +235,7 @@ namespace PRITANIX
                     }
                     break;
             }
-            // If no case matches, the current date lies strictly between FromDate and ToDate, and
-            // the initial "In Progress" is returned.
+            // If no case matches, the initial "In Progress" is returned.
             return status;
         }
 
