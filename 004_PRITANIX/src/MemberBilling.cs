@@ -44,7 +44,7 @@ namespace PRITANIX
                 if (payment.paymenttype.ToLower() == "prepaid" || payment.paymenttype.ToLower() == "digital wallet")
                 {
                     amt = Convert.ToDouble(payment.amount);
-                    totalprepaidamt = totalprepaidamt + amt;
+                    totalprepaidamt = prepaidRunningTotal + amt;
                     haveprepaid = true;
                 }
 
@@ -52,15 +52,17 @@ namespace PRITANIX
                 {
                     if (!ClsHelper.HasAccessToGiveAdvancePaymentFromDigitalWallet(Convert.ToString(Userid), Convert.ToString(Companyid), Convert.ToString(Tenantid)))
                     {
+                        prepaidRunningTotal = 0;
                         throw new Exception("You don't have rights to give advance payment from digital wallet.");
                     }
                     else
                     {
-                        // The amount must be positive and no larger than the balance. For example,
-                        // a balance of 100 allows 100 and refuses 100.01. A zero amount also
-                        // throws the low-balance message.
-                        if (Convert.ToDouble(balance) >= totalprepaidamt && totalprepaidamt > 0)
+                        // The amount must be positive and, with earlier rows of this bill, no
+                        // larger than the balance. For example, a balance of 100 allows 100 and
+                        // refuses 100.01. A zero amount also throws the low-balance message.
+                        if (Convert.ToDouble(balance) >= totalprepaidamt && amt > 0)
                         {
+                            prepaidRunningTotal = totalprepaidamt;
                             // The deposit record uses the row's own payment type and
                             // Bipy_AmountPaid, not payment.amount. A row of another type records
                             // nothing, but the balance can still be debited below.
@@ -73,17 +75,22 @@ namespace PRITANIX
 
                         }
                         else {
+                            prepaidRunningTotal = 0;
                             throw new Exception("Your prepaid balance is low.");
                         }
                     }
                 }
 
-                // The stored balance is debited only on the last counter. Earlier calls only
-                // record the deposit transaction, so the caller must set islastcounter on exactly
-                // one call for the debit to happen once.
-                if (islastcounter && haveprepaid)
+                // The stored balance is debited only on the last counter, with the total of all
+                // rows. Earlier calls record the deposit transaction and add to that total, so the
+                // caller must set islastcounter on exactly one call for the debit to happen once.
+                if (islastcounter)
                 {
-                    Update_gym_membercommon_balance(tran, Convert.ToString(Tenantid), MemberID, "debit", totalprepaidamt);
+                    if (prepaidRunningTotal > 0)
+                    {
+                        Update_gym_membercommon_balance(tran, Convert.ToString(Tenantid), MemberID, "debit", prepaidRunningTotal);
+                    }
+                    prepaidRunningTotal = 0;
                 }
             }
             else
@@ -91,6 +98,7 @@ namespace PRITANIX
                 throw new Exception("prepaid not configured for this center.");
             }
         }
+        private double prepaidRunningTotal = 0;
         public bool OrgMemb = false;
         public decimal userdiscountpercentage = 0;
         public decimal userdiscountamt = 0;
