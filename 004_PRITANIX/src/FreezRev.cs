@@ -126,7 +126,7 @@ namespace PRITANIX
                 }
             }
             view = new DataView(dtFreezDate);
-            view.ToTable(true, new string[] { "FreezDate" });
+            dtFreezDate = view.ToTable(true, new string[] { "FreezDate" });
             return dtFreezDate;
         }
         public void Insert_RevenueRecognition()

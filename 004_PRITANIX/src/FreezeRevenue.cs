@@ -173,7 +173,7 @@ namespace PRITANIX
 
         /// <summary>
         /// Expands each freeze range into one row per day, including both ends. For example, the
-        /// 10th to the 12th gives three rows. The table returned is dtFreezdate itself.
+        /// 10th to the 12th gives three rows. A date in overlapping ranges is returned once.
         /// </summary>
         DataTable GetFreezDate()
         {
@@ -192,7 +192,7 @@ namespace PRITANIX
                     }
                 }
                 dv = new DataView(dtFreezdate);
-                 dv.ToTable(true, "FreezDate");
+                 dtFreezdate = dv.ToTable(true, "FreezDate");
             }
             return dtFreezdate;
         }

@@ -144,7 +144,7 @@ namespace PRITANIX
                 }
             }
             dv = new DataView(dtFreezdate);
-            dv.ToTable(true, "FreezDate");
+            dtFreezdate = dv.ToTable(true, "FreezDate");
             return dtFreezdate;
         }
 

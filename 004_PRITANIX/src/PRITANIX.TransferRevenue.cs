@@ -84,7 +84,7 @@ namespace PRITANIX
                 }
 
                dv = new DataView(dtFreezday);
-               dv.ToTable(true, "FreezDate");
+               dtFreezday = dv.ToTable(true, "FreezDate");
             }
             return dtFreezday;
         }
@@ -427,7 +427,7 @@ namespace PRITANIX
                     // This replaces the freeze ranges with one row per frozen calendar day, which
                     // is the shape GetNoofFreezDay reads. It must run before any day count. A
                     // freeze from the 3rd to the 5th gives three rows, and ranges that overlap add
-                    // the same date more than once.
+                    // each date once.
                     dtFreeze = GetFreezDate();
                     NewValidDays = GetNonRecognizedDay();
                     IsSessionBased = Convert.ToBoolean(dtOlRevenue.Rows[dtOlRevenue.Rows.Count - 1]["IsSessionBased"]);

@@ -189,9 +189,8 @@ namespace PRITANIX
                     }
                 }
                  dv = new DataView(dt);
-                // The distinct table built here is discarded, so the returned table can hold the
-                // same date more than once when ranges overlap.
-                dv.ToTable(true, new string[] { "FreezDate" });
+                // The distinct table is returned, so a date in overlapping ranges is kept once.
+                dt = dv.ToTable(true, new string[] { "FreezDate" });
 
             }
 
@@ -273,9 +272,8 @@ namespace PRITANIX
                 }
             }
             dv = new DataView(dt);
-            // The returned dt is the undeduplicated table, so overlapping freeze ranges repeat
-            // dates.
-            dv.ToTable(true, new string[] { "FreezDate" });
+            // The distinct table is returned, so overlapping freeze ranges do not repeat dates.
+            dt = dv.ToTable(true, new string[] { "FreezDate" });
 
             return dt;
         }

@@ -58,7 +58,7 @@ namespace PRITANIX
         /// <summary>
         /// Expands each freeze range into one row per calendar day, both ends included, so
         /// GetNoofFreezDay can count matching days one by one. For example, a 3 Mar to 5 Mar freeze
-        /// gives three rows. Overlapping ranges each add their own rows.
+        /// gives three rows. A date in overlapping ranges is kept once.
         /// </summary>
         private DataTable GetFreezDate()
         {
@@ -79,7 +79,7 @@ namespace PRITANIX
             }
 
             dv = new DataView(dtOut);
-            dv.ToTable(true, new string[] { "FreezDate" });
+            dtOut = dv.ToTable(true, new string[] { "FreezDate" });
 
             return dtOut;
 

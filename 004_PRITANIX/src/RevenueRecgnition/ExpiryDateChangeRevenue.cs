@@ -256,8 +256,8 @@ namespace PRITANIX.RevenueRecgnition
         }
 
         /// <summary>
-        /// Expands each freeze range into one row per day. The result is the full expanded table,
-        /// duplicates included.
+        /// Expands each freeze range into one row per day. The result is the distinct table, so a
+        /// date in overlapping ranges is kept once.
         /// </summary>
         DataTable GetFreezDate()
         {
@@ -274,7 +274,7 @@ namespace PRITANIX.RevenueRecgnition
                 }
             }
             dv = new DataView(dtFreezDate);
-            dv.ToTable(true, new string[] { "FreezDate" });
+            dtFreezDate = dv.ToTable(true, new string[] { "FreezDate" });
             return dtFreezDate;
         }
 

@@ -154,7 +154,7 @@ namespace PRITANIX.RevenueRecgnition
             }
 
             dv = new DataView(FreezeDates);
-            dv.ToTable(true, new string[] { "FreezDate" });
+            FreezeDates = dv.ToTable(true, new string[] { "FreezDate" });
 
             return FreezeDates;
         }
