@@ -758,9 +758,6 @@ namespace PRITANIX
             try
             {
                 BillingBLL b_obj = new BillingBLL();
-                List<Product> n_products = new List<Product>();
-                List<Package> n_packages = new List<Package>();
-                List<Campaign> n_campaigns = new List<Campaign>();
                 List<Contract> n_contracts = new List<Contract>();
                 // One entry per distinct pair of contract id and contract name.
                 DataTable innerrecords = dt.DefaultView.ToTable(true, new string[] { "mepi_contractid", "contractname" });
@@ -769,6 +766,9 @@ namespace PRITANIX
                     Contract cc = new Contract();
                     cc.id = Convert.ToInt32(innerrecords.Rows[j]["mepi_contractid"]);
                     cc.name = Convert.ToString(innerrecords.Rows[j]["contractname"]);
+                    List<Product> n_products = new List<Product>();
+                    List<Package> n_packages = new List<Package>();
+                    List<Campaign> n_campaigns = new List<Campaign>();
 
                     // The contract id is converted to int before being concatenated, so only a
                     // number ever enters the filter expression.
@@ -784,7 +784,12 @@ namespace PRITANIX
                     if (c_campaigns.Length > 0)
                         n_campaigns = b_obj.Get_CampaignList(c_campaigns.CopyToDataTable(), memberid, tenantid);
 
+                    cc.products = n_products;
+                    cc.packages = n_packages;
+                    cc.campaigns = n_campaigns;
+                    n_contracts.Add(cc);
                 }
+                return n_contracts;
             }
             catch (Exception ex)
             {
