@@ -108,10 +108,13 @@ namespace PRITANIX
                         result = true;
                     }
                 }
-                // Disposing is the only step taken on the transaction here; no commit is called in
-                // this method.
+                // A transaction opened here is committed on success and then disposed.
                 if (!transactionexist)
                 {
+                    if (result)
+                    {
+                        tran.Commit();
+                    }
                     tran.Dispose();
                 }
 
@@ -639,11 +642,10 @@ namespace PRITANIX
                         .Max(p => ToDate(p["mepi_expirydate"]));
 
                     ProdToCheck["mepi_activationdate"] = maxTitle.AddDays(1);
-                    // The new expiry adds the full validdays, not validdays - 1, so the moved
-                    // product ends one day later than in ProductActivationExpiry_Get; a 30-day
-                    // product moved to start on the 11th ends on the 10th of the next month plus
-                    // one day, the 41st day counted from the 1st.
-                    ProdToCheck["mepi_expirydate"] = ToDate(ProdToCheck["mepi_activationdate"]).AddDays(Convert.ToInt32(ProdToCheck["validdays"]));
+                    // The new expiry is validdays - 1 after the new start, inclusive counting, as
+                    // in ProductActivationExpiry_Get; a 30-day product moved to start on the 11th
+                    // ends on the 40th day counted from the 1st.
+                    ProdToCheck["mepi_expirydate"] = ToDate(ProdToCheck["mepi_activationdate"]).AddDays(Convert.ToInt32(ProdToCheck["validdays"]) - 1);
                     // The moved row keeps its new dates in ProdToCheck too, because the row of
                     // OverlappingProd is edited in place before it is copied.
                     ModifiedOverlappedProds.Rows.Add(ProdToCheck.ItemArray.Concat(new object[] { true }).ToArray());

@@ -354,7 +354,7 @@ namespace PRITANIX.Tests
 
         /// <summary>
         /// The held membership is found overlapping, then moved to start the day after the new one
-        /// ends (1 April, its 90 days to 30 June), its revenue recognised again over April to June.
+        /// ends (1 April, its 90 days to 29 June), its revenue recognised again over April to June.
         /// </summary>
         [Fact]
         public void AdjustOverlappingMembership_MovesTheHeldOneAfterTheNew()
@@ -369,8 +369,8 @@ namespace PRITANIX.Tests
 
             Assert.True(ok, msg);
             Assert.Equal(new DateTime(2027, 4, 1), Membership.Scalar("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
-            Assert.Equal(new DateTime(2027, 6, 30), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
-            Assert.Equal("4:30 5:31 6:30", m.Months());
+            Assert.Equal(new DateTime(2027, 6, 29), Membership.Scalar("SELECT Mepi_ExpiryDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+            Assert.Equal("4:30 5:31 6:29", m.Months());
             Assert.InRange(m.Recognized(), 899.95m, 900.05m);
         }
 
