@@ -245,8 +245,8 @@ namespace PRITANIX
                     int _mepiId = Convert.ToInt32(dtMemberProdinfo.Rows[i]["Mepi_MemberProductInfoId"]);
                     int _noOfSessions = Convert.ToInt32(dtMemberProdinfo.Rows[i]["mepi_noofsession"]);
 
-                    DateTime _activationdate = Convert.ToDateTime(dtMemberProdinfo.Rows[0]["Mepi_ActivationDate"]).Date;
-                    DateTime _expirydate = Convert.ToDateTime(dtMemberProdinfo.Rows[0]["Mepi_ExpiryDate"]).Date;
+                    DateTime _activationdate = Convert.ToDateTime(dtMemberProdinfo.Rows[i]["Mepi_ActivationDate"]).Date;
+                    DateTime _expirydate = Convert.ToDateTime(dtMemberProdinfo.Rows[i]["Mepi_ExpiryDate"]).Date;
 
                     int _noofActiveDays = (_expirydate.Date - _activationdate.Date).Days+1;
 
