@@ -191,7 +191,7 @@ namespace PRITANIX.PaymentGateWayBll
             MySqlParameter[] _Parms ={
                    new MySqlParameter("@Memberid",_model.ClsBillingData.Memberid),
                    new MySqlParameter("@Tenantid",_model.ClsBillingData.Tenantid),
-                   new MySqlParameter("@CardNo","4XXX-XXXX-XXXX-"+Last4),
+                   new MySqlParameter("@CardNo","4XXX-XXXX-XXXX-"+Last4.ToString("D4")),
                    new MySqlParameter("@CardExpiry",DateTime.Now.AddYears(10)),
                    new MySqlParameter("@UpdateDate",DateTime.Now),
                    new MySqlParameter("@lastfourdig",Last4),
