@@ -37,11 +37,10 @@ namespace PRITANIX.PaymentGateway
             client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
 
             // Round-trips the object through JSON to get name/value pairs, so the property names
-            // become the form field names sent to the API. Values are joined without URL encoding,
-            // so an '&' or '=' in any value splits or corrupts the fields. A null property also
-            // makes this conversion fail.
+            // become the form field names sent to the API. Values are URL encoded before being
+            // joined. A null property also makes this conversion fail.
             var postData = string.Join("&", JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonConvert.SerializeObject(paypage))
-                                        .Select(x => x.Key + "=" + x.Value).ToArray());
+                                        .Select(x => x.Key + "=" + WebUtility.UrlEncode(x.Value)).ToArray());
 
             // A non-success HTTP status makes WebClient throw a WebException rather than return a
             // response body.
@@ -53,16 +52,16 @@ namespace PRITANIX.PaymentGateway
         }
 
         /// <summary>
-        /// Looks up a payment by the p_id returned from CreatePayPage. Values are concatenated
-        /// without URL encoding.
+        /// Looks up a payment by the p_id returned from CreatePayPage. Values are URL encoded
+        /// before being concatenated.
         /// </summary>
         public PayTab_Payment_Response Get_Payment(string p_id)
         {
             WebClient client = new WebClient();
             client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            string postData = "merchant_email=" + MERCHANT_EMAIL + "&" +
-                            "secret_key=" + SECRET_KEY + "&" +
-                            "payment_reference=" + p_id;
+            string postData = "merchant_email=" + WebUtility.UrlEncode(MERCHANT_EMAIL) + "&" +
+                            "secret_key=" + WebUtility.UrlEncode(SECRET_KEY) + "&" +
+                            "payment_reference=" + WebUtility.UrlEncode(p_id);
 
             var ReturnedData = client.UploadString(Verifypayment_URL, "POST", postData);
 
