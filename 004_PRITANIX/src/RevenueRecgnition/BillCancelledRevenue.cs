@@ -21,6 +21,7 @@ namespace PRITANIX.RevenueRecgnition
         private MySqlTransaction _Tran { get; set; }
         private int MemberProductInfoId { get; set; }
 
+        [ThreadStatic]
         private static DateTime? MigratedRevenueUploadDate = null;
         private DataTable dtFromMembershipDetails { get; set; }
         private DateTime TransferUpgradeDate { get; set; }
@@ -86,8 +87,8 @@ namespace PRITANIX.RevenueRecgnition
                       new MySqlParameter("p_billid", billId),
                   };
                 DataTable dtRevenueStartDate = NORROFEN.RevenueDAL.GetRevenueUploadDate(param, tran);
-                // Static and reset on every call, so concurrent cancellations can overwrite each
-                // other's value.
+                // Thread-static and reset on every call, so concurrent cancellations on other
+                // threads keep their own value.
                 MigratedRevenueUploadDate = null;
                 if (dtRevenueStartDate != null && dtRevenueStartDate.Rows.Count > 0)
                 {
@@ -235,9 +236,8 @@ namespace PRITANIX.RevenueRecgnition
                 bool isClosed = false;
                 if (DT_TransferUpgradeFrom != null && DT_TransferUpgradeFrom.Rows.Count > 0)
                 {
-                    // Only the first source row's flag is read here, unlike the older class, which
-                    // checks every row.
-                    isClosed = Convert.ToBoolean(DT_TransferUpgradeFrom.Rows[0]["isrevenueclosed"]);
+                    // Every source row's flag is checked; any closed row marks the month closed.
+                    isClosed = DT_TransferUpgradeFrom.Rows.Cast<DataRow>().Any(r => Convert.ToBoolean(r["isrevenueclosed"]));
                 }
                 else
                 {
