@@ -27,7 +27,7 @@ namespace PRITANIX.RevenueRecgnition
                     new MySqlParameter("p_year",year),
                     new MySqlParameter("p_tenantid",tenantId),
                     new MySqlParameter("p_userid",userID),
-                    new MySqlParameter("p_closeDate",DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"))
+                    new MySqlParameter("p_closeDate",closeDate.ToString("yyyy-MM-dd HH:mm:ss"))
                 };
                 tran = DataProvider.GetTransaction();
                 cnt = RevenueDAL.CloseOpenRevenue(param, tran);
