@@ -126,9 +126,9 @@ namespace PRITANIX.RevenueRecgnition
                         int _freez = 0;
                         int totalDays = System.DateTime.DaysInMonth(year, month);
                         int act_totalDays = totalDays;
-                        // Months before the earliest unclosed month are skipped, so closed periods
-                        // are never written again.
-                        if ((month < MinOpenRevMonth && year == MinOpenRevYear) || year < MinOpenRevYear)
+                        // Months before the earliest unclosed month, and months already closed, are
+                        // skipped, so closed periods are never written again.
+                        if ((month < MinOpenRevMonth && year == MinOpenRevYear) || year < MinOpenRevYear || IsClosedRevenueMonth(month, year))
                         {
                             continue;
                         }
@@ -250,6 +250,17 @@ namespace PRITANIX.RevenueRecgnition
                 }
             }
             return freezCount;
+        }
+        private bool IsClosedRevenueMonth(int month, int year)
+        {
+            foreach (DataRow dr in dtOlRevenue.Rows)
+            {
+                if (Convert.ToInt32(dr["IsRevenueClosed"]) == 1 && Convert.ToInt32(dr["Month"]) == month && Convert.ToInt32(dr["Year"]) == year)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
         void DeleteUnclosedRevenue()
         {

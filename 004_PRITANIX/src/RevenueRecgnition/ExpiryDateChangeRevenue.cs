@@ -140,8 +140,8 @@ namespace PRITANIX.RevenueRecgnition
                         
                         // Only months from the first unclosed month onward are rebuilt, leaving
                         // closed months as they are. With MinOpenRev 3/2024, a row for 2/2024 is
-                        // skipped and 1/2025 is kept.
-                        if ((month >= MinOpenRevMonth && year ==MinOpenRevYear) || year > MinOpenRevYear)
+                        // skipped and 1/2025 is kept; a month already closed is skipped too.
+                        if (((month >= MinOpenRevMonth && year ==MinOpenRevYear) || year > MinOpenRevYear) && dtOlRevenue.Select("IsRevenueClosed=1 and Month=" + month + " and Year=" + year).Length == 0)
                         {
                             if (year == actDateTime.Date.Year && month == actDateTime.Month)
                             {
@@ -289,7 +289,8 @@ namespace PRITANIX.RevenueRecgnition
         }
         /// <summary>
         /// Reads the column from the first unclosed row in table order. It returns 0 when every row
-        /// is closed, which lets every month pass the open-month check.
+        /// is closed, which lets every month pass the open-month check; closed months are then
+        /// skipped by their own flag.
         /// </summary>
         public int GetMinOpenRevMonthYear(string value)
         {
