@@ -62,6 +62,7 @@ namespace PRITANIX.RevenueRecgnition
                     dtOlRevenue = ds.Tables[0];
                     dtMemberProdinfo = ds.Tables[1];
                     dtFreeze = ds.Tables[2];
+                    dtFreeze = GetFreezDate();
                     Session = ds.Tables[3];
                     // The activation date comes from the first revenue row, not from actDate.
                     ActivationDate =Convert.ToDateTime(dtOlRevenue.Rows[0]["ActivationDate"]).Date;
