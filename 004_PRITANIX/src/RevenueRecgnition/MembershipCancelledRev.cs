@@ -250,7 +250,7 @@ namespace PRITANIX.RevenueRecgnition
                                 // In the expiry month, count up to the expiry day; otherwise count
                                 // to the row's "Days" value. Cancelled 12th in a 30-day month = 19
                                 // days.
-                                days = (month == ExpiryDate.Month) ? ExpiryDate.Day : days;
+                                days = (month == ExpiryDate.Month && year == ExpiryDate.Year) ? ExpiryDate.Day : days;
                                 int _NoofdaysCalc = (new DateTime(year, month, days).Date - new DateTime(year, month, cancelledDayUpdatedate).Date).Days + 1;
 
                                 _NoofdaysCalc = _NoofdaysCalc - GetNoofFreezDay(CancelledDate.Date, new DateTime(year, month, days).Date);
@@ -349,7 +349,7 @@ namespace PRITANIX.RevenueRecgnition
                         }
                         else
                         {
-                            days = (month == ExpiryDate.Month) ? ExpiryDate.Day : CancelledDate.Date.Day;
+                            days = (month == ExpiryDate.Month && year == ExpiryDate.Year) ? ExpiryDate.Day : CancelledDate.Date.Day;
                             // The month began before this one, so recognised days run from the 1st
                             // to the day before cancellation. Cancelled on the 10th gives 9, less
                             // frozen days from the 1st to the end day chosen above.
@@ -476,7 +476,7 @@ namespace PRITANIX.RevenueRecgnition
                             }
                             else
                             {
-                                Totaldays = (month == ExpiryDate.Month) ? ExpiryDate.Day : Totaldays;
+                                Totaldays = (month == ExpiryDate.Month && year == ExpiryDate.Year) ? ExpiryDate.Day : Totaldays;
 
                                 int _NoofdaysCalc = (new DateTime(year, month, Totaldays).Date - new DateTime(year, month, CancelledDate.Day).Date).Days + 1;
 

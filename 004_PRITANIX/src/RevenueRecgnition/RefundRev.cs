@@ -257,7 +257,7 @@ namespace PRITANIX.RevenueRecgnition
                                 // In the expiry month the period ends on the expiry day. In other
                                 // months it ends on the row's Days value, which is used as the
                                 // last day of the month.
-                                days = (expDate.Month == revMonth) ? expDate.Day : days;
+                                days = (expDate.Month == revMonth && expDate.Year == revYear) ? expDate.Day : days;
                                 DateTime startDate = new DateTime(revYear, revMonth, dayOfRefund).Date;
                                 DateTime endDate = new DateTime(revYear, revMonth, days).Date;
                                 // The refund day itself is deferred. Refunding on the 12th of a
@@ -333,7 +333,7 @@ namespace PRITANIX.RevenueRecgnition
                             // Days from the 1st up to the day before the refund. Refunding on the
                             // 12th gives 11.
                             int diff = RefundDate.Day - 1;
-                            days = (revMonth == expDate.Month) ? expDate.Day : RefundDate.Day;
+                            days = (revMonth == expDate.Month && revYear == expDate.Year) ? expDate.Day : RefundDate.Day;
                             diff = diff - GetNoofFreezDay(new DateTime(revYear, revMonth, 1).Date, new DateTime(revYear, revMonth, days).Date);
                             defferedValue += Convert.ToDecimal(diff) * Convert.ToDecimal(dt.Rows[i][valueType]);
                         }
@@ -428,7 +428,7 @@ namespace PRITANIX.RevenueRecgnition
                             }
                             else
                             {
-                                days = (revMonth == expDate.Month) ? expDate.Day : days;
+                                days = (revMonth == expDate.Month && revYear == expDate.Year) ? expDate.Day : days;
                                 diff = new DateTime(revYear, revMonth, days).Date.Subtract(RefundDate.Date).Days + 1;
                                 diff -= GetNoofFreezDay(RefundDate, new DateTime(revYear, revMonth, days).Date);
                             }
