@@ -202,7 +202,7 @@ namespace PRITANIX.RevenueRecgnition
                 }
             }
             DataView dw = new DataView(dt);
-            dw.ToTable(true, new string[] { "FreezDate" });
+            dt = dw.ToTable(true, new string[] { "FreezDate" });
             return dt;
         }
 

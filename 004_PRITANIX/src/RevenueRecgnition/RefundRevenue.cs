@@ -38,9 +38,8 @@ namespace PRITANIX.RevenueRecgnition
         #region Utility Functions
         /// <summary>
         /// Expands each freeze range into single dates, both ends included. A freeze from the 3rd
-        /// to the 5th adds three rows. The distinct table built from the view is not kept, so
-        /// overlapping ranges still leave duplicate dates in the returned table, and each duplicate
-        /// is counted again as a frozen day.
+        /// to the 5th adds three rows. The distinct table built from the view is returned, so
+        /// overlapping ranges leave each date only once in the returned table.
         /// </summary>
         private DataTable GetFreezDate()
         {
@@ -60,7 +59,7 @@ namespace PRITANIX.RevenueRecgnition
             }
 
             view = new DataView(dt);
-            view.ToTable(true, "FreezDate");
+            dt = view.ToTable(true, "FreezDate");
 
             return dt;
         }
