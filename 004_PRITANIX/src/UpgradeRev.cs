@@ -120,7 +120,7 @@ namespace PRITANIX
                             {
                                 // In the expiry month the span ends on the expiry day. In other
                                 // months it ends on the row's Days value.
-                                validDays = FromRecMonth == expDate.Month ? expDate.Day : validDays;
+                                validDays = FromRecMonth == expDate.Month && FromRecYear == expDate.Year ? expDate.Day : validDays;
                                 //(last recognized date - upgradedate)
                                 Int32 recday = (new DateTime(FromRecYear, FromRecMonth, validDays).Date - new DateTime(FromRecYear, FromRecMonth, ToDate).Date).Days + 1;
                                 recday -= GetNoofFreezDay(new DateTime(FromRecYear, FromRecMonth, ToDate).Date, new DateTime(FromRecYear, FromRecMonth, validDays).Date);
@@ -311,16 +311,16 @@ namespace PRITANIX
                                 }
                                 else if (FromRecMonth == actDate.Month && FromRecYear == actDate.Year)
                                 {
-                                    // In the activation month, ActiveDays is used as the day of
-                                    // the month on which that month's recognition ends. The span
-                                    // runs from the upgrade day to that day, both included.
-                                    DateTime tdate = new DateTime(FromRecYear, FromRecMonth, activeDays).Date;
+                                    // In the activation month, the row's Days value is used as the
+                                    // day of the month on which that month's recognition ends. The
+                                    // span runs from the upgrade day to that day, both included.
+                                    DateTime tdate = new DateTime(FromRecYear, FromRecMonth, validDays).Date;
                                     noOfDays = (tdate - UpgradeDate.Date).Days + 1;
                                     noOfDays -= GetNoofFreezDay(UpgradeDate.Date, tdate);
                                 }
                                 else
                                 {
-                                    validDays = FromRecMonth == expDate.Month ? expDate.Day : validDays;
+                                    validDays = FromRecMonth == expDate.Month && FromRecYear == expDate.Year ? expDate.Day : validDays;
                                     //(last recognized date - upgradedate)
                                     noOfDays = (new DateTime(FromRecYear, FromRecMonth, validDays).Date - UpgradeDate.Date).Days + 1;
                                     noOfDays -= GetNoofFreezDay(UpgradeDate, new DateTime(FromRecYear, FromRecMonth, validDays).Date);
@@ -368,7 +368,7 @@ namespace PRITANIX
                 for (Int32 i = 0; i < dt.Rows.Count; i++)
                 {
                     DataTable data = GetRevenueRecognitionStructure();
-                    decimal val = Convert.ToInt32(dt.Rows[i]["Mepi_ActualAmount"]);
+                    decimal val = Convert.ToDecimal(dt.Rows[i]["Mepi_ActualAmount"]);
                     decimal dval = 0;
                     DateTime MEPIActivationDate = Convert.ToDateTime(dt.Rows[i]["Mepi_ActivationDate"]);
                     Int32 memberprodinfoid = Convert.ToInt32(dt.Rows[i]["Mepi_MemberProductInfoId"]);
@@ -618,6 +618,7 @@ namespace PRITANIX
                     // The deferred, recognised and non-recognised figures below all branch on
                     // IsSessionBased, so it has to be set before they are computed.
                     IsSessionBased = Convert.ToBoolean(dtOlRevenue.Rows[0]["IsSessionBased"]);
+                    TotalUsedSessions = GetUsedSession();
                     DefferedValue = GetDefferedValue("PerDayValue");
                     DefferedDiscountValue = GetDefferedValue("DiscountPerDayValue");
                     CurrentMonthRecognized = GetCurrentMonthRecognized("PerDayValue");
