@@ -374,10 +374,10 @@ namespace PRITANIX
                     Int32 memberprodinfoid = Convert.ToInt32(dt.Rows[i]["Mepi_MemberProductInfoId"]);
                     Int32 noOfSessions = Convert.ToInt32(dt.Rows[i]["Mepi_NoOfSession"]);
                     Int32 validDays = Convert.ToInt32(dt.Rows[i]["Mepi_ProdValidDays"]);
-                    // The validity type and the expiry date further down are taken from the first
-                    // row and applied to every row. An empty type is treated as "days", and any
-                    // other value means session-based.
-                    string validityType = Convert.ToString(dt.Rows[0]["mepi_column33"]).ToLower();
+                    // The validity type and the expiry date further down are taken from this
+                    // row. An empty type is treated as "days", and any other value means
+                    // session-based.
+                    string validityType = Convert.ToString(dt.Rows[i]["mepi_column33"]).ToLower();
                     validityType = string.IsNullOrEmpty(validityType) ? "days" : validityType;
                     bool validTypeSessions = validityType == "days" ? false : true;
                     Int32 productid = Convert.ToInt32(dt.Rows[i]["Mepi_ProductID"]);
@@ -425,7 +425,7 @@ namespace PRITANIX
 
                     //Add new record for debit
                     DateTime fDate = IsStandardUpgrade ? UpgradeDate.Date : MEPIActivationDate;
-                    DateTime tDate = Convert.ToDateTime(dt.Rows[0]["Mepi_ExpiryDate"]).Date;
+                    DateTime tDate = Convert.ToDateTime(dt.Rows[i]["Mepi_ExpiryDate"]).Date;
                     var monthYearList = GetMonthYear(fDate, tDate);
                     foreach (var item in monthYearList)
                     {

@@ -244,7 +244,7 @@ namespace PRITANIX
                     int MepId = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_MemberProductInfoId"]);
                     int NoofSession = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_NoOfSession"]);
                     int ValidDays = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_ProdValidDays"]);
-                    bool IsSession = Convert.ToString(dtMemberProdinfo.Rows[0]["mepi_column33"]).ToLower() == "sessions" ? true : false;
+                    bool IsSession = Convert.ToString(dtMemberProdinfo.Rows[memInfo]["mepi_column33"]).ToLower() == "sessions" ? true : false;
                     int productid = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_ProductID"]);
                     int productType = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_ProdType"]);
                     int tenantid = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["TenantId"]);
@@ -294,7 +294,7 @@ namespace PRITANIX
                     // and the old activation date. Otherwise the new product's own activation date
                     // is used.
                     DateTime actDate = IsStandardUpgrade ? (UpgradeDate.Date <= ActivationDate.Date ? ActivationDate.Date : UpgradeDate.Date) : Mepi_ActivationDate;
-                    DateTime expDate = Convert.ToDateTime(dtMemberProdinfo.Rows[0]["Mepi_ExpiryDate"]).Date;
+                    DateTime expDate = Convert.ToDateTime(dtMemberProdinfo.Rows[memInfo]["Mepi_ExpiryDate"]).Date;
                     var monthList = RevenueCommon.GetMonthYear(actDate, expDate);
                     foreach (string[] item in monthList)
                     {
