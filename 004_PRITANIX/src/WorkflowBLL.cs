@@ -23,6 +23,7 @@ namespace PRITANIX
         {
             long workflowRequestId = 0;
             MySqlTransaction SqlTranObj = null;
+            MySqlConnection SqlConnObj = null;
             string reason = string.Empty;
             string approvaltype = string.Empty;
             var _Json = "";
@@ -49,6 +50,7 @@ namespace PRITANIX
                         using (TblWorkflowRequests _TblWrkflowReq = new TblWorkflowRequests())
                         {
                             SqlTranObj = DataProvider.GetTransaction();
+                            SqlConnObj = SqlTranObj.Connection;
 
                             _TblWrkflowReq.CenterID = Convert.ToInt32(tenantID);
                             _TblWrkflowReq.JSON = "{data:0}";
@@ -117,6 +119,7 @@ namespace PRITANIX
                 {
                     if (SqlTranObj != null) SqlTranObj.Dispose();
                 }
+                if (SqlConnObj != null) SqlConnObj.Dispose();
             }
             return _Json;
         }
