@@ -783,7 +783,7 @@ namespace PRITANIX
                                 //Now compare and take the decission
 
                                 //1.First existing camp products against new camp products
-                                if (intValidDays < (Convert.ToDateTime(actdate) - Convert.ToDateTime(dvExistingCamp[0]["mepi_activationdate"])).TotalDays)
+                                if (intValidDays < (Convert.ToDateTime(dvExistingCamp[0]["mepi_activationdate"]) - Convert.ToDateTime(actdate)).TotalDays)
                                 {
                                     StrActivaionDate = actdate;
                                     // Expiry is inclusive: activation + ValidDays − 1. For
@@ -825,7 +825,7 @@ namespace PRITANIX
                                             else
                                             {
                                                 //Check whether days of products can be fit into the datetime range
-                                                if (intValidDays < (Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"]) - Convert.ToDateTime(dvExistingCamp[j + 1]["mepi_activationdate"])).TotalDays)
+                                                if (intValidDays < (Convert.ToDateTime(dvExistingCamp[j + 1]["mepi_activationdate"]) - Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"])).TotalDays)
                                                 {
                                                     //Inseting data into campProduct collection and existing camp stock table so that next camp will reflect
                                                     StrActivaionDate = Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"]).AddDays(1).ToString("dd MMM yyyy");
@@ -897,7 +897,7 @@ namespace PRITANIX
                                             else
                                             {
                                                 //Check whether days of products can be fit into the datetime range
-                                                if (intValidDays < (Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"]) - Convert.ToDateTime(dvExistingCamp[j + 1]["mepi_activationdate"])).TotalDays && dvExistingCamp.Count > 1)
+                                                if (intValidDays < (Convert.ToDateTime(dvExistingCamp[j + 1]["mepi_activationdate"]) - Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"])).TotalDays && dvExistingCamp.Count > 1)
                                                 {
                                                     //Inseting data into campProduct collection and existing camp stock table so that next camp will reflect
                                                     StrActivaionDate = Convert.ToDateTime(dvExistingCamp[j]["mepi_expirydate"]).AddDays(1).ToString("dd MMM yyyy");
@@ -940,13 +940,17 @@ namespace PRITANIX
                                         dvTempView = new DataView(ObjPriProductsDt);
                                         dvTempView.RowFilter = "producttype=" + producttype;
                                         dvTempView.Sort = "NewExpiryDate Desc";
-                                        // When another product of the same type is in the table,
-                                        // this row starts the day after the latest NewExpiryDate
-                                        // among that type. The loop then breaks, so later undated
-                                        // rows stay unfilled in this call.
-                                        ObjPriProductsDt.Rows[i]["NewActivationDate"] = Convert.ToDateTime(dvTempView[0]["NewExpiryDate"]).AddDays(1);
-                                        ObjPriProductsDt.Rows[i]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[i]["NewActivationDate"]).AddDays((Convert.ToInt32(ObjPriProductsDt.Rows[i]["prod_ValidDays"]) - 1));
-                                        break;
+                                        // When another product of the same type is in the table
+                                        // and one of that type already has dates, this row starts
+                                        // the day after the latest NewExpiryDate among that type.
+                                        // The loop then breaks, so later undated rows stay
+                                        // unfilled in this call.
+                                        if (!System.DBNull.Value.Equals(dvTempView[0]["NewExpiryDate"]))
+                                        {
+                                            ObjPriProductsDt.Rows[i]["NewActivationDate"] = Convert.ToDateTime(dvTempView[0]["NewExpiryDate"]).AddDays(1);
+                                            ObjPriProductsDt.Rows[i]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[i]["NewActivationDate"]).AddDays((Convert.ToInt32(ObjPriProductsDt.Rows[i]["prod_ValidDays"]) - 1));
+                                            break;
+                                        }
                                     }
 
                                     // Otherwise the row starts at actdate. Its expiry is actdate +

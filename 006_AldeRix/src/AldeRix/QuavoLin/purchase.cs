@@ -1257,12 +1257,12 @@ namespace AldeRix.QuavoLin
 
                             ValDays = Convert.ToInt32(ObjOrderRow["prod_ValidDays"]);
 
-                            // If the product's length is less than the span from the earliest
-                            // existing activation up to actdate, it is placed straight at actdate.
-                            // For example, with ValDays 30, an earliest activation of 1 Jan and an
-                            // actdate of 15 Feb, the span is 45 days, so the product starts on 15
-                            // Feb.
-                            if (ValDays < (Convert.ToDateTime(actdate) - Convert.ToDateTime(dvChk[0]["mepi_activationdate"])).TotalDays)
+                            // If the product's length is less than the span from actdate up to the
+                            // earliest existing activation, it is placed straight at actdate.
+                            // For example, with ValDays 30, an actdate of 1 Jan and an earliest
+                            // activation of 15 Feb, the span is 45 days, so the product starts on 1
+                            // Jan.
+                            if (ValDays < (Convert.ToDateTime(dvChk[0]["mepi_activationdate"]) - Convert.ToDateTime(actdate)).TotalDays)
                             {
                                 NewAct = actdate;
 
@@ -1305,7 +1305,7 @@ namespace AldeRix.QuavoLin
                                             // one is tried.
                                             continue;
                                         }
-                                        else if ((ValDays < (Convert.ToDateTime(dvChk[j]["mepi_expirydate"]) - Convert.ToDateTime(dvChk[j + 1]["mepi_activationdate"])).TotalDays))
+                                        else if ((ValDays < (Convert.ToDateTime(dvChk[j + 1]["mepi_activationdate"]) - Convert.ToDateTime(dvChk[j]["mepi_expirydate"])).TotalDays))
                                         {
                                             // The new product starts the day after the existing
                                             // slot expires, e.g. 31 Mar expiry gives a 1 Apr
@@ -1368,7 +1368,7 @@ namespace AldeRix.QuavoLin
                                         {
                                             continue;
                                         }
-                                        else if ((ValDays < (Convert.ToDateTime(dvChk[j]["mepi_expirydate"]) - Convert.ToDateTime(dvChk[j + 1]["mepi_activationdate"])).TotalDays) & dvChk.Count > 1)
+                                        else if ((ValDays < (Convert.ToDateTime(dvChk[j + 1]["mepi_activationdate"]) - Convert.ToDateTime(dvChk[j]["mepi_expirydate"])).TotalDays) & dvChk.Count > 1)
                                         {
                                             NewAct = Convert.ToDateTime(dvChk[j]["mepi_expirydate"]).AddDays(1).ToString("dd MMM yyyy");
                                             NewExp = Convert.ToDateTime(NewAct).AddDays(ValDays > 0 ? ValDays - 1 : 0).ToString("dd MMM yyyy");
@@ -1412,24 +1412,27 @@ namespace AldeRix.QuavoLin
 
 
                                     // The product starts the day after the latest NewExpiryDate
-                                    // among products of this type. The sort is on a string column,
-                                    // so the order follows the text of the stored dates.
-                                    ObjPriProductsDt.Rows[j]["NewActivationDate"] = Convert.ToDateTime(dvMain2[0]["NewExpiryDate"]).AddDays(1);
-                                    ObjPriProductsDt.Rows[j]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[j]["NewActivationDate"]).AddDays(Convert.ToInt32(ObjPriProductsDt.Rows[j]["prod_ValidDays"]) - 1);
-                                    // Only the first unplaced row that has siblings of this type
-                                    // is chained. The loop stops after it, so any later unplaced
-                                    // rows keep no dates.
-                                    break;
+                                    // among products of this type, once one of them has dates. The
+                                    // sort is on a string column, so the order follows the text of
+                                    // the stored dates.
+                                    if (!System.DBNull.Value.Equals(dvMain2[0]["NewExpiryDate"]))
+                                    {
+                                        ObjPriProductsDt.Rows[j]["NewActivationDate"] = Convert.ToDateTime(dvMain2[0]["NewExpiryDate"]).AddDays(1);
+                                        ObjPriProductsDt.Rows[j]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[j]["NewActivationDate"]).AddDays(Convert.ToInt32(ObjPriProductsDt.Rows[j]["prod_ValidDays"]) - 1);
+                                        // Only the first unplaced row that has siblings of this type
+                                        // is chained. The loop stops after it, so any later unplaced
+                                        // rows keep no dates.
+                                        break;
+                                    }
                                 }
 
 
-                                else
-                                {
-                                    ObjPriProductsDt.Rows[j]["NewActivationDate"] = actdate;
-                                    // The first product starts at actdate and runs ValidDays
-                                    // inclusive, e.g. 1 Jan plus 30 days ends on 30 Jan.
-                                    ObjPriProductsDt.Rows[j]["NewExpiryDate"] = Convert.ToDateTime(actdate).AddDays(Convert.ToInt32(ObjPriProductsDt.Rows[j]["prod_ValidDays"]) - 1);
-                                }
+                                // Otherwise (no sibling of this type, or none dated yet) the row
+                                // starts at actdate.
+                                ObjPriProductsDt.Rows[j]["NewActivationDate"] = actdate;
+                                // The first product starts at actdate and runs ValidDays
+                                // inclusive, e.g. 1 Jan plus 30 days ends on 30 Jan.
+                                ObjPriProductsDt.Rows[j]["NewExpiryDate"] = Convert.ToDateTime(actdate).AddDays(Convert.ToInt32(ObjPriProductsDt.Rows[j]["prod_ValidDays"]) - 1);
                             }
                         }
 
