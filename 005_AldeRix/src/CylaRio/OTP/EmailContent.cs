@@ -296,13 +296,12 @@ namespace CylaRio.OTP
     }
 
     /// <summary>
-    /// With no name given, the key comes from the member name, so it is written as "Reply_To" as
-    /// spelled.
+    /// The key is named explicitly, so it is written as the standard "Reply-To" header name.
     /// </summary>
     [DataContract()]
     public class headers
     {
-        [Newtonsoft.Json.JsonProperty]
+        [Newtonsoft.Json.JsonProperty("Reply-To")]
         public string Reply_To { get; set; }
     }
 
