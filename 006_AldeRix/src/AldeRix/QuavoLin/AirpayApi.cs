@@ -36,25 +36,25 @@ namespace AldeRix.QuavoLin
         {
             if ((sEmail == "") && (sPhone == "") && (sFName == "") && (sLName == "") && (sAmount == ""))
             {
-                createsendBack(error = "ALL", "error.aspx");
+                return createsendBack(error = "ALL", "error.aspx");
             }
             if (sEmail == "")
             {
-                createsendBack(error = "E", "error.aspx");
+                return createsendBack(error = "E", "error.aspx");
             }
             if (System.Convert.ToInt32(sEmail.Length) > 50)
-                createsendBack(error = "VE", "error.aspx");
+                return createsendBack(error = "VE", "error.aspx");
             else
             {
                 System.Text.RegularExpressions.Regex urlregex = new System.Text.RegularExpressions.Regex("^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$");
                 System.Text.RegularExpressions.Match match = urlregex.Match(sEmail);
                 if (!match.Success)
-                    createsendBack(error = "VE", "error.aspx");
+                    return createsendBack(error = "VE", "error.aspx");
             }
 
             if (sPhone == "")
             {
-                createsendBack(error = "BP", "error.aspx");
+                return createsendBack(error = "BP", "error.aspx");
             }
             else
             {
@@ -65,13 +65,13 @@ namespace AldeRix.QuavoLin
                 }
                 else
                 {
-                    createsendBack(error = "VBP", "error.aspx");
+                    return createsendBack(error = "VBP", "error.aspx");
                 }
             }
 
             if (sFName == "")
             {
-                createsendBack(error = "FN", "error.aspx");
+                return createsendBack(error = "FN", "error.aspx");
             }
             else
             {
@@ -82,19 +82,19 @@ namespace AldeRix.QuavoLin
                 }
                 else
                 {
-                    createsendBack(error = "VFN", "error.aspx");
+                    return createsendBack(error = "VFN", "error.aspx");
                 }
             }
             if (sLName == "")
             {
-                createsendBack(error = "LN", "error.aspx");
+                return createsendBack(error = "LN", "error.aspx");
             }
             else
             {
                 System.Text.RegularExpressions.Regex urlregex = new System.Text.RegularExpressions.Regex("^([a-zA-Z0-9]{1,50})$");
                 System.Text.RegularExpressions.Match match = urlregex.Match(sLName);
                 if (!match.Success)
-                    createsendBack(error = "VLN", "error.aspx");
+                    return createsendBack(error = "VLN", "error.aspx");
             }
             if (sAddress != "")
             {
@@ -102,7 +102,7 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Match match = urlregex.Match(sAddress);
                 if (!match.Success)
                 {
-                    createsendBack(error = "VADD", "error.aspx");
+                    return createsendBack(error = "VADD", "error.aspx");
                 }
             }
             if (sCity != "")
@@ -111,7 +111,7 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Match match = urlregex.Match(sCity);
                 if (!match.Success)
                 {
-                    createsendBack(error = "VCIT", "error.aspx");
+                    return createsendBack(error = "VCIT", "error.aspx");
                 }
             }
             if (sState != "")
@@ -120,7 +120,7 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Match match = urlregex.Match(sState);
                 if (!match.Success)
                 {
-                    createsendBack(error = "VSTA", "error.aspx");
+                    return createsendBack(error = "VSTA", "error.aspx");
                 }
             }
             if (sCountry != "")
@@ -129,7 +129,7 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Match match = urlregex.Match(sCountry);
                 if (!match.Success)
                 {
-                    createsendBack(error = "VCON", "error.aspx");
+                    return createsendBack(error = "VCON", "error.aspx");
                 }
             }
             if (sPincode != "")
@@ -138,12 +138,12 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Match match = urlregex.Match(sPincode);
                 if (!match.Success)
                 {
-                    createsendBack(error = "VPIN", "error.aspx");
+                    return createsendBack(error = "VPIN", "error.aspx");
                 }
             }
             if (sAmount == "")
             {
-                createsendBack(error = "A", "error.aspx");
+                return createsendBack(error = "A", "error.aspx");
             }
             else
             {
@@ -151,7 +151,7 @@ namespace AldeRix.QuavoLin
                 System.Text.RegularExpressions.Regex urlregex = new System.Text.RegularExpressions.Regex(@"^\d{1,6}\.\d{1,2}$");
                 System.Text.RegularExpressions.Match match = urlregex.Match(sAmount);
                 if (!match.Success)
-                    createsendBack(error = "VA", "error.aspx");
+                    return createsendBack(error = "VA", "error.aspx");
             }
 
             return true.ToString();
