@@ -352,8 +352,8 @@ namespace AldeRix.QuavoLin.Api
                 }
 
                 // With sessionowner "auto" the transaction commits only if the auto assignment
-                // touched at least one row; otherwise everything is rolled back but the method
-                // still reports success. A null sessionowner throws here.
+                // touched at least one row; otherwise everything is rolled back and the method
+                // reports failure. A null sessionowner throws here.
                 if ((sessionowner.ToLower() == "auto"))
                 {
                     int answer = 0;
@@ -367,6 +367,7 @@ namespace AldeRix.QuavoLin.Api
                     else
                     {
                         tran1.Rollback();
+                        return new { result = false, message = "Appointment could not be assigned." };
                     }
 
                 }
