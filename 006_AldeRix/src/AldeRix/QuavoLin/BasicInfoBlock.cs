@@ -123,6 +123,7 @@ namespace AldeRix.QuavoLin
             {
                 _intResult = 0;
                 FFErrorLog.LogError(e);
+                error = ErrorCodes.Failure;
             }
             return _intResult;
         }
