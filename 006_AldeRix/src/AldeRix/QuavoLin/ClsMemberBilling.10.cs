@@ -137,6 +137,7 @@ namespace AldeRix.QuavoLin
                     else
                     {
                         EntMemberships[i].Mepi_ActivationDate = null;
+                        _activationDate = "";
                         arr[i, 1] = Local_Conversion.DateOut(EntMemberships[i].Actdate);
                     }
                     // A product valid for 0 or 1 days starts and ends on its activation day.
@@ -386,6 +387,7 @@ namespace AldeRix.QuavoLin
                     else
                     {
                         EntMemberships[i].Mepi_ActivationDate = null;
+                        _activationDate = "";
                         arr[i, 1] = Local_Conversion.DateOut(EntMemberships[i].Actdate);
                     }
                     if (Convert.ToInt32(EntMemberships[i].Validdays) == 1 || Convert.ToInt32(EntMemberships[i].Validdays) == 0)
@@ -420,7 +422,7 @@ namespace AldeRix.QuavoLin
                     dr["activationdate"] = Common.ToDateTime(_activationDate.Trim());
                     dr["expirydate"] = Common.ToDateTime(_expiryDate.Trim());
                     // Month and year come from the recomputed activation date. If Actdate is
-                    // empty, _activationDate keeps the value from the previous entry.
+                    // empty, _activationDate is cleared for this entry.
                     dr1["p_Month"] = Convert.ToDateTime(Common.ToDateTime(_activationDate.Trim())).Month;
                     dr1["p_year"] = Convert.ToDateTime(Common.ToDateTime(_activationDate.Trim())).Year;
                     dr1["p_tenantId"] = EntMemberships[i].Mepi_tenantId;

@@ -100,6 +100,7 @@ namespace AldeRix.QuavoLin
                     else
                     {
                         EntMembershipsOrg[i].Mepi_ActivationDate = null;
+                        ActivationDate = "";
                         arr[i, 1] = Local_Conversion.DateOut(EntMembershipsOrg[i].Actdate);
                     }
 
