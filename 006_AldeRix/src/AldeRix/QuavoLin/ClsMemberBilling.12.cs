@@ -168,7 +168,7 @@ namespace AldeRix.QuavoLin
                             drPayment["Bipy_CreaditCardNo"] = EntPayment[Index].Bipy_CreaditCardNo;
                             if (paymentmode == "credit card" || paymentmode == "debit card")
                             {
-                                drPayment["Bipy_CreaditCardNo"] = EntPayment[Index].Bipy_CreaditCardNo;
+                                drPayment["Bipy_CreaditCardNo"] = EncryptWithKey(EntPayment[Index].Bipy_CreaditCardNo);
                             }
                             drPayment["Bipy_AuthenticNo"] = EntPayment[Index].Bipy_AuthenticNo;
                             drPayment["Bipy_IssueBank"] = EntPayment[Index].Bipy_issueBank;
