@@ -130,6 +130,7 @@ namespace AldeRix.QuavoLin
         {
             long result = 0;
             MySqlTransaction tran = null;
+            MySqlConnection tranCon = null;
             DataTable dt = MemberShip_TableStructure();
             try
             {
@@ -137,7 +138,16 @@ namespace AldeRix.QuavoLin
                 {
                     // A new transaction is opened for every membership, and it is rolled back when
                     // that membership fails a check.
+                    if (tran != null)
+                    {
+                        tran.Dispose();
+                        if (tranCon != null)
+                        {
+                            tranCon.Close();
+                        }
+                    }
                     tran = DataProvider.GetTransaction();
+                    tranCon = tran.Connection;
 
                     // If either date is missing, the membership is flagged with a message but the
                     // loop goes on to the next membership. Only an overlap message ends the method
@@ -246,6 +256,10 @@ namespace AldeRix.QuavoLin
                 if (tran != null)
                 {
                     tran.Dispose();
+                }
+                if (tranCon != null)
+                {
+                    tranCon.Close();
                 }
             }
 
@@ -454,7 +468,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         private bool ValidateCampaignDiscount()
         {
-            bool result = false;
+            bool result = true;
 
             DataTable dt = new DataTable();
             DataTable dtUserSettings = new DataTable();
