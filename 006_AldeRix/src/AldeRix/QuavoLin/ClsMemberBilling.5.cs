@@ -189,15 +189,15 @@ namespace AldeRix.QuavoLin
                             // The last payment takes the total minus the earlier payments, so any
                             // rounding difference ends up there. For example, with a total of
                             // 100.00 and earlier payments of 33.33 and 33.33, the last payment is
-                            // 33.34. The earlier values are added before they are rounded, so the
-                            // sum can still differ from the total by a small amount.
+                            // 33.34. The earlier values are added after they are rounded, so the
+                            // stored payments add up to the total.
                             if (i == (EntPaymentOrg.Length - 1))
                             {
                                 EntPayment[i].Bipy_AmountPaid = Convert.ToString(Math.Round(Convert.ToDecimal(rAdditionalPaymentTotal) - rounded_payment_amt, posdecimal));
                             }
                             else
                             {
-                                rounded_payment_amt = rounded_payment_amt + Convert.ToDecimal(EntPayment[i].Bipy_AmountPaid);
+                                rounded_payment_amt = rounded_payment_amt + Math.Round(Convert.ToDecimal(EntPayment[i].Bipy_AmountPaid), posdecimal);
                             }
 
 
