@@ -405,7 +405,7 @@ namespace AldeRix.QuavoLin
                             SetSplitBillingPayment(TotalRecurringAmount + AddPaymentRecurring + OneTimeAmount);
                             if (date <= Convert.ToInt32(PercentageOf_Days_ForInstallment))
                             {
-                                billid = -CreateMembershipBill_Contract(RecurringAmount + RecurringAmount_FirstBill);
+                                billid = CreateMembershipBill_Contract(RecurringAmount + RecurringAmount_FirstBill);
                                 if (billid > 0)  // Deposite part
                                     ContractDeposit();
                             }
