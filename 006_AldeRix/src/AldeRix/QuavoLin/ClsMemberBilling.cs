@@ -470,7 +470,7 @@ namespace AldeRix.QuavoLin
 
                 param = new MySqlParameter("p_tvp_Overlapping_Products_Check",  JsonConvert.SerializeObject(myDataTable));
                 myCommand.Parameters.Add(param);
-                MySqlDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                MySqlDataReader myReader = myCommand.ExecuteReader();
                 DataTable dtGetdata = new DataTable();
                 dtGetdata.Load(myReader);
                 // An empty result means no overlap. A non-empty result replaces any message set on
