@@ -103,8 +103,8 @@ namespace QuavoLin.Tests
             Assert.Equal(new object[] { "102", "8" }, new[] { answers.Rows[1]["CustomerID"], answers.Rows[1]["BillID"] });
             Assert.NotEqual("4222", answers.Rows[1]["CreditCardNo"]);
 
-            // A reason code the tenant's codes do not list for a listed type fails the file.
-            Assert.ThrowsAny<Exception>(() => ContractManagementBLL.SURETRANSACT_ResponseReason("2", "51", tenant));
+            // A reason code the tenant's codes do not list for a listed type leaves the reason empty.
+            Assert.Equal("", ContractManagementBLL.SURETRANSACT_ResponseReason("2", "51", tenant)["Reason"]);
 
             answers.Columns.Add("TenantID");
             foreach (DataRow r in answers.Rows) r["TenantID"] = tenant;

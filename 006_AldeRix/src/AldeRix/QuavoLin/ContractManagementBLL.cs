@@ -319,7 +319,7 @@ namespace AldeRix.QuavoLin
                             string iddd = Convert.ToString(item1["CustomerID"]).Trim().PadRight(x, ' ') + " " + bat;
                             // Underscores in the id become hyphens here. The member and bill parts
                             // are later split on '-' and turned back into '_' before storing.
-                            object[] a = { transactiontype, "\t" + Convert.ToString(item1["mt_ifcbranchcode"]).PadLeft(6, '0'), "\t" + Common.DecryptWithKeyNEW(Convert.ToString(item1["CardNo"]), "YOUR_CARD_KEY"), Convert.ToString(item1["CardHolderName"]).ToUpper(), "\t" + iddd.Replace('_', '-'), "\t" + bat, "\t" + string.Format("{0:0.00}", Math.Round(Convert.ToDecimal(item1["Amount"]))) };
+                            object[] a = { transactiontype, "\t" + Convert.ToString(item1["mt_ifcbranchcode"]).PadLeft(6, '0'), "\t" + Common.DecryptWithKeyNEW(Convert.ToString(item1["CardNo"]), "YOUR_CARD_KEY"), Convert.ToString(item1["CardHolderName"]).ToUpper(), "\t" + iddd.Replace('_', '-'), "\t" + bat, "\t" + string.Format("{0:0.00}", Math.Round(Convert.ToDecimal(item1["Amount"]), 2)) };
                             dtn.Rows.Add(a);
                         }
                         if (dtn.Rows.Count > 0)
@@ -664,11 +664,14 @@ namespace AldeRix.QuavoLin
                     }
 
                     // The reason is looked up by record type and then by reason code. An unknown
-                    // reason code within a known type makes Find return null, and reading .Reason
-                    // then throws. An unknown type leaves the reason empty.
+                    // reason code or an unknown type leaves the reason empty.
                     var result123 = srb.reasoncode.AsEnumerable().Where(o => o.RecordType == TransactionType).Select(o => o.Reason);
                     if (result123.Count() > 0)
-                        reason = result123.ToArray()[0].Find(o => o.Code == ReasonCode).Reason;
+                    {
+                        var found = result123.ToArray()[0].Find(o => o.Code == ReasonCode);
+                        if (found != null)
+                            reason = found.Reason;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -870,7 +873,7 @@ namespace AldeRix.QuavoLin
                             // The value order must match the thirteen columns above. The download
                             // details in the empty slots are filled in by
                             // setDataforstoringdownloadingdata.
-                            object[] value = { Convert.ToString(substr), Convert.ToString(dt1), Common.DecryptWithKeyNEW(Convert.ToString(row[2]), "YOUR_CARD_KEY"), null, "", "", "", "", "", "", "", "", Convert.ToString(TransactionType) };
+                            object[] value = { Convert.ToString(substr), Convert.ToString(dt1), Convert.ToString(row[2]).Replace("\t", ""), null, "", "", "", "", "", "", "", "", Convert.ToString(TransactionType) };
                             _dt.Rows.Add(value);
                         }
                         _dt.AcceptChanges();
@@ -997,9 +1000,9 @@ namespace AldeRix.QuavoLin
                         {
                             row["cardno"] = Common.EncryptWithKeyNEW(Convert.ToString(row["cardno"]), "YOUR_CARD_KEY");
                         }
-                        // The whole batch table is sent as JSON so the procedure can return member
-                        // details for every id in it at once.
-                        json = JsonConvert.SerializeObject(dt);
+                        // The distinct ids with encrypted card numbers are sent as JSON so the
+                        // procedure can return member details for every id at once.
+                        json = JsonConvert.SerializeObject(_dtTest);
                         MySqlParameter[] param = { new MySqlParameter("@MemberID_BillNo", json), new MySqlParameter("@EffectiveDate", Common.ToDateTime(dtd)) };
                         using (DataTable dtmembers = SqlHelper.ExecuteDataset(DataProvider.GetConnection_Read(), "proc_GetMemberInfo_Recurring", param).Tables[0])
                         {
@@ -1028,9 +1031,19 @@ namespace AldeRix.QuavoLin
                                     using (DataView dv = new DataView((DataTable)item))
                                     {
                                         dv.RowFilter = "CustomerID='" + Convert.ToString(r["CustomerID"]) + "'";
-                                        if (dv.Count > 1)
+                                        c += dv.Count;
+                                    }
+                                }
+                                if (c > 1)
+                                {
+                                    foreach (var item in ds.Tables)
+                                    {
+                                        // Tables not yet reached have no IsValid column; their copies are marked when reached.
+                                        if (!((DataTable)item).Columns.Contains("IsValid"))
+                                            continue;
+                                        using (DataView dv = new DataView((DataTable)item))
                                         {
-                                            c = dv.Count;
+                                            dv.RowFilter = "CustomerID='" + Convert.ToString(r["CustomerID"]) + "'";
                                             foreach (DataRowView row in dv)
                                             {
                                                 row["IsValid"] = 0;
@@ -1109,7 +1122,7 @@ namespace AldeRix.QuavoLin
                                                 r["IsValid"] = 0;
                                                 r["Error"] = "Not valid amount.";
                                             }
-                                            else if (Convert.ToInt16(rowdata[0]["CancellationId"]) > 0)
+                                            else if (Convert.ToInt64(rowdata[0]["CancellationId"]) > 0)
                                             {
                                                 r["IsValid"] = 0;
                                                 r["Error"] = "Cancellation  Request";
