@@ -10,8 +10,8 @@ using System.Data;
 namespace AldeRix.QuavoLin
 {
     /// <summary>
-    /// Built with either a single event or a list; only the single-event constructor sets
-    /// EventData, so SendNotifications on a list-built instance hits a null EventData.
+    /// Built with either a single event or a list; SendNotifications dispatches the single
+    /// event, or each event of the list when no single event was given.
     /// </summary>
     public class EventNotification
     {
@@ -38,14 +38,18 @@ namespace AldeRix.QuavoLin
             Response rsp = new Response();
             try
             {
-                switch (EventData.EventOf)
+                List<EventNotificationData> events = EventData != null ? new List<EventNotificationData> { EventData } : ListOfEventData;
+                foreach (EventNotificationData data in events)
                 {
-                    case EventIdentifier.ClassCancelled:
-                        rsp = SendNotifications_ClassCancelled();
-                        break;
+                    switch (data.EventOf)
+                    {
+                        case EventIdentifier.ClassCancelled:
+                            rsp = SendNotifications_ClassCancelled();
+                            break;
 
-                    default:
-                        break;
+                        default:
+                            break;
+                    }
                 }
             }
             catch (Exception ex)
