@@ -60,9 +60,9 @@ public class Exotel
 	}
 
 	/// <summary>
-	/// When both numbers are given, the staff check runs second and overwrites result, so the
-	/// return reflects the staff number only; the client outcome is lost unless the staff lookup
-	/// leaves result unchanged. Returns an empty string when neither number is given.
+	/// When both numbers are given, the staff check runs second only if the client outcome is
+	/// empty or the call marker; any other client outcome is returned as is. Returns an empty
+	/// string when neither number is given.
 	/// </summary>
 	public static string checkdndstatus(string clientno, string staffno, string dndusername, string dndPriPassword, string PriCallerid)
 	{
@@ -148,7 +148,7 @@ public class Exotel
 				}
 			}
 		}
-		if (!string.IsNullOrEmpty(staffno))
+		if (!string.IsNullOrEmpty(staffno) && (result == "" || result == "##@call@##"))
 		{
 			url = (System.Configuration.ConfigurationManager.AppSettings["ExotelUrl"] ?? "https://twilix.exotel.in") + "/v1/Accounts/" + dndusername + "/Numbers/" + staffno + "";
 			response = Exotel.makehttprequest("GET", dndusername, dndPriPassword, null, url);
