@@ -354,7 +354,7 @@ namespace AldeRix.QuavoLin
                             sb.Append("' value = '");
                             if (dv.ToTable().Rows.Count > 0)
                             {
-                                sb.Append(dv.ToTable().Rows[0]["QR_Text"]);
+                                sb.Append(HttpUtility.HtmlAttributeEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                             }
                             else
                             {
@@ -371,7 +371,7 @@ namespace AldeRix.QuavoLin
                             sb.Append("' value = '");
                             if (dv.ToTable().Rows.Count > 0)
                             {
-                                sb.Append(dv.ToTable().Rows[0]["QR_Text"]);
+                                sb.Append(HttpUtility.HtmlAttributeEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                             }
                             else
                             {
@@ -389,7 +389,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("' value = '");
                         if (dv.ToTable().Rows.Count > 0)
                         {
-                            sb.Append(dv.ToTable().Rows[0]["QR_Text"]);
+                            sb.Append(HttpUtility.HtmlAttributeEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                         }
                         else
                         {
@@ -408,7 +408,7 @@ namespace AldeRix.QuavoLin
                     if (dv.ToTable().Rows.Count > 0)
                     {
                         sb.Append(QuestionResponse.Rows[0]["RESPONSE_ID"]);
-                        sb.Append("^^" + dv.ToTable().Rows[0]["QR_Text"]);
+                        sb.Append("^^" + HttpUtility.HtmlAttributeEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                     }
                     else
                     {
@@ -559,7 +559,7 @@ namespace AldeRix.QuavoLin
                     sb.Append("<Input type='hidden' id='hidCheckText_Val");
                     sb.Append(QuestionId);
                     sb.Append("' value = '");
-                    sb.Append(strCheckTextBox_Text);
+                    sb.Append(HttpUtility.HtmlAttributeEncode(strCheckTextBox_Text));
                     sb.Append("'/>");
                     sb.Append("</div>");
                     sb.Append("<table width='100%' border='0' cellspacing='0' cellpadding='0' class='margtop12' id = 'tblCheckText");
@@ -642,12 +642,12 @@ namespace AldeRix.QuavoLin
                     sb.Append("<Input type='hidden' id='hid_");
                     sb.Append(QuestionId);
                     sb.Append("' value ='");
-                    sb.Append(strEach_UserResponse);
+                    sb.Append(HttpUtility.HtmlAttributeEncode(strEach_UserResponse));
                     sb.Append("'/>");
                     sb.Append("<Input type='hidden' id='hidEachText_");
                     sb.Append(QuestionId);
                     sb.Append("' value ='");
-                    sb.Append(strEach_Text);
+                    sb.Append(HttpUtility.HtmlAttributeEncode(strEach_Text));
                     sb.Append("'/>");
                     sb.Append("<Input type='hidden' id='hid_Req_");
                     sb.Append(QuestionId);
@@ -842,7 +842,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("<span>");
                         if (dv.ToTable().Rows.Count > 0)
                         {
-                            sb.Append(dv.ToTable().Rows[0]["QR_Text"]);
+                            sb.Append(HttpUtility.HtmlEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                         }
                         else
                         {
@@ -855,7 +855,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("<span>");
                         if (dv.ToTable().Rows.Count > 0)
                         {
-                            sb.Append(dv.ToTable().Rows[0]["QR_Text"]);
+                            sb.Append(HttpUtility.HtmlEncode(Convert.ToString(dv.ToTable().Rows[0]["QR_Text"])));
                         }
                         else
                         {
@@ -981,7 +981,7 @@ namespace AldeRix.QuavoLin
                 sb.Append("<div style='min-width:80px;' class='leftFloat margleft5'><strong>");
                 sb.Append(dt.Rows[0]["QR_AnswerName"].ToString());
                 sb.Append("</strong> - ");
-                sb.Append(dt.Rows[0]["QR_Text"].ToString());
+                sb.Append(HttpUtility.HtmlEncode(dt.Rows[0]["QR_Text"].ToString()));
                 sb.Append("</div><div onClick='Delete_Radio(this);' class='smerrico collage cursor leftFloat margleft10' id='del_");
                 sb.Append(dt.Rows[0]["QR_QUESTION_ID"].ToString());
                 sb.Append("'></div>");
@@ -1002,7 +1002,7 @@ namespace AldeRix.QuavoLin
                 sb.Append("<div style='min-width:80px;' class='leftFloat margleft5'><strong>");
                 sb.Append(dt.Rows[0]["QR_AnswerName"].ToString());
                 sb.Append("</strong> - ");
-                sb.Append(dt.Rows[0]["QR_Text"].ToString());
+                sb.Append(HttpUtility.HtmlEncode(dt.Rows[0]["QR_Text"].ToString()));
                 sb.Append("</div>");
                 sb.Append("<div class='cleardiv'></div></td>");
                 sb.Append("<td valign='top'><div class='cleardiv'></div></td></tr>");
@@ -1042,11 +1042,11 @@ namespace AldeRix.QuavoLin
                     sb.Append(del);
                     sb.Append("'>");
                     sb.Append("<div class='leftFloat dbarrow margtop3 collage'></div><div class='leftFloat margleft5' style='min-width: 30px;' title='");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append("'><strong>");
-                    sb.Append(strName);
+                    sb.Append(HttpUtility.HtmlEncode(strName));
                     sb.Append("</strong></div><div onClick='DeleteOptions(this);' class='smerrico collage cursor leftFloat margleft10' id = '");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append("_");
                     sb.Append(dt.Rows[i]["QR_QUESTION_ID"].ToString());
                     sb.Append("' RepId='");
@@ -1155,11 +1155,11 @@ namespace AldeRix.QuavoLin
                     sb.Append(del);
                     sb.Append("'>");
                     sb.Append("<div class='leftFloat dbarrow margtop3 collage'></div><div class='leftFloat margleft5' style='min-width: 30px;' title='");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append("'><strong>");
-                    sb.Append(strName);
+                    sb.Append(HttpUtility.HtmlEncode(strName));
                     sb.Append("</strong></div><div onClick='DeleteOptionsCheckText(this);' class='smerrico collage cursor leftFloat margleft10' id = '");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append("_");
                     sb.Append(dt.Rows[i]["QR_QUESTION_ID"].ToString());
                     sb.Append("' RepId='");
@@ -1194,7 +1194,7 @@ namespace AldeRix.QuavoLin
                 sb.Append(dt.Rows[0]["QR_QUESTION_ID"].ToString());
                 sb.Append("' type='text'");
                 sb.Append("class='input-orange-smp pad3' value = '");
-                sb.Append(dt.Rows[dt.Rows.Count - 1]["QR_Text"].ToString());
+                sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[dt.Rows.Count - 1]["QR_Text"].ToString()));
                 sb.Append("' style='width: 670px; min-height: 15px;' name='' id='txtCheckText");
                 sb.Append(dt.Rows[0]["QR_QUESTION_ID"].ToString());
                 sb.Append("' onblur='CheckText_Validate(this);'/></td></tr>");
@@ -1251,7 +1251,7 @@ namespace AldeRix.QuavoLin
                 sb.Append("<tr>");
                 sb.Append("<td valign='top' colspan='3' class='padtop15'>");
                 sb.Append("<span>");
-                sb.Append(dt.Rows[dt.Rows.Count - 1]["QR_Text"].ToString());
+                sb.Append(HttpUtility.HtmlEncode(dt.Rows[dt.Rows.Count - 1]["QR_Text"].ToString()));
                 sb.Append("</span></td></tr>");
                 UserTextboxText = dt.Rows[dt.Rows.Count - 1]["QR_Text"].ToString();
             }
@@ -1284,17 +1284,17 @@ namespace AldeRix.QuavoLin
                     sb.Append(dt.Rows[i]["QR_Response_ID"].ToString());
                     sb.Append("'><div class='leftFloat dbarrow margtop3 collage'></div>");
                     sb.Append("<div style='min-width:30px;' class='leftFloat margleft5'><strong>");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append(" - </strong></div><div style='min-width:80px;' class='leftFloat margleft5'>");
-                    sb.Append(dt.Rows[i]["QR_Text"].ToString());
+                    sb.Append(HttpUtility.HtmlEncode(dt.Rows[i]["QR_Text"].ToString()));
                     sb.Append("</div><div onClick=DeleteOptionsEachCheckText(this) class='smerrico collage cursor leftFloat margleft10' id = '");
-                    sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_AnswerName"].ToString()));
                     sb.Append("_");
                     sb.Append(dt.Rows[i]["QR_QUESTION_ID"].ToString());
                     sb.Append("' RepId='");
                     sb.Append(dt.Rows[i]["QR_Response_ID"].ToString());
                     sb.Append("' Each_text ='");
-                    sb.Append(dt.Rows[i]["QR_TEXT"].ToString());
+                    sb.Append(HttpUtility.HtmlAttributeEncode(dt.Rows[i]["QR_TEXT"].ToString()));
                     sb.Append("'></div>");
                     sb.Append("<div class='cleardiv'></div></td>");
                     if (rowCount == 3)
@@ -1354,7 +1354,7 @@ namespace AldeRix.QuavoLin
                     sb.Append("<div style='min-width:30px;' class='leftFloat margleft5'><strong>");
                     sb.Append(dt.Rows[i]["QR_AnswerName"].ToString());
                     sb.Append(" - </strong></div><div style='min-width:80px;' class='leftFloat margleft5'>");
-                    sb.Append(dt.Rows[i]["QR_Text"].ToString());
+                    sb.Append(HttpUtility.HtmlEncode(dt.Rows[i]["QR_Text"].ToString()));
                     sb.Append("</div>");
                     sb.Append("<div class='cleardiv'></div></td>");
                     if (rowCount == 3)
