@@ -180,6 +180,7 @@ namespace AldeRix.QuavoLin.Helper
                     {
                         if (dt.Columns[j].ColumnName == col)
                         {
+                            _exists = true;
                             // The value is read by the requested column name, so the key always
                             // matches the name in columns. A name listed twice in columns is
                             // written twice.
@@ -189,9 +190,9 @@ namespace AldeRix.QuavoLin.Helper
                         }
                     }
                 }
-                jsonString.Append("},");
                 if (_exists)
                     jsonString.Remove(jsonString.Length - 1, 1);
+                jsonString.Append("},");
             }
             // Rows exist at this point, so the last character is the comma after the final row
             // object, and it is removed before the array is closed.
