@@ -40,17 +40,17 @@ namespace NORROFEN
         }
 
         /// <summary>
-        /// Uses the zone's base offset and ignores daylight saving. For a zone with base offset
-        /// +01:00, a summer time is still stamped +01:00, not the daylight value.
+        /// Uses the zone's offset at the given time, so daylight saving is honoured. For a zone
+        /// with base offset +01:00, a summer time is stamped with the daylight value.
         /// </summary>
         public static DateTimeOffset ToDateTimeOffset(DateTime dt, string timezonename)
         {
             TimeZoneInfo currentTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
-            TimeSpan offset = currentTimeZone.BaseUtcOffset;
 
             // Setting Kind to Unspecified makes the DateTimeOffset constructor accept any offset;
             // a Local or Utc kind with a different offset would throw.
             dt = DateTime.SpecifyKind(dt, DateTimeKind.Unspecified);
+            TimeSpan offset = currentTimeZone.GetUtcOffset(dt);
             return new DateTimeOffset(dt, offset);
         }
 

@@ -40,12 +40,12 @@ namespace AldeRix.QuavoLin.Helper
 
         public static DateTimeOffset ToDateTimeOffset(DateTime dt, string timezonename)
         {
-            // BaseUtcOffset ignores daylight saving, so in a zone that observes it a summer time
-            // gets the winter offset.
-            TimeSpan offset = TimeZoneInfo.FindSystemTimeZoneById(timezonename).BaseUtcOffset;
+            // The offset is taken for the given time in that zone, so daylight saving is honoured.
+            TimeZoneInfo sourceTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
             // The kind is cleared so the DateTimeOffset constructor accepts any offset; a Local or
             // Utc kind would throw when the offset differs.
             dt = DateTime.SpecifyKind(dt, DateTimeKind.Unspecified);
+            TimeSpan offset = sourceTimeZone.GetUtcOffset(dt);
             return new DateTimeOffset(dt, offset);
         }
         
