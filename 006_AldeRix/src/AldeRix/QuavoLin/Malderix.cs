@@ -58,8 +58,8 @@ namespace AldeRix.QuavoLin
                     {
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
-                        // CenterName is written into the markup as it is, with no HTML encoding.
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        // CenterName is HTML-encoded before it is written into the markup.
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td  class='ui-table-priority-3 ui-table-cell-visible ui-table-priority-1' data-priority='1' >" + Convert.ToString(dr["TodayCollection"]) + "</td>");
                             sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthCollection"]) + "</td>");
@@ -143,7 +143,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
                        
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td  class='ui-table-priority-3 ui-table-cell-visible ui-table-priority-1' data-priority='1' >" + Convert.ToString(dr["TodayCollection"]) + "</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthCollection"]) + "</td>");
@@ -218,7 +218,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
                        
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthCollection"]) + "</td>");
                         sb.Append("</tr>");
@@ -291,7 +291,7 @@ namespace AldeRix.QuavoLin
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
 
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthCollection"]) + "</td>");
                         sb.Append("</tr>");
@@ -364,7 +364,7 @@ namespace AldeRix.QuavoLin
                     {
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td  class='ui-table-priority-3 ui-table-cell-visible ui-table-priority-1' data-priority='1' >" + Convert.ToString(dr["TodayEnquiry"]) + "</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthEnquiry"]) + "</td>");
@@ -436,7 +436,7 @@ namespace AldeRix.QuavoLin
                     {
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["MonthEnquiry"]) + "</td>");
                         sb.Append("</tr>");
@@ -506,7 +506,7 @@ namespace AldeRix.QuavoLin
                     {
                         sb.Append("<tr>");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1' >");
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td  class='ui-table-priority-3 ui-table-cell-visible ui-table-priority-1' data-priority='1' >" + Convert.ToString(dr["DoneFU"]) + "</td>");
                         sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1'  >" + Convert.ToString(dr["PendingFU"]) + "</td>");
@@ -581,7 +581,7 @@ namespace AldeRix.QuavoLin
                     {
                         sb.Append("<tr >");
                         sb.Append("<td class='ui-table-priority-1 ui-table-cell-visible ui-table-priority-1' data-priority='1'>");                       
-                        sb.Append("<a data-rel='external'>" + Convert.ToString(dr["CenterName"]) + "</a>");
+                        sb.Append("<a data-rel='external'>" + HttpUtility.HtmlEncode(Convert.ToString(dr["CenterName"])) + "</a>");
                         sb.Append("</td>");
                         sb.Append("<td class='ui-table-priority-3 ui-table-cell-visible ui-table-priority-1' data-priority='1'>" + Convert.ToString(dr["DoneFU"]) + "</td>");
                             sb.Append("<td class='ui-table-priority-5 ui-table-cell-visible ui-table-priority-1' data-priority='1' >" + Convert.ToString(dr["PendingFU"]) + "</td>");   
@@ -633,15 +633,18 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public static bool MLoginBLL(MySqlParameter[] Param)
         {
-            // Only HasRows is checked. The row contents are not read, and the reader is not closed
+            // Only HasRows is checked. The row contents are not read, and the reader is disposed
             // here.
-            if (Data_Access_Layer.Mloigin(Param).HasRows)
+            using (var reader = Data_Access_Layer.Mloigin(Param))
+            {
+            if (reader.HasRows)
             {
                     return true;
             }
             else
             {
                 return false;
+            }
             }
         }
     }
