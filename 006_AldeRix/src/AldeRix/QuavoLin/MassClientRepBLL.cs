@@ -418,9 +418,9 @@ namespace AldeRix.QuavoLin
             DataTable dt = new DataTable();
             DataTable dtresult = new DataTable();
             StringBuilder sb = new StringBuilder("");
-            // Convert.ToInt16 throws on a non-numeric value or one outside the Int16 range. Zero
+            // Convert.ToInt32 throws on a non-numeric value or one outside the Int32 range. Zero
             // or a negative value lists every centre.
-            if (Convert.ToInt16(tenantid) > 0)
+            if (Convert.ToInt32(tenantid) > 0)
             {
                 dt = CenterGetAll();
                 DataView view = new DataView(dt);
