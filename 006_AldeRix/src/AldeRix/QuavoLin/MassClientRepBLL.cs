@@ -153,7 +153,8 @@ namespace AldeRix.QuavoLin
         #region "DataTable"
         /// <summary>
         /// On any exception the error is logged and an empty table is returned, so callers cannot
-        /// tell a failure from a query with no rows. The other wrappers below behave the same way.
+        /// tell a failure from a query with no rows. The other loaders below behave the same way;
+        /// the updates log the exception and pass it on.
         /// </summary>
         public DataTable CenterGetAll()
         {
@@ -202,6 +203,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);
+                throw;
             }
             return dt;
         }
@@ -216,6 +218,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);
+                throw;
             }
             return dt;
         }
@@ -230,6 +233,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);
+                throw;
             }
             return dt;
         }

@@ -212,7 +212,7 @@ namespace AldeRix.QuavoLin
             {
                 dt = MassSessionOwnerDAL.MassSessionOwner_Update(SessionOwnerUpdateParam());
             }
-            catch (Exception ex) { FFErrorLog.LogError(ex); }
+            catch (Exception ex) { FFErrorLog.LogError(ex); throw; }
             return dt;
         }
 
@@ -236,9 +236,9 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 // On an exception Commit is never reached, and the transaction is only disposed in
-                // finally. The caller gets whatever dt held at that moment, usually the empty
-                // table from above.
+                // finally. The exception is logged and then passed on to the caller.
                 FFErrorLog.LogError(ex);              
+                throw;
             }
             finally
             {
@@ -271,6 +271,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);             
+                throw;
             }
             finally
             {
