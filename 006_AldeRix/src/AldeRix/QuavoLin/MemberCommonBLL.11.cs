@@ -409,10 +409,10 @@ namespace AldeRix.QuavoLin
                         }
                         else
                         {
-                            // This checks the current field, not the next one. After a file row, a
+                            // This checks both the current field and the next one. After a file row, a
                             // following plain field is left for the next pass, because that row is
                             // already closed.
-                            if (Convert.ToString(dt.Rows[i]["ControlType"]).ToLower() != "file")
+                            if (Convert.ToString(dt.Rows[i]["ControlType"]).ToLower() != "file" && Convert.ToString(dt.Rows[i + 1]["ControlType"]).ToLower() != "file")
                             {
                                 sb = sb.Append("<td valign='top' width='84' align='right' id='td" + Convert.ToString(dt.Rows[i + 1]["Field_Name"]) + "'>");
                                 sb = sb.Append(HttpContext.GetLocalResourceObject(resource, dt.Rows[i + 1]["Field_Name"].ToString()));
@@ -508,7 +508,7 @@ namespace AldeRix.QuavoLin
                         }
                         else
                         {
-                            if (Convert.ToString(dt.Rows[i]["ControlType"]).ToLower() != "file")
+                            if (Convert.ToString(dt.Rows[i]["ControlType"]).ToLower() != "file" && Convert.ToString(dt.Rows[i + 1]["ControlType"]).ToLower() != "file")
                             {
                                 sb = sb.Append("<td valign='top' width='91' align='right' id='td" + Convert.ToString(dt.Rows[i + 1]["Field_Name"]) + "'>");
                                 sb = sb.Append(HttpContext.GetLocalResourceObject(resource, dt.Rows[i + 1]["Field_Name"].ToString()));
