@@ -70,7 +70,7 @@ namespace AldeRix.QuavoLin
 
                     if (val == "")
                     {
-                        strBuilder = strBuilder.Append("<input type='" + zip + "' id='" + FieldName + "' name='" + FieldName + "_Required' class='input-red-smp pad3' style='width: 120px;' onblur='CheckValue_textbox(this);'  value =''");
+                        strBuilder = strBuilder.Append("<input type='" + zip + "' id='" + FieldName + "' name='" + FieldName + "_Required' class='input-red-smp pad3' style='width: 120px;' onblur='CheckValue_textbox(this);'  value ='' />");
                     }
                     else
                     {
@@ -603,7 +603,7 @@ namespace AldeRix.QuavoLin
                             // For ar-sa users the date is re-formatted in the ar-SA culture, whose
                             // default calendar is Um Al-Qura. The box then shows a Hijri
                             // day/month/year instead of the stored text.
-                            if (Common.setUserLanguage().ToLower() == "ar-sa")
+                            if (Common.setUserLanguage().ToLower() == "ar-sa" && val != "01-Jan-0001")
                             {
                                 strDt = dt.ToString("dd/MM/yyyy", new System.Globalization.CultureInfo("ar-SA"));
                             }

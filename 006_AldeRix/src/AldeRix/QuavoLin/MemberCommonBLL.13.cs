@@ -474,7 +474,7 @@ namespace AldeRix.QuavoLin
                                 // throws on a value it cannot read. Empty values skip this step
                                 // and leave the box blank.
                                 dt = Convert.ToDateTime(val);
-                                if (Common.setUserLanguage().ToLower() == "ar-sa")
+                                if (Common.setUserLanguage().ToLower() == "ar-sa" && val != "01-Jan-0001")
                                 {
                                     // For the ar-SA UI, the date is shown through the ar-SA
                                     // culture, whose default calendar in .NET is Umm al-Qura. The
