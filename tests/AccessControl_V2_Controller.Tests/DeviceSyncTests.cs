@@ -144,6 +144,20 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         [Fact]
+        public void EsslWriteRemovesStaffNoLongerValidFromTheTerminal()
+        {
+            AC_Users staff = Staff("C" + LocalDb.NewId(), null);
+            string former = "1" + LocalDb.NewId();
+            terminals.Zk.Users[former] = new ZkUser { EnrollNumber = former, Name = "Former staff", Enabled = true };
+            ApplicationVariables.AuthGroupId = 3;
+
+            WithDevice(LocalDb.NewId(), () => new ESSL().writedatatodevice());
+
+            Assert.False(terminals.Zk.Users.ContainsKey(former));
+            Assert.True(terminals.Zk.Users.ContainsKey("1" + staff.UserId));
+        }
+
+        [Fact]
         public void EsslTimestampsImportStaffPunchesAndClearTheTerminalLog()
         {
             AC_Users staff = Staff("C" + LocalDb.NewId(), null);
