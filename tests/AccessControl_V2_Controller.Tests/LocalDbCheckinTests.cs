@@ -85,6 +85,21 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         [Fact]
+        public void UsedUpMembershipHandsOverToTheNextOneWithItsOwnTimeSlot()
+        {
+            int member = LocalDb.NewId();
+            LocalDb.Membership(member, At.AddDays(-10), At.AddDays(20), useable: 10, used: 10);
+            LocalDb.Membership(member, At.AddDays(-10), At.AddDays(20), sessionType: "Sessions", useable: 10, used: 0, slotFrom: "06:00", slotTo: "09:00");
+
+            Result r = Checkin(member);
+
+            Assert.False(r.Allowed);
+            DataRow stamp = Stamp(r.StampId);
+            Assert.False(Convert.ToBoolean(stamp["AccessStatus"]));
+            Assert.Equal("Not allowed in this Time-Slot", stamp["AccessStatusReason"]);
+        }
+
+        [Fact]
         public void FrozenMembershipIsOfferedForActivationNotLetIn()
         {
             int member = LocalDb.NewId();
