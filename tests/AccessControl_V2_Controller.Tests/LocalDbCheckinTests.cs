@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2_Controller.Common;
 using Xunit;
@@ -97,6 +98,25 @@ namespace AccessControl_V2_Controller.Tests
             DataRow stamp = Stamp(r.StampId);
             Assert.False(Convert.ToBoolean(stamp["AccessStatus"]));
             Assert.Equal("Not allowed in this Time-Slot", stamp["AccessStatusReason"]);
+        }
+
+        [Fact]
+        public void FutureMembershipStartedTodayCountsTheEntryOnceAndStampsIt()
+        {
+            ApplicationVariables.ServerDateTime = At;
+            int member = LocalDb.NewId();
+            Ac_AccessVerification av = LocalDb.Membership(member, At.Date.AddDays(5), At.Date.AddDays(35), status: "0", sessionType: "Sessions", useable: 10, used: 0);
+            av.ValidFrom = At.Date;
+            av.ValidTo = At.Date.AddDays(30);
+            Ac_MemberTimeStamp entry = new Ac_MemberTimeStamp { MemberID = member, MemberProductInfoid = av.MemberProductInfoId, ProductType = 7, ProductID = 11, TimeStampTenantid = 1, MemberTenantId = 1, MachineId = 3, TimeStamp = At, Createddate = At, AccessStatus = true, In = true, Out = true, Sync_Type = "Push" };
+
+            new AccessControl_V2_Wrapper().updateFutureinactiveMembership(av, entry);
+
+            DataRow row = LocalDb.Query("SELECT UsedDays, Status FROM ac_accessverificationcustomer WHERE MemberId = " + member).Rows[0];
+            Assert.Equal(1, Convert.ToInt32(row["UsedDays"]));
+            Assert.Equal("1", Convert.ToString(row["Status"]));
+            DataTable stamps = LocalDb.Query("SELECT AccessStatusReason FROM Ac_MemberTimeStamp WHERE MemberId = " + member);
+            Assert.Equal("Membership expires on " + At.Date.AddDays(30).ToString("dd-MMM-yyyy"), Convert.ToString(stamps.Rows.Cast<DataRow>().Single()["AccessStatusReason"]));
         }
 
         [Fact]
