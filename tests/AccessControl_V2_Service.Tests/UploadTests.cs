@@ -79,6 +79,41 @@ namespace AccessControlServiceTests
         }
 
         [Fact]
+        public void A_user_uploaded_without_template_rights_is_stored_without_them()
+        {
+            // The kiosk (002 Ac_Users_ReadFromClient) never fills AccessTemplateRights.
+            int userId = 43030001;
+            Ac_AccessControlServiceClient client = F.Client();
+            Assert.Equal(1, client.AC_Users_WritetoServer(F.TenantId, F.MachineId, F.MachineKey, new[] { new AC_Users { UserId = userId, TenantId = F.TenantId,
+                FirstName = "Eve", LastName = "Ray", UserName = "eve", Logon = "eve" } }));
+            client.Abort();
+            Assert.Equal(DBNull.Value, ServiceFixture.Scalar("SELECT AccessTemplateRights FROM Ac_Users WHERE TenantId = @p0 AND UserId = @p1", F.TenantId, userId));
+        }
+
+        [Fact]
+        public void An_open_shift_left_after_its_end_is_on_time_and_left_early_is_not()
+        {
+            int tenantId = 43030001, onTime = 43030002, early = 43030003;
+            ServiceFixture.Scalar("DELETE FROM ShiftMaster WHERE TenantID = @p0", tenantId);
+            ServiceFixture.Scalar("DELETE FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId IN (@p0, @p1)", onTime, early);
+            string key = Guid.NewGuid().ToString("N");
+            int machineId = Convert.ToInt32(ServiceFixture.Scalar("INSERT INTO Ac_AuthMachineTenantConfig (TenantId, MachineKey, TenantName, AuthGroupId, Status) VALUES (@p0, @p1, 'Club', 1, 1); SELECT LAST_INSERT_ID();", tenantId, key));
+            ServiceFixture.Scalar("INSERT INTO ShiftMaster (ShiftId, ShiftName, SubShiftID, IsOpenShift, StartTime, EndTime, BufferTime, TenantID) VALUES ('O1', 'Open', 'SO1', 1, '2026-03-02 09:00:00', '2026-03-02 17:00:00', 15, @p0)", tenantId);
+            DateTime day = new DateTime(2026, 3, 2);
+            Func<int, int, string, int, Ac_UserShiftTimeStamp> punch = (id, user, inOut, minutes) => new Ac_UserShiftTimeStamp { userShiftTimeStampAutoId = id, userShiftID = user,
+                ShiftId = "O1", subShiftID = "SO1", UserShiftDate = day, UserShiftTimeStamp = day.AddHours(9).AddMinutes(minutes), timeInOut = inOut, UserId = user.ToString(),
+                CenterId = tenantId, MachineId = machineId, LateReason = "", LateComments = "", EarlyReason = "", EarlyComments = "" };
+
+            Ac_AccessControlServiceClient client = F.Client();
+            client.Ac_UserShiftTimeStamp_WritetoServer(tenantId, machineId, key, new[] { punch(1, onTime, "IN", 0), punch(2, onTime, "OUT", 510), punch(3, early, "IN", 0), punch(4, early, "OUT", 180) });
+            client.Abort();
+
+            Func<int, string> status = user => Convert.ToString(ServiceFixture.Scalar("SELECT AttendanceStatus FROM Ac_StaffAttendanceFirstInLastOut WHERE UserId = @p0 AND AttendanceDate = '2026-03-02'", user));
+            Assert.Equal("OnTime", status(onTime));
+            Assert.Equal("Late / Early Exit", status(early));
+        }
+
+        [Fact]
         public void A_schedule_booked_on_the_kiosk_is_stored_with_its_host_and_member()
         {
             DateTime start = new DateTime(2026, 3, 3, 18, 0, 0), end = start.AddHours(1);
