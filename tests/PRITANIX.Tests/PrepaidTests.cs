@@ -80,6 +80,25 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
+        /// A bill paid by two prepaid rows, 200 and then 100 on the last counter, from a wallet of 500: both are
+        /// taken from the wallet.
+        /// </summary>
+        [Fact]
+        public void DebitPrepaid_TwoRowsOfOneBill_TakeBothFromTheWallet()
+        {
+            Scalar("UPDATE gym_memberCommon SET meco_PrepaidBalance = 500 WHERE meco_Commonid = @p0", tenant);
+            string b = SaveBill(tenant, 300m, 300m).ToString(), day = DateTime.Now.ToString("dd-MMM-yyyy");
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                ClsMemberBilling billing = Billing(tran);
+                billing.DebitPrepaid(tran, null, null, PaymentRow(200m), null, null, t, b, "1", day, false, new UC_Payment { paymenttype = "prepaid", amount = 200m });
+                billing.DebitPrepaid(tran, null, null, PaymentRow(100m), null, null, t, b, "1", day, true, new UC_Payment { paymenttype = "prepaid", amount = 100m });
+                tran.Commit();
+            }
+            Assert.Equal(200m, Wallet());
+        }
+
+        /// <summary>
         /// A bill of 300 paid "prepaid" from a wallet of 500 takes 300 from it; its prepaid info shows the
         /// spend, and cancelling that bill gives the 300 back as a credit.
         /// </summary>
