@@ -374,6 +374,17 @@ namespace PRITANIX.Tests
             Assert.InRange(m.Recognized(), 899.95m, 900.05m);
         }
 
+        /// <summary>Without a transaction of the caller's, the checker's own one is committed: the held membership stays moved.</summary>
+        [Fact]
+        public void AdjustOverlappingMembership_OnItsOwnTransaction_KeepsTheMove()
+        {
+            bool ok = false; string msg = "";
+            Checker(null).AdjustOverlappingMembership(true, ref ok, ref msg);
+
+            Assert.True(ok, msg);
+            Assert.Equal(new DateTime(2027, 4, 1), Membership.Scalar("SELECT Mepi_ActivationDate FROM gym_memberproductinfo WHERE Mepi_MemberProductInfoId = @p0", m.Mepi));
+        }
+
         /// <summary>A booking of the held membership on 10 March would fall outside its new dates: refused, nothing moved.</summary>
         [Fact]
         public void AdjustOverlappingMembership_RefusesWhenABookingFallsOutside()
