@@ -259,6 +259,30 @@ namespace PRITANIX.Tests
             Assert.Equal("Accounting period closed for the selected invoice date.", refused.Message);
             Assert.Equal("3:31 4:30 5:29", m.Months());
         }
+
+        /// <summary>
+        /// A membership made by upgrading two (tenant 43050001-43050999): the first on 11 April, the
+        /// second on 15 March, a month since closed. Cancelling its bill is refused, the revenue kept.
+        /// </summary>
+        [Fact]
+        public void BillCancelledRevenue_RefusesWhenALaterSourceIsInAClosedMonth()
+        {
+            Membership own = new Membership(new Random().Next(43050001, 43051000));
+            string mepi = "INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType) VALUES (@p0, @p1, @p1, 1, @p2, @p3, 1); SELECT LAST_INSERT_ID()";
+            int second = Convert.ToInt32(Membership.Scalar(mepi, own.Tenant, own.Member, new DateTime(2027, 3, 1), new DateTime(2027, 5, 29)));
+            int upgraded = Convert.ToInt32(Membership.Scalar(mepi, own.Tenant, own.Member, new DateTime(2027, 4, 11), new DateTime(2027, 7, 9)));
+            int bill = Convert.ToInt32(Membership.Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_CreatedDate, Bill_Amount, Bill_AdditionalAmount, Bill_Balance, Bill_No) VALUES (@p0, @p1, '2027-04-11', 410, 0, 0, 2); SELECT LAST_INSERT_ID()", own.Tenant, own.Member));
+            Membership.Scalar("INSERT INTO gym_billinglink (Libi_TenantId, Libi_memberProductInfoId, Libi_BillingId) VALUES (@p0, @p1, @p2)", own.Tenant, upgraded, bill);
+            Membership.Scalar("INSERT INTO gym_upgrade (upgd_TenantId, updg_MemberProductInfoFrom, updg_MemberProductInfoTo, updg_UpgradeDate) VALUES (@p0, @p1, @p3, '2027-04-11'), (@p0, @p2, @p3, '2027-03-15')", own.Tenant, own.Mepi, second, upgraded);
+            Membership.Scalar("INSERT INTO revenue_closedperiod (rcp_TenantId, rcp_Month, rcp_Year) VALUES (@p0, 3, 2027)", own.Tenant);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            Exception refused = Assert.Throws<Exception>(() => BillCancelledRevenue.ProcessRev(bill, 7, tran));
+            tran.Rollback();
+
+            Assert.Equal("Accounting period closed for the selected invoice date.", refused.Message);
+            Assert.Equal("3:31 4:30 5:29", own.Months());
+        }
     }
 
     /// <summary>Changing a membership's expiry date (ExpiryDateChangeRevenue, ExpiryDateChange).</summary>
