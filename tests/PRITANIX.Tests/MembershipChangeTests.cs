@@ -318,6 +318,44 @@ namespace PRITANIX.Tests
             Assert.Equal("3:31 4:30 5:29", m.Months());
             Assert.Equal(900m, m.Recognized());
         }
+
+        /// <summary>
+        /// Frozen 20 to 29 April (tenant 43050001-43050999), the expiry moves from 29 May to 8 June: the 900
+        /// is spread at 10 a day over the 90 unfrozen days, April keeping 20 of them.
+        /// </summary>
+        [Fact]
+        public void ExpiryDateChangeRevenue_WithAFreeze_LeavesTheFrozenDaysOut()
+        {
+            Membership own = new Membership(new Random().Next(43050001, 43051000));
+            Membership.Scalar("INSERT INTO Ac_MemberProduct_Freeze (Id, MemberProductInfoId, FreezFromDate, FreezToDate, tenantId, Status) VALUES (@p0, @p1, '2027-04-20', '2027-04-29', @p0, 'scheduled')", own.Tenant, own.Mepi);
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_ExpiryDate = '2027-06-08' WHERE Mepi_MemberProductInfoId = @p0", own.Mepi);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            ExpiryDateChangeRevenue.ProcesRev(Membership.Activation, Membership.Activation.AddDays(89), new DateTime(2027, 6, 8), own.Mepi, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:20 5:31 6:8", own.Months());
+            Assert.Equal(900m, own.Recognized());
+        }
+
+        /// <summary>
+        /// With March to May all closed (tenant 43050001-43050999), the expiry moves from 29 May to 27 July
+        /// (ExpiryDateChange): the closed months keep their 900, June and July are added.
+        /// </summary>
+        [Fact]
+        public void ExpiryDateChange_AllMonthsClosed_KeepsThem()
+        {
+            Membership own = new Membership(new Random().Next(43050001, 43051000));
+            Membership.Scalar("INSERT INTO revenue_closedperiod (rcp_TenantId, rcp_Month, rcp_Year) VALUES (@p0, 3, 2027), (@p0, 4, 2027), (@p0, 5, 2027)", own.Tenant);
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_ExpiryDate = '2027-07-27' WHERE Mepi_MemberProductInfoId = @p0", own.Mepi);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            ExpiryDateChange.ProcesRev(Membership.Activation, Membership.Activation.AddDays(89), new DateTime(2027, 7, 27), own.Mepi, 7, tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:30 5:29 6:30 7:27", own.Months());
+            Assert.Equal(900m, own.Recognized());
+        }
     }
 
     /// <summary>Refunding memberships and extra charges of a bill (RefundRevenue).</summary>
