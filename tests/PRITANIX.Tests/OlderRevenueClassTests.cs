@@ -45,6 +45,27 @@ namespace PRITANIX.Tests
             Assert.Equal(900m, m.Recognized());
         }
 
+        /// <summary>
+        /// A year's membership (tenant 43050001-43050999) of 10 a day from 11 March 2026 to 10 March 2027,
+        /// cancelled on 20 March 2026: March recognises all 365 days' 3650, the later months go.
+        /// </summary>
+        [Fact]
+        public void MembershipCancelledRev_YearMembershipCancelledInItsFirstMonth()
+        {
+            Membership own = new Membership(new Random().Next(43050001, 43051000));
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_ActivationDate = '2026-03-11', Mepi_ExpiryDate = '2027-03-10' WHERE Mepi_MemberProductInfoId = @p0; DELETE FROM revenue_recognition WHERE MemberProductInfoId = @p0", own.Mepi);
+            for (DateTime month = new DateTime(2026, 3, 1); month.Year == 2026 || month.Month <= 3; month = month.AddMonths(1))
+                Membership.Scalar("INSERT INTO revenue_recognition (MemberProductInfoId, Month, Year, Days, ValidDays, ActiveDays, PerDayValue, DiscountPerDayValue, RecognizedValue, IsSessionBased, NoofSessions, TenantId, MemberId, BillNo) VALUES (@p0, @p1, @p2, @p3, 365, @p4, 10, 0, @p4 * 10, 0, 0, @p5, @p6, @p7)",
+                    own.Mepi, month.Month, month.Year, DateTime.DaysInMonth(month.Year, month.Month), month.Month != 3 ? DateTime.DaysInMonth(month.Year, month.Month) : month.Year == 2026 ? 21 : 10, own.Tenant, own.Member, own.Bill);
+
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            MembershipCancelledRev.ProcessRev(own.Bill, 7, new DateTime(2026, 3, 20), own.Mepi, "cancel", tran);
+            tran.Commit();
+
+            Assert.Equal("3:365", own.Months());
+            Assert.Equal(3650m, own.Recognized());
+        }
+
         /// <summary>On 11 April 300 of the unearned 490 goes back: April keeps its ten days' 100 and the 190 kept over its 59 days, May goes.</summary>
         [Fact]
         public void RefundRev_SplitsTheRefundedMonth()
