@@ -52,5 +52,12 @@ namespace QuavoLin.Tests
             Assert.Equal("secure hash match.", AirpayApi.AirpayValidateCRCCode("B-77|1499.50|200", key));
             Assert.Equal("secure hash mismatch", AirpayApi.AirpayValidateCRCCode("B-77|1499.50|201", key));
         }
+
+        [Fact]
+        public void AirpayValidatePost_RefusesAPostThatFailsACheck()
+        {
+            Assert.Equal("True", AirpayApi.validatepost("asha@example.com", "9876543210", "Asha", "Rao", "", "Pune", "", "", "411001", "1499.50", "B-77"));
+            Assert.Equal("False", AirpayApi.validatepost("asha@", "9876543210", "Asha", "Rao", "", "Pune", "", "", "411001", "1499.50", "B-77"));
+        }
     }
 }
