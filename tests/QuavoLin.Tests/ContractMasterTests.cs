@@ -193,5 +193,19 @@ namespace QuavoLin.Tests
             ContractManagementBLL.getmembertokanBLL(tenant, "2026-12-21", 7, DateTime.Now, "00", ref tokenset, ref error, 1);
             Assert.Equal("There is no file to download", error);
         }
+
+        [Fact]
+        public void MemberToken_AnIdInTwoBatchesIsRefusedInBoth()
+        {
+            DataSet batches = new DataSet();
+            foreach (string name in new[] { "dt1", "dt2" })
+            {
+                DataTable dt = Rows("CustomerID,EffectiveDate,CardNo,CardExpiryDate,Amount", new object[] { "43070001_43070002", "2026-12-20", "4111111111111111", "2030-01-31", "100" });
+                dt.TableName = name;
+                batches.Tables.Add(dt);
+            }
+            foreach (DataTable dt in ContractManagementBLL.FunValidateRecurringData(batches).Tables)
+                Assert.Equal(new[] { "0", "Duplicate customer id found." }, new[] { Convert.ToString(dt.Rows[0]["IsValid"]), Convert.ToString(dt.Rows[0]["Error"]) });
+        }
     }
 }
