@@ -113,6 +113,28 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void SABankFile_Download_StoresTheMembersCardNumber()
+        {
+            const int club = 43070003;
+            DataTable batch = new DataTable();
+            foreach (string c in new[] { "\t00", "\t20261214", "\t123456", "\t987654", "SAMEDAY", " ", "  " }) batch.Columns.Add(c);
+            batch.Rows.Add(50, "\t000123", "\t4111111111111111", "ASHA RAO", "\t43070001-43070002 261220", "\t261220", "\t100.50");
+            batch.Rows.Add(99, "\t100.50", 1, "", "", "", "");
+            DataSet file = new DataSet();
+            file.Tables.Add(batch);
+            try
+            {
+                Assert.Equal(1, ContractManagementBLL.StoreDownloadedDataBLL_SURETRANSACT(file, "T" + club, day, 7, DateTime.Now, club.ToString()));
+                string card = (string)TestDb.Scalar("SELECT CardNo FROM gym_recurringdownload WHERE TenantID = @c AND CustomerID = '43070001_43070002'", null, "@c", club);
+                Assert.Equal("4111111111111111", Common.DecryptWithKeyNEW(card, "YOUR_CARD_KEY"));
+            }
+            finally
+            {
+                TestDb.Scalar("DELETE FROM gym_recurringdownload WHERE TenantID = @c", null, "@c", club);
+            }
+        }
+
+        [Fact]
         public void RccAnswerFile_RowsFromGetfilterData_AreStored()
         {
             DataTable file = new DataTable();
