@@ -90,6 +90,13 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void FilledForm_KeepsATextAnswerWithAnApostrophe()
+        {
+            TestDb.Scalar("UPDATE gym_QUESTION_RESPONSE SET QR_Text = 'Can''t run' WHERE QR_GUIID = @g AND QR_QUESTION_ID = @q", null, "@g", guid, "@q", q[4]);
+            Assert.Contains("id='txt" + q[4] + "' value = 'Can&#39;t run' />", Filled(false).FormsQuestions());
+        }
+
+        [Fact]
         public void Preview_ShowsEachKindOfAnswer()
         {
             string html = Filled(true).FormsQuestionsPreview();
