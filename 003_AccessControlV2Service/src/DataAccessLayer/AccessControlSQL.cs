@@ -82,6 +82,20 @@ namespace AccessControl_V2_Service.DataAccessLayer
         #endregion
 
         #region Data Readers
+        // Runs the reader so that its connection closes with it, or here when the command fails.
+        private static MySqlDataReader ExecuteReaderClosingConnection(MySqlCommand cmd)
+        {
+            try
+            {
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                cmd.Connection.Close();
+                throw;
+            }
+        }
+
         // Get AccessControl Values from tenant group database
         public static MySqlDataReader AC_AuthMachineTenantConfig_GetAll_Sync(MySqlParameter[] param)
         {
@@ -121,15 +135,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -166,15 +172,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -215,15 +213,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -257,15 +247,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -298,15 +280,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -340,15 +314,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -381,15 +347,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -599,15 +557,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {
@@ -641,15 +591,7 @@ namespace AccessControl_V2_Service.DataAccessLayer
                     cmd.Parameters.AddWithValue("p_" + paramItem.ParameterName.Replace("@", ""), paramItem.Value);
                 }
                 // Executing Select query
-                try
-                {
-                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                }
-                catch
-                {
-                    conn.Close();
-                    throw;
-                }
+                return ExecuteReaderClosingConnection(cmd);
             }
             catch (Exception ex)
             {

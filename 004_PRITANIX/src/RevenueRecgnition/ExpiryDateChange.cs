@@ -128,7 +128,7 @@ namespace PRITANIX.RevenueRecgnition
                         int act_totalDays = totalDays;
                         // Months before the earliest unclosed month, and months already closed, are
                         // skipped, so closed periods are never written again.
-                        if ((month < MinOpenRevMonth && year == MinOpenRevYear) || year < MinOpenRevYear || IsClosedRevenueMonth(month, year))
+                        if ((month < MinOpenRevMonth && year == MinOpenRevYear) || year < MinOpenRevYear || dtOlRevenue.Select("IsRevenueClosed=1 and Month=" + month + " and Year=" + year).Length > 0)
                         {
                             continue;
                         }
@@ -250,17 +250,6 @@ namespace PRITANIX.RevenueRecgnition
                 }
             }
             return freezCount;
-        }
-        private bool IsClosedRevenueMonth(int month, int year)
-        {
-            foreach (DataRow dr in dtOlRevenue.Rows)
-            {
-                if (Convert.ToInt32(dr["IsRevenueClosed"]) == 1 && Convert.ToInt32(dr["Month"]) == month && Convert.ToInt32(dr["Year"]) == year)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
         void DeleteUnclosedRevenue()
         {
