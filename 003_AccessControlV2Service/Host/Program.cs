@@ -18,6 +18,9 @@ namespace AccessControl_V2_Service.Host
             binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
             ServiceHost host = new ServiceHost(typeof(Ac_AccessControlService));
+            // The throttle .NET 4 gives a host by default. Mono's own (10 sessions) stops accepting
+            // kiosks once ten sessions are open, and it keeps aborted sessions open.
+            host.Description.Behaviors.Add(new System.ServiceModel.Description.ServiceThrottlingBehavior { MaxConcurrentCalls = 16 * Environment.ProcessorCount, MaxConcurrentSessions = 100 * Environment.ProcessorCount });
             host.AddServiceEndpoint(typeof(IAc_AccessControlService), binding, ConfigurationManager.AppSettings["ServiceAddress"]);
             host.Open();
             return host;
