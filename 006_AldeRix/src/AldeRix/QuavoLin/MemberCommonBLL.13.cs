@@ -144,7 +144,7 @@ namespace AldeRix.QuavoLin
                             // The disabled attribute is emitted twice, before and after the id,
                             // when DisableField is set and a value exists. The red-disabled class
                             // is used under the same condition.
-                            resultControl = resultControl.Append("<select   " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + "  id=" + FieldName + " " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + " style='width: 127px;' class='" + Convert.ToString((DisableField && (val != "") ? "input-red-smp-disbld" : "input-txt-smp")) + " pad3' onchange=\"DropdownChange(this);\" name=" + FieldName + ">" + "");
+                            resultControl = resultControl.Append("<select   " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + "  id=" + FieldName + " " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + " style='width: 127px;' class='" + Convert.ToString((DisableField && (val != "") ? "input-red-smp-disbld" : "input-txt-smp")) + " pad3' onchange=\"DropdownChange(this);\" name=" + FieldName + " " + "");
                             // Populate_MasterDropDown can change isdisabled through the ref
                             // parameter. The next line reads isdisabled only after this call, so
                             // the two lines must stay in this order.
@@ -206,7 +206,7 @@ namespace AldeRix.QuavoLin
                             }
                             else
                             {
-                                resultControl = resultControl.Append("<select   " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + "  id=" + FieldName + " " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + " style='width: 127px;' class='" + Convert.ToString((DisableField && (val != "") ? "input-red-smp-disbld" : "input-txt-smp")) + " pad3' onchange=\"DropdownChange(this);\" name=" + FieldName + ">" + "");
+                                resultControl = resultControl.Append("<select   " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + "  id=" + FieldName + " " + Convert.ToString((DisableField && (val != "") ? " disabled=disabled " : "")) + " style='width: 127px;' class='" + Convert.ToString((DisableField && (val != "") ? "input-red-smp-disbld" : "input-txt-smp")) + " pad3' onchange=\"DropdownChange(this);\" name=" + FieldName + " " + "");
                                 dropdownoption = Populate_MasterDropDown(FieldName, Convert.ToString(tenantid), val, ref isdisabled);
                                 resultControl.Append((isdisabled == true && CanEditRec == "0") ? "disabled='true' >" + dropdownoption : " >" + dropdownoption);
                                 resultControl = resultControl.Append("</select>");
