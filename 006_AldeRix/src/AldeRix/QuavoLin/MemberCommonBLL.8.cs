@@ -46,14 +46,15 @@ namespace AldeRix.QuavoLin
 
                     DataTable Oth_dt = new DataTable();
                     // CopyToDataTable throws on an empty sequence. If the required fields have no
-                    // Contact_Info rows, or no rows in any other section, the catch below sets val
-                    // to false and no redirect happens.
+                    // rows outside Contact_Info, the catch below sets val to false and no redirect
+                    // happens. Contact_Info rows are copied only when there are any.
                     var Oth_query = from dr in dt11.ToTable().AsEnumerable() where dr.Field<string>("Section") != "Contact_Info" select dr;
                     Oth_dt = Oth_query.CopyToDataTable<DataRow>();
 
                     DataTable Conn_dt = new DataTable();
                     var Conn_query = from dr in dt11.ToTable().AsEnumerable() where dr.Field<string>("Section") == "Contact_Info" select dr;
-                    Conn_dt = Conn_query.CopyToDataTable<DataRow>();
+                    if (Conn_query.Any())
+                        Conn_dt = Conn_query.CopyToDataTable<DataRow>();
 
                     // When contact fields are required, at least one of the six phone or fax
                     // fields must be non-empty. val starts false and the loop stops at the first
@@ -179,7 +180,8 @@ namespace AldeRix.QuavoLin
 
                     DataTable Conn_dt = new DataTable();
                     var Conn_query = from dr in dt11.ToTable().AsEnumerable() where dr.Field<string>("Section") == "Contact_Info" select dr;
-                    Conn_dt = Conn_query.CopyToDataTable<DataRow>();
+                    if (Conn_query.Any())
+                        Conn_dt = Conn_query.CopyToDataTable<DataRow>();
 
                     // At least one phone or fax field must be filled whenever contact fields are
                     // required.
@@ -287,7 +289,7 @@ namespace AldeRix.QuavoLin
             paramet[0] = new MySqlParameter("@tenantid", Convert.ToInt32(tenantid));
             if (Memberid > 0)
             {
-                if ((Convert.ToString(dt11.Rows[0]["meco_type"]) == ""))
+                if ((Convert.ToString(dt11.Rows[0]["meco_type"]) != ""))
                 {
                     paramet[1] = new MySqlParameter("@Page_Name", Convert.ToString(dt11.Rows[0]["meco_type"]));
                 }
