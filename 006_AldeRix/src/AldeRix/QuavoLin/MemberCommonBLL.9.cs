@@ -404,10 +404,10 @@ namespace AldeRix.QuavoLin
                                         break;
                                 }
                                 sb = sb.Append("</div>");
-                                if (MobileNoStatus && Convert.ToString(dt.Rows[j]["Field_Name"]) == "meco_MobileNo")
+                                if (MobileNoStatus && Convert.ToString(dt.Rows[j + 1]["Field_Name"]) == "meco_MobileNo")
                                 {
                                     sb = sb.Append("<div class='rightFloat' style='margin-right:79px;'>");
-                                    sb = sb.Append(CreateControlRequired(Convert.ToString(dt.Rows[j]["ControlType"]), Convert.ToString(dt.Rows[j]["Field_Name"]), tenantid, Convert.ToString(dtVal.Rows[0][Convert.ToString(dt.Rows[j]["Field_Name"])]), Convert.ToString(dtVal.Rows[0]["CanEditRec"]), CanEditFirstMiddlelastName));
+                                    sb = sb.Append(CreateControlRequired(Convert.ToString(dt.Rows[j + 1]["ControlType"]), Convert.ToString(dt.Rows[j + 1]["Field_Name"]), tenantid, Convert.ToString(dtVal.Rows[0][Convert.ToString(dt.Rows[j + 1]["Field_Name"])]), Convert.ToString(dtVal.Rows[0]["CanEditRec"]), CanEditFirstMiddlelastName));
                                 }
                                 else
                                 {
@@ -542,10 +542,10 @@ namespace AldeRix.QuavoLin
                                         break;
                                 }
                                 sb = sb.Append("</div>");
-                                if (MobileNoStatus && Convert.ToString(dt.Rows[j]["Field_Name"]) == "meco_MobileNo")
+                                if (MobileNoStatus && Convert.ToString(dt.Rows[j + 1]["Field_Name"]) == "meco_MobileNo")
                                 {
                                     sb = sb.Append("<div class='rightFloat' style='margin-right:79px;'>");
-                                    sb = sb.Append(CreateControlRequired(Convert.ToString(dt.Rows[j]["ControlType"]), Convert.ToString(dt.Rows[j]["Field_Name"]), tenantid, Convert.ToString(dtVal.Rows[0][Convert.ToString(dt.Rows[j]["Field_Name"])]), Convert.ToString(dtVal.Rows[0]["CanEditRec"]), CanEditFirstMiddlelastName));
+                                    sb = sb.Append(CreateControlRequired(Convert.ToString(dt.Rows[j + 1]["ControlType"]), Convert.ToString(dt.Rows[j + 1]["Field_Name"]), tenantid, Convert.ToString(dtVal.Rows[0][Convert.ToString(dt.Rows[j + 1]["Field_Name"])]), Convert.ToString(dtVal.Rows[0]["CanEditRec"]), CanEditFirstMiddlelastName));
                                 }
                                 else
                                 {
