@@ -187,9 +187,9 @@ namespace AldeRix.QuavoLin
             ErrorCodes error;
             MySqlDataReader drMemberPkg = GetCheckinData(param, out error);
 
-            // GetCheckinData returns null when the data layer throws, so HasRows here would raise
-            // a NullReferenceException rather than show the empty-table message.
-            if (drMemberPkg.HasRows)
+            // GetCheckinData returns null when the data layer throws, so a null reader is treated
+            // like an empty one and shows the empty-table message.
+            if (drMemberPkg != null && drMemberPkg.HasRows)
             {
                 rowfounds = true;
 
@@ -301,7 +301,8 @@ namespace AldeRix.QuavoLin
             }
             // The reader holds its connection open until closed, so it is closed once every row
             // has been written.
-            drMemberPkg.Close();
+            if (drMemberPkg != null)
+                drMemberPkg.Close();
 
             return strRetVal.ToString();
         }
