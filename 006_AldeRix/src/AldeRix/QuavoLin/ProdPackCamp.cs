@@ -47,9 +47,9 @@ namespace AldeRix.QuavoLin
                 // values.
                 p_ElligibleCampaignIDs = new MySqlParameter("P_ElligibleCampaignIDs", JsonConvert.SerializeObject(dt));
                 cmd.Parameters.AddWithValue("P_TenantID", tenantid);
-                cmd.Parameters.AddWithValue("P_ProductType", DBNull.Value);
+                cmd.Parameters.AddWithValue("P_ProductType", productype == 0 ? (object)DBNull.Value : productype);
                 cmd.Parameters.Add(p_ElligibleCampaignIDs);
-                cmd.Parameters.AddWithValue("P_MemberID", productype);
+                cmd.Parameters.AddWithValue("P_MemberID", DBNull.Value);
                 cmd.Parameters.AddWithValue("P_IsAgreement", DBNull.Value);
                 // Local server time, so what counts as current depends on the web server's clock
                 // and time zone.
@@ -236,10 +236,9 @@ namespace AldeRix.QuavoLin
                                 pro.ProductType = Convert.ToInt32(drPackProd["prod_type"]);
                                 pro.ProdValidDays = Convert.ToInt32(drPackProd["validdays"]);
                                 pro.ProdNoofSession = Convert.ToInt32(drPackProd["noofsessions"]);
-                                // Convert.ToInt32 on a decimal rounds half to even, so 12.50
-                                // becomes 12 and 13.50 becomes 14.
-                                pro.basecost = Convert.ToInt32(drPackProd["prod_basecost"]);
-                                pro.price = Convert.ToInt32(drPackProd["prod_basecost"]);
+                                // Base cost is read as a decimal, so cents are kept.
+                                pro.basecost = Convert.ToDecimal(drPackProd["prod_basecost"]);
+                                pro.price = Convert.ToDecimal(drPackProd["prod_basecost"]);
                                 _pObj.products.Add(pro);
                             }
                         }
@@ -262,9 +261,9 @@ namespace AldeRix.QuavoLin
                     _pObj.id = Convert.ToInt32(drLoan["ProductID"]);
                     _pObj.name = Convert.ToString(drLoan["Prod_Name"]);
                     _pObj.icon = "/ProductType/icons/" + Convert.ToString(drLoan["Icon"]);
-                    // Same half-to-even rounding as for package contents, e.g. 99.50 becomes 100.
-                    _pObj.basecost = Convert.ToInt32(drLoan["prod_basecost"]);
-                    _pObj.price = Convert.ToInt32(drLoan["prod_basecost"]);
+                    // Read as a decimal, as for package contents, so cents are kept.
+                    _pObj.basecost = Convert.ToDecimal(drLoan["prod_basecost"]);
+                    _pObj.price = Convert.ToDecimal(drLoan["prod_basecost"]);
                     _pObj.ProductType = Convert.ToInt32(drLoan["prod_type"]);
                     _pObj.ProdValidDays = Convert.ToInt32(drLoan["validdays"]);
                     _pObj.ProdNoofSession = Convert.ToInt32(drLoan["noofsessions"]);
