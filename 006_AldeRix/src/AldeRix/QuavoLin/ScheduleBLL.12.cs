@@ -46,6 +46,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);
+                if (sDR != null) sDR.Close();
             }
             return result;
         }
@@ -102,6 +103,7 @@ namespace AldeRix.QuavoLin
             catch (Exception ex)
             {
                 FFErrorLog.LogError(ex);
+                if (sDR != null) sDR.Close();
             }
             return result;
         }
