@@ -652,6 +652,10 @@ namespace AldeRix.QuavoLin
                         Memberproductstatus == (byte)MemberProductStatus.EndOfSession)
                     {
                         TotalNoShow--;
+                        if (!Used && OtherXREF_ScheduleId <= 0)
+                        {
+                            TotalBooked++;
+                        }
                         // Reverting a no-show gives back a used session only if it was charged,
                         // which is when Used was set true at the time it was marked.
                         if (Used)
@@ -693,7 +697,10 @@ namespace AldeRix.QuavoLin
                         Memberproductstatus == (byte)MemberProductStatus.EndOfSession)
                     {
                         TotalNoShow--;
-                        TotalBooked--;
+                        if (Used || OtherXREF_ScheduleId > 0)
+                        {
+                            TotalBooked--;
+                        }
                         if (Used)
                         {
                             TotalUsed--;

@@ -606,8 +606,11 @@ namespace AldeRix.QuavoLin
                     {
                         // On entry, Used holds whether this no-show was charged. If it was, or if
                         // OtherXREF_ScheduleId links another schedule, TotalUsed is also taken
-                        // back by one. TotalNoShow is always reduced by one.
+                        // back by one. TotalNoShow is always reduced by one. A free No Show had
+                        // released the booking, so TotalBooked takes it back.
                         TotalNoShow = (Int16)(TotalNoShow - 1);
+                        if (!Used && OtherXREF_ScheduleId <= 0)
+                            TotalBooked = (Int16)(TotalBooked + 1);
                         if (Used)
                         {
                             TotalUsed = (Int16)(TotalUsed - 1);
