@@ -174,6 +174,7 @@ namespace AldeRix.QuavoLin
         {
 
             StringBuilder strpur = new StringBuilder();
+            MySqlDataReader reader = null;
             // On any error the exception is logged and whatever options were appended so far are
             // returned, so a failure can yield a partial list or just the "Select" option.
             try
@@ -181,7 +182,6 @@ namespace AldeRix.QuavoLin
                 ScheduleBLL objschedule = new ScheduleBLL();
                 objschedule.TenantId = Convert.ToInt32(tenantid);
 
-                MySqlDataReader reader = null;
                 reader = objschedule.Schedule_Purpose_GetByTenantId();
                 strpur = new StringBuilder("<option value='-1'>Select</option>");
                 while (reader.Read())
@@ -192,7 +192,7 @@ namespace AldeRix.QuavoLin
                         strpur.Append("<option cancreatetill='" + Convert.ToInt32(reader["FutureDateTill"]) + "' value='" + WebUtility.HtmlEncode(Convert.ToString(reader["PurposeId"])) + "'>" + WebUtility.HtmlEncode(Convert.ToString(reader["PurposeName"])) + "</option>");
                 }
 
-                // The reader is closed only on success. After an exception it stays open.
+                // The reader is closed here on success, and in the finally block after an exception.
                 reader.Close();
 
 
@@ -201,6 +201,11 @@ namespace AldeRix.QuavoLin
             {
                 FFErrorLog.LogError(ex);
                 
+            }
+            finally
+            {
+                if (reader != null && !reader.IsClosed)
+                    reader.Close();
             }
             return strpur.ToString();
         }
