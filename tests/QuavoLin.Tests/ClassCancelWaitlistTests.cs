@@ -50,7 +50,7 @@ namespace QuavoLin.Tests
             b.TenantId = tenant; b.TenantName = "Alpha Club"; b.CompanyId = tenant; b.LoggedInUser = admin; b.LoggedInUserName = "ann";
             b.isapirequest = true; b.UserLanguage = "en-US"; b.TrackMode = "web"; b.ScheduleId = -1; b.HostUserId = admin; b.PurposeId = purpose; b.PurposeName = "Yoga";
             b.StartDate = start; b.EndDate = start.AddMinutes(45); b.IsSchedule = true; b.IsAllDay = false; b.IsMember = true;
-            b.CreatedBy = admin; b.CreatedDate = DateTime.Now; b.RecordType = "Class"; b.MAXCapacity = 2; b.MAXWaitList = 1; b.ClassStatus = "";
+            b.CreatedBy = admin; b.CreatedDate = DateTime.Now; b.RecordType = "Class"; b.MAXCapacity = 1; b.MAXWaitList = 1; b.ClassStatus = "";
             b.vGuid = Guid.NewGuid().ToString(); b.CommisionCalculationMode = "fixed";
             long xref;
             using (b.tran = DataProvider.GetTransaction()) { xref = b.Schedule_Insert(); b.tran.Commit(); }

@@ -71,7 +71,7 @@ namespace AldeRix.QuavoLin
                 objbll.TenantId = objScheduleEntity.TenantId;
                 objbll.TenantName = objScheduleEntity.TenantName;
                 objbll.RoomId = objScheduleEntity.RoomId;
-                objbll.RoomName = "select";
+                objbll.RoomName = objScheduleEntity.RoomId > 0 ? (objScheduleEntity.RoomName ?? "") : "select";
                 objbll.Repeat_Summary = "";
 
 
@@ -246,15 +246,15 @@ namespace AldeRix.QuavoLin
                         }
 
                         // Uses the same count as the capacity check, so it already includes the
-                        // new member. The new member is given status 2 while that count is below
-                        // MaxCapacity and status 6 once it reaches it. Example: capacity 5, count
-                        // 5 gives status 6.
-                        if ((strMemberIds.Split(',').Length - CanceData) < Convert.ToInt32(objScheduleEntity.MAXCapacity))
+                        // new member. The new member is given status 1 while that count is at most
+                        // MaxCapacity and status 6 once it exceeds it. Example: capacity 5, count
+                        // 6 gives status 6.
+                        if ((strMemberIds.Split(',').Length - CanceData) <= Convert.ToInt32(objScheduleEntity.MAXCapacity))
                         {
                             if (!string.IsNullOrEmpty(Convert.ToString(dtas.Rows[0]["All_Statusids"])))
-                                Newmemberstatus = Convert.ToString(dtas.Rows[0]["All_Statusids"]) + ",2";
+                                Newmemberstatus = Convert.ToString(dtas.Rows[0]["All_Statusids"]) + ",1";
                             else
-                                Newmemberstatus = "2";
+                                Newmemberstatus = "1";
                         }
                         else
                         {

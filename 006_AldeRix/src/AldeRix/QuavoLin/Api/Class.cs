@@ -582,7 +582,7 @@ namespace AldeRix.QuavoLin.Api
                         return sr;
                     }
 
-                    if (OldSelectedMemberIDs.Split(',').Length - iClearClassAttendee < objSchedule_class_update.MAXCapacity)
+                    if (OldSelectedMemberIDs.Split(',').Length - iClearClassAttendee <= objSchedule_class_update.MAXCapacity)
                     {
                         if (!string.IsNullOrEmpty(Convert.ToString(dt_AllMembersStatus.Rows[0]["All_Statusids"])))
                         {
