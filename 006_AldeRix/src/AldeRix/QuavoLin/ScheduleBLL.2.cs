@@ -257,6 +257,7 @@ namespace AldeRix.QuavoLin
 
             // A failed notification is ignored, so Rows is still returned once the data has been
             // saved.
+            if (Rows > 0 && NewAppointmentStatus == 3)
             try
             {
                 AldeRix.CylaRio.ApiNotification objEntityApiNotification = new AldeRix.CylaRio.ApiNotification();
