@@ -636,9 +636,10 @@ namespace AldeRix.QuavoLin
                     if (Memberproductstatus == Constants.ClientProduct.Active || Memberproductstatus == Constants.ClientProduct.FrezeeStart || Memberproductstatus == Constants.ClientProduct.FrezeeEnd || Memberproductstatus == Constants.ClientProduct.CanceledEnd)
                     {
                         TotalNoShow = (Int16)(TotalNoShow - 1);
-                        // Leaving No Show for a non-booked status also releases the booking, so
-                        // TotalBooked drops along with TotalNoShow.
-                        TotalBooked = (Int16)(TotalBooked - 1);
+                        // Leaving a charged No Show for a non-booked status also releases the
+                        // booking, so TotalBooked drops along with TotalNoShow.
+                        if (Used || OtherXREF_ScheduleId > 0)
+                            TotalBooked = (Int16)(TotalBooked - 1);
                         if (Used)
                         {
                             TotalUsed = (Int16)(TotalUsed - 1);
