@@ -176,11 +176,11 @@ namespace AldeRix.QuavoLin
             try
             {
                 rdr = ScheduleDAL.Schedule_History_GetDates(Schedule_History_GetDates_Param());
-                // UpdatedDate is cast directly before the DBNull test, so that test only takes
-                // effect if the column is never NULL. UpdatedDateHtml uses the invariant culture,
+                // A NULL UpdatedDate column gives a null UpdatedDate and an empty UpdatedDateHtml.
+                // UpdatedDateHtml uses the invariant culture,
                 // for example "Mon 05 Feb 2024 03:30 PM", so output does not depend on the server
                 // locale.
-                var blank2 = from row in rdr.Cast<DbDataRecord>() select new { ScheduleId = (long)row["ScheduleId"],XREF_ScheduleId = (long)row["Xref_ScheduleId"], HistoryId = (long)row["HistoryId"], UpdatedDate = (DateTime)row["UpdatedDate"], UpdatedDateHtml = row["UpdatedDate"].Equals(DBNull.Value) ? "" : ((DateTime)row["UpdatedDate"]).ToString("ddd dd MMM yyyy hh:mm tt", CultureInfo.InvariantCulture) };
+                var blank2 = from row in rdr.Cast<DbDataRecord>() select new { ScheduleId = (long)row["ScheduleId"],XREF_ScheduleId = (long)row["Xref_ScheduleId"], HistoryId = (long)row["HistoryId"], UpdatedDate = row["UpdatedDate"].Equals(DBNull.Value) ? (DateTime?)null : (DateTime)row["UpdatedDate"], UpdatedDateHtml = row["UpdatedDate"].Equals(DBNull.Value) ? "" : ((DateTime)row["UpdatedDate"]).ToString("ddd dd MMM yyyy hh:mm tt", CultureInfo.InvariantCulture) };
                 ToJSON = JSONHelper.AnonymousObject_toJson(blank2);
                 // The reader is closed only on success; the query is fully enumerated above before
                 // closing.
