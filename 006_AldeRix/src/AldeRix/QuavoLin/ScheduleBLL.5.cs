@@ -114,7 +114,6 @@ namespace AldeRix.QuavoLin
             // record, that one included, must contain "~~", or column[1] throws
             // IndexOutOfRangeException. A null strData throws NullReferenceException here.
             var rowsplit = strData.Split(new[] { "~@@~" }, StringSplitOptions.None);
-            MySqlTransaction transaction = DataProvider.GetTransaction();
             DataTable dtClassSub = new DataTable();
 
             // These column names become the JSON property names the data layer reads, so renaming
