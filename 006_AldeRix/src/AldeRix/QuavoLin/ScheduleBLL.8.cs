@@ -46,6 +46,8 @@ namespace AldeRix.QuavoLin
                 // Rebuilt for every row, so the caller only ever sees the values of the row that
                 // ended the loop.
                 oResult = new Hashtable();
+                frzStartDate = null;
+                frzEndDate = null;
 
                 // ProductType 0 marks a purpose that needs no membership. That row is accepted at
                 // once as "Unpaid purpose" and none of the checks below run for it.
@@ -53,7 +55,7 @@ namespace AldeRix.QuavoLin
                 {
                     selectedBaseProductType = Convert.ToInt32(oreader["ProductType"]);
                     selected_MemberProductinfoId = Convert.ToInt32(oreader["MemberProductinfoId"]);
-                    selected_ProductStatus = Convert.ToByte(oreader["ProductStatus"]);
+                    selected_ProductStatus = oreader["ProductStatus"].Equals(DBNull.Value) ? (byte)0 : Convert.ToByte(oreader["ProductStatus"]);
                     selected_TotalNoofSession = Convert.ToInt16(oreader["TotalNoofSession"]);
 
                     selected_UnChargeablenoShow = Convert.ToInt16(oreader["UnChargeablenoShow"]);
@@ -319,12 +321,14 @@ namespace AldeRix.QuavoLin
             for(int rc=0;rc<oreader.Rows.Count;rc++)
             {
                 oResult = new Hashtable();
+                frzStartDate = null;
+                frzEndDate = null;
 
                 if (Convert.ToInt32(oreader.Rows[rc]["Producttype"]) != 0)
                 {
                     selectedBaseProductType = Convert.ToInt32(oreader.Rows[rc]["ProductType"]);
                     selected_MemberProductinfoId = Convert.ToInt32(oreader.Rows[rc]["MemberProductinfoId"]);
-                    selected_ProductStatus = Convert.ToByte(oreader.Rows[rc]["ProductStatus"]);
+                    selected_ProductStatus = oreader.Rows[rc]["ProductStatus"].Equals(DBNull.Value) ? (byte)0 : Convert.ToByte(oreader.Rows[rc]["ProductStatus"]);
                     selected_TotalNoofSession = Convert.ToInt16(oreader.Rows[rc]["TotalNoofSession"]);
 
                     selected_UnChargeablenoShow = Convert.ToInt16(oreader.Rows[rc]["UnChargeablenoShow"]);
