@@ -191,7 +191,7 @@ BEGIN
     s.Repeat_Summary, IFNULL(s.CommisionCalculationMode, p.Commission_calc_mode) AS Commission_calc_mode,
     IFNULL(p.AllowRoomOverlapping, 1) AS AllowRoomOverlapping, IFNULL(p.AllowTrainerOverlapping, 1) AS AllowTrainerOverlapping,
     IFNULL(p.IsClassRoomCompulsory, 0) AS IsClassRoomCompulsory, p.BookingWithDevice, p.BookingWithMobile,
-    p.BookingMinuteBefore, p.CancelOnOrBefore_Value
+    p.BookingWithWeb, p.BookingMinuteBefore, p.CancelOnOrBefore_Value
   FROM Schedule s
   LEFT JOIN Schedule_Purpose p ON p.PurposeId = s.PurposeId
   LEFT JOIN Users cu ON cu.UserId = s.CreatedBy

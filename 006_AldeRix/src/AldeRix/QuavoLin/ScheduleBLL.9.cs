@@ -203,7 +203,7 @@ namespace AldeRix.QuavoLin
                 schedule.AllowRoomOverlapping = JSONConversion.assignString(dr["AllowRoomOverlapping"].ToString());
                 schedule.AllowTrainerOverlapping = JSONConversion.assignString(dr["AllowTrainerOverlapping"].ToString());
                 schedule.IsClassRoomCompulsory = JSONConversion.assignBool(dr["IsClassRoomCompulsory"]);
-                schedule.BookingWithWeb = JSONConversion.assignInt(dr["BookingWithDevice"]);
+                schedule.BookingWithWeb = JSONConversion.assignInt(dr["BookingWithWeb"]);
                 schedule.BookingWithDevice = JSONConversion.assignInt(dr["BookingWithDevice"]);
                 schedule.BookingWithMobile = JSONConversion.assignInt(dr["BookingWithMobile"]);
                 schedule.BookingMinuteBefore = JSONConversion.assignInt(dr["BookingMinuteBefore"]);
@@ -215,28 +215,34 @@ namespace AldeRix.QuavoLin
             if (dr.NextResult())
             {
                 schedule.ScheduleUsers = new ScheduleXRef_Users[1];
+                int scheduleUserIndex = 0;
                 while (dr.Read())
                 {
-                    schedule.ScheduleUsers[0] = new ScheduleXRef_Users();
-                    schedule.ScheduleUsers[0].Xref_ScheduleId = JSONConversion.assignLong(dr["Xref_ScheduleId"]);
-                    schedule.ScheduleUsers[0].UserId = JSONConversion.assignInt(dr["UserId"]);
-                    schedule.ScheduleUsers[0].UserName = JSONConversion.assignString(dr["UserName"]);
-                    schedule.ScheduleUsers[0].StartDate = JSONConversion.assignDateTime(dr["StartDate"]);
-                    schedule.ScheduleUsers[0].EndDate = JSONConversion.assignDateTime(dr["EndDate"]);
-                    schedule.ScheduleUsers[0].PurposeId = JSONConversion.assignInt(dr["PurposeId"]);
-                    schedule.ScheduleUsers[0].PurposeName = JSONConversion.assignString(dr["PurposeName"]);
-                    schedule.ScheduleUsers[0].TenantId = JSONConversion.assignInt(dr["TenantId"]);
-                    schedule.ScheduleUsers[0].TenantName = JSONConversion.assignString(dr["TenantName"]);
-                    schedule.ScheduleUsers[0].IsSchedule = JSONConversion.assignBool(dr["IsSchedule"]);
-                    schedule.ScheduleUsers[0].StatusId = JSONConversion.assignByte(dr["StatusId"]);
-                    schedule.ScheduleUsers[0].UpdatedBy = JSONConversion.assignInt(dr["UpdatedBy"]);
-                    schedule.ScheduleUsers[0].UpdatedByName = JSONConversion.assignString(dr["UpdatedByName"]);
-                    schedule.ScheduleUsers[0].Reason = JSONConversion.assignString(dr["Reason"]);
-                    schedule.ScheduleUsers[0].Department = JSONConversion.assignString(dr["Department"]);
-                    schedule.ScheduleUsers[0].Device = JSONConversion.assignInt(dr["Device"]);
-                    schedule.ScheduleUsers[0].Mobile = JSONConversion.assignInt(dr["Mobile"]);
-                    schedule.ScheduleUsers[0].Web = JSONConversion.assignInt(dr["Web"]);
-                    schedule.ScheduleUsers[0].Before = JSONConversion.assignInt(dr["Before"]);
+                    if (scheduleUserIndex > 0)
+                    {
+                        Array.Resize(ref schedule.ScheduleUsers, scheduleUserIndex + 1);
+                    }
+                    schedule.ScheduleUsers[scheduleUserIndex] = new ScheduleXRef_Users();
+                    schedule.ScheduleUsers[scheduleUserIndex].Xref_ScheduleId = JSONConversion.assignLong(dr["Xref_ScheduleId"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].UserId = JSONConversion.assignInt(dr["UserId"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].UserName = JSONConversion.assignString(dr["UserName"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].StartDate = JSONConversion.assignDateTime(dr["StartDate"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].EndDate = JSONConversion.assignDateTime(dr["EndDate"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].PurposeId = JSONConversion.assignInt(dr["PurposeId"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].PurposeName = JSONConversion.assignString(dr["PurposeName"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].TenantId = JSONConversion.assignInt(dr["TenantId"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].TenantName = JSONConversion.assignString(dr["TenantName"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].IsSchedule = JSONConversion.assignBool(dr["IsSchedule"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].StatusId = JSONConversion.assignByte(dr["StatusId"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].UpdatedBy = JSONConversion.assignInt(dr["UpdatedBy"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].UpdatedByName = JSONConversion.assignString(dr["UpdatedByName"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Reason = JSONConversion.assignString(dr["Reason"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Department = JSONConversion.assignString(dr["Department"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Device = JSONConversion.assignInt(dr["Device"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Mobile = JSONConversion.assignInt(dr["Mobile"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Web = JSONConversion.assignInt(dr["Web"]);
+                    schedule.ScheduleUsers[scheduleUserIndex].Before = JSONConversion.assignInt(dr["Before"]);
+                    scheduleUserIndex += 1;
                 }
             }
 
