@@ -39,6 +39,7 @@ namespace AldeRix.QuavoLin
         public string Class_MemberAppointmentStatus_Validate_Update(int MemberId, long XREF_ScheduleId, Byte OldAppointmentStatus, Byte NewAppointmentStatus, string CancellationReason, bool iscancelledinrestrictperiods, ref string Msg)
         {
             bool msgstatus = false;
+            Msg = "";
             MySqlParameter[] paras = new MySqlParameter[1];
             paras[0] = new MySqlParameter("@XREF_ScheduleId", XREF_ScheduleId);
 
@@ -99,9 +100,8 @@ namespace AldeRix.QuavoLin
             bool Commission = false;
             string Purposeid = "";
             long otherScheduleXrefId = 0;
-            // Msg is reset here, so the order of these steps decides which messages reach the
-            // caller.
-            Msg = "";
+            // Msg was reset at the start, so the order of these steps decides which messages reach
+            // the caller.
 
             // showpop reports whether a base membership applies to this schedule. Only when it
             // does can a missing membership block the change, and cancellation (3) is still
@@ -318,6 +318,7 @@ namespace AldeRix.QuavoLin
             Common.FunUpdateMemberStatus(MemberId, tran);
             // The notification is sent after the database work and has no transaction. Any
             // exception is swallowed, so a failed push never changes the returned value.
+            if (NewAppointmentStatus == 3)
             try
             {
                 AldeRix.CylaRio.ApiNotification mdl = new AldeRix.CylaRio.ApiNotification();
