@@ -40,15 +40,14 @@ namespace AldeRix.QuavoLin
         private MySqlParameter[] Company_Users_forAppointment_Param()
         {
             // For template status, null and 0 both become DBNull. For user status and
-            // can-take-appointment, the false case is a Decimal-typed parameter with no value, not
-            // 0, and null becomes DBNull.
+            // can-take-appointment, the false case is 0, and null becomes DBNull.
             MySqlParameter[] param = new MySqlParameter[6] {
                 new MySqlParameter("@userId",  (this.user_userId == null ? DBNull.Value : (object)this.user_userId)),
                 new MySqlParameter("@companyid", (this.user_companyId == null ? DBNull.Value : (object)this.user_companyId)),
                 new MySqlParameter("@tenantid", this.utal_tenantId),
                 new MySqlParameter("@templatestatus",(this.uat_status==null? DBNull.Value : ((int?)this.uat_status==0? DBNull.Value : (object)this.uat_status))),
-                (this.user_status==null ? new MySqlParameter("@userstatus", DBNull.Value) : ((bool?)this.user_status==true ? new MySqlParameter("@userstatus", 1) : new MySqlParameter("@userstatus", MySqlDbType.Decimal))),
-                (this.uat_CantakeAppointment==null ? new MySqlParameter("@cantakeappointment", DBNull.Value) : ((bool?)uat_CantakeAppointment==false? new MySqlParameter("@cantakeappointment", MySqlDbType.Decimal) : new MySqlParameter("@cantakeappointment", 1)))
+                (this.user_status==null ? new MySqlParameter("@userstatus", DBNull.Value) : ((bool?)this.user_status==true ? new MySqlParameter("@userstatus", 1) : new MySqlParameter("@userstatus", (object)0))),
+                (this.uat_CantakeAppointment==null ? new MySqlParameter("@cantakeappointment", DBNull.Value) : ((bool?)uat_CantakeAppointment==false? new MySqlParameter("@cantakeappointment", (object)0) : new MySqlParameter("@cantakeappointment", 1)))
                };
 
             return param;
@@ -217,6 +216,7 @@ namespace AldeRix.QuavoLin
                             if (objTransaction.Connection.State == System.Data.ConnectionState.Open)
                                 objTransaction.Commit();
                     }
+                    error = ErrorCodes.Invalid_Username_or_password;
                     return Isvalid;
                 }
 
