@@ -160,6 +160,18 @@ namespace AldeRix.QuavoLin
             return dt;
         }
 
+        private static string EscapeJson(string text)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in text ?? "")
+            {
+                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         /// <summary>
         /// Single-select list. Unlike PopulateMasters, value is compared once, exactly and
         /// case-sensitively, with no comma splitting or trimming.
@@ -273,8 +285,8 @@ namespace AldeRix.QuavoLin
                         }
                         // The per-channel error texts are wrapped as an escaped JSON object,
                         // because this whole string is embedded as one string value in the outer
-                        // JSON below. The texts themselves are inserted unescaped.
-                        response["errormessage"] = "{\\\"email\\\":\\\"" + respEmail + "\\\",\\\"sms\\\":\\\"" + respMobile + "\\\"}";
+                        // JSON below. The texts themselves are escaped for both levels.
+                        response["errormessage"] = "{\\\"email\\\":\\\"" + EscapeJson(EscapeJson(respEmail)) + "\\\",\\\"sms\\\":\\\"" + EscapeJson(EscapeJson(respMobile)) + "\\\"}";
                     }
                     catch (Exception Ex)
                     {
@@ -355,7 +367,7 @@ namespace AldeRix.QuavoLin
                                 }
                             }
                         }
-                        response["errormessage"] = "{\\\"email\\\":\\\"" + respEmail + "\\\",\\\"sms\\\":\\\"" + respMobile + "\\\"}";
+                        response["errormessage"] = "{\\\"email\\\":\\\"" + EscapeJson(EscapeJson(respEmail)) + "\\\",\\\"sms\\\":\\\"" + EscapeJson(EscapeJson(respMobile)) + "\\\"}";
                     }
                     catch (Exception Ex)
                     {
@@ -553,7 +565,7 @@ namespace AldeRix.QuavoLin
             return false;
         }
         /// <summary>
-        /// Scales by the longer side so that side fills the target, and draws at the top-left of a
+        /// Scales by the side that is tighter against the target so the image fits, and draws at the top-left of a
         /// blank bitmap. For example, a 1000x500 image in 336x198 uses 336/1000 = 0.336 and draws
         /// 336x168, which leaves the bottom 30 rows blank. A square image takes the height branch.
         /// </summary>
@@ -563,7 +575,7 @@ namespace AldeRix.QuavoLin
             // saves it.
             System.Drawing.Bitmap newImage = new System.Drawing.Bitmap(newSize.Width, newSize.Height);
             double scalingFactor = 0;
-            if (img.Width > img.Height)
+            if (Convert.ToDouble(img.Width) / Convert.ToDouble(img.Height) > Convert.ToDouble(newSize.Width) / Convert.ToDouble(newSize.Height))
             {
                 scalingFactor = Convert.ToDouble(newSize.Width) / Convert.ToDouble(img.Width);
             }
