@@ -122,7 +122,7 @@ namespace AldeRix.QuavoLin
             arParms[71] = new MySqlParameter("@meco_NationalIn", string.IsNullOrEmpty(oData.meco_NationalIn) ? (Object)DBNull.Value : oData.meco_NationalIn);
             arParms[72] = new MySqlParameter("@meco_Nationality", string.IsNullOrEmpty(oData.meco_Nationality) ? (Object)DBNull.Value : oData.meco_Nationality);
             arParms[73] = new MySqlParameter("@meco_ReferredBy", (!oData.meco_ReferredBy.HasValue) ? (Object)DBNull.Value : oData.meco_ReferredBy);
-            arParms[74] = new MySqlParameter("@meco_accesscardissued", (oData.meco_accesscardissued == false) ? 1 : 0);
+            arParms[74] = new MySqlParameter("@meco_accesscardissued", (oData.meco_accesscardissued == true) ? 1 : 0);
             arParms[75] = new MySqlParameter("@meco_accesscardissuedate", ToDateTime(oData.meco_accesscardissuedate));
             arParms[76] = new MySqlParameter("@meco_ethnicity", string.IsNullOrEmpty(oData.meco_ethnicity) ? (Object)DBNull.Value : oData.meco_ethnicity);
             arParms[77] = new MySqlParameter("@meco_generalInfo", string.IsNullOrEmpty(oData.meco_generalInfo) ? (Object)DBNull.Value : oData.meco_generalInfo);
