@@ -88,9 +88,10 @@ namespace AldeRix.QuavoLin
             FFProducts _ffproducts = new FFProducts();
             DataSet source2 = GetAllProd(tenantid, producttype);
             DataTable tblpro = source2.Tables[0];
-            // Needs a second result set with at least one row; otherwise indexing throws before
-            // any grouping.
-            monymg = Convert.ToString(source2.Tables[1].Rows[0]["Currency"]);
+            // Reads the first currency row when one exists; otherwise the currency stays an
+            // empty string.
+            if (source2.Tables.Count > 1 && source2.Tables[1].Rows.Count > 0)
+                monymg = Convert.ToString(source2.Tables[1].Rows[0]["Currency"]);
             DataView dvCampaign = new DataView(tblpro);
             // Every row with a positive CampaignID belongs to some campaign offer. Rows without
             // one are grouped further down.

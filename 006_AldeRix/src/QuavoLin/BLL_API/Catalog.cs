@@ -119,6 +119,11 @@ namespace QuavoLin.BLL_API
             catch (Exception)
             {
             }
+            finally
+            {
+                mySqlCommand.Dispose();
+                mySqlConnection.Close();
+            }
 
             // Any failure is swallowed here, so the caller gets whatever tables were added before
             // it, possibly none.
@@ -148,9 +153,10 @@ namespace QuavoLin.BLL_API
             }
             if (dtprodpack.Rows.Count > 0)
             {
-                // Reads the first currency row, so a catalogue with rows also needs at least one
-                // currency row.
-                strCurr = Convert.ToString(dsprodpack.Tables[1].Rows[0]["Currency"]);
+                // Reads the first currency row when one exists; otherwise the currency stays
+                // an empty string.
+                if (dsprodpack.Tables.Count > 1 && dsprodpack.Tables[1].Rows.Count > 0)
+                    strCurr = Convert.ToString(dsprodpack.Tables[1].Rows[0]["Currency"]);
                 // The icon base address depends on the "environment" config value. Only
                 // "production", in any letter case, selects the live host.
                 if (string.Equals(Helper.GetAppConfigValue_bykey("environment"), "production", StringComparison.InvariantCultureIgnoreCase))
