@@ -242,6 +242,8 @@ namespace PRITANIX.OTP
 
                         MySqlCommand objCmnd = new MySqlCommand();
                         MySqlConnection objConn = null;
+                        try
+                        {
                         objConn = DataProvider.GetConnection();
 
                         objConn.Open();
@@ -257,7 +259,15 @@ namespace PRITANIX.OTP
                         objCmnd.Parameters.Add(ODataP);
 
                         objCmnd.ExecuteNonQuery();
-                        objConn.Close();
+                        }
+                        finally
+                        {
+                            if (objConn != null)
+                            {
+                                objConn.Close();
+                            }
+                            objCmnd.Dispose();
+                        }
 
                         #endregion Bulk SMS Insertion Query
                     }

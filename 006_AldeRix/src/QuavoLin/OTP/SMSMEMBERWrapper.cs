@@ -249,6 +249,8 @@ namespace QuavoLin.OTP
                         // already logged one by one.
                         MySqlCommand cmd = new MySqlCommand();
                         MySqlConnection sqlCon = null;
+                        try
+                        {
                         sqlCon = AldeRix.VelneVik.DataProvider.GetConnection();
                         sqlCon.Open();
                         cmd.Connection = sqlCon;
@@ -261,7 +263,15 @@ namespace QuavoLin.OTP
                         tvpParam = new MySqlParameter("@SMSLOGINSERT_TVP", Newtonsoft.Json.JsonConvert.SerializeObject(dtautosms));
                         cmd.Parameters.Add(tvpParam);
                         cmd.ExecuteNonQuery();
-                        sqlCon.Close();
+                        }
+                        finally
+                        {
+                            if (sqlCon != null)
+                            {
+                                sqlCon.Close();
+                            }
+                            cmd.Dispose();
+                        }
                     #endregion
 
                     }
