@@ -252,7 +252,7 @@ namespace QuavoLin
                             otid = Convert.ToInt32(_dr["oldTemplateid"]),
                             wo = Convert.ToBoolean(_dr["Writeoff"]),
                             ct = Convert.ToBoolean(_dr["ClearTemplate"]),
-                            aso = Convert.ToBoolean(_dr["exporttoexcel"]),
+                            aso = Convert.ToBoolean(_dr["AddSessionOwner"]),
                             csns = Convert.ToBoolean(_dr["ChangeStatusOfNoShow"]),
                             bde = Convert.ToBoolean(_dr["BackDatedEntry"]),
                             ec = Convert.ToBoolean(_dr["EditCustomer"]),
@@ -396,7 +396,7 @@ namespace QuavoLin
                             otid = Convert.ToInt32(_dr["oldTemplateid"]),
                             wo = Convert.ToBoolean(_dr["Writeoff"]),
                             ct = Convert.ToBoolean(_dr["ClearTemplate"]),
-                            aso = Convert.ToBoolean(_dr["exporttoexcel"]),
+                            aso = Convert.ToBoolean(_dr["AddSessionOwner"]),
                             csns = Convert.ToBoolean(_dr["ChangeStatusOfNoShow"]),
                             bde = Convert.ToBoolean(_dr["BackDatedEntry"]),
                             ec = Convert.ToBoolean(_dr["EditCustomer"]),
@@ -818,7 +818,7 @@ namespace QuavoLin
             dr["Writeoff"] = _useraccesstemplate.wo;
             dr["ClearTemplate"] = _useraccesstemplate.ct;
             // The AddSessionOwner column is fed from aso, which the cache fills from the
-            // exporttoexcel column.
+            // AddSessionOwner column.
             dr["AddSessionOwner"] = _useraccesstemplate.aso;
             dr["ChangeStatusOfNoShow"] = _useraccesstemplate.csns;
             dr["BackDatedEntry"] = _useraccesstemplate.bde;
