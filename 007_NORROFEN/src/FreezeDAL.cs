@@ -152,22 +152,22 @@ namespace NORROFEN
         }
 
         /// <summary>
-        /// The connection is never disposed here, so it stays open until it is collected.
+        /// The connection is disposed before returning; the table is filled in memory.
         /// </summary>
         public static DataTable Get_FreezedProd_byMemberid(MySqlParameter[] param)
         {
-            MySqlConnection conn = DataProvider.GetConnection();
-            return SqlHelper.ExecuteDataset(conn, S_MemberProduct_Freeze_Product__GetAll_Centralized, param).Tables[0];
+            using (MySqlConnection conn = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(conn, S_MemberProduct_Freeze_Product__GetAll_Centralized, param).Tables[0];
+            }
         }
 
         /// <summary>
-        /// The transaction argument is ignored. The update runs on a new connection that is never
-        /// disposed, so it commits on its own and a rollback of tran does not undo it.
+        /// The update runs on the caller's transaction, so a rollback of tran undoes it.
         /// </summary>
         public static int MemberProduct_Freeze_Status_update(MySqlTransaction tran, MySqlParameter[] param)
         {
-            MySqlConnection conn = DataProvider.GetConnection();
-            return Convert.ToInt32(SqlHelper.ExecuteScalar(conn, FCM_MEMBERPRODUCT_FREEZE_STATUS_UPDATE, param));
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, FCM_MEMBERPRODUCT_FREEZE_STATUS_UPDATE, param));
         }
 
         /// <summary>
@@ -186,8 +186,10 @@ namespace NORROFEN
 
         public static DataTable GetMepi_single(MySqlParameter[] param)
         {
-            MySqlConnection conn = DataProvider.GetConnection();
-            return SqlHelper.ExecuteDataset(conn, S_MEMBERPRODUCTINFO_GETSINGLE, param).Tables[0];
+            using (MySqlConnection conn = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(conn, S_MEMBERPRODUCTINFO_GETSINGLE, param).Tables[0];
+            }
         }
 
         /// <summary>
@@ -272,8 +274,7 @@ namespace NORROFEN
         }
 
         /// <summary>
-        /// Shares a procedure with checkFreezeOverllaping. This one disposes its connection and the
-        /// other does not.
+        /// Shares a procedure with checkFreezeOverllaping. Both dispose their connections.
         /// </summary>
         public static System.Data.DataTable CheckFreezePriodOverlaping(MySqlParameter[] param)
         {
@@ -296,7 +297,7 @@ namespace NORROFEN
         }
 
         /// <summary>
-        /// Same procedure as check_attended_club, but with a disposed connection.
+        /// Same procedure as check_attended_club. Both dispose their connections.
         /// </summary>
         public static System.Data.DataTable CheckAttendedClub(MySqlParameter[] param)
         {
@@ -413,19 +414,23 @@ namespace NORROFEN
         }
 
         /// <summary>
-        /// Opens a connection that is never disposed.
+        /// Opens a connection that is disposed before returning.
         /// </summary>
         public static DataTable check_attended_club(MySqlParameter[] param)
         {
-            MySqlConnection conn = DataProvider.GetConnection();
-            return SqlHelper.ExecuteDataset(conn, S_PROC_CHECK_ATTENDED_CLUB, param).Tables[0];
+            using (MySqlConnection conn = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(conn, S_PROC_CHECK_ATTENDED_CLUB, param).Tables[0];
+            }
 
         }
 
         public static DataTable checkFreezeOverllaping(MySqlParameter[] param)
         {
-            MySqlConnection conn = DataProvider.GetConnection();
-            return SqlHelper.ExecuteDataset(conn, S_PROC_CHECK_FREEZE_OVERLAPING, param).Tables[0];
+            using (MySqlConnection conn = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(conn, S_PROC_CHECK_FREEZE_OVERLAPING, param).Tables[0];
+            }
         }
 
         #endregion Methods
