@@ -234,13 +234,14 @@ namespace NORROFEN
             return OutparamValue;
         }
         /// <summary>
-        /// This connection is never disposed here. It stays open until the garbage collector or the
-        /// pool reclaims it.
+        /// This connection is disposed here when the call returns or throws.
         /// </summary>
         public static DataTable Get_Memberproductinfo_single(MySqlParameter[] param)
         {
-            MySqlConnection con = DataProvider.GetConnection();
-            return SqlHelper.ExecuteDataset(con, S_MEMBERPRODUCTINFO_GETSINGLE, param).Tables[0];
+            using (MySqlConnection con = DataProvider.GetConnection())
+            {
+                return SqlHelper.ExecuteDataset(con, S_MEMBERPRODUCTINFO_GETSINGLE, param).Tables[0];
+            }
         }
         public static DataSet Get_Membershipbyid(MySqlParameter[] param)
         {
