@@ -147,11 +147,11 @@ namespace NORROFEN
             string strValue = "";
             string strauthcode = "";
 
-            if (!string.IsNullOrEmpty(gvid.Trim()))
+            if (!string.IsNullOrEmpty(gvid.Trim()) && gvid.Length >= 2)
             {
                 // The voucher id must have at least two characters; the first two decide the
                 // route, so "VG123" goes to the external service with "123" as the numeric part,
-                // and a one-character id makes Substring throw.
+                // and a one-character id is reported as invalid.
                 string strcheck = gvid.Substring(0, gvid.Length - (gvid.Length - 2));
                 string checkinteger = gvid.Substring(2, gvid.Length - 2);
                 if (strcheck.ToLower() == "vg" && Helper.IsNumeric(checkinteger))
@@ -303,6 +303,8 @@ namespace NORROFEN
                     resStream = response.GetResponseStream();
                     sr = new System.IO.StreamReader(resStream);
                     result = sr.ReadToEnd();
+                    sr.Close();
+                    response.Close();
                     NoASCII = null;
                     string[] NoASCII_Split = null;
                     // The response is parsed by position rather than as JSON: the first 20 and
@@ -332,6 +334,8 @@ namespace NORROFEN
                         resStream = response.GetResponseStream();
                         sr = new System.IO.StreamReader(resStream);
                         result = sr.ReadToEnd();
+                        sr.Close();
+                        response.Close();
                         NoASCII = result.Substring(20, result.Length - 20).Substring(0, result.Substring(20, result.Length - 20).Length - 3);
                         NoASCII_Split = NoASCII.Split(new string[] { "," }, StringSplitOptions.None);
 
