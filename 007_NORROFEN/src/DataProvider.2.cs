@@ -11,6 +11,7 @@ namespace NORROFEN
 {
     public class DataProvider
     {
+        [ThreadStatic]
         public static OleDbConnection oledbConn;
 
         public static string GetConnectionString()

@@ -16,9 +16,10 @@ namespace NORROFEN
     public class clsDataProvider
     {
         /// <summary>
-        /// Shared by every caller in the process; GetOleDbConnection and CloseOleDbConnection are
+        /// Shared by every caller on the same thread; GetOleDbConnection and CloseOleDbConnection are
         /// the only members shown that set it.
         /// </summary>
+        [ThreadStatic]
         public static OleDbConnection oledbConn;
         /// <summary>
         /// This method will get the database connection string as set in the application config file.  
