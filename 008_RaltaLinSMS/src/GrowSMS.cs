@@ -126,11 +126,11 @@ namespace RaltaLin.SMS
         {
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + _userName + "&password=" + _password + "&sender=" + _senderId + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message);
+                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + _userName + "&password=" + _password + "&sender=" + _senderId + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message);
+                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message);
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

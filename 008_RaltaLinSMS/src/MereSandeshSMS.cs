@@ -140,11 +140,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "userid=" + _userName + "&pwd=" + _password + "&recipient=" + _mobileNo + "&senderid=" + _senderId + "&cdmasender=" + _CDMAHeader + "&flash=0&schdatetime=0&unicode=0&message=" + System.Web.HttpUtility.UrlEncode(_message);
+                _url = "http://" + _providerIpAddress + _appendurl + "userid=" + System.Web.HttpUtility.UrlEncode(_userName) + "&pwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&recipient=" + _mobileNo + "&senderid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&flash=0&schdatetime=0&unicode=0&message=" + System.Web.HttpUtility.UrlEncode(_message);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "userid=" + _userName + "&pwd=" + _password + "&recipient=" + _mobileNo + "&senderid=" + _senderId + "&cdmasender=" + _CDMAHeader + "&flash=0&schdatetime=0&unicode=0&message=" + System.Web.HttpUtility.UrlEncode(_message); ;
+                _url = "http://" + _providerIpAddress + _appendurl + "userid=" + System.Web.HttpUtility.UrlEncode(_userName) + "&pwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&recipient=" + _mobileNo + "&senderid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&flash=0&schdatetime=0&unicode=0&message=" + System.Web.HttpUtility.UrlEncode(_message); ;
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

@@ -140,11 +140,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "Userid=" + _userName + "&UserPassword=" + _password + "&PhoneNumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message) + "&GSM=" + _senderId;
+                _url = "http://" + _providerIpAddress + _appendurl + "Userid=" + System.Web.HttpUtility.UrlEncode(_userName) + "&UserPassword=" + System.Web.HttpUtility.UrlEncode(_password) + "&PhoneNumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message) + "&GSM=" + System.Web.HttpUtility.UrlEncode(_senderId);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "Userid=" + _userName + "&UserPassword=" + _password + "&PhoneNumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message) + "&GSM=" + _senderId;
+                _url = "http://" + _providerIpAddress + _appendurl + "Userid=" + System.Web.HttpUtility.UrlEncode(_userName) + "&UserPassword=" + System.Web.HttpUtility.UrlEncode(_password) + "&PhoneNumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message) + "&GSM=" + System.Web.HttpUtility.UrlEncode(_senderId);
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

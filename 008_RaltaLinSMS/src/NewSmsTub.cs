@@ -148,11 +148,11 @@ namespace RaltaLin.SMS
         {
             if (this._isbulksms)
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + this._userName + "&password=" + this._password + "&to=" + this._mobileNo + "&sender=" + this._senderId + "&cdmasender=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&to=" + this._mobileNo + "&sender=" + HttpUtility.UrlEncode(this._senderId) + "&cdmasender=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
             }
             else
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + this._userName + "&password=" + this._password + "&to=" + this._mobileNo + "&sender=" + this._senderId + "&cdmasender=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "username=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&to=" + this._mobileNo + "&sender=" + HttpUtility.UrlEncode(this._senderId) + "&cdmasender=" + this._CDMAHeader + "&message=" + HttpUtility.UrlEncode(this._message);
 
             }
 

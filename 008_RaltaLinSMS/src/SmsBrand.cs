@@ -123,11 +123,11 @@ namespace RaltaLin.Sms
         {
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + _userName + "&password=" + _password + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sender=" + _senderId;
+                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + _userName + "&password=" + _password + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sender=" + _senderId;
+                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId);
             }
             _result = RaltaLin.SMS.Common.send_HTMLRequest(_url);
             _isSent = true;

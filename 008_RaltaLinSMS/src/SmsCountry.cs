@@ -137,11 +137,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "User=" + _userName + "&passwd=" + _password + "&mobilenumber=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + _senderId + "&mtype=N&DR=Y";
+                _url = "http://" + _providerIpAddress + _appendurl + "User=" + System.Web.HttpUtility.UrlEncode(_userName) + "&passwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&mobilenumber=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&mtype=N&DR=Y";
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "User=" + _userName + "&passwd=" + _password + "&mobilenumber=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + _senderId + "&mtype=N&DR=Y";
+                _url = "http://" + _providerIpAddress + _appendurl + "User=" + System.Web.HttpUtility.UrlEncode(_userName) + "&passwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&mobilenumber=" + _mobileNo + "&message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&mtype=N&DR=Y";
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

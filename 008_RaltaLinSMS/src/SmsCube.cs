@@ -140,11 +140,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + _userName + "&Password=" + _password + "&Mobile=" + _mobileNo + "&SenderID=" + _senderId + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message);
+                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + System.Web.HttpUtility.UrlEncode(_userName) + "&Password=" + System.Web.HttpUtility.UrlEncode(_password) + "&Mobile=" + _mobileNo + "&SenderID=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + _userName + "&Password=" + _password + "&Mobile=" + _mobileNo + "&SenderID=" + _senderId + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message);
+                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + System.Web.HttpUtility.UrlEncode(_userName) + "&Password=" + System.Web.HttpUtility.UrlEncode(_password) + "&Mobile=" + _mobileNo + "&SenderID=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&CDMAHeader=" + _CDMAHeader + "&Text=" + System.Web.HttpUtility.UrlEncode(_message);
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

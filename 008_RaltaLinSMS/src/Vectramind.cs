@@ -148,12 +148,12 @@ namespace RaltaLin.SMS
         {
             if (this._isbulksms)
             {
-                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + this._userName + "&pass=" + this._password + "&mobile=" + this._mobileNo + "&senderid=" + this._senderId + "&lang=0&message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&pass=" + HttpUtility.UrlEncode(this._password) + "&mobile=" + this._mobileNo + "&senderid=" + HttpUtility.UrlEncode(this._senderId) + "&lang=0&message=" + HttpUtility.UrlEncode(this._message);
 
             }
             else
             {
-                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + this._userName + "&pass=" + this._password + "&mobile=" + this._mobileNo + "&senderid=" + this._senderId + "&lang=0&message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&pass=" + HttpUtility.UrlEncode(this._password) + "&mobile=" + this._mobileNo + "&senderid=" + HttpUtility.UrlEncode(this._senderId) + "&lang=0&message=" + HttpUtility.UrlEncode(this._message);
 
             }
 

@@ -140,11 +140,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "User=" + _userName + "&passwd=" + _password + "&mobilenumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + _senderId + "&mtype=N";
+                _url = "http://" + _providerIpAddress + _appendurl + "User=" + System.Web.HttpUtility.UrlEncode(_userName) + "&passwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&mobilenumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&mtype=N";
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "User=" + _userName + "&passwd=" + _password + "&mobilenumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + _senderId + "&mtype=N";
+                _url = "http://" + _providerIpAddress + _appendurl + "User=" + System.Web.HttpUtility.UrlEncode(_userName) + "&passwd=" + System.Web.HttpUtility.UrlEncode(_password) + "&mobilenumber=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&sid=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&mtype=N";
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;

@@ -148,11 +148,11 @@ namespace RaltaLin.SMS
         {
             if (this._isbulksms)
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + this._userName + "&pwd=" + this._password + "&mobile=" + this._mobileNo + "&sender=" + this._senderId + "&CDMAHeader=" + this._CDMAHeader + "&msg=" + HttpUtility.UrlEncode(this._message);
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&pwd=" + HttpUtility.UrlEncode(this._password) + "&mobile=" + this._mobileNo + "&sender=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&msg=" + HttpUtility.UrlEncode(this._message);
             }
             else
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + this._userName + "&pwd=" + this._password + "&mobile=" + this._mobileNo + "&sender=" + this._senderId + "&CDMAHeader=" + this._CDMAHeader + "&msg=" + HttpUtility.UrlEncode(this._message);
+                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&pwd=" + HttpUtility.UrlEncode(this._password) + "&mobile=" + this._mobileNo + "&sender=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&msg=" + HttpUtility.UrlEncode(this._message);
 
             }
 

@@ -638,7 +638,7 @@ namespace QuavoLin
 
         public static string GetSmsMessageParameter(string smsText, int languageId, string userName, string password, string senderId, string mobileNo, string smsProviderUrl)
         {
-            string smsMessageType = "User=" + userName + "&passwd=" + password + "&sid=" + senderId;
+            string smsMessageType = "User=" + HttpUtility.UrlEncode(userName) + "&passwd=" + HttpUtility.UrlEncode(password) + "&sid=" + HttpUtility.UrlEncode(senderId);
             string messageType = "&mtype=N&DR=Y&";
 
             StringBuilder bulkMessage = new StringBuilder();
