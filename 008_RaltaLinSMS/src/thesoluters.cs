@@ -140,11 +140,11 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + _userName + "&password=" + _password + "&Sender=" + _senderId + "&to=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&priority=1&dnd=1&unicode=0 + ";
+                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&Sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&to=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&priority=1&dnd=1&unicode=0";
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + _userName + "&password=" + _password + "&Sender=" + _senderId + "&to=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&priority=1&dnd=1&unicode=0 + ";
+                _url = "http://" + _providerIpAddress + _appendurl + "UserName=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&Sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&to=" + _mobileNo + "&CDMAHeader=" + _CDMAHeader + "&Message=" + System.Web.HttpUtility.UrlEncode(_message) + "&priority=1&dnd=1&unicode=0";
             }
             _result = Common.send_HTMLRequest(_url);
             _isSent = true;
