@@ -67,7 +67,7 @@ namespace PalmVein_Lib
                     // AA is the CR ending the old line. The text from AA onward is kept, so only
                     // the value is replaced.
                     AA = checked((short)Strings.InStr((int)tLOC, sCOMI_old, "\r", CompareMethod.Binary));
-                    sCOMI_old = Strings.Left(sCOMI_old, (int)tLOC) + PutVariable + "=" + PutValue + Strings.Mid(sCOMI_old, (int)AA);
+                    sCOMI_old = Strings.Left(sCOMI_old, (int)tLOC) + PutVariable + "=" + PutValue + (AA == 0 ? "" : Strings.Mid(sCOMI_old, (int)AA));
                 }
             }
 
