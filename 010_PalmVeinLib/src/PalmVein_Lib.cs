@@ -237,7 +237,7 @@ namespace PalmVein_Lib
         private int BioApiGuiCallback(uint state, PvsApiIfCtrl.PvsApiIfGuiMessage message, PvsApiIfCtrl.PvsSilhouetteInfo buff)
         {
             MemoryStream imageMemStr;
-            if (state == (PVS_GUI_STATE_IMG & state))
+            if ((state & PVS_GUI_STATE_IMG) == PVS_GUI_STATE_IMG)
             {
                 if (buff != null)
                 {
@@ -248,7 +248,7 @@ namespace PalmVein_Lib
                 }
             }
 
-            if (state == (PVS_GUI_STATE_MSG & state))
+            if ((state & PVS_GUI_STATE_MSG) == PVS_GUI_STATE_MSG)
             {
                 string langKey = "";
                 switch ((uint)message - 1U)
@@ -311,13 +311,14 @@ namespace PalmVein_Lib
             if (2 == result)
                 Msg.Text = GetMessage("VerifyOk");
 
-            if (3 == result)
+            else if (3 == result)
                 Msg.Text = GetMessage("VerifyNg");
 
-            if (1 == result)
+            else if (1 == result)
                 Msg.Text = GetMessage("VerifyCancel");
 
-            Msg.Text = GetMessage("SelectFunction");
+            else
+                Msg.Text = GetMessage("SelectFunction");
         }
 
         public void EndVerify(PvsApiIfCtrl.PvsErrorInfo errInfo)
