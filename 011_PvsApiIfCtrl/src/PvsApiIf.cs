@@ -714,9 +714,12 @@ namespace PvsApiIfCtrl
                 this.callbackToGui(state, messageId, silhouetteInfo);
             }
 
-            // Recorded only when the GUI was actually notified, so throttling compares against
-            // what was last shown.
-            this.preMessage = messageId;
+            // Recorded only when the GUI was notified without the message being dropped, so
+            // throttling compares against what was last shown.
+            if (state == guiState)
+            {
+                this.preMessage = messageId;
+            }
 
             if (silhouetteInfo != null)
             {
