@@ -180,6 +180,20 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void WebPurchase_StoresAnIssuedAccessCardAsIssued()
+        {
+            var web = new AldeRix.CylaRio.MemberCommon_WebPurchase { meco_tenantid = tenant, meco_Firstname = "Card", meco_Lastname = "Holder", meco_MobileNo = "9300000003",
+                meco_EnquiryDate = new DateTime(2026, 3, 11), meco_CreatedDate = new DateTimeOffset(2026, 3, 11, 15, 30, 0, TimeSpan.Zero), meco_Type = "Member", meco_accesscardissued = true };
+            int id;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                id = new MemberCommonBLL().SaveEnquiry_WebPurchase(tran, web);
+                tran.Commit();
+            }
+            Assert.Equal("1", Convert.ToString(Scalar("SELECT meco_accesscardissued FROM gym_memberCommon WHERE meco_Commonid = " + id)));
+        }
+
+        [Fact]
         public void FormLookups_ReferrerOrganisationLanguageTypeAndMobile()
         {
             Sql("UPDATE gym_memberCommon SET meco_NameofOrg = 'Acme', meco_clientlanguage = @t WHERE meco_Commonid = @t + 3");
