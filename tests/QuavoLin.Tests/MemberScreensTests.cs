@@ -224,6 +224,16 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void PurchaseCheck_PassesACompleteMember_WhenNoContactFieldIsRequired()
+        {
+            DataTable fields = new DataTable();
+            fields.Columns.Add("Section"); fields.Columns.Add("Field_Name");
+            fields.Rows.Add("Personal_Info", "meco_FirstName");
+            MemberCommonBLL b = new MemberCommonBLL();
+            Assert.True(b.Checkurl_NewPurchasePage(member, tenant, b.MemberCommon_All(member, tenant, Convert.ToString(user)), new DataView(fields)));
+        }
+
+        [Fact]
         public void SearchIndex_TakesTheMember_AndARefusalIsLogged()
         {
             using (var server = new SearchServer.SearchServer(19211))
