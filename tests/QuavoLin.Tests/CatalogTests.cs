@@ -84,5 +84,14 @@ namespace QuavoLin.Tests
             Assert.Contains("Gym 1M 500/1000 offer", products);
             Assert.Equal(4, products.Length);
         }
+
+        [Fact]
+        public void ProdPackCamp_ListsOnlyTheAskedProductType_WithTheCentsOfItsPrice()
+        {
+            Sql("INSERT INTO gym_product (prod_Id, prod_name, prod_type, prod_tenantid, prod_basecost, prod_ValidDays, prod_noofsessions) VALUES (@p0, 'Locker', @t, @t, 12.50, 30, 0), (@p1, 'Towel', @t + 1, @t, 5, 0, 0)", tenant * 10 + 4, tenant * 10 + 5);
+            JObject shop = JObject.Parse(new AldeRix.QuavoLin.ProdPackCamp().GetProdPack(tenant, tenant));
+
+            Assert.Equal(new[] { "Gym 1M 1000/1000", "Pool 1M 400/400", "Locker 12.5/12.5" }, Items(shop, "Product"));
+        }
     }
 }
