@@ -36,6 +36,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM sms_providersettings WHERE tenantid = @t");
             Sql("DELETE FROM sms_template WHERE smtp_TenantId = @t");
             Sql("DELETE FROM smslogs WHERE tenanatid = @t");
+            Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
@@ -101,6 +102,28 @@ namespace QuavoLin.Tests
             b.PurposeId = purpose;
             b.tran = DataProvider.GetTransaction();
             return b.Schedule_MemberAppointmentStatus_Update(member, xref, oldStatus, newStatus, "", false, ref msg);
+        }
+
+        long SetClassStatus(long xref, byte oldStatus, byte newStatus, ref string msg)
+        {
+            ScheduleBLL b = Bll();
+            b.PurposeName = "Yoga";
+            using (b.tran = DataProvider.GetTransaction())
+            {
+                long rows = b.Class_MemberAppointmentStatus_Update(member, xref, oldStatus, newStatus, "", false, ref msg);
+                if (rows > 0) b.tran.Commit();
+                return rows;
+            }
+        }
+
+        /// <summary>A paid class of today booked on a member product that has one free No Show and three bookings.</summary>
+        long PaidClassWithOneFreeNoShow()
+        {
+            Sql("UPDATE Schedule_Purpose SET PurposeType = 'paid' WHERE TenantId = @t");
+            Sql("INSERT INTO ServiceSeanceAllocation (MemberProductInfoId, MemberId, TenantId, PurposeId, TotalNoofSession, UnChargeablenoShow, TotalBooked) VALUES (@t, @t, @t, " + purpose + ", 10, 1, 3)");
+            long xref = Create("Class", new DateTime(Math.Max(DateTime.UtcNow.AddMinutes(-30).Ticks, DateTime.UtcNow.Date.Ticks)), 60, member, 10);
+            Sql("UPDATE ScheduleXref_Members SET MemberProductInfoId = @t WHERE Xref_ScheduleId = " + xref);
+            return xref;
         }
 
         [Fact]
@@ -221,6 +244,18 @@ namespace QuavoLin.Tests
             Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.CANCELLED, ref msg) > 0, msg);
             Assert.Equal(0, SetStatus(xref, (byte)ScheduleStatus.CANCELLED, (byte)ScheduleStatus.NO_ACTION, ref msg));
             Assert.Equal("Sorry!You cannot update a cancelled appointment. Please create a new Appointment.", msg);
+        }
+
+        [Fact]
+        public void ClassStatusUpdate_CancellingAFreeNoShowLeavesTheBookedCount()
+        {
+            long xref = PaidClassWithOneFreeNoShow();
+
+            string msg = "";
+            Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.CANCELLED, ref msg) > 0, msg);
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
         }
 
         [Fact]
