@@ -259,6 +259,17 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void ClassStatusUpdate_RevertingAFreeNoShowBooksTheSessionAgain()
+        {
+            long xref = PaidClassWithOneFreeNoShow();
+
+            string msg = "";
+            Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
+            Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.NO_ACTION, ref msg) > 0, msg);
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+        }
+
+        [Fact]
         public void StatusUpdate_CancelsFutureAppointment()
         {
             long xref = Create("Appointment", DateTime.UtcNow.AddDays(1), 60, member);
