@@ -37,6 +37,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM sms_template WHERE smtp_TenantId = @t");
             Sql("DELETE FROM smslogs WHERE tenanatid = @t");
             Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
+            Sql("DELETE FROM Schedule_History WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Members WHERE TenantId = @t");
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
@@ -267,6 +268,19 @@ namespace QuavoLin.Tests
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.NO_ACTION, ref msg) > 0, msg);
             Assert.Equal(3, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+        }
+
+        [Fact]
+        public void HistoryDates_ListsAVersionWithoutAnUpdatedDate()
+        {
+            Sql("INSERT INTO Schedule_History (Xref_ScheduleId, ScheduleId, TenantId, UpdatedDate) VALUES (@t, @t, @t, NOW()), (@t, @t, @t, NULL)");
+
+            ScheduleBLL b = Bll();
+            b.XREF_ScheduleId = tenant;
+            string json = b.Schedule_History_GetDates_ToJSON();
+
+            Assert.Equal(2, json.Split(new[] { "\"HistoryId\"" }, StringSplitOptions.None).Length - 1);
+            Assert.Contains("\"UpdatedDate\":null,\"UpdatedDateHtml\":\"\"", json);
         }
 
         [Fact]
