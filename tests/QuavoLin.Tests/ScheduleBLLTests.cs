@@ -42,6 +42,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM ScheduleXref_Users WHERE TenantId = @t");
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_Purpose WHERE TenantId = @t");
+            Sql("DELETE FROM Schedule_Room WHERE TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
             Sql("DELETE FROM Users WHERE UserId = @t");
@@ -204,6 +205,21 @@ namespace QuavoLin.Tests
             Assert.Equal(0, Bll().member_join_class(xref, member + 1000000, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg));
             Assert.StartsWith("Can't add attendee more than class capacity 1", msg);
             Assert.Single(Read(xref).ScheduleMembers);
+        }
+
+        [Fact]
+        public void JoinClass_BooksTheLastFreeSeat_AndKeepsTheClassRoom()
+        {
+            Sql("INSERT INTO Schedule_Room (RoomName, TenantId) VALUES ('Studio', @t)");
+            int room = Convert.ToInt32(Scalar("SELECT MAX(Id) FROM Schedule_Room WHERE TenantId = @t"));
+            long xref = Create("Class", DateTime.Today.AddDays(2).AddHours(13), 45, null, 1);
+            Sql("UPDATE Schedule SET RoomId = " + room + ", RoomName = 'Studio' WHERE Xref_ScheduleId = " + xref);
+
+            string msg = "";
+            Assert.True(Bll().member_join_class(xref, member, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg) > 0, msg);
+            Schedule s = Read(xref);
+            Assert.Equal((byte)ScheduleStatus.NO_ACTION, s.ScheduleMembers[0].StatusId);
+            Assert.Equal(room, s.RoomId);
         }
 
         [Fact]
