@@ -43,6 +43,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_Purpose WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_Room WHERE TenantId = @t");
+            Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
             Sql("DELETE FROM Users WHERE UserId = @t");
@@ -247,6 +248,21 @@ namespace QuavoLin.Tests
 
             Assert.True(rows > 0, msg);
             Assert.Equal((byte)ScheduleStatus.ATTENDED, Read(xref).ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void StatusUpdate_RevertingAFreeNoShow_BooksTheSessionAgain()
+        {
+            Sql("UPDATE Schedule_Purpose SET PurposeType = 'paid' WHERE TenantId = @t");
+            Sql("INSERT INTO ServiceSeanceAllocation (MemberProductInfoId, MemberId, TenantId, PurposeId, ProductStatus, TotalNoofSession, UnChargeablenoShow, TotalBooked) VALUES (@t, @t, @t, " + purpose + ", 1, 10, 1, 1)");
+            long xref = Create("Appointment", new DateTime(Math.Max(DateTime.UtcNow.AddMinutes(-30).Ticks, DateTime.UtcNow.Date.Ticks)), 60, member);
+            Sql("UPDATE ScheduleXref_Members SET MemberProductInfoId = @t WHERE Xref_ScheduleId = " + xref);
+
+            string msg = "";
+            Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.NO_ACTION, ref msg) > 0, msg);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
         }
 
         [Fact]
