@@ -46,7 +46,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
-            Sql("DELETE FROM Users WHERE UserId = @t");
+            Sql("DELETE FROM Users WHERE UserId = @t OR UserId = @t + 1000000");
             Sql("DELETE FROM tenant WHERE tent_tenantId = @t");
         }
 
@@ -142,6 +142,21 @@ namespace QuavoLin.Tests
             Assert.Single(s.ScheduleMembers);
             Assert.Equal(member, s.ScheduleMembers[0].MemberId);
             Assert.Equal((byte)ScheduleStatus.NO_ACTION, s.ScheduleMembers[0].StatusId);
+        }
+
+        [Fact]
+        public void ReadSchedule_ReturnsEveryHost_AndTheWebBookingLimit()
+        {
+            Sql("UPDATE Schedule_Purpose SET BookingWithWeb = 50, BookingWithDevice = 0 WHERE TenantId = @t");
+            Sql("INSERT INTO Users (UserId, UserName, CompanyId) VALUES (@t + 1000000, 'Second trainer', 1)");
+            long xref = Create("Class", DateTime.Today.AddDays(2).AddHours(15), 45, null, 10);
+            Sql("INSERT INTO ScheduleXref_Users (Xref_ScheduleId, UserId, TenantId, StatusId) VALUES (" + xref + ", @t + 1000000, @t, 1)");
+
+            Schedule s = Read(xref);
+            long[] hosts = Array.ConvertAll(s.ScheduleUsers, u => u.UserId);
+            Array.Sort(hosts);
+            Assert.Equal(new long[] { trainer, trainer + 1000000 }, hosts);
+            Assert.Equal(50, s.BookingWithWeb);
         }
 
         [Fact]
