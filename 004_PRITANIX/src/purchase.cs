@@ -943,13 +943,12 @@ namespace PRITANIX
                                         // When another product of the same type is in the table
                                         // and one of that type already has dates, this row starts
                                         // the day after the latest NewExpiryDate among that type.
-                                        // The loop then breaks, so later undated rows stay
-                                        // unfilled in this call.
+                                        // The loop then goes on to the next undated row.
                                         if (!System.DBNull.Value.Equals(dvTempView[0]["NewExpiryDate"]))
                                         {
                                             ObjPriProductsDt.Rows[i]["NewActivationDate"] = Convert.ToDateTime(dvTempView[0]["NewExpiryDate"]).AddDays(1);
                                             ObjPriProductsDt.Rows[i]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[i]["NewActivationDate"]).AddDays((Convert.ToInt32(ObjPriProductsDt.Rows[i]["prod_ValidDays"]) - 1));
-                                            break;
+                                            continue;
                                         }
                                     }
 

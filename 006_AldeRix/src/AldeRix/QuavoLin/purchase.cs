@@ -689,9 +689,9 @@ namespace AldeRix.QuavoLin
                         if (ObjBill.offerbilltype > 0)
                         {
                             // For offer bills the accounting export is written once, on the bill
-                            // whose count equals offerbillcount, so with 3 bills only the third
-                            // writes it.
-                            if (ObjBill.offerbillcount == ObjBill.offercurrentbillcount)
+                            // whose zero-based count equals offerbillcount minus 1, so with 3 bills
+                            // only the third writes it.
+                            if (ObjBill.offerbillcount - 1 == ObjBill.offercurrentbillcount)
                             {
                                 sw = Stopwatch.StartNew();
 
@@ -1419,10 +1419,9 @@ namespace AldeRix.QuavoLin
                                     {
                                         ObjPriProductsDt.Rows[j]["NewActivationDate"] = Convert.ToDateTime(dvMain2[0]["NewExpiryDate"]).AddDays(1);
                                         ObjPriProductsDt.Rows[j]["NewExpiryDate"] = Convert.ToDateTime(ObjPriProductsDt.Rows[j]["NewActivationDate"]).AddDays(Convert.ToInt32(ObjPriProductsDt.Rows[j]["prod_ValidDays"]) - 1);
-                                        // Only the first unplaced row that has siblings of this type
-                                        // is chained. The loop stops after it, so any later unplaced
-                                        // rows keep no dates.
-                                        break;
+                                        // Each unplaced row that has an already dated sibling of this
+                                        // type is chained, and the loop goes on to the next row.
+                                        continue;
                                     }
                                 }
 
