@@ -63,5 +63,25 @@ namespace QuavoLin.Tests
             Assert.Equal(9m, Convert.ToDecimal(stock["AvailableStock"]));
             Assert.Empty(purchase.FunGetStockByKeyFobID("2026-02-15", tenant + 1, fob.ToString()).Rows);
         }
+
+        /// <summary>
+        /// Three 10-day memberships of one type bought together by a member who holds none of that type
+        /// (FunGetSlotForOverlappingProduct_MUltipleProductType): they follow one another from the start date.
+        /// </summary>
+        [Fact]
+        public void Slots_OfThreeMembershipsOfOneType_FollowOneAnother()
+        {
+            DataTable products = new DataTable();
+            products.Columns.Add("prod_productid", typeof(int));
+            products.Columns.Add("producttype", typeof(int));
+            products.Columns.Add("prod_ValidDays", typeof(int));
+            for (int i = 0; i < 3; i++)
+                products.Rows.Add(tenant + i, tenant, 10);
+
+            DataTable slots = purchase.FunGetSlotForOverlappingProduct_MUltipleProductType(products, tenant, tenant, tenant.ToString(), "2026-01-01", "3000-12-30");
+
+            Assert.Equal(new[] { "01 Jan-10 Jan", "11 Jan-20 Jan", "21 Jan-30 Jan" }, slots.Rows.Cast<DataRow>()
+                .Select(r => Convert.ToDateTime(r["NewActivationDate"]).ToString("dd MMM") + "-" + Convert.ToDateTime(r["NewExpiryDate"]).ToString("dd MMM")).ToArray());
+        }
     }
 }
