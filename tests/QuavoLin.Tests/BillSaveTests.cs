@@ -134,6 +134,31 @@ namespace QuavoLin.Tests
         }
 
         /// <summary>
+        /// An offer of two bills, counted from 0 as above: its accounting export is staged once, with the last bill
+        /// (proc_oracle_insert_into_invoice_receipt_corporate).
+        /// </summary>
+        [Fact]
+        public void OfferBills_StageTheAccountingExportWithTheLastBill()
+        {
+            BillingresPonse[] res = new BillingresPonse[2];
+            for (int i = 0; i < 2; i++)
+            {
+                BillingModel model = Bill(today);
+                model.offerbilltype = 1; model.offerbillcount = 2; model.offercurrentbillcount = i;
+                model.ClsBillingData.offerid = "9"; model.ClsBillingData.offername = "Family of two";
+                model.ClsBillingData.groupMembershipID = i == 0 ? 0 : Convert.ToInt32(res[0].GroupMembershipID);
+                model.ClsMembershipData[0].Mepi_ProductID = model.ClsMembershipData[0].Productid = (i == 0 ? tenant : tenant * 10).ToString();
+                using (MySql.Data.MySqlClient.MySqlTransaction tran = DataProvider.GetTransaction())
+                {
+                    res[i] = Newtonsoft.Json.JsonConvert.DeserializeObject<BillingresPonse>(AldeRix.QuavoLin.purchase.SaveBill(model, tran));
+                    tran.Commit();
+                }
+            }
+
+            Assert.Equal(res[1].billno, Convert.ToString(Sql("SELECT GROUP_CONCAT(oir_BillId) FROM oracle_invoice_receipt WHERE oir_Type = 'invoice' AND oir_TenantId = @t")));
+        }
+
+        /// <summary>
         /// A bill with a key fob at a club that issues them (savekeyfobs: the member's card issued), a loyalty card linked and two
         /// loyalty transactions redeemed against its receipt (LoyaltyProgram), then its membership cancelled (UpdateMemberProductStatus).
         /// </summary>
