@@ -145,5 +145,19 @@ namespace QuavoLin.Tests
             pages = InPage(() => cache.GetSubMenus(user, "2", tenant.ToString(), "7")).Tables[0];
             Assert.Equal(new[] { 10 }, pages.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["mopa_id"])));
         }
+
+        [Fact]
+        public void GetSubMenus_AddsSessionOwnerChangeByItsOwnRight_NotByTheExportRight()
+        {
+            Sql("UPDATE AccessTemplate SET exporttoexcel = 1 WHERE accesstemplateId = @tp");
+            cache.SetMenus(user, tenant.ToString(), "0", "1", "7");
+            DataTable pages = InPage(() => cache.GetSubMenus(user, "2", tenant.ToString(), "7")).Tables[0];
+            Assert.Equal(new[] { 10, 82 }, pages.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["mopa_id"])));
+
+            Sql("UPDATE AccessTemplate SET exporttoexcel = 0, AddSessionOwner = 1 WHERE accesstemplateId = @tp");
+            cache.ResetAccessTemplateById(template);
+            pages = InPage(() => cache.GetSubMenus(user, "2", tenant.ToString(), "7")).Tables[0];
+            Assert.Equal(new[] { 10, 82, 130 }, pages.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["mopa_id"])));
+        }
     }
 }
