@@ -99,11 +99,11 @@ namespace NORROFEN
 
         public static DateTimeOffset ConvertTimeByTimeZone(string timezonename, DateTime ObjPriDate)
         {
-            // An empty or blank name returns server local time, not ObjPriDate. A null name throws
+            // An empty or blank name returns ObjPriDate, read by its Kind. A null name throws
             // on Trim.
             if (timezonename.Trim() == "")
             {
-                return new DateTimeOffset(GetLocalTime());
+                return new DateTimeOffset(ObjPriDate);
             }
             else
             {

@@ -69,11 +69,11 @@ namespace AldeRix.QuavoLin.Helper
 
         public static DateTimeOffset ConvertTimeByTimeZone(string timezonename,DateTime ObjPriDate)
         {
-            // An empty zone name returns the current server time, not ObjPriDate; a null name
+            // An empty zone name returns ObjPriDate, read by its Kind; a null name
             // throws here.
             if (timezonename.Trim() == "")
             {
-                return new DateTimeOffset(GetLocalTime());
+                return new DateTimeOffset(ObjPriDate);
             }
             TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
             // ObjPriDate is read by its Kind, so an Unspecified value is treated as server local
