@@ -19,9 +19,10 @@ namespace NORROFEN.Tests
         {
             Sql("DELETE FROM gym_Parameters WHERE PRM_TenantID = @t");
             Sql("DELETE FROM autoassign_bytype WHERE TenantID = @t");
+            Sql("DELETE FROM Ac_MemberProduct_Freeze WHERE tenantId = @t");
         }
 
-        private void Sql(string text, params object[] values)
+        private object Sql(string text, params object[] values)
         {
             using (MySqlConnection con = DataProvider.GetConnection())
             {
@@ -30,7 +31,7 @@ namespace NORROFEN.Tests
                 cmd.Parameters.AddWithValue("@t", tenant);
                 for (int i = 0; i < values.Length; i++)
                     cmd.Parameters.AddWithValue("@v" + i, values[i]);
-                cmd.ExecuteNonQuery();
+                return cmd.ExecuteScalar();
             }
         }
 
@@ -80,6 +81,23 @@ namespace NORROFEN.Tests
             SetAssignee(41, commit: true);
             SetAssignee(42, commit: false);
             Assert.Equal(41, GetAssignee());
+        }
+
+        [Fact]
+        public void RolledBackTransaction_LeavesFreezeStatus()
+        {
+            Sql("INSERT INTO Ac_MemberProduct_Freeze (Id, tenantId, Status) VALUES (@t, @t, 'scheduled')");
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            MySqlParameter[] p =
+            {
+                new MySqlParameter("prfr_Id", tenant), new MySqlParameter("prfr_tenantId", tenant),
+                new MySqlParameter("prfr_Status", "Cancelled"), new MySqlParameter("prfr_Comments", "back early"),
+                new MySqlParameter("prfr_FreezToDate", DateTime.Today), new MySqlParameter("prfr_FreezFromDate", DateTime.Today)
+            };
+            FreezeDAL.MemberProduct_Freeze_Status_update(tran, p);
+            tran.Rollback();
+            tran.Connection.Close();
+            Assert.Equal("scheduled", Sql("SELECT Status FROM Ac_MemberProduct_Freeze WHERE Id = @t"));
         }
 
         [Fact]
