@@ -101,6 +101,12 @@ namespace NORROFEN.Tests
         }
 
         [Fact]
+        public void GiftVoucher_OneCharacterId_IsInvalid()
+        {
+            Assert.Equal("Invalid GV Id.~@@~error~@@~-1", PaymentSQL.getgiftvoucher("7", "100", tenant, "UTC"));
+        }
+
+        [Fact]
         public void PositionalValues_ReturnEveryListedClassOfTheTenant()
         {
             AddParameter("MailParam", "desk@gym.test", "fromid", "Active");
