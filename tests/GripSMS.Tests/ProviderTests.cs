@@ -65,6 +65,42 @@ namespace GripSMS.Tests
         }
 
         [Fact]
+        public void WahiXSms_sends_the_plain_message_type_and_a_password_with_an_ampersand()
+        {
+            string text = "Welcome " + Guid.NewGuid();
+            Send("WahiXSms", "127.0.0.1:18008", "gymuser", "se&cret", "GYMSND", "", "/send?", "9876543210", false, "", text);
+
+            GatewayRequest r = Received(text);
+            Assert.Equal("N", r.Query["mtype"]);
+            Assert.Equal("se&cret", r.Query["passwd"]);
+        }
+
+        [Fact]
+        public void Thesoluters_sends_the_plain_unicode_flag_and_credentials_with_reserved_characters()
+        {
+            string text = "Welcome " + Guid.NewGuid();
+            Send("thesoluters", "127.0.0.1:18008", "gym&co", "p+ss&1", "GYMSND", "", "/send?", "9876543210", true, "", text);
+
+            GatewayRequest r = Received(text);
+            Assert.Equal("0", r.Query["unicode"]);
+            Assert.Equal("gym&co", r.Query["UserName"]);
+            Assert.Equal("p+ss&1", r.Query["password"]);
+        }
+
+        [Fact]
+        public void MobiHub_sends_a_user_name_password_and_sender_with_reserved_characters_whole()
+        {
+            string text = "Welcome " + Guid.NewGuid();
+            Send("mobiHub", "127.0.0.1:18008", "gym&co", "p+ss word", "GYM&SND", "", "/send?", "9876543210", false, "", text);
+
+            GatewayRequest r = _gateway.Requests.Last(x => x.Query["msg"] == text);
+            Assert.Equal(new[] { "user", "pwd", "mobile", "sender", "CDMAHeader", "msg" }, r.Query.AllKeys);
+            Assert.Equal("gym&co", r.Query["user"]);
+            Assert.Equal("p+ss word", r.Query["pwd"]);
+            Assert.Equal("GYM&SND", r.Query["sender"]);
+        }
+
+        [Fact]
         public void Other_builds_the_query_in_the_rows_parameter_order_from_its_key_fields()
         {
             string text = "Renew & save " + Guid.NewGuid();
