@@ -65,4 +65,15 @@ public class PalmVeinLibTests
         See(12);
         Assert.Equal(new object[] { false, null }, Identify(template, ref msg));
     }
+
+    // ChangeIPAddress writes D:\IPAdd.INI, which Mono (MONO_IOMAP=all) finds in the folder D: under
+    // the working directory.
+    [Fact]
+    public void ChangeIPAddress_ReplacesTheValueOnTheFilesLastLine()
+    {
+        Directory.CreateDirectory("D:");
+        File.WriteAllText(@"D:\IPAdd.INI", "[Values]\r\nIPAdd=10.0.0.5");
+        new PalmClass().ChangeIPAddress("192.168.1.20", "255.255.255.0", "192.168.1.1");
+        Assert.Equal(new[] { "[Values]", "IPAdd=192.168.1.20" }, File.ReadAllLines(@"D:\IPAdd.INI"));
+    }
 }
