@@ -43,7 +43,6 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM Schedule WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_Purpose WHERE TenantId = @t");
             Sql("DELETE FROM Schedule_Room WHERE TenantId = @t");
-            Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
             Sql("DELETE FROM gym_memberCommon WHERE meco_tenantId = @t");
             Sql("DELETE FROM UserAccessTemplate WHERE TenantId = @t");
             Sql("DELETE FROM Users WHERE UserId = @t OR UserId = @t + 1000000");
@@ -118,6 +117,8 @@ namespace QuavoLin.Tests
                 return rows;
             }
         }
+
+        int TotalBooked() { return Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")); }
 
         /// <summary>A paid class of today booked on a member product that has one free No Show and three bookings.</summary>
         long PaidClassWithOneFreeNoShow()
@@ -275,9 +276,9 @@ namespace QuavoLin.Tests
 
             string msg = "";
             Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
-            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.Equal(0, TotalBooked());
             Assert.True(SetStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.NO_ACTION, ref msg) > 0, msg);
-            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.Equal(1, TotalBooked());
         }
 
         [Fact]
@@ -301,9 +302,9 @@ namespace QuavoLin.Tests
 
             string msg = "";
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.Equal(2, TotalBooked());
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.CANCELLED, ref msg) > 0, msg);
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.Equal(2, TotalBooked());
         }
 
         [Fact]
@@ -314,7 +315,7 @@ namespace QuavoLin.Tests
             string msg = "";
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_ACTION, (byte)ScheduleStatus.NO_SHOW, ref msg) > 0, msg);
             Assert.True(SetClassStatus(xref, (byte)ScheduleStatus.NO_SHOW, (byte)ScheduleStatus.NO_ACTION, ref msg) > 0, msg);
-            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT TotalBooked FROM ServiceSeanceAllocation WHERE MemberProductInfoId = @t")));
+            Assert.Equal(3, TotalBooked());
         }
 
         [Fact]
