@@ -1,4 +1,4 @@
--- Procedures of 006's Malderix (the owner's mobile dashboard), through 009's Malderix (issue 21).
+-- Procedures of 006's Malderix (the owner's mobile dashboard), through 009's Malderix.
 -- The dashboard sends the user and the day (@UserId, @CurrentDate), or the club and the day
 -- (@TenantId, @CurrentDate) for one club; a club's figures are those of the day and of its month.
 

@@ -1,4 +1,4 @@
--- Procedures of 006's Users, centres, company and masters (issue 21), through 009's Users,
+-- Procedures of 006's Users, centres, company and masters, through 009's Users,
 -- CenterHeaderDAL, FFDataLayer and ProductTypemasterDAL. Parameters carry the names the code gives them.
 
 -- The user of a company with this login and password (no row when any of them does not match).

@@ -1,4 +1,4 @@
--- Users, login log, tenants' IP addresses and host headers, centres and masters of 006 (issue 21).
+-- Users, login log, tenants' IP addresses and host headers, centres and masters of 006.
 
 -- Login, status and IP rule of a user; his account details.
 ALTER TABLE Users ADD COLUMN IF NOT EXISTS user_password VARCHAR(200) NULL;

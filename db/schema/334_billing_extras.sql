@@ -1,4 +1,4 @@
--- Billing extras of 004/006 ClsMemberBilling and purchase (issue 32).
+-- Billing extras of 004/006 ClsMemberBilling and purchase.
 
 -- The contract master (the one table of contract masters) also keeps the start-day threshold up to
 -- which a contract's first bill covers the month.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AccessControl_V2_Controller.Tests
 {
-    /// <summary>Member check-in at the kiosk (issue 9, job 4) on the local database, as 001 calls it.</summary>
+    /// <summary>Member check-in at the kiosk on the local database, as 001 calls it.</summary>
     public class LocalDbCheckinTests
     {
         private static readonly DateTime At = DateTime.Today.AddHours(13);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AccessControl_V2_Controller.Tests
 {
-    /// <summary>Identifying a member or staff user by key at the kiosk (issue 9, job 5) on the local database.</summary>
+    /// <summary>Identifying a member or staff user by key at the kiosk on the local database.</summary>
     public class LocalDbIdentifyTests
     {
         private static readonly byte[] Template = { 1, 2, 3, 4, 5 };

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AccessControl_V2_Controller.Tests
 {
-    /// <summary>Staff attendance at the kiosk (issue 9, job 6) on the local database.</summary>
+    /// <summary>Staff attendance at the kiosk on the local database.</summary>
     public class LocalDbStaffAttendanceTests
     {
         private static Ac_UserShiftTimeStamp Punch(int user, DateTime at, string inOut)

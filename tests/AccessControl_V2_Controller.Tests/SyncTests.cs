@@ -10,7 +10,7 @@ using Xunit;
 namespace AccessControl_V2_Controller.Tests
 {
     /// <summary>
-    /// The kiosk's jobs against the service (issue 9), called as 001's pages call them, on data set up
+    /// The kiosk's jobs against the service, called as 001's pages call them, on data set up
     /// on MariaDB and read back from the kiosk's local database.
     /// </summary>
     [Collection("server")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace AccessControlServiceTests
 {
     /// <summary>
-    /// Issue 7: connect, reads down, writes up, batchwise paging and pushes to connected kiosks.
+    /// Connect, reads down, writes up, batchwise paging and pushes to connected kiosks.
     /// </summary>
     [Collection("service")]
     public class SyncTests

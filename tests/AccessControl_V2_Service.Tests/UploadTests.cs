@@ -8,7 +8,7 @@ using Xunit;
 namespace AccessControlServiceTests
 {
     /// <summary>
-    /// Issue 6: a kiosk's uploads land in MariaDB; a wrong machine key is refused.
+    /// A kiosk's uploads land in MariaDB; a wrong machine key is refused.
     /// </summary>
     [Collection("service")]
     public class UploadTests
