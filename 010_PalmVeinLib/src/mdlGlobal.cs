@@ -43,12 +43,11 @@ namespace PalmVein_Lib
             int value;
             if (!clear)
             {
-                value = checked((int)Math.Round(Math.Pow(2.0, (double)i)) + (int)Math.Round(Math.Pow(2.0, 4.0)));
+                value = checked((int)Math.Round(Math.Pow(2.0, i)) + (int)Math.Round(Math.Pow(2.0, 4.0)));
                 Out(888, checked((short)value));
             }
             else
             {
-                value = 0;
                 value = checked((int)Math.Round(Math.Pow(2.0, 4.0)));
 
                 Out(888, checked((short)value));
@@ -81,7 +80,6 @@ namespace PalmVein_Lib
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
                 ProjectData.ClearProjectError();
             }
         }
@@ -127,7 +125,6 @@ namespace PalmVein_Lib
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
                 ProjectData.ClearProjectError();
             }
         }
@@ -136,9 +133,7 @@ namespace PalmVein_Lib
         {
             ManagementClass mgmtClass = new ManagementClass("Win32_OperatingSystem");
             ManagementObjectCollection mgmtObject = mgmtClass.GetInstances();
-            ManagementBaseObject managementBaseObject;
             ManagementBaseObject res = null;
-            managementBaseObject = null;
             mgmtClass.Get();
             mgmtClass.Scope.Options.EnablePrivileges = true;
 
