@@ -123,7 +123,6 @@ namespace PalmVein_Lib
             string Gateway,
             string DNS = "0.0.0.0")
         {
-            int ChangeIPAddress = default;
             string iniPath = @"D:\SetIP.INI";
             string section = "Values";
             string key = "IsSet";
@@ -142,7 +141,7 @@ namespace PalmVein_Lib
             key = "GateWay";
             INIwrite.WriteIniValue(ref iniPath, ref section, ref key, ref Gateway);
             FBWFStatusUpdateDisable();
-            return ChangeIPAddress;
+            return 0;
         }
 
         public bool PlayWav(string fileFullPath)
@@ -186,7 +185,6 @@ namespace PalmVein_Lib
 
         private bool InitStandaloneApp()
         {
-            bool ret;
             try
             {
                 PvsLangFileAccessor.Read();
@@ -197,8 +195,7 @@ namespace PalmVein_Lib
                 ProjectData.ClearProjectError();
             }
 
-            ret = false;
-            return ret;
+            return false;
         }
 
         private bool InitWrapper()
@@ -402,8 +399,7 @@ namespace PalmVein_Lib
                 OutLED(4, true);
             }
 
-            bool AccessEnable = false;
-            return AccessEnable;
+            return false;
         }
     }
 
@@ -825,8 +821,7 @@ namespace PalmVein_Lib
             uint tgtCnt = 1u;
             tgtTemplatePoss = new ArrayList();
             int ret;
-            var TmpTemplete = new ArrayList();
-            TmpTemplete = (ArrayList)TempletesList.Clone();
+            var TmpTemplete = (ArrayList)TempletesList.Clone();
             ArrayList TmpIDs = (ArrayList)IDsList.Clone();
             int groupIndex = Conversions.ToInteger(GrpIndex_OR_EmpID);
             ArrayList GroupTempletes = (ArrayList)TmpTemplete[groupIndex];
