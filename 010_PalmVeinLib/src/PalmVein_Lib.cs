@@ -205,7 +205,7 @@ namespace PalmVein_Lib
             if (PvsRetCode.FUNCTION_FAILED == result)
             {
                 var delegateEvent = ShowGuidanceEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke("Palm Sensor API Error (Initialize)");
                 return false;
             }
@@ -214,7 +214,7 @@ namespace PalmVein_Lib
             if (PvsRetCode.FUNCTION_FAILED == result)
             {
                 var delegateEvent = ShowGuidanceEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke("Palm Sensor API Error (Set Profile)");
                 return false;
             }
@@ -223,7 +223,7 @@ namespace PalmVein_Lib
             if (PvsRetCode.FUNCTION_FAILED == result)
             {
                 var delegateEvent = ShowGuidanceEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke("Palm Sensor API Error (Set Profile)");
                 return false;
             }
@@ -629,7 +629,7 @@ namespace PalmVein_Lib
             else
             {
                 GetMemoryStreamEventHandler delegateEvent = GetMemoryStreamEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke(stream);
             }
 
@@ -728,21 +728,21 @@ namespace PalmVein_Lib
             if (PvsRetCode.DATA_MISMATCH == ret)
             {
                 delegateEvent = IsMatchEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke(false, id);
                 PalmObj.EndIdentify(3, Conversions.ToString(PvsRetCode.ERR_DATA_MISMATCH));
             }
             else if (PvsRetCode.FILE_IO == ret)
             {
                 delegateEvent = IsMatchEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke(false, id);
                 PalmObj.EndIdentify(3, Conversions.ToString(PvsRetCode.ERR_FILE_IO));
             }
             else if (PvsRetCode.FUNCTION_FAILED == ret)
             {
                 delegateEvent = IsMatchEvent;
-                if (!((object)delegateEvent == null))
+                if (!(delegateEvent == null))
                     delegateEvent.Invoke(false, id);
                 PalmObj.EndIdentify(wrapperLib.GetErrorInfo());
             }
@@ -752,13 +752,13 @@ namespace PalmVein_Lib
                 if (2 == ret)
                 {
                     delegateEvent = IsMatchEvent;
-                    if (!((object)delegateEvent == null))
+                    if (!(delegateEvent == null))
                         delegateEvent.Invoke(true, id);
                 }
                 else if (3 == ret)
                 {
                     delegateEvent = IsMatchEvent;
-                    if (!((object)delegateEvent == null))
+                    if (!(delegateEvent == null))
                         delegateEvent.Invoke(false, null);
                 }
             }
