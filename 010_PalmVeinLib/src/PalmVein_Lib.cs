@@ -283,13 +283,13 @@ namespace PalmVein_Lib
         public void EndEnroll(int result)
         {
 
-            if (0 == result)
+            if (PvsApiIfTypes.PVS_APIIF_OK == result)
             {
                 Msg.Text = GetMessage("Enroll");
                 Thread.Sleep(1000);
             }
 
-            if (1 == result)
+            if (PvsApiIfTypes.PVS_APIIF_CANCEL == result)
                 Msg.Text = GetMessage("EnrollCancel");
         }
 
@@ -305,13 +305,13 @@ namespace PalmVein_Lib
 
         public void EndVerify(int result)
         {
-            if (2 == result)
+            if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK == result)
                 Msg.Text = GetMessage("VerifyOk");
 
-            else if (3 == result)
+            else if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG == result)
                 Msg.Text = GetMessage("VerifyNg");
 
-            else if (1 == result)
+            else if (PvsApiIfTypes.PVS_APIIF_CANCEL == result)
                 Msg.Text = GetMessage("VerifyCancel");
 
             else
@@ -330,7 +330,7 @@ namespace PalmVein_Lib
 
         public void EndIdentify(int result, string id)
         {
-            if (2 == result)
+            if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK == result)
             {
                 PlayWav("beep.wav");
                 OutLED(2, false);
@@ -338,7 +338,7 @@ namespace PalmVein_Lib
                 OutLED(4, true);
             }
 
-            if (3 == result)
+            if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG == result)
             {
                 PlayWav("beep_1.wav");
                 OutLED(3, false);
@@ -346,7 +346,7 @@ namespace PalmVein_Lib
                 OutLED(4, true);
             }
 
-            if (1 == result)
+            if (PvsApiIfTypes.PVS_APIIF_CANCEL == result)
                 Msg.Text = GetMessage("IdentifyCancel");
         }
 
@@ -460,11 +460,11 @@ namespace PalmVein_Lib
         private int EnrollProc(ref MemoryStream stream)
         {
             if (PalmClass.cancelFlg)
-                return 1;
+                return PvsApiIfTypes.PVS_APIIF_CANCEL;
 
             int ret = wrapperLib.Enroll(ref stream);
             if (PalmClass.cancelFlg)
-                return 1;
+                return PvsApiIfTypes.PVS_APIIF_CANCEL;
 
             return ret;
         }
@@ -477,7 +477,7 @@ namespace PalmVein_Lib
 
                 var stream = new MemoryStream();
                 ret = EnrollProc(ref stream);
-                if (1 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_CANCEL == ret)
                 {
                     PalmObj.EndEnroll(ret);
                     stream.Close();
@@ -486,7 +486,7 @@ namespace PalmVein_Lib
 
                 if (PvsRetCode.DATA_MISMATCH == ret)
                 {
-                    PalmObj.EndEnroll(3U, PvsRetCode.ERR_DATA_MISMATCH);
+                    PalmObj.EndEnroll(PvsMessage.PVS_COMP_TYPE_WRAPPER, PvsRetCode.ERR_DATA_MISMATCH);
                     stream.Close();
                     return;
                 }
@@ -500,7 +500,7 @@ namespace PalmVein_Lib
 
                 if (PalmClass.cancelFlg)
                 {
-                    PalmObj.EndEnroll(1);
+                    PalmObj.EndEnroll(PvsApiIfTypes.PVS_APIIF_CANCEL);
                     stream.Close();
                     return;
                 }
@@ -509,19 +509,19 @@ namespace PalmVein_Lib
                 Thread.Sleep((int)THREAD_SLEEP_TIME);
                 if (PalmClass.cancelFlg)
                 {
-                    PalmObj.EndEnroll(1);
+                    PalmObj.EndEnroll(PvsApiIfTypes.PVS_APIIF_CANCEL);
                     stream.Close();
                     return;
                 }
 
                 ret = VerifyProc(ref stream);
-                if (3 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG == ret)
                 {
                     stream.Close();
                     continue;
                 }
 
-                if (1 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_CANCEL == ret)
                 {
                     PalmObj.EndEnroll(ret);
                     stream.Close();
@@ -530,14 +530,14 @@ namespace PalmVein_Lib
 
                 if (PvsRetCode.DATA_MISMATCH == ret)
                 {
-                    PalmObj.EndEnroll(3U, PvsRetCode.ERR_DATA_MISMATCH);
+                    PalmObj.EndEnroll(PvsMessage.PVS_COMP_TYPE_WRAPPER, PvsRetCode.ERR_DATA_MISMATCH);
                     stream.Close();
                     return;
                 }
 
                 if (PvsRetCode.FILE_IO == ret)
                 {
-                    PalmObj.EndEnroll(3U, PvsRetCode.ERR_FILE_IO);
+                    PalmObj.EndEnroll(PvsMessage.PVS_COMP_TYPE_WRAPPER, PvsRetCode.ERR_FILE_IO);
                     stream.Close();
                     return;
                 }
@@ -551,24 +551,24 @@ namespace PalmVein_Lib
 
                 if (PalmClass.cancelFlg)
                 {
-                    PalmObj.EndEnroll(1);
+                    PalmObj.EndEnroll(PvsApiIfTypes.PVS_APIIF_CANCEL);
                     stream.Close();
                     return;
                 }
 
                 ret = VeinDataWriteProc(ref stream);
-                if (1 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_CANCEL == ret)
                 {
                     PalmObj.EndEnroll(ret);
                     stream.Close();
                     return;
                 }
 
-                if (0 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_OK == ret)
                     break;
             }
 
-            PalmObj.EndEnroll(0);
+            PalmObj.EndEnroll(PvsApiIfTypes.PVS_APIIF_OK);
         }
 
         private int VerifyProc(ref MemoryStream stream)
@@ -581,24 +581,24 @@ namespace PalmVein_Lib
             {
                 if (PalmClass.cancelFlg)
                 {
-                    ret = 1;
+                    ret = PvsApiIfTypes.PVS_APIIF_CANCEL;
                     break;
                 }
 
-                tmpRet = wrapperLib.Verify(0, ref stream, ref score);
+                tmpRet = wrapperLib.Verify(PvsApiIfTypes.PVS_APIIF_MATCHING_LEVEL_NORMAL, ref stream, ref score);
                 if (PalmClass.cancelFlg)
                 {
-                    ret = 1;
+                    ret = PvsApiIfTypes.PVS_APIIF_CANCEL;
                     break;
                 }
 
-                if (3 == tmpRet)
+                if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG == tmpRet)
                 {
                     if (3 == num)
                     {
                         PalmObj.EventCall("AgainHand");
                         Thread.Sleep(2000);
-                        ret = 3;
+                        ret = PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
                         break;
                     }
 
@@ -624,7 +624,7 @@ namespace PalmVein_Lib
             int ret = default;
             if (PalmClass.cancelFlg)
             {
-                ret = 1;
+                ret = PvsApiIfTypes.PVS_APIIF_CANCEL;
             }
             else
             {
@@ -730,14 +730,14 @@ namespace PalmVein_Lib
                 delegateEvent = IsMatchEvent;
                 if (!(delegateEvent == null))
                     delegateEvent.Invoke(false, id);
-                PalmObj.EndIdentify(3, Conversions.ToString(PvsRetCode.ERR_DATA_MISMATCH));
+                PalmObj.EndIdentify(PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG, Conversions.ToString(PvsRetCode.ERR_DATA_MISMATCH));
             }
             else if (PvsRetCode.FILE_IO == ret)
             {
                 delegateEvent = IsMatchEvent;
                 if (!(delegateEvent == null))
                     delegateEvent.Invoke(false, id);
-                PalmObj.EndIdentify(3, Conversions.ToString(PvsRetCode.ERR_FILE_IO));
+                PalmObj.EndIdentify(PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG, Conversions.ToString(PvsRetCode.ERR_FILE_IO));
             }
             else if (PvsRetCode.FUNCTION_FAILED == ret)
             {
@@ -749,13 +749,13 @@ namespace PalmVein_Lib
             else
             {
                 PalmObj.EndIdentify(ret, id);
-                if (2 == ret)
+                if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK == ret)
                 {
                     delegateEvent = IsMatchEvent;
                     if (!(delegateEvent == null))
                         delegateEvent.Invoke(true, id);
                 }
-                else if (3 == ret)
+                else if (PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG == ret)
                 {
                     delegateEvent = IsMatchEvent;
                     if (!(delegateEvent == null))
@@ -772,18 +772,18 @@ namespace PalmVein_Lib
 
             int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
-                return 1;
+                return PvsApiIfTypes.PVS_APIIF_CANCEL;
 
-            if (0 == ret)
+            if (PvsApiIfTypes.PVS_APIIF_OK == ret)
             {
                 if (0 < tgtTemplatePoss.Count)
                 {
                     id = Conversions.ToString(IDsList[Conversions.ToInteger(tgtTemplatePoss[0])]);
-                    return 2;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK;
                 }
                 else
                 {
-                    return 3;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
                 }
             }
 
@@ -797,18 +797,18 @@ namespace PalmVein_Lib
             tgtTemplatePoss = new ArrayList();
             int ret = wrapperLib.Identify(GblSecurity, ref TempletesList, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
-                return 1;
+                return PvsApiIfTypes.PVS_APIIF_CANCEL;
 
-            if (0 == ret)
+            if (PvsApiIfTypes.PVS_APIIF_OK == ret)
             {
                 if (0 < tgtTemplatePoss.Count)
                 {
                     id = Conversions.ToString(IDsList[Conversions.ToInteger(tgtTemplatePoss[0])]);
-                    return 2;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK;
                 }
                 else
                 {
-                    return 3;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
                 }
             }
 
@@ -827,8 +827,8 @@ namespace PalmVein_Lib
             ArrayList GroupTempletes = (ArrayList)TmpTemplete[groupIndex];
             ret = wrapperLib.Identify(GblSecurity, ref GroupTempletes, tgtCnt, ref tgtTemplatePoss, ref tgtScores);
             if (PalmClass.cancelFlg)
-                return 1;
-            if (0 == ret)
+                return PvsApiIfTypes.PVS_APIIF_CANCEL;
+            if (PvsApiIfTypes.PVS_APIIF_OK == ret)
             {
                 if (0 < tgtTemplatePoss.Count)
                 {
@@ -836,11 +836,11 @@ namespace PalmVein_Lib
                     id = Conversions.ToString(NewLateBinding.LateGet(GroupIDs, null, "Item", new object[] { Conversions.ToInteger(tgtTemplatePoss[0]) }, null, null, null));
                     TmpIDs.Clear();
                     TmpTemplete.Clear();
-                    return 2;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK;
                 }
                 else
                 {
-                    return 3;
+                    return PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
                 }
             }
 
