@@ -574,7 +574,7 @@ namespace PalmVein_Lib
         private int VerifyProc(ref MemoryStream stream)
         {
             PalmObj.EventCall("TestHand");
-            Thread.Sleep(2000);
+            Thread.Sleep((int)THREAD_SLEEP_TIME);
             int ret = default, tmpRet, score = 0;
             int num = 1;
             while (true)
@@ -597,13 +597,13 @@ namespace PalmVein_Lib
                     if (3 == num)
                     {
                         PalmObj.EventCall("AgainHand");
-                        Thread.Sleep(2000);
+                        Thread.Sleep((int)THREAD_SLEEP_TIME);
                         ret = PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
                         break;
                     }
 
                     PalmObj.EventCall("RetryTestHand");
-                    Thread.Sleep(2000);
+                    Thread.Sleep((int)THREAD_SLEEP_TIME);
                 }
                 else
                 {
