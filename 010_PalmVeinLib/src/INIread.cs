@@ -16,8 +16,8 @@ namespace PalmVein_Lib
         // 선언 부분
         public static string ReadIniValue(ref string INIpath, ref string KEY, ref string Variable)
         {
-            bool KeyLocation = false;
-            string returnedthing;
+            bool inSection = false;
+            string lowerLine;
             short FF = checked((short)FileSystem.FreeFile());
             string sline;
             string ReadValue = "";
@@ -34,26 +34,26 @@ namespace PalmVein_Lib
             while (!FileSystem.EOF(FF))
             {
                 sline = FileSystem.LineInput(FF);
-                returnedthing = Strings.LCase(sline);
+                lowerLine = Strings.LCase(sline);
                 // Any line containing "[" ends the current section, even one where the bracket
                 // sits inside a value.
-                if (Strings.InStr(returnedthing, "[", CompareMethod.Binary) != 0)
+                if (Strings.InStr(lowerLine, "[", CompareMethod.Binary) != 0)
                 {
-                    KeyLocation = false;
+                    inSection = false;
                 }
 
                 // The whole line must equal "[key]". A header with extra spaces or a trailing
                 // comment is not found.
-                if (Operators.CompareString(returnedthing, KEY, false) == 0)
+                if (Operators.CompareString(lowerLine, KEY, false) == 0)
                 {
-                    KeyLocation = true;
+                    inSection = true;
                 }
 
-                if (((Strings.InStr(returnedthing, "[", CompareMethod.Binary) == 0) & KeyLocation))
+                if (((Strings.InStr(lowerLine, "[", CompareMethod.Binary) == 0) & inSection))
                 {
                     // The name must start the line, so "name =" with a space before "=" does not
                     // match.
-                    if (Strings.InStr(returnedthing, Variable + "=", CompareMethod.Binary) == 1)
+                    if (Strings.InStr(lowerLine, Variable + "=", CompareMethod.Binary) == 1)
                     {
                         ReadValue = Strings.Mid(sline, checked(1 + Strings.Len(Variable + "=")));
                         FileSystem.FileClose(new int[] { FF });

@@ -17,7 +17,7 @@ namespace PalmVein_Lib
         // 선언 부분
         public static object WriteIniValue(ref string INIpath, ref string PutKey, ref string PutVariable, ref string PutValue)
         {
-            short BB;
+            short sectionEnd;
             // Offsets are held in short, so a file longer than 32767 characters overflows the
             // checked casts.
             short FF = checked((short)FileSystem.FreeFile());
@@ -27,7 +27,7 @@ namespace PalmVein_Lib
             short sLENGTH = checked((short)Strings.Len(tKEY));
             // The leading LF anchors the variable name to the start of a line.
             string sVARI = "\n" + Strings.LCase(PutVariable) + "=";
-            short AA;
+            short lineEnd;
             short tLOC;
             FileSystem.FileOpen(FF, INIpath, OpenMode.Binary, OpenAccess.Default, OpenShare.Default, -1);
             FileSystem.FileClose(new int[] { FF });
@@ -47,13 +47,13 @@ namespace PalmVein_Lib
             }
             else
             {
-                // BB is the first "[" after the header, which marks the end of this section. The
+                // sectionEnd is the first "[" after the header, which marks the end of this section. The
                 // "[]" added above ensures there always is one.
-                BB = checked((short)Strings.InStr(checked((short)unchecked((int)tKEYloc + sLENGTH)), sCOMI, "[", CompareMethod.Binary));
+                sectionEnd = checked((short)Strings.InStr(checked((short)unchecked((int)tKEYloc + sLENGTH)), sCOMI, "[", CompareMethod.Binary));
                 tLOC = checked((short)Strings.InStr((int)tKEYloc, sCOMI, sVARI, CompareMethod.Binary));
                 // A match past the section end, or none at all (tLOC = 0), means the variable is
                 // absent from this section.
-                if (((tLOC > BB | tLOC < tKEYloc)))
+                if (((tLOC > sectionEnd | tLOC < tKEYloc)))
                 {
                     // Strip the "[]" sentinel before rebuilding the text.
                     sCOMI_old = Strings.Left(sCOMI_old, checked(Strings.Len(sCOMI_old) - 2));
@@ -64,10 +64,10 @@ namespace PalmVein_Lib
                 else
                 {
                     sCOMI_old = Strings.Left(sCOMI_old, checked(Strings.Len(sCOMI_old) - 2));
-                    // AA is the CR ending the old line. The text from AA onward is kept, so only
+                    // lineEnd is the CR ending the old line. The text from lineEnd onward is kept, so only
                     // the value is replaced.
-                    AA = checked((short)Strings.InStr((int)tLOC, sCOMI_old, "\r", CompareMethod.Binary));
-                    sCOMI_old = Strings.Left(sCOMI_old, (int)tLOC) + PutVariable + "=" + PutValue + (AA == 0 ? "" : Strings.Mid(sCOMI_old, (int)AA));
+                    lineEnd = checked((short)Strings.InStr((int)tLOC, sCOMI_old, "\r", CompareMethod.Binary));
+                    sCOMI_old = Strings.Left(sCOMI_old, (int)tLOC) + PutVariable + "=" + PutValue + (lineEnd == 0 ? "" : Strings.Mid(sCOMI_old, (int)lineEnd));
                 }
             }
 
