@@ -49,8 +49,8 @@ namespace PalmVein_Lib
             {
                 // sectionEnd is the first "[" after the header, which marks the end of this section. The
                 // "[]" added above ensures there always is one.
-                sectionEnd = checked((short)Strings.InStr(checked((short)unchecked((int)tKEYloc + sLENGTH)), sCOMI, "[", CompareMethod.Binary));
-                tLOC = checked((short)Strings.InStr((int)tKEYloc, sCOMI, sVARI, CompareMethod.Binary));
+                sectionEnd = checked((short)Strings.InStr(checked((short)unchecked(tKEYloc + sLENGTH)), sCOMI, "[", CompareMethod.Binary));
+                tLOC = checked((short)Strings.InStr(tKEYloc, sCOMI, sVARI, CompareMethod.Binary));
                 // A match past the section end, or none at all (tLOC = 0), means the variable is
                 // absent from this section.
                 if (((tLOC > sectionEnd | tLOC < tKEYloc)))
@@ -59,15 +59,15 @@ namespace PalmVein_Lib
                     sCOMI_old = Strings.Left(sCOMI_old, checked(Strings.Len(sCOMI_old) - 2));
                     // tKEYloc + sLENGTH lands just after the header's CR, on its LF. The new line
                     // goes after that LF.
-                    sCOMI_old = Strings.Left(sCOMI_old, checked((short)unchecked((int)tKEYloc + sLENGTH))) + PutVariable + "=" + PutValue + "\r\n" + Strings.Mid(sCOMI_old, checked((short)unchecked((int)tKEYloc + sLENGTH) + 1));
+                    sCOMI_old = Strings.Left(sCOMI_old, checked((short)unchecked(tKEYloc + sLENGTH))) + PutVariable + "=" + PutValue + "\r\n" + Strings.Mid(sCOMI_old, checked((short)unchecked(tKEYloc + sLENGTH) + 1));
                 }
                 else
                 {
                     sCOMI_old = Strings.Left(sCOMI_old, checked(Strings.Len(sCOMI_old) - 2));
                     // lineEnd is the CR ending the old line. The text from lineEnd onward is kept, so only
                     // the value is replaced.
-                    lineEnd = checked((short)Strings.InStr((int)tLOC, sCOMI_old, "\r", CompareMethod.Binary));
-                    sCOMI_old = Strings.Left(sCOMI_old, (int)tLOC) + PutVariable + "=" + PutValue + (lineEnd == 0 ? "" : Strings.Mid(sCOMI_old, (int)lineEnd));
+                    lineEnd = checked((short)Strings.InStr(tLOC, sCOMI_old, "\r", CompareMethod.Binary));
+                    sCOMI_old = Strings.Left(sCOMI_old, tLOC) + PutVariable + "=" + PutValue + (lineEnd == 0 ? "" : Strings.Mid(sCOMI_old, lineEnd));
                 }
             }
 
@@ -93,7 +93,7 @@ namespace PalmVein_Lib
             }
 
             FileSystem.FileOpen(FF, INIpath, OpenMode.Output, OpenAccess.Default, OpenShare.Default, -1);
-            FileSystem.PrintLine((int)FF, new object[] { sCOMI_old });
+            FileSystem.PrintLine(FF, new object[] { sCOMI_old });
             FileSystem.FileClose(new int[] { FF });
             return null;
         }
