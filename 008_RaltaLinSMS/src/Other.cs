@@ -176,7 +176,7 @@ namespace RaltaLin.SMS
         public void sendSMS()
         {
             bool isAparamAdded = false;
-            if (Convert.ToString(ParameterOrder) != string.Empty)
+            if (ParameterOrder != string.Empty)
             {
                 string[] arygsParameters;
                 arygsParameters = ParameterOrder.Trim().Split(',');
