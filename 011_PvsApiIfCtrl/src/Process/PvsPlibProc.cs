@@ -538,7 +538,7 @@ namespace PvsApiIfCtrl.Process
 			PvsApiIfBioAPIIdentifyPopulation population = new PvsApiIfBioAPIIdentifyPopulation();
 			// Type 3 sends no BIR array, so matching runs against the preset population held on
 			// the native side.
-			population.Type = 0x00000003;
+			population.Type = PvsBioAPITypes.PVS_APIIF_PRESET_ARRAY_TYPE;
 			population.BIRArray = IntPtr.Zero;
 
 			//CandidateArray Create
@@ -818,7 +818,7 @@ namespace PvsApiIfCtrl.Process
 			PvsApiIfBioAPIIdentifyPopulation population = new PvsApiIfBioAPIIdentifyPopulation();
 			// Type 3 with no array, as in the match variant, identifies against the native preset
 			// population.
-			population.Type = 0x00000003;
+			population.Type = PvsBioAPITypes.PVS_APIIF_PRESET_ARRAY_TYPE;
 			population.BIRArray = IntPtr.Zero;
 
 			//CandidateArray Create

@@ -151,7 +151,7 @@ namespace PvsApiIfCtrl.Process
 				}
 			}
 			//BioAPI_Population Create
-			population.Type = 0x00000002;
+			population.Type = PvsBioAPITypes.PVS_APIIF_ARRAY_TYPE;
 			// Type 2 tells FreePopulation this array is ours to release.
 			population.BIRArray = IntPtr.Zero;
             
@@ -223,7 +223,7 @@ namespace PvsApiIfCtrl.Process
 		{
 			// Only type 2 populations built by VeinDataList2Population are freed. Preset type 3
 			// ones and ones already freed are skipped.
-			if(0x00000002 != population.Type
+			if(PvsBioAPITypes.PVS_APIIF_ARRAY_TYPE != population.Type
 				|| IntPtr.Zero == population.BIRArray)
 			{
 				return;
