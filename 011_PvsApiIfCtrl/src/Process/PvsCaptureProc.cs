@@ -54,7 +54,7 @@ namespace PvsApiIfCtrl.Process
 			//Check Arguments
 			if(captureData == null || captureData.CanWrite == false) {
 				//WorkMemory NG
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			//BioAPI_Capture Invoke
@@ -75,7 +75,7 @@ namespace PvsApiIfCtrl.Process
 					return 1;
 				}
 				else {
-					return -3;
+					return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
 			
@@ -90,7 +90,7 @@ namespace PvsApiIfCtrl.Process
 				// The capture handle is freed on this failure path too, because the capture itself
 				// succeeded.
 				BioAPI_FreeBIRHandle (handle, newTemplate);
-				return -3;
+				return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 			} 
 
 			//Copy BIR Struct to VeinData (Byte Array)
@@ -103,7 +103,7 @@ namespace PvsApiIfCtrl.Process
 				// Every exit after a successful capture frees newTemplate once; a
 				// NotSupportedException from the copy is reported as -2.
 				BioAPI_FreeBIRHandle (handle, newTemplate);
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			BioAPI_FreeBIRHandle (handle, newTemplate);

@@ -56,7 +56,7 @@ namespace PvsApiIfCtrl.Process
 			//Check Arguments
 			if(enrollData == null || enrollData.CanWrite == false) {
 				//WorkMemory NG
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			//BioAPI_Enroll Invoke
@@ -80,7 +80,7 @@ namespace PvsApiIfCtrl.Process
 					return 1;
 				}
 				else {
-					return -3;
+					return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
 			
@@ -95,7 +95,7 @@ namespace PvsApiIfCtrl.Process
 				// The BIR handle was allocated by the successful enroll, so it is released even
 				// when fetching its data fails.
 				BioAPI_FreeBIRHandle (handle, newTemplate);
-				return -3;
+				return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 			} 
 			
 			// Each exit after a successful enroll frees newTemplate exactly once: here, on the
@@ -108,7 +108,7 @@ namespace PvsApiIfCtrl.Process
 				// A NotSupportedException from writing into the stream is reported as -2, the same
 				// code used for an unwritable stream.
 				BioAPI_FreeBIRHandle (handle, newTemplate);
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			
 			// Release happens only after BIR2VeinData has copied the record, since the handle owns

@@ -54,7 +54,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				// PvAPI Error Information Get
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.PvAPI_SetProfile );
-				return -3;
+				return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 			}
 
 			return 0;
@@ -80,7 +80,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				// PvAPI Error Information Get
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.PvAPI_SetProfile );
-				return -3;
+				return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 			}
 
 			return 0;
@@ -383,7 +383,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				// -2 for invalid arguments. The stream must hold at least the header plus the
 				// signature, and the output lists must be writable.
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			
 			//VeinData2BIR
@@ -396,7 +396,7 @@ namespace PvsApiIfCtrl.Process
 			}
 			catch ( OutOfMemoryException )
 			{
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//VeinDataList2Population
@@ -426,7 +426,7 @@ namespace PvsApiIfCtrl.Process
 					FreeBir( bir );
 				//Population Information Destroy
 				FreePopulation( ref population );
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//Data Create
@@ -520,7 +520,7 @@ namespace PvsApiIfCtrl.Process
 				|| 0 == maxNumberOfResults || null == candidateIndex || true == candidateIndex.IsReadOnly 
 				|| null == candidateScore || true == candidateScore.IsReadOnly )
 			{
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			
 			//VeinData2BIR
@@ -531,7 +531,7 @@ namespace PvsApiIfCtrl.Process
 			}
 			catch ( OutOfMemoryException )
 			{
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//Input Population Create
@@ -553,7 +553,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				//BIR Destroy
 				FreeBir( bir );
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//input data create
@@ -654,7 +654,7 @@ namespace PvsApiIfCtrl.Process
 					errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_ModuleDetach );
 					// A detach failure returns at once and skips the unload; the flags keep state
 					// for a retry.
-					return -3;
+					return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 				PvsProcess.isModuleAttach = false;
 				
@@ -670,7 +670,7 @@ namespace PvsApiIfCtrl.Process
 				{
 					// PvAPI Error Information Get
 					errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_ModuleUnload );
-					return -3;
+					return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 				PvsProcess.isModuleLoad = false;
 			}
@@ -715,7 +715,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				// The enroll list is checked by the converter, which returns -2 when it is null,
 				// empty or not all MemoryStream.
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			//VeinDataList2Population
@@ -737,7 +737,7 @@ namespace PvsApiIfCtrl.Process
 			{
 					//Population Information Destroy
 					FreePopulation( ref population );
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//Data Create
@@ -812,7 +812,7 @@ namespace PvsApiIfCtrl.Process
 				|| null == candidateIndex || true == candidateIndex.IsReadOnly 
 				|| null == candidateScore || true == candidateScore.IsReadOnly )
 			{
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			
 			PvsApiIfBioAPIIdentifyPopulation population = new PvsApiIfBioAPIIdentifyPopulation();
@@ -830,7 +830,7 @@ namespace PvsApiIfCtrl.Process
 			catch ( OutOfMemoryException )
 			{
 				// Nothing else has been allocated yet, so there is nothing to free on this path.
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//Data Create

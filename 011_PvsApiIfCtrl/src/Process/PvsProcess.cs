@@ -77,7 +77,7 @@ namespace PvsApiIfCtrl.Process
 			// biometric bytes.
 			if ( null == data ||false == data.CanWrite )
 			{
-				return -2;//BIR2VeinData Set Stream Error
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;//BIR2VeinData Set Stream Error
 			}
 			BinaryWriter dataW = new BinaryWriter( data );
 
@@ -104,7 +104,7 @@ namespace PvsApiIfCtrl.Process
 			// by BIR2VeinData.
 			if ( null == data ||false == data.CanRead || PVS_VEINDATA_HEADER_LENGTH > data.Length)
 			{
-				return -2;//VeinData2BIR Set Stream Error
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;//VeinData2BIR Set Stream Error
 			}
             
 			//Biometrics Data Create
@@ -139,7 +139,7 @@ namespace PvsApiIfCtrl.Process
 			//Data Check
 			if ( null == dataList || 0 == dataList.Count )
 			{
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			// Every element is type-checked before anything is allocated, so a -2 here leaks
 			// nothing.
@@ -147,7 +147,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				if ( false == (dataList[i] is MemoryStream) )
 				{
-					return -2;
+					return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 				}
 			}
 			//BioAPI_Population Create
@@ -206,7 +206,7 @@ namespace PvsApiIfCtrl.Process
 			catch ( OutOfMemoryException )
 			{
 				FreePopulation( ref population );
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 			
 			return 0;

@@ -62,7 +62,7 @@ namespace PvsApiIfCtrl.Process
 					} 
 					else 
 					{
-						return -3;
+						return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 					}
 				}
 			}

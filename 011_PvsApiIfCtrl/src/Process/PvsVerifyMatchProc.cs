@@ -44,13 +44,13 @@ namespace PvsApiIfCtrl.Process
 			//Check Arguments
 			if(captureData == null || captureData.CanRead == false || PVS_VEINDATA_HEADER_LENGTH > captureData.Length) {
 				//ReadMemory NG
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 			// Both streams must be readable and at least the vein-data header long before either
 			// one is converted.
 			if (enrollData == null || enrollData.CanRead == false || PVS_VEINDATA_HEADER_LENGTH > enrollData.Length) {
 				//ReadMemory NG
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			//Copy VeinData to BIR Struct 
@@ -67,7 +67,7 @@ namespace PvsApiIfCtrl.Process
 				FreeBir (birTemp);
 				// A value of -1 is the result for out-of-memory during conversion, separate from
 				// -2 for bad input.
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
 
 			//BIO_INPUT_BIR Create

@@ -43,7 +43,7 @@ namespace PvsApiIfCtrl.Process
 			//Check Arguments
 			if(enrollData == null || enrollData.CanRead == false || PVS_VEINDATA_HEADER_LENGTH > enrollData.Length) {
 				//ReadMemory NG
-				return -2;
+				return PvsApiIfTypes.PVS_APIIF_PARAM_ERR;
 			}
 
 			//Copy VeinData to BIR Struct 
@@ -55,7 +55,7 @@ namespace PvsApiIfCtrl.Process
 			} 
 			catch (OutOfMemoryException) {
 				//OutOfMemory (Not heap anything)
-				return -1;
+				return PvsApiIfTypes.PVS_APIIF_ALLOC_ERR;
 			}
     
 			//BIO_INPUT_BIR Create
