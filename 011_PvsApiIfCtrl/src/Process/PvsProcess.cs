@@ -239,7 +239,7 @@ namespace PvsApiIfCtrl.Process
 			{
 				for ( int i =0 ; i < birArray.NumberOfMembers ; i++ )
 				{
-					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * i);
+					IntPtr birPtr = new IntPtr(birArray.Members.ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * i);
 					// Null slots are ones never filled because building stopped early.
 					IntPtr members = Marshal.ReadIntPtr( birPtr );
 					if(IntPtr.Zero != members)
@@ -287,7 +287,7 @@ namespace PvsApiIfCtrl.Process
 
 				for ( int j =0 ; j < birArray.NumberOfMembers ; j++ )
 				{
-					IntPtr birPtr = new IntPtr(((IntPtr)birArray.Members).ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * j);
+					IntPtr birPtr = new IntPtr(birArray.Members.ToInt64() + Marshal.SizeOf( typeof(IntPtr) ) * j);
 					IntPtr members = Marshal.ReadIntPtr( birPtr );
 					// The native side reports the matched member's address, which is turned back
 					// into its list index. Candidates that match no member are dropped.
