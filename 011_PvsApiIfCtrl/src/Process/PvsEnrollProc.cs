@@ -76,8 +76,8 @@ namespace PvsApiIfCtrl.Process
 			if (rcApi != PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				//Error
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_Enroll);
-				if (1u == errorInfo.ErrorLevel) {
-					return 1;
+				if (PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel) {
+					return PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else {
 					return PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;

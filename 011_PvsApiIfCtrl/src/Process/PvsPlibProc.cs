@@ -475,15 +475,15 @@ namespace PvsApiIfCtrl.Process
 				//Get Error Information
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_IdentifyMatch );
 				// Error level 1 is returned as 1, a soft failure; any other level becomes -3.
-				if ( 0x00000001 == errorInfo.ErrorLevel )
+				if ( PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel )
 				{
 					//Normal Error
-					retAPI = 1;
+					retAPI = PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else
 				{
 					//Critical Error
-					retAPI = -3;
+					retAPI = PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
             
@@ -595,15 +595,15 @@ namespace PvsApiIfCtrl.Process
 				//BioAPI_IdentifyMatch Failed
 				//Get Error Information
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_IdentifyMatch );
-				if ( 0x00000001 == errorInfo.ErrorLevel )
+				if ( PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel )
 				{
 					//Normal Error
-					retAPI = 1;
+					retAPI = PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else
 				{
 					//Critical Error
-					retAPI = -3;
+					retAPI = PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
 
@@ -775,15 +775,15 @@ namespace PvsApiIfCtrl.Process
 				//BioAPI_Identify Failed
 				//Get Error Information
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_Identify );
-				if ( 0x00000001 == errorInfo.ErrorLevel )
+				if ( PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel )
 				{
 					//Normal Error
-					retAPI = 1;
+					retAPI = PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else
 				{
 					//Critical Error
-					retAPI = -3;
+					retAPI = PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
             
@@ -868,15 +868,15 @@ namespace PvsApiIfCtrl.Process
 				//BioAPI_Identify Failed
 				//Get Error Information
 				errorInfo = GetErrorInfo( PvsApiIfBioAPICode.BioAPI_Identify );
-				if ( 0x00000001 == errorInfo.ErrorLevel )
+				if ( PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel )
 				{
 					//Normal Error
-					retAPI = 1;
+					retAPI = PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else
 				{
 					//Critical Error
-					retAPI = -3;
+					retAPI = PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
             

@@ -55,9 +55,9 @@ namespace PvsApiIfCtrl.Process
 				
 				// The execution method of framework IF is inconsistent
 				// Happens when PvAPI_PresetIdentifyPopulation is called when BioAPI_Verify or BioAPI_Identify is running
-				if (1u == errorInfo.ErrorLevel)
+				if (PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel)
 				{
-					return 1;
+					return PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else
 				{

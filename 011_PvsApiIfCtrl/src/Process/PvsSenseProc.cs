@@ -46,19 +46,19 @@ namespace PvsApiIfCtrl.Process
 				
 				// Under verification
 				// Unexpected stop in framework side in time-out case  of 180sec undetached detection
-				if (1u == errorInfo.ErrorLevel)
+				if (PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel)
 				{
 					// Level 1 is checked before the detail code, so a level-1 error carrying
 					// detail 33816577 still yields 1, not 4.
-					return 1;
+					return PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else {
 					//Session Aborted Because of %1
-					if (33816577u == errorInfo.ErrorDetail) 
+					if (PvsApiIfTypes.PVS_APIIF_ERROR_DETAIL_TIMEOUT == errorInfo.ErrorDetail) 
 					{
 						// The existing comment ties this detail value to an aborted session, which
 						// is reported separately from general failures as 4.
-						return 4;
+						return PvsApiIfTypes.PVS_APIIF_TIMEOUT;
 					} 
 					else 
 					{

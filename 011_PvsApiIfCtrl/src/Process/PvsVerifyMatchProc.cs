@@ -108,20 +108,20 @@ namespace PvsApiIfCtrl.Process
 			int result;
 			if (rcApi == PvsBioAPITypes.PVS_APIIF_BIOAPI_OK) {
 				if(matchResult != 0 ) {
-					result = 2;
+					result = PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_OK;
 				}
 				else {
-					result = 3;
+					result = PvsApiIfTypes.PVS_APIIF_AUTHENTICATION_NG;
 				}
 			}
 			else {
 				//verify error
 				errorInfo = GetErrorInfo (PvsApiIfBioAPICode.BioAPI_VerifyMatch);
-				if (1u == errorInfo.ErrorLevel) {
-					result = 1;
+				if (PvsApiIfTypes.PVS_APIIF_ERROR_LEVEL_CANCEL == errorInfo.ErrorLevel) {
+					result = PvsApiIfTypes.PVS_APIIF_CANCEL;
 				}
 				else {
-					result = -3;
+					result = PvsApiIfTypes.PVS_APIIF_BIOAPI_ERR;
 				}
 			}
 
