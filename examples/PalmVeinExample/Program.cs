@@ -42,7 +42,7 @@ static class Program
 
         bool? match = null;
         string who = null;
-        var identify = new PvsIdentify("1:N", 0, "", null, new ArrayList { template }, new ArrayList { "1" }, ref msg);
+        var identify = new PvsIdentify("1:N", PvsApiIfTypes.PVS_APIIF_MATCHING_LEVEL_NORMAL, "", null, new ArrayList { template }, new ArrayList { "1" }, ref msg);
         identify.IsMatch += (ok, id) => { who = id; match = ok; };
         WaitFor(() => match.HasValue, 60000);
         Console.WriteLine("Identify: " + (match == true ? "match, id " + who : "no match"));
