@@ -463,8 +463,7 @@ namespace AccessControl_V2_Controller
         private string TpsForMacine(string grantedTPS, string deniedTPS)
         {
             grantedTPS = grantedTPS + ":" + deniedTPS + ":" + deniedTPS + ":" + deniedTPS;
-            string final_str = string.Join(":", grantedTPS.Split(new string[] { ":" }, StringSplitOptions.None).Where(val => !string.IsNullOrEmpty(val)).ToArray().Take(3).ToArray());
-            return final_str;
+            return string.Join(":", grantedTPS.Split(new string[] { ":" }, StringSplitOptions.None).Where(val => !string.IsNullOrEmpty(val)).ToArray().Take(3).ToArray());
         }
 
         private void SetEsslUserTemplate_ORG(DataTable dtUserTemplate, CZKEM CtrlBioComm)
@@ -814,8 +813,7 @@ namespace AccessControl_V2_Controller
             sb.Append("WHERE adsd.memberid IS NULL");
 
 
-            DataTable dtResult = FillWithMachineId(sb.ToString(), machineid);
-            return dtResult;
+            return FillWithMachineId(sb.ToString(), machineid);
         }
 
         private DataTable GetValidMember_WithMultipleTP(string machineid, int authgroupid)
@@ -837,8 +835,7 @@ namespace AccessControl_V2_Controller
             sb.Append("LEFT JOIN (SELECT Memberid FROM ac_devicesyncdata WHERE recordtype='member' AND Machineid = @Machineid) AS adsd ON adsd.Memberid = a.Memberid ");
             sb.Append("WHERE adsd.memberid IS NULL ");
 
-            DataTable dtResult = FillWithMachineId(sb.ToString(), machineid);
-            return dtResult;
+            return FillWithMachineId(sb.ToString(), machineid);
         }
 
         private DataTable GetValidUser(string machineid)
@@ -848,8 +845,7 @@ namespace AccessControl_V2_Controller
             sb.Append("(Select Memberid from ac_devicesyncdata where recordtype='user' and Machineid=@Machineid");
             sb.Append(")adsd on ausr.Userid =adsd.Memberid where adsd.Memberid is null and ausr.status <> 0 and ausr.Template <> ''");
 
-            DataTable dtResult = FillWithMachineId(sb.ToString(), machineid);
-            return dtResult;
+            return FillWithMachineId(sb.ToString(), machineid);
         }
 
         private DataTable GetUserTimeStamp(CZKEM CtrlBioComm)
@@ -1398,8 +1394,7 @@ namespace AccessControl_V2_Controller
             sb.Append(")objactive ");
             sb.Append("group by memberid,membername,aveventid,meeventid,cardnumber ");
 
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getmembertp_granted_TP(int machineid)
@@ -1441,8 +1436,7 @@ namespace AccessControl_V2_Controller
             sb.Append(") and cardnumber <> '')objactive ");
             sb.Append("group by memberid,membername,aveventid,meeventid ");
 
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getmembertp_denied_TP(int machineid)
@@ -1521,8 +1515,7 @@ namespace AccessControl_V2_Controller
                 ")objactive " +
                 ")" +
                 "group by memberid,membername,aveventid,meeventid ");
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable deletefromdevice(int machineid)
@@ -1561,8 +1554,7 @@ namespace AccessControl_V2_Controller
                 "group by memberid,membername,aveventid,meeventid,cardnumber )");
             sb.Append("obj on de.devicedata = obj.memberid where obj.memberid is null and de.machineid = " + machineid + "  and de.recordtype = 'Member'");
 
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getusercardno(int machineid)
@@ -1570,8 +1562,7 @@ namespace AccessControl_V2_Controller
             StringBuilder sb = new StringBuilder();
             sb.Append("select userid as memberid,username as membername,cardnumber,eventid as aveventid,'User' as recordtype from ac_users where status <> 0 and cardnumber <> ''");
             sb.Append("And eventid > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_users' and machineid = " + machineid + ") ");
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getuserTP(int machineid)
@@ -1580,8 +1571,7 @@ namespace AccessControl_V2_Controller
             sb.Append("select userid as memberid, username as membername, '1' as TP,'User' as recordtype from ac_users where status <> 0 and cardnumber <> '' ");
             sb.Append("And eventid > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_users' and machineid = " + machineid + ") ");
 
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getuserdelete(int machineid)
@@ -1591,8 +1581,7 @@ namespace AccessControl_V2_Controller
             sb.Append("(select userid as EnrollNumber from ac_users where status <> 0 and cardnumber <> '' ");
             sb.Append(")xyz on de.devicedata = xyz.EnrollNumber where xyz.EnrollNumber is null and de.machineid = " + machineid + " and de.recordtype = 'User' ");
 
-            DataTable dtResult = Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
-            return dtResult;
+            return Common.Common.oleDbExecuteDataSet(sb.ToString(), null);
         }
 
         private DataTable getTP()
