@@ -1570,8 +1570,7 @@ namespace AccessControl_V2_Controller
             strqry.Append(@") AS a ");
             strqry.Append(@"LEFT JOIN (SELECT Memberid FROM ac_devicesyncdata WHERE recordtype='member' AND Machineid = '" + machineid + "') AS adsd ON adsd.Memberid = a.Memberid ");
             strqry.Append(@"WHERE adsd.memberid IS NULL");
-            DataTable dtmemb = Common.Common.oleDbExecuteDataSet(strqry.ToString());
-            return dtmemb;
+            return Common.Common.oleDbExecuteDataSet(strqry.ToString());
         }
         /// <summary>
         /// Active staff users with a non-empty template, not yet synced to this machine. All of
@@ -1586,8 +1585,7 @@ namespace AccessControl_V2_Controller
             strqry.Append(@")adsd on ausr.Userid =adsd.Memberid where adsd.Memberid is null and ausr.status <> 0 and ausr.Template <> ''");
 
 
-            DataTable dtuser = Common.Common.oleDbExecuteDataSet(strqry.ToString());
-            return dtuser;
+            return Common.Common.oleDbExecuteDataSet(strqry.ToString());
         }
 
         DataTable GetInvalidMember(uint machineid)
@@ -1661,8 +1659,7 @@ namespace AccessControl_V2_Controller
             strqry.Append(@"me.EventID > (select IIF(ISNULL(max(eventid)),0,max(eventid)) from ac_syncdevice where tablename = 'ac_memberenrollment' and machineid = " + machineid + ") ");
             strqry.Append(@") ");
             strqry.Append(@"and template <> '' )objactive )");
-            DataTable dtmemb = Common.Common.oleDbExecuteDataSet(strqry.ToString());
-            return dtmemb;
+            return Common.Common.oleDbExecuteDataSet(strqry.ToString());
         }
         /// <summary>
         /// Staff entries in the snapshot for this machine that no longer match an active user with
@@ -1675,8 +1672,7 @@ namespace AccessControl_V2_Controller
             strqry.Append(@"(select userid as EnrollNumber from ac_users where status <> 0 and template <> '' ");
             strqry.Append(@")xyz on de.devicedata = xyz.EnrollNumber where xyz.EnrollNumber is null and de.machineid = " + machineid + " and de.recordtype = 'User' ");
 
-            DataTable dtinvalid = Common.Common.oleDbExecuteDataSet(strqry.ToString());
-            return dtinvalid;
+            return Common.Common.oleDbExecuteDataSet(strqry.ToString());
 
         }
 
@@ -1692,8 +1688,7 @@ namespace AccessControl_V2_Controller
             strqry.Append(@"INNER JOIN AC_MemberEnrollment me ON amas.Memberid = me.Memberid ");
             strqry.Append(@"WHERE me.authgroupid = " + authgroupid + " AND me.Template IS NOT NULL");
             strqry.Append(@") obj on de.devicedata = obj.memberid WHERE obj.memberid IS NULL AND de.machineid = " + machineid + " AND de.recordtype = 'Member'");
-            DataTable dtinvalid = Common.Common.oleDbExecuteDataSet(strqry.ToString());
-            return dtinvalid;
+            return Common.Common.oleDbExecuteDataSet(strqry.ToString());
 
         }
         
