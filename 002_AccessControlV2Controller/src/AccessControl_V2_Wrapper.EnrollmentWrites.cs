@@ -426,10 +426,8 @@ namespace AccessControl_V2_Controller
         public Byte[] GetBytes(Byte[] bytesValue)
         {
             UTF8Encoding encoding = new UTF8Encoding();
-            byte[] byte1 = bytesValue;
-            string encodedString = Convert.ToBase64String(byte1);
-            byte[] originalText = encoding.GetBytes(encodedString);
-            return originalText;
+            string encodedString = Convert.ToBase64String(bytesValue);
+            return encoding.GetBytes(encodedString);
         }
 
         /// <summary>

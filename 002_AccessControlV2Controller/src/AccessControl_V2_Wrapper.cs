@@ -74,8 +74,7 @@ namespace AccessControl_V2_Controller
             // The last address in the host's list is used. An empty list makes the indexing below
             // throw.
             IPAddress[] ip_list = Dns.GetHostByName(Dns.GetHostName()).AddressList;
-            string ip = ip_list[ip_list.Length - 1].ToString();
-            return ip;
+            return ip_list[ip_list.Length - 1].ToString();
         }
 
         /// <summary>
