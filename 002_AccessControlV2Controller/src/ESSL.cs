@@ -311,7 +311,7 @@ namespace AccessControl_V2_Controller
                             strCardNumber = Convert.ToString(dtUserTemplate.Rows[i]["CardNumber"]);
                             CtrlBioComm.SetStrCardNumber(strCardNumber);
                         }
-                        CtrlBioComm.SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, 0, true);
+                        CtrlBioComm.SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, (int)Privilege.User, true);
                     }
                 }
             }
@@ -423,9 +423,9 @@ namespace AccessControl_V2_Controller
             string cversion = "";
             CtrlBioComm.GetSysOption(1, "~ZKFPVersion", out cversion);
             if (cversion.Trim() == "10")
-                CtrlBioComm.SSR_SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, 0, true);
+                CtrlBioComm.SSR_SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, (int)Privilege.User, true);
             else
-                CtrlBioComm.SetUserInfo(1, Convert.ToInt32(idwEnrollNumber), strName, sUserTemplateString1, 0, true);
+                CtrlBioComm.SetUserInfo(1, Convert.ToInt32(idwEnrollNumber), strName, sUserTemplateString1, (int)Privilege.User, true);
 
             if (!dtUserTemplate.Rows[0]["Template"].Equals(DBNull.Value))
             {
@@ -499,9 +499,9 @@ namespace AccessControl_V2_Controller
                         string cversion = "";
                         CtrlBioComm.GetSysOption(1, "~ZKFPVersion", out cversion);
                         if (cversion.Trim() == "10")
-                            CtrlBioComm.SSR_SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, 0, true);
+                            CtrlBioComm.SSR_SetUserInfo(1, idwEnrollNumber, strName, sUserTemplateString1, (int)Privilege.User, true);
                         else
-                            CtrlBioComm.SetUserInfo(1, Convert.ToInt32(idwEnrollNumber), strName, sUserTemplateString1, 0, true); 
+                            CtrlBioComm.SetUserInfo(1, Convert.ToInt32(idwEnrollNumber), strName, sUserTemplateString1, (int)Privilege.User, true); 
 
 
                         if (!dtUserTemplate.Rows[i]["Template"].Equals(DBNull.Value))
