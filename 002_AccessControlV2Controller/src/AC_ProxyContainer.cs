@@ -1633,20 +1633,20 @@ namespace AccessControl_V2_Controller
                         // The id list covers every pending intimation row, taken before the rows
                         // are reduced to one per member. The status returned by the server is then
                         // applied to all of them, superseded rows included.
-                        string instanudaccesids=string.Empty;
+                        string instantIntimationIds=string.Empty;
                         int itrationcounter = 0;
                         foreach (InstantIntimationSent _acess in acclientInstantIntimation)
                         {
                             itrationcounter++;
                             // Builds "id1,id2,...,idN" with no trailing comma. For example, ids 5,
                             // 7 and 9 give "5,7,9".
-                            instanudaccesids= instanudaccesids + _acess.InstantIntimationSentId + (acclientInstantIntimation.Count == itrationcounter ? "" : ",");
+                            instantIntimationIds= instantIntimationIds + _acess.InstantIntimationSentId + (acclientInstantIntimation.Count == itrationcounter ? "" : ",");
                         }
                         // Keeps only the newest row per member by SyncDate, so each member is told
                         // once per run.
                         acclientInstantIntimation = acclientInstantIntimation.GroupBy(c => c.MemberID).Select(grp => new { MemberID = grp.Key, LastAccess = grp.OrderByDescending(x => x.SyncDate).First() }).ToList().Select(x => x.LastAccess).ToList();
                         var intimationstatus = proxy.IntimateAccessDeniedReasonToMember(acclientInstantIntimation.ToArray());
-                        ClientWrapper.IsCheckOrIsError_InstantSent(intimationstatus, instanudaccesids);
+                        ClientWrapper.IsCheckOrIsError_InstantSent(intimationstatus, instantIntimationIds);
                         }                    
                     }
                     #endregion
