@@ -155,7 +155,7 @@ namespace AccessControl_V2_Controller
                                 Ac_MemberTimeStamp.AccessStatusReason = "No Base Membership Found";
                                 Ac_MemberTimeStamp.falseMessage = "No Base Membership Found";
                                 Ac_MemberTimeStampCollection.Add(Ac_MemberTimeStamp);
-                                int memmelbertimestampid = WriteToMemberTimeStamp(Ac_MemberTimeStamp);
+                                WriteToMemberTimeStamp(Ac_MemberTimeStamp);
                                 return false;
 
                             }
@@ -512,7 +512,7 @@ namespace AccessControl_V2_Controller
                                     Ac_MemberTimeStamp.AccessStatusReason = "No Active Membership";
                                     Ac_MemberTimeStamp.falseMessage = Ac_MemberTimeStamp.AccessStatusReason;
                                     Ac_MemberTimeStampCollection.Add(Ac_MemberTimeStamp);
-                                    int memmelbertimestampid = WriteToMemberTimeStamp(Ac_MemberTimeStamp);
+                                    WriteToMemberTimeStamp(Ac_MemberTimeStamp);
                                     break;
                                 }
 
@@ -659,7 +659,7 @@ namespace AccessControl_V2_Controller
                         }
                         // The timestamp is written for every member with a row, whatever the
                         // outcome, so denied card reads are logged too.
-                        int memmelbertimestampid = WriteToMemberTimeStamp(Ac_MemberTimeStamp);
+                        WriteToMemberTimeStamp(Ac_MemberTimeStamp);
                     }
 
                 }
