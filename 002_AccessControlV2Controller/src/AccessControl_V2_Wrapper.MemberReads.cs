@@ -81,7 +81,7 @@ namespace AccessControl_V2_Controller
                     // non-null array, even a zero-length one, gets past this check.
                     if (!string.IsNullOrEmpty(Image.ToString()))
                     {
-                        string sPath = sPath = sPathImages + @"\" + System.IO.Path.GetFileName(ImagePath);
+                        string sPath = sPathImages + @"\" + System.IO.Path.GetFileName(ImagePath);
                         // For "Tenant" images the file is written to the Images\Tenant_BKP folder,
                         // but the returned path still points to Images\Tenant.
                         if (ImageType == "Tenant")
