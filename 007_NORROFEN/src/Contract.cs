@@ -6,9 +6,9 @@ namespace NORROFEN
 {
     public class Contract
     {
-        private const string S_PROC_GETCONTRACTMASTER = "proc_GetContractMaster"; //GAF-4748
+        private const string S_PROC_GETCONTRACTMASTER = "proc_GetContractMaster";
 
-        //GAF-4883: Showing Renewal Charge on Details for Corporate Membership page for India Timezone
+        // Showing Renewal Charge on Details for Corporate Membership page for India Timezone
         public static MySqlDataReader GetContractMaster(MySqlParameter[] param)
         {
             // Builds the reader from the connection string, so the connection stays open until the

@@ -43,7 +43,7 @@ namespace NORROFEN
         }
 
 
-        public static MySqlConnection GetConnection_Read()//GAF-2490 Migrating From SQL to Aurora
+        public static MySqlConnection GetConnection_Read()// Migrating From SQL to Aurora
         {
             MySqlConnection conn = new MySqlConnection(GetConnectionString_Read());
             return conn;

@@ -10,14 +10,14 @@ namespace NORROFEN
     {
         private static string S_PROC_FOLLOWUPFIELDS_GETALL = "proc_followupfields_getall";
         private static string S_PROC_GETUSERSBYFOLLOWUPTYPE = "proc_GetUsersByFollowupType";
-        private static string S_PROC_MEMBERFOLLOWUP_GETALL_SEARCH = "proc_memberfollowup_getall_search"; //GAF-3897
-        private static string S_PROC_GetPreviousAutoAssigned_Followup = "proc_GetPreviousAutoAssigned_Followup"; //GAF-3625: In hosted portal show auto assigned member
+        private static string S_PROC_MEMBERFOLLOWUP_GETALL_SEARCH = "proc_memberfollowup_getall_search";
+        private static string S_PROC_GetPreviousAutoAssigned_Followup = "proc_GetPreviousAutoAssigned_Followup"; // In hosted portal show auto assigned member
 
         #region Followup
         public static DataSet Member_Followup(MySqlParameter[] param)
         {
             using (MySqlConnection conn = DataProvider.GetConnection())
-                return SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, S_PROC_MEMBERFOLLOWUP_GETALL_SEARCH, param);//GAF-3897
+                return SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, S_PROC_MEMBERFOLLOWUP_GETALL_SEARCH, param);
         }
         #endregion
 
@@ -54,7 +54,7 @@ namespace NORROFEN
 
         #region Followup/Sales Round Robin Assignment Trigger on by Form Submit
 
-        //GAF-3625: In hosted portal show auto assigned member
+        // In hosted portal show auto assigned member
         public static Int32 FunGetAutoAssigneeID_Followup(MySqlParameter[] param)
         {
             int i = 0;
@@ -80,7 +80,7 @@ namespace NORROFEN
 
         #endregion
 
-        //GAF-4448: Show Followup Comment in Title on Hover of Followup Button
+        // Show Followup Comment in Title on Hover of Followup Button
         private static string S_PROC_INSERT_GYM_FOLLOWUP_FORCOMMENTS = "proc_insert_gym_followup_forcomments_New";
 
         public static Int32 gym_followup_Insert(MySqlTransaction tran, MySqlParameter[] param)

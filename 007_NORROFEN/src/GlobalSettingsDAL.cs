@@ -22,7 +22,7 @@ namespace NORROFEN
             }
         }
 
-        //GAF-4448: Redirect to module Page instead of Home Page For Assign Member
+        // Redirect to module Page instead of Home Page For Assign Member
         public static Int32 ChangeCustomerOwnerNORROFEN(Int32 userid, Int32 HostUserid, Int32 memberid, string date)
         {
             using (MySqlConnection conn = DataProvider.GetConnection())

@@ -46,7 +46,7 @@ namespace NORROFEN
              return Helper.GetAppConfigValue_bykey("ConnectionInfo_Read");
         }
 
-        public static MySqlConnection GetConnection_Read()//GAF-2490 Migrating From SQL to Aurora
+        public static MySqlConnection GetConnection_Read()// Migrating From SQL to Aurora
         {
             MySqlConnection conn = new MySqlConnection(GetConnectionString_Read());
             return conn;
@@ -73,7 +73,7 @@ namespace NORROFEN
             return conn.BeginTransaction();
         }
 
-        public static MySqlConnection GetReadReplicaConnection_or_Connection()//GAF-2104:Read Replica of DB for Load Balancing less usage of intermediate servers - XML Files
+        public static MySqlConnection GetReadReplicaConnection_or_Connection()// Read Replica of DB for Load Balancing less usage of intermediate servers - XML Files
         {
             try
             {
