@@ -69,8 +69,7 @@ namespace NORROFEN
                 GC.KeepAlive(myConnection);
             }
 
-            MySqlTransaction _objTrans = myConnection.BeginTransaction();
-            return _objTrans;
+            return myConnection.BeginTransaction();
         }
         public static MySqlConnection GetReadReplicaConnection_or_Connection_menu()
         {

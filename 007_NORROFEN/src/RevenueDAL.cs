@@ -76,8 +76,7 @@ namespace NORROFEN
         /// </summary>
         public static int InsertRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Insert_RevenueRecognition, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Insert_RevenueRecognition, prm));
         }
 
         /// <summary>
@@ -86,8 +85,7 @@ namespace NORROFEN
         /// </summary>
         public static int UpdateDeleteTransferRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Transfer, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Transfer, prm));
         }
         /// <summary>
         /// Runs on a connection rather than a transaction, so it does not see uncommitted changes
@@ -109,8 +107,7 @@ namespace NORROFEN
 
         public static int UpdateDeleteUpgradeRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Upgrade, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Upgrade, prm));
         }
         /// <summary>
         /// Transaction overload: it reads rows the same transaction may already have changed but
@@ -122,8 +119,7 @@ namespace NORROFEN
         }
         public static int UpdateDeleteMembershipCancelledTerminateRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_MembershipCancelled, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_MembershipCancelled, prm));
         }
         /// <summary>
         /// Returns only the first result table; a procedure that returns no result set makes
@@ -131,9 +127,7 @@ namespace NORROFEN
         /// </summary>
         public static System.Data.DataTable GetAdditionalPaymentRevenue(MySqlConnection con, MySqlParameter[] prm)
         {
-            DataTable dt = (SqlHelper.ExecuteDataset(con, proc_get_posrevenue_details_new, prm)).Tables[0];
-
-            return dt;
+            return (SqlHelper.ExecuteDataset(con, proc_get_posrevenue_details_new, prm)).Tables[0];
         }
         /// <summary>
         /// Connection overload of the call above; it runs outside any open transaction, so it sees
@@ -145,13 +139,11 @@ namespace NORROFEN
         }
         public static int UpdateDeleteMembershipRefundRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Refund, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Refund, prm));
         }
         public static int UpdateDeletePosRefundRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Refund_Pos, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_Refund_Pos, prm));
         }
         /// <summary>
         /// Removes only revenue that is not yet closed; closed accounting periods are left for the
@@ -160,13 +152,11 @@ namespace NORROFEN
         public static int DeleteUnclosedRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
             
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_DeleteUnclosedRevenue, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_DeleteUnclosedRevenue, prm));
         }
         public static int UpdateDeleteExpiryDateChangeRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_ForceExpiry, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_ForceExpiry, prm));
         }
         /// <summary>
         /// Bulk form of the force-expiry adjustment; it runs in the caller's transaction, so a
@@ -174,8 +164,7 @@ namespace NORROFEN
         /// </summary>
         public static int UpdateDeleteExpiryDateChangeRevenue_bulk(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_ForceExpiry_Bulk, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Delete_Update_Rev_ForceExpiry_Bulk, prm));
         }
         public static DataSet GetRevenueForbillCancelled(MySqlTransaction tran, MySqlParameter[] prm)
         {
@@ -183,15 +172,13 @@ namespace NORROFEN
         }
         public static int DeleteRevenueAdditionalPaymentAndMembership(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_DeleteRevenue_AdditionalPayment_Membership, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_DeleteRevenue_AdditionalPayment_Membership, prm));
         }
         public static System.Data.DataTable GetRevenueClosedAgainstPosAndMembership(MySqlTransaction tran, MySqlParameter[] prm)
         {
             // Result is read from the first table only; callers use it to decide whether closed
             // revenue blocks a delete.
-            DataTable dt = (SqlHelper.ExecuteDataset(tran, Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership, prm)).Tables[0];
-            return dt;
+            return (SqlHelper.ExecuteDataset(tran, Proc_GetRevenueClosedOrNot_AdditionalPayment_Membership, prm)).Tables[0];
         }
 
          /// <summary>
@@ -200,8 +187,7 @@ namespace NORROFEN
          /// </summary>
          public static int ReverseUpgradeAndTransferMembership(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_Insert_Delete_Transfer_Upgrade_Rev, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_Insert_Delete_Transfer_Upgrade_Rev, prm));
         }
 
         #region CloseRevnueBatch
@@ -211,8 +197,7 @@ namespace NORROFEN
         /// </summary>
         public static int UpdateFreezeChargeRecognizedDate(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_UpdateFreezCharegeRecognizedDate, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_UpdateFreezCharegeRecognizedDate, prm));
         }
         /// <summary>
         /// Closes the open accounting period named by the parameters; once committed, the
@@ -220,8 +205,7 @@ namespace NORROFEN
         /// </summary>
         public static int CloseOpenRevenue(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_close_revenue_accountingperioud, prm));
-            return returnResult;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_close_revenue_accountingperioud, prm));
         }
         /// <summary>
         /// Gives the earliest and latest open month and year; used to bound the period range the
@@ -229,23 +213,17 @@ namespace NORROFEN
         /// </summary>
         public static System.Data.DataTable GetOpenMinAndMaxMonthYear(MySqlParameter[] prm, MySqlConnection con)
         {
-            DataTable dt = (SqlHelper.ExecuteDataset(con, Proc_Get_OpenMinMaxMonthYear, prm)).Tables[0];
-
-            return dt;
+            return (SqlHelper.ExecuteDataset(con, Proc_Get_OpenMinMaxMonthYear, prm)).Tables[0];
         }
         #endregion
 
         public static System.Data.DataTable GetMemberProductInfoIdAndAdditionalPaymentId(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            DataTable dt = (SqlHelper.ExecuteDataset(tran, Proc_GetMemberProductInfoIdAndAdditionalPaymentId, prm)).Tables[0];
-
-            return dt;
+            return (SqlHelper.ExecuteDataset(tran, Proc_GetMemberProductInfoIdAndAdditionalPaymentId, prm)).Tables[0];
         }
         public static System.Data.DataTable GetRevenueUploadDate(MySqlParameter[] prm, MySqlTransaction tran)
         {
-            DataTable dt = (SqlHelper.ExecuteDataset(tran, proc_get_revenue_upload_date, prm)).Tables[0];
-
-            return dt;
+            return (SqlHelper.ExecuteDataset(tran, proc_get_revenue_upload_date, prm)).Tables[0];
         }
         public static DataSet GetMembershipDetails(MySqlParameter[] prm, MySqlTransaction tran)
         {
@@ -262,21 +240,18 @@ namespace NORROFEN
 
          public static int InsertRevenueForPosProduct(MySqlParameter[] prm, MySqlTransaction tran)
          {
-             int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Insert_RevenueRecognition_PosProduct, prm));
-             return returnResult;
+             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, Proc_Insert_RevenueRecognition_PosProduct, prm));
          }
 
          public static int UpdateDeleteGiftVoucherRecognition(MySqlParameter[] prm, MySqlTransaction tran)
          {
-             int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_update_delete_gifvoucher_recognition, prm));
-             return returnResult;
+             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_update_delete_gifvoucher_recognition, prm));
          }
 
 
          public static int UpdateMemberProductInfo(MySqlParameter[] prm, MySqlTransaction tran)
          {
-             int returnResult = Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_update_memberproductinfo_revised_amount, prm));
-             return returnResult;
+             return Convert.ToInt32(SqlHelper.ExecuteScalar(tran, proc_update_memberproductinfo_revised_amount, prm));
          }
 
          /// <summary>

@@ -27,16 +27,14 @@ namespace NORROFEN
         public static DateTimeOffset GetCurrentTimeByTimeZone(string timezonename)
         {
             TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
-            DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(new DateTimeOffset(DateTime.Now), destinationTimeZone);
-            return destinationTime;
+            return TimeZoneInfo.ConvertTime(new DateTimeOffset(DateTime.Now), destinationTimeZone);
         }
 
 
         public static DateTimeOffset SwitchOffset(DateTimeOffset dto, string timezonename)
         {
             TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
-            DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(dto, destinationTimeZone);
-            return destinationTime;
+            return TimeZoneInfo.ConvertTime(dto, destinationTimeZone);
         }
 
         /// <summary>
@@ -110,8 +108,7 @@ namespace NORROFEN
                 TimeZoneInfo destinationTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezonename);
                 // ObjPriDate is read by its Kind: Unspecified or Local is taken as server local
                 // time before being converted.
-                DateTimeOffset destinationTime = TimeZoneInfo.ConvertTime(new DateTimeOffset(ObjPriDate), destinationTimeZone);
-                return destinationTime;
+                return TimeZoneInfo.ConvertTime(new DateTimeOffset(ObjPriDate), destinationTimeZone);
             }
         }
 

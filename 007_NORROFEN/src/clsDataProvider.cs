@@ -35,8 +35,7 @@ namespace NORROFEN
         public static MySqlConnection GetConnection()
         {
             // The connection is returned unopened; the caller opens and disposes it.
-            MySqlConnection conn = new MySqlConnection(GetConnectionString());
-            return conn;
+            return new MySqlConnection(GetConnectionString());
         }
 
         public static string GetConnectionString_Read()
@@ -48,8 +47,7 @@ namespace NORROFEN
 
         public static MySqlConnection GetConnection_Read()// Migrating From SQL to Aurora
         {
-            MySqlConnection conn = new MySqlConnection(GetConnectionString_Read());
-            return conn;
+            return new MySqlConnection(GetConnectionString_Read());
         }
 
         public static MySqlTransaction GetTransaction()
