@@ -423,8 +423,7 @@ namespace CylaRio.OTP
         /// </summary>
         public static urlshortener ParseJSON(string json)
         {
-            urlshortener data = Newtonsoft.Json.JsonConvert.DeserializeObject<urlshortener>(json);
-            return data;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<urlshortener>(json);
         }
     }
 
