@@ -119,9 +119,7 @@ namespace NORROFEN
         /// <returns></returns>
         public static string GetOleDbConnectionString(string FileName, ref string strLocation)
         {
-            string ConnStr = string.Empty;
-            ConnStr = "Provider=Microsoft.Jet.OLEDB.4.0;charset=UTF8MB4; Data Source=" + strLocation + "; Extended Properties=\"Excel 8.0;HDR=Yes\";";
-            return ConnStr;
+            return "Provider=Microsoft.Jet.OLEDB.4.0;charset=UTF8MB4; Data Source=" + strLocation + "; Extended Properties=\"Excel 8.0;HDR=Yes\";";
         }
         /// <summary>
         /// Get a active OLE db Connection Object
