@@ -152,15 +152,15 @@ namespace AldeRix.QuavoLin
 
                 if (EntGroupMembersForContract != null)
                 {
-                    int ttt = 0;
+                    int sameNameCount = 0;
                     // When the group contract name is already in use, a counter is appended to it.
                     // For example, if "Gold" exists once, the count is 1 and the name becomes
                     // "Gold2".
-                    ttt = purchase.CheckDuplicateContractGroupName(Tenantid, EntGroupMembersForContract.GroupNameForContract);
+                    sameNameCount = purchase.CheckDuplicateContractGroupName(Tenantid, EntGroupMembersForContract.GroupNameForContract);
 
-                    if (ttt > 0)
+                    if (sameNameCount > 0)
                     {
-                        EntGroupMembersForContract.GroupNameForContract = EntGroupMembersForContract.GroupNameForContract + (ttt + 1);
+                        EntGroupMembersForContract.GroupNameForContract = EntGroupMembersForContract.GroupNameForContract + (sameNameCount + 1);
                     }
 
 
