@@ -579,7 +579,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public int Update_gym_membercommonbalance(MySqlTransaction tran, string tenantid, string memberid, string trantype, double amount)
         {
-            int RearnArrCount = 0;
+            int retval = 0;
             try
             {
                 MySqlParameter[] pram = new MySqlParameter[4];
@@ -587,14 +587,14 @@ namespace AldeRix.QuavoLin
                 pram[1] = new MySqlParameter("@tenantid", tenantid);
                 pram[2] = new MySqlParameter("@tran_type", trantype);
                 pram[3] = new MySqlParameter("@amount", amount);
-                RearnArrCount = MemberCommonDAL.Update_gym_membercommon_balance(tran, pram);
+                retval = MemberCommonDAL.Update_gym_membercommon_balance(tran, pram);
 
             }
             catch (Exception ex)
             {
                 throw ex;
             }
-            return RearnArrCount;
+            return retval;
         }
 
         /// <summary>
