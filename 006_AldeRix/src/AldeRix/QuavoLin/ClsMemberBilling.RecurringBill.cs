@@ -118,7 +118,7 @@ namespace AldeRix.QuavoLin
             long Ins_ReceiptId = 0;
             long Ins_PaymentId = 0;
             int Ins_BillingId = 0;
-            string LPMB = "";
+            string tokenNo = "";
             try
             {
 
@@ -135,7 +135,7 @@ namespace AldeRix.QuavoLin
                     }
 
                     Ins_BillingId = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["Billid"]);
-                    LPMB = "";
+                    tokenNo = "";
                     Tenantid = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["Tenantid"]);
                     Memberid = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["Memberid"]);
                     MemberContractId = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["membercontractid"]);
@@ -149,9 +149,9 @@ namespace AldeRix.QuavoLin
                     // The receipt number series is generated next, for the payment that
                     // SavePayment_Recurring creates right after.
                     GenerateNumbering("receipt", Purchasedate);
-                    // LPMB is passed as empty, so the payment is saved without the token value
+                    // tokenNo is passed as empty, so the payment is saved without the token value
                     // that CreateRecurringBill passes in this position.
-                    Ins_PaymentId = SavePayment_Recurring(Ins_BillingId, LPMB);
+                    Ins_PaymentId = SavePayment_Recurring(Ins_BillingId, tokenNo);
                     SaveReceiptAdditionalPaymentRecurring(Ins_BillingId, Ins_ReceiptId, Ins_PaymentId, Purchasedate);
                     SaveAdditionalPayment_Recurring(Ins_BillingId);
                     SaveReceiptAdditionalPayment_Recurring(Ins_BillingId, Ins_ReceiptId, Ins_PaymentId);
@@ -218,7 +218,7 @@ namespace AldeRix.QuavoLin
                 long Ins_ReceiptId = 0;
                 int[] Ins_PaymentId;
                 int Ins_BillingId = 0;
-                string LPMB = "";
+                string tokenNo = "";
 
                 for (int i = 0; i < dtrecurringBalancePaymentReceipt.Rows.Count; i++)
                 {
@@ -232,7 +232,7 @@ namespace AldeRix.QuavoLin
                     // ActivateMembership and the prepaid payment read the instance fields, not
                     // these locals. The fields must be set before those calls.
                     this.Ins_BillingId = Ins_BillingId;
-                    LPMB = "";
+                    tokenNo = "";
                     Tenantid = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["TenantId"]);
                     Memberid = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["MemberId"]);
                     MemberContractId = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[i]["MemberContractId"]);
