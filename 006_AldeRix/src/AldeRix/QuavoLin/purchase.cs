@@ -777,7 +777,7 @@ namespace AldeRix.QuavoLin
         private static string saveOfferGroup(BillingModel ObjBill, int receiptno, int billno, MySqlTransaction tran)
         {
 
-            int Grop_bool = 0;
+            int groupMembershipId = 0;
             try
             {
                 MySqlParameter[] _param = new MySqlParameter[21];
@@ -809,7 +809,7 @@ namespace AldeRix.QuavoLin
 
             object insGrop = SqlHelper.ExecuteScalar(tran, CommandType.StoredProcedure, "proc_FamilyOrCorpMembership_Insert", _param);
 
-                Grop_bool = Convert.ToInt32(insGrop);
+                groupMembershipId = Convert.ToInt32(insGrop);
 
             }
             catch (Exception hr)
@@ -817,7 +817,7 @@ namespace AldeRix.QuavoLin
                 throw hr;
             }
 
-            return Convert.ToString(Grop_bool);
+            return Convert.ToString(groupMembershipId);
         }
 
         /// <summary>
