@@ -226,9 +226,9 @@ namespace AldeRix.QuavoLin
                 
                 objTransaction = AldeRix.VelneVik.DataProvider.GetTransaction();
                 
-                int ptc = AldeRix.VelneVik.Users.UserTimeStamp_insert(objTransaction, objparam.TimeStamp_Insert());
+                int insertedRows = AldeRix.VelneVik.Users.UserTimeStamp_insert(objTransaction, objparam.TimeStamp_Insert());
 
-                if (ptc > 0)
+                if (insertedRows > 0)
                 {
                     if (objTransaction.Connection != null)
                         if (objTransaction.Connection.State == System.Data.ConnectionState.Open)
