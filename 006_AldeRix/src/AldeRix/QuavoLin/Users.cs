@@ -45,9 +45,9 @@ namespace AldeRix.QuavoLin
                 new MySqlParameter("@userId",  (this.user_userId == null ? DBNull.Value : (object)this.user_userId)),
                 new MySqlParameter("@companyid", (this.user_companyId == null ? DBNull.Value : (object)this.user_companyId)),
                 new MySqlParameter("@tenantid", this.utal_tenantId),
-                new MySqlParameter("@templatestatus",(this.uat_status==null? DBNull.Value : ((int?)this.uat_status==0? DBNull.Value : (object)this.uat_status))),
-                (this.user_status==null ? new MySqlParameter("@userstatus", DBNull.Value) : ((bool?)this.user_status==true ? new MySqlParameter("@userstatus", 1) : new MySqlParameter("@userstatus", (object)0))),
-                (this.uat_CantakeAppointment==null ? new MySqlParameter("@cantakeappointment", DBNull.Value) : ((bool?)uat_CantakeAppointment==false? new MySqlParameter("@cantakeappointment", (object)0) : new MySqlParameter("@cantakeappointment", 1)))
+                new MySqlParameter("@templatestatus",(this.uat_status==null? DBNull.Value : (this.uat_status==0? DBNull.Value : (object)this.uat_status))),
+                (this.user_status==null ? new MySqlParameter("@userstatus", DBNull.Value) : (this.user_status==true ? new MySqlParameter("@userstatus", 1) : new MySqlParameter("@userstatus", (object)0))),
+                (this.uat_CantakeAppointment==null ? new MySqlParameter("@cantakeappointment", DBNull.Value) : (uat_CantakeAppointment==false? new MySqlParameter("@cantakeappointment", (object)0) : new MySqlParameter("@cantakeappointment", 1)))
                };
 
             return param;
