@@ -368,10 +368,10 @@ namespace AldeRix.QuavoLin
                     MySqlParameter[] parameters = new MySqlParameter[8]; // input  value
                     // An empty card number is sent as NULL.
                     parameters[0] = new MySqlParameter("par_NewCardNo", !string.IsNullOrEmpty(keyfobno) ? keyfobno : (object)DBNull.Value);
-                    parameters[1] = new MySqlParameter("par_OldCardNo", (object)DBNull.Value); // input  value
+                    parameters[1] = new MySqlParameter("par_OldCardNo", DBNull.Value); // input  value
                     // An int never converts to an empty string, so member, tenant and user ids are
                     // always sent as values.
-                    parameters[2] = new MySqlParameter("par_MemberId", string.IsNullOrEmpty(Convert.ToString(memberid)) ? (object)DBNull.Value : (object)memberid);
+                    parameters[2] = new MySqlParameter("par_MemberId", string.IsNullOrEmpty(Convert.ToString(memberid)) ? (object)DBNull.Value : memberid);
                     parameters[3] = new MySqlParameter("par_TenantId", string.IsNullOrEmpty(Convert.ToString(tenantid)) ? (object)DBNull.Value : Convert.ToInt32(tenantid));
                     parameters[4] = new MySqlParameter("par_UpdatedBy", string.IsNullOrEmpty(Convert.ToString(createdBy)) ? (object)DBNull.Value : Convert.ToInt32(createdBy));
                     // The same holds for a DateTime, so the current date is always sent.
