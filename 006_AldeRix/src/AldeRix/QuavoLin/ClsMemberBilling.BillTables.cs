@@ -588,8 +588,7 @@ namespace AldeRix.QuavoLin
 
             // The result is Base64 text, so it can be stored in ordinary string columns and passed
             // back to DecryptWithKey.
-            string EncryptedData = Convert.ToBase64String(CipherBytes);
-            return EncryptedData;
+            return Convert.ToBase64String(CipherBytes);
         }
 
         /// <summary>
