@@ -748,7 +748,7 @@ namespace AldeRix.QuavoLin
                 {
                     if (dt.Rows.Count > 0)
                     {
-                        List<Cls_SMS_Email_To_SessionOwner_Entity> _ss = new List<Cls_SMS_Email_To_SessionOwner_Entity>();
+                        List<Cls_SMS_Email_To_SessionOwner_Entity> _sessionOwners = new List<Cls_SMS_Email_To_SessionOwner_Entity>();
                         // The member is taken from the first row only, so all the given product
                         // infos are expected to belong to one member. This assumes that member's
                         // record exists, because Rows[0] throws on an empty table.
@@ -757,7 +757,7 @@ namespace AldeRix.QuavoLin
                             string _Ownername = string.Concat(Convert.ToString(_dtmem.Rows[0]["meco_FirstName"]), " ", Convert.ToString(_dtmem.Rows[0]["meco_Lastname"]));
                             for (int i = 0; i <= dt.Rows.Count - 1; i++)
                             {
-                                _ss.Add(new Cls_SMS_Email_To_SessionOwner_Entity()
+                                _sessionOwners.Add(new Cls_SMS_Email_To_SessionOwner_Entity()
                                 {
                                     MemberId = Convert.ToInt32(dt.Rows[i]["MemberId"]),
                                     MemberName = _Ownername,
@@ -775,7 +775,7 @@ namespace AldeRix.QuavoLin
                         }
                         // SMS are sent once the whole list is built, and only when at least one
                         // row was found.
-                        SendSMSToSessionOwners(_ss, tenantid, sentBy);
+                        SendSMSToSessionOwners(_sessionOwners, tenantid, sentBy);
                     }
                 }
             }
