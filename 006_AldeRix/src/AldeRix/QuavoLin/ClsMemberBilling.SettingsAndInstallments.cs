@@ -754,13 +754,13 @@ namespace AldeRix.QuavoLin
                         // record exists, because Rows[0] throws on an empty table.
                         using (DataTable _dtmem = MemberCommonDAL.MEMBERCOMMON_BY_MEMBERID(Convert.ToInt32(dt.Rows[0]["MemberId"])))
                         {
-                            string _Ownername = string.Concat(Convert.ToString(_dtmem.Rows[0]["meco_FirstName"]), " ", Convert.ToString(_dtmem.Rows[0]["meco_Lastname"]));
+                            string _Membername = string.Concat(Convert.ToString(_dtmem.Rows[0]["meco_FirstName"]), " ", Convert.ToString(_dtmem.Rows[0]["meco_Lastname"]));
                             for (int i = 0; i <= dt.Rows.Count - 1; i++)
                             {
                                 _sessionOwners.Add(new Cls_SMS_Email_To_SessionOwner_Entity()
                                 {
                                     MemberId = Convert.ToInt32(dt.Rows[i]["MemberId"]),
-                                    MemberName = _Ownername,
+                                    MemberName = _Membername,
                                     TotalAmount = Convert.ToString(dt.Rows[i]["ProductAmount"]),
                                     CompanyId = Convert.ToInt32(dt.Rows[i]["CompanyId"]),
                                     TenantId = Convert.ToInt32(dt.Rows[i]["TenantId"]),
