@@ -192,7 +192,7 @@ namespace AldeRix.QuavoLin
                     DataTable dtblTempType = new DataTable();
                     // A status of 5 picks the membership-expiry template instead of the one mapped
                     // from smstype.
-                    if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == 5)
+                    if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == (int)MemberProductStatus.EXPIRED)
                     {
                         dtblTempType = SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "proc_TemplateForLiveSMS_GetAll", new object[] { tenantid, "Membership expiry date change", memberid }).Tables[0];
                     }
@@ -225,7 +225,7 @@ namespace AldeRix.QuavoLin
                                 templatetext = templatetext.Replace("APPOINTMENTSTATUS", dtblDetails.Rows[0]["AppStatus"].ToString());
                                 templatetext = templatetext.Replace("APPTSOURCE", dtblDetails.Rows[0]["APPTSOURCE"].ToString());
                                 templatetext = templatetext.Replace("APPTWITH", dtblDetails.Rows[0]["APPTWITH"].ToString());
-                                if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == 5)
+                                if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == (int)MemberProductStatus.EXPIRED)
                                 {
                                     // "ACTIVATIONDATE" is a substring of "OLDACTIVATION_DATE"? It
                                     // is not, because of the underscore, so the order is safe as
@@ -278,7 +278,7 @@ namespace AldeRix.QuavoLin
                     StartDate =  Convert.ToDateTime(dtblDetails.Rows[0]["StartDate"]);
                     EndDate = Convert.ToDateTime(dtblDetails.Rows[0]["EndDate"]);
                     DataTable dtblTempType = new DataTable();
-                    if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == 5)
+                    if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == (int)MemberProductStatus.EXPIRED)
                     {
                         dtblTempType = SqlHelper.ExecuteDataset(DataProvider.GetConnection(), "proc_TemplateForLiveSMS_GetAll", new object[] { tenantid, "Membership expiry date change", memberid }).Tables[0];
                     }
@@ -319,7 +319,7 @@ namespace AldeRix.QuavoLin
                                 templatetext = templatetext.Replace("APPOINTMENTSTATUS", dtblDetails.Rows[0]["AppStatus"].ToString());
                                 templatetext = templatetext.Replace("APPTSOURCE", dtblDetails.Rows[0]["APPTSOURCE"].ToString());
                                 templatetext = templatetext.Replace("APPTWITH", dtblDetails.Rows[0]["APPTWITH"].ToString());
-                                if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == 5)
+                                if (Convert.ToInt16(dtblDetails.Rows[0]["mepi_status"]) == (int)MemberProductStatus.EXPIRED)
                                 {
                                     templatetext = templatetext.Replace("ACTIVATIONDATE", Convert.ToString(dtblDetails.Rows[0]["Mepi_ActivationDate"]));
                                     templatetext = templatetext.Replace("EXPIRYDATE", Convert.ToString(dtblDetails.Rows[0]["Mepi_ExpiryDate"]));
