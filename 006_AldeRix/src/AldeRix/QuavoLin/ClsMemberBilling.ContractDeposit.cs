@@ -548,9 +548,9 @@ namespace AldeRix.QuavoLin
                                 // With an existing member product record, statuses 0, 1, 3 and 6
                                 // count as holding the base membership.
                                 if (
-                                     (Convert.ToInt32(dr["mepi_Status"]) == 0 ||
-                                    Convert.ToInt32(dr["mepi_Status"]) == 1 ||
-                                    Convert.ToInt32(dr["mepi_Status"]) == 3) || Convert.ToInt32(dr["mepi_Status"]) == 6
+                                     (Convert.ToInt32(dr["mepi_Status"]) == (int)MemberProductStatus.IN_ACTIVE ||
+                                    Convert.ToInt32(dr["mepi_Status"]) == (int)MemberProductStatus.ACTIVE ||
+                                    Convert.ToInt32(dr["mepi_Status"]) == (int)MemberProductStatus.FREEZED) || Convert.ToInt32(dr["mepi_Status"]) == (int)MemberProductStatus.SUSPENDED
                                    )
                                 {
                                     lst.Remove(Convert.ToString(dr["Prod_Name"]));
