@@ -414,12 +414,12 @@ namespace PRITANIX
                                 }
                                 else
                                 {
-                                    DataTable tnfwsstng = new DataTable();
-                                    tnfwsstng = HelperBLL.get_gymParameter("MailParam", false, Convert.ToString(Tenantid));
+                                    DataTable mailParams = new DataTable();
+                                    mailParams = HelperBLL.get_gymParameter("MailParam", false, Convert.ToString(Tenantid));
                                     string _fromId = "";
                                     if (_dtAppUsers.Rows.Count > 0)
                                     {
-                                        foreach (DataRow dr in tnfwsstng.Rows)
+                                        foreach (DataRow dr in mailParams.Rows)
                                         {
                                             if (dr["PRM_Text"].ToString().ToLower() == "fromid")
                                             {
@@ -443,12 +443,12 @@ namespace PRITANIX
                             }
                             else
                             {
-                                DataTable tnfwsstng = new DataTable();
-                                tnfwsstng = HelperBLL.get_gymParameter("MailParam", false, Convert.ToString(Tenantid));
+                                DataTable mailParams = new DataTable();
+                                mailParams = HelperBLL.get_gymParameter("MailParam", false, Convert.ToString(Tenantid));
                                 string _fromId = "";
                                 if (_dtAppUsers.Rows.Count > 0)
                                 {
-                                    foreach (DataRow dr in tnfwsstng.Rows)
+                                    foreach (DataRow dr in mailParams.Rows)
                                     {
                                         if (dr["PRM_Text"].ToString().ToLower() == "fromid")
                                         {
