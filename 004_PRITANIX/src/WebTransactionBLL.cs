@@ -459,9 +459,9 @@ namespace PRITANIX
 
 
                         System.Data.DataTable emailsettings_table = new System.Data.DataTable();
-                        MySqlParameter[] cribimgparam = new MySqlParameter[1];
-                        cribimgparam[0] = new MySqlParameter("@tenantid", tenantID);
-                        emailsettings_table = PRITANIX.SMSTemplateBLL.emailSettings_getbyTenantId(cribimgparam);
+                        MySqlParameter[] emailSettingsParams = new MySqlParameter[1];
+                        emailSettingsParams[0] = new MySqlParameter("@tenantid", tenantID);
+                        emailsettings_table = PRITANIX.SMSTemplateBLL.emailSettings_getbyTenantId(emailSettingsParams);
                         if (emailsettings_table.Rows.Count > 0)
                         {
                             if ((Convert.ToString(emailsettings_table.Rows[0]["bese_activeProvider"])).ToLower() == "alderix")
