@@ -49,11 +49,11 @@ namespace PRITANIX
                     ExternalReceiptno = Guid.NewGuid().ToString();
                 }
 
-                // Epy[0] is the deposit line at the single-instalment amount. Every line collected
+                // depositLines[0] is the deposit line at the single-instalment amount. Every line collected
                 // here is multiplied by the instalment count later.
-                List<ClsAdditionalPaymentData> Epy;
-                Epy = new List<ClsAdditionalPaymentData>();
-                Epy.Add(new ClsAdditionalPaymentData()
+                List<ClsAdditionalPaymentData> depositLines;
+                depositLines = new List<ClsAdditionalPaymentData>();
+                depositLines.Add(new ClsAdditionalPaymentData()
                 {
                     adpy_Comments = null,
                     adpy_comuteAmount = Convert.ToString(RecurringAmount),
@@ -75,7 +75,7 @@ namespace PRITANIX
                 /* Fix of DEV-254  start*/
                 List<ClsAdditionalPaymentData> lstApdys = _AllAdditionalPayment.Where(o => o.IsRecurring == true).ToList();
                 // The working set is the recurring additional payments plus the deposit line.
-                lstApdys.Add(Epy[0]);
+                lstApdys.Add(depositLines[0]);
                 EntAdditionalPayments = lstApdys.ToArray();
                 // Recurring charges whose compute type is neither "fixed amt" nor "variable amt"
                 // have their amount recalculated through caluclateTax with a zero base. The result
@@ -103,7 +103,7 @@ namespace PRITANIX
 
                 if (_AllAdditionalPayment != null)
                 {
-                    // Deposit-flagged payments are added to Epy, so they are also multiplied by
+                    // Deposit-flagged payments are added to depositLines, so they are also multiplied by
                     // the instalment count.
                     if (_AllAdditionalPayment.Count() > 0)
                     {
@@ -111,24 +111,24 @@ namespace PRITANIX
                         {
                             if (_AllAdditionalPayment[i].isDepositePayment)
                             {
-                                Epy.Add(_AllAdditionalPayment[i]);
+                                depositLines.Add(_AllAdditionalPayment[i]);
                             }
                         }
                     }
                 }
 
-                // The deposit line is dropped here because Epy[0] already holds it. Without this
+                // The deposit line is dropped here because depositLines[0] already holds it. Without this
                 // step it would be billed twice.
                 EntAdditionalPayments = EntAdditionalPayments.Where(o => o.adpy_Name != "Contract Deposit Amount").ToArray();
 
                 // The recurring lines, including any recalculated above, follow the deposit lines.
                 foreach (ClsAdditionalPaymentData items in EntAdditionalPayments)
                 {
-                    Epy.Add(items);
+                    depositLines.Add(items);
                 }
 
                 // recalculate amount based on minimum installment deposit.!
-                EntAdditionalPayments = Epy.Select(_adpy => new ClsAdditionalPaymentData()
+                EntAdditionalPayments = depositLines.Select(_adpy => new ClsAdditionalPaymentData()
                 {
                     adpy_Comments = _adpy.adpy_Comments,
                     adpy_comuteAmount = Convert.ToString(Convert.ToDecimal(_adpy.adpy_comuteAmount) * InstallmentNo),
