@@ -300,37 +300,37 @@ namespace PRITANIX
                     {
                         int year = Convert.ToInt32(item[1]);
                         int month = Convert.ToInt32(item[0]);
-                        // dim is the active days in this month. The first month counts from
+                        // activeDays is the active days in this month. The first month counts from
                         // actDate and the last month up to expDate. For example, 10 Mar to 15 May
                         // gives Mar 22, Apr 30 and May 15. When start and end fall in the same
                         // month, the span is inclusive.
-                        int diN = DateTime.DaysInMonth(year, Convert.ToInt32(item[0]));
-                        int dim = diN;
+                        int daysInMonth = DateTime.DaysInMonth(year, Convert.ToInt32(item[0]));
+                        int activeDays = daysInMonth;
                         if (year == actDate.Date.Year && month == actDate.Month)
                         {
                             if (actDate.Month == expDate.Month && actDate.Year == expDate.Year)
                             {
-                                dim = (expDate.Date - actDate.Date).Days + 1;
+                                activeDays = (expDate.Date - actDate.Date).Days + 1;
                             }
                             else
                             {
-                                dim = diN - actDate.Day + 1;
+                                activeDays = daysInMonth - actDate.Day + 1;
                             }
 
                         }
                         else if (year == expDate.Date.Year && month == expDate.Month)
                         {
-                            dim = expDate.Day;
+                            activeDays = expDate.Day;
                         }
 
                         if (IsSession == true)
                         {
-                            dim = 0; // session based products have no active days
+                            activeDays = 0; // session based products have no active days
                         }
 
                         // The column order must match
                         // RevenueCommon.GetRevenueRecognitionStructure.
-                        NewRevenu.Rows.Add(MepId, month, year, diN, ValidDays/* existing revenue Valid days*/, dim, dim, actDate.ToString("yyyy-MM-dd"), expDate.ToString("yyyy-MM-dd"), productid, productType, perdayvalueNewPrd, perDiscountdayvalueNewPrd, perdayvalueNewPrd, perDiscountdayvalueNewPrd, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), _UserId, 0, tenantid, premberid, billNo, IsSession == true ? 1 : 0, IsSession == true ? NoofSession : 0);
+                        NewRevenu.Rows.Add(MepId, month, year, daysInMonth, ValidDays/* existing revenue Valid days*/, activeDays, activeDays, actDate.ToString("yyyy-MM-dd"), expDate.ToString("yyyy-MM-dd"), productid, productType, perdayvalueNewPrd, perDiscountdayvalueNewPrd, perdayvalueNewPrd, perDiscountdayvalueNewPrd, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), _UserId, 0, tenantid, premberid, billNo, IsSession == true ? 1 : 0, IsSession == true ? NoofSession : 0);
                     }
                     NewRevenu.AcceptChanges();
 
