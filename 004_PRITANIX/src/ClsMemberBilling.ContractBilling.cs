@@ -138,7 +138,7 @@ namespace PRITANIX
                             decimal OriginalBillingAmt = Convert.ToDecimal(this.BillingAmt);
                             int EffectiveDate = 0;
                             int Validdays = 0;
-                            int varoseses = 0;
+                            int sessionCount = 0;
                             int vproduvalidays = 0;
                             string varexpires = string.Empty;
                             for (int j = 0; j < EntMemberships.Length; j++)
@@ -182,7 +182,7 @@ namespace PRITANIX
                                         // EffectiveDate.
                                         remainingBaseAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost);
                                         Validdays = Convert.ToInt32(EntMemberships[j].Validdays);
-                                        varoseses = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
+                                        sessionCount = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
                                         vproduvalidays = Convert.ToInt32(EntMemberships[j].Mepi_ProdUsableDays);
                                         varexpires = EntMemberships[j].Mepi_ExpiryDate;
 
@@ -198,7 +198,7 @@ namespace PRITANIX
                                         // For example, 22 * 30 / 30 gives 22 usable days, and 12
                                         // sessions give 22 * 12 / 30 = 8.
                                         EntMemberships[j].Mepi_ProdUsableDays = Convert.ToString((EffectiveDate * vproduvalidays) / Validdays);
-                                        EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * varoseses) / Validdays);
+                                        EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * sessionCount) / Validdays);
                                         // The product discount is applied to the prorated base.
                                         // For example, 2200 with 10 percent off gives 1980.
                                         remainingActualAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) - Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) * Convert.ToDecimal(EntMemberships[j].proDiscount) / 100;
@@ -247,7 +247,7 @@ namespace PRITANIX
                                             {
                                             remainingBaseAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost);
                                             Validdays = Convert.ToInt32(EntMemberships[j].Validdays);
-                                            varoseses = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
+                                            sessionCount = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
                                             vproduvalidays = Convert.ToInt32(EntMemberships[j].Mepi_ProdUsableDays);
                                             varexpires = EntMemberships[j].Mepi_ExpiryDate;
                                             
@@ -258,7 +258,7 @@ namespace PRITANIX
                                             EntMemberships[j].Expdate = Convert.ToString(EntContractData.ContractStartDate.AddDays(EffectiveDate));
                                             EntMemberships[j].Mepi_BaseCost = Convert.ToString(remainingBaseAmount * EffectiveDate / Validdays);
                                             EntMemberships[j].Mepi_ProdUsableDays = Convert.ToString((EffectiveDate * vproduvalidays) / Validdays);
-                                            EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * varoseses) / Validdays);
+                                            EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * sessionCount) / Validdays);
                                             remainingActualAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) - Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) * Convert.ToDecimal(EntMemberships[j].proDiscount) / 100;
                                             EntMemberships[j].Mepi_ActualAmount = remainingActualAmount.ToString();
                                             EntMemberships[j].Mepi_DiscountPercent = EntMemberships[j].proDiscount;
@@ -291,7 +291,7 @@ namespace PRITANIX
                                             {
                                                 remainingBaseAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost);
                                                 Validdays = Convert.ToInt32(EntMemberships[j].Validdays);
-                                                varoseses = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
+                                                sessionCount = Convert.ToInt32(EntMemberships[j].Mepi_NoOfSession);
                                                 vproduvalidays = Convert.ToInt32(EntMemberships[j].Mepi_ProdUsableDays);
                                                 varexpires = EntMemberships[j].Mepi_ExpiryDate;
                                                 OneDayAmt = Convert.ToDecimal(EntMemberships[j].Mepi_ActualAmount) / Convert.ToInt32(EntMemberships[j].Validdays);
@@ -305,7 +305,7 @@ namespace PRITANIX
                                                 // full precision.
                                                 EntMemberships[j].Mepi_BaseCost = Convert.ToString(Math.Round(remainingBaseAmount * EffectiveDate / Validdays, posdecimal));
                                                 EntMemberships[j].Mepi_ProdUsableDays = Convert.ToString((EffectiveDate * vproduvalidays) / Validdays);
-                                                EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * varoseses) / Validdays);
+                                                EntMemberships[j].Mepi_NoOfSession = Convert.ToString((EffectiveDate * sessionCount) / Validdays);
                                                 remainingActualAmount = Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) - Convert.ToDecimal(EntMemberships[j].Mepi_BaseCost) * Convert.ToDecimal(EntMemberships[j].proDiscount) / 100;
                                                 EntMemberships[j].Mepi_ActualAmount = remainingActualAmount.ToString();
                                                 EntMemberships[j].Mepi_DiscountPercent = EntMemberships[j].proDiscount;
