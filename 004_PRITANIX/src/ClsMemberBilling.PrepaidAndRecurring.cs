@@ -620,7 +620,7 @@ namespace PRITANIX
             long lngSave_receiptid = 0;
             long lngSave_paymentid = 0;
              int singlebilledid = 0;
-            string tokebill = "";
+            string tokenNo = "";
             
             try
             {
@@ -635,7 +635,7 @@ namespace PRITANIX
                     }
 
                     singlebilledid = Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[j]["Billid"]);
-                    tokebill = "";
+                    tokenNo = "";
                     // These members hold shared state that the Save*_Recurring methods read, so
                     // they must be set before those calls.
                     Tenantid=Convert.ToInt32(dtrecurringBalancePaymentReceipt.Rows[j]["Tenantid"]);
@@ -651,7 +651,7 @@ namespace PRITANIX
                     // Numbering is generated again, so the payment gets its own number rather than
                     // reusing the receipt's.
                     GenerateNumbering("receipt", Purchasedate);
-                    lngSave_paymentid = SavePayment_Recurring(singlebilledid,tokebill);
+                    lngSave_paymentid = SavePayment_Recurring(singlebilledid,tokenNo);
                     SaveReceiptAdditionalPaymentRecurring(singlebilledid, lngSave_receiptid, lngSave_paymentid, Purchasedate);
 
 
