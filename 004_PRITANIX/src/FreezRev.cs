@@ -376,14 +376,14 @@ namespace PRITANIX
             // Sessions must be set before this is called when IsSessionBased is true.
             if (Sessions.Rows.Count > 0)
             {
-                for (int framez = 0; framez < Sessions.Rows.Count; framez++)
+                for (int i = 0; i < Sessions.Rows.Count; i++)
                 {
-                    int frezMonth= Convert.ToInt32(Sessions.Rows[framez]["Month"]);
-                    int frezYear = Convert.ToInt32(Sessions.Rows[framez]["Year"]);
-                    int memberpr = Convert.ToInt32(Sessions.Rows[framez]["memberproductinfoid"]);
-                    if (frezMonth == month && year == frezYear && memberprodinfoid== memberpr)
+                    int sessionMonth= Convert.ToInt32(Sessions.Rows[i]["Month"]);
+                    int sessionYear = Convert.ToInt32(Sessions.Rows[i]["Year"]);
+                    int memberpr = Convert.ToInt32(Sessions.Rows[i]["memberproductinfoid"]);
+                    if (sessionMonth == month && year == sessionYear && memberprodinfoid== memberpr)
                     {
-                        totalSessionUsed = totalSessionUsed + Convert.ToInt32(Sessions.Rows[framez]["TotalUsed"]);
+                        totalSessionUsed = totalSessionUsed + Convert.ToInt32(Sessions.Rows[i]["TotalUsed"]);
                     }
                 }
             }
