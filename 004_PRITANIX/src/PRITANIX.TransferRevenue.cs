@@ -16,7 +16,7 @@ namespace PRITANIX
     /// </summary>
     public class TransferRevenue
     {
-        MySql.Data.MySqlClient.MySqlTransaction _tan;
+        MySql.Data.MySqlClient.MySqlTransaction _tran;
         private int _UserId { get; set; }
 
         private DataTable dtOlRevenue;
@@ -323,7 +323,7 @@ namespace PRITANIX
                     };
                     // Each target membership's schedule is sent as one JSON batch inside the
                     // caller's transaction.
-                    int result = RevenueDAL.InsertRevenue(p, _tan);
+                    int result = RevenueDAL.InsertRevenue(p, _tran);
                 }
 
                 // This runs once after all the target inserts. It records the amounts moved off
@@ -340,7 +340,7 @@ namespace PRITANIX
                     new MySql.Data.MySqlClient.MySqlParameter("p_TransferToBillno",TransferToBillid),
                     new MySql.Data.MySqlClient.MySqlParameter("p_activationdate",ActivationDate.ToString("yyyy-MM-dd"))
                 };
-                int resultrevupdated = RevenueDAL.UpdateDeleteTransferRevenue(prams, _tan);
+                int resultrevupdated = RevenueDAL.UpdateDeleteTransferRevenue(prams, _tran);
             }
         }
 
@@ -407,7 +407,7 @@ namespace PRITANIX
                 // InsertRevenue writes nothing.
                 if (ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
                 {
-                    _tan = tran;
+                    _tran = tran;
                     _UserId = userId;
                     this.TransferDate = transferDate.Date;
                     this.TransferFrom = transferFrom;
@@ -454,7 +454,7 @@ namespace PRITANIX
             {
                 if (ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
                 {
-                    _tan = tran;
+                    _tran = tran;
                     _UserId = userId;
                     this.TransferDate = transferDate.Date;
                     this.TransferFrom = transferFrom;
@@ -493,7 +493,7 @@ namespace PRITANIX
                 MySql.Data.MySqlClient.MySqlParameter[] mepiParams = new MySql.Data.MySqlClient.MySqlParameter[]{
                 new MySql.Data.MySqlClient.MySqlParameter("p_mepi_revisedamountJson",jsonmepi)
                 };
-                int resultmepi = RevenueDAL.UpdateMemberProductInfo(mepiParams, _tan);
+                int resultmepi = RevenueDAL.UpdateMemberProductInfo(mepiParams, _tran);
             }
         }
 

@@ -16,7 +16,7 @@ namespace PRITANIX
         #region Constants and Member Variables
         public const string Proc_GetRevDetails = "Proc_GetRevDetails";
 
-        private MySqlTransaction _tan;
+        private MySqlTransaction _tran;
         private DataTable dtOlRevenue;
         private DataTable dtFreeze;
 
@@ -473,7 +473,7 @@ namespace PRITANIX
                     string json = JsonConvert.SerializeObject(data);
                     MySqlParameter[] param = new MySqlParameter[1];
                     param[0] = new MySqlParameter("p_RevRecog", json);
-                    var id = Convert.ToInt32(SqlHelper.ExecuteScalar(_tan, "Proc_Insert_RevenueRecognition", json));
+                    var id = Convert.ToInt32(SqlHelper.ExecuteScalar(_tran, "Proc_Insert_RevenueRecognition", json));
                 }
             }
         }
@@ -586,7 +586,7 @@ namespace PRITANIX
         {
             UpgradeDate = upgradeDate;
             MemberProductInfoId = oldmepiId;
-            _tan = tran;
+            _tran = tran;
             _UserId = userId;
             IsStandardUpgrade = isStandardUpgrade;
             MySqlParameter[] paramsList = new MySqlParameter[2];

@@ -13,7 +13,7 @@ namespace PRITANIX
         /// Transaction passed in by the caller; every read and write in this class runs inside it,
         /// so a failure rolls back with the rest of the upgrade.
         /// </summary>
-        MySqlTransaction _tan;
+        MySqlTransaction _tran;
         private bool IsStandardUpgrade { get; set; }
         private int _UserId { get; set; }
         private int MemberProductInfoId { get; set; }
@@ -339,7 +339,7 @@ namespace PRITANIX
                     MySqlParameter[] par ={
                 new MySqlParameter("p_RevRecog",json)
                 };
-                    int insRes = RevenueDAL.InsertRevenue(par, _tan);
+                    int insRes = RevenueDAL.InsertRevenue(par, _tran);
                     if (IsStandardUpgrade)
                     {
                         RevenueCommon.GetMemberProductinfoRevisedAmountStructrue();
@@ -358,7 +358,7 @@ namespace PRITANIX
                         new MySqlParameter("p_UpgradeType",IsStandardUpgrade?"Standard":"Adjust"),
                         new MySqlParameter("p_UpgradeBillNo",UpgradeToBillid)
                 };
-                int updateRevenueRes = RevenueDAL.UpdateDeleteUpgradeRevenue(pars, _tan);
+                int updateRevenueRes = RevenueDAL.UpdateDeleteUpgradeRevenue(pars, _tran);
             }
         }
         #endregion
@@ -461,7 +461,7 @@ namespace PRITANIX
                 {
                     UpgradeDate = upgradeDate.Date;
                     MemberProductInfoId = oldmepiId;
-                    _tan = tran;
+                    _tran = tran;
                     _UserId = userId;
                     IsStandardUpgrade = isStandardUpgrade;
                     dtOlRevenue = frmDs.Tables[0];
