@@ -87,8 +87,8 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = new MySqlParameter[2];
-                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenantid) ? (object)DBNull.Value : (object)Convert.ToInt32(tenantid));
-                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(memberid) ? (object)DBNull.Value : (object)Convert.ToInt32(memberid));
+                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenantid) ? (object)DBNull.Value : Convert.ToInt32(tenantid));
+                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(memberid) ? (object)DBNull.Value : Convert.ToInt32(memberid));
 
                 result = AccessControlDAL.checkoutward_keyfob(trans,param);
 
@@ -126,8 +126,8 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = new MySqlParameter[2];
-                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenantid) ? (object)DBNull.Value : (object)Convert.ToInt32(tenantid));
-                param[1] = new MySqlParameter("@keyfob", string.IsNullOrEmpty(keyfob) ? (object)DBNull.Value : (object)Convert.ToInt32(keyfob));
+                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenantid) ? (object)DBNull.Value : Convert.ToInt32(tenantid));
+                param[1] = new MySqlParameter("@keyfob", string.IsNullOrEmpty(keyfob) ? (object)DBNull.Value : Convert.ToInt32(keyfob));
 
                 result = AccessControlDAL.GetfobDetails(trans, param);
 
@@ -234,9 +234,9 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = new MySqlParameter[3];
-                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenant) ? (object)DBNull.Value : (object)Convert.ToInt32(tenant));
-                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(memberid) ? (object)DBNull.Value : (object)Convert.ToInt32(memberid));
-                param[2] = new MySqlParameter("@keyfobno", string.IsNullOrEmpty(keyfobno) ? (object)DBNull.Value : (object)Convert.ToInt32(keyfobno));
+                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(tenant) ? (object)DBNull.Value : Convert.ToInt32(tenant));
+                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(memberid) ? (object)DBNull.Value : Convert.ToInt32(memberid));
+                param[2] = new MySqlParameter("@keyfobno", string.IsNullOrEmpty(keyfobno) ? (object)DBNull.Value : Convert.ToInt32(keyfobno));
 
 
 
@@ -283,8 +283,8 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = new MySqlParameter[2];
-                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(userId) ? (object)DBNull.Value : (object)Convert.ToInt32(userId));
-                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(id) ? (object)DBNull.Value : (object)Convert.ToInt32(id));
+                param[0] = new MySqlParameter("@tenantid", string.IsNullOrEmpty(userId) ? (object)DBNull.Value : Convert.ToInt32(userId));
+                param[1] = new MySqlParameter("@memberid", string.IsNullOrEmpty(id) ? (object)DBNull.Value : Convert.ToInt32(id));
 
 
 
