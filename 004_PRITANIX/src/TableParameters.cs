@@ -574,7 +574,7 @@ namespace PRITANIX
                 ,new MySql.Data.MySqlClient.MySqlParameter("@date",(!String.IsNullOrEmpty(_strbpNewNumberdate) ? Common.ToDateTime(_strbpNewNumberdate) : (object)System.DBNull.Value))
                 , new MySql.Data.MySqlClient.MySqlParameter("@tenantid",_strbpNewNumbertenant)
                 , new MySql.Data.MySqlClient.MySqlParameter("@Type",_strbpNewNumberTypeinfo)
-                , new MySql.Data.MySqlClient.MySqlParameter("@clubid",(!String.IsNullOrEmpty(_strbpNewNumberClubid) ? (object)_strbpNewNumberClubid : (object)System.DBNull.Value))
+                , new MySql.Data.MySqlClient.MySqlParameter("@clubid",(!String.IsNullOrEmpty(_strbpNewNumberClubid) ? (object)_strbpNewNumberClubid : System.DBNull.Value))
 
 
             };
