@@ -189,7 +189,7 @@ namespace PRITANIX
             new MySqlParameter("updg_CreatedDate", updg_CreatedDate),
             new MySqlParameter("updg_CreatedBy", updg_CreatedBy),
             new MySqlParameter("updg_memberId", updg_memberId),
-            new MySqlParameter("par_updg_upgradetype",((bool)IsStandard==true)?Upgrade_Type.STANDARD:Upgrade_Type.ADJUSTMENT),
+            new MySqlParameter("par_updg_upgradetype",(IsStandard==true)?Upgrade_Type.STANDARD:Upgrade_Type.ADJUSTMENT),
             new MySqlParameter("par_Updg_Billed_At_Center", billedat),
         };
 
@@ -211,7 +211,7 @@ namespace PRITANIX
             new MySqlParameter("updg_CreatedDate", updg_CreatedDate),
             new MySqlParameter("updg_CreatedBy", updg_CreatedBy),
             new MySqlParameter("updg_memberId", updg_memberId),
-            new MySqlParameter("par_updg_upgradetype",((bool)IsStandard==true)?Upgrade_Type.STANDARD:Upgrade_Type.ADJUSTMENT),
+            new MySqlParameter("par_updg_upgradetype",(IsStandard==true)?Upgrade_Type.STANDARD:Upgrade_Type.ADJUSTMENT),
             new MySqlParameter("par_Updg_Billed_At_Center", billatid)
         };
 
