@@ -30,8 +30,7 @@ namespace PRITANIX
                  
                 };
             
-            int result = SalesCommissionPlanDAL.SalesCommissionPlanInsert(tran,par);
-            return result;
+            return SalesCommissionPlanDAL.SalesCommissionPlanInsert(tran,par);
         }
 
         /// <summary>
@@ -47,8 +46,7 @@ namespace PRITANIX
                     new MySqlParameter("TargetUnits",json)
                 };
 
-            int result = SalesCommissionPlanDAL.ProductWiseTargetUnitInsert(tran, par);
-            return result;
+            return SalesCommissionPlanDAL.ProductWiseTargetUnitInsert(tran, par);
         }
 
         /// <summary>
@@ -64,8 +62,7 @@ namespace PRITANIX
                     new MySqlParameter("SalesRepWithTargetUnits",json)
                 };
 
-            int result = SalesCommissionPlanDAL.SalesRepWithTargetUnitsInsert(tran, par);
-            return result;
+            return SalesCommissionPlanDAL.SalesRepWithTargetUnitsInsert(tran, par);
         }
         public static DataTable  ProductTypeSalesCommissionGetAll(string TenantID)
         {
@@ -73,8 +70,7 @@ namespace PRITANIX
                 new MySqlParameter("TenantID",TenantID)
                 };
 
-            DataTable result = SalesCommissionPlanDAL.ProductTypeSalesCommissionGetAll(par);
-            return result;
+            return SalesCommissionPlanDAL.ProductTypeSalesCommissionGetAll(par);
         }
         public static DataTable ProductSalesCommissionGetAll(string TenantID, string ProductTypeID)
         {
@@ -83,8 +79,7 @@ namespace PRITANIX
                 new MySqlParameter("ProductTypeID",ProductTypeID)
                 };
 
-            DataTable result = SalesCommissionPlanDAL.ProductSalesCommissionGetAll(par);
-            return result;
+            return SalesCommissionPlanDAL.ProductSalesCommissionGetAll(par);
         }
         /// <summary>
         /// Filters plans by tenant, month and status, all passed as strings.
@@ -97,8 +92,7 @@ namespace PRITANIX
                 new MySqlParameter("Status",Status)
                 };
 
-            DataTable result = SalesCommissionPlanDAL.getplancommisondetails(par);
-            return result;
+            return SalesCommissionPlanDAL.getplancommisondetails(par);
         }
         /// <summary>
         /// The parameter is named for a commission product id but receives the plan id.
@@ -109,8 +103,7 @@ namespace PRITANIX
                 new MySqlParameter("copro_commissionproductid",saco_planid)
                 };
 
-            DataSet result = SalesCommissionPlanDAL.commissionPlandetailsbyidGetAll(par);
-            return result;
+            return SalesCommissionPlanDAL.commissionPlandetailsbyidGetAll(par);
         }
 
 
@@ -120,8 +113,7 @@ namespace PRITANIX
                 new MySqlParameter("copro_commissionproductid",saco_planid)
                 };
 
-            DataSet result = SalesCommissionPlanDAL.commissionplandetails_planwise(par);
-            return result;
+            return SalesCommissionPlanDAL.commissionplandetails_planwise(par);
         }
         public static DataTable SalesRepGetAll(string TenantID )
         {
@@ -129,8 +121,7 @@ namespace PRITANIX
                 new MySqlParameter("p_tenantid",TenantID)
                 };
 
-            DataTable result = SalesCommissionPlanDAL.USer_canbeclientrep_All(par);
-            return result;
+            return SalesCommissionPlanDAL.USer_canbeclientrep_All(par);
         }
         /// <summary>
         /// The action value is passed through to the report procedure, which chooses what it
@@ -146,8 +137,7 @@ namespace PRITANIX
                 new MySqlParameter("center",center)
                 };
 
-            DataSet result = SalesCommissionPlanDAL.GetSalescommissionReport(par);
-            return result;
+            return SalesCommissionPlanDAL.GetSalescommissionReport(par);
         }
 
         public static DataSet GetSalesRepByPlan(string planid)
@@ -156,8 +146,7 @@ namespace PRITANIX
                 new MySqlParameter("planid",planid)
                 };
 
-            DataSet result = SalesCommissionPlanDAL.GetSalesRepByPlan(par);
-            return result;
+            return SalesCommissionPlanDAL.GetSalesRepByPlan(par);
         }
 
         /// <summary>
@@ -179,8 +168,7 @@ namespace PRITANIX
                 new MySqlParameter("createdby",createdby)
                 };
 
-            int result = SalesCommissionPlanDAL.ProcessCommission(tran,par);
-            return result;
+            return SalesCommissionPlanDAL.ProcessCommission(tran,par);
         }
         /// <summary>
         /// Records the approver for one rep's plan month inside the caller's transaction.
@@ -194,8 +182,7 @@ namespace PRITANIX
                 new MySqlParameter("approveby",approvedby)
                 };
 
-            int result = SalesCommissionPlanDAL.ApproveCommission(tran, par);
-            return result;
+            return SalesCommissionPlanDAL.ApproveCommission(tran, par);
         }
     }
 }
