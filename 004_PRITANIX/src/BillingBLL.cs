@@ -237,8 +237,7 @@ namespace PRITANIX
         /// </summary>
         public static int getDefaultValue(string billingId, string Memberid)
         {
-            int iResult = 300;
-            return iResult;
+            return 300;
         }
 
 
