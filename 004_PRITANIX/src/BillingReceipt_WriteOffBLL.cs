@@ -124,8 +124,7 @@ namespace PRITANIX
             try
             {
                 MySqlParameter[] param = HelperBLL.GetParameter(dt);
-                int status = BillingReceipt_WriteOffDAL.Update_billingReceipt_WriteOff(param);
-                return status;
+                return BillingReceipt_WriteOffDAL.Update_billingReceipt_WriteOff(param);
 
             }
             catch (Exception ex)
