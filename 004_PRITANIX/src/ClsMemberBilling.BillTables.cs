@@ -394,8 +394,7 @@ namespace PRITANIX
             memStream.Close();
             cryptStream.Close();
 
-            string returnval = Convert.ToBase64String(encryptedData);
-            return returnval;
+            return Convert.ToBase64String(encryptedData);
         }
         public static string DecryptWithKey(string InputText)
         {
