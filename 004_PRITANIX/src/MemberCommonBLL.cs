@@ -112,8 +112,7 @@ namespace PRITANIX
         }
         public static DataTable get_currentactiveStatus(int memberid, int tenantid)
         {
-            DataTable membercommondata = MemberCommonDAL.get_Membercommon_Data(memberid, tenantid);
-            return membercommondata;
+            return MemberCommonDAL.get_Membercommon_Data(memberid, tenantid);
         }
         public static DataTable GetMemberlanguage_get(MySqlParameter[] param) 
         {
