@@ -145,8 +145,7 @@ namespace PRITANIX.PaymentGateWayBll
             string type = Card.Attributes["type"];
             string name = Card.Attributes["name"];
             string id = _Suscription.Attributes["id"];
-           int Tokenid = InsertMembertoken(tran,Convert.ToInt32(last4),name,bank,id,type);
-            return Tokenid;
+            return InsertMembertoken(tran,Convert.ToInt32(last4),name,bank,id,type);
         }
         private AldeRix.CylaRio.BillingModel Fill_BillingPayment(Razorpay.Api.Payment _Payment,dynamic Card)
         {
