@@ -574,8 +574,7 @@ namespace PRITANIX
                         };
 
             var result = SqlHelper.ExecuteScalar(tran, "proc_insert_TblWorkflowRequests_tblworkflowrequestlink", parameters);
-            int returnId = Convert.ToInt32(result ?? 0);
-            return returnId;
+            return Convert.ToInt32(result ?? 0);
         }
 
         /// <summary>
