@@ -421,7 +421,7 @@ namespace PRITANIX
                                 }
                                 else
                                 {
-                                    if ((Convert.ToInt32(drItem["mepi_Status"]) == 0 || Convert.ToInt32(drItem["mepi_Status"]) == 1 || Convert.ToInt32(drItem["mepi_Status"]) == 3) || Convert.ToInt32(drItem["mepi_Status"]) == 6)
+                                    if ((Convert.ToInt32(drItem["mepi_Status"]) == ClsMemberProductStatus.IN_ACTIVE || Convert.ToInt32(drItem["mepi_Status"]) == ClsMemberProductStatus.ACTIVE || Convert.ToInt32(drItem["mepi_Status"]) == ClsMemberProductStatus.FREEZED) || Convert.ToInt32(drItem["mepi_Status"]) == ClsMemberProductStatus.SUSPENDED)
                                     {
                                         listProductNames.Remove(Convert.ToString(drItem["Prod_Name"]));
                                         break;
