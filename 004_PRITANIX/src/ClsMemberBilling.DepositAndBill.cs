@@ -72,7 +72,6 @@ namespace PRITANIX
                 });
 
 
-                /* Fix of DEV-254  start*/
                 List<ClsAdditionalPaymentData> lstApdys = _AllAdditionalPayment.Where(o => o.IsRecurring == true).ToList();
                 // The working set is the recurring additional payments plus the deposit line.
                 lstApdys.Add(depositLines[0]);
@@ -99,7 +98,6 @@ namespace PRITANIX
                         }
                     }
                 }
-                /* Fix of DEV-254  end*/
 
                 if (_AllAdditionalPayment != null)
                 {
@@ -145,9 +143,7 @@ namespace PRITANIX
                     IsRecurring = _adpy.IsRecurring,
                     ContractId = _adpy.ContractId
                 }).ToArray();
-                /* Fix of DEV-254  start*/
                 decimal tobebilledAmount=EntAdditionalPayments.Select(o => Convert.ToDecimal(o.adpy_comuteAmount)).Sum();
-                /* Fix of DEV-254  End*/
                 Additionalpaymentamt = AdditionalPaymentAmount;
                 // When usetransaction is false, the transaction in tran is used as it is and is
                 // not committed or rolled back here.
