@@ -12,11 +12,11 @@ namespace PRITANIX
         public int CreateContract_Org()
         {
             int returnValue = 0;
-            int dayOfWeek;
+            int startDayOfMonth;
 
             // Holds the day of the month of the contract start date, not a weekday. It is compared
             // with PercentageOf_Days_ForInstallment below to choose the first-instalment rule.
-            dayOfWeek = System.Convert.ToInt32(Convert.ToDateTime(EntContractData.ContractStartDate).Day);
+            startDayOfMonth = System.Convert.ToInt32(Convert.ToDateTime(EntContractData.ContractStartDate).Day);
             Additionalpaymentamt = (Math.Round(System.Convert.ToDecimal(Additionalpaymentamt), posdecimal)).ToString();
             // The original amount of each payment mode is added under the keys "0", "1" and so on.
             // Dictionary.Add throws if GetBillCount already returned one of those keys. That
@@ -192,7 +192,7 @@ namespace PRITANIX
                             // When the start falls on or before this day of the month, the whole
                             // BillingAmt becomes the recurring instalment. The prorated first
                             // period is billed now, and the deposit is based on that instalment.
-                            if (dayOfWeek <= System.Convert.ToInt32(this.PercentageOf_Days_ForInstallment))
+                            if (startDayOfMonth <= System.Convert.ToInt32(this.PercentageOf_Days_ForInstallment))
                             {
                                 // The cycle amount is kept as the instalment before BillingAmt is
                                 // reset. BillingAmt is then rebuilt from the prorated membership
