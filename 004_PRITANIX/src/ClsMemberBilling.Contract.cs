@@ -13,11 +13,11 @@ namespace PRITANIX
         public int CreateContract()
         {
             int r = 0;
-            int DaysDifference;
+            int startDayOfMonth;
             DateTime ContractStartDate = Convert.ToDateTime(EntContractData.ContractStartDate);
             // This holds the day of the month of the start date, not a gap between two dates. Line
             // 77 compares it to the installment day threshold.
-            DaysDifference = ContractStartDate.Day;
+            startDayOfMonth = ContractStartDate.Day;
             // This runs before the try, so a conversion failure here throws without reaching the
             // contract delete in the catch.
             Additionalpaymentamt = Math.Round(Convert.ToDecimal(Additionalpaymentamt), posdecimal).ToString();
@@ -88,7 +88,7 @@ namespace PRITANIX
                             SetSplitBillingPayment(adjustDecimalsTotal + AfterCycleINitialAmt + TotalAmountPaid); //Additional + split
                             // A start day at or under the threshold produces one bill that carries
                             // both the recurring and one-time amounts.
-                            if (DaysDifference <= Convert.ToInt32(PercentageOf_Days_ForInstallment))
+                            if (startDayOfMonth <= Convert.ToInt32(PercentageOf_Days_ForInstallment))
                             {
                                 r = CreateMembershipBill_Contract((RecurringAmount + oneTimeAmt)); // add recurring amount for one time installment
                                 if (r > 0)
