@@ -248,7 +248,7 @@ namespace PRITANIX
                     int productid = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_ProductID"]);
                     int productType = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["Mepi_ProdType"]);
                     int tenantid = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["TenantId"]);
-                    int premberid = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["MemberId"]);
+                    int memberId = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["MemberId"]);
                     int billNo = Convert.ToInt32(dtMemberProdinfo.Rows[memInfo]["BillNo"]);
                     UpgradeToBillid = billNo;
                     decimal perdayvalueNewPrd = 0;
@@ -330,7 +330,7 @@ namespace PRITANIX
 
                         // The column order must match
                         // RevenueCommon.GetRevenueRecognitionStructure.
-                        NewRevenu.Rows.Add(MepId, month, year, daysInMonth, ValidDays/* existing revenue Valid days*/, activeDays, activeDays, actDate.ToString("yyyy-MM-dd"), expDate.ToString("yyyy-MM-dd"), productid, productType, perdayvalueNewPrd, perDiscountdayvalueNewPrd, perdayvalueNewPrd, perDiscountdayvalueNewPrd, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), _UserId, 0, tenantid, premberid, billNo, IsSession == true ? 1 : 0, IsSession == true ? NoofSession : 0);
+                        NewRevenu.Rows.Add(MepId, month, year, daysInMonth, ValidDays/* existing revenue Valid days*/, activeDays, activeDays, actDate.ToString("yyyy-MM-dd"), expDate.ToString("yyyy-MM-dd"), productid, productType, perdayvalueNewPrd, perDiscountdayvalueNewPrd, perdayvalueNewPrd, perDiscountdayvalueNewPrd, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), _UserId, 0, tenantid, memberId, billNo, IsSession == true ? 1 : 0, IsSession == true ? NoofSession : 0);
                     }
                     NewRevenu.AcceptChanges();
 
