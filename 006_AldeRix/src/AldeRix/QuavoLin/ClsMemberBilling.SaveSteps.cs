@@ -11,7 +11,7 @@ namespace AldeRix.QuavoLin
 {
     public partial class ClsMemberBilling
     {
-        // The save steps below are the ones of 004's ClsMemberBilling (pieces .9 and .13).
+        // The save steps below are the ones of 004's ClsMemberBilling (ClsMemberBilling.SaveSteps.cs and ClsMemberBilling.SettingsAndTax.cs).
 
         /// <summary>
         /// This variant runs over EntMembershipsOrg and rebuilds arr and dt_MemberProductInfoId in
