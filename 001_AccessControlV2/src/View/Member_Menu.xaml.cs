@@ -24,7 +24,7 @@ namespace AccessControl_V2.View
         {
             get
             {
-                return AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == 8;//Barcode Reader
+                return AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader;//Barcode Reader
             }
         }
         #endregion
@@ -46,7 +46,7 @@ namespace AccessControl_V2.View
             if (winActive != null)
             {
                 brdregistration.Visibility = Visibility.Visible;
-                if (AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == 8)//Barcode Reader
+                if (AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader)//Barcode Reader
                 {
                     brdregistration.Visibility = Visibility.Collapsed;
                     brdmulti.Margin = new Thickness(500, 15, 0, 0);

@@ -32,14 +32,14 @@ namespace AccessControl_V2.View
         private void Staff_menu_Loaded(object sender, RoutedEventArgs e)
         {
             // A barcode reader has no enrolment.
-            brdregistration.Visibility = ApplicationVariables.AuthGroupId == 8 ? Visibility.Collapsed : Visibility.Visible;
+            brdregistration.Visibility = ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader ? Visibility.Collapsed : Visibility.Visible;
             if (winActive != null)
                 winActive.ctlloading.Visibility = Visibility.Collapsed;
         }
 
         private void staffcheckinmenu_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (ApplicationVariables.AuthGroupId == 8)
+            if (ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader)
                 NavigationService.Navigate(new AccessControl_V2.View.Barcode.checkidentitybybarcode());
             else if (ApplicationVariables.VerificationMode == "1:N")
                 NavigationService.Navigate(new Checkin_Palm("1:N") { isLoaded = e is RaiseMouseButtonEventArgs });

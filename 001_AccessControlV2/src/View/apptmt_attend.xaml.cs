@@ -649,7 +649,7 @@ namespace AccessControl_V2.View
                         if (ApplicationVariables.AuthGroupId != 3
                             || ApplicationVariables.AuthGroupId != 12)
                         {
-                            if (ApplicationVariables.AuthGroupId != 18)
+                            if (ApplicationVariables.AuthGroupId != (int)AC_MachineType.SUPREMA)
                                 videofilepath("idle.wmv");
                             mdeSensorVideo.Visibility = Visibility.Visible;
                         }
@@ -1053,7 +1053,7 @@ namespace AccessControl_V2.View
                     }
                 }
 
-                if (ApplicationVariables.AuthGroupId == 18) //Checkno.B2 Biomini User Integration
+                if (ApplicationVariables.AuthGroupId == (int)AC_MachineType.SUPREMA) //Checkno.B2 Biomini User Integration
                 {
                     try
                     {

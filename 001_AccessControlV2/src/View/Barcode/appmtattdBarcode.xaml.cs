@@ -695,7 +695,7 @@ namespace AccessControl_V2.View.Barcode
             }
             // Authentication group 8 uses the attendance terminal, which is started here on page
             // load.
-            if (ApplicationVariables.AuthGroupId == 8)
+            if (ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader)
             {
                 SwipeMachineInitialization();
             }

@@ -37,7 +37,7 @@ namespace AccessControl_V2.View.Checkin
         /// Auth group 8 is treated as barcode mode: the mode labels are hidden and the non-1:N
         /// return goes to the barcode check page.
         /// </summary>
-        bool isBarcodeReader { get { return ApplicationVariables.AuthGroupId == 8; } }
+        bool isBarcodeReader { get { return ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader; } }
 
         private Window winInActive
         {

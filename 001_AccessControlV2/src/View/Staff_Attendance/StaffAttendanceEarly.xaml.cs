@@ -38,7 +38,7 @@ namespace AccessControl_V2.View.Staff_Attendance
         public bool issuccess = true;
         List<string> errorList = new List<string>();
         public Window winInactive { get{ return Helpers.Common.getInactiveWindow();}}
-        private bool isBarcodeReader { get{ return (ApplicationVariables.AuthGroupId == 8)? true : false;}}
+        private bool isBarcodeReader { get{ return (ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader)? true : false;}}
         public ArrayList oMember = new ArrayList();
         public ArrayList oPalmVein = new ArrayList();
         public ArrayList oShiftData = new ArrayList();

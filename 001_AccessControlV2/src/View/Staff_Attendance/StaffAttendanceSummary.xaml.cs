@@ -57,7 +57,7 @@ namespace AccessControl_V2.View.Staff_Attendance
         /// Auth group 8 sends the timer back to the barcode pages instead of the palm or check-in
         /// pages.
         /// </summary>
-        bool isBarcodeReader { get { return (AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == 8); } }
+        bool isBarcodeReader { get { return (AccessControl_V2_Controller.Common.ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader); } }
 
         private Window winInActive {get{return AccessControl_V2.Helpers.Common.getInactiveWindow();}}
 

@@ -43,7 +43,7 @@ namespace AccessControl_V2.View.Staff_Attendance
         private bool isBarcodeReader
         {
             // Auth group 8 is treated as a barcode reader.
-            get { return ApplicationVariables.AuthGroupId == 8; }
+            get { return ApplicationVariables.AuthGroupId == (int)WorkstationStatus.Reader; }
         }
         public bool issuccess = true;
         List<string> errorList = new List<string>();
