@@ -428,7 +428,7 @@ namespace AccessControl_V2.View
             turnComm.ClosePort();
         }
 
-        private void txtRegistration_LostFocus(object sender, RoutedEventArgs e)//Checkno.18
+        private void txtRegistration_LostFocus(object sender, RoutedEventArgs e)
         {
             ucKeypad.txtKey = null;
             ucKeypad.grdKeyPad.IsEnabled = false;
@@ -719,7 +719,7 @@ namespace AccessControl_V2.View
             // The same list receives both result outputs. Only the first entry is read, as the
             // index into oUser and oUserPalmVein.
             PvmSuccess = pvsApiIf.Identify(Convert.ToInt32(ApplicationVariables.SecurityLevel), ref oUserPalmVein, 1, ref result, ref result);
-            if (result.Count > 0)//Checkno.21.1
+            if (result.Count > 0)
             {
                 RecordNo = Convert.ToInt32(result[0]);
             }
@@ -1053,7 +1053,7 @@ namespace AccessControl_V2.View
                     }
                 }
 
-                if (ApplicationVariables.AuthGroupId == (int)AC_MachineType.SUPREMA) //Checkno.B2 Biomini User Integration
+                if (ApplicationVariables.AuthGroupId == (int)AC_MachineType.SUPREMA) //Biomini User Integration
                 {
                     try
                     {
@@ -1079,7 +1079,7 @@ namespace AccessControl_V2.View
                         PvmInitialized = pvsApiIf.Initialize(APPKEY, update);
 
                         if (PvmInitialized == 0)
-                        {//Checkno17
+                        {
                             // After the first successful initialisation, the prompt changes from
                             // the member's palm to the staff user's palm.
                             txtmsg.SetResourceReference(TextBlock.TextProperty, PvmInitilizeCount != 0 ?
