@@ -154,11 +154,8 @@ namespace AccessControl_V2.Controls
                     // The buffer is released only after the copy above has read it.
                     MifareFree();
 
-                    string strContactNo = "";
                     // With no card found, the lookup runs with card number "0".
-                    strContactNo = getmemberid(lngContactNo.ToString(), recordtype);
-
-                    return strContactNo;
+                    return getmemberid(lngContactNo.ToString(), recordtype);
                 }
 
                 // Empty when no USB serial port is found.

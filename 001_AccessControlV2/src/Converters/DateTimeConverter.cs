@@ -31,8 +31,7 @@ namespace AccessControl_V2.Converters
 
                 if (!string.IsNullOrEmpty(s))
                 {
-                    DateTime d = DateTime.Parse(s);
-                    return d;
+                    return DateTime.Parse(s);
                 }
 
                 // Empty text clears the date.

@@ -1643,9 +1643,7 @@ namespace AccessControl_V2.View
         {
             // Compares column 8 as a number with the current tenant ID. The text must parse as an
             // integer or Convert throws.
-            bool issuccess = Convert.ToInt32(((string[])oUser[RecordNo.Value])[8]) == ApplicationVariables.TenantId ? true : false;
-
-            return issuccess;
+            return Convert.ToInt32(((string[])oUser[RecordNo.Value])[8]) == ApplicationVariables.TenantId ? true : false;
         }
 
         /// <summary>

@@ -357,9 +357,7 @@ namespace AccessControl_V2.View.Staff_Attendance
                 Cmd.ExecuteNonQuery();
 
                 Cmd1.CommandType = CommandType.Text;
-                int outputresult = (int)Cmd1.ExecuteScalar();
-
-                return outputresult;
+                return (int)Cmd1.ExecuteScalar();
             }
             catch (Exception)
             {
@@ -449,8 +447,7 @@ namespace AccessControl_V2.View.Staff_Attendance
                     Cmd.Parameters.AddWithValue("@VerifiedComments", string.Empty);
                 else
                     Cmd.Parameters.AddWithValue("@VerifiedComments", Convert.ToString(AccessControl_V2_Controller.Common.ApplicationVariables.VerifiedComments));
-                int outputresult = Cmd.ExecuteNonQuery();
-                return outputresult;
+                return Cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
