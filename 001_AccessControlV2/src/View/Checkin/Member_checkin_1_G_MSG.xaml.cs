@@ -158,11 +158,11 @@ namespace AccessControl_V2.View.Checkin
                         if (uc != null)
                             uc.lblVerificationMode_MouseUp(
                             Convert.ToString(((System.Windows.Controls.ContentControl)(sender)).Content) == "1:N"
-                            ? (object)uc.lbl1toN
+                            ? uc.lbl1toN
                             : Convert.ToString(((System.Windows.Controls.ContentControl)(sender)).Content) == "1:G"
-                            ? (object)uc.lbl1toG
+                            ? uc.lbl1toG
                             : Convert.ToString(((System.Windows.Controls.ContentControl)(sender)).Content) == "1:1"
-                            ? (object)uc.lbl1to1
+                            ? uc.lbl1to1
                             : sender
                             , new RaiseMouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left, true));
 

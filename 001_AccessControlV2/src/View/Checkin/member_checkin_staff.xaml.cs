@@ -103,7 +103,7 @@ namespace AccessControl_V2.View.Checkin
             objCustomerInformation.VisitDateTime = System.Convert.ToString(ApplicationVariables.ServerDateTime);
             // The attendance view is refreshed on whichever window carries the "staffmenu" tag:
             // the active one first, otherwise the inactive one if it exists.
-            if (winActive.Tag.ToString() == System.Convert.ToString("staffmenu"))
+            if (winActive.Tag.ToString() == "staffmenu")
                 winActive.appmtmemberstaffattd.refreshMemberAttendance();
             else if (winInActive != null)
                 if (winInActive.Tag.ToString() == "staffmenu")
