@@ -27,7 +27,6 @@ namespace AccessControl_V2_Service
             MySqlTransaction oMySqlTransaction = null;
 
             int _RowCount = 0;
-            int result;
 
             try
             {
@@ -302,7 +301,7 @@ namespace AccessControl_V2_Service
 
                 throw ex;
             }
-            return result = _RowCount;
+            return _RowCount;
         }
 
         /// <summary>
@@ -313,7 +312,6 @@ namespace AccessControl_V2_Service
         {
             MySqlTransaction oMySqlTransaction = null;
             int i = 0;
-            int result;
             try
             {
                 if (ValidateMachine(TenantId, MachineKey))
@@ -364,7 +362,7 @@ namespace AccessControl_V2_Service
                     oMySqlTransaction.Rollback();
                 throw ex;
             }
-            return result = i;
+            return i;
         }
 
         /// <summary>
@@ -375,7 +373,6 @@ namespace AccessControl_V2_Service
         {
             MySqlTransaction oMySqlTransaction = null;
             int i = 0;
-            int result;
             try
             {
                 if (ValidateMachine(TenantId, MachineKey))
@@ -424,7 +421,7 @@ namespace AccessControl_V2_Service
                     oMySqlTransaction.Rollback();
                 throw ex;
             }
-            return result = i;
+            return i;
         }
 
         /// <summary>
@@ -435,7 +432,6 @@ namespace AccessControl_V2_Service
         {
             MySqlTransaction oMySqlTransaction = null;
             int i = 0;
-            int result;
             try
             {
                 if (ValidateMachine(TenantId, MachineKey))
@@ -467,7 +463,7 @@ namespace AccessControl_V2_Service
                     oMySqlTransaction.Rollback();
                 throw ex;
             }
-            return result = i;
+            return i;
         }
 
         /// <summary>
@@ -478,7 +474,6 @@ namespace AccessControl_V2_Service
         {
             MySqlTransaction oMySqlTransaction = null;
             int i = 0;
-            int result;
             try
             {
                 if (ValidateMachine(TenantId, MachineKey))
@@ -506,7 +501,7 @@ namespace AccessControl_V2_Service
                     oMySqlTransaction.Rollback();
                 throw ex;
             }
-            return result = i;
+            return i;
         }
     }
 }
