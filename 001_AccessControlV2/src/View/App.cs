@@ -1002,8 +1002,6 @@ namespace AccessControl_V2.View
             // Restricts the schema query to one table by name; column names are lower-cased to
             // match script entries.
             DataTable schemaTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, TableName, null });
-            string temp1 = string.Empty;
-            string temp2 = string.Empty;
             foreach (DataRow row in schemaTable.Rows)
             {
                 columns.Add(Convert.ToString(row["Column_Name"]).ToLower());
