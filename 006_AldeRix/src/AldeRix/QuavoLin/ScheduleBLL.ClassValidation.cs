@@ -25,7 +25,7 @@ namespace AldeRix.QuavoLin
 
             // Status 2 is the "Attended" status, as the message below shows. Only this status runs
             // the manual-update and delayed-payment checks.
-            if (NewAppointmentStatus == 2)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Attended)
             {
               
                     bool isdisallowmanualupdate = false;
@@ -93,7 +93,7 @@ namespace AldeRix.QuavoLin
             {
                 // Status 3 is exempt, so a member without a base membership can still be moved to
                 // status 3.
-                if (!hasBaseMembership && !(NewAppointmentStatus==3))
+                if (!hasBaseMembership && !(NewAppointmentStatus==Constants.AppointmentStatus.Cancelled))
                 {
                     Msg = " Base membership required.";
                     return Rows;
@@ -173,7 +173,7 @@ namespace AldeRix.QuavoLin
 
             // Marking a paid booking as attended re-runs the booking rules at the class start
             // time. If the reader returns no rows, no check runs and the update goes ahead.
-            if (NewAppointmentStatus == 2 && !_isPaid)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Attended && !_isPaid)
             {
                 string canAppointmentErrorMsg = "";
                 bool canBook = false;
@@ -229,7 +229,7 @@ namespace AldeRix.QuavoLin
                             new MySqlParameter("@TotalNoShow", totalnoshow),
                             new MySqlParameter("@TrackMode", TrackMode), 
                             new MySqlParameter("@MachineID", MachineId ?? (object)DBNull.Value),
-                            new MySqlParameter("@AttendanceType", NewAppointmentStatus == 2 ? TrackMode : ""),
+                            new MySqlParameter("@AttendanceType", NewAppointmentStatus == Constants.AppointmentStatus.Attended ? TrackMode : ""),
                             
                             new MySqlParameter("@Reason", !string.IsNullOrEmpty(CancellationReason)? CancellationReason: (object)DBNull.Value),
                             new MySqlParameter("@MachineTime",!MachineTime.HasValue ? (object)DBNull.Value: MachineTime.Value.DateTime  ),
@@ -257,7 +257,7 @@ namespace AldeRix.QuavoLin
 
             // A failed notification is ignored, so Rows is still returned once the data has been
             // saved.
-            if (Rows > 0 && NewAppointmentStatus == 3)
+            if (Rows > 0 && NewAppointmentStatus == Constants.AppointmentStatus.Cancelled)
             try
             {
                 AldeRix.CylaRio.ApiNotification objEntityApiNotification = new AldeRix.CylaRio.ApiNotification();

@@ -153,7 +153,7 @@ namespace AldeRix.QuavoLin
                 {
                     // Status ids 2 and 4 are the ones the message calls Attended and No Show. A
                     // class that has not started yet cannot take either.
-                    if (classmemberstatusid == 2 || classmemberstatusid == 4)
+                    if (classmemberstatusid == Constants.AppointmentStatus.Attended || classmemberstatusid == Constants.AppointmentStatus.NoShow)
                     {
                         Msg = (string)HttpContext.GetLocalResourceObject(VirtualUrl, "Sorry! You cannot mark future appointment as Attended or No Show.");
                         return 0;
@@ -737,7 +737,7 @@ namespace AldeRix.QuavoLin
 
                     // if previous status id was booked[4,1,2,5] and new status id is waitlisted[6,7] then increase current waitlist count by 1;
 
-                    if ((OldAppointmentStatus==1 | OldAppointmentStatus==2 | OldAppointmentStatus==4 | OldAppointmentStatus==5))
+                    if ((OldAppointmentStatus==Constants.AppointmentStatus.Booked | OldAppointmentStatus==Constants.AppointmentStatus.Attended | OldAppointmentStatus==Constants.AppointmentStatus.NoShow | OldAppointmentStatus==Constants.AppointmentStatus.Confirmed))
                     {
                         // A booked-type status (1, 2, 4, 5) frees one booked place. The freed
                         // place is not counted again below, even if the new status is also
@@ -745,23 +745,23 @@ namespace AldeRix.QuavoLin
                         // count by one.
                         Current_Booked = Current_Booked - 1;
 
-                        if (NewAppointmentStatus == 6 | NewAppointmentStatus == 7)
+                        if (NewAppointmentStatus == Constants.AppointmentStatus.Waitlist | NewAppointmentStatus == Constants.AppointmentStatus.Hold)
                             Current_WaitListed = Current_WaitListed + 1;
                     }
                     //if previous status id was waitlist [6,7] and new status id is [1,2,4,5] then 
-                    if ((OldAppointmentStatus == 6 | OldAppointmentStatus == 7) && (NewAppointmentStatus != 6 && NewAppointmentStatus != 7))
+                    if ((OldAppointmentStatus == Constants.AppointmentStatus.Waitlist | OldAppointmentStatus == Constants.AppointmentStatus.Hold) && (NewAppointmentStatus != Constants.AppointmentStatus.Waitlist && NewAppointmentStatus != Constants.AppointmentStatus.Hold))
                     {
                         Current_WaitListed = Current_WaitListed - 1;
 
-                        if (NewAppointmentStatus == 1 | NewAppointmentStatus == 2 | NewAppointmentStatus == 4 | NewAppointmentStatus == 5)
+                        if (NewAppointmentStatus == Constants.AppointmentStatus.Booked | NewAppointmentStatus == Constants.AppointmentStatus.Attended | NewAppointmentStatus == Constants.AppointmentStatus.NoShow | NewAppointmentStatus == Constants.AppointmentStatus.Confirmed)
                             Current_Booked = Current_Booked + 1;
                     }
 
                     // Status 3 is counted in neither total, so leaving it adds one place to the
                     // group the new status belongs to.
-                    if (OldAppointmentStatus == 3 && (NewAppointmentStatus == 1 | NewAppointmentStatus == 2 | NewAppointmentStatus == 4 | NewAppointmentStatus == 5))
+                    if (OldAppointmentStatus == Constants.AppointmentStatus.Cancelled && (NewAppointmentStatus == Constants.AppointmentStatus.Booked | NewAppointmentStatus == Constants.AppointmentStatus.Attended | NewAppointmentStatus == Constants.AppointmentStatus.NoShow | NewAppointmentStatus == Constants.AppointmentStatus.Confirmed))
                         Current_Booked = Current_Booked + 1;
-                    else if (OldAppointmentStatus == 3 && (NewAppointmentStatus == 6 | NewAppointmentStatus == 7))
+                    else if (OldAppointmentStatus == Constants.AppointmentStatus.Cancelled && (NewAppointmentStatus == Constants.AppointmentStatus.Waitlist | NewAppointmentStatus == Constants.AppointmentStatus.Hold))
                         Current_WaitListed = Current_WaitListed + 1;
 
 

@@ -124,7 +124,7 @@ namespace AldeRix.QuavoLin
 
             // Status 2 gets extra checks before anything else: the manual-update rule and the
             // delayed-payment rule. Either can stop the update with Msg set and a return of 0.
-            if (NewAppointmentStatus == 2)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Attended)
             {
                 bool allowDspaymentcreation = false;
                 bool DisallowManualStatusUpdate = false;
@@ -299,7 +299,7 @@ namespace AldeRix.QuavoLin
 
             //start code added for delay app dsa on 09-apr-18
             //datasheet no 86
-            if (NewAppointmentStatus == 2)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Attended)
             {
                 // Booking limits are checked again only for status 2 on paid purposes.
                 // appointmentTime.Value is safe here because allow can only be true after a row

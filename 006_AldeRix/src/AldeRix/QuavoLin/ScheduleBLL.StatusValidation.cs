@@ -133,7 +133,7 @@ namespace AldeRix.QuavoLin
             }
 
             // The no-show right is needed both to set and to leave the Attended or No Show states.
-            if (oldappointmentstatus == 2 || oldappointmentstatus == 4 || newappointmentstatus == 2 || newappointmentstatus == 4)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Attended || oldappointmentstatus == Constants.AppointmentStatus.NoShow || newappointmentstatus == Constants.AppointmentStatus.Attended || newappointmentstatus == Constants.AppointmentStatus.NoShow)
             {
                 if (!canupdatenoshow)
                 {
@@ -151,7 +151,7 @@ namespace AldeRix.QuavoLin
 
             // A cancelled appointment is final. This check comes after the rights checks, so a
             // user without rights gets the rights message first.
-            if (oldappointmentstatus == 3)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Cancelled)
             {
                 if (isapirequest)
                 {
@@ -185,7 +185,7 @@ namespace AldeRix.QuavoLin
             else if (DateTime.Compare(StartDate.DateTime, TimeZoneConverter.GetCurrentTimeByTimeZone(timezone).DateTime) > 0)
             {
                 // futuredatd
-                if (newappointmentstatus == 2 || newappointmentstatus == 4)
+                if (newappointmentstatus == Constants.AppointmentStatus.Attended || newappointmentstatus == Constants.AppointmentStatus.NoShow)
                 {
                     if (isapirequest)
                     {
@@ -206,32 +206,32 @@ namespace AldeRix.QuavoLin
             // This path has no member product. It only sets Used and never touches the Total
             // counters. Any status pair not listed leaves toret false with an empty msg, and the
             // caller then fills in a generic message.
-            if (oldappointmentstatus == 1)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Booked)
             {
-                if (newappointmentstatus == 3)
+                if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     Used = false;
                     toret = true;
                 }
-                else if (newappointmentstatus == 2)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Attended)
                 {
                     Used = true;
                     toret = true;
                 }
-                else if (newappointmentstatus == 4)
+                else if (newappointmentstatus == Constants.AppointmentStatus.NoShow)
                 {
                     Used = false;
                     toret = true;
                 }
             }
-            else if (oldappointmentstatus == 2)
+            else if (oldappointmentstatus == Constants.AppointmentStatus.Attended)
             {
-                if (newappointmentstatus == 1)
+                if (newappointmentstatus == Constants.AppointmentStatus.Booked)
                 {
                     Used = false;
                     toret = true;
                 }
-                else if (newappointmentstatus == 3)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     Used = false;
                     toret = true;
@@ -249,14 +249,14 @@ namespace AldeRix.QuavoLin
                     return toret;
                 }
             }
-            else if (oldappointmentstatus == 4)
+            else if (oldappointmentstatus == Constants.AppointmentStatus.NoShow)
             {
-                if (newappointmentstatus == 1)
+                if (newappointmentstatus == Constants.AppointmentStatus.Booked)
                 {
                     Used = false;
                     toret = true;
                 }
-                else if (newappointmentstatus == 3)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     Used = false;
                     toret = true;
@@ -396,7 +396,7 @@ namespace AldeRix.QuavoLin
                 return toret;
             }
 
-            if (oldappointmentstatus == 2 || oldappointmentstatus == 4 || newappointmentstatus == 2 || newappointmentstatus == 4)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Attended || oldappointmentstatus == Constants.AppointmentStatus.NoShow || newappointmentstatus == Constants.AppointmentStatus.Attended || newappointmentstatus == Constants.AppointmentStatus.NoShow)
             {
                 if (!canupdatenoshow)
                 {
@@ -412,7 +412,7 @@ namespace AldeRix.QuavoLin
                 }
             }
 
-            if (oldappointmentstatus == 3)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Cancelled)
             {
                 if (isapirequest)
                 {
@@ -443,7 +443,7 @@ namespace AldeRix.QuavoLin
             else if (DateTime.Compare(StartDate.DateTime, TimeZoneConverter.GetCurrentTimeByTimeZone(timezone).DateTime) > 0)
             {
                 // futuredatd
-                if (newappointmentstatus == 2 || newappointmentstatus == 4)
+                if (newappointmentstatus == Constants.AppointmentStatus.Attended || newappointmentstatus == Constants.AppointmentStatus.NoShow)
                 {
                     if (isapirequest)
                     {
@@ -461,9 +461,9 @@ namespace AldeRix.QuavoLin
                 // todays date
             }
             
-            if (oldappointmentstatus == 1)
+            if (oldappointmentstatus == Constants.AppointmentStatus.Booked)
             {
-                if (newappointmentstatus == 3)
+                if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     // When cancelling a booked appointment, a product status of 0 is also
                     // accepted. For Attended and No Show, only Active, InFreeze, AdvanceFreeze and
@@ -493,7 +493,7 @@ namespace AldeRix.QuavoLin
                         return toret;
                     }
                 }
-                else if (newappointmentstatus == 2)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Attended)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||
@@ -517,7 +517,7 @@ namespace AldeRix.QuavoLin
                         return toret;
                     }
                 }
-                else if (newappointmentstatus == 4)
+                else if (newappointmentstatus == Constants.AppointmentStatus.NoShow)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||
@@ -560,9 +560,9 @@ namespace AldeRix.QuavoLin
                     }
                 }
             }
-            else if (oldappointmentstatus == 2)
+            else if (oldappointmentstatus == Constants.AppointmentStatus.Attended)
             {
-                if (newappointmentstatus == 1)
+                if (newappointmentstatus == Constants.AppointmentStatus.Booked)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||
@@ -586,7 +586,7 @@ namespace AldeRix.QuavoLin
                         return toret;
                     }
                 }
-                else if (newappointmentstatus == 3)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||
@@ -626,7 +626,7 @@ namespace AldeRix.QuavoLin
                     return toret;
                 }
             }
-            else if (oldappointmentstatus == 4)
+            else if (oldappointmentstatus == Constants.AppointmentStatus.NoShow)
             {
                 // A no-show whose commission is already paid is blocked from any status change.
                 // This runs before the new status is checked, so it applies to No Action and
@@ -644,7 +644,7 @@ namespace AldeRix.QuavoLin
                     return toret;
                 }
 
-                if (newappointmentstatus == 1)
+                if (newappointmentstatus == Constants.AppointmentStatus.Booked)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||
@@ -689,7 +689,7 @@ namespace AldeRix.QuavoLin
                         return toret;
                     }
                 }
-                else if (newappointmentstatus == 3)
+                else if (newappointmentstatus == Constants.AppointmentStatus.Cancelled)
                 {
                     if (Memberproductstatus == (byte)MemberProductStatus.Active ||
                         Memberproductstatus == (byte)MemberProductStatus.InFreeze ||

@@ -46,7 +46,7 @@ namespace AldeRix.QuavoLin
             // Attendance (2) has extra checks: the template attribute that disallows manual status
             // updates, which does not apply when TrackMode is "device", and the delayed-payment
             // rule.
-            if (NewAppointmentStatus == 2)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Attended)
             {
                 bool disallowManualStatusUpdate = false;
                 bool allowDelayPaymentCreation = false;
@@ -110,7 +110,7 @@ namespace AldeRix.QuavoLin
 
             if (showpop)
             {
-                if (!isused && NewAppointmentStatus != 3)
+                if (!isused && NewAppointmentStatus != Constants.AppointmentStatus.Cancelled)
                 {
                     Msg = " Base membership required.";
                 }
@@ -188,7 +188,7 @@ namespace AldeRix.QuavoLin
                 // Slot capacity is checked only for paid attendance. appointmentStart was set when
                 // the row was read, and its wall-clock DateTime (the offset dropped) is what gets
                 // compared.
-                if (NewAppointmentStatus == 2 && !isUnpaid)
+                if (NewAppointmentStatus == Constants.AppointmentStatus.Attended && !isUnpaid)
                 {
                     string validationMessage = "";
                     bool isValid = false;
@@ -276,7 +276,7 @@ namespace AldeRix.QuavoLin
 
             p[10] = new MySqlParameter("@TrackMode", TrackMode);
             p[11] = new MySqlParameter("@MachineID", (object)MachineId ?? DBNull.Value);
-            p[12] = new MySqlParameter("@AttendanceType", NewAppointmentStatus == 2 ? TrackMode : "");
+            p[12] = new MySqlParameter("@AttendanceType", NewAppointmentStatus == Constants.AppointmentStatus.Attended ? TrackMode : "");
             p[13] = new MySqlParameter("@Reason", !string.IsNullOrEmpty(CancellationReason) ? (object)CancellationReason : DBNull.Value);
             p[14] = new MySqlParameter("@MachineTime", !MachineTime.HasValue ? DBNull.Value : (object)MachineTime.Value.DateTime);
             p[15] = new MySqlParameter("@ServerTime", !ServerTime.HasValue ? DBNull.Value : (object)ServerTime.Value.DateTime);
@@ -303,7 +303,7 @@ namespace AldeRix.QuavoLin
             // Status 3 must pass the cancel-before-minutes rule, checked against the current time
             // in the appointment's timezone. Any message from that check rolls back the
             // transaction and returns 0 before anything is written.
-            if (NewAppointmentStatus == 3)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Cancelled)
             {
                 Validate_cancelonbefore_in_minute_setting(XREF_ScheduleId, TrackMode, TenantId, LoggedInUser, TimeZoneConverter.GetCurrentTimeByTimeZone((string)o["timezone"]).DateTime, ref Msg);
                 if (!string.IsNullOrEmpty(Msg))
@@ -318,7 +318,7 @@ namespace AldeRix.QuavoLin
             Common.FunUpdateMemberStatus(MemberId, tran);
             // The notification is sent after the database work and has no transaction. Any
             // exception is swallowed, so a failed push never changes the returned value.
-            if (NewAppointmentStatus == 3)
+            if (NewAppointmentStatus == Constants.AppointmentStatus.Cancelled)
             try
             {
                 AldeRix.CylaRio.ApiNotification mdl = new AldeRix.CylaRio.ApiNotification();
