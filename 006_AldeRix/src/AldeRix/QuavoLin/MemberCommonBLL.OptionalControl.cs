@@ -699,9 +699,7 @@ namespace AldeRix.QuavoLin
                 ToDate = Convert.ToString(DateTime.DaysInMonth(Totaldate.Year, Totaldate.Month)) + "-" + Convert.ToString(Totaldate.ToString("MMM")) + "-" + Convert.ToString(Totaldate.ToString("yyyy"));
             }
 
-            string Totaldates = Fromdate + "~~" + ToDate;
-
-            return Totaldates;
+            return Fromdate + "~~" + ToDate;
         }
         #endregion
 

@@ -261,8 +261,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public static int BLL_ElasticSearch_ErrorLog(int memberCommonId, string response, string optType)
         {
-            int Result = MemberCommonDAL.DAL_ElasticSearch_ErrorLog(memberCommonId, response, optType);
-            return Result;
+            return MemberCommonDAL.DAL_ElasticSearch_ErrorLog(memberCommonId, response, optType);
         }
     }
 }

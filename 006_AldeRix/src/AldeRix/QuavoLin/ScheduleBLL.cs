@@ -221,8 +221,7 @@ namespace AldeRix.QuavoLin
             // which reads these keys back. Used is written as a quoted "True"/"False" string and
             // the counts as bare numbers, so key names and value types must stay in step with that
             // parser.
-            string strData = "{\"OtherSchedulXref_MemberidUpdate\":" + otherScheduleXrefId + ",\"timezone\":\"" + timezone + "\",\"Used\":\"" + used.ToString() + "\",\"TotalUsed\":" + TotalUsed + ",\"TotalNoShow\":" + TotalNoShow + ",\"TotalBooked\":" + TotalBooked + "}";
-            return strData;
+            return "{\"OtherSchedulXref_MemberidUpdate\":" + otherScheduleXrefId + ",\"timezone\":\"" + timezone + "\",\"Used\":\"" + used.ToString() + "\",\"TotalUsed\":" + TotalUsed + ",\"TotalNoShow\":" + TotalNoShow + ",\"TotalBooked\":" + TotalBooked + "}";
         }
 
         public long Class_MemberAppointmentStatus_Update_New(int MemberId, long XREF_ScheduleId, Byte OldAppointmentStatus, Byte NewAppointmentStatus, string CancellationReason, bool iscancelledinrestrictperiods, string data, ref string Msg)
