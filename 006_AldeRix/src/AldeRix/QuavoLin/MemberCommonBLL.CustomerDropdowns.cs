@@ -280,7 +280,7 @@ namespace AldeRix.QuavoLin
                     {
                         // Each saved entry is trimmed and lower-cased, so " YOGA" matches "Yoga";
                         // the database name is lower-cased but not trimmed.
-                        if (Convert.ToString(values[k].Trim().ToLower()) == Convert.ToString(dt.Rows[i]["prty_name"]).ToLower())
+                        if (values[k].Trim().ToLower() == Convert.ToString(dt.Rows[i]["prty_name"]).ToLower())
                         {
                             if (!disabled)
                             {
@@ -402,7 +402,7 @@ namespace AldeRix.QuavoLin
                 }
                 // A new optgroup opens whenever the department differs from the previous row's, so
                 // the first row always opens one.
-                if (Convert.ToString(dt2.Rows[i]["user_Department"]) != Convert.ToString(previousdpt))
+                if (Convert.ToString(dt2.Rows[i]["user_Department"]) != previousdpt)
                 {
                     HTMl.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(Convert.ToString(dt2.Rows[i]["user_Department"])) + "'>");
                 }
@@ -467,7 +467,7 @@ namespace AldeRix.QuavoLin
             StringBuilder sb = new StringBuilder("");
              MySqlParameter[] paramvalues = new MySqlParameter[2];
              paramvalues[0] = new MySqlParameter("@tenantid", Convert.ToInt32(tenantid));
-             paramvalues[1] = new MySqlParameter("@PRM_Class", Convert.ToString(Page_Name));
+             paramvalues[1] = new MySqlParameter("@PRM_Class", Page_Name);
             dtMasters = GlobalParametersGetAll(paramvalues);
             return dtMasters;
         }
@@ -506,7 +506,7 @@ namespace AldeRix.QuavoLin
                                 {
                                     // Matching ignores case and trims the saved entry only, e.g.
                                     // saved "sms, Email" selects both "sms" and "email".
-                                    if (Convert.ToString(values[k].Trim().ToLower()) == Convert.ToString(dt.Rows[i]["prm_value"]).ToLower())
+                                    if (values[k].Trim().ToLower() == Convert.ToString(dt.Rows[i]["prm_value"]).ToLower())
                                     {
                                         if (!disabled)
                                         {
@@ -860,13 +860,13 @@ namespace AldeRix.QuavoLin
 
                  // With no saved organisation a blank entry is added first and preselected; when
                  // the tenant has no organisations nothing is returned at all.
-                 if (string.IsNullOrEmpty(Convert.ToString(val)))
+                 if (string.IsNullOrEmpty(val))
                      sb.Append("<option selected = 'selected' value=' '> </option>");
                  foreach (DataRow item in dt.Rows)
                  {
 
                      // Matching trims and ignores case on both sides, so " acme " selects "ACME".
-                     if (Convert.ToString(item["meco_NameofOrg"]).Trim().ToLower() == Convert.ToString(val).Trim().ToLower())
+                     if (Convert.ToString(item["meco_NameofOrg"]).Trim().ToLower() == val.Trim().ToLower())
                          sb.Append("<option selected = 'selected' value='" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "'>" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "</option>");
                      else
                          sb.Append("<option  value='" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "'>" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "</option>");
@@ -888,12 +888,12 @@ namespace AldeRix.QuavoLin
             if (dt.Rows.Count > 0)
             {
 
-                if (string.IsNullOrEmpty(Convert.ToString(val)))
+                if (string.IsNullOrEmpty(val))
                     sb.Append("<option selected = 'selected' value=' '> </option>");
                 foreach (DataRow item in dt.Rows)
                 {
 
-                    if (Convert.ToString(item["meco_NameofOrg"]).Trim().ToLower() == Convert.ToString(val).Trim().ToLower())
+                    if (Convert.ToString(item["meco_NameofOrg"]).Trim().ToLower() == val.Trim().ToLower())
                         sb.Append("<option selected = 'selected' value='" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "'>" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "</option>");
                     else
                         sb.Append("<option  value='" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "'>" + HttpUtility.HtmlEncode(Convert.ToString(item["meco_NameofOrg"])) + "</option>");

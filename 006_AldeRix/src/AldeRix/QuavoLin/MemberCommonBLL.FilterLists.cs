@@ -391,7 +391,7 @@ namespace AldeRix.QuavoLin
                 }
                 // Relies on the stored procedure returning rows ordered by department. Otherwise
                 // one department is split into several optgroups.
-                if (Convert.ToString(dtview.Rows[i]["user_Department"]) != Convert.ToString(_previous))
+                if (Convert.ToString(dtview.Rows[i]["user_Department"]) != _previous)
                 {
                     actstr.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(dtview.Rows[i]["user_Department"]) + "'>");
                 }
@@ -451,7 +451,7 @@ namespace AldeRix.QuavoLin
                 {
                     _nextValue = "";
                 }
-                if (Convert.ToString(dt.Rows[i]["user_Department"]) != Convert.ToString(_previous))
+                if (Convert.ToString(dt.Rows[i]["user_Department"]) != _previous)
                 {
                     actstr.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(dt.Rows[i]["user_Department"]) + "'>");
                 }
@@ -519,7 +519,7 @@ namespace AldeRix.QuavoLin
                 {
                     _nextValue = "";
                 }
-                if (Convert.ToString(dt.Rows[i]["user_Department"]) != Convert.ToString(_previous))
+                if (Convert.ToString(dt.Rows[i]["user_Department"]) != _previous)
                 {
                     actstr.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(dt.Rows[i]["user_Department"]) + "'>");
                 }
@@ -571,7 +571,7 @@ namespace AldeRix.QuavoLin
                 {
                     _nextValue = "";
                 }
-                if (Convert.ToString(dt.Rows[i]["user_Department"]) != Convert.ToString(_previous))
+                if (Convert.ToString(dt.Rows[i]["user_Department"]) != _previous)
                 {
                     actstr.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(dt.Rows[i]["user_Department"]) + "'>");
                 }
@@ -968,7 +968,7 @@ namespace AldeRix.QuavoLin
                 }
                 // Options are grouped by department in row order, so the query must return rows
                 // sorted by user_Department.
-                if (Convert.ToString(dtview.Rows[i]["user_Department"]) != Convert.ToString(_previous))
+                if (Convert.ToString(dtview.Rows[i]["user_Department"]) != _previous)
                 {
                     actstr.Append("<optgroup runat='server' label='" + HttpUtility.HtmlEncode(dtview.Rows[i]["user_Department"]) + "'>");
                 }

@@ -101,7 +101,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public static bool IsValidJson(string text)
         {
-            string value = Convert.ToString(text).Trim();
+            string value = text.Trim();
             if (!((value.StartsWith("{") && value.EndsWith("}")) || (value.StartsWith("[") && value.EndsWith("]"))))
             {
                 return false;

@@ -688,15 +688,15 @@ namespace AldeRix.QuavoLin
             // strings are always set.
             if (Totaldate.Day <= 15)
             {
-                Fromdate = "01-" + Convert.ToString(Totaldate.ToString("MMM")) + "-" + Convert.ToString(Totaldate.ToString("yyyy"));
-                ToDate = "15-" + Convert.ToString(Totaldate.ToString("MMM")) + "-" + Convert.ToString(Totaldate.ToString("yyyy"));
+                Fromdate = "01-" + Totaldate.ToString("MMM") + "-" + Totaldate.ToString("yyyy");
+                ToDate = "15-" + Totaldate.ToString("MMM") + "-" + Totaldate.ToString("yyyy");
             }
             else if (Totaldate.Day >= 16)
             {
-                Fromdate = "16-" + Convert.ToString(Totaldate.ToString("MMM")) + "-" + Convert.ToString(Totaldate.ToString("yyyy"));
+                Fromdate = "16-" + Totaldate.ToString("MMM") + "-" + Totaldate.ToString("yyyy");
                 // The second half ends on the real last day of the month, so the range is 16–28,
                 // 16–29, 16–30 or 16–31.
-                ToDate = Convert.ToString(DateTime.DaysInMonth(Totaldate.Year, Totaldate.Month)) + "-" + Convert.ToString(Totaldate.ToString("MMM")) + "-" + Convert.ToString(Totaldate.ToString("yyyy"));
+                ToDate = Convert.ToString(DateTime.DaysInMonth(Totaldate.Year, Totaldate.Month)) + "-" + Totaldate.ToString("MMM") + "-" + Totaldate.ToString("yyyy");
             }
 
             return Fromdate + "~~" + ToDate;

@@ -295,12 +295,12 @@ namespace AldeRix.QuavoLin
                 }
                 else
                 {
-                    paramet[1] = new MySqlParameter("@Page_Name", Convert.ToString(Page_Name));
+                    paramet[1] = new MySqlParameter("@Page_Name", Page_Name);
                 }
             }
             else
             {
-                paramet[1] = new MySqlParameter("@Page_Name", Convert.ToString(Page_Name));
+                paramet[1] = new MySqlParameter("@Page_Name", Page_Name);
             }
             // When no field layout comes back, the method returns an empty string.
             DataTable dt = MEMBERCOMMON_FIELDS(paramet);

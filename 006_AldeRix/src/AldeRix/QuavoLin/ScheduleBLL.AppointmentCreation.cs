@@ -193,8 +193,8 @@ namespace AldeRix.QuavoLin
                         // the start time, a start that has already passed is always blocked.
                         if (minutes <= cancelonorbefore_minutes)
                         {
-                            string classappointmnet = (Convert.ToString(recordtype).Trim().ToLower() == "class" ? "Class" : "Appointment") + " cannot be cancelled";
-                            string classappt = (Convert.ToString(recordtype).Trim().ToLower() == "class" ? "Class" : "Appointment");
+                            string classappointmnet = (recordtype.Trim().ToLower() == "class" ? "Class" : "Appointment") + " cannot be cancelled";
+                            string classappt = (recordtype.Trim().ToLower() == "class" ? "Class" : "Appointment");
                             string before = "before";
                             string days = "days";
                             string hours = "hours";

@@ -112,7 +112,7 @@ namespace AldeRix.QuavoLin
                 objbll.ClassStatus = objScheduleEntity.ClassStatus;
                 objbll.SessionNature = ""; 
                 objbll.LoggedInUser = Convert.ToInt32(loggedinuserid);
-                objbll.LoggedInUserName = Convert.ToString(loggedinusername);
+                objbll.LoggedInUserName = loggedinusername;
                 objbll.CommisionCalcMode = Convert.ToString(dtas.Rows[0]["CommisionCalculationMode"]);
                 bool Trainer_Overlapping = false;
                 bool Room_Overlapping = false;
