@@ -769,23 +769,23 @@ namespace AldeRix.QuavoLin
             // The "All" label comes from the ClientForm resources, not from the member page
             // resources.
             string all = System.Convert.ToString(HttpContext.GetLocalResourceObject(ResFile, "All"));
-            StringBuilder _staffGroupName = new StringBuilder("");
-            _staffGroupName = _staffGroupName.Append("<option selected='selected' value='0'>"+all+"</option>");
+            StringBuilder stateOptions = new StringBuilder("");
+            stateOptions = stateOptions.Append("<option selected='selected' value='0'>"+all+"</option>");
             // An empty table still yields the "All" option, so the list is never empty.
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    _staffGroupName = _staffGroupName.Append("<option value='");
+                    stateOptions = stateOptions.Append("<option value='");
                     // Both the value and the text are HTML-encoded, because they are written
                     // inside an attribute and as element text.
-                    _staffGroupName = _staffGroupName.Append(HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["tent_state"])));
-                    _staffGroupName = _staffGroupName.Append("'>");
-                    _staffGroupName = _staffGroupName.Append(HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["stma_stateName"])));
-                    _staffGroupName = _staffGroupName.Append("</option>");
+                    stateOptions = stateOptions.Append(HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["tent_state"])));
+                    stateOptions = stateOptions.Append("'>");
+                    stateOptions = stateOptions.Append(HttpUtility.HtmlEncode(Convert.ToString(dt.Rows[i]["stma_stateName"])));
+                    stateOptions = stateOptions.Append("</option>");
                 }
             }
-            return _staffGroupName.ToString();
+            return stateOptions.ToString();
         }
 
         #endregion
