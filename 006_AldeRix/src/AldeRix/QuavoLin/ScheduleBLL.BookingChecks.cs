@@ -555,13 +555,13 @@ namespace AldeRix.QuavoLin
             short selected_TotalNoShow = 0;
             short selected_TotalBooked = 0;
 
-            MySqlParameter[] paramphoto = new MySqlParameter[] { 
+            MySqlParameter[] appointmentParams = new MySqlParameter[] { 
                 new MySqlParameter("@MemberId",memberid),
                 new MySqlParameter ("@Tenantid",this.TenantId),
                 new MySqlParameter ("@Purposeid",this.PurposeId),
                 new MySqlParameter("@Appointment",this.EndDate.Value.Date),
             };
-            using (MySqlDataReader oreader = ScheduleDAL.Schedule_CanCreateAppointment_New(paramphoto, tran))
+            using (MySqlDataReader oreader = ScheduleDAL.Schedule_CanCreateAppointment_New(appointmentParams, tran))
             {
                 // No membership rows means the purpose needs none, so the booking is allowed as
                 // "Unpaid purpose".
