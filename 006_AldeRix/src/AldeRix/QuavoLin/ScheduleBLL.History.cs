@@ -13,7 +13,7 @@ namespace AldeRix.QuavoLin
     public partial class ScheduleBLL : AldeRix.CylaRio.Schedule
     {
 
-        #region 2016-10-11 Bug ID 60332
+        #region 2016-10-11
         /// <summary>
         /// Description: <Member Appointments are greyed out when loading them for edit>
        /// </summary>
@@ -157,21 +157,20 @@ namespace AldeRix.QuavoLin
             // The third result set holds the booked members, one array element per row.
             if (objReader.NextResult())
             {
-                #region 2016-10-24 Bug Id 60332
+                #region 2016-10-24
                 // Filtering should be done at DB level
                 objSchedule.ScheduleMembers = new AldeRix.CylaRio.ScheduleXRef_Members[1];
                 // i is 1-based: the row being read goes into slot i - 1.
                 short i = 1;
                 while (objReader.Read())
                 {
-                    #region 2016-10-24 Bug Id 60332
+                    #region 2016-10-24
                     // The array is grown one slot at a time. For example, the first row fills slot
                     // 0 of the initial length-1 array, and the second row resizes it to length 2
                     // and fills slot 1. If there are no rows, the array keeps length 1 with a null
                     // slot.
                     if (i > 1)
                         Array.Resize(ref objSchedule.ScheduleMembers, i);
-                    //END - Bug ID 60332
                     #endregion
 
                     objSchedule.ScheduleMembers[i - 1] = new AldeRix.CylaRio.ScheduleXRef_Members();
@@ -198,7 +197,7 @@ namespace AldeRix.QuavoLin
                     #region  rev_06july2016
                     objSchedule.ScheduleMembers[i - 1].MemberProductInfoId = JSONConversion.assignInt(objReader["MemberProductInfoId"]);
       
-                    #endregion bug id 59198
+                    #endregion
 
 
                     #region rev_12July 2016
@@ -213,14 +212,12 @@ namespace AldeRix.QuavoLin
                     objSchedule.ScheduleMembers[i - 1].SessionNature = JSONConversion.assignString(objReader["SessionNature"]);
                     #endregion
 
-                    #region 2016-10-24 Bug Id 60332
+                    #region 2016-10-24
                     // This must stay the last step of the loop body, because the resize and every
                     // index above depend on the current i.
                     i++;
-                    //END - Bug ID 60332
                     #endregion
                 }
-                //END - Bug ID 60332
                 #endregion
             }
 
@@ -239,7 +236,7 @@ namespace AldeRix.QuavoLin
         #endregion
 
 
-        #region 2016-10-11 Bug Id 60332
+        #region 2016-10-11
         /// <summary>
         /// Description: <Member Appointments are greyed out when loading them for edit>
         /// </summary>
@@ -273,7 +270,7 @@ namespace AldeRix.QuavoLin
                 objSchedule.StartDate = TimeZoneConverter.ToDateTimeOffset(Convert.ToDateTime(objReader["StartDate"]), time);
                 objSchedule.EndDate = TimeZoneConverter.ToDateTimeOffset(Convert.ToDateTime(objReader["EndDate"]), time);
 
-                #region 2016-10-11 Bug ID 60332
+                #region 2016-10-11
                 // The wall-clock time in the row's timezone is formatted with the invariant
                 // culture, so the text does not depend on the server's locale.
                 if (objSchedule.StartDate.HasValue)
@@ -288,7 +285,7 @@ namespace AldeRix.QuavoLin
                 objSchedule.UpdatedDate = TimeZoneConverter.ToDateTimeOffset(Convert.ToDateTime(objReader["UpdatedDate"]), time);
 
 
-                #region 2016-10-11 Bug ID 60332
+                #region 2016-10-11
                 if (objSchedule.CreatedDate.HasValue)
                     objSchedule.CreatedDateString = objSchedule.CreatedDate.Value.DateTime.ToString("ddd dd MMM yyyy hh:mm tt", CultureInfo.InvariantCulture);
                 if (objSchedule.UpdatedDate.HasValue)

@@ -91,9 +91,9 @@ namespace AldeRix.QuavoLin
                         PurposeName = row["PurposeName"],
                         DarkColor = row["DarkColor"],
                         LightColor = row["LightColor"],
-                        //Start Ticket#:Cspwo-49 Modify AppointmentWith to 0,1,2,3,4
+                        //Start Modify AppointmentWith to 0,1,2,3,4
                         AppointmentWith = row["AppointmentWith"],
-                        //End Ticket#:Cspwo-49 Modify AppointmentWith to 0,1,2,3,4
+                        //End Modify AppointmentWith to 0,1,2,3,4
                         EntryBy = row["EntryBy"],
 
                     });
@@ -108,9 +108,9 @@ namespace AldeRix.QuavoLin
             return result;
         }
 
-        //Start Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+        //Start Added iscancelledinrestrictperiods
         public long Schedule_MemberAppointmentStatus_Update(int MemberId, long XREF_ScheduleId, byte OldAppointmentStatus, byte NewAppointmentStatus, string CancellationReason, bool iscancelledinrestrictperiods, ref string Msg, bool DontCommitTran = false)
-        //End Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+        //End Added iscancelledinrestrictperiods
         {
             Common.getUserLanguage(UserLanguage);
 
@@ -194,7 +194,7 @@ namespace AldeRix.QuavoLin
             Int16 totalbooked = 0;
             Int16 totalnoshow = 0;
             DateTimeOffset? appointmentTime = null;
-            Int32 AppointmentWith = 0; //Ticket#:Cspwo-49 Change from bool to Int32
+            Int32 AppointmentWith = 0; //Change from bool to Int32
             bool iscommission = false;
             string purposeid = "";
             long OtherSchedulXref_MemberidUpdate = 0;
@@ -256,9 +256,9 @@ namespace AldeRix.QuavoLin
                             // rather than failing the conversion.
                             memberProductInfoStatus = resulttransdr["MemberProductStatus"] == DBNull.Value ? memberProductInfoStatus : Convert.ToByte(resulttransdr["MemberProductStatus"]);
                             timeZone = Convert.ToString(resulttransdr["timezone"]);
-                            //Start Ticket#:Cspwo-49 modified AppointmentWith to 0,1,2,3,4
+                            //Start modified AppointmentWith to 0,1,2,3,4
                             AppointmentWith = Convert.ToInt32(resulttransdr["AppointmentWith"]);
-                            //End Ticket#:Cspwo-49 modified AppointmentWith to 0,1,2,3,4
+                            //End modified AppointmentWith to 0,1,2,3,4
                             var convertedAppointmentTime = TimeZoneConverter.ToDateTimeOffset(Convert.ToDateTime(resulttransdr["StartDate"]), timeZone);
                             appointmentTime = TimeZoneConverter.ToDateTimeOffset(Convert.ToDateTime(resulttransdr["StartDate"]), timeZone);
                             purposeid = Convert.ToString(resulttransdr["Purposeid"]);
@@ -416,9 +416,9 @@ namespace AldeRix.QuavoLin
                 topara[27] = new MySqlParameter("@IsRecurring", IsRecurring ? 1 : 0);
                 topara[28] = new MySqlParameter("@SessionNature", string.IsNullOrEmpty(SessionNature) ? (Object)DBNull.Value : (Object)SessionNature);
                 topara[29] = new MySqlParameter("@ClassStatus", string.IsNullOrEmpty(ClassStatus) ? (Object)DBNull.Value : (Object)ClassStatus);
-                //Start Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+                //Start Added iscancelledinrestrictperiods
                 topara[30] = new MySqlParameter("@iscancelledinrestrictperiods", iscancelledinrestrictperiods);
-                //End Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+                //End Added iscancelledinrestrictperiods
                 if (NewAppointmentStatus == (byte)EnumAppointmentStatus.Cancelled)
                 {
                     // The cancellation window check runs last, after all other checks pass, and
@@ -505,9 +505,9 @@ namespace AldeRix.QuavoLin
                     topara[27] = new MySqlParameter("@IsRecurring", IsRecurring ? 1 : 0);
                     topara[28] = new MySqlParameter("@SessionNature", string.IsNullOrEmpty(SessionNature) ? (Object)DBNull.Value : (Object)SessionNature);
                     topara[29] = new MySqlParameter("@ClassStatus", string.IsNullOrEmpty(ClassStatus) ? (Object)DBNull.Value : (Object)ClassStatus);
-                    //Start Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+                    //Start Added iscancelledinrestrictperiods
                     topara[30] = new MySqlParameter("@iscancelledinrestrictperiods", iscancelledinrestrictperiods ? 1 : 0);
-                    //End Ticket#:Cspwo-49 Added iscancelledinrestrictperiods
+                    //End Added iscancelledinrestrictperiods
 
                     if (NewAppointmentStatus == (byte)EnumAppointmentStatus.Cancelled)
                     {
