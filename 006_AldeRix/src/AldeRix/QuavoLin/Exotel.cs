@@ -222,7 +222,7 @@ public class Exotel
 		{
 			// ContentLength counts characters, which equals the byte count only for ASCII text.
 			// The UrlEncode output from ConnectCustomertoAgent satisfies this.
-			httpWebRequest.ContentLength = (long)poststring.Length;
+			httpWebRequest.ContentLength = poststring.Length;
 		}
 		httpWebRequest.ContentType = "application/x-www-form-urlencoded";
 

@@ -327,7 +327,7 @@ namespace AldeRix.QuavoLin.Api
                             objScheduleMembers[i].Used = (bool)htOut["Used"];
                             objScheduleMembers[i].TotalUsed = (short)htOut["TotalUsed"];
                             // The new booking is counted here, so 4 earlier bookings store 5.
-                            objScheduleMembers[i].TotalBooked = (short)((short)1 + (short)htOut["TotalBooked"]);
+                            objScheduleMembers[i].TotalBooked = (short)(1 + (short)htOut["TotalBooked"]);
                             objScheduleMembers[i].TotalNoShow = (short)htOut["TotalNoShow"];
 
 
@@ -376,7 +376,7 @@ namespace AldeRix.QuavoLin.Api
                     tran1.Commit();
                 }
                 // IsRecurring is false above, so the repeat summary is not updated here.
-                if ((bool)objSchedulebll.IsRecurring)
+                if (objSchedulebll.IsRecurring)
                 {
                     objSchedulebll.vGuid = vGuid;
                     objSchedulebll.RepeatSummary_update();
