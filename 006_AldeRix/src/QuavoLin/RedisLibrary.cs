@@ -508,8 +508,7 @@ namespace QuavoLin
                 string _UsercacheData = Convert.ToString(ReadData(key));
                 if (string.IsNullOrEmpty(_UsercacheData))
                 {
-                    DataSet ds3 = new DataSet();
-                    return ds3;
+                    return new DataSet();
 
                 }
                 UsersCache _UsersCache = JsonConvert.DeserializeObject<UsersCache>(Convert.ToString(_UsercacheData));
@@ -522,8 +521,7 @@ namespace QuavoLin
                 _UsercacheData = Convert.ToString(ReadData(key));
                 if (string.IsNullOrEmpty(_UsercacheData))
                 {
-                    DataSet ds3 = new DataSet();
-                    return ds3;
+                    return new DataSet();
 
                 }
 

@@ -1239,8 +1239,7 @@ namespace QuavoLin
 
                     var membershpidstring = string.Join(",", MemberShips.Select(m => m.Mepi_memberProductInfoId));
 
-                    var defferedvalue = RevenueCommon.GetTotalDeferred(billingid, membershpidstring, odbConn, UpgradeDate);
-                    return defferedvalue;
+                    return RevenueCommon.GetTotalDeferred(billingid, membershpidstring, odbConn, UpgradeDate);
                 }
             }
         }

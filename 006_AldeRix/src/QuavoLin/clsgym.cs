@@ -87,8 +87,7 @@ namespace QuavoLin
 
         public static string PrintReceiptContent(string _strurl)
         {
-            string _strBody = RetriveHTMLContent(_strurl);
-            return _strBody;
+            return RetriveHTMLContent(_strurl);
         }
 
         public static string RetriveHTMLContent(string url)

@@ -189,8 +189,7 @@ namespace AldeRix.QuavoLin
         /// </summary>
         public int ClientRep_Update_Ucl(MySqlParameter[] param)
         {
-            int RecordStatus = MassClientRepDAL.ClientRep_Update_Ucl(param);
-            return RecordStatus;
+            return MassClientRepDAL.ClientRep_Update_Ucl(param);
         }
 
         public DataTable MassClientRep_Update()

@@ -352,8 +352,7 @@ namespace AldeRix.QuavoLin
             }
             string text = ((char)0x2028).ToString();
             string str2 = ((char)0x2029).ToString();
-            string messageNotificationText = value.Replace("\n\n", "\r\r").Replace("\n", "\r").Replace(text, "").Replace(str2, "");
-            return messageNotificationText;
+            return value.Replace("\n\n", "\r\r").Replace("\n", "\r").Replace(text, "").Replace(str2, "");
         }
         #endregion
 

@@ -35,8 +35,7 @@ namespace AldeRix.QuavoLin.Api
 
                 DataView view = new DataView(dt);
                 // ToTable throws if the data layer's result lacks any of these column names.
-                DataTable dt1 = view.ToTable(false, "appointmentid", "classsubtype", "appointmentwith", "startdate", "enddate", "purposeid", "purposename", "classstatus", "purposedarkcolor", "purposelightcolor","maxcapacity","maxwaitlist","roomid","roomname", "description");
-                return dt1;
+                return view.ToTable(false, "appointmentid", "classsubtype", "appointmentwith", "startdate", "enddate", "purposeid", "purposename", "classstatus", "purposedarkcolor", "purposelightcolor","maxcapacity","maxwaitlist","roomid","roomname", "description");
             }
             catch(Exception ex)
             {
