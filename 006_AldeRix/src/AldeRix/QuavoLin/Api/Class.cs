@@ -1033,7 +1033,7 @@ namespace AldeRix.QuavoLin.Api
                             // Moving a member from status 1 or 5 to status 3 frees a place. The
                             // first waitlisted member promoted by the upgrade is reported back in
                             // the response.
-                            if ((OldAppointmentStatus == 1 || OldAppointmentStatus == 5) && (NewAppointmentStatus == 3))
+                            if ((OldAppointmentStatus == Constants.AppointmentStatus.Booked || OldAppointmentStatus == Constants.AppointmentStatus.Confirmed) && (NewAppointmentStatus == Constants.AppointmentStatus.Cancelled))
                             {
                                 dt_Whichmovetoclass = schBLl.Automated_WaitList_Upgrade(lSchedule_XREF_ScheduleId.ToString());
                                 if (dt_Whichmovetoclass.Rows.Count > 0)
@@ -1085,11 +1085,11 @@ namespace AldeRix.QuavoLin.Api
 
                     if (results > 0)
                     {
-                        if (NewAppointmentStatus == 3)
+                        if (NewAppointmentStatus == Constants.AppointmentStatus.Cancelled)
                         {
                             AldeRix.QuavoLin.Common.SendAppointmentSMS_ForUsers("Appointment Cancelled for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                         }
-                        else if (NewAppointmentStatus == 1)
+                        else if (NewAppointmentStatus == Constants.AppointmentStatus.Booked)
                         {
                             AldeRix.QuavoLin.Common.SendAppointmentSMS_ForUsers("Appointment Creation for ApptWith", lSchedule_XREF_ScheduleId, MemberId, iAppointmentResultId, objClass.tenantadmin.adminid, "API", objClass.tenantadmin.adminname);
                         }
