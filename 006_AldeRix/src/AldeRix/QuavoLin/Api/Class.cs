@@ -103,13 +103,13 @@ namespace AldeRix.QuavoLin.Api
         /// </summary>
         public static List<string> Validate_AddMemberToClass_Create(AldeRix.CylaRio.Api.Class objClass)
         {
-            List<string> lp2 = new List<string>();
+            List<string> errors = new List<string>();
 
             try
             {
                 if (objClass.classid <= 0)
                 {
-                    lp2.Add("classid is invalid");
+                    errors.Add("classid is invalid");
                 }
                 else
                 {
@@ -120,18 +120,18 @@ namespace AldeRix.QuavoLin.Api
                     // requested.
                     if (objSchedule_check1.XREF_ScheduleId != objClass.classid)
                     {
-                        lp2.Add("class not found");
+                        errors.Add("class not found");
                     }
                 }
 
                 if (objClass.tenantid <= 0)
-                    lp2.Add("tenantid is invalid");
+                    errors.Add("tenantid is invalid");
 
 
                 // Member ids must be positive, and each id may appear only once. A repeated id is
                 // reported together with its count.
                 if (objClass.classmembers.Count <= 0)
-                    lp2.Add("at least one member is required");
+                    errors.Add("at least one member is required");
                 else
                 {
                     foreach (var classmem in objClass.classmembers)
@@ -139,7 +139,7 @@ namespace AldeRix.QuavoLin.Api
                         if (classmem.memberid <= 0)
                         {
 
-                            lp2.Add("memberid : " + classmem.memberid + " is invalid");
+                            errors.Add("memberid : " + classmem.memberid + " is invalid");
                         }
 
                     }
@@ -155,7 +155,7 @@ namespace AldeRix.QuavoLin.Api
 
                     foreach (var dup in duplicates)
                     {
-                        lp2.Add("memberid " + dup.MemberId + " appears " + dup.MemberCount + " times");
+                        errors.Add("memberid " + dup.MemberId + " appears " + dup.MemberCount + " times");
                     }
 
                     var query = from n in objClass.classmembers
@@ -169,7 +169,7 @@ namespace AldeRix.QuavoLin.Api
                                 select memberlist;
                     foreach (var list in query)
                     {
-                        lp2.Add("memberid " + list.MemberId + " appears " + list.MemberCount + " times");
+                        errors.Add("memberid " + list.MemberId + " appears " + list.MemberCount + " times");
                     }
                 }
             }
@@ -179,7 +179,7 @@ namespace AldeRix.QuavoLin.Api
                 throw;
             }
 
-            return lp2;
+            return errors;
         }
 
         public static AldeRix.CylaRio.Api.Response AddMemberToClass(AldeRix.CylaRio.Api.Class objClass)
