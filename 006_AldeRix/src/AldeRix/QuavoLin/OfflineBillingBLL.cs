@@ -635,20 +635,20 @@ namespace AldeRix.QuavoLin
                 // value. Example: a request without tenantid is logged under tenant -1.
                 object tenantid = (dataDetails.ContainsKey("tenantid") ? dataDetails["tenantid"] : null) ?? -1;
                 string sdatadetails = "";
-                IDictionary<string, object> dleagent;
+                IDictionary<string, object> errorLog;
                 foreach (string k in dataDetails.Keys)
                 {
                     // Example: {tenantid:5, machinekey:"abc"} becomes
                     // "tenantid:5,machinekey:***,".
                     sdatadetails = sdatadetails + k + ":" + (k == "machinekey" ? "***" : dataDetails[k]) + ",";
                 }
-                dleagent = new Dictionary<string, object>();
-                dleagent.Add("tenantid", tenantid);
-                dleagent.Add("errorexeption", sErrorExeption);
-                dleagent.Add("errorurl", sErrorURL);
-                dleagent.Add("datadetails", sdatadetails);
-                dleagent.Add("utility", "offline billing server");
-                Log_SyncError(dleagent);
+                errorLog = new Dictionary<string, object>();
+                errorLog.Add("tenantid", tenantid);
+                errorLog.Add("errorexeption", sErrorExeption);
+                errorLog.Add("errorurl", sErrorURL);
+                errorLog.Add("datadetails", sdatadetails);
+                errorLog.Add("utility", "offline billing server");
+                Log_SyncError(errorLog);
             }
             catch
             {
