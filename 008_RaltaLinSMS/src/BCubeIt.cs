@@ -148,11 +148,11 @@ namespace RaltaLin.SMS
         {
             if (this._isbulksms)
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "UserName=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&MobileNo=" + this._mobileNo + "&SenderID=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&Message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "UserName=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&MobileNo=" + this._mobileNo + "&SenderID=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&Message=" + HttpUtility.UrlEncode(this._message);
             }
             else
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "UserName=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&MobileNo=" + this._mobileNo + "&SenderID=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&Message=" + HttpUtility.UrlEncode(this._message);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "UserName=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&MobileNo=" + this._mobileNo + "&SenderID=" + HttpUtility.UrlEncode(this._senderId) + "&CDMAHeader=" + this._CDMAHeader + "&Message=" + HttpUtility.UrlEncode(this._message);
 
             }
 

@@ -140,12 +140,12 @@ namespace RaltaLin.SMS
 
             if (_isbulksms == true)
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&message="
+                _url = "https://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&message="
                     + System.Web.HttpUtility.UrlEncode(_message);
             }
             else
             {
-                _url = "http://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&message="
+                _url = "https://" + _providerIpAddress + _appendurl + "username=" + System.Web.HttpUtility.UrlEncode(_userName) + "&password=" + System.Web.HttpUtility.UrlEncode(_password) + "&to=" + _mobileNo + "&sender=" + System.Web.HttpUtility.UrlEncode(_senderId) + "&cdmasender=" + _CDMAHeader + "&message="
                     + System.Web.HttpUtility.UrlEncode(_message);
             }
             _result = Common.send_HTMLRequest(_url);

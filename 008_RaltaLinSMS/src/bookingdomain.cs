@@ -148,11 +148,11 @@ namespace RaltaLin.SMS
         {
             if (this._isbulksms)
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&mobiles=" + this._mobileNo + "&message=" + HttpUtility.UrlEncode(this._message) + "&sender=" + HttpUtility.UrlEncode(this._senderId);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&mobiles=" + this._mobileNo + "&message=" + HttpUtility.UrlEncode(this._message) + "&sender=" + HttpUtility.UrlEncode(this._senderId);
             }
             else
             {
-                this._url = "http://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&mobiles=" + this._mobileNo + "&message=" + HttpUtility.UrlEncode(this._message) + "&sender=" + HttpUtility.UrlEncode(this._senderId);
+                this._url = "https://" + this._providerIpAddress + this._appendurl + "user=" + HttpUtility.UrlEncode(this._userName) + "&password=" + HttpUtility.UrlEncode(this._password) + "&mobiles=" + this._mobileNo + "&message=" + HttpUtility.UrlEncode(this._message) + "&sender=" + HttpUtility.UrlEncode(this._senderId);
 
             }
 

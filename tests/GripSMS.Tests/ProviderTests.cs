@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using RaltaLin.SMS;
 using SmsGateway;
@@ -10,11 +11,12 @@ namespace GripSMS.Tests
 {
     public class GatewayFixture : IDisposable
     {
-        public readonly Gateway Gateway = new Gateway(18008);
+        public readonly Gateway Gateway = new Gateway(18008) { HttpsPort = 18009 };
         public GatewayFixture() { Gateway.Start(); }
         public void Dispose() { Gateway.Dispose(); }
     }
 
+    [Collection("Gateway certificate")]
     public class ProviderTests : IClassFixture<GatewayFixture>
     {
         readonly Gateway _gateway;
@@ -98,6 +100,22 @@ namespace GripSMS.Tests
             Assert.Equal("gym&co", r.Query["user"]);
             Assert.Equal("p+ss word", r.Query["pwd"]);
             Assert.Equal("GYM&SND", r.Query["sender"]);
+        }
+
+        [Theory]
+        [InlineData("WorldKlickSMS")]
+        [InlineData("BCubeIt")]
+        [InlineData("bookingdomain")]
+        public void Credentials_go_over_https_to_the_providers_address(string className)
+        {
+            string text = "Welcome " + Guid.NewGuid();
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _gateway.Certificate.GetCertHashString();
+            try { Send(className, "127.0.0.1:18009", "gymuser", "secret", "GYMSND", "", "/send?", "9876543210", false, "", text); }
+            finally { ServicePointManager.ServerCertificateValidationCallback = null; }
+
+            GatewayRequest r = Received(text);
+            Assert.Equal("127.0.0.1:18009 /send", r.Host + " " + r.Path);
+            Assert.Equal("secret", r.Query["password"]);
         }
 
         [Fact]

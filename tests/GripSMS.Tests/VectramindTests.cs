@@ -11,6 +11,7 @@ namespace GripSMS.Tests
     /// Vectramind sends to https:// + the provider row's address: the SmsGateway stand-in's HTTPS port
     /// (23504), whose certificate, made at its start, only this test trusts.
     /// </summary>
+    [Collection("Gateway certificate")]
     public class VectramindTests
     {
         static ISynoLin Send()
