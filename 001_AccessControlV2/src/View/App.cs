@@ -796,6 +796,7 @@ namespace AccessControl_V2.View
 
                 string updateFilePath = execPath + "\\DBSCRIPT\\Script.txt";
                 string line = string.Empty;
+                bool failed = false;
                 if (File.Exists(updateFilePath))
                 {
                     using (OleDbConnection conn = Helpers.Common.getOleDbConnection())
@@ -821,9 +822,9 @@ namespace AccessControl_V2.View
                                 {
                                     // The first line is read before any Peek check, so a script
                                     // with at least one line always gets its first line processed;
-                                    // any failure on a line, including a short line without three
-                                    // dot-separated parts, is swallowed and the loop moves to the
-                                    // next line.
+                                    // a failure on a line, including a short line without three
+                                    // dot-separated parts, is noted and the loop moves to the next
+                                    // line.
                                     line = file.ReadLine().Trim();
 
                                     #region * Alter *
@@ -887,6 +888,7 @@ namespace AccessControl_V2.View
                                 }
                                 catch (Exception)
                                 {
+                                    failed = true;
                                 }
                             }
                             while (file.Peek() != -1);
@@ -897,11 +899,11 @@ namespace AccessControl_V2.View
                             }
                         }
                     }
-                    // The script is deleted only once the version has been stored, so a failed
-                    // version update leaves the script to be run again at the next start.
-                    // Re-running is harmless because existing columns are altered rather than
-                    // added twice.
-                    if (File.Exists(updateFilePath))
+                    // The script is deleted only once every line has run and the version has
+                    // been stored, so a failed line or version update leaves the script to be run
+                    // again at the next start. Re-running is harmless because existing columns
+                    // are altered rather than added twice.
+                    if (!failed && File.Exists(updateFilePath))
                     {
                         if (UpdateDbVersion())
                         {
