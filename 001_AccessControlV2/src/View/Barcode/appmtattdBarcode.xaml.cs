@@ -538,7 +538,7 @@ namespace AccessControl_V2.View.Barcode
             {
                 string barcodeval = txtRegistration.Text;
                 barcodeval = barcodeval.Substring(barcodeval.LastIndexOf('/') + 1);
-                if (ApplicationVariables.ReaderType.ToLower() != "rfid reader" || ApplicationVariables.ReaderType.ToLower() != "mifare reader")
+                if (ApplicationVariables.ReaderType.ToLower() != "rfid reader" && ApplicationVariables.ReaderType.ToLower() != "mifare reader")
                 {
                     barcodeval = barcodeval.Remove(barcodeval.Length - 1);
                 }
