@@ -478,8 +478,7 @@ namespace AccessControl_V2.View.Barcode
             barvalue = string.Empty;
             txtRegistration.Text = string.Empty;
             txtRegistration.IsReadOnly = false;
-            if (timer != null)
-                timer.Stop();
+            ((DispatcherTimer)sender).Stop();
         }
 
         private void popuptimer_Tick(Object sender, EventArgs e)
@@ -488,9 +487,9 @@ namespace AccessControl_V2.View.Barcode
             barvalue = string.Empty;
             txtRegistration.Text = string.Empty;
             txtRegistration.IsReadOnly = false;
-            // Stops only the timer that is current now. A replaced timer keeps running until its
-            // own tick, which stops the newer one.
-            popupTimer.Stop();
+            // Stops the timer that ticked, so a replaced timer fires once and the newer one still
+            // runs.
+            ((DispatcherTimer)sender).Stop();
         }
 
         #endregion
