@@ -325,7 +325,7 @@ namespace PRITANIX
                     { "changefreeze","Freeze Date Change" },
                     { "stopfreeze","Freeze Stop" },
                     { "cancelfreeze","Freeze Cancelled" },
-                    { "createfreeze","Freeze Cancelled" }
+                    { "createfreeze","Freeze Created" }
                 };
                 if (list.TryGetValue(type.ToLower(), out string val)) return val;
                 else throw new Exception("Unknown Freeze Type");

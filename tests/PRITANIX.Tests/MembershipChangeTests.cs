@@ -639,6 +639,17 @@ namespace PRITANIX.Tests
             Assert.Contains("travel", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
         }
 
+        /// <summary>A saved freeze written to its history as created is shown there as created, not cancelled.</summary>
+        [Fact]
+        public void CreateFreeze_HistoryShowsItCreated()
+        {
+            int id = Freeze();
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            FreezeBLL.MemberProduct_Freeze_History_insert(tran, id, "createfreeze");
+            tran.Commit();
+            Assert.Contains("\"RecordFrom\":\"Freeze Created\"", FreezeBLL.GetFreezedProductHistory(m.Member, m.Tenant, m.Mepi.ToString()));
+        }
+
         /// <summary>
         /// Refused: a freeze shorter than the product's 7 days, one overlapping a saved freeze, and
         /// a period with a booking or a visit to the club.
