@@ -57,7 +57,7 @@ namespace CylaRio.ENT_API
         public class Campaign: BaseItem
         {
             public int CampaignId { get; set; }
-            public int CampaignName { get; set; }
+            public string CampaignName { get; set; }
             /// <summary>
             /// Both lists start empty, so a campaign with no packages or products is never null.
             /// </summary>
