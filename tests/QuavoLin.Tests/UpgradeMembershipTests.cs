@@ -96,5 +96,15 @@ namespace QuavoLin.Tests
             Sql("INSERT INTO gym_upgrade (upgd_TenantId, updg_MemberProductInfoFrom) VALUES (@t, " + mepi + ")");
             Assert.Equal("Allready Upgraded Once!", Assert.Throws<Exception>(() => ToGold().CalculateCost()).Message);
         }
+
+        [Fact]
+        public void StandardUpgrade_IsRefusedInsideTheProductsLockingDaysOnly()
+        {
+            Sql("UPDATE gym_product SET prod_upgradelockingdays = 30 WHERE prod_Id = @t * 10 + 1");
+            Assert.Equal("Product cant be upgraded before 30 days", Assert.Throws<Exception>(() => ToGold().CalculateCost()).Message);
+
+            Sql("UPDATE gym_product SET prod_upgradelockingdays = 5 WHERE prod_Id = @t * 10 + 1");
+            Assert.Equal(4000m, ToGold().CalculateCost().NetCost);
+        }
     }
 }

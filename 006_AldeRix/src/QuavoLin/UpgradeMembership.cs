@@ -624,7 +624,7 @@ namespace QuavoLin
             foreach (var mepi in memberProductinfo)
             {
                 if (UpgradeType == Upgrade_Type.STANDARD && mepi.Prod_UpgradeLockingDays != 0 &&
-                    UpgradeDate > mepi.Mepi_ActivationDate.Date.AddDays(mepi.Prod_UpgradeLockingDays))
+                    UpgradeDate < mepi.Mepi_ActivationDate.Date.AddDays(mepi.Prod_UpgradeLockingDays))
                 {
                     throw new Exception(string.Format("Product cant be upgraded before {0} days", mepi.Prod_UpgradeLockingDays));
                 }
