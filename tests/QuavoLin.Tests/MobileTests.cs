@@ -53,6 +53,7 @@ namespace QuavoLin.Tests
             Sql("DELETE FROM Schedule_Purpose WHERE TenantId = @t");
             Sql("DELETE FROM Api_Feedback WHERE Tenantid = @t");
             Sql("DELETE FROM Api_Log WHERE tenantid = @t");
+            Sql("DELETE FROM API_TenantConfiguration WHERE Tenantid = @t");
             Sql("DELETE FROM Member_DeviceDetails WHERE tenantid = @t");
             Sql("DELETE FROM gym_followup WHERE fol_TenantId = @t");
             Sql("DELETE FROM gym_billingpayment WHERE Bipy_tenantId = @t");
@@ -96,9 +97,22 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void AuthenticateRequest_AcceptsOnlyATenantsEnabledApiKey()
+        {
+            string key = null;
+            using (MySqlTransaction tran = DataProvider.GetTransaction())
+            {
+                IntegerationBLL.SavesettingtenantintegerationBLL(new APITenantCongig { CompanyID = tenant, Tenantid = tenant, Status = true, IntegerationTypeID = 1, CreatedDate = DateTime.Now, Createdby = admin }, tran, ref key);
+                tran.Commit();
+            }
+
+            Assert.True(ApiCommon.AuthenticateRequest(new Authentication { authenticationkey = key }));
+            Assert.False(ApiCommon.AuthenticateRequest(new Authentication { authenticationkey = "k" }));
+        }
+
+        [Fact]
         public void ApiCommonCompanyAndProspect_ReadAndWriteForTheApp()
         {
-            Assert.True(ApiCommon.AuthenticateRequest(new Authentication { authenticationkey = "k" }));
             DataRow a = Assert.Single(ApiCommon.TenantAdminDetails_Get(tenant).Rows.Cast<DataRow>());
             Assert.Equal("Ann Lee|Alpha Club", a["adminname"] + "|" + a["tenantname"]);
             Assert.Equal(1, ApiCommon.Trackmode_Update("gym_memberCommon", "meco_TrackMode", "app", "meco_Commonid = " + member));

@@ -2,13 +2,14 @@ using AldeRix.CylaRio.Api;
 using System;
 using System.Data;
 using MySql.Data.MySqlClient;
+using Microsoft.ApplicationBlocks.Data;
 
 namespace AldeRix.QuavoLin.Api
 {
     public class Common
     {
         /// <summary>
-        /// Method to authenticate the request; every request is accepted.
+        /// Method to authenticate the request; its authentication key must be a tenant's enabled API key.
         /// </summary>
         /// <param name="objAuthentication"></param>
         /// <returns></returns>
@@ -17,7 +18,9 @@ namespace AldeRix.QuavoLin.Api
             bool isValidUser = false;
             try
             {
-                isValidUser = true;
+                isValidUser = Convert.ToInt32(SqlHelper.ExecuteScalar(VelneVik.DataProvider.GetConnectionString(), CommandType.Text,
+                    "SELECT COUNT(*) FROM API_TenantConfiguration WHERE AuthenticationKey = @authenticationkey AND Status = 1",
+                    new MySqlParameter("@authenticationkey", objAuthentication.authenticationkey))) > 0;
             }
             catch
             {
