@@ -12,17 +12,19 @@ namespace QuavoLin.Tests
     /// <summary>
     /// Two-factor verification of a back-office user (TwoFactorVerification.sentotptousersms): the
     /// OTP goes by SMS through the company's account (the SmsGateway stand-in), with the confirm
-    /// link of the page that asked, and is logged in the OTP history and the company's SMS queue.
+    /// link on the site's configured address, and is logged in the OTP history and the company's SMS queue.
     /// </summary>
     public class TwoFactorUserOtpTests
     {
         const int Port = 19250;
 
-        [Fact]
-        public void UserOtpBySms_ReachesTheUserWithItsConfirmLinkAndVerifiesOnce()
+        [Theory]
+        [InlineData("http://127.0.0.1/user/otp.aspx")]
+        [InlineData("http://localhost:8080/user/otp.aspx")]
+        public void UserOtpBySms_ReachesTheUserWithItsConfirmLinkAndVerifiesOnce(string page)
         {
             int company = 25000000 + new Random().Next(100000);
-            TestDb.WebRequest("http://127.0.0.1/user/otp.aspx");
+            TestDb.WebRequest(page);
             HttpContext.Current.Session["UserID"] = company;
             HttpContext.Current.Session["UserName"] = "Ravi";
             HttpContext.Current.Session["TimeZone"] = "UTC";

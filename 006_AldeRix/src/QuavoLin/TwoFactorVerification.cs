@@ -332,7 +332,7 @@ namespace QuavoLin
         private string SetMessage(string Message,string otpfor,string otp_historyid,string otp_hexcode)
         {
             string originalurl = System.Configuration.ConfigurationManager.AppSettings["smsemailwebhookurl"];
-            string Transferurl = HttpContext.Current.Request.Url.AbsoluteUri.Replace(Convert.ToString(HttpContext.Current.Request.Url.PathAndQuery), "/");
+            string Transferurl = System.Configuration.ConfigurationManager.AppSettings["smsemailwebhookbaseurl"];
             string url = Transferurl + originalurl + "?id=" + otp_historyid + "&code=" + otp_hexcode; 
         
             
