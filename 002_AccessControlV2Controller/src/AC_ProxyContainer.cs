@@ -144,7 +144,8 @@ namespace AccessControl_V2_Controller
             }
             finally
             {
-                proxy.Close();
+                // A channel that failed to open cannot be closed, only aborted.
+                if (proxy.State == CommunicationState.Opened) proxy.Close(); else if (proxy.State == CommunicationState.Faulted) proxy.Abort();
             }
         }
 

@@ -208,4 +208,14 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal(1L, Convert.ToInt64(Server.Exec("SELECT EventId FROM Ac_Sync WHERE MachineId = @p0 AND TableName = 'AC_Users' ORDER BY Sync_Id DESC LIMIT 1", server.MachineId)));
         }
     }
+
+    /// <summary>The kiosk while the service is not running (the "server" collection's host is open only during its own tests).</summary>
+    public class ServiceDownTests
+    {
+        [Fact]
+        public void TheConnectionCheckAnswersFalseWhenTheServiceIsNotRunning()
+        {
+            Assert.False(new AC_ProxyContainer().IsConnectedToService());
+        }
+    }
 }
