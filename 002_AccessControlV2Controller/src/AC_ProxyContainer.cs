@@ -1340,7 +1340,8 @@ namespace AccessControl_V2_Controller
             // 0, and the division below then throws inside the section's try.
             Int32 syncRange = Convert.ToInt32(ConfigurationManager.AppSettings["timestampbatchcount"]);            
             InstanceContext instanceContext = new InstanceContext(this);          
-            proxy = new Ac_AccessControlServiceClient(instanceContext);
+            // A channel of this run's own: calls made while the sync runs replace the proxy field.
+            Ac_AccessControlServiceClient proxy = new Ac_AccessControlServiceClient(instanceContext);
             proxy.ClientCredentials.Windows.ClientCredential.Domain = domainName;
             proxy.ClientCredentials.Windows.ClientCredential.UserName = userName;
             proxy.ClientCredentials.Windows.ClientCredential.SecurePassword = pass;
@@ -1413,7 +1414,7 @@ namespace AccessControl_V2_Controller
                             // The sync cursor is only written when EnrollmentKey is null. A keyed
                             // run pulls data without moving the shared cursor. The same rule
                             // applies to every later EnrollmentKey check.
-                            if (EnrollmentKey == null) SyncWriteToServer(acsyncAuthMachineTenantConfig.CurrentSync, TenantId, MachineId, MachineKey, 0, acsyncAuthMachineTenantConfig.TableName);
+                            if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncAuthMachineTenantConfig.CurrentSync, TenantId, MachineId, MachineKey, 0, acsyncAuthMachineTenantConfig.TableName);
                         }
                         pstatus.ProgressPercentage = "10 %";
                     }
@@ -1528,7 +1529,7 @@ namespace AccessControl_V2_Controller
                             
                             // The cursor is saved after every batch, so a failure partway resumes
                             // after the last batch that was stored.
-                            if (EnrollmentKey == null) SyncWriteToServer(acsyncMenberEnroll.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnroll.TableName);
+                            if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncMenberEnroll.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnroll.TableName);
                         }
                         else
                             break;
@@ -1541,7 +1542,7 @@ namespace AccessControl_V2_Controller
 
                 pstatus.ProgressStatus="";
                 pstatus.ProgressPercentage = "20 %";
-                if (EnrollmentKey == null) SyncWriteToServer(acsyncMenberEnroll.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnroll.TableName);
+                if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncMenberEnroll.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnroll.TableName);
 
 
                 retVal = 0;
@@ -1554,7 +1555,7 @@ namespace AccessControl_V2_Controller
                 ClientWrapper.Update_SyncProgressData(false, string.Empty, string.Empty);
                 // On failure the cursor reached so far is still saved, so the next run does not
                 // download the stored batches again.
-                if (EnrollmentKey == null) SyncWriteToServer(acsyncMenberEnrollment.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnrollment.TableName);
+                if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncMenberEnrollment.CurrentSync, TenantId, MachineId, MachineKey, lastenrollsyncid, acsyncMenberEnrollment.TableName);
                 return returnmsg;
             }
             #endregion
@@ -1585,7 +1586,7 @@ namespace AccessControl_V2_Controller
                         {
                             if (lastMemberaccesssyncid < acservertoClientLiveMemberData.Max(x => x.EventID)) lastMemberaccesssyncid = acservertoClientLiveMemberData.Max(x => x.EventID);
                             else break;
-                            if (EnrollmentKey == null) SyncWriteToServer(acsyncLiveMemberData1.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData1.TableName);
+                            if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncLiveMemberData1.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData1.TableName);
                         }
                         else
                             break;
@@ -1595,7 +1596,7 @@ namespace AccessControl_V2_Controller
  
                 }while(true);
                 pstatus.ProgressPercentage = "23 %";
-                if (EnrollmentKey == null) SyncWriteToServer(acsyncLiveMemberData1.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData1.TableName);
+                if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncLiveMemberData1.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData1.TableName);
 
                 retVal = 0;
                 pstatus.ProgressStatus = "";
@@ -1608,7 +1609,7 @@ namespace AccessControl_V2_Controller
                 // Clearing Sync Busy;
                 ClientWrapper.Update_SyncProgressData(false, string.Empty, string.Empty);
 
-                if (EnrollmentKey == null) SyncWriteToServer(acsyncLiveMemberData.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData.TableName);
+                if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncLiveMemberData.CurrentSync, TenantId, MachineId, MachineKey, lastMemberaccesssyncid, acsyncLiveMemberData.TableName);
                 
                 retVal = 0;
                 return returnmsg;
@@ -1715,7 +1716,7 @@ namespace AccessControl_V2_Controller
                     {
                         // The cursor is set to the highest EventId in the full table the server
                         // returned. This list is not paged, so one call covers it.
-                        SyncWriteToServer(acsyncremotetenant.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientremotetenant.Max(x => x.EventId), acsyncremotetenant.TableName);
+                        SyncWriteToServer(proxy, acsyncremotetenant.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientremotetenant.Max(x => x.EventId), acsyncremotetenant.TableName);
                     }
                 pstatus.ProgressPercentage = "30 %";//Rev 5.1
                 }
@@ -1751,7 +1752,7 @@ namespace AccessControl_V2_Controller
                 }
                     if (retVal > 0)
                     {
-                        SyncWriteToServer(acsyncCountryMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientCountryMaster.Max(x => x.EventId), acsyncCountryMaster.TableName);
+                        SyncWriteToServer(proxy, acsyncCountryMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientCountryMaster.Max(x => x.EventId), acsyncCountryMaster.TableName);
                     }
                 pstatus.ProgressPercentage = "36 %";//Rev 5.1
             }
@@ -1785,7 +1786,7 @@ namespace AccessControl_V2_Controller
                 }
                     if (retVal > 0)
                     {
-                        SyncWriteToServer(acsyncStateMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientStateMaster.Max(x => x.EventId), acsyncStateMaster.TableName);
+                        SyncWriteToServer(proxy, acsyncStateMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientStateMaster.Max(x => x.EventId), acsyncStateMaster.TableName);
                     }
                 pstatus.ProgressPercentage = "39 %";//Rev 5.1
             }
@@ -1821,7 +1822,7 @@ namespace AccessControl_V2_Controller
                 pstatus.ProgressPercentage = "43 %";
                     if (retVal > 0)
                     {
-                        SyncWriteToServer(acsyncCityMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientCityMaster.Max(x => x.EventId), acsyncCityMaster.TableName);
+                        SyncWriteToServer(proxy, acsyncCityMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientCityMaster.Max(x => x.EventId), acsyncCityMaster.TableName);
                     }
                 pstatus.ProgressPercentage = "44 %";//Rev 5.1
              }
@@ -1855,7 +1856,7 @@ namespace AccessControl_V2_Controller
                 }
                     if (retVal > 0)
                     {
-                        SyncWriteToServer(acsyncShiftMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientShiftMaster.Max(x => x.EventId), acsyncShiftMaster.TableName);
+                        SyncWriteToServer(proxy, acsyncShiftMaster.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientShiftMaster.Max(x => x.EventId), acsyncShiftMaster.TableName);
                     }
                 pstatus.ProgressPercentage = "47 %";//Rev 5.1
             }
@@ -1912,7 +1913,7 @@ namespace AccessControl_V2_Controller
                     {
                         if (lastAccessmemsyncid < acservertoClientaccessverification.Max(x => x.EventId)) lastAccessmemsyncid = acservertoClientaccessverification.Max(x => x.EventId);
                         else break;
-                        if (EnrollmentKey == null) SyncWriteToServer(acsyncAccessVerification1.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification1.TableName);
+                        if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncAccessVerification1.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification1.TableName);
                     }
                     else
                         break;
@@ -1930,7 +1931,7 @@ namespace AccessControl_V2_Controller
                 pstatus.ProgressPercentage = "50 %";
                 pstatus.Loadingcomponent = "Uploading access verification information...";
                 if(EnrollmentKey == null){
-                    if(EnrollmentKey == null)SyncWriteToServer(acsyncAccessVerification1.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification1.TableName);
+                    if(EnrollmentKey == null)SyncWriteToServer(proxy, acsyncAccessVerification1.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification1.TableName);
                     }
 
                 pstatus.ProgressStatus = "";
@@ -1942,7 +1943,7 @@ namespace AccessControl_V2_Controller
                 returnmsg = ex.Message.ToString();
                 ClientWrapper.InsertErrorlog(ex.ToString(), MachineId, ApplicationVariables.ServerDateTime, TenantId, ApplicationVariables.AssemblyVersion, erorrmsg, 0, "Push");
                 ClientWrapper.Update_SyncProgressData(false, string.Empty, string.Empty);
-                if (EnrollmentKey == null) SyncWriteToServer(acsyncAccessVerification.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification.TableName);
+                if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncAccessVerification.CurrentSync, TenantId, MachineId, MachineKey, lastAccessmemsyncid, acsyncAccessVerification.TableName);
                 return returnmsg;
             }
             #endregion          
@@ -1973,7 +1974,7 @@ namespace AccessControl_V2_Controller
                     {
                         retVal = ClientWrapper.Ac_Users_WritetoClient(acservertoClientUsers.ToList());
                         pstatus.ProgressPercentage = "56 %";
-                        if (EnrollmentKey == null) SyncWriteToServer(acsyncAuthUsers.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientUsers.Max(x => x.EventId), acsyncAuthUsers.TableName);
+                        if (EnrollmentKey == null) SyncWriteToServer(proxy, acsyncAuthUsers.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientUsers.Max(x => x.EventId), acsyncAuthUsers.TableName);
                     }
              }
                 pstatus.ProgressPercentage = "57 %";
@@ -2058,7 +2059,7 @@ namespace AccessControl_V2_Controller
                     if ((acservertoClientUserShift != null ? acservertoClientUserShift.Count() : 0) > 0)
                     {
                         retVal = ClientWrapper.Ac_UserShift_WritetoClient(acservertoClientUserShift.ToList());
-                        SyncWriteToServer(acsyncUserShift.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientUserShift.Max(x => x.EventId), acsyncUserShift.TableName);
+                        SyncWriteToServer(proxy, acsyncUserShift.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientUserShift.Max(x => x.EventId), acsyncUserShift.TableName);
                     }
                 }
                 pstatus.ProgressPercentage = "67 %";
@@ -2188,7 +2189,7 @@ namespace AccessControl_V2_Controller
                             // cursor is moved only if the write reported rows.
                             retVal = ClientWrapper.Schedule_Local_Update();//Rev 4.1
                        
-                     SyncWriteToServer(acsyncschedule.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedule.Max(x => x.EventId), acsyncschedule.TableName);
+                     SyncWriteToServer(proxy, acsyncschedule.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedule.Max(x => x.EventId), acsyncschedule.TableName);
                         }
                     }
                 }
@@ -2237,7 +2238,7 @@ namespace AccessControl_V2_Controller
 
                     if (retVal > 0)
                     {
-                    SyncWriteToServer(acsyncschedulepurpose.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedulepurposelist.Max(x => x.EventId), acsyncschedulepurpose.TableName);
+                    SyncWriteToServer(proxy, acsyncschedulepurpose.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedulepurposelist.Max(x => x.EventId), acsyncschedulepurpose.TableName);
                     }
 
                     pstatus.ProgressPercentage = "81 %";
@@ -2282,7 +2283,7 @@ namespace AccessControl_V2_Controller
 
                     if (retVal > 0)
                     {
-                        SyncWriteToServer(acsyncscheduleroom.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedulepurposelist.Max(x => x.EventId), acsyncscheduleroom.TableName);
+                        SyncWriteToServer(proxy, acsyncscheduleroom.CurrentSync, TenantId, MachineId, MachineKey, acservertoClientschedulepurposelist.Max(x => x.EventId), acsyncscheduleroom.TableName);
                     }
                     pstatus.ProgressPercentage = "87 %";
                 }
@@ -2326,7 +2327,7 @@ namespace AccessControl_V2_Controller
                     pstatus.ProgressPercentage = "98 %";
                     if (retVal > 0) 
                     {
-                        SyncWriteToServer(acsyncschedule_users.CurrentSync, TenantId, MachineId, MachineKey, ServertoClientschedules_uList.Max(x => x.EventId), acsyncschedule_users.TableName);
+                        SyncWriteToServer(proxy, acsyncschedule_users.CurrentSync, TenantId, MachineId, MachineKey, ServertoClientschedules_uList.Max(x => x.EventId), acsyncschedule_users.TableName);
                     }
 
                     pstatus.ProgressPercentage = "100 %";
@@ -2393,7 +2394,7 @@ namespace AccessControl_V2_Controller
   
             Int32 retVal;           
             InstanceContext instanceContext = new InstanceContext(this);
-            proxy = new Ac_AccessControlServiceClient(instanceContext);
+            Ac_AccessControlServiceClient proxy = new Ac_AccessControlServiceClient(instanceContext);
             proxy.ClientCredentials.Windows.ClientCredential.Domain = domainName;
             proxy.ClientCredentials.Windows.ClientCredential.UserName = userName;
             proxy.ClientCredentials.Windows.ClientCredential.SecurePassword = pass;
@@ -2640,7 +2641,7 @@ namespace AccessControl_V2_Controller
 
         #region Sync Time WriteToServer
         // Added on: BC_NIGHTLY_AUTO Overlap changes [Friday, May 27, 2011]
-        public void SyncWriteToServer(DateTime? SyncForDate, int TenantId, Int32 MachineId, String MachineKey, long EventId, String TableName)
+        public void SyncWriteToServer(Ac_AccessControlServiceClient proxy, DateTime? SyncForDate, int TenantId, Int32 MachineId, String MachineKey, long EventId, String TableName)
         {
             Ac_Sync acsync = new Ac_Sync();
             acsync.Sync_For_Date = SyncForDate;

@@ -106,6 +106,24 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         [Fact]
+        public void AConnectWhileTheFullSyncRunsLeavesTheSyncItsChannel()
+        {
+            int member = ServerMember();
+            Connect(server.MachineKey);
+            PrgressStatus status = new PrgressStatus();
+            bool connected = false;
+            // The front desk connects (tenants_setup) while the sync is still at its first table.
+            status.PropertyChanged += (s, e) => { if (!connected && status.ProgressPercentage == "2 %") { connected = true; Connect(server.MachineKey); } };
+            string message = null;
+            OnThread(delegate () { message = proxy.Ac_SyncAll(server.TenantId, server.MachineId, server.MachineKey, null, status); });
+            new AccessControl_V2_Wrapper().Update_SyncProgressData(false, string.Empty, ApplicationVariables.ServerDateTime.ToString("dd-MMM-yyyy HH:mm"));
+
+            Assert.True(connected);
+            Assert.Equal("", message);
+            Assert.NotNull(Local("AC_MemberEnrollment", member));
+        }
+
+        [Fact]
         public void QuickSyncAfterARegistrationBringsTheMemberAndTheProduct()
         {
             int member = ServerMember();
