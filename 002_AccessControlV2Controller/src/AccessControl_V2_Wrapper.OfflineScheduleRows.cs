@@ -49,7 +49,8 @@ namespace AccessControl_V2_Controller
                     comm.Parameters.Clear();
 
                     //If it already exists.
-                    if (reader != null && reader.HasRows && objSchedule.ScheduleId != -1)
+                    bool updated = reader != null && reader.HasRows && objSchedule.ScheduleId != -1;
+                    if (updated)
                     {
                         // ScheduleId comes last in the statement because it is in the WHERE
                         // clause. Its parameter must therefore be added last.
@@ -215,8 +216,10 @@ namespace AccessControl_V2_Controller
                     comm.Parameters.Clear();
                     // @@IDENTITY returns the last autonumber generated on this connection. It must
                     // run right after the write, on the same connection and before any other
-                    // insert, so Autoid belongs to this schedule.
-                    comm.CommandText = "SELECT @@IDENTITY";
+                    // insert, so Autoid belongs to this schedule. An update generates none, so the
+                    // updated row's own autonumber is read back by its ScheduleId instead.
+                    comm.CommandText = updated ? "SELECT TOP 1 ClientXref_ScheduleId FROM Schedule WHERE ScheduleId = @ScheduleId" : "SELECT @@IDENTITY";
+                    if (updated) comm.Parameters.AddWithValue("@ScheduleId", objSchedule.ScheduleId);
                     comm.Connection = conn;
                     // ExecuteScalar returns the identity as an object. The value must fit in an
                     // int or Convert.ToInt32 throws.

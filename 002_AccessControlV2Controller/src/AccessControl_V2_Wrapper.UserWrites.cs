@@ -357,7 +357,8 @@ namespace AccessControl_V2_Controller
 
                         // An item whose ScheduleId is -1 is always inserted, even if a row with
                         // that id exists, so -1 never updates anything.
-                        if (oDr != null && oDr.HasRows && (item.ScheduleId != -1))
+                        bool updated = oDr != null && oDr.HasRows && (item.ScheduleId != -1);
+                        if (updated)
                         {
                             // Placeholders follow the SET list and end with the WHERE key, and
                             // binding is positional, so the AddWithValue order below must follow
@@ -519,9 +520,10 @@ namespace AccessControl_V2_Controller
 
                         cmd.Parameters.Clear();
                         // @@IDENTITY returns the last autonumber created on this connection. An
-                        // UPDATE creates none, so after an update this yields the id from the most
-                        // recent insert on the connection, if any.
-                        cmd.CommandText = "SELECT @@IDENTITY";
+                        // UPDATE creates none, so an updated row's own autonumber is read back by
+                        // its ScheduleId instead.
+                        cmd.CommandText = updated ? "SELECT TOP 1 ClientXref_ScheduleId FROM Schedule WHERE ScheduleId = @ScheduleId" : "SELECT @@IDENTITY";
+                        if (updated) cmd.Parameters.AddWithValue("@ScheduleId", item.ScheduleId);
                         cmd.Connection = conn;
                         // With more than one schedule, each local id is collected, keyed by the
                         // item's XREF_ScheduleId. A repeated XREF_ScheduleId makes Add throw, and

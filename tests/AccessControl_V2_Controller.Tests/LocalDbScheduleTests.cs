@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using AccessControl_V2_Controller.AccessControlService;
+using AccessControl_V2_Controller.Common;
+using Xunit;
+
+namespace AccessControl_V2_Controller.Tests
+{
+    /// <summary>Appointments in the kiosk's local store, written as the sync and the attendance page write them.</summary>
+    public class LocalDbScheduleTests
+    {
+        private static Schedule Appointment(long scheduleId)
+        {
+            DateTime now = DateTime.Now;
+            return new Schedule
+            {
+                ScheduleId = scheduleId, XREF_ScheduleId = scheduleId, HostUserId = 1, PurposeId = 1, PurposeName = "Training", StartDate = now, EndDate = now.AddHours(1), IsSchedule = true, IsMember = true, IsAllDay = false,
+                CreatedDate = now, UpdatedDate = now, CreatedBy = 1, UpdatedBy = 1, CompanyId = 1, TenantId = 1, TenantName = "Club", ParentId = 0, guid = Guid.NewGuid().ToString(), Title = "Session", Comments = "",
+                CancellationReason = "", RoomId = 1, RoomName = "Studio", Sync_Type = "Sync", MachineTime = now, ServerTime = now, TimeType = "ServerTime", VerifiedComments = "", RecordType = "", ClassStatus = "",
+            };
+        }
+
+        private static ScheduleXref_Members Attendee(long scheduleId, int memberId)
+        {
+            DateTime now = DateTime.Now;
+            return new ScheduleXref_Members
+            {
+                ScheduleXref_MemberId = memberId, Xref_ScheduleId = scheduleId, ScheduleId = scheduleId, MemberId = memberId, StartDate = now, EndDate = now.AddHours(1), PurposeId = 1, PurposeName = "Training",
+                TenantId = 1, TenantName = "Club", StatusId = 1, UpdatedBy = 1, UpdatedDate = now, Reason = "", Sync_Type = "Sync", MachineTime = now, ServerTime = now, TimeType = "ServerTime", VerifiedComments = "", RecordType = "", ClassStatus = "",
+            };
+        }
+
+        private static long LocalNumber(string table, string where)
+        {
+            return Convert.ToInt64(LocalDb.Query("SELECT ClientXref_ScheduleId FROM " + table + " WHERE " + where).Rows[0][0]);
+        }
+
+        [Fact]
+        public void AMemberBookedOnAnAppointmentSyncedEarlierIsLinkedToItsLocalRow()
+        {
+            long scheduleId = LocalDb.NewId();
+            int first = LocalDb.NewId(), second = LocalDb.NewId();
+            AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
+
+            wrapper.Schedule_WritetoClient(new List<Schedule> { Appointment(scheduleId) }, new List<ScheduleXref_Users>(), new List<ScheduleXref_Members> { Attendee(scheduleId, first) });
+            wrapper.Schedule_WritetoClient(new List<Schedule> { Appointment(scheduleId) }, new List<ScheduleXref_Users>(), new List<ScheduleXref_Members> { Attendee(scheduleId, second) });
+
+            long local = LocalNumber("Schedule", "ScheduleId = " + scheduleId);
+            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + first));
+            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + second));
+        }
+
+        [Fact]
+        public void AnAttendanceOnAnAppointmentAlreadyStoredIsLinkedToItsLocalRow()
+        {
+            long scheduleId = LocalDb.NewId();
+            int first = LocalDb.NewId(), second = LocalDb.NewId();
+            AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
+
+            wrapper.OfflineSchedule_WritetoClient(Appointment(scheduleId), null, Attendee(scheduleId, first));
+            wrapper.OfflineSchedule_WritetoClient(Appointment(scheduleId), null, Attendee(scheduleId, second));
+
+            long local = LocalNumber("Schedule", "ScheduleId = " + scheduleId);
+            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + first));
+            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + second));
+        }
+    }
+}
