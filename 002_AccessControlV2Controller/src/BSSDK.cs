@@ -72,8 +72,8 @@ namespace AccessControl_V2_Controller
                 {
                     BS2ErrorCode err = BS2ErrorCode.BS_SDK_SUCCESS;
                     List<BS2Schedule> accessScheduleList = new List<BS2Schedule>();
-                    // New schedule ids are counted from 1 within this call, because scheduleLen is
-                    // still 0 at this point.
+                    // New schedule ids are counted on from the highest id the device holds, which
+                    // the scan below finds. scheduleLen is still 0 at this point.
                     UInt32 scheduleId = scheduleLen;
 
                     for (int k = 0; k < dtAccessScheduleTP.Rows.Count; k++)
@@ -104,6 +104,7 @@ namespace AccessControl_V2_Controller
                             for (int idx = 0; idx < scheduleLen; idx++)
                             {
                                 BS2Schedule schedule = (BS2Schedule)Marshal.PtrToStructure(curSchedule, typeof(BS2Schedule));
+                                scheduleId = Math.Max(scheduleId, schedule.id);
                                 // Device names are fixed-size byte arrays, so the trailing NULs
                                 // are trimmed before comparing with the built name.
                                 if (System.Text.Encoding.UTF8.GetString(schedule.name).Trim('\0') == SPLITTEDTP)
@@ -211,7 +212,8 @@ namespace AccessControl_V2_Controller
 
                     BS2ErrorCode err = BS2ErrorCode.BS_SDK_SUCCESS;
                     List<BS2AccessLevel> accessLevelList = new List<BS2AccessLevel>();
-                    // Level ids are counted from 1 within this call.
+                    // Level ids are counted on from the highest id the device holds, which the
+                    // scan below finds.
                     UInt32 accessLevelId = accessLevelLen;
 
                     for (int k = 0; k < dtAccessLevelTP.Rows.Count; k++)
@@ -236,6 +238,7 @@ namespace AccessControl_V2_Controller
                             for (int idx = 0; idx < accessLevelLen; idx++)
                             {
                                 BS2AccessLevel level = (BS2AccessLevel)Marshal.PtrToStructure(curLevel, typeof(BS2AccessLevel));
+                                accessLevelId = Math.Max(accessLevelId, level.id);
                                 // A level with this name already on the device is left unchanged
                                 // and is not re-linked.
                                 if (System.Text.Encoding.UTF8.GetString(level.name).Trim('\0') == SPLITTEDTP)
@@ -355,6 +358,7 @@ namespace AccessControl_V2_Controller
                             for (int idx = 0; idx < accessGroupLen; idx++)
                             {
                                 BS2AccessGroup agroup = (BS2AccessGroup)Marshal.PtrToStructure(accessGroupObjs, typeof(BS2AccessGroup));
+                                accessGroupId = Math.Max(accessGroupId, agroup.id);
                                 if (System.Text.Encoding.UTF8.GetString(agroup.name).Trim('\0') == SPLITTEDTP)
                                 {
                                     recordexist = true;
@@ -367,8 +371,8 @@ namespace AccessControl_V2_Controller
                             {
 
 
-                                // Group ids are counted from 1 within this call; accessGroupId is
-                                // advanced below for each new name.
+                                // Group ids are counted on from the highest id the device holds;
+                                // accessGroupId is advanced below for each new name.
                                 accessGroup.id = accessGroupId + 1;
                                 string name1 = SPLITTEDTP;
                                 byte[] bytesname1 = Encoding.UTF8.GetBytes(name1);

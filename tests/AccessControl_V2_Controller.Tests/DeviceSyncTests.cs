@@ -212,6 +212,29 @@ namespace AccessControl_V2_Controller.Tests
             Assert.Equal(2, LocalDb.Query("SELECT * FROM ac_devicesyncdata WHERE MachineId = " + terminal.DeviceId + " AND MemberId IN (" + staff.UserId + "," + memberId + ")").Rows.Count);
         }
 
+        [Fact]
+        public void BioStarLaterSyncAddsANewTimeSlotBesideThoseOnTheTerminal()
+        {
+            BioStarTerminal terminal = terminals.BioStar;
+            Func<List<string>> rules = () => terminal.Schedules.Values.Select(s => "schedule " + BioStarTerminal.Text(s.name))
+                .Concat(terminal.AccessLevels.Values.Select(l => "level " + BioStarTerminal.Text(l.name)))
+                .Concat(terminal.AccessGroups.Values.Select(g => "group " + BioStarTerminal.Text(g.name))).OrderBy(n => n).ToList();
+            // The terminal already holds every staff member and member of the local store.
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users", terminal.DeviceId, DateTime.Now);
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
+            ApplicationVariables.AuthGroupId = 18;
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
+            List<string> before = rules();
+            // A member whose time slot no one on the terminal has yet.
+            string to = Enumerable.Range(1, 59).Select(m => "03:" + m.ToString("00")).First(t => !before.Contains("schedule 0300" + t.Replace(":", "")));
+            Member(Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.ASCII.GetBytes("finger of member " + LocalDb.NewId()))), "03:00", to);
+
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
+
+            string slot = "0300" + to.Replace(":", "");
+            Assert.Equal(before.Concat(new[] { "schedule " + slot, "level " + slot, "group " + slot }).OrderBy(n => n), rules());
+        }
+
         /// <summary>A member enrolled with this template and an active membership in one time slot, as the sync writes them.</summary>
         private static int Member(byte[] template, string from, string to)
         {
