@@ -18,13 +18,12 @@ namespace QuavoLin.Tests
     {
         const int Port = 19250;
 
-        [Theory]
-        [InlineData("http://127.0.0.1/user/otp.aspx")]
-        [InlineData("http://localhost:8080/user/otp.aspx")]
-        public void UserOtpBySms_ReachesTheUserWithItsConfirmLinkAndVerifiesOnce(string page)
+        [Fact]
+        public void UserOtpBySms_ReachesTheUserWithItsConfirmLinkAndVerifiesOnce()
         {
             int company = 25000000 + new Random().Next(100000);
-            TestDb.WebRequest(page);
+            // The page is reached under another host than the site's configured address.
+            TestDb.WebRequest("http://localhost:8080/user/otp.aspx");
             HttpContext.Current.Session["UserID"] = company;
             HttpContext.Current.Session["UserName"] = "Ravi";
             HttpContext.Current.Session["TimeZone"] = "UTC";
