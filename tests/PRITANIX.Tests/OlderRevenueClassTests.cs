@@ -66,6 +66,18 @@ namespace PRITANIX.Tests
             Assert.Equal(3650m, own.Recognized());
         }
 
+        /// <summary>Cancelled on 15 June, after the expiry of 29 May: no day is left to spread over, and the revenue stays as it was.</summary>
+        [Fact]
+        public void MembershipCancelledRev_CancelledAfterExpiry_KeepsTheRevenue()
+        {
+            MySqlTransaction tran = DataProvider.GetTransaction();
+            MembershipCancelledRev.ProcessRev(m.Bill, 7, new DateTime(2027, 6, 15), m.Mepi, "cancel", tran);
+            tran.Commit();
+
+            Assert.Equal("3:31 4:30 5:29", m.Months());
+            Assert.Equal(900m, m.Recognized());
+        }
+
         /// <summary>On 11 April 300 of the unearned 490 goes back: April keeps its ten days' 100 and the 190 kept over its 59 days, May goes.</summary>
         [Fact]
         public void RefundRev_SplitsTheRefundedMonth()

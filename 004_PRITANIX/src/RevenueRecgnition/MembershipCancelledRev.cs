@@ -557,8 +557,8 @@ namespace PRITANIX.RevenueRecgnition
             AmountToBeRecognized = objMemCancelledRev.DefferedValue + objMemCancelledRev.CurrentMonthRecognized;
             NoofDaysToBeCalculated = objMemCancelledRev.CurrentRecognizedDays + objMemCancelledRev.NonRecognizedDays;
             // Spreads that amount evenly across the counted days, e.g. 300 over 30 days = 10 per
-            // day. If both day counts are 0, decimal division throws DivideByZeroException.
-            PerDayValue = AmountToBeRecognized / Convert.ToDecimal(NoofDaysToBeCalculated);
+            // day. With no days left (e.g. cancelled after expiry) the per-day value is zero.
+            PerDayValue = NoofDaysToBeCalculated == 0 ? 0 : AmountToBeRecognized / Convert.ToDecimal(NoofDaysToBeCalculated);
             // The deferred value alone is sent as the terminated amount.
             PerDayValueToBeTerminated = objMemCancelledRev.DefferedValue;
 
