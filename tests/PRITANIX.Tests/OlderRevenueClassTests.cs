@@ -102,6 +102,20 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
+        /// A membership of April alone (tenant 43050001-43050999), frozen 20 to 22 April and refunded on 11 April:
+        /// the ten days from 1 April are recognised, the freeze after the refund takes none of them.
+        /// </summary>
+        [Fact]
+        public void RefundRev_OneMonthMembership_FreezeAfterTheRefundNotCounted()
+        {
+            Membership own = new Membership(new Random().Next(43050001, 43051000));
+            Membership.Scalar("UPDATE gym_memberproductinfo SET Mepi_ActivationDate = '2027-04-01', Mepi_ExpiryDate = '2027-04-30' WHERE Mepi_MemberProductInfoId = @p0; DELETE FROM revenue_recognition WHERE MemberProductInfoId = @p0 AND Month <> 4", own.Mepi);
+            Membership.Scalar("INSERT INTO Ac_MemberProduct_Freeze (Id, MemberProductInfoId, FreezFromDate, FreezToDate, tenantId, Status) VALUES (@p0, @p1, '2027-04-20', '2027-04-22', @p0, 'scheduled')", own.Tenant, own.Mepi);
+
+            Assert.Equal(10, new RefundRev(own.Mepi, 0, own.Bill, false, Day).CurrentRecognizedDays);
+        }
+
+        /// <summary>
         /// With ten days frozen in late April the 900 is spread over 80 days (11.25 a day), and 39 unfrozen
         /// days from 11 April on are not yet earned; the membership is one the member may freeze.
         /// </summary>

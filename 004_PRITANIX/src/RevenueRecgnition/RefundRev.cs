@@ -370,7 +370,7 @@ namespace PRITANIX.RevenueRecgnition
                         else if (revMonth == actiDate.Month && revMonth == expDate.Month && revYear == actiDate.Year && revYear == expDate.Year)
                         {
                             int diff2 = RefundDate.Subtract(actiDate.Date).Days;
-                            diff2 = diff2 - GetNoofFreezDay(RefundDate, expDate.Date);
+                            diff2 = diff2 - GetNoofFreezDay(actiDate, RefundDate.Date);
                             diff = diff2;
                         }
                         else if (revMonth == actiDate.Month && revYear == actiDate.Year)
