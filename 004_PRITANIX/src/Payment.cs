@@ -29,33 +29,40 @@ namespace PRITANIX
             p[0] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_TenantId", string.IsNullOrEmpty(tenantid) ? DBNull.Value : (object)tenantid);
             p[1] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_memberCommonID", string.IsNullOrEmpty(memberId) ? DBNull.Value : (object)memberId);
             p[2] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_ContractID", string.IsNullOrEmpty(Bill_ContractId) ? DBNull.Value : (object)Bill_ContractId);
-            // Paging values are passed unchanged. For example, startRowIndex 20 with maximumRows
-            // 10 asks the data layer for the third page of ten.
-            p[3] = new MySql.Data.MySqlClient.MySqlParameter("@startRowIndex", startRowIndex);
-            p[4] = new MySql.Data.MySqlClient.MySqlParameter("@maximumRows", maximumRows);
+            // The "billType In ('All')" filter string is a sentinel that means no filtering.
+            bool filtered = strFilter != "billType In ('All')";
+            // Unfiltered, paging values are passed unchanged. For example, startRowIndex 20 with
+            // maximumRows 10 asks the data layer for the third page of ten. Filtered, every row is
+            // fetched and the page is taken below from the rows that pass the filter.
+            p[3] = new MySql.Data.MySqlClient.MySqlParameter("@startRowIndex", filtered ? 0 : startRowIndex);
+            p[4] = new MySql.Data.MySqlClient.MySqlParameter("@maximumRows", filtered ? int.MaxValue : maximumRows);
 
             ds = PaymentSQL.objSource_FillGridBriefNew(p);
             
             dv = ds.Tables[0].DefaultView;
 
-            // The "billType In ('All')" filter string is a sentinel that means no filtering, so
-            // the row filter is applied only when it differs exactly. Any other spelling, such as
-            // different spacing or case, is passed to DataView.RowFilter as an expression and must
-            // be valid syntax for it, or an exception is thrown.
-            if (strFilter != "billType In ('All')")
+            // The row filter is applied only when the filter differs exactly from the sentinel.
+            // Any other spelling, such as different spacing or case, is passed to
+            // DataView.RowFilter as an expression and must be valid syntax for it, or an
+            // exception is thrown.
+            if (filtered)
             {
-                // The filter is applied after the page has been fetched, so it narrows only the
-                // rows of this page. The returned table can therefore hold fewer than maximumRows
-                // rows even when the stored total is larger.
                 dv.RowFilter = strFilter;
             }
             
             // The data layer returns a second result set whose first cell holds the total row
-            // count before paging. It is stored in the static count field, which is shared by
-            // every caller and thread, so it holds the value from the most recent call only. If
-            // the second table has no rows, this line throws.
-            count = Convert.ToInt32(ds.Tables[1].Rows[0][0].ToString());
-            return dv.ToTable();
+            // count before paging; a filtered list counts the rows that pass the filter instead.
+            // It is stored in the static count field, which is shared by every caller and thread,
+            // so it holds the value from the most recent call only. If the second table has no
+            // rows, an unfiltered call throws here.
+            count = filtered ? dv.Count : Convert.ToInt32(ds.Tables[1].Rows[0][0].ToString());
+            DataTable rows = dv.ToTable();
+            // A filtered list keeps only the asked page of the rows that passed the filter.
+            for (int i = rows.Rows.Count - 1; filtered && i >= 0; i--)
+            {
+                if (i < startRowIndex || i - startRowIndex >= maximumRows) rows.Rows.RemoveAt(i);
+            }
+            return rows;
         }
         /// <summary>
         /// Fetch billing  aggrement based on BillId

@@ -92,6 +92,17 @@ namespace PRITANIX.Tests
         }
 
         /// <summary>
+        /// The grid filtered by kind is paged over the bills of that kind: the membership bill makes the
+        /// first page of one, though a later shop bill comes before it in the club's list.
+        /// </summary>
+        [Fact]
+        public void PaymentsGrid_FilteredPageTakenFromTheFilteredBills()
+        {
+            Membership.Scalar("INSERT INTO gym_billing (Bill_TenantId, Bill_MemberCommonID, Bill_Amount, Bill_Balance, Bill_No) VALUES (@p0, @p1, 50, 0, 2)", m.Tenant, m.Member);
+            Assert.Equal(m.Bill, ((DataRow)Assert.Single(Payment.objSource_FillGridBrief("billType = 'membership'", m.Tenant.ToString(), "", "", 0, 1).Rows))["Bill_BillingID"]);
+        }
+
+        /// <summary>
         /// The club's bills for the payments grid, a page at a time with their count and filtered by
         /// kind; the POS decimals and currency; the member's five latest prepaid transactions; a
         /// campaign's prices for a package.
