@@ -38,7 +38,8 @@ namespace PRITANIX
        }
        /// <summary>
        /// Converts a value for a property type; for nullable types DBNull or null becomes null and
-       /// other values convert to the underlying type.
+       /// other values convert to the underlying type; for other value types DBNull becomes the
+       /// type's default (0 for an integer).
        /// </summary>
        public static object ChangeType(object value, Type conversion)
        {
@@ -53,7 +54,10 @@ namespace PRITANIX
 
                t = Nullable.GetUnderlyingType(t);
            }
-           // A DBNull for a non-nullable property makes Convert.ChangeType throw.
+           if (value == DBNull.Value && t.IsValueType)
+           {
+               return Activator.CreateInstance(t);
+           }
            return Convert.ChangeType(value, t);
        }
     }

@@ -100,5 +100,19 @@ namespace PRITANIX.Tests
             Assert.Equal(1, GlobalSettings.ChangeCustomerOwnerBLL(user + 1, user, member, "2026-12-13"));
             Assert.Equal(user + 1, Scalar("SELECT meco_ClientRep FROM gym_memberCommon WHERE meco_Commonid = @p0", member));
         }
+
+        /// <summary>A template row read with a NULL status (the reader's mapping the settings use): the status reads 0, the other columns map.</summary>
+        [Fact]
+        public void Settings_TemplateRowWithNullStatusMapped()
+        {
+            DataTable row = new DataTable();
+            row.Columns.Add("status", typeof(int));
+            row.Columns.Add("templateName", typeof(string));
+            row.Rows.Add(DBNull.Value, "Desk");
+            var autoMap = typeof(UserAccessTemplateBLL).Assembly.GetType("PRITANIX.AutoMapper").GetMethod("AutoMap").MakeGenericMethod(typeof(CylaRio.EntUserAccessTemplate));
+            CylaRio.EntUserAccessTemplate template = ((System.Collections.Generic.IEnumerable<CylaRio.EntUserAccessTemplate>)autoMap.Invoke(null, new object[] { row.CreateDataReader() })).Single();
+            Assert.Equal(0, template.status);
+            Assert.Equal("Desk", template.templateName);
+        }
     }
 }
