@@ -43,12 +43,12 @@ namespace QuavoLin.Tests
 
         void Sql(string sql) { Scalar(sql); }
 
-        int SendOtp()
+        int SendOtp(bool mobileApi = true)
         {
             TwoFactorVerification tv = new TwoFactorVerification
             {
                 Session = new Dictionary<string, object>(), MemberId = tenant, Tenantid = tenant, TemplateId = tenant,
-                pagename = "mobileapi", IsMobileAPI = true
+                pagename = mobileApi ? "mobileapi" : "online_web_page", IsMobileAPI = mobileApi
             };
             return tv.sentotpsms("9876543210");
         }
@@ -113,6 +113,13 @@ namespace QuavoLin.Tests
                 Assert.Equal("SMS Setting error.", Scalar("SELECT ErrorMessage FROM sms_queue WHERE TenantId = @t"));
                 Assert.Equal("11", Convert.ToString(Scalar("SELECT StatusId FROM sms_queue WHERE TenantId = @t")));
             }
+        }
+
+        [Fact]
+        public void SendOtp_FromTheOnlinePageWithAnEmptySession_IsLoggedAsSystemGenerated()
+        {
+            Assert.True(SendOtp(mobileApi: false) > 0);
+            Assert.Equal("System generated", Scalar("SELECT otp_createdbyname FROM otp_history WHERE otp_tenantid = @t"));
         }
     }
 }

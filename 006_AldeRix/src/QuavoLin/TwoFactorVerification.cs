@@ -520,11 +520,11 @@ namespace QuavoLin
             }
             else
             {
-                if (string.IsNullOrEmpty(Convert.ToString(this.Session["UserID"])))
+                if (!this.Session.ContainsKey("UserID") || string.IsNullOrEmpty(Convert.ToString(this.Session["UserID"])))
                     this.Session["UserID"] = 0;
-                if (string.IsNullOrEmpty(Convert.ToString(this.Session["UserName"])))
+                if (!this.Session.ContainsKey("UserName") || string.IsNullOrEmpty(Convert.ToString(this.Session["UserName"])))
                     this.Session["UserName"] = "System generated";
-                if (string.IsNullOrEmpty(Convert.ToString(this.Session["TimeZone"])))
+                if (!this.Session.ContainsKey("TimeZone") || string.IsNullOrEmpty(Convert.ToString(this.Session["TimeZone"])))
                     this.Session["TimeZone"] = GetTenantTimeZone(Tenantid);
             }
 
