@@ -38,6 +38,7 @@ namespace QuavoLin.Tests
         public void Dispose()
         {
             Sql("DELETE FROM gym_upgrade WHERE upgd_TenantId = @t");
+            Sql("DELETE FROM revenue_closedperiod WHERE rcp_TenantId = @t");
             Sql("DELETE FROM gym_transferhistory WHERE TransferFrom_MemberId = @t");
             Sql("DELETE FROM Ac_MemberProduct_Freeze WHERE tenantId = @t");
             Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
@@ -105,6 +106,17 @@ namespace QuavoLin.Tests
 
             Sql("UPDATE gym_product SET prod_upgradelockingdays = 5 WHERE prod_Id = @t * 10 + 1");
             Assert.Equal(4000m, ToGold().CalculateCost().NetCost);
+        }
+
+        [Fact]
+        public void Upgrade_BackDatedIntoAClosedAccountingMonth_IsRefused()
+        {
+            Sql("UPDATE gym_memberproductinfo SET Mepi_ActivationDate = CURDATE() - INTERVAL 2 MONTH, Mepi_CreatedDate = CURDATE() - INTERVAL 2 MONTH WHERE Mepi_tenantId = @t");
+            Sql("INSERT INTO revenue_closedperiod (rcp_TenantId, rcp_Month, rcp_Year) VALUES (@t, MONTH(CURDATE() - INTERVAL 1 MONTH), YEAR(CURDATE() - INTERVAL 1 MONTH))");
+            UpgradeMembership upgrade = ToGold();
+            upgrade.UpgradeDate = DateTime.Today.AddMonths(-1);
+
+            Assert.Equal("Accounting period closed for the selected upgrade date.", Assert.Throws<Exception>(() => upgrade.CalculateCost()).Message);
         }
     }
 }

@@ -657,14 +657,13 @@ namespace QuavoLin
         }
 
         /// <summary>
-        /// Checks whether revenue is closed for CurrentDate, tenant-wide, since member 0 is passed.
+        /// Checks whether revenue is closed for the upgrade date, tenant-wide, since member 0 is passed.
         /// </summary>
         void TryValidateIsRevenueClosed()
         {
             using (MySqlConnection con = DataProvider.GetConnection())
             {
-                // CurrentDate is the date passed here, not UpgradeDate.
-                if (RevenueRecognition.IsRevenueClosed(UpgradeDate: CurrentDate, MemberID: 0, TenantId: Bill_ForTenantID, odbConn: con))
+                if (RevenueRecognition.IsRevenueClosed(UpgradeDate: UpgradeDate.Value, MemberID: 0, TenantId: Bill_ForTenantID, odbConn: con))
                 {
                     throw new Exception("Accounting period closed for the selected upgrade date.");
                 }
