@@ -39,6 +39,8 @@ namespace QuavoLin.Tests
         {
             Sql("DELETE FROM gym_upgrade WHERE upgd_TenantId = @t");
             Sql("DELETE FROM revenue_closedperiod WHERE rcp_TenantId = @t");
+            Sql("DELETE FROM revenue_recognition WHERE TenantId = @t");
+            Sql("DELETE FROM gym_package WHERE pack_packageid = @t * 10 + 5");
             Sql("DELETE FROM gym_transferhistory WHERE TransferFrom_MemberId = @t");
             Sql("DELETE FROM Ac_MemberProduct_Freeze WHERE tenantId = @t");
             Sql("DELETE FROM ServiceSeanceAllocation WHERE TenantId = @t");
@@ -117,6 +119,27 @@ namespace QuavoLin.Tests
             upgrade.UpgradeDate = DateTime.Today.AddMonths(-1);
 
             Assert.Equal("Accounting period closed for the selected upgrade date.", Assert.Throws<Exception>(() => upgrade.CalculateCost()).Message);
+        }
+
+        [Fact]
+        public void AdjustmentUpgrade_FromAPackage_CreditsEveryProductAndGivesTheTargetsSessions()
+        {
+            Sql("INSERT INTO gym_package (pack_packageid, pack_name) VALUES (@t * 10 + 5, 'Duo')");
+            Sql(@"INSERT INTO gym_memberproductinfo (Mepi_tenantId, Mepi_MemberId, Mepi_ProductID, Mepi_packageId, Mepi_GroupPaymentId, Mepi_ActualAmount,
+                Mepi_Status, Mepi_ActivationDate, Mepi_ExpiryDate, Mepi_ProdType, Mepi_CreatedDate) VALUES
+                (@t, @t, @t * 10 + 1, @t * 10 + 5, 'duo', 3000, 1, @a, CURDATE() + INTERVAL 19 DAY, @t * 10 + 1, @a),
+                (@t, @t, @t * 10 + 1, @t * 10 + 5, 'duo', 1500, 1, @a, CURDATE() + INTERVAL 19 DAY, @t * 10 + 1, @a)");
+            // 100 and 50 a day, 20 days left: 2000 and 1000 not yet recognised.
+            Sql(@"INSERT INTO revenue_recognition (MemberProductInfoId, Month, Year, ValidDays, PerDayValue, DiscountPerDayValue, IsSessionBased, TenantId, MemberId)
+                SELECT Mepi_MemberProductInfoId, MONTH(CURDATE()), YEAR(CURDATE()), 30, Mepi_ActualAmount / 30, 0, 0, @t, @t FROM gym_memberproductinfo WHERE Mepi_packageId = @t * 10 + 5");
+            UpgradeMembership upgrade = ToGold();
+            upgrade.UpgradeType = Upgrade_Type.ADJUSTMENT;
+            upgrade.Mepi_packageid = tenant * 10 + 5;
+            upgrade.MemberproductIndoId_From = new List<int> { mepi + 1, mepi + 2 };
+            UpgradeCost_Resonse cost = upgrade.CalculateCost();
+
+            Assert.Equal(12000m - 3000m, cost.NetCost);
+            Assert.Equal(30, cost.Sessions);
         }
     }
 }

@@ -509,6 +509,7 @@ namespace QuavoLin
                 _UpgradeCost_Resonse.New_ActivationDate = CurrentDate;
 
                 _UpgradeCost_Resonse.New_ExpiryDate = _UpgradeCost_Resonse.New_ActivationDate.AddDays(_UpgradeToProductsAndCampaign.prod_validdays - 1);
+                _UpgradeCost_Resonse.Sessions = _UpgradeToProductsAndCampaign.prod_sessions;
 
                 _UpgradeCost_Resonse.TaxValue = _UpgradeToProductsAndCampaign.taxdata == null
                     ? decimal.Zero
@@ -1196,8 +1197,8 @@ namespace QuavoLin
         decimal GetDefferedValueFromRevenue(List<MemberProduct> MemberShips, DateTime UpgradeDate)
         {
             
-            // With the setting "0", the revenue module computes the value. It reads only the first
-            // membership and its activation date.
+            // With the setting "0", the revenue module computes the value of each membership, and
+            // the values are summed.
             if (ConfigurationManager.AppSettings["disable_revenue_fusion"] == "0")
             {
                 using (MySqlTransaction tran = DataProvider.GetTransaction())
@@ -1206,17 +1207,22 @@ namespace QuavoLin
                     UpgradeRevenue _UpgradeRevenue;
                     try
                     {
-                        // The transaction here is never committed; it is used only to compute
-                        // DefferedValue.
-                        _UpgradeRevenue = new UpgradeRevenue(
-                            upgradeDate: UpgradeDate,
-                            oldmepiId: MemberShips[0].Mepi_memberProductInfoId,
-                            newMepid: 0,
-                            oldMepiActDate: MemberShips[0].Mepi_ActivationDate,
-                            isStandardUpgrade: false,
-                            userId: Userid,
-                            tran: tran);
-                        return _UpgradeRevenue.DefferedValue;
+                        decimal DefferedValue = decimal.Zero;
+                        foreach (MemberProduct MemberShip in MemberShips)
+                        {
+                            // The transaction here is never committed; it is used only to compute
+                            // DefferedValue.
+                            _UpgradeRevenue = new UpgradeRevenue(
+                                upgradeDate: UpgradeDate,
+                                oldmepiId: MemberShip.Mepi_memberProductInfoId,
+                                newMepid: 0,
+                                oldMepiActDate: MemberShip.Mepi_ActivationDate,
+                                isStandardUpgrade: false,
+                                userId: Userid,
+                                tran: tran);
+                            DefferedValue += _UpgradeRevenue.DefferedValue;
+                        }
+                        return DefferedValue;
                     }
                     catch (Exception ex)
                     {
