@@ -117,5 +117,15 @@ namespace QuavoLin.Tests
             Assert.Equal("Summer gym", names(CampaignBLL.getCampaignSearch_New(tenant.ToString(), null, null, null, "5,77", null, "", "1", "search")));
             Assert.Equal("Winter gym", names(CampaignBLL.getCampaignSearch_New(tenant.ToString(), null, "gym", null, null, null, null, "0", "search")));
         }
+
+        [Fact]
+        public void EligibilityRequestLookup_GivesItsConnectionBack()
+        {
+            Func<long> open = () => Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE DB = DATABASE()", null));
+            CampaignBLL.FunGetEligibleCampaignForMemberRequest(tenant, null);
+            long before = open();
+            for (int i = 0; i < 5; i++) CampaignBLL.FunGetEligibleCampaignForMemberRequest(tenant, null);
+            Assert.Equal(before, open());
+        }
     }
 }

@@ -382,8 +382,9 @@ namespace AldeRix.QuavoLin
             MySqlDataReader ObjPriReader;
             try
             {
-                // The reader that is returned is neither read nor closed here.
+                // The reader that is returned is not read here; closing it releases its connection.
                 ObjPriReader = CampaignDAL.FunGetReportRequests(1, IntPriCenterID, StrPriParameters,1);
+                ObjPriReader.Close();
             }
             catch (Exception ex)
             {
