@@ -47,5 +47,12 @@ namespace QuavoLin.Tests
             Assert.Equal("<option value='0'>Select</option><option value='" + city + "' name='22'>Harbour</option>",
                 enquiryminicommon.GetCity(state, 0, null));
         }
+
+        [Fact]
+        public void StateFilter_AllAndNotFilledPostDifferentValues()
+        {
+            Assert.StartsWith("<option value='-1'>All</option><option value='0'>Not Filled</option><option value='" + state + "'>North</option>",
+                enquiryminicommon.GetState(true, country, 0, null));
+        }
     }
 }

@@ -753,7 +753,7 @@ namespace AldeRix.QuavoLin
             return (sbuf.ToString());
         }
         /// <summary>
-        /// Filter variant. "All" and "Not Filled" both use value 0 here.
+        /// Filter variant. "All" is -1 and "Not Filled" is 0, as in the city filter below.
         /// </summary>
         public static string GetState(bool NotFilledReq, Int32 CountryCode, Int32 StateCode, string virtualurl)
         {
@@ -762,11 +762,11 @@ namespace AldeRix.QuavoLin
             StringBuilder sbuf = new StringBuilder("");
             if (string.IsNullOrEmpty(virtualurl))
             {
-                sbuf = sbuf.Append("<option value='0'>All</option>");
+                sbuf = sbuf.Append("<option value='-1'>All</option>");
             }
             else
             {
-                sbuf = sbuf.Append("<option value='0'>" + Convert.ToString(HttpContext.GetLocalResourceObject(virtualurl, "All")) + "</option>");
+                sbuf = sbuf.Append("<option value='-1'>" + Convert.ToString(HttpContext.GetLocalResourceObject(virtualurl, "All")) + "</option>");
             }
 
             if (NotFilledReq)
