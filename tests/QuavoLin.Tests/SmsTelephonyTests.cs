@@ -82,6 +82,13 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
+        public void CreditTransfer_WithTheGatewayDown_ThrowsInsteadOfReturningTheErrorAsTheReply()
+        {
+            MiddleSendSmsBLL api = new MiddleSendSmsBLL { resellarusername = "reseller", resellarpassword = "rpw", username = "sub" + tenant, Amount = "5", Validty = "30", ModeOfPayment = "Cash", Remarks = "Top-up" };
+            Assert.Throws<WebException>(() => api.AddCredit());
+        }
+
+        [Fact]
         public void ClickToCall_WhiteListsADndNumberThenConnects_AndFindsAnInvalidNumber()
         {
             using (Gateway gateway = Start("09800000001"))

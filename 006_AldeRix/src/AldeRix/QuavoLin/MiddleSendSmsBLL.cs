@@ -99,7 +99,7 @@ namespace AldeRix.QuavoLin
 
         /// <summary>
         /// Balance lookup uses the reseller credentials and names the sub account via username;
-        /// failures set error and leave the result empty.
+        /// error replies set error and leave the result empty; transport failures throw.
         /// </summary>
         public string GetBalance(ref string error)
         {
@@ -125,8 +125,7 @@ namespace AldeRix.QuavoLin
 
         private WebProxy objProxy1 = null;
         /// <summary>
-        /// Never throws for transport errors: an exception's message is returned in place of the
-        /// body, so callers parsing it as JSON fail on those texts.
+        /// Transport errors (no connection, timeout, an HTTP error status) are thrown to the caller.
         /// </summary>
         public string makehttprequestgetresponser(string stringpost)
         {
@@ -168,9 +167,9 @@ namespace AldeRix.QuavoLin
                 }
                 return responseFromServer;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return e.Message;
+                throw;
             }
             finally
             {
@@ -358,7 +357,7 @@ namespace AldeRix.QuavoLin
 
         /// <summary>
         /// Transfers credit from the reseller account to the sub account in username; returns the
-        /// raw gateway reply, or the exception message, despite the variable's name.
+        /// raw gateway reply, despite the variable's name.
         /// </summary>
         public string AddCredit()
         {
