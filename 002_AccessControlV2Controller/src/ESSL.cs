@@ -990,7 +990,7 @@ namespace AccessControl_V2_Controller
                         }
                         foreach (string key in enrollmentKeys)
                         {
-                            keyParameters.Add(new OleDbParameter("@EmployeeKey" + keyParameters.Count, Convert.ToInt64(key)));
+                            keyParameters.Add(new OleDbParameter("@EmployeeKey" + keyParameters.Count, key));
                         }
                         string keyPlaceholders = string.Join(",", enrollmentKeys.Select(k => "?").ToArray());
                         OleDbParameter[] _log = keyParameters.ToArray();

@@ -177,6 +177,36 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         [Fact]
+        public void EsslTimestampsImportPunchesOfStaffAndOfAMemberWhoseKeyIsText()
+        {
+            AC_Users staff = Staff("C" + LocalDb.NewId(), null);
+            string staffKey = LocalDb.NewId().ToString();
+            Execute("UPDATE AC_Users SET EmployeeEnrollmentKey_New = ? WHERE UserId = ?", Convert.ToInt32(staffKey), staff.UserId);
+            int memberId = LocalDb.NewId();
+            LocalDb.Member(memberId, null);
+            LocalDb.Membership(memberId, DateTime.Today.AddDays(-10), DateTime.Today.AddDays(20));
+            string memberKey = "M" + memberId;
+            Execute("UPDATE Ac_MemberEnrollment SET MemberEnrollmentKey_New = ? WHERE MemberId = ?", memberKey, memberId);
+            DateTime punch = DateTime.Today.AddHours(9).AddMinutes(15);
+            string[] keys = { staffKey, memberKey };
+            foreach (string key in keys)
+            {
+                terminals.Zk.Users[key] = new ZkUser { EnrollNumber = key, Name = key, Enabled = true };
+                Assert.True(terminals.Zk.Verify(key, 1, 0, punch));
+            }
+            ApplicationVariables.AuthGroupId = 12;
+
+            WithDevice(LocalDb.NewId(), () => new ESSL().gettimestampfromdevice());
+            // Only a terminal of this kind holds text user ids; the other jobs read them as numbers.
+            foreach (string key in keys) terminals.Zk.Users.Remove(key);
+
+            Assert.Equal(punch, Convert.ToDateTime(UserStamps(staff.UserId).Rows.Cast<DataRow>().Single()["TimeStamp"]));
+            DataRow stamp = LocalDb.Query("SELECT * FROM Ac_MemberTimeStamp WHERE MemberId = " + memberId).Rows.Cast<DataRow>().Single();
+            Assert.Equal(punch, Convert.ToDateTime(stamp["TimeStamp"]));
+            Assert.Empty(terminals.Zk.Logs);
+        }
+
+        [Fact]
         public void BioStarWriteEnrolsFingersWithTheirTimeSlotsAndRemovesStaleEntries()
         {
             BioStarTerminal terminal = terminals.BioStar;
