@@ -132,9 +132,8 @@ namespace AldeRix.QuavoLin
 
             DataTable dt;
             StringBuilder ltrdata = new StringBuilder("");
-            // Both the "All" entry and the optional "Not Filled" entry post value 0, so the
-            // receiving code cannot tell them apart for states.
-            ltrdata = ltrdata.Append("<option value='0'>" + get_select + "</option>");
+            // "All" posts -1 and the optional "Not Filled" entry 0, as in the city filter.
+            ltrdata = ltrdata.Append("<option value='-1'>" + get_select + "</option>");
             if (NotFilledReq)
             {
                 ltrdata = ltrdata.Append("<option value='0'>Not Filled</option>");
