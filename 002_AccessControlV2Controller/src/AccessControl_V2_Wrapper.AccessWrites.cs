@@ -355,7 +355,7 @@ namespace AccessControl_V2_Controller
         /// <summary>
         /// Upserts reciprocity groups keyed by ReciprocityId in one transaction. Unlike the other
         /// writers, it reports a failure through a message box instead of rethrowing, and returns
-        /// the count reached so far.
+        /// 0, as the rolled-back batch writes nothing.
         /// </summary>
         public Int32 AC_ReciprocityTenantGroup_WritetoClient(List<AC_ReciprocityTenantGroup> oList)
         {
@@ -448,10 +448,11 @@ namespace AccessControl_V2_Controller
             catch (Exception ext)
             {
                 // The message box is shown unless ScreenOption contains "No". Either way, the
-                // exception is not rethrown, and the caller receives InsertCount as it stood when
-                // the failure happened.
+                // exception is not rethrown, and the caller receives 0, since the transaction rolled
+                // back every write in the batch.
                 if (!ApplicationVariables.ScreenOption.Contains("No"))
                     MessageBox.Show(ext.ToString() + Convert.ToString(ReciprocityId));
+                InsertCount = 0;
             }
             return InsertCount;
         }
