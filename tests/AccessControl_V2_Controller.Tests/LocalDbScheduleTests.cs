@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using AccessControl_V2_Controller.AccessControlService;
 using AccessControl_V2_Controller.Common;
 using Xunit;
@@ -63,6 +64,36 @@ namespace AccessControl_V2_Controller.Tests
             long local = LocalNumber("Schedule", "ScheduleId = " + scheduleId);
             Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + first));
             Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + second));
+        }
+
+        [Fact]
+        public void APurposeNameWithAnApostropheIsStoredAsSentOnInsertAndUpdate()
+        {
+            int purposeId = LocalDb.NewId();
+            Schedule_Purpose purpose = new Schedule_Purpose { PurposeId = purposeId, PurposeName = "Trainer's pick", PurposeDescription = "Members' choice", DarkColor = "#000", LightColor = "#fff", PurposeStatus = true, SessionType = "Days", Sync_Type = "Sync" };
+            AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
+
+            // The first write inserts the row, the second updates it.
+            for (int write = 0; write < 2; write++)
+            {
+                wrapper.Schedule_Purpose_WritetoClient(new List<Schedule_Purpose> { purpose });
+                DataRow row = LocalDb.Query("SELECT PurposeName, PurposeDescription FROM Schedule_Purpose WHERE PurposeId = " + purposeId).Rows[0];
+                Assert.Equal("Trainer's pick|Members' choice", row["PurposeName"] + "|" + row["PurposeDescription"]);
+            }
+        }
+
+        [Fact]
+        public void AnAppointmentMadeAtTheKioskKeepsApostrophesInItsText()
+        {
+            long scheduleId = LocalDb.NewId();
+            Schedule appointment = Appointment(scheduleId);
+            appointment.Title = "Members' class";
+            appointment.TenantName = "O'Neill's Club";
+
+            new AccessControl_V2_Wrapper().OfflineSchedule_WritetoClient(appointment, null, null);
+
+            DataRow row = LocalDb.Query("SELECT Title, TenantName FROM Schedule WHERE ScheduleId = " + scheduleId).Rows[0];
+            Assert.Equal("Members' class|O'Neill's Club", row["Title"] + "|" + row["TenantName"]);
         }
     }
 }
