@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using NORROFEN;
 namespace PRITANIX
 {
@@ -29,11 +30,10 @@ namespace PRITANIX
             p[0] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_TenantId", string.IsNullOrEmpty(tenantid) ? DBNull.Value : (object)tenantid);
             p[1] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_memberCommonID", string.IsNullOrEmpty(memberId) ? DBNull.Value : (object)memberId);
             p[2] = new MySql.Data.MySqlClient.MySqlParameter("@Bill_ContractID", string.IsNullOrEmpty(Bill_ContractId) ? DBNull.Value : (object)Bill_ContractId);
-            // The "billType In ('All')" filter string is a sentinel that means no filtering.
+            // Paging values are passed unchanged. For example, startRowIndex 20 with maximumRows
+            // 10 asks the data layer for the third page of ten. A filtered list is fetched whole
+            // and paged below, after its filter.
             bool filtered = strFilter != "billType In ('All')";
-            // Unfiltered, paging values are passed unchanged. For example, startRowIndex 20 with
-            // maximumRows 10 asks the data layer for the third page of ten. Filtered, every row is
-            // fetched and the page is taken below from the rows that pass the filter.
             p[3] = new MySql.Data.MySqlClient.MySqlParameter("@startRowIndex", filtered ? 0 : startRowIndex);
             p[4] = new MySql.Data.MySqlClient.MySqlParameter("@maximumRows", filtered ? int.MaxValue : maximumRows);
 
@@ -41,28 +41,28 @@ namespace PRITANIX
             
             dv = ds.Tables[0].DefaultView;
 
-            // The row filter is applied only when the filter differs exactly from the sentinel.
-            // Any other spelling, such as different spacing or case, is passed to
-            // DataView.RowFilter as an expression and must be valid syntax for it, or an
-            // exception is thrown.
+            // The "billType In ('All')" filter string is a sentinel that means no filtering, so
+            // the row filter is applied only when it differs exactly. Any other spelling, such as
+            // different spacing or case, is passed to DataView.RowFilter as an expression and must
+            // be valid syntax for it, or an exception is thrown.
             if (filtered)
             {
                 dv.RowFilter = strFilter;
             }
             
             // The data layer returns a second result set whose first cell holds the total row
-            // count before paging; a filtered list counts the rows that pass the filter instead.
-            // It is stored in the static count field, which is shared by every caller and thread,
-            // so it holds the value from the most recent call only. If the second table has no
-            // rows, an unfiltered call throws here.
+            // count before paging; a filtered list counts the rows that pass its filter. It is
+            // stored in the static count field, which is shared by every caller and thread, so it
+            // holds the value from the most recent call only. If the second table has no rows,
+            // an unfiltered call throws here.
             count = filtered ? dv.Count : Convert.ToInt32(ds.Tables[1].Rows[0][0].ToString());
-            DataTable rows = dv.ToTable();
-            // A filtered list keeps only the asked page of the rows that passed the filter.
-            for (int i = rows.Rows.Count - 1; filtered && i >= 0; i--)
+            if (filtered)
             {
-                if (i < startRowIndex || i - startRowIndex >= maximumRows) rows.Rows.RemoveAt(i);
+                DataTable page = dv.Table.Clone();
+                foreach (DataRowView row in dv.Cast<DataRowView>().Skip(startRowIndex).Take(maximumRows)) page.ImportRow(row.Row);
+                return page;
             }
-            return rows;
+            return dv.ToTable();
         }
         /// <summary>
         /// Fetch billing  aggrement based on BillId

@@ -36,15 +36,15 @@ namespace AccessControl_V2_Controller.Tests
             return Convert.ToInt64(LocalDb.Query("SELECT ClientXref_ScheduleId FROM " + table + " WHERE " + where).Rows[0][0]);
         }
 
-        [Fact]
-        public void AMemberBookedOnAnAppointmentSyncedEarlierIsLinkedToItsLocalRow()
+        /// <summary>Writes the same appointment twice, each time with another attendee, and checks that both attendees point at its local row.</summary>
+        private static void BothAttendeesAreLinkedToTheLocalRow(Action<AccessControl_V2_Wrapper, Schedule, ScheduleXref_Members> write)
         {
             long scheduleId = LocalDb.NewId();
             int first = LocalDb.NewId(), second = LocalDb.NewId();
             AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
 
-            wrapper.Schedule_WritetoClient(new List<Schedule> { Appointment(scheduleId) }, new List<ScheduleXref_Users>(), new List<ScheduleXref_Members> { Attendee(scheduleId, first) });
-            wrapper.Schedule_WritetoClient(new List<Schedule> { Appointment(scheduleId) }, new List<ScheduleXref_Users>(), new List<ScheduleXref_Members> { Attendee(scheduleId, second) });
+            write(wrapper, Appointment(scheduleId), Attendee(scheduleId, first));
+            write(wrapper, Appointment(scheduleId), Attendee(scheduleId, second));
 
             long local = LocalNumber("Schedule", "ScheduleId = " + scheduleId);
             Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + first));
@@ -52,18 +52,15 @@ namespace AccessControl_V2_Controller.Tests
         }
 
         [Fact]
+        public void AMemberBookedOnAnAppointmentSyncedEarlierIsLinkedToItsLocalRow()
+        {
+            BothAttendeesAreLinkedToTheLocalRow((wrapper, appointment, attendee) => wrapper.Schedule_WritetoClient(new List<Schedule> { appointment }, new List<ScheduleXref_Users>(), new List<ScheduleXref_Members> { attendee }));
+        }
+
+        [Fact]
         public void AnAttendanceOnAnAppointmentAlreadyStoredIsLinkedToItsLocalRow()
         {
-            long scheduleId = LocalDb.NewId();
-            int first = LocalDb.NewId(), second = LocalDb.NewId();
-            AccessControl_V2_Wrapper wrapper = new AccessControl_V2_Wrapper();
-
-            wrapper.OfflineSchedule_WritetoClient(Appointment(scheduleId), null, Attendee(scheduleId, first));
-            wrapper.OfflineSchedule_WritetoClient(Appointment(scheduleId), null, Attendee(scheduleId, second));
-
-            long local = LocalNumber("Schedule", "ScheduleId = " + scheduleId);
-            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + first));
-            Assert.Equal(local, LocalNumber("ScheduleXref_Members", "MemberId = " + second));
+            BothAttendeesAreLinkedToTheLocalRow((wrapper, appointment, attendee) => wrapper.OfflineSchedule_WritetoClient(appointment, null, attendee));
         }
 
         [Fact]
