@@ -45,14 +45,15 @@ namespace AccessControl_V2_Controller
             return false;
         }
 
-        /// <summary>Removes the member's device sync marks, so the next device sync enrols the member again.</summary>
-        public void DeleteDeviceSyncData(int memberid)
+        /// <summary>Removes the member's (or user's) device sync marks, so the next device sync enrols them again.</summary>
+        public void DeleteDeviceSyncData(int memberid, string recordType = "Member")
         {
             using (OleDbConnection conn = getOleDbConnection())
             {
                 conn.Open();
-                OleDbCommand cmd = new OleDbCommand("DELETE FROM ac_devicesyncdata WHERE Memberid = @Memberid AND RecordType = 'Member'", conn);
+                OleDbCommand cmd = new OleDbCommand("DELETE FROM ac_devicesyncdata WHERE Memberid = @Memberid AND RecordType = @RecordType", conn);
                 cmd.Parameters.AddWithValue("@Memberid", memberid);
+                cmd.Parameters.AddWithValue("@RecordType", recordType);
                 cmd.ExecuteNonQuery();
             }
         }

@@ -948,10 +948,9 @@ namespace AccessControl_V2_Controller
                     BS2ErrorCode err2 = (BS2ErrorCode)APInterface.BS2_RemoveUser(SDKContext, machineId, allocatedMemoryAddress, 1);
                     if (err2 == BS2ErrorCode.BS_SDK_SUCCESS)
                     {
-                        // Only members have their ac_devicesyncdata entry removed through the
-                        // service, so they can be enrolled again later.
-                        if (Convert.ToString(dtInvalidMember.Rows[x]["RecordType"]) == "Member")
-                            ClientWrapper.DeleteDeviceSyncData(Convert.ToInt32(dtInvalidMember.Rows[x]["memberid"]));
+                        // The member's or user's ac_devicesyncdata entry is removed, so they can
+                        // be enrolled again later.
+                        ClientWrapper.DeleteDeviceSyncData(Convert.ToInt32(dtInvalidMember.Rows[x]["memberid"]), Convert.ToString(dtInvalidMember.Rows[x]["RecordType"]));
                     }
                     Marshal.FreeHGlobal(allocatedMemoryAddress);
                 }
@@ -1263,9 +1262,9 @@ namespace AccessControl_V2_Controller
         }
         /// <summary>
         /// Sends member check-ins to the service with the member's tenant and enrolment key from
-        /// ac_memberEnrollment, and stores each one locally unless its log record id is already
-        /// stored. Staff check-ins go straight to the user timestamp service and are stored
-        /// locally.
+        /// ac_memberEnrollment, and stores each one locally unless its device's log record id is
+        /// already stored. Staff check-ins go straight to the user timestamp service, granted or
+        /// denied as the device logged them, and are stored locally.
         /// </summary>
         private void savecheckin(DataTable dt)
         {
@@ -1301,7 +1300,7 @@ namespace AccessControl_V2_Controller
                             {
                                 string machineInfo = string.Empty, machineMessage = string.Empty;
                                 ClientWrapper.Ac_MemberProductinfoNew_Checkin(ApplicationVariables.MachineId, ApplicationVariables.AuthGroupId, Convert.ToInt32(dtgetrecord.Rows[0]["Tenantid"]), ApplicationVariables.TenantId, Convert.ToInt32(dt.Rows[i]["EnrollNumber"]), Convert.ToDateTime(dt.Rows[i]["TimeStamp"]).ToString("dd-MMM-yyyy HH:mm"), ApplicationVariables.SupportiveProductType, ApplicationVariables.DefaultProductType, Convert.ToString(dt.Rows[i]["AccessStatus"]), ref Ac_AccessVerificationCollection, ref Ac_MemberTimeStampCollection, ref result, ref res, ref exepurpose, Convert.ToString(dtgetrecord.Rows[0]["MemberEnrollmentKey"]), ref machineInfo, ref machineMessage);
-                                if (!LogRecordExist(Convert.ToUInt32(dt.Rows[i]["LogRecordId"])))
+                                if (!LogRecordExist(Convert.ToUInt32(dt.Rows[i]["LogRecordId"]), Convert.ToUInt32(dt.Rows[i]["LogDeviceId"])))
                                 {
                                     membertimestampsync(ApplicationVariables.TenantId, System.Convert.ToInt32(dtgetrecord.Rows[0]["Tenantid"]), System.Convert.ToInt32(dt.Rows[i]["EnrollNumber"]), 0, 0, Convert.ToBoolean(dt.Rows[i]["AccessStatus"].ToString().ToLower() == "granted" ? 1 : 0), 0, "", Convert.ToDateTime(dt.Rows[i]["TimeStamp"]).ToString("dd-MMM-yyyy HH:mm"), false, false, Convert.ToDateTime(dt.Rows[i]["TimeStamp"]).ToString("dd-MMM-yyyy HH:mm"), ApplicationVariables.MachineId, Convert.ToUInt32(dt.Rows[i]["LogDeviceId"]), Convert.ToUInt32(dt.Rows[i]["LogRecordId"]), Convert.ToString(dt.Rows[i]["RecordType"]));
                                 }
@@ -1316,7 +1315,7 @@ namespace AccessControl_V2_Controller
                             Ac_UserTimeStamp UserTimeStamp = new Ac_UserTimeStamp();
                             UserTimeStamp.TimeStampTenantid = ApplicationVariables.TenantId;
                             UserTimeStamp.UserId = Convert.ToInt32(dt.Rows[i]["EnrollNumber"]);
-                            UserTimeStamp.AccessStatus = true; ;
+                            UserTimeStamp.AccessStatus = Convert.ToString(dt.Rows[i]["AccessStatus"]).ToLower() == "granted";
                             UserTimeStamp.TimeStamp = Convert.ToDateTime(dt.Rows[i]["TimeStamp"]);
                             UserTimeStamp.Sync_Type = "Push";
                             UserTimeStamp.UserTenantId = 0; ;
@@ -1392,18 +1391,18 @@ namespace AccessControl_V2_Controller
         }
 
         /// <summary>
-        /// True only when a stored row has this log record id and it is above 0. The id is matched
-        /// alone, not together with the device id.
+        /// True only when a stored row has this log record id from this device and it is above 0.
         /// </summary>
-        private bool LogRecordExist(uint Logrecordid)
+        private bool LogRecordExist(uint Logrecordid, uint Logdeviceid)
         {
             int existPending = 0;
             using (OleDbConnection connection = Common.Common.getOleDbConnection())
             {
                 connection.Open();
                 OleDbCommand objCommand1 = new OleDbCommand();
-                objCommand1.CommandText = "Select LogRecordId from Ac_syncmembertimestamp where LogRecordId=@Logrecordid";
+                objCommand1.CommandText = "Select LogRecordId from Ac_syncmembertimestamp where LogRecordId=@Logrecordid and LogDeviceId=@Logdeviceid";
                 objCommand1.Parameters.AddWithValue("@Logrecordid", Logrecordid);
+                objCommand1.Parameters.AddWithValue("@Logdeviceid", Logdeviceid);
                 objCommand1.CommandType = CommandType.Text;
                 objCommand1.Connection = connection;
 

@@ -304,9 +304,55 @@ namespace AccessControl_V2_Controller.Tests
 
             DataRow stamp = UserStamps(staff.UserId).Rows.Cast<DataRow>().Single();
             Assert.Equal(scan, Convert.ToDateTime(stamp["TimeStamp"]));
+            Assert.False(Convert.ToBoolean(stamp["AccessStatus"]));
             DataRow synced = LocalDb.Query("SELECT * FROM ac_syncmembertimestamp WHERE RecordType = 'User' AND MemberId = " + staff.UserId).Rows.Cast<DataRow>().Single();
             Assert.Equal(terminals.BioStar.DeviceId.ToString(), Convert.ToString(synced["LogDeviceId"]));
             Assert.False(Convert.ToBoolean(synced["AccessStatus"]));
+        }
+
+        [Fact]
+        public void BioStarTimestampsImportAMemberScanWhoseRecordIdAnotherTerminalHasStored()
+        {
+            byte[] finger = Encoding.ASCII.GetBytes("finger of member " + LocalDb.NewId());
+            int memberId = Member(Encoding.UTF8.GetBytes(Convert.ToBase64String(finger)), "00:01", "23:59");
+            BS2UserRecord record = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
+            Encoding.UTF8.GetBytes("2" + memberId).CopyTo(record.user.userID, 0);
+            record.setting.endTime = uint.MaxValue;
+            BS2Fingerprint print = Utilization.AllocateStructure<BS2Fingerprint>();
+            finger.CopyTo(print.data, 0);
+            record.fingers.Add(print);
+            terminals.BioStar.Users["2" + memberId] = record;
+            terminals.BioStar.Scan(finger, DateTime.Today.AddHours(10));
+            uint recordId = terminals.BioStar.Events.Last().id;
+            Execute("INSERT INTO ac_syncmembertimestamp (MemberId, RecordType, LogDeviceId, LogRecordId) VALUES (?, 'Member', ?, ?)", LocalDb.NewId(), (terminals.BioStar.DeviceId + 1).ToString(), recordId.ToString());
+            ApplicationVariables.AuthGroupId = 18;
+
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).gettimestampfromdevice());
+
+            DataRow synced = LocalDb.Query("SELECT * FROM ac_syncmembertimestamp WHERE RecordType = 'Member' AND MemberId = " + memberId).Rows.Cast<DataRow>().Single();
+            Assert.Equal(recordId.ToString(), Convert.ToString(synced["LogRecordId"]));
+        }
+
+        [Fact]
+        public void BioStarWriteEnrolsAgainStaffRemovedWhileInactive()
+        {
+            BioStarTerminal terminal = terminals.BioStar;
+            AC_Users staff = Staff("", Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId()))));
+            // The terminal already holds every staff member and member of the local store.
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users", terminal.DeviceId, DateTime.Now);
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
+            BS2UserRecord entry = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
+            Encoding.UTF8.GetBytes("1" + staff.UserId).CopyTo(entry.user.userID, 0);
+            terminal.Users["1" + staff.UserId] = entry;
+            ApplicationVariables.AuthGroupId = 18;
+            Execute("UPDATE AC_Users SET Status = 0 WHERE UserId = ?", staff.UserId);
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
+            Assert.False(terminal.Users.ContainsKey("1" + staff.UserId));
+
+            Execute("UPDATE AC_Users SET Status = 1 WHERE UserId = ?", staff.UserId);
+            WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
+
+            Assert.True(terminal.Users.ContainsKey("1" + staff.UserId));
         }
 
         /// <summary>The SDK context AC_ProxyContainer allocates for the BioStar jobs.</summary>
