@@ -51,6 +51,7 @@ namespace QuavoLin.Tests
             b.isapirequest = true; b.UserLanguage = "en-US"; b.TrackMode = "web"; b.ScheduleId = -1; b.HostUserId = admin; b.PurposeId = purpose; b.PurposeName = "Yoga";
             b.StartDate = start; b.EndDate = start.AddMinutes(45); b.IsSchedule = true; b.IsAllDay = false; b.IsMember = true;
             b.CreatedBy = admin; b.CreatedDate = DateTime.Now; b.RecordType = "Class"; b.MAXCapacity = 1; b.MAXWaitList = 1; b.ClassStatus = "";
+            b.Description = "Slow flow";
             b.vGuid = Guid.NewGuid().ToString(); b.CommisionCalculationMode = "fixed";
             long xref;
             using (b.tran = DataProvider.GetTransaction()) { xref = b.Schedule_Insert(); b.tran.Commit(); }
@@ -71,6 +72,7 @@ namespace QuavoLin.Tests
             Assert.True(r.success, r.message);
             Assert.Equal(member + ":3," + (member + 1) + ":2", Booked(xref));
             Assert.Equal("Yoga", Sql("SELECT PurposeName FROM Schedule WHERE Xref_ScheduleId = " + xref));
+            Assert.Equal("Slow flow", Sql("SELECT Description FROM Schedule WHERE Xref_ScheduleId = " + xref));
         }
 
         string Booked(long xref) { return Convert.ToString(Sql("SELECT GROUP_CONCAT(CONCAT(MemberId, ':', StatusId) ORDER BY MemberId) FROM ScheduleXref_Members WHERE Xref_ScheduleId = " + xref)); }

@@ -225,18 +225,19 @@ namespace QuavoLin.Tests
         }
 
         [Fact]
-        public void JoinClass_BooksTheLastFreeSeat_AndKeepsTheClassRoom()
+        public void JoinClass_BooksTheLastFreeSeat_AndKeepsTheClassRoomAndDescription()
         {
             Sql("INSERT INTO Schedule_Room (RoomName, TenantId) VALUES ('Studio', @t)");
             int room = Convert.ToInt32(Scalar("SELECT MAX(Id) FROM Schedule_Room WHERE TenantId = @t"));
             long xref = Create("Class", DateTime.Today.AddDays(2).AddHours(13), 45, null, 1);
-            Sql("UPDATE Schedule SET RoomId = " + room + ", RoomName = 'Studio' WHERE Xref_ScheduleId = " + xref);
+            Sql("UPDATE Schedule SET RoomId = " + room + ", RoomName = 'Studio', Description = 'Slow flow' WHERE Xref_ScheduleId = " + xref);
 
             string msg = "";
             Assert.True(Bll().member_join_class(xref, member, "web", trainer, "trainer", DateTimeOffset.Now, 1, ref msg) > 0, msg);
             Schedule s = Read(xref);
             Assert.Equal((byte)ScheduleStatus.NO_ACTION, s.ScheduleMembers[0].StatusId);
             Assert.Equal(room, s.RoomId);
+            Assert.Equal("Slow flow", s.Description);
         }
 
         [Fact]

@@ -103,7 +103,7 @@ namespace AldeRix.QuavoLin
                 objbll.MachineId = null;
                 objbll.ClassSubtype = objScheduleEntity.ClassSubtype;
                 objbll.ClassSubId = objScheduleEntity.ClassSubId;
-                objbll.Description = "";
+                objbll.Description = objScheduleEntity.Description;
                 objbll.vGuid = vGuid;
                 objbll.MAXCapacity = Convert.ToInt16(dtas.Rows[0]["MaxCapacity"]);
                 objbll.MAXWaitList = Convert.ToInt16(dtas.Rows[0]["MaxWaitList"]);

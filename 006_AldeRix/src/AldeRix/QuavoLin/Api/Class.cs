@@ -395,7 +395,7 @@ namespace AldeRix.QuavoLin.Api
                 sch_class_update.MachineId = null;
                 sch_class_update.ClassSubtype = objSchedule_class_update.ClassSubtype;
                 sch_class_update.ClassSubId = objSchedule_class_update.ClassSubId;
-                sch_class_update.Description = "";
+                sch_class_update.Description = objSchedule_class_update.Description;
                 sch_class_update.vGuid = gp_uniqueguid;
                 // Capacity, waitlist and commission mode come from the freshly loaded status row,
                 // not from the cached schedule object.
