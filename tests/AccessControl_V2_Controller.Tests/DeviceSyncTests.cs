@@ -212,18 +212,11 @@ namespace AccessControl_V2_Controller.Tests
             BioStarTerminal terminal = terminals.BioStar;
             byte[] staffFinger = Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId());
             byte[] memberFinger = Encoding.ASCII.GetBytes("finger of member " + LocalDb.NewId());
+            HoldEveryoneStored(terminal);
             AC_Users staff = Staff("", Encoding.UTF8.GetBytes(Convert.ToBase64String(staffFinger)));
-            // The terminal already holds every other staff member and member of the local store.
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users WHERE UserId <> ?", terminal.DeviceId, DateTime.Now, staff.UserId);
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
             int memberId = Member(Encoding.UTF8.GetBytes(Convert.ToBase64String(memberFinger)), "06:00", "22:30");
             string[] stale = { "2" + LocalDb.NewId(), "1" + LocalDb.NewId() };
-            foreach (string id in stale)
-            {
-                BS2UserRecord entry = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
-                Encoding.UTF8.GetBytes(id).CopyTo(entry.user.userID, 0);
-                terminal.Users[id] = entry;
-            }
+            foreach (string id in stale) terminal.Users[id] = TerminalUser(id, null);
             ApplicationVariables.AuthGroupId = 18;
             BSSDK bssdk = Connectable(new BSSDK());
             string result = null;
@@ -249,9 +242,7 @@ namespace AccessControl_V2_Controller.Tests
             Func<List<string>> rules = () => terminal.Schedules.Values.Select(s => "schedule " + BioStarTerminal.Text(s.name))
                 .Concat(terminal.AccessLevels.Values.Select(l => "level " + BioStarTerminal.Text(l.name)))
                 .Concat(terminal.AccessGroups.Values.Select(g => "group " + BioStarTerminal.Text(g.name))).OrderBy(n => n).ToList();
-            // The terminal already holds every staff member and member of the local store.
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users", terminal.DeviceId, DateTime.Now);
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
+            HoldEveryoneStored(terminal);
             ApplicationVariables.AuthGroupId = 18;
             WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
             List<string> before = rules();
@@ -288,13 +279,7 @@ namespace AccessControl_V2_Controller.Tests
         {
             byte[] finger = Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId());
             AC_Users staff = Staff("", null);
-            BS2UserRecord record = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
-            Encoding.UTF8.GetBytes("1" + staff.UserId).CopyTo(record.user.userID, 0);
-            record.setting.endTime = uint.MaxValue;
-            BS2Fingerprint print = Utilization.AllocateStructure<BS2Fingerprint>();
-            finger.CopyTo(print.data, 0);
-            record.fingers.Add(print);
-            terminals.BioStar.Users["1" + staff.UserId] = record;
+            terminals.BioStar.Users["1" + staff.UserId] = TerminalUser("1" + staff.UserId, finger);
             DateTime scan = DateTime.Today.AddHours(7).AddMinutes(45);
             Assert.Equal(BS2EventCodeEnum.ACCESS_DENIED_ACCESS_GROUP, terminals.BioStar.Scan(finger, scan));
             ApplicationVariables.AuthGroupId = 18;
@@ -315,13 +300,7 @@ namespace AccessControl_V2_Controller.Tests
         {
             byte[] finger = Encoding.ASCII.GetBytes("finger of member " + LocalDb.NewId());
             int memberId = Member(Encoding.UTF8.GetBytes(Convert.ToBase64String(finger)), "00:01", "23:59");
-            BS2UserRecord record = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
-            Encoding.UTF8.GetBytes("2" + memberId).CopyTo(record.user.userID, 0);
-            record.setting.endTime = uint.MaxValue;
-            BS2Fingerprint print = Utilization.AllocateStructure<BS2Fingerprint>();
-            finger.CopyTo(print.data, 0);
-            record.fingers.Add(print);
-            terminals.BioStar.Users["2" + memberId] = record;
+            terminals.BioStar.Users["2" + memberId] = TerminalUser("2" + memberId, finger);
             terminals.BioStar.Scan(finger, DateTime.Today.AddHours(10));
             uint recordId = terminals.BioStar.Events.Last().id;
             Execute("INSERT INTO ac_syncmembertimestamp (MemberId, RecordType, LogDeviceId, LogRecordId) VALUES (?, 'Member', ?, ?)", LocalDb.NewId(), (terminals.BioStar.DeviceId + 1).ToString(), recordId.ToString());
@@ -338,12 +317,8 @@ namespace AccessControl_V2_Controller.Tests
         {
             BioStarTerminal terminal = terminals.BioStar;
             AC_Users staff = Staff("", Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.ASCII.GetBytes("finger of staff " + LocalDb.NewId()))));
-            // The terminal already holds every staff member and member of the local store.
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users", terminal.DeviceId, DateTime.Now);
-            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
-            BS2UserRecord entry = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
-            Encoding.UTF8.GetBytes("1" + staff.UserId).CopyTo(entry.user.userID, 0);
-            terminal.Users["1" + staff.UserId] = entry;
+            HoldEveryoneStored(terminal);
+            terminal.Users["1" + staff.UserId] = TerminalUser("1" + staff.UserId, null);
             ApplicationVariables.AuthGroupId = 18;
             Execute("UPDATE AC_Users SET Status = 0 WHERE UserId = ?", staff.UserId);
             WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
@@ -353,6 +328,28 @@ namespace AccessControl_V2_Controller.Tests
             WithDevice(LocalDb.NewId(), () => Connectable(new BSSDK()).writedatatodevice());
 
             Assert.True(terminal.Users.ContainsKey("1" + staff.UserId));
+        }
+
+        /// <summary>The terminal already holds every staff member and member of the local store.</summary>
+        private static void HoldEveryoneStored(BioStarTerminal terminal)
+        {
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT UserId, ?, ?, 'User' FROM AC_Users", terminal.DeviceId, DateTime.Now);
+            Execute("INSERT INTO ac_devicesyncdata (MemberId, MachineId, SyncDate, RecordType) SELECT MemberId, ?, ?, 'Member' FROM Ac_MemberEnrollment", terminal.DeviceId, DateTime.Now);
+        }
+
+        /// <summary>A user entry as the terminal stores it, with a finger valid for good when one is given.</summary>
+        private static BS2UserRecord TerminalUser(string userId, byte[] finger)
+        {
+            BS2UserRecord record = new BS2UserRecord { user = Utilization.AllocateStructure<BS2User>(), setting = Utilization.AllocateStructure<BS2UserSetting>(), accessGroupId = new uint[16] };
+            Encoding.UTF8.GetBytes(userId).CopyTo(record.user.userID, 0);
+            if (finger != null)
+            {
+                record.setting.endTime = uint.MaxValue;
+                BS2Fingerprint print = Utilization.AllocateStructure<BS2Fingerprint>();
+                finger.CopyTo(print.data, 0);
+                record.fingers.Add(print);
+            }
+            return record;
         }
 
         /// <summary>The SDK context AC_ProxyContainer allocates for the BioStar jobs.</summary>
